@@ -1,0 +1,24 @@
+using System.Collections.Generic;
+using NodeCanvas.Framework;
+using ParadoxNotion.Design;
+using UnityEngine;
+
+namespace ActionAI.NCExtended.NCConditions.Filters
+{
+    /// <summary>
+    /// Stores the actor with the lowest health in the target and succeeds if one was found.
+    /// </summary>
+    [Name("Find Weakest")]
+    [Category("☼ Evdarel/Find")]
+    public class NCFindWeakest : ConditionTask
+    {
+        [BlackboardOnly] public BBParameter<Transform> Target;
+        [BlackboardOnly] public BBParameter<List<Transform>> Actors;
+
+        protected override bool OnCheck()
+        {
+            Target.value = NCFilters.FindWeakest(Actors.value);
+            return Target.value != null;
+        }
+    }
+}

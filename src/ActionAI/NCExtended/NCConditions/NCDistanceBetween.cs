@@ -1,0 +1,34 @@
+using NodeCanvas.Framework;
+using ParadoxNotion;
+using ParadoxNotion.Design;
+using UnityEngine;
+
+namespace ActionAI.NCExtended.NCConditions
+{
+    /// <summary>
+    /// Compares a flat distance with a set value using squared lengths.
+    /// </summary>
+    [Name("Distance Between")]
+    [Category("☼ Evdarel/Conditions")]
+    public class NCDistanceBetween : ConditionTask
+    {
+        public BBParameter<Vector3> Start;
+        public BBParameter<Vector3> End;
+        public BBParameter<float> Distance;
+        public CompareMethod CheckType = CompareMethod.LessThan;
+
+        [SliderField(0f, 0.1f)]
+        public float MaxError = 0.05f;
+
+        protected override bool OnCheck()
+        {
+            var s = Start.value;
+            // Only the start point loses its height; the end keeps its height, so that still
+            // counts.
+            s.y = 0;
+            // The allowed error applies to the squared values, not to the distance itself.
+            return OperationTools.Compare((s - End.value).sqrMagnitude, Distance.value * Distance.value, CheckType,
+                MaxError);
+        }
+    }
+}

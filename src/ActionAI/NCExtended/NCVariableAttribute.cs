@@ -1,0 +1,17 @@
+namespace ActionAI.NCExtended {
+    using System;
+    using UnityEngine;
+
+    /// <summary>
+    /// Tags a string field as the name of a blackboard variable, with ValueType giving the
+    /// variable's type.
+    /// </summary>
+    public class NCVariableAttribute : PropertyAttribute {
+        public NCVariableAttribute(Type valueType = null, bool editable = true) {
+            ValueType = valueType;
+            Editable = editable;
+        }
+        public Type ValueType { get; set; }
+        public bool Editable { get; set; }
+    }
+}

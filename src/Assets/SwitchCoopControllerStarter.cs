@@ -1,0 +1,11 @@
+using UnityEngine;
+
+namespace Assets
+{
+    public class SwitchCoopControllerStarter : MonoBehaviour
+    {
+        void OnEnable()
+        {
+        }
+    }
+}

@@ -1,0 +1,9 @@
+/// <summary>
+/// Difficulty levels in rising order.
+/// </summary>
+public enum Difficulty
+{
+    Easy,
+    Medium,
+    Hard
+}

@@ -1,0 +1,8 @@
+namespace Evdarel.Boid.Behaviors
+{
+    using UnityEngine;
+
+    public class BoidSeparateController : BaseController<BoidSeparateModel>
+    {
+    }
+}

@@ -1,0 +1,3 @@
+namespace Evdarel.Boid.Behaviors {
+    public class BoidSpeedChangeController : BaseController<BoidSpeedChangeModel> { }
+}

@@ -1,0 +1,17 @@
+using DG.Tweening;
+using Rewired;
+using UnityEngine;
+
+using Evdarel;
+
+
+namespace Evdarel
+{
+    /// <summary>
+    /// No behaviour beyond the base weapon controller.
+    /// </summary>
+    public class CloseRangeGunController : WeaponController<CloseRangeGunModel>
+    {
+
+    }
+}

@@ -1,0 +1,13 @@
+using UnityEngine;
+using UnityEngine.Animations;
+using UnityEngine.Assertions.Comparers;
+
+namespace Evdarel
+{
+    /// <summary>
+    /// Fish use the base AI controller behaviour unchanged.
+    /// </summary>
+    public class FishAIController : AIController<FishAIModel>
+    {
+    }
+}

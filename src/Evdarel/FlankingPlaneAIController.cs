@@ -1,0 +1,6 @@
+namespace Evdarel
+{
+    public class FlankingPlaneAIController : PlaneAIController<FlankingPlaneAIModel>
+    {
+    }
+}

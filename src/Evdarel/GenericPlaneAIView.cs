@@ -1,0 +1,17 @@
+using Evdarel.AI.Personas;
+using Evdarel.Effects.Particles;
+using Evdarel.Helpers;
+using Evdarel.Player.Audio;
+using PlayerAction;
+using UniRx;
+using UnityEngine;
+
+namespace Evdarel
+{
+    /// <summary>
+    /// Plane view with only the shared explosion-on-death behaviour.
+    /// </summary>
+    public class GenericPlaneAIView : GenericPlaneAIViewInverseProxy<GenericPlaneAIModel, GenericPlaneAIController>
+    {
+    }
+}

@@ -1,0 +1,16 @@
+using UnityEngine;
+using Evdarel.AI.Personas;
+using Actors.Models;
+using Evdarel.Interfaces;
+using System.Diagnostics;
+using Debug = UnityEngine.Debug;
+
+namespace Evdarel
+{
+    /// <summary>
+    /// Controller with no behaviour beyond PlaneAIController.
+    /// </summary>
+    public class GranariaPoliceAIController : PlaneAIController<GranariaPoliceAIModel>
+    {
+    }
+}

@@ -1,0 +1,10 @@
+namespace Evdarel
+{
+	/// <summary>
+	/// Counts fish collected.
+	/// </summary>
+	public interface IFishCollector
+	{
+		void IncreaseFishCount();
+	}
+}

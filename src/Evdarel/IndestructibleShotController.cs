@@ -1,0 +1,9 @@
+namespace Evdarel
+{
+    /// <summary>
+    /// No behaviour beyond the generic shot controller.
+    /// </summary>
+    public class IndestructibleShotController : ShotController<IndestructibleShotModel>
+    {
+    }
+}

@@ -1,0 +1,11 @@
+using Evdarel.Gameplay;
+
+namespace Evdarel.Items {
+
+    /// <summary>
+    /// Closes ItemController over BlueprintItemModel and adds no behavior.
+    /// </summary>
+    public class BlueprintItemController : ItemController<BlueprintItemModel> {
+        
+    }
+}

@@ -1,0 +1,11 @@
+using Evdarel.Gameplay;
+
+namespace Evdarel.Items {
+
+    /// <summary>
+    /// Closes ItemController over BodyItemModel for BodyItemView and adds no behavior.
+    /// </summary>
+    public class BodyItemController : ItemController<BodyItemModel> {
+        
+    }
+}

@@ -1,0 +1,11 @@
+using Evdarel.Gameplay;
+
+namespace Evdarel.Items {
+
+    /// <summary>
+    /// Closes ItemController over EngineItemModel for EngineItemView and adds no behavior.
+    /// </summary>
+    public class EngineItemController : ItemController<EngineItemModel> {
+        
+    }
+}

@@ -1,0 +1,9 @@
+namespace Evdarel.Items
+{
+    /// <summary>
+    /// Holds no members.
+    /// </summary>
+    public class ItemTransformer 
+    {
+    }
+}

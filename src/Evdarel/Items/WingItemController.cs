@@ -1,0 +1,11 @@
+using Evdarel.Gameplay;
+
+namespace Evdarel.Items {
+
+    /// <summary>
+    /// Closes ItemController over WingItemModel for WingItemView and adds no behavior.
+    /// </summary>
+    public class WingItemController : ItemController<WingItemModel> {
+        
+    }
+}

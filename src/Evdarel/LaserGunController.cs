@@ -1,0 +1,9 @@
+namespace Evdarel
+{
+    public class LaserGunController : WeaponController<LaserGunModel>
+    {
+        public LaserGunController() : base()
+        {
+        }
+    }
+}

@@ -1,0 +1,12 @@
+using System.Collections.Generic;
+using UnityEngine;
+
+namespace Evdarel.Localization.Maps
+{
+    public class LocalizationMap : Dictionary<SystemLanguage, LanguageMap>
+    {
+        public LocalizationMap()
+        {
+        }
+    }
+}

@@ -1,0 +1,9 @@
+namespace Evdarel
+{
+    public class MachineGunController : WeaponController<MachineGunModel>
+    {
+        public MachineGunController() : base()
+        {
+        }
+    }
+}

@@ -1,0 +1,1057 @@
+using Evdarel.AbstractPlayerPrefs;
+using Evdarel.Data;
+using Evdarel.Interfaces;
+using Evdarel.Items;
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
+using Rewired;
+using UnityEngine;
+using UnityEngine.AI;
+using UnityEngine.UI;
+using EaseFunctions = Utils.Ease.EaseFunctions;
+using Object = UnityEngine.Object;
+
+namespace Evdarel
+{
+    public class PlayerCoopView : BaseView<PlayerCoopModel, PlayerCoopController>, ISkyActorView
+    {
+        private Transform _transform;
+        private bool _isDestroyed;
+        [SerializeField]
+        private ActorType _actorType;
+        public Action OnScrapCollected;
+        private int _currentLayer;
+        public Transform shipModel;
+        public GameObject AscendHelperPrefab;
+        [Header("Stations")]
+        public BaseStation EmptyStationP1;
+        public BaseStation EmptyStationP2;
+        public BaseStation EmptyStationP3;
+        public BaseStation EmptyStationP4;
+        public BaseStation HarpoonStation;
+        public BaseStation RudderStation;
+        public BaseStation EngineStation;
+        public BaseStation LeftTurretStation;
+        public BaseStation RightTurretStation;
+        public BaseStation SmartBombStation;
+        public BaseStation ShieldStation;
+        [Header("HyperFuel LevelConfiguration")]
+        public int[] FuelPerLevel;
+        private IEnumerator hyperfuelBarCache;
+        public float BarUpdateDuration = 1f;
+        public AnimationCurve FillEasing;
+        public Gradient HyperFuelColorLerp;
+        private NavMeshHit hit;
+        private float ownDamageMultiplier = 1f;
+        public float AscendRunwayDistance = 40f;
+        public AnimationCurve AscendOffsetEasing;
+        public AnimationCurve AscendRiseEasing;
+        private bool allowRumble;
+        private IWeaponView _leftWeapon;
+        private IWeaponView _rightWeapon;
+        private IWeaponView _harpoon;
+        private IWeaponView _smartBomb;
+        private MovementView movement;
+        private List<PickupModel> currentRunLoot;
+        private List<Collider> myColliders;
+        private float originalSpeed;
+        private bool _wasKinematic;
+        private IEnumerator rumbleChassisCacheRoutine;
+        private IEnumerator rumbleWeaponCacheRoutine;
+
+        public static event Action OnPlayerCollision;
+
+        public event EventHandler<EventArgs<Collider>> OnPlayerCollided;
+
+        public event EventHandler<EventArgs<Sprite, float>> OnWeaponChanged;
+
+        public event EventHandler<EventArgs<ISkyActorView>> OnBeingDestroyed;
+
+        public event EventHandler<EventArgs<Collision>> OnBeingHit;
+
+        public event EventHandler<EventArgs<ISkyActorView>> OnBeingShot;
+
+        public event EventHandler<EventArgs<bool>> OnHooked;
+
+        public event EventHandler<EventArgs<float>> OnHealthChanged;
+
+        public Vector3 Position { get; private set; }
+
+        /// <summary>
+        /// This returns null once destroyed, so callers must check for null after the ship is gone.
+        /// </summary>
+        public Transform myTransform
+        {
+            get
+            {
+                return this._isDestroyed ? (Transform)null : this._transform;
+            }
+        }
+
+        /// <summary>
+        /// The rotation runs in two phases split at duration / 1.7. For example, with duration 3.4
+        /// the ship pitches toward -110 degrees over the first 2 seconds, then turns toward a 180
+        /// degree yaw over the last 1.4. Position moves forward along the starting heading by the
+        /// runway curve times AscendRunwayDistance, and up by the rise curve times
+        /// Level_Y_Interval.
+        /// </summary>
+        private IEnumerator ascendRoutine(float duration)
+        {
+            GameView.Instance.SetGameState(GameModel.State.ZEPPELIN_LEVEL_RISE);
+            ((Behaviour)this.movement).enabled = false;
+            this.myRigidbody.isKinematic = true;
+            Vector3 dir = ((Component)this).transform.forward;
+            Vector3 originPos = ((Component)this).transform.position;
+            Vector3 newPos = originPos;
+            // The target is worked out before the loop from the starting position. The final snap
+            // lands there whatever the curves reached.
+            Vector3 targetPos = this.findPositionInNextLevel();
+            Quaternion halfTargetRot = ((Component)this).transform.rotation * Quaternion.Euler(-110f, 0.0f, 0.0f);
+            Quaternion targetRot = ((Component)this).transform.rotation * Quaternion.Euler(0.0f, 180f, 0.0f);
+            Quaternion originRot = ((Component)this).transform.rotation;
+            float l = 0.0f;
+            float rise = 0.0f;
+            float runwayOffset = 0.0f;
+            // A duration of zero or less skips the loop, so the ship jumps straight to the target
+            // pose.
+            for (float f = 0.0f; f < duration; f += Time.deltaTime)
+            {
+                l = Mathf.InverseLerp(0.0f, duration, f);
+                float halfL = Mathf.InverseLerp(0.0f, duration / 1.7f, f);
+                float halfL2 = Mathf.InverseLerp(duration / 1.7f, duration, f);
+                runwayOffset = this.AscendOffsetEasing.Evaluate(l) * this.AscendRunwayDistance;
+                rise = this.AscendRiseEasing.Evaluate(l) * PlayerSettings.Level_Y_Interval;
+                newPos = originPos + dir * runwayOffset;
+                newPos.y = originPos.y + rise;
+                ((Component)this).transform.position = newPos;
+                if (f < duration / 1.7f)
+                    ((Component)this).transform.rotation = Quaternion.Lerp(originRot, halfTargetRot, halfL);
+                else
+                    ((Component)this).transform.rotation = Quaternion.Lerp(halfTargetRot, targetRot, halfL2);
+                yield return (object)null;
+            }
+            ((Component)this).transform.position = targetPos;
+            ((Component)this).transform.rotation = targetRot;
+            ((Behaviour)this.movement).enabled = true;
+            this.myRigidbody.isKinematic = false;
+            GameView.Instance.SetGameState(GameModel.State.LEVEL);
+        }
+
+        public SkyActorModel.AdditionalActorInformation AdditionalActorType { get; set; }
+
+        public void ResetDealingDamage(float delay)
+        {
+        }
+
+        public Rigidbody myRigidbody { get; private set; }
+
+        public bool IsDraggable { get; private set; }
+
+        public float CurrentArmor { get; private set; }
+
+        public List<Collider> MyColliders { get; set; }
+
+        public bool ReflectsBullets { get; private set; }
+
+        public float MaxHealth { get; private set; }
+
+        public float CurrentHealth { get; private set; }
+
+        public bool IsInvulnerable { get; set; }
+
+        public float DealingCollisionDamage { get; set; }
+
+        public UIHealthCircleFollower UIHealthCircle { get; set; }
+
+        public bool Dived { get; set; }
+
+        public bool IsHooked { get; set; }
+
+        public HarpoonGunView HookedBy { get; set; }
+
+        public int CurrentLayer
+        {
+            get
+            {
+                return this._currentLayer;
+            }
+        }
+
+        public int CurrentHyperFuels { get; private set; }
+
+        public void SetHyperFuel(int newFuel)
+        {
+            // Indexed by the level's current layer, so FuelPerLevel needs an entry for every layer
+            // the level can report. Reaching or passing the threshold ascends at once, and the bar
+            // animation is restarted first either way.
+            int num = this.FuelPerLevel[GameView.Instance.LevelView.CurrentLayer];
+            this.CurrentHyperFuels = newFuel;
+            this.updateHyperFuelBar();
+            if (this.CurrentHyperFuels < num)
+                return;
+            this.Ascend();
+        }
+
+        private void updateHyperFuelBar()
+        {
+            if (this.hyperfuelBarCache != null)
+                ((MonoBehaviour)this).StopCoroutine(this.hyperfuelBarCache);
+            this.hyperfuelBarCache = this.hyperFuelUpdateRoutine();
+            ((MonoBehaviour)this).StartCoroutine(this.hyperfuelBarCache);
+        }
+
+        /// <summary>
+        /// The start value is read from the bar itself. A restarted animation therefore continues
+        /// from wherever the previous one stopped. For example, 5 fuel out of 10 eases the bar
+        /// toward 0.5.
+        /// </summary>
+        private IEnumerator hyperFuelUpdateRoutine()
+        {
+            int num = this.FuelPerLevel[GameView.Instance.LevelView.CurrentLayer];
+            float fillAmount = GameScreen.Instance.hyperFuelFill.fillAmount;
+            float targ = Mathf.InverseLerp(0.0f, (float)num, (float)this.CurrentHyperFuels);
+            for (float f = 0.0f; (double)f < (double)this.BarUpdateDuration; f += Time.deltaTime)
+            {
+                float l = Mathf.InverseLerp(0.0f, this.BarUpdateDuration, f);
+                float e = this.FillEasing.Evaluate(l);
+                GameScreen.Instance.hyperFuelFill.fillAmount = Mathf.Lerp(fillAmount, targ, e);
+                ((Graphic)GameScreen.Instance.hyperFuelFill).color = this.HyperFuelColorLerp.Evaluate(fillAmount / (float)num * e);
+                yield return (object)null;
+            }
+            GameScreen.Instance.hyperFuelFill.fillAmount = targ;
+            ((Graphic)GameScreen.Instance.hyperFuelFill).color = this.HyperFuelColorLerp.Evaluate(fillAmount / (float)num);
+            // Clearing the cache tells updateHyperFuelBar that no animation is running.
+            this.hyperfuelBarCache = (IEnumerator)null;
+        }
+
+        /// <summary>
+        /// Each station gets this ship as its owner, so every station field must be assigned in the
+        /// inspector before Awake runs.
+        /// </summary>
+        private void registerStations()
+        {
+            this.EmptyStationP1.RegisterStation((PlayerCoopView)this);
+            this.EmptyStationP2.RegisterStation((PlayerCoopView)this);
+            this.EmptyStationP3.RegisterStation((PlayerCoopView)this);
+            this.EmptyStationP4.RegisterStation((PlayerCoopView)this);
+            ((BaseStation)this.HarpoonStation).RegisterStation((PlayerCoopView)this);
+            ((BaseStation)this.RudderStation).RegisterStation((PlayerCoopView)this);
+            ((BaseStation)this.EngineStation).RegisterStation((PlayerCoopView)this);
+            this.LeftTurretStation.RegisterStation((PlayerCoopView)this);
+            this.RightTurretStation.RegisterStation((PlayerCoopView)this);
+            ((BaseStation)this.SmartBombStation).RegisterStation((PlayerCoopView)this);
+            ((BaseStation)this.ShieldStation).RegisterStation((PlayerCoopView)this);
+        }
+
+        public void RegisterToEmptyStation(CoopPlayer player)
+        {
+            player.MyEmptyStation.RegisterPlayer(player);
+        }
+
+        public void ToggleVisibility(bool visible)
+        {
+            ((Component)this.shipModel).gameObject.SetActive(visible);
+        }
+
+        /// <summary>
+        /// Only player IDs 0 to 3 have a seat. Any other ID is left without an empty station.
+        /// </summary>
+        public void AssignEmptyStation(CoopPlayer player)
+        {
+            switch (player.PlayerID)
+            {
+                case 0:
+                    player.AssignEmptyStation(this.EmptyStationP1 as EmptyStation);
+                    break;
+                case 1:
+                    player.AssignEmptyStation(this.EmptyStationP2 as EmptyStation);
+                    break;
+                case 2:
+                    player.AssignEmptyStation(this.EmptyStationP3 as EmptyStation);
+                    break;
+                case 3:
+                    player.AssignEmptyStation(this.EmptyStationP4 as EmptyStation);
+                    break;
+            }
+        }
+
+        public void SetColliders(bool active)
+        {
+        }
+
+        /// <summary>
+        /// Returns the first collider listed, with no size comparison. It returns null when the
+        /// list is empty or unset.
+        /// </summary>
+        public Collider GetLargestCollider()
+        {
+            return Enumerable.FirstOrDefault<Collider>((IEnumerable<Collider>)this.MyColliders);
+        }
+
+        /// <summary>
+        /// The damage multiplier is applied before any checks, so the spawned number, the shake
+        /// choice and the rumble all use the scaled value. Damage below 5 in magnitude picks the
+        /// small shake. Rumble lasts damage / 15 seconds, so 7.5 damage rumbles for 0.5 s.
+        /// </summary>
+        public void GotAttackedBy(ISkyActorView attacker, float damage, bool overrideInvulnerability = false)
+        {
+            damage *= this.ownDamageMultiplier;
+            if ((Object)GameView.Instance != (Object)null && GameView.Instance.Paused || this.Model.IsInvulnerable)
+                return;
+            if (this.Model.DontCountFriendlyFire && attacker.ActorType == this.ActorType)
+                return;
+            this.AddAttacker(attacker);
+            DamageNumberParticles.Instance.Spawn(damage, ((Component)this).transform.position, this.myRigidbody.velocity);
+            this.Controller.GotAttackedBy(attacker, damage, this.myRigidbody, overrideInvulnerability);
+            if ((double)Mathf.Abs(damage) < 5.0)
+                PlayerCameraComponent.Instance.ShakeSetShake("SmallHit");
+            else
+                PlayerCameraComponent.Instance.ShakeSetShake("LargeHit");
+            this.Vibrate(0.5f, 0.5f, damage / 15f, RumbleTypeEnum.BOTH);
+        }
+
+        public void SetSpeed(float newSpeed)
+        {
+            this.movement.Speed = newSpeed;
+        }
+
+        public float GetSpeed()
+        {
+            return this.Model.Speed;
+        }
+
+        public float GetRealSpeed()
+        {
+            return this.Model.Speed;
+        }
+
+        public void SetVulnearability(bool vulnearable)
+        {
+        }
+
+        public void ToggleArmor(bool armorenabled)
+        {
+        }
+
+        public void SetBaseHealth(float newHealth)
+        {
+        }
+
+        public void SetDiveSpeed(float speedRatio)
+        {
+        }
+
+        public void AddHealth(float amount)
+        {
+        }
+
+        public void AddArmorChange(string key, float amount)
+        {
+        }
+
+        public void RemoveArmorChange(string key)
+        {
+        }
+
+        public void RemoveWeapon(IWeaponView wpn)
+        {
+        }
+
+        public void StartOverdrive(float amplifier, float cooldown, bool deactivation)
+        {
+        }
+
+        public void EndOverdrive()
+        {
+        }
+
+        public void StartRage(float amplifier, float ownDamageAmplifier, float duration)
+        {
+        }
+
+        public void EndRage()
+        {
+        }
+
+        public void SetReflection(bool reflecting)
+        {
+        }
+
+        public void SetBumpDamage(bool getsBumpDamage)
+        {
+        }
+
+        public void ClearQueue()
+        {
+        }
+
+        public void Outline(bool outline)
+        {
+        }
+
+        public string GetName()
+        {
+            return "Coop-Zeppelin";
+        }
+
+        public ISkyActorView GetLastAttacker()
+        {
+            return (ISkyActorView)this;
+        }
+
+        public void AddAttacker(ISkyActorView sav)
+        {
+        }
+
+        public bool IsDestroyed()
+        {
+            return false;
+        }
+
+        public ActorType ActorType
+        {
+            get
+            {
+                return this._actorType;
+            }
+        }
+
+        public float Health
+        {
+            get
+            {
+                return this.Model.healthSystem.Health;
+            }
+        }
+
+        public GameObject Hooked
+        {
+            get
+            {
+                return (this.HarpoonStation as HarpoonStation).Harpoon.Hooked;
+            }
+        }
+
+        public void GoDive(float duration, bool destroy = true)
+        {
+        }
+
+        public void StopDive()
+        {
+        }
+
+        public void Vanish(float duration)
+        {
+        }
+
+        public void Unhook()
+        {
+        }
+
+        public void SetUpDataFromGoogle()
+        {
+        }
+
+        public bool AllowRumble
+        {
+            get
+            {
+                return this.allowRumble;
+            }
+        }
+
+        /// <summary>
+        /// Weapons are looked up lazily on first access. If two weapons share a slot, the later
+        /// child in the hierarchy wins.
+        /// </summary>
+        public IWeaponView LeftWeapon
+        {
+            get
+            {
+                if (this._leftWeapon == null)
+                    this.AssignWeapons();
+                return this._leftWeapon;
+            }
+        }
+
+        public IWeaponView RightWeapon
+        {
+            get
+            {
+                if (this._rightWeapon == null)
+                    this.AssignWeapons();
+                return this._rightWeapon;
+            }
+        }
+
+        public IWeaponView Harpoon
+        {
+            get
+            {
+                return (this.HarpoonStation as HarpoonStation).Harpoon;
+            }
+        }
+
+        public IWeaponView SmartBomb
+        {
+            get
+            {
+                if (this._smartBomb == null)
+                    this.AssignWeapons();
+                return this._smartBomb;
+            }
+        }
+
+        public MovementView Movement
+        {
+            get
+            {
+                return this.movement;
+            }
+        }
+
+        /// <summary>
+        /// Canvas cameras and the cached transform are set before base.Awake. The model is read
+        /// only after base.Awake. myColliders relies on myTransform, which depends on _transform
+        /// having been assigned above it.
+        /// </summary>
+        public override void Awake()
+        {
+            this.setCanvasCameras();
+            this._transform = ((Component)this).transform;
+            base.Awake();
+            this.originalSpeed = this.Model.Speed;
+            this._actorType = global::ActorType.Player;
+            this.Model.healthSystem.OnHealthChanged += new Action(this.UpdateParticleSystems);
+            this.Model.OnFishCollected += new EventHandler<EventArgs<float>>(this.HandleOnFishCollected);
+            this.Model.OnDeath += new Action(this.OnDeath);
+            this.RegisterGameState();
+            this.RegisterUpdate();
+            this.myRigidbody = ((Component)this).GetComponent<Rigidbody>();
+            this.myColliders = Enumerable.ToList<Collider>((IEnumerable<Collider>)((Component)this.myTransform).gameObject.GetComponentsInChildren<Collider>());
+            if ((Object)this.myRigidbody != (Object)null)
+                this._wasKinematic = this.myRigidbody.isKinematic;
+            this.currentRunLoot = new List<PickupModel>();
+            ((Component)this).gameObject.tag = "Player";
+            this.movement = ((Component)this).GetComponent<MovementView>();
+            this.movement.SetOwner(this);
+            this.SetSpeed(this.Model.Speed);
+            this.SetTurnSpeed(this.Model.TurnSpeed);
+            this.movement.Model.CanMove = true;
+            this.movement.Model.MyMovementType = MovementModel.MovementType.STANDARD;
+            this.registerStations();
+        }
+
+        private void Start()
+        {
+            this._currentLayer = 1;
+            // The layer is reset to 1 even when there is no level to register with.
+            if ((Object)GameView.Instance == (Object)null || (Object)GameView.Instance.LevelView == (Object)null)
+                return;
+            GameView.Instance.LevelView.ActorManager.Register((ISkyActorView)this);
+        }
+
+        public override void OnUpdate()
+        {
+            this.Position = this._transform.position;
+        }
+
+        /// <summary>
+        /// The search covers all NavMesh areas (-1). If no edge is found, the point straight above,
+        /// one level up, is used.
+        /// </summary>
+        private Vector3 findPositionInNextLevel()
+        {
+            Vector3 vector3 = ((Component)this).transform.position + new Vector3(0.0f, PlayerSettings.Level_Y_Interval, 0.0f);
+            if (NavMesh.FindClosestEdge(((Component)this).transform.position + new Vector3(0.0f, PlayerSettings.Level_Y_Interval, 0.0f), out this.hit, -1))
+                vector3 = this.hit.position;
+            return vector3;
+        }
+
+        public void Ascend()
+        {
+            // Clearing the fuel first restarts the bar animation toward empty. Setting fillAmount
+            // straight to zero right after makes the bar jump instead of easing down.
+            // SetHyperFuel(0) only ascends again if the layer's threshold is zero or less.
+            this.SetHyperFuel(0);
+            GameScreen.Instance.hyperFuelFill.fillAmount = 0.0f;
+            this.Model.PortalEnter();
+            GameView.Instance.SetGameState(GameModel.State.ZEPPELIN_LEVEL_RISE);
+            ((Behaviour)this.movement).enabled = false;
+            this.myRigidbody.isKinematic = true;
+            // The ship is parented to the helper's first child and snapped to its origin. The
+            // helper's Animator then carries it through the rise. Movement is off and the body
+            // kinematic so neither input nor physics pulls it away from the animated anchor.
+            GameObject gameObject = UnityEngine.Object.Instantiate<GameObject>(this.AscendHelperPrefab, ((Component)this).transform.position, ((Component)this).transform.rotation);
+            Transform transform = ((Component)gameObject.transform.GetChild(0)).transform;
+            ((Behaviour)this.movement).enabled = false;
+            ((Component)this).transform.SetParent(transform, true);
+            ((Component)this).transform.localPosition = Vector3.zero;
+            ((Component)this).transform.localRotation = Quaternion.identity;
+            this.myRigidbody.isKinematic = true;
+            ((Behaviour)gameObject.GetComponent<Animator>()).enabled = true;
+            // The layer is recorded from the level at the moment of ascending, not after the rise
+            // ends.
+            this._currentLayer = GameView.Instance.LevelView.CurrentLayer;
+        }
+
+        /// <summary>
+        /// Unsubscribes the same handlers Awake added, so the model does not keep calling a
+        /// destroyed view. Listeners receive a null actor in the event args.
+        /// </summary>
+        public override void OnDestroy()
+        {
+            base.OnDestroy();
+            this.Model.healthSystem.OnHealthChanged -= new Action(this.UpdateParticleSystems);
+            this.Model.OnFishCollected -= new EventHandler<EventArgs<float>>(this.HandleOnFishCollected);
+            this.Model.OnDeath -= new Action(this.OnDeath);
+            if (this.OnBeingDestroyed == null)
+                return;
+            this.OnBeingDestroyed((object)this, new EventArgs<ISkyActorView>((ISkyActorView)null));
+        }
+
+        /// <summary>
+        /// Inactive canvases are included so they render to the main camera once they are shown.
+        /// </summary>
+        private void setCanvasCameras()
+        {
+            Camera main = Camera.main;
+            Canvas[] componentsInChildren = this.GetComponentsInChildren<Canvas>(true);
+            int index = 0;
+            while (index < componentsInChildren.Length)
+            {
+                componentsInChildren[index].worldCamera = main;
+                checked { ++index; }
+            }
+        }
+
+        public void OnDeath()
+        {
+            GameView.Instance.SetGameState(GameModel.State.ZEPPELIN_GAME_OVER);
+        }
+
+        public void SetTurnSpeed(float newTurnSpeed)
+        {
+            this.movement.TurnSpeed = newTurnSpeed;
+        }
+
+        public void RegisterHealthChanged(Action subscriber)
+        {
+            this.Model.healthSystem.OnHealthChanged += subscriber;
+        }
+
+        public void UnregisterHealthChanged(Action subscriber)
+        {
+            this.Model.healthSystem.OnHealthChanged -= subscriber;
+        }
+
+        public override void OnGameStateChanged(object sender, EventArgs<GameModel.State> e)
+        {
+            // Entering LEVEL, which includes the end of an ascent, releases the movement animation
+            // lock.
+            switch (e.Value)
+            {
+                case GameModel.State.LEVEL:
+                    this.movement.Model.AnimLock = false;
+                    this.movement.SetAnimationLock(false);
+                    break;
+                default:
+                    break;
+            }
+        }
+
+        public void OnEnable()
+        {
+            // The "vibration" preference counts as on unless it is stored as something other than
+            // "on". It is read each time the component is enabled.
+            this.allowRumble = int.Parse(SingletonPlayerPrefs.Instance.GetString("vibration", "on") == "on" ? "1" : "0") != 0;
+        }
+
+        private void AssignWeapons()
+        {
+            IWeaponView[] weapons = this.GetWeapons();
+            int index = 0;
+            while (index < weapons.Length)
+            {
+                IWeaponView iweaponView = weapons[index];
+                switch (iweaponView.WeaponSlot)
+                {
+                    case WeaponModel.WeaponSlot.PRIMARY:
+                        this._leftWeapon = iweaponView;
+                        break;
+                    case WeaponModel.WeaponSlot.SECONDARY:
+                        this._rightWeapon = iweaponView;
+                        break;
+                    case WeaponModel.WeaponSlot.ALTERNATE:
+                        this._smartBomb = iweaponView;
+                        break;
+                    case WeaponModel.WeaponSlot.HARPOON:
+                        this._harpoon = iweaponView;
+                        break;
+                }
+                checked { ++index; }
+            }
+        }
+
+        public IWeaponView[] GetWeapons()
+        {
+            IWeaponView[] componentsInChildren = this.GetComponentsInChildren<IWeaponView>();
+            return componentsInChildren;
+        }
+
+        /// <summary>
+        /// The radar receiver is switched off while the co-op ship is spawned and switched back on
+        /// afterwards. The new ship's followers are decoupled before the level takes it over, and
+        /// this ship is then destroyed.
+        /// </summary>
+        public void SetUpSinglePlane()
+        {
+            GameObject gameObject1 = (GameObject)null;
+            if ((Object)UnityEngine.Object.FindObjectOfType<RadarReciever>() != (Object)null)
+            {
+                gameObject1 = ((Component)UnityEngine.Object.FindObjectOfType<RadarReciever>()).gameObject;
+                gameObject1.SetActive(false);
+            }
+            GameObject coOpPlayer = ItemManagerView.Instance.Model.CoOpPlayer;
+            GameObject gameObject2 = UnityEngine.Object.Instantiate<GameObject>(coOpPlayer, ((Component)this).transform.position, ((Component)this).transform.rotation);
+            ((UnityEngine.Object)gameObject2).name = "Player COOP";
+            PlayerCoopView component = gameObject2.GetComponent<PlayerCoopView>();
+            DecoupleAndFollow[] componentsInChildren = ((Component)component).GetComponentsInChildren<DecoupleAndFollow>();
+            int index = 0;
+            while (index < componentsInChildren.Length)
+            {
+                componentsInChildren[index].Decouple();
+                checked { ++index; }
+            }
+            GameView.Instance.LevelView.SetNewCoopPlayer(component);
+            if ((Object)gameObject1 != (Object)null)
+                gameObject1.SetActive(true);
+            this.DestroyMe(0.0f);
+        }
+
+        private void HandleOnFishCollected(object sender, EventArgs<float> e)
+        {
+            GameView.Instance.GameStatusManager.ChangeCurrentOil(e.Value);
+        }
+
+        /// <summary>
+        /// The particle intensity is the percent of health lost, so 75% health gives 25.
+        /// </summary>
+        public void UpdateParticleSystems()
+        {
+            if (this.OnHealthChanged != null)
+                this.OnHealthChanged((object)this, new EventArgs<float>(this.CurrentHealth));
+            if (!((UnityEngine.Object)((Component)this).GetComponent<ParticleLifeShower>() != (UnityEngine.Object)null))
+                return;
+            float num = 100f - 100f * this.Model.healthSystem.Percentage;
+            ((Component)this).GetComponent<ParticleLifeShower>().UpdateParticleSystems(num);
+        }
+
+        public void DestroyMe(float delay = 0)
+        {
+            UnityEngine.Object.Destroy((UnityEngine.Object)((Component)((Component)this).transform).gameObject);
+        }
+
+        public void SetRandomStations()
+        {
+        }
+
+        /// <summary>
+        /// Static obstacles get a stronger push away from the contact point (4000) than other
+        /// actors do (3000). A hit from the same actor type with friendly fire off still pushes and
+        /// shows particles, but never reaches the controller.
+        /// </summary>
+        private void baseOnCollision(Collision collision)
+        {
+            // Collisions are ignored while the game is paused.
+            if (GameView.Instance.Paused || (UnityEngine.Object)((Component)this).transform == (UnityEngine.Object)null)
+                return;
+            if (this.OnBeingHit != null)
+                this.OnBeingHit((object)this, (EventArgs<Collision>)collision);
+            ParticleSpawner.Instance.RequestParticle(ParticleSpawner.ParticleType.BumpAirplane, collision.contacts[0].point, null);
+            if (((Component)collision.transform).CompareTag("Rock") || (UnityEngine.Object)collision.rigidbody == (UnityEngine.Object)null || collision.rigidbody.isKinematic)
+            {
+                ParticleSpawner.Instance.RequestParticle(ParticleSpawner.ParticleType.BumpRock, collision.contacts[0].point, null);
+                Vector3 vector3;
+                Vector3 vector2_1 = ((Component)this).transform.position - collision.contacts[0].point;
+                vector3 = vector2_1.normalized;
+                this.myRigidbody.AddForce(vector3 * 4000f);
+            }
+            else if (collision.contacts.Length > 0 && (((Component)collision.transform).CompareTag("Enemy") || ((Component)collision.transform).CompareTag("Player") || (((Component)collision.transform).CompareTag("Detachable") || ((Component)collision.transform).CompareTag("FortuneHunter")) || ((Component)collision.transform).CompareTag("Fisher")))
+            {
+                Rigidbody myRigidbody = this.myRigidbody;
+                Vector3 vector2_1 = ((Component)this).transform.position - collision.contacts[0].point;
+                myRigidbody.AddForce(vector2_1.normalized * 3000f);
+            }
+            ISkyActorView componentInChildren = collision.gameObject.GetComponentInChildren<ISkyActorView>();
+            if (componentInChildren != null && componentInChildren.ActorType == this.ActorType && this.Model.DontCountFriendlyFire)
+                return;
+            this.Controller.OnCollision(collision, this.myRigidbody, this.IsHooked);
+        }
+
+        /// <summary>
+        /// During a dive a hit keeps the ship level by zeroing vertical velocity. It also scales
+        /// dive speed by CollisionSlowDown, never below the dive manager's initial speed. For
+        /// example, speed 20 with slowdown 0.5 against an initial speed 12 gives 12. The usual
+        /// collision handling is skipped in that case.
+        /// </summary>
+        public void OnCollisionEnter(Collision collision)
+        {
+            // The dive branch also applies bump damage when the model takes it.
+            if (GameView.Instance.CurrentState == GameModel.State.DIVE)
+            {
+                this.movement.DiveSpeed = Mathf.Max(this.movement.Model.CollisionSlowDown * this.movement.DiveSpeed, GameView.Instance.LevelView.DiveManager.InitalDiveSpeed);
+                Vector3 velocity = this.myRigidbody.velocity;
+                velocity.y = 0.0f;
+                this.myRigidbody.velocity = velocity;
+                ParticleSpawner.Instance.RequestParticle(ParticleSpawner.ParticleType.BumpIsland, ((Component)collision.transform).transform.position, null);
+                if (this.Model.takesBumpDamage)
+                    this.Controller.DealDamage(this.Model.DiveCollisionDamage, this.myRigidbody);
+            }
+            else
+                this.baseOnCollision(collision);
+            PlayerCameraComponent.Instance.ShakeSetShake("Collision");
+            if (PlayerCoopView.OnPlayerCollision != null)
+                PlayerCoopView.OnPlayerCollision();
+            if (this.OnPlayerCollided != null)
+                this.OnPlayerCollided((object)this, new EventArgs<Collider>(collision.collider));
+            // No rumble during a dive, though the camera shake and events above still fire.
+            if (GameView.Instance.CurrentState == GameModel.State.DIVE)
+                return;
+            this.Vibrate(0.3f, 0.3f, 0.25f, RumbleTypeEnum.BOTH);
+        }
+
+        private void baseOnTriggerEnter(Collider other)
+        {
+        }
+
+        /// <summary>
+        /// Portals are handled before anything else. Any other trigger is processed only if it is
+        /// the object the harpoon currently holds.
+        /// </summary>
+        public virtual void OnTriggerEnter(Collider other)
+        {
+            if (GameView.Instance.Paused)
+                return;
+            if (((Component)other).gameObject.tag == "Portal")
+            {
+                this.UsePortal(((Component)other).gameObject);
+            }
+            else
+            {
+                if ((Object)(this.HarpoonStation as HarpoonStation).Harpoon.Hooked != (Object)((Component)other).gameObject)
+                    return;
+                // A hooked fish that carries ICannotCollect is left alone.
+                if (((Component)other).gameObject.CompareTag("SmallFish") && !((Component)this).gameObject.CompareTag("SmallFish"))
+                {
+                    FishAIView component1 = ((Component)other).gameObject.GetComponent<FishAIView>();
+                    ICannotCollect component2 = ((Component)other).gameObject.GetComponent<ICannotCollect>();
+                    if ((UnityEngine.Object)component1 != (UnityEngine.Object)null)
+                    {
+                        if (component2 != null)
+                            return;
+                        this.Controller.FishCollected(component1, false);
+                        component1.CollisionWithActor((ISkyActorView)this);
+                    }
+                    else
+                        Debug.LogError((object)("Flew into a Fish, but can't get FishAIView on: " + ((Component)other).gameObject));
+                }
+                else if (((Component)other).gameObject.tag == "Pickup")
+                {
+                    PickupView component = ((Component)other).gameObject.GetComponent<PickupView>();
+                    if ((UnityEngine.Object)component != (UnityEngine.Object)null)
+                        this.PickupPickup(component);
+                    else
+                        Debug.LogError((object)("Tried to pick up Pickup '" + ((Component)other).gameObject.ToString() + "' but it has no PickUpView!"));
+                }
+                this.baseOnTriggerEnter(other);
+            }
+        }
+
+        /// <summary>
+        /// A HYPERFUEL pickup can trigger the ascent before the loot is recorded and before the
+        /// pickup is consumed.
+        /// </summary>
+        public void PickupPickup(PickupView puv)
+        {
+            if (puv.Model.ID == "HYPERFUEL")
+                this.SetHyperFuel(this.CurrentHyperFuels + 1);
+            // Every pickup is stored in this run's loot and added to the encyclopedia. Only full
+            // items raise OnScrapCollected.
+            this.currentRunLoot.Add(puv.Model);
+            Encyclopedia.Instance.AddEntry(puv.EncyclopediaPickup, false);
+            if (puv.EncyclopediaPickup.GetLootType() == Evdarel.Items.Loot.LootType.ITEM_FULLITEM && this.OnScrapCollected != null)
+                this.OnScrapCollected();
+            puv.PickMeUp((MonoBehaviour)this);
+        }
+
+        public void UsePortal(GameObject portal)
+        {
+            this.Ascend();
+        }
+
+        /// <summary>
+        /// Requesting zero on both motors acts as a stop for this player and for the whole crew.
+        /// </summary>
+        public void Vibrate(float leftMotor, float rightMotor, RumbleTypeEnum rumbleType, Rewired.Player p)
+        {
+            if ((double)leftMotor == 0.0 && (double)rightMotor == 0.0)
+            {
+                p.StopVibration();
+                this.StopVibration();
+            }
+            else
+                this.Vibrate(leftMotor, rightMotor, EaseFunctions.None, -1f, rumbleType, p);
+        }
+
+        public void Vibrate(float leftMotor, float rightMotor, float duration, RumbleTypeEnum rumbleType, Rewired.Player p)
+        {
+            if ((double)leftMotor == 0.0 && (double)rightMotor == 0.0)
+            {
+                p.StopVibration();
+                this.StopVibration();
+            }
+            else
+                this.Vibrate(leftMotor, rightMotor, EaseFunctions.None, duration, rumbleType, p);
+        }
+
+        /// <summary>
+        /// Only players seated at a station with a controller feel the rumble.
+        /// </summary>
+        public void Vibrate(float leftMotor, float rightMotor, float duration, RumbleTypeEnum rumbleType)
+        {
+            if ((double)leftMotor == 0.0 && (double)rightMotor == 0.0)
+            {
+                this.StopVibration();
+            }
+            else
+            {
+                foreach (CoopPlayer zeppelinPlayer in ZeppelinCoopPlayerManager.Instance.ZeppelinPlayers)
+                {
+                    if (zeppelinPlayer.IsAtStation && zeppelinPlayer.Controller != null)
+                        this.Vibrate(leftMotor, rightMotor, EaseFunctions.None, duration, rumbleType, zeppelinPlayer.Controller);
+                }
+            }
+        }
+
+        public void StopVibration()
+        {
+            if (this.rumbleChassisCacheRoutine != null)
+                ((MonoBehaviour)this).StopCoroutine(this.rumbleChassisCacheRoutine);
+            if (this.rumbleWeaponCacheRoutine != null)
+                ((MonoBehaviour)this).StopCoroutine(this.rumbleWeaponCacheRoutine);
+            foreach (CoopPlayer zeppelinPlayer in ZeppelinCoopPlayerManager.Instance.ZeppelinPlayers)
+            {
+                if (zeppelinPlayer.Controller != null)
+                {
+                    zeppelinPlayer.Controller.SetVibration(0, 0.0f);
+                    zeppelinPlayer.Controller.StopVibration();
+                }
+            }
+        }
+
+        /// <summary>
+        /// Rumble plays only in LEVEL, LEVEL_RISE and DIVE. Every other state, including the
+        /// zeppelin rise and game over, stops vibration instead. Each rumble type keeps one cached
+        /// routine, so a new one replaces the old one. Stopping also zeroes every seated player's
+        /// motors, not just the one given.
+        /// </summary>
+        public void Vibrate(float leftMotor, float rightMotor, EaseFunctions easing, float duration, RumbleTypeEnum rumbleType, Rewired.Player p)
+        {
+            switch (GameView.Instance.CurrentState)
+            {
+                case GameModel.State.LEVEL:
+                case GameModel.State.LEVEL_RISE:
+                case GameModel.State.DIVE:
+                    if ((double)leftMotor == 0.0 && (double)rightMotor == 0.0)
+                    {
+                        p.StopVibration();
+                        this.StopVibration();
+                        break;
+                    }
+                    else
+                    {
+                        // The player's vibration setting is checked only after the stop case, so a
+                        // stop request always goes through.
+                        if (!this.allowRumble)
+                            return;
+                        switch (rumbleType)
+                        {
+                            case RumbleTypeEnum.CHASSI:
+                                if (this.rumbleChassisCacheRoutine != null)
+                                {
+                                    ((MonoBehaviour)this).StopCoroutine(this.rumbleChassisCacheRoutine);
+                                    this.StopVibration();
+                                }
+                                this.rumbleChassisCacheRoutine = this.VibrateRoutine(leftMotor, rightMotor, easing, p, duration);
+                                ((MonoBehaviour)this).StartCoroutine(this.rumbleChassisCacheRoutine);
+                                break;
+                            case RumbleTypeEnum.WEAPON:
+                                if (this.rumbleWeaponCacheRoutine != null)
+                                {
+                                    ((MonoBehaviour)this).StopCoroutine(this.rumbleWeaponCacheRoutine);
+                                    this.StopVibration();
+                                }
+                                this.rumbleWeaponCacheRoutine = this.VibrateRoutine(leftMotor, rightMotor, easing, p, duration);
+                                ((MonoBehaviour)this).StartCoroutine(this.rumbleWeaponCacheRoutine);
+                                break;
+                            default:
+                                if (this.rumbleWeaponCacheRoutine != null)
+                                {
+                                    ((MonoBehaviour)this).StopCoroutine(this.rumbleWeaponCacheRoutine);
+                                    this.StopVibration();
+                                }
+                                if (this.rumbleChassisCacheRoutine != null)
+                                {
+                                    ((MonoBehaviour)this).StopCoroutine(this.rumbleChassisCacheRoutine);
+                                    this.StopVibration();
+                                }
+                                this.rumbleChassisCacheRoutine = this.VibrateRoutine(leftMotor, rightMotor, easing, p, duration);
+                                this.rumbleWeaponCacheRoutine = this.VibrateRoutine(leftMotor, rightMotor, easing, p, duration);
+                                ((MonoBehaviour)this).StartCoroutine(this.rumbleChassisCacheRoutine);
+                                ((MonoBehaviour)this).StartCoroutine(this.rumbleWeaponCacheRoutine);
+                                break;
+                        }
+                        break;
+                    }
+                default:
+                    p.StopVibration();
+                    this.StopVibration();
+                    break;
+            }
+        }
+
+        /// <summary>
+        /// Motor strength ramps up from zero to the requested value over the duration and then
+        /// drops to zero. A duration of zero or less skips the ramp, and the motors are only zeroed
+        /// and stopped. Stopping again one frame later catches any value set during that frame.
+        /// </summary>
+        public IEnumerator VibrateRoutine(float leftMotor, float rightMotor, EaseFunctions easing, Rewired.Player rewiredPlayer, float duration = 0.5f)
+        {
+            float leftMot = 0.0f;
+            float rightMot = 0.0f;
+            for (float timer = 0.0f; (double)timer < (double)duration; timer += Time.deltaTime)
+            {
+                float num1 = Mathf.InverseLerp(0.0f, duration, timer);
+                float ease = Utils.Ease.GetEase(easing, num1, 0f, 1f);
+                leftMot = Mathf.Lerp(0.0f, leftMotor, ease);
+                rightMot = Mathf.Lerp(0.0f, rightMotor, ease);
+                rewiredPlayer.SetVibration(0, leftMot);
+                rewiredPlayer.SetVibration(1, rightMot);
+                yield return (object)null;
+            }
+            rewiredPlayer.SetVibration(0, 0.0f);
+            rewiredPlayer.SetVibration(1, 0.0f);
+            rewiredPlayer.StopVibration();
+            yield return (object)null;
+            rewiredPlayer.StopVibration();
+        }
+
+        T ISkyActorView.GetComponent<T>()
+        {
+            return base.GetComponent<T>();
+        }
+    }
+}

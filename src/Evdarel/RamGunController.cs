@@ -1,0 +1,9 @@
+namespace Evdarel
+{
+    public class RamGunController : WeaponController<RamGunModel>
+    {
+        public RamGunController() : base()
+        {
+        }
+    }
+}

@@ -1,0 +1,13 @@
+using Evdarel.Core.PowerUps.Mods;
+using UnityEngine;
+
+namespace Evdarel
+{
+    [System.Serializable]
+    public class RiskTakerAIModel : PlaneAIModel {
+
+		[Header("Daredevil Shift")]
+		public float ShiftDistance = 15f;
+		public float ShiftTime = 1.5f;
+	}
+}

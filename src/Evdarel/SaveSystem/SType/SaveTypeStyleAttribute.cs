@@ -1,0 +1,9 @@
+using UnityEngine;
+
+namespace Evdarel.SaveSystem.SType
+{
+	public class SaveTypeStyleAttribute : PropertyAttribute
+	{
+		public SaveTypeStyleAttribute() { }
+	}
+}

@@ -1,0 +1,9 @@
+namespace Evdarel
+{
+    /// <summary>
+    /// Adds nothing; the standard gun uses the base cooldown and lock logic.
+    /// </summary>
+    public class StandardGunController : WeaponController<StandardGunModel>
+    {
+    }
+}

@@ -1,0 +1,8 @@
+using Evdarel.Core.PowerUps.Mods;
+
+namespace Evdarel {
+
+    [System.Serializable]
+    public class StaticAIModel : PlaneAIModel {
+	}
+}

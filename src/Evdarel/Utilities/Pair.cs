@@ -1,0 +1,13 @@
+namespace Evdarel.Utilities {
+    /// <summary>
+    /// The setters are private, so values are fixed after construction.
+    /// </summary>
+    public struct Pair<TFirst, TSecond>{
+        public Pair(TFirst first, TSecond second) : this() {
+            First = first;
+            Second = second;
+        }
+        public TFirst First { get; private set; }
+        public TSecond Second { get; private set; }
+    }
+}

@@ -1,0 +1,7 @@
+/// <summary>
+/// Screen that can restore its initial state.
+/// </summary>
+public interface IResetableScreen {
+    void ResetScreen();
+
+}

@@ -1,0 +1,10 @@
+namespace NodeCanvas.Framework
+{
+
+    public interface IUpdatable {
+        /// <summary>
+        /// Shares its name with Unity's Update message on MonoBehaviour components.
+        /// </summary>
+        void Update();
+    }
+}
