@@ -1,0 +1,119 @@
+// Stand-in for Unity's ParticleSystem and the modules the scripts set (engine stand-in): it keeps
+// its settings and its emitting and paused state on its own clock; particles are counted by
+// their lifetimes, not drawn.
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+    public enum ParticleSystemStopBehavior { StopEmittingAndClear, StopEmitting }
+    public enum ParticleSystemCurveMode { Constant, Curve, TwoCurves, TwoConstants }
+
+    public class ParticleSystem : Component
+    {
+        float m_Duration = 5f, m_Rate = 10f, m_Radius = 1f;
+        MinMaxCurve m_Lifetime = 5f;
+        bool m_Loop = true, m_Emitting, m_Paused;
+        float m_Base, m_At, m_EmitStart, m_LastEmit = float.NegativeInfinity;
+        MeshRenderer m_ShapeRenderer;
+        readonly List<float> m_Deaths = new List<float>();
+
+        public struct MinMaxCurve
+        {
+            public ParticleSystemCurveMode mode;
+            public float constantMin, constantMax;
+            public MinMaxCurve(float constant) { mode = ParticleSystemCurveMode.Constant; constantMin = constantMax = constant; }
+            public MinMaxCurve(float min, float max) { mode = ParticleSystemCurveMode.TwoConstants; constantMin = min; constantMax = max; }
+            public float constant { get => constantMax; set => constantMin = constantMax = value; }
+            public static implicit operator MinMaxCurve(float constant) => new MinMaxCurve(constant);
+        }
+
+        public struct MainModule
+        {
+            internal ParticleSystem s;
+            public float duration { get => s.m_Duration; set => s.m_Duration = value; }
+            public bool loop { get => s.m_Loop; set => s.m_Loop = value; }
+            public MinMaxCurve startLifetime { get => s.m_Lifetime; set => s.m_Lifetime = value; }
+        }
+
+        public struct EmissionModule
+        {
+            internal ParticleSystem s;
+            public MinMaxCurve rateOverTime { get => s.m_Rate; set { s.Settle(); s.m_Rate = value.constantMax; } }
+        }
+
+        public struct ShapeModule
+        {
+            internal ParticleSystem s;
+            public float radius { get => s.m_Radius; set => s.m_Radius = value; }
+            public MeshRenderer meshRenderer { get => s.m_ShapeRenderer; set => s.m_ShapeRenderer = value; }
+        }
+
+        public struct EmitParams
+        {
+            public Vector3 position { get; set; }
+            public Vector3 velocity { get; set; }
+            public float startSize { get; set; }
+            public Color32 startColor { get; set; }
+        }
+
+        public MainModule main => new MainModule { s = this };
+        public EmissionModule emission => new EmissionModule { s = this };
+        public ShapeModule shape => new ShapeModule { s = this };
+
+        float Now => m_Base + (m_Paused ? 0f : Time.time - m_At);
+        bool Emitting => m_Emitting && (m_Loop || Now - m_EmitStart < m_Duration);
+
+        void Settle()
+        {
+            if (Emitting && m_Rate > 0f) m_LastEmit = Now;
+            else if (m_Emitting && m_Rate > 0f) m_LastEmit = m_EmitStart + m_Duration;
+        }
+
+        IEnumerable<ParticleSystem> Systems(bool withChildren) => withChildren ? GetComponentsInChildren<ParticleSystem>() : new[] { this };
+
+        public bool isPlaying => !m_Paused && (Emitting || m_Emitting && IsAlive(false));
+
+        public bool IsAlive(bool withChildren = true)
+        {
+            foreach (ParticleSystem p in Systems(withChildren))
+            {
+                p.Settle();
+                float now = p.Now;
+                if (p.Emitting || now - p.m_LastEmit < p.m_Lifetime.constantMax || p.m_Deaths.Exists(d => d > now)) return true;
+            }
+            return false;
+        }
+
+        public void Play(bool withChildren = true)
+        {
+            foreach (ParticleSystem p in Systems(withChildren))
+            {
+                if (p.m_Paused) { p.m_At = Time.time; p.m_Paused = false; }
+                if (!p.m_Emitting) { p.m_Emitting = true; p.m_EmitStart = p.Now; }
+            }
+        }
+
+        public void Stop(bool withChildren = true, ParticleSystemStopBehavior stopBehavior = ParticleSystemStopBehavior.StopEmitting)
+        {
+            foreach (ParticleSystem p in Systems(withChildren))
+            {
+                p.Settle();
+                p.m_Emitting = false;
+                if (stopBehavior == ParticleSystemStopBehavior.StopEmittingAndClear) { p.m_Deaths.Clear(); p.m_LastEmit = float.NegativeInfinity; }
+            }
+        }
+
+        public void Pause(bool withChildren = true)
+        {
+            foreach (ParticleSystem p in Systems(withChildren))
+                if (!p.m_Paused) { p.m_Base = p.Now; p.m_Paused = true; }
+        }
+
+        public void Emit(EmitParams emitParams, int count)
+        {
+            float now = Now;
+            m_Deaths.RemoveAll(d => d <= now);
+            for (int i = 0; i < count; i++) m_Deaths.Add(now + m_Lifetime.constantMax);
+        }
+    }
+}
