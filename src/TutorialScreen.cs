@@ -2,7 +2,6 @@ using Evdarel;
 using Evdarel.Items;
 using NodeCanvas.Framework;
 using Rewired;
-using TMPro;
 using UnityEngine;
 
 

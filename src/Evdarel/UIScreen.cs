@@ -5,7 +5,6 @@ using UnityEngine;
 using Rewired;
 using HyperCasual.Runner;
 using UnityEngine.EventSystems;
-using TMPro;
 
 namespace Evdarel
 {
