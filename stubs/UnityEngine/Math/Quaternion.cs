@@ -94,7 +94,7 @@ namespace UnityEngine
         {
             a %= 360f;
             if (a < 0f) a += 360f;
-            return a >= 360f ? 0f : a;
+            return a >= 360f ? 0f : a + 0f;
         }
 
         public static Quaternion LookRotation(Vector3 forward) => LookRotation(forward, Vector3.up);

@@ -116,9 +116,7 @@ namespace UnityEngine
             if (mc < kEpsilon || mt < kEpsilon) return MoveTowards(current, target, maxMagnitudeDelta);
             float angle = Angle(current, target) * Mathf.Deg2Rad;
             float mag = Mathf.MoveTowards(mc, mt, maxMagnitudeDelta);
-            if (maxRadiansDelta < 0f && angle <= 0f) return current / mc * mag;
-            float step = Math.Min(angle, maxRadiansDelta);
-            return RotateDir(current / mc, target / mt, step) * mag;
+            return RotateDir(current / mc, target / mt, Math.Min(angle, maxRadiansDelta)) * mag;
         }
 
         public static Vector3 ClampMagnitude(Vector3 v, float maxLength) =>
