@@ -1,0 +1,41 @@
+using System;
+using System.IO;
+using System.Reflection;
+using System.Runtime.ExceptionServices;
+using System.Runtime.Loader;
+
+namespace Game.Tests
+{
+    // The game keeps static singletons and events: each test that boots it runs its body in a new
+    // load context holding fresh copies of the game, the engine stand-in and this assembly.
+    public static class Isolated
+    {
+        static readonly string[] Fresh = { "Game", "UnityEngine", "Game.Tests", "Start" };
+
+        sealed class Context : AssemblyLoadContext
+        {
+            public Context() : base(isCollectible: true) { }
+            protected override Assembly Load(AssemblyName name)
+            {
+                string path = Path.Combine(AppContext.BaseDirectory, name.Name + ".dll");
+                return Array.IndexOf(Fresh, name.Name) >= 0 && File.Exists(path) ? LoadFromAssemblyPath(path) : null;
+            }
+        }
+
+        // Runs a lambda that captures nothing in a fresh context.
+        public static void Run(Action body)
+        {
+            var context = new Context();
+            try
+            {
+                Assembly tests = context.LoadFromAssemblyName(typeof(Isolated).Assembly.GetName());
+                MethodInfo m = body.Method;
+                Type type = tests.GetType(m.DeclaringType.FullName, true);
+                object target = m.IsStatic ? null : type.GetField("<>9", BindingFlags.Static | BindingFlags.Public)?.GetValue(null) ?? Activator.CreateInstance(type, true);
+                type.GetMethod(m.Name, BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic).Invoke(target, null);
+            }
+            catch (TargetInvocationException e) { ExceptionDispatchInfo.Capture(e.InnerException).Throw(); }
+            finally { context.Unload(); }
+        }
+    }
+}
