@@ -1,7 +1,6 @@
 namespace Assets.Scripts.Actors.ActionAI.NCExtended.NCConditions {
 	using Evdarel;
 	using Evdarel.DalraDor;
-	using Cinemachine.Utility;
 	using NodeCanvas.Framework;
 	using ParadoxNotion.Design;
 	using UnityEngine;
