@@ -19,15 +19,7 @@ namespace UnityEngine.EventSystems
         GameObject selected;
         bool selecting;
 
-        public static EventSystem current
-        {
-            get { return systems.Count > 0 ? systems[0] : null; }
-            set
-            {
-                systems.Remove(value);
-                systems.Insert(0, value);
-            }
-        }
+        public static EventSystem current { get { return systems.Count > 0 ? systems[0] : null; } }
 
         public GameObject currentSelectedGameObject { get { return selected; } }
         public bool alreadySelecting { get { return selecting; } }
@@ -67,7 +59,6 @@ namespace UnityEngine.EventSystems
     {
         public enum InputButton { Left = 0, Right = 1, Middle = 2 }
 
-        public Vector2 position;
         public InputButton button;
 
         public PointerEventData(EventSystem eventSystem) : base(eventSystem) { }
