@@ -63,4 +63,13 @@ namespace UnityEngine.EventSystems
 
         public PointerEventData(EventSystem eventSystem) : base(eventSystem) { }
     }
+
+    public enum MoveDirection { Left, Up, Right, Down, None }
+
+    public class AxisEventData : BaseEventData
+    {
+        public MoveDirection moveDir;
+
+        public AxisEventData(EventSystem eventSystem) : base(eventSystem) { }
+    }
 }

@@ -13,6 +13,7 @@ namespace UnityEngine.EventSystems
     public interface ISelectHandler : IEventSystemHandler { void OnSelect(BaseEventData eventData); }
     public interface IDeselectHandler : IEventSystemHandler { void OnDeselect(BaseEventData eventData); }
     public interface ISubmitHandler : IEventSystemHandler { void OnSubmit(BaseEventData eventData); }
+    public interface IMoveHandler : IEventSystemHandler { void OnMove(AxisEventData eventData); }
 
     public static class ExecuteEvents
     {
@@ -26,6 +27,7 @@ namespace UnityEngine.EventSystems
         public static EventFunction<ISelectHandler> selectHandler { get; } = (h, d) => h.OnSelect(d);
         public static EventFunction<IDeselectHandler> deselectHandler { get; } = (h, d) => h.OnDeselect(d);
         public static EventFunction<ISubmitHandler> submitHandler { get; } = (h, d) => h.OnSubmit(d);
+        public static EventFunction<IMoveHandler> moveHandler { get; } = (h, d) => h.OnMove((AxisEventData)d);
 
         static List<T> Handlers<T>(GameObject target) where T : IEventSystemHandler
         {

@@ -24,7 +24,7 @@ namespace UnityEngine.UI
         public float colorMultiplier;
     }
 
-    public class Selectable : UIBehaviour, IPointerDownHandler
+    public class Selectable : UIBehaviour, IPointerDownHandler, IMoveHandler
     {
         public bool interactable = true;
         public Navigation navigation;
@@ -37,6 +37,26 @@ namespace UnityEngine.UI
             if (EventSystem.current == null || EventSystem.current.alreadySelecting)
                 return;
             EventSystem.current.SetSelectedGameObject(gameObject);
+        }
+
+        public virtual Selectable FindSelectableOnLeft() { return navigation.selectOnLeft; }
+        public virtual Selectable FindSelectableOnRight() { return navigation.selectOnRight; }
+        public virtual Selectable FindSelectableOnUp() { return navigation.selectOnUp; }
+        public virtual Selectable FindSelectableOnDown() { return navigation.selectOnDown; }
+
+        // Navigation is taken as explicit: a move goes to the neighbour set for that side.
+        public virtual void OnMove(AxisEventData eventData)
+        {
+            Selectable next = null;
+            switch (eventData.moveDir)
+            {
+                case MoveDirection.Left: next = FindSelectableOnLeft(); break;
+                case MoveDirection.Right: next = FindSelectableOnRight(); break;
+                case MoveDirection.Up: next = FindSelectableOnUp(); break;
+                case MoveDirection.Down: next = FindSelectableOnDown(); break;
+            }
+            if (next != null && next.IsActive() && EventSystem.current != null)
+                EventSystem.current.SetSelectedGameObject(next.gameObject, eventData);
         }
 
         public virtual void OnPointerDown(PointerEventData eventData)
