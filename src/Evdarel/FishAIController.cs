@@ -1,6 +1,4 @@
 using UnityEngine;
-using UnityEngine.Animations;
-using UnityEngine.Assertions.Comparers;
 
 namespace Evdarel
 {

@@ -9,7 +9,6 @@ using Evdarel.Fishing;
 using Evdarel.Items;
 using JetBrains.Annotations;
 using UnityEngine;
-using UnityEngine.Playables;
 using UnityEngine.Serialization;
 using ActorType = global::ActorType;
 

@@ -1,7 +1,6 @@
 using Evdarel.AI.Personas;
 using Evdarel.Effects.Particles;
 using UnityEngine;
-using UnityEngine.Tilemaps;
 
 namespace Evdarel
 {

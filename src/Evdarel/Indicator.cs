@@ -2,7 +2,6 @@ using Evdarel.Fishes;
 using CydaNix.UI.Dialogue;
 using System.Collections.Generic;
 using UnityEngine;
-using UnityEngine.Assertions;
 using UnityEngine.UI;
 
 namespace Evdarel

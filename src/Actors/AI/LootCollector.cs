@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using Evdarel;
 using JetBrains.Annotations;
 using UnityEngine;
-using UnityEngine.Assertions;
 using Evdarel.Interfaces;
 using Evdarel.Items;
 using Evdarel.Items.Loot;

@@ -48,8 +48,8 @@ namespace UnityEngine
     public class Material : Object
     {
         public Shader shader;
-        readonly Dictionary<int, object> m_Values = new Dictionary<int, object>();
-        readonly HashSet<string> m_Keywords = new HashSet<string>();
+        Dictionary<int, object> m_Values = new Dictionary<int, object>();
+        HashSet<string> m_Keywords = new HashSet<string>();
         int m_Queue = -1;
 
         public Material(Shader shader) { this.shader = shader; }

@@ -9,7 +9,7 @@ namespace UnityEngine
     {
         Vector3[] m_Vertices = new Vector3[0];
         Color[] m_Colors = new Color[0];
-        readonly List<Vector2>[] m_UVs = { new List<Vector2>(), new List<Vector2>() };
+        List<Vector2>[] m_UVs = { new List<Vector2>(), new List<Vector2>() };
         int[] m_Indices = new int[0];
         public Bounds bounds;
 

@@ -79,7 +79,7 @@ namespace UnityEngine
         public bool loop;
         public float startWidth = 1f, endWidth = 1f;
         public Color startColor = Color.white, endColor = Color.white;
-        readonly List<Vector3> m_Points = new List<Vector3> { Vector3.zero, new Vector3(0f, 0f, 1f) };
+        List<Vector3> m_Points = new List<Vector3> { Vector3.zero, new Vector3(0f, 0f, 1f) };
 
         public float widthMultiplier
         {
