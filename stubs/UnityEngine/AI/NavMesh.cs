@@ -2,20 +2,15 @@
 // is baked here, so the queries answer as over an empty NavMesh.
 namespace UnityEngine.AI
 {
-    public enum NavMeshPathStatus { PathComplete, PathPartial, PathInvalid }
-
     public struct NavMeshHit
     {
-        public Vector3 position { get; set; }
-        public Vector3 normal { get; set; }
-        public float distance { get; set; }
-        public bool hit { get; set; }
+        public Vector3 position { get; internal set; }
+        public bool hit { get; internal set; }
     }
 
     public sealed class NavMeshPath
     {
         public Vector3[] corners { get; internal set; } = new Vector3[0];
-        public NavMeshPathStatus status { get; internal set; } = NavMeshPathStatus.PathInvalid;
     }
 
     public static class NavMesh
@@ -24,7 +19,7 @@ namespace UnityEngine.AI
 
         static bool Miss(Vector3 at, out NavMeshHit hit)
         {
-            hit = new NavMeshHit { position = new Vector3(float.PositiveInfinity, float.PositiveInfinity, float.PositiveInfinity), distance = float.PositiveInfinity };
+            hit = new NavMeshHit { position = new Vector3(float.PositiveInfinity, float.PositiveInfinity, float.PositiveInfinity) };
             return false;
         }
 
@@ -34,7 +29,6 @@ namespace UnityEngine.AI
         public static bool CalculatePath(Vector3 sourcePosition, Vector3 targetPosition, int areaMask, NavMeshPath path)
         {
             path.corners = new Vector3[0];
-            path.status = NavMeshPathStatus.PathInvalid;
             return false;
         }
     }

@@ -8,7 +8,6 @@ namespace UnityEngine
     public class AnimationClip : Object
     {
         public float length { get; set; } = 1f;
-        public WrapMode wrapMode;
 
         public void SampleAnimation(GameObject go, float time) { }
     }
@@ -18,14 +17,12 @@ namespace UnityEngine
         internal Animation m_Owner;
         float m_Time, m_At, m_Speed = 1f;
         internal bool m_Playing;
-        public AnimationClip clip { get; internal set; }
-        public string name => clip != null ? clip.name : "";
+        internal AnimationClip clip;
         public float length => clip != null ? clip.length : 0f;
 
         float Raw => m_Playing ? m_Time + (Time.time - m_At) * m_Speed : m_Time;
 
-        internal bool Done => (m_Owner.wrapMode == WrapMode.Loop || m_Owner.wrapMode == WrapMode.PingPong || clip != null && clip.wrapMode == WrapMode.Loop)
-            ? false : m_Speed >= 0f ? Raw >= length : Raw <= 0f;
+        internal bool Done => m_Owner.wrapMode != WrapMode.Loop && m_Owner.wrapMode != WrapMode.PingPong && (m_Speed >= 0f ? Raw >= length : Raw <= 0f);
 
         public float time
         {

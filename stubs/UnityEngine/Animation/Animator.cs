@@ -7,11 +7,8 @@ namespace UnityEngine
 {
     public struct AnimatorStateInfo
     {
-        internal string m_Name;
         public float normalizedTime { get; internal set; }
         public float length { get; internal set; }
-        public float speed { get; internal set; }
-        public bool IsName(string name) => name == m_Name || name == "Base Layer." + m_Name;
     }
 
     public class RuntimeAnimatorController : Object
@@ -23,7 +20,6 @@ namespace UnityEngine
     {
         public virtual void OnStateEnter(Animator animator, AnimatorStateInfo stateInfo, int layerIndex) { }
         public virtual void OnStateUpdate(Animator animator, AnimatorStateInfo stateInfo, int layerIndex) { }
-        public virtual void OnStateExit(Animator animator, AnimatorStateInfo stateInfo, int layerIndex) { }
     }
 
     public class Animator : Behaviour
@@ -44,12 +40,9 @@ namespace UnityEngine
 
         T Get<T>(string name) => m_Params.TryGetValue(name, out object v) && v is T t ? t : default;
 
-        public void SetFloat(string name, float value) => m_Params[name] = value;
-        public float GetFloat(string name) => Get<float>(name);
         public void SetInteger(string name, int value) => m_Params[name] = value;
         public int GetInteger(string name) => Get<int>(name);
         public void SetBool(string name, bool value) => m_Params[name] = value;
-        public bool GetBool(string name) => Get<bool>(name);
         public void SetTrigger(string name) => m_Params[name] = true;
         public void ResetTrigger(string name) => m_Params[name] = false;
 
@@ -77,7 +70,7 @@ namespace UnityEngine
             m_State.TryGetValue(layerIndex, out string state);
             m_Start.TryGetValue(layerIndex, out float start);
             float length = Length(state);
-            return new AnimatorStateInfo { m_Name = state, length = length, speed = m_Speed, normalizedTime = length > 0f ? (Played - start) / length : 0f };
+            return new AnimatorStateInfo { length = length, normalizedTime = length > 0f ? (Played - start) / length : 0f };
         }
     }
 }

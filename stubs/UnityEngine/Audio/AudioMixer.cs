@@ -24,11 +24,8 @@ namespace UnityEngine.Audio
 
     public class AudioMixerGroup : Object
     {
-        public AudioMixer audioMixer { get; }
-
         public AudioMixerGroup(AudioMixer mixer, string name)
         {
-            audioMixer = mixer;
             this.name = name;
             mixer.m_Groups.Add(this);
         }
@@ -36,14 +33,14 @@ namespace UnityEngine.Audio
 
     public class AudioMixerSnapshot : Object
     {
-        public AudioMixer audioMixer { get; }
+        readonly AudioMixer m_Mixer;
 
         public AudioMixerSnapshot(AudioMixer mixer, string name)
         {
-            audioMixer = mixer;
+            m_Mixer = mixer;
             this.name = name;
         }
 
-        public void TransitionTo(float timeToReach) => audioMixer.m_Current = this;
+        public void TransitionTo(float timeToReach) => m_Mixer.m_Current = this;
     }
 }

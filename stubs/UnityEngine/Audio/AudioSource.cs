@@ -9,19 +9,16 @@ namespace UnityEngine
 
     public class AudioClip : Object
     {
-        public int samples { get; private set; }
-        public int channels { get; private set; } = 1;
-        public int frequency { get; private set; } = 44100;
-        public float length => frequency > 0 ? samples / (float)frequency : 0f;
+        int m_Samples, m_Frequency = 44100;
+        public float length => m_Frequency > 0 ? m_Samples / (float)m_Frequency : 0f;
 
         public static AudioClip Create(string name, int lengthSamples, int channels, int frequency, bool stream)
-            => new AudioClip { name = name, samples = lengthSamples, channels = channels, frequency = frequency };
+            => new AudioClip { name = name, m_Samples = lengthSamples, m_Frequency = frequency };
     }
 
     public class AudioListener : Behaviour
     {
         public static bool pause;
-        public static float volume = 1f;
     }
 
     public class AudioSource : Behaviour
@@ -77,15 +74,7 @@ namespace UnityEngine
             m_Playing = false;
         }
 
-        public void UnPause()
-        {
-            m_At = Time.time;
-            m_Playing = true;
-        }
-
-        public void PlayOneShot(AudioClip clip) => PlayOneShot(clip, 1f);
-
-        public void PlayOneShot(AudioClip clip, float volumeScale)
+        public void PlayOneShot(AudioClip clip)
         {
             if (clip != null && pitch > 0f) m_OneShotEnd = Mathf.Max(m_OneShotEnd, Time.time + clip.length / pitch);
         }

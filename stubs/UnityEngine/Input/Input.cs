@@ -6,7 +6,7 @@ namespace UnityEngine
 {
     public enum KeyCode
     {
-        None = 0, Tab = 9, Return = 13, Escape = 27, Space = 32, N = 110, R = 114,
+        None = 0, Tab = 9, Space = 32, N = 110, R = 114,
         RightShift = 303, LeftShift = 304, Mouse0 = 323, Mouse1 = 324, Mouse2 = 325
     }
 

@@ -2,14 +2,11 @@
 // stand-in): nothing is drawn; a text field hands back its text.
 namespace UnityEngine
 {
-    public enum EventType { MouseDown = 0, MouseUp = 1, KeyDown = 4, KeyUp = 5, Repaint = 7, Layout = 8 }
-
     public class Event
     {
         public static Event current { get; internal set; }
-        public EventType type;
         public KeyCode keyCode;
-        public bool isKey => type == EventType.KeyDown || type == EventType.KeyUp;
+        public bool isKey { get; internal set; }
     }
 
     public class GUIStyle
@@ -35,6 +32,5 @@ namespace UnityEngine
         public static void DrawRay(Vector3 from, Vector3 direction) { }
         public static void DrawSphere(Vector3 center, float radius) { }
         public static void DrawWireSphere(Vector3 center, float radius) { }
-        public static void DrawIcon(Vector3 center, string name) { }
     }
 }

@@ -6,7 +6,6 @@ using System.Collections.Generic;
 namespace UnityEngine
 {
     public enum ParticleSystemStopBehavior { StopEmittingAndClear, StopEmitting }
-    public enum ParticleSystemCurveMode { Constant, Curve, TwoCurves, TwoConstants }
 
     public class ParticleSystem : Component
     {
@@ -19,11 +18,8 @@ namespace UnityEngine
 
         public struct MinMaxCurve
         {
-            public ParticleSystemCurveMode mode;
-            public float constantMin, constantMax;
-            public MinMaxCurve(float constant) { mode = ParticleSystemCurveMode.Constant; constantMin = constantMax = constant; }
-            public MinMaxCurve(float min, float max) { mode = ParticleSystemCurveMode.TwoConstants; constantMin = min; constantMax = max; }
-            public float constant { get => constantMax; set => constantMin = constantMax = value; }
+            public float constant;
+            public MinMaxCurve(float constant) { this.constant = constant; }
             public static implicit operator MinMaxCurve(float constant) => new MinMaxCurve(constant);
         }
 
@@ -38,7 +34,7 @@ namespace UnityEngine
         public struct EmissionModule
         {
             internal ParticleSystem s;
-            public MinMaxCurve rateOverTime { get => s.m_Rate; set { s.Settle(); s.m_Rate = value.constantMax; } }
+            public MinMaxCurve rateOverTime { get => s.m_Rate; set { s.Settle(); s.m_Rate = value.constant; } }
         }
 
         public struct ShapeModule
@@ -79,7 +75,7 @@ namespace UnityEngine
             {
                 p.Settle();
                 float now = p.Now;
-                if (p.Emitting || now - p.m_LastEmit < p.m_Lifetime.constantMax || p.m_Deaths.Exists(d => d > now)) return true;
+                if (p.Emitting || now - p.m_LastEmit < p.m_Lifetime.constant || p.m_Deaths.Exists(d => d > now)) return true;
             }
             return false;
         }
@@ -113,7 +109,7 @@ namespace UnityEngine
         {
             float now = Now;
             m_Deaths.RemoveAll(d => d <= now);
-            for (int i = 0; i < count; i++) m_Deaths.Add(now + m_Lifetime.constantMax);
+            for (int i = 0; i < count; i++) m_Deaths.Add(now + m_Lifetime.constant);
         }
     }
 }

@@ -5,25 +5,19 @@ namespace UnityEngine
 
     public struct ContactPoint
     {
-        internal Vector3 m_Point, m_Normal;
-        internal Collider m_This, m_Other;
+        internal Vector3 m_Point;
         public Vector3 point => m_Point;
-        public Vector3 normal => m_Normal;
-        public Collider thisCollider => m_This;
-        public Collider otherCollider => m_Other;
     }
 
     public class Collision
     {
         internal Collider m_Collider;
-        internal Vector3 m_RelativeVelocity;
         internal ContactPoint[] m_Contacts;
         public Collider collider => m_Collider;
         public Rigidbody rigidbody => m_Collider.attachedRigidbody;
         public GameObject gameObject => m_Collider.gameObject;
         public Transform transform => m_Collider.transform;
         public ContactPoint[] contacts => m_Contacts;
-        public Vector3 relativeVelocity => m_RelativeVelocity;
     }
 
     public struct RaycastHit
@@ -32,18 +26,15 @@ namespace UnityEngine
         internal Vector3 m_Point, m_Normal;
         internal float m_Distance;
         public Collider collider => m_Collider;
-        public Vector3 point { get => m_Point; set => m_Point = value; }
-        public Vector3 normal { get => m_Normal; set => m_Normal = value; }
-        public float distance { get => m_Distance; set => m_Distance = value; }
+        public Vector3 point => m_Point;
+        public Vector3 normal => m_Normal;
+        public float distance => m_Distance;
         public Transform transform => m_Collider != null ? m_Collider.transform : null;
-        public Rigidbody rigidbody => m_Collider != null ? m_Collider.attachedRigidbody : null;
     }
 
     public struct SoftJointLimit
     {
         public float limit;
-        public float bounciness;
-        public float contactDistance;
     }
 
     public class Joint : Component

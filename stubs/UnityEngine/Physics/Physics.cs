@@ -11,7 +11,6 @@ namespace UnityEngine
         public const int AllLayers = -1;
         public static Vector3 gravity = new Vector3(0f, -9.81f, 0f);
         public static bool autoSyncTransforms;
-        public static bool queriesHitTriggers = true;
         static readonly int[] s_LayerIgnores = new int[32];
 
         public static void IgnoreLayerCollision(int layer1, int layer2, bool ignore = true)
@@ -24,7 +23,7 @@ namespace UnityEngine
 
         internal static List<Collider> Live(int mask, QueryTriggerInteraction q)
         {
-            bool triggers = q == QueryTriggerInteraction.Collide || q == QueryTriggerInteraction.UseGlobal && queriesHitTriggers;
+            bool triggers = q == QueryTriggerInteraction.Collide || q == QueryTriggerInteraction.UseGlobal;
             var list = new List<Collider>();
             foreach (Collider c in Object.FindObjectsOfType<Collider>())
                 if (c.enabled && (mask & (1 << c.gameObject.layer)) != 0 && (triggers || !c.isTrigger)) list.Add(c);
@@ -180,14 +179,8 @@ namespace UnityEngine
         static Collision Hit(Collider self, Collider other)
         {
             Bounds a = self.bounds, b = other.bounds;
-            Vector3 lo = Vector3.Max(a.min, b.min), hi = Vector3.Min(a.max, b.max), d = a.center - b.center, n = Vector3.zero;
-            Vector3 depth = hi - lo;
-            int axis = depth.x <= depth.y && depth.x <= depth.z ? 0 : depth.y <= depth.z ? 1 : 2;
-            n[axis] = d[axis] >= 0f ? 1f : -1f;
-            Rigidbody rs = self.attachedRigidbody, ro = other.attachedRigidbody;
-            Vector3 vs = rs != null ? rs.velocity : Vector3.zero, vo = ro != null ? ro.velocity : Vector3.zero;
-            var contact = new ContactPoint { m_Point = (lo + hi) * 0.5f, m_Normal = n, m_This = self, m_Other = other };
-            return new Collision { m_Collider = other, m_RelativeVelocity = vs - vo, m_Contacts = new[] { contact } };
+            var contact = new ContactPoint { m_Point = (Vector3.Max(a.min, b.min) + Vector3.Min(a.max, b.max)) * 0.5f };
+            return new Collision { m_Collider = other, m_Contacts = new[] { contact } };
         }
 
         static void Send(Collider to, string message, object arg)

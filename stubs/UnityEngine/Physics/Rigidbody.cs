@@ -46,8 +46,8 @@ namespace UnityEngine
         }
 
         public void AddForce(Vector3 force, ForceMode mode = ForceMode.Force) => m_Push += Change(force, mode, mass);
-        public void AddForce(float x, float y, float z, ForceMode mode = ForceMode.Force) => AddForce(new Vector3(x, y, z), mode);
         public void AddRelativeForce(Vector3 force, ForceMode mode = ForceMode.Force) => AddForce(transform.rotation * force, mode);
+        public void AddRelativeForce(float x, float y, float z, ForceMode mode = ForceMode.Force) => AddRelativeForce(new Vector3(x, y, z), mode);
         public void AddTorque(Vector3 torque, ForceMode mode = ForceMode.Force) => m_Spin += Change(torque, mode, mass);
         public void AddRelativeTorque(Vector3 torque, ForceMode mode = ForceMode.Force) => AddTorque(transform.rotation * torque, mode);
 

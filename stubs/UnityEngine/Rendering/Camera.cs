@@ -10,21 +10,21 @@ namespace UnityEngine
     [System.Flags]
     public enum DepthTextureMode { None = 0, Depth = 1, DepthNormals = 2, MotionVectors = 4 }
 
+    public enum RenderingPath { UsePlayerSettings = -1, VertexLit = 0, Forward = 1, DeferredLighting = 2, DeferredShading = 3 }
+
     public class Camera : Behaviour
     {
         public float fieldOfView = 60f;
         public bool orthographic;
         public float orthographicSize = 5f;
         public float nearClipPlane = 0.3f;
-        public float farClipPlane = 1000f;
-        public Rect rect = new Rect(0f, 0f, 1f, 1f);
-        public float depth;
         public int cullingMask = -1;
         public CameraClearFlags clearFlags = CameraClearFlags.Skybox;
         public Color backgroundColor = new Color(0.19f, 0.3f, 0.47f, 0f);
         public RenderTexture targetTexture;
         public DepthTextureMode depthTextureMode;
         public bool useOcclusionCulling = true;
+        public RenderingPath renderingPath = RenderingPath.UsePlayerSettings;
         public float[] layerCullDistances = new float[32];
         float m_Aspect = -1f;
         readonly Dictionary<CameraEvent, List<CommandBuffer>> m_Buffers = new Dictionary<CameraEvent, List<CommandBuffer>>();
@@ -48,21 +48,11 @@ namespace UnityEngine
             }
         }
 
-        Rect pixelRect
-        {
-            get
-            {
-                float w = targetTexture != null ? targetTexture.width : Screen.width, h = targetTexture != null ? targetTexture.height : Screen.height;
-                return new Rect(rect.x * w, rect.y * h, rect.width * w, rect.height * h);
-            }
-        }
-
-        public int pixelWidth => (int)pixelRect.width;
-        public int pixelHeight => (int)pixelRect.height;
+        Vector2 Pixels => targetTexture != null ? new Vector2(targetTexture.width, targetTexture.height) : new Vector2(Screen.width, Screen.height);
 
         public float aspect
         {
-            get => m_Aspect > 0f ? m_Aspect : pixelRect.height > 0f ? pixelRect.width / pixelRect.height : 1f;
+            get => m_Aspect > 0f ? m_Aspect : Pixels.y > 0f ? Pixels.x / Pixels.y : 1f;
             set => m_Aspect = value;
         }
 
@@ -83,30 +73,40 @@ namespace UnityEngine
             return transform.position + transform.rotation * l;
         }
 
-        public Vector3 ViewportToScreenPoint(Vector3 p)
+        public Vector3 WorldToScreenPoint(Vector3 position)
         {
-            Rect r = pixelRect;
-            return new Vector3(r.x + p.x * r.width, r.y + p.y * r.height, p.z);
+            Vector3 v = WorldToViewportPoint(position);
+            return new Vector3(v.x * Pixels.x, v.y * Pixels.y, v.z);
         }
 
-        public Vector3 ScreenToViewportPoint(Vector3 p)
-        {
-            Rect r = pixelRect;
-            return new Vector3((p.x - r.x) / r.width, (p.y - r.y) / r.height, p.z);
-        }
+        public Vector3 ScreenToWorldPoint(Vector3 position) => ViewportToWorldPoint(new Vector3(position.x / Pixels.x, position.y / Pixels.y, position.z));
 
-        public Vector3 WorldToScreenPoint(Vector3 position) => ViewportToScreenPoint(WorldToViewportPoint(position));
-        public Vector3 ScreenToWorldPoint(Vector3 position) => ViewportToWorldPoint(ScreenToViewportPoint(position));
-
-        public Ray ViewportPointToRay(Vector3 position)
+        public Ray ScreenPointToRay(Vector3 position)
         {
-            Vector3 origin = ViewportToWorldPoint(new Vector3(position.x, position.y, nearClipPlane));
+            Vector3 origin = ScreenToWorldPoint(new Vector3(position.x, position.y, nearClipPlane));
             return new Ray(origin, orthographic ? transform.forward : origin - transform.position);
         }
 
-        public Ray ScreenPointToRay(Vector3 position) => ViewportPointToRay(ScreenToViewportPoint(position));
-
         public void Render() { }
+
+        public void CopyFrom(Camera other)
+        {
+            fieldOfView = other.fieldOfView;
+            orthographic = other.orthographic;
+            orthographicSize = other.orthographicSize;
+            nearClipPlane = other.nearClipPlane;
+            cullingMask = other.cullingMask;
+            clearFlags = other.clearFlags;
+            backgroundColor = other.backgroundColor;
+            targetTexture = other.targetTexture;
+            depthTextureMode = other.depthTextureMode;
+            useOcclusionCulling = other.useOcclusionCulling;
+            renderingPath = other.renderingPath;
+            layerCullDistances = (float[])other.layerCullDistances.Clone();
+            m_Aspect = other.m_Aspect;
+            transform.position = other.transform.position;
+            transform.rotation = other.transform.rotation;
+        }
 
         public void AddCommandBuffer(CameraEvent evt, CommandBuffer buffer)
         {

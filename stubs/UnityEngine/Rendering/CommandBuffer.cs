@@ -23,9 +23,7 @@ namespace UnityEngine.Rendering
     {
         readonly List<string> m_Commands = new List<string>();
         public string name { get; set; } = "";
-        public int sizeInBytes => m_Commands.Count;
 
-        public void Clear() => m_Commands.Clear();
         public void GetTemporaryRT(int nameID, int width, int height, int depthBuffer) => m_Commands.Add($"GetTemporaryRT {nameID} {width}x{height} {depthBuffer}");
         public void Blit(RenderTargetIdentifier source, RenderTargetIdentifier dest) => m_Commands.Add($"Blit {source} {dest}");
         public void SetGlobalTexture(int nameID, RenderTargetIdentifier value) => m_Commands.Add($"SetGlobalTexture {nameID} {value}");

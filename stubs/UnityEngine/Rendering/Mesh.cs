@@ -14,7 +14,6 @@ namespace UnityEngine
         public Bounds bounds;
 
         public Vector3[] vertices { get => (Vector3[])m_Vertices.Clone(); set { m_Vertices = (Vector3[])value.Clone(); RecalculateBounds(); } }
-        public Color[] colors { get => (Color[])m_Colors.Clone(); set => m_Colors = (Color[])value.Clone(); }
         public int[] triangles { get => (int[])m_Indices.Clone(); set => m_Indices = (int[])value.Clone(); }
         public int vertexCount => m_Vertices.Length;
 
@@ -28,6 +27,15 @@ namespace UnityEngine
         public void SetIndices(int[] indices, MeshTopology topology, int submesh, bool calculateBounds = true) { m_Indices = (int[])indices.Clone(); if (calculateBounds) RecalculateBounds(); }
         public void SetTriangles(List<int> triangles, int submesh, bool calculateBounds = true) => SetIndices(triangles.ToArray(), MeshTopology.Triangles, submesh, calculateBounds);
         public void UploadMeshData(bool markNoLongerReadable) { }
+
+        public void Clear()
+        {
+            m_Vertices = new Vector3[0];
+            m_Colors = new Color[0];
+            foreach (List<Vector2> uv in m_UVs) uv.Clear();
+            m_Indices = new int[0];
+            bounds = default;
+        }
 
         public void RecalculateBounds()
         {

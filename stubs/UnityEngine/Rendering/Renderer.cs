@@ -7,17 +7,17 @@ namespace UnityEngine
     {
         public bool enabled = true;
         public bool receiveShadows = true;
-        public Material[] sharedMaterials = new Material[1];
-        MaterialPropertyBlock m_Block;
+        Material[] m_Materials = new Material[1];
+        Dictionary<int, object> m_Block;
         bool m_Own;
 
         public Material sharedMaterial
         {
-            get => sharedMaterials.Length > 0 ? sharedMaterials[0] : null;
+            get => m_Materials.Length > 0 ? m_Materials[0] : null;
             set
             {
-                if (sharedMaterials.Length == 0) sharedMaterials = new Material[1];
-                sharedMaterials[0] = value;
+                if (m_Materials.Length == 0) m_Materials = new Material[1];
+                m_Materials[0] = value;
                 m_Own = false;
             }
         }
@@ -28,22 +28,22 @@ namespace UnityEngine
             {
                 if (!m_Own)
                 {
-                    for (int i = 0; i < sharedMaterials.Length; i++)
-                        if (sharedMaterials[i] != null) sharedMaterials[i] = new Material(sharedMaterials[i]) { name = sharedMaterials[i].name + " (Instance)" };
+                    for (int i = 0; i < m_Materials.Length; i++)
+                        if (m_Materials[i] != null) m_Materials[i] = new Material(m_Materials[i]) { name = m_Materials[i].name + " (Instance)" };
                     m_Own = true;
                 }
-                return (Material[])sharedMaterials.Clone();
+                return (Material[])m_Materials.Clone();
             }
             set
             {
-                sharedMaterials = (Material[])value.Clone();
+                m_Materials = (Material[])value.Clone();
                 m_Own = true;
             }
         }
 
         public Material material
         {
-            get => materials.Length > 0 ? sharedMaterials[0] : null;
+            get => materials.Length > 0 ? m_Materials[0] : null;
             set
             {
                 sharedMaterial = value;
@@ -51,21 +51,13 @@ namespace UnityEngine
             }
         }
 
-        public void SetPropertyBlock(MaterialPropertyBlock properties) => m_Block = properties == null ? null : properties.Copy();
-
-        public void GetPropertyBlock(MaterialPropertyBlock dest)
-        {
-            dest.Clear();
-            if (m_Block != null) dest.CopyFrom(m_Block);
-        }
+        public void SetPropertyBlock(MaterialPropertyBlock properties) => m_Block = properties == null ? null : new Dictionary<int, object>(properties.m_Values);
+        public void GetPropertyBlock(MaterialPropertyBlock dest) => dest.m_Values = m_Block == null ? new Dictionary<int, object>() : new Dictionary<int, object>(m_Block);
     }
 
     public class MeshRenderer : Renderer { }
 
-    public class SkinnedMeshRenderer : Renderer
-    {
-        public Mesh sharedMesh;
-    }
+    public class SkinnedMeshRenderer : Renderer { }
 
     public class SpriteRenderer : Renderer
     {
@@ -76,7 +68,6 @@ namespace UnityEngine
     public class LineRenderer : Renderer
     {
         public bool useWorldSpace = true;
-        public bool loop;
         public float startWidth = 1f, endWidth = 1f;
         public Color startColor = Color.white, endColor = Color.white;
         List<Vector3> m_Points = new List<Vector3> { Vector3.zero, new Vector3(0f, 0f, 1f) };
@@ -115,7 +106,6 @@ namespace UnityEngine
     {
         public float time = 5f;
         public Color startColor = Color.white, endColor = Color.white;
-        public bool emitting = true;
 
         public void Clear() { }
     }

@@ -8,8 +8,6 @@ namespace UnityEngine
     {
         public int width;
         public int height;
-        public int refreshRate;
-        public override string ToString() => $"{width} x {height} @ {refreshRate}Hz";
     }
 
     public enum CursorMode { Auto, ForceSoftware }
@@ -20,9 +18,9 @@ namespace UnityEngine
     {
         static readonly Resolution[] s_Modes =
         {
-            new Resolution { width = 1280, height = 720, refreshRate = 60 },
-            new Resolution { width = 1600, height = 900, refreshRate = 60 },
-            new Resolution { width = 1920, height = 1080, refreshRate = 60 },
+            new Resolution { width = 1280, height = 720 },
+            new Resolution { width = 1600, height = 900 },
+            new Resolution { width = 1920, height = 1080 },
         };
 
         public static int width { get; private set; } = 1920;
