@@ -1,5 +1,4 @@
 using UnityEngine;
-using Rewired.UI;
 using Rewired;
 using Cinemachine;
 

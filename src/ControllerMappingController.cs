@@ -9,7 +9,6 @@ using Evdarel;
 using TexturePack;
 using UnityEngine.Events;
 using UnityEngine.UI;
-using Rewired.UI.ControlMapper;
 
 /// <summary>
 /// Lists the bindable actions of one controller type for a player, rebinds them through Rewired's

@@ -1,7 +1,6 @@
 using CydaNix.UI.Dialogue;
 using Cinemachine;
 using Rewired;
-using Rewired.Controllers;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
