@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using CydaNix.Analytics;
+using Evdarel.Achievements.Framework.Manager.Extensions;
 using UnityEngine;
 
 namespace Evdarel
