@@ -3,7 +3,6 @@ using Evdarel.Data;
 using Evdarel.GameState;
 using Evdarel.Items;
 using Evdarel.MicroMissions;
-using Evdarel.MicroMissions.Enums;
 using Evdarel.SaveSystem;
 using Evdarel.SaveSystem.Events;
 using System;
