@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Evdarel.Data;
-using Evdarel.Items.Loot;
+using static Evdarel.Items.Loot;
 using DG.Tweening;
 using UnityEngine;
 

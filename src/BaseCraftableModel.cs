@@ -1,6 +1,6 @@
 using Evdarel.Data;
 using Evdarel.Items;
-using Evdarel.Items.Loot;
+using static Evdarel.Items.Loot;
 using Evdarel.Pickup;
 using UnityEngine;
 

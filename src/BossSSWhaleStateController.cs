@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using CydaNix.Util;
 using UnityEngine;
-using Evdarel.GameModel;
 using Evdarel.Items;
 using Rewired;
 using System;

@@ -1,7 +1,7 @@
 using System.Collections;
 using Evdarel;
 using Evdarel.Items;
-using Evdarel.Items.Loot;
+using static Evdarel.Items.Loot;
 using CydaNix.Util;
 using UnityEngine;
 using Utils;

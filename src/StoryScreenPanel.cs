@@ -1,6 +1,6 @@
 using Evdarel;
 using Evdarel.AbstractPlayerPrefs;
-using Evdarel.GameModel;
+using static Evdarel.GameModel;
 using Evdarel.SaveSystem;
 
 using System.Collections;

@@ -1,5 +1,4 @@
 using UnityEngine;
-using Evdarel.Items.Loot;
 using Evdarel.Interfaces;
 using Evdarel.Items;
 using Evdarel.AI.Personas;

@@ -1,6 +1,5 @@
 using Evdarel.AI.Personas;
 using Evdarel.Items;
-using Evdarel.Items.Loot;
 using System;
 using UnityEngine;
 using CydaNix.Util;

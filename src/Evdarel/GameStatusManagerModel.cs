@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using Evdarel.Data;
 using Evdarel.Items;
-using Evdarel.Items.Loot;
+using static Evdarel.Items.Loot;
 using Evdarel.SaveSystem;
 using Evdarel.SaveSystem.Attributes;
 using Evdarel.StatSystem;

@@ -1,5 +1,4 @@
 using Evdarel.Items.Crafting;
-using Evdarel.Items.Loot;
 using UnityEngine;
 
 namespace Evdarel

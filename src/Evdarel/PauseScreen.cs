@@ -6,7 +6,7 @@ using CydaNix.UI.Menu;
 using CydaNix.UI.Dialogue;
 using Rewired;
 using Evdarel.Fishes;
-using static GameModel;
+using static Evdarel.GameModel;
 
 namespace Evdarel
 {

@@ -5,7 +5,7 @@ using UnityEngine;
 using UnityEngine.Assertions;
 using Evdarel.Interfaces;
 using Evdarel.Items;
-using Evdarel.Items.Loot;
+using static Evdarel.Items.Loot;
 
 namespace Actors.AI
 {

@@ -1,5 +1,5 @@
 using CydaNix;
-using Evdarel.Items.Loot;
+using static Evdarel.Items.Loot;
 using Newtonsoft.Json;
 using System;
 using Evdarel.Items.Items;

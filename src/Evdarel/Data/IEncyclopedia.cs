@@ -1,5 +1,5 @@
 using Evdarel.Items;
-using Evdarel.Items.Loot;
+using static Evdarel.Items.Loot;
 using UnityEngine;
 
 namespace Evdarel.Data

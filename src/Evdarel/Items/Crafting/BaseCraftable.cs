@@ -1,5 +1,4 @@
 using Evdarel.Data;
-using Evdarel.Items.Loot;
 using UnityEngine;
 
 namespace Evdarel.Items.Crafting

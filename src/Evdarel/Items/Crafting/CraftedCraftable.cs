@@ -1,5 +1,4 @@
 using Evdarel.Data;
-using Evdarel.Items.Loot;
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;

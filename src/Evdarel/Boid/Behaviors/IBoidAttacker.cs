@@ -1,0 +1,7 @@
+namespace Evdarel.Boid.Behaviors
+{
+    // A boid behaviour that attacks.
+    public interface IBoidAttacker
+    {
+    }
+}

@@ -1,0 +1,7 @@
+namespace Evdarel
+{
+    public interface IAwake
+    {
+        void Awake();
+    }
+}

@@ -1,0 +1,7 @@
+namespace Evdarel
+{
+    // A view of the game's model-view-controller parts.
+    public interface IBaseView
+    {
+    }
+}

@@ -1,0 +1,8 @@
+namespace Evdarel
+{
+    // Updated each frame through MonoParent.
+    public interface IUpdate
+    {
+        void OnUpdate();
+    }
+}

@@ -1,0 +1,7 @@
+namespace Evdarel.Items
+{
+    // The controller of an item view.
+    public interface IItemController
+    {
+    }
+}
