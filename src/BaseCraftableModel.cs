@@ -1,7 +1,6 @@
 using Evdarel.Data;
 using Evdarel.Items;
 using static Evdarel.Items.Loot;
-using Evdarel.Pickup;
 using UnityEngine;
 
 /// <summary>

@@ -1,7 +1,6 @@
 using System;
 using Evdarel;
 using Evdarel.Items;
-using Evdarel.PlaneShaderMeshes;
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -1,6 +1,6 @@
 using CydaNix.UI.Dialogue;
 using UnityEngine;
-using Evdarel.Enemies;
+using Evdarel;
 
 /// <summary>
 /// Flashes Message while the player is within VisibilityRadius horizontally and vertically close

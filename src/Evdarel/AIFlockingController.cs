@@ -1,10 +1,7 @@
 using CydaNix.Util;
 using Evdarel.Interfaces;
-using SkyScripts.Common.Spawning;
 using System.Linq;
 using UnityEngine;
-using Evdarel.Managers;
-using Evdarel.Character;
 using System;
 
 namespace Evdarel

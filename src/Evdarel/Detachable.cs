@@ -1,6 +1,7 @@
 using System;
 using Evdarel;
 using Evdarel.Effects;
+using BlindHighlighter = Evdarel.Effects.BlindHighlighter;
 using UnityEngine;
 using System.Collections;
 

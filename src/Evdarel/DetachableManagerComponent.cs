@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
-using Evdarel.Actors.ActionAI.Core;
-using Evdarel.Actors.ActionAI.Core.AIControllers;
+using Actors.ActionAI.Core;
+using ActionAI.Core.AIControllers;
 using JetBrains.Annotations;
 using UnityEngine;
 using Evdarel.Utilities;

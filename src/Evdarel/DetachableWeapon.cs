@@ -1,6 +1,5 @@
-using Evdarel.Actors.ActionAI.Core;
-using Evdarel.Actors.ActionAI.Core.AIControllers;
-using Evdarel.Actors.ActionAI.Core.AIDecisionMakers;
+using ActionAI.Core.AIControllers;
+using ActionAI.Core.AIDecisionMakers;
 using UnityEngine;
 
 namespace Evdarel {

@@ -5,7 +5,7 @@ using Evdarel.Items;
 using Evdarel.Data;
 using Evdarel.Items.Crafting;
 using System.Linq;
-using Evdarel.Actors.ActionAI;
+using Actors.ActionAI;
 using Cinemachine;
 
 namespace Evdarel

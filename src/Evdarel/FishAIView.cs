@@ -1,11 +1,9 @@
-using Action;
 using Actors.AI;
 using Evdarel;
 using System.Collections.Generic;
 using Evdarel.Boid.Behaviors;
 using Evdarel.Data;
 using Evdarel.Fishes;
-using Evdarel.Fishing;
 using Evdarel.Items;
 using JetBrains.Annotations;
 using UnityEngine;

@@ -1,6 +1,5 @@
 using UnityEngine;
 using Evdarel.AI.Personas;
-using Actors.Models;
 using Evdarel.Interfaces;
 using System.Diagnostics;
 using Debug = UnityEngine.Debug;

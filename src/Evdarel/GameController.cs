@@ -1,7 +1,6 @@
 using Utils.Behaviours;
 using Evdarel.Helpers;
 using UnityEngine;
-using Utils.Save;
 
 namespace Evdarel {
     public class GameController : BaseController<GameModel>

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using CydaNix.GlobalSaveData;
 
 namespace Evdarel
 {

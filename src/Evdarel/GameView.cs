@@ -3,7 +3,6 @@ using System.Linq;
 using System.Collections.Generic;
 using UnityEngine;
 using Evdarel.Localization.Manager;
-using Evdarel.LobbySystem;
 using Evdarel.StatSystem.Manager;
 using Evdarel.AI;
 using Evdarel.Items;

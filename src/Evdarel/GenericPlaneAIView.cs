@@ -1,8 +1,5 @@
 using Evdarel.AI.Personas;
-using Evdarel.Effects.Particles;
 using Evdarel.Helpers;
-using Evdarel.Player.Audio;
-using PlayerAction;
 using UniRx;
 using UnityEngine;
 

@@ -1,5 +1,4 @@
 using Evdarel.AI.Personas;
-using Evdarel.Effects.Particles;
 using UnityEngine;
 
 namespace Evdarel

@@ -1,6 +1,5 @@
 using Actors.AI;
 using Evdarel.AI.Personas;
-using Evdarel.Effects.Particles;
 using UnityEngine;
 
 namespace Evdarel

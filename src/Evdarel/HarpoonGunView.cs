@@ -2,10 +2,7 @@ using System;
 using System.Linq;
 using Evdarel.Achievements.Framework.Manager;
 using UnityEngine;
-using Evdarel.Actors.AI;
-using Evdarel.Game;
-using Evdarel.Levels;
-using Evdarel.Navigation;
+using Actors.AI;
 using UnityObject = UnityEngine.Object;
 
 namespace Evdarel {

@@ -1,4 +1,3 @@
-using Evdarel.Coop.Audio;
 using UnityEngine;
 
 namespace Evdarel

@@ -1,4 +1,3 @@
-using Evdarel.Pools;
 using UnityEngine;
 
 namespace Evdarel

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System.Linq;
-using Evdarel.Pools;
 using UnityEngine;
 using Evdarel.Interfaces;
 

@@ -2,6 +2,7 @@ using System.Collections;
 using System.Linq;
 using CydaNix.UI.Dialogue;
 using Evdarel.SaveSystem;
+using SType = Evdarel.SaveSystem.SType;
 using JetBrains.Annotations;
 using UnityEngine;
 using UnityEngine.Events;

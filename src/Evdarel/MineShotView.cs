@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using Actors.AI;
-using Evdarel.Pools;
 using UnityEngine;
 
 namespace Evdarel

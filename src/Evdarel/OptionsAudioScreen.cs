@@ -1,6 +1,5 @@
 using System;
 using CydaNix.UI.Dialogue;
-using Evdarel.Debug;
 using Evdarel.SaveSystem;
 using JetBrains.Annotations;
 using UnityEngine;

@@ -2,7 +2,6 @@ using System;
 using System.Linq;
 using System.Runtime.CompilerServices;
 using CydaNix.UI.Dialogue;
-using Evdarel.Debug;
 using Evdarel.SaveSystem;
 using JetBrains.Annotations;
 using UnityEngine;

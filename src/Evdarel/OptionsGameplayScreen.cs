@@ -1,8 +1,6 @@
 namespace Evdarel
 {
-	using CydaNix.UI.LanguageSystem;
     using Evdarel.AbstractPlayerPrefs;
-    using Evdarel.UI.RebindMenu;
     using System.Collections;
     using UnityEngine;
     using UnityEngine.EventSystems;

@@ -1,17 +1,13 @@
 namespace Evdarel
 {
 	using System;
-	using CydaNix.UI.LanguageSystem;
-	using CydaNix.ParticleEffects;
 	using CydaNix.UI.Dialogue;
-	using Evdarel.Mechanics;
 	using Evdarel.SaveSystem;
 	using Evdarel.AbstractPlayerPrefs;
     using Evdarel.Items;
     using UnityEngine;
 	using UnityEngine.UI;
 	using Evdarel.Effects;
-	using Evdarel.Holders;
 
 	/// <summary>
 	/// Handles code entry: the master code opens the cheat panel, and event codes grant a one-time

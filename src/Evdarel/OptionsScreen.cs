@@ -1,11 +1,8 @@
 namespace Evdarel
 {
-    using CydaNix.UI.LanguageSystem;
     using UnityEngine;
     using UnityEngine.UI;
-    using Evdarel.UI.RebindMenu;
     using CydaNix.UI.Dialogue;
-    using Evdarel.Holders;
 
     /// <summary>
     /// Root options screen. Back returns to pause during a run, or to the main menu otherwise.

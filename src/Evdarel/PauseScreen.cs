@@ -2,7 +2,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using DG.Tweening;
 using Evdarel.Data;
-using CydaNix.UI.Menu;
 using CydaNix.UI.Dialogue;
 using Rewired;
 using Evdarel.Fishes;

@@ -2,8 +2,6 @@ using System.Collections;
 using System.Collections.Generic;
 using Evdarel;
 using Evdarel.Helpers;
-using Evdarel.PortalLevel;
-using Evdarel.PortalLevel.PortalArea;
 using JetBrains.Annotations;
 using UnityEngine;
 

@@ -2,20 +2,9 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Evdarel.AI.Personas;
-using Evdarel.AI.API;
-using Evdarel.AI.Models;
-using Evdarel.Core.API.Geometry;
-using Evdarel.Core.API.Sides;
-using Evdarel.Core.Game;
-using Evdarel.Core.Game.Movement;
-using Evdarel.Gameplay.Ingame.Power_Ups;
-using Evdarel.Gameplay.Ingame.Characters;
-using Evdarel.Gameplay.Ingame.Characters.Weapons;
-using Evdarel.Gameplay.Ingame.Characters.Weapons.API;
 using Evdarel.Items;
 using UnityEngine;
 using Evdarel.Helpers;
-using Evdarel.Scripts.Character;
 
 namespace Evdarel {
 /// <summary>

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using CydaNix.Player;
 using UnityEngine;
 
 namespace Evdarel

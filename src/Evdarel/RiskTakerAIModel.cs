@@ -1,4 +1,3 @@
-using Evdarel.Core.PowerUps.Mods;
 using UnityEngine;
 
 namespace Evdarel

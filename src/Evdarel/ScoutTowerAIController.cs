@@ -1,6 +1,3 @@
-using Evdarel.Core.API.Geometry;
-using Evdarel.Gameplay.Ingame.Characters;
-using Evdarel.Gameplay.Ingame.Characters.Weapons.API;
 using System.Linq;
 using UnityEngine;
 

@@ -2,7 +2,6 @@ using System.Collections;
 using CydaNix.Util;
 using Evdarel.Helpers;
 using UnityEngine;
-using Utils.Save;
 
 namespace Evdarel
 {

@@ -1,7 +1,4 @@
-using Evdarel.Core.Game;
-using Evdarel.AI.API;
 using UnityEngine;
-using Evdarel.Gameplay.Ingame.Characters;
 
 namespace Evdarel
 {
@@ -22,7 +19,7 @@ namespace Evdarel
 
 		public override void ReleaseAttack() {}
 
-		public override void RemoveWeapon(Gameplay.Ingame.Characters.Weapons.API.IWeaponView wpn)
+		public override void RemoveWeapon(IWeaponView wpn)
 		{
 
 		}

@@ -1,7 +1,4 @@
 using Evdarel.AI.Personas;
-using Evdarel.Core.API.Geometry;
-using Evdarel.Gameplay.Ingame.Characters;
-using Evdarel.Gameplay.Ingame.Characters.Weapons.API;
 using System.Collections.Generic;
 using UnityEngine;
 

@@ -1,5 +1,3 @@
-using Evdarel.Core.API.Geometry;
-using Evdarel.Gameplay.Ingame.Characters;
 using UnityEngine;
 
 namespace Evdarel

@@ -14,7 +14,7 @@ namespace ActionAI.Sensors {
             Actor.Model.healthSystem.OnHealthChangedNormalized += HealthChanged;
         }
 
-        private void HealthChanged(object sender, Evdarel.EventArgs<float> health) {
+        private void HealthChanged(object sender, EventArgs<float> health) {
             Health = health.Value;
             Memory.GetVariable<float>(_memoryHealth).value = health.Value;
         }

@@ -43,7 +43,7 @@ namespace ActionAI.Sensors {
 			}
         }
 
-        private void BeingHit(object sender, Evdarel.EventArgs<Collision> e) {
+        private void BeingHit(object sender, EventArgs<Collision> e) {
 			// Collisions with objects that have no ISkyActorView up the hierarchy are ignored.
 			var obj = e.Value.transform.GetComponentInParent<ISkyActorView>();
 			if (obj == null) {

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
 using Evdarel;
-using Evdarel.Energy;
 using System.Linq;
 using Evdarel.Items;
 using Evdarel.Items.Crafting;

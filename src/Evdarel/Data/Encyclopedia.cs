@@ -2,8 +2,6 @@ using CydaNix;
 using static Evdarel.Items.Loot;
 using Newtonsoft.Json;
 using System;
-using Evdarel.Items.Items;
-using Evdarel.Items.Equipment;
 using System.Collections.Generic;
 
 namespace Evdarel.Data

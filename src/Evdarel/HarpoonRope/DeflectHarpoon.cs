@@ -1,4 +1,3 @@
-using Evdarel.Bosses;
 using UnityEngine;
 
 namespace Evdarel.HarpoonRope

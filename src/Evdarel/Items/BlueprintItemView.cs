@@ -1,7 +1,6 @@
 namespace Evdarel.Items
 {
     using UnityEngine;
-    using Gameplay;
 
     /// <summary>
     /// Has no members, so all behavior comes from ItemView.

@@ -5,7 +5,6 @@ using System.Linq;
 namespace Evdarel.Items
 {
     using UnityEngine;
-    using Gameplay;
 
     /// <summary>
     /// Hull part: sets base health and Rigidbody mass, owns the passive ability and cycles the

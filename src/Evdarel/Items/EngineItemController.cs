@@ -1,4 +1,3 @@
-using Evdarel.Gameplay;
 
 namespace Evdarel.Items {
 

@@ -4,7 +4,6 @@ namespace Evdarel.Items
 {
     using UnityEngine;
     using System.Linq;
-    using Evdarel.Gameplay;
 
     /// <summary>
     /// Engine part: sets actor speed, creates the special ability and cycles the engine's paint

@@ -1,5 +1,4 @@
 using Evdarel.Data;
-using CydaNix.Google;
 using System;
 using UnityEngine;
 

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 namespace Evdarel.Items
 {
 	using UnityEngine;
-	using Gameplay;
 	using System.Linq;
 
 	/// <summary>

@@ -1,7 +1,6 @@
 namespace Evdarel.Localization
 {
     using System;
-    using Evdarel.Utility.Events;
 
     using UnityEngine;
     using UnityEngine.Events;

@@ -1,6 +1,5 @@
 using System;
 using System.Collections;
-using CydaNix.Hooks;
 using CydaNix.UI.Dialogue;
 using Evdarel;
 using Evdarel.Display;

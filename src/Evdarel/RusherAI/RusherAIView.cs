@@ -1,5 +1,4 @@
 using Evdarel.AI.Personas;
-using Evdarel.Core.API.Geometry;
 using Evdarel.Helpers;
 using UnityEngine;
 

@@ -1,5 +1,4 @@
 using Evdarel.DalraDor;
-using Evdarel.Gameplay.Ingame.Characters.Weapons.API;
 using UnityEngine;
 
 namespace Evdarel.SniperAI

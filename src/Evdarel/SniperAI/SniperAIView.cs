@@ -1,6 +1,4 @@
 using Evdarel.AI.Personas;
-using Evdarel.Core.API.Geometry;
-using Evdarel.Gameplay.Ingame.Characters.Weapons.API;
 using UnityEngine;
 
 namespace Evdarel.SniperAI

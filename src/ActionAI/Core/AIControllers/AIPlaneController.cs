@@ -1,7 +1,6 @@
 using System;
 using ActionAI.Core.AIAssigners;
 using ActionAI.Core.AIEvaluators;
-using ActionAI.Core.AITimeBasedActions;
 using ActionAI.Core.AIMisc;
 using ActionAI.Core.AIActions;
 using UnityEngine;

@@ -1,7 +1,5 @@
 using Assets.Scripts.Actors.OldAI.AIFlocking;
 using Evdarel.Boid.Behaviors.SecondaryFishes;
-using Evdarel.Boid.ObstacleAvoidance;
-using Evdarel.Boids.Behaviors;
 using Evdarel.Interfaces;
 using UnityEngine;
 

@@ -1,5 +1,4 @@
 using Evdarel.Boid.Behaviors.SecondaryFishes;
-using Evdarel.Boids.Behaviors;
 using Evdarel.Interfaces;
 using UnityEngine;
 

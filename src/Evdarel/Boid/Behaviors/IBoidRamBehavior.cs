@@ -1,5 +1,4 @@
 using Evdarel.StatSystem;
-using Evdarel.StatSystem.Enemy;
 using UnityEngine;
 
 namespace Evdarel.Boid.Behaviors

@@ -1,7 +1,6 @@
 using ActionAI.Core.AIAgents;
 using ActionAI.Core.AIAssigners;
 using ActionAI.Core.AIEvaluators;
-using ActionAI.Core.AIUtilities;
 using ActionAI.Actions.Weapon;
 using Evdarel;
 using NodeCanvas.Framework;
