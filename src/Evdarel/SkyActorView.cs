@@ -4,6 +4,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
+using Actors.Interfaces;
 using Actors.AI;
 using Evdarel;
 using Evdarel.Interfaces;
