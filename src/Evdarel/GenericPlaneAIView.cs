@@ -1,6 +1,5 @@
 using Evdarel.AI.Personas;
 using Evdarel.Helpers;
-using UniRx;
 using UnityEngine;
 
 namespace Evdarel
