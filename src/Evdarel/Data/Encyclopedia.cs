@@ -1,9 +1,7 @@
 using CydaNix;
-using Evdarel.Items.Loot;
+using static Evdarel.Items.Loot;
 using Newtonsoft.Json;
 using System;
-using Evdarel.Items.Items;
-using Evdarel.Items.Equipment;
 using System.Collections.Generic;
 
 namespace Evdarel.Data
