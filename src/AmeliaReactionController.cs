@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using Evdarel.Data;
 using Evdarel.Items.Loot;
-using DG.Tweening;
 using UnityEngine;
 
 /// <summary>

@@ -6,7 +6,6 @@ using UnityEngine;
 using Rewired;
 using UnityEngine.EventSystems;
 using Evdarel;
-using TexturePack;
 using UnityEngine.Events;
 using UnityEngine.UI;
 using Rewired.UI.ControlMapper;

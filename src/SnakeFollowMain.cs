@@ -1,6 +1,5 @@
 using Evdarel;
 using CydaNix.Util;
-using select;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;

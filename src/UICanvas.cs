@@ -3,7 +3,6 @@ using CydaNix.UI.Dialogue;
 using Evdarel;
 using Evdarel.Audio;
 using Evdarel.Fishes;
-using DarkArtsStudios.ScreenshotCreator.Runtime;
 using Rewired;
 using System;
 using System.Collections;

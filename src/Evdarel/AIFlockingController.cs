@@ -1,6 +1,5 @@
 using CydaNix.Util;
 using Evdarel.Interfaces;
-using SkyScripts.Common.Spawning;
 using System.Linq;
 using UnityEngine;
 using Evdarel.Managers;

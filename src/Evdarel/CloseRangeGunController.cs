@@ -1,4 +1,3 @@
-using DG.Tweening;
 using Rewired;
 using UnityEngine;
 

@@ -1,4 +1,3 @@
-using Action;
 using Actors.AI;
 using Evdarel;
 using System.Collections.Generic;

@@ -2,8 +2,6 @@ using Evdarel.AI.Personas;
 using Evdarel.Effects.Particles;
 using Evdarel.Helpers;
 using Evdarel.Player.Audio;
-using PlayerAction;
-using UniRx;
 using UnityEngine;
 
 namespace Evdarel

@@ -1,4 +1,3 @@
-using DarkTonic.MasterAudio;
 using Newtonsoft.Json;
 using NodeCanvas.Framework;
 using System;

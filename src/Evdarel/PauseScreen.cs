@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.UI;
-using DG.Tweening;
 using Evdarel.Data;
 using CydaNix.UI.Menu;
 using CydaNix.UI.Dialogue;

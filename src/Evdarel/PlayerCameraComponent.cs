@@ -1,5 +1,4 @@
 using UnityEngine;
-using DarkTonic.MasterAudio;
 using System.Collections;
 using Utils;
 using System.Collections.Generic;

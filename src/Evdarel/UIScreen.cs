@@ -3,7 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using Rewired;
-using HyperCasual.Runner;
 using UnityEngine.EventSystems;
 using TMPro;
 

@@ -1,5 +1,4 @@
 using UnityEngine;
-using DarkArtsStudios.ScreenshotCreator.Runtime;
 
 namespace Evdarel
 {

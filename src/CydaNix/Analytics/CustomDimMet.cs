@@ -1,8 +1,6 @@
 using System;
 using CydaNix.UI;
 using UnityEngine;
-using GameAnalyticsSDK;
-using GameAnalyticsSDK.Events;
 
 namespace CydaNix.Analytics
 {

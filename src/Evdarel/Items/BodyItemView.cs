@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using TinyMessenger;
 using System.Linq;
 
 namespace Evdarel.Items
