@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using Rewired;
 using UnityEngine.EventSystems;
-using TMPro;
 
 namespace Evdarel
 {
