@@ -17,13 +17,13 @@ namespace NodeCanvas.Framework
 
     public class Blackboard : MonoBehaviour, IBlackboard
     {
-        private Dictionary<string, Variable> _variables = new Dictionary<string, Variable>();
+        [SerializeField]
+        private List<Variable> _variables = new List<Variable>();
 
         public Variable GetVariable(string varName, Type ofType = null)
         {
-            if (varName == null || !_variables.TryGetValue(varName, out var v))
-                return null;
-            return ofType == null || ofType.IsAssignableFrom(v.varType) ? v : null;
+            var v = _variables.Find(x => x.name == varName);
+            return v != null && (ofType == null || ofType.IsAssignableFrom(v.varType)) ? v : null;
         }
 
         public Variable<T> GetVariable<T>(string varName) => GetVariable(varName, typeof(T)) as Variable<T>;
@@ -47,7 +47,8 @@ namespace NodeCanvas.Framework
         {
             var v = (Variable)Activator.CreateInstance(typeof(Variable<>).MakeGenericType(type));
             v.name = varName;
-            _variables[varName] = v;
+            _variables.RemoveAll(x => x.name == varName);
+            _variables.Add(v);
             return v;
         }
     }

@@ -4,9 +4,19 @@ using UnityEngine;
 
 namespace NodeCanvas.Framework
 {
+    // Serializable with serialized fields, so Instantiate copies a blackboard's variables.
+    [Serializable]
     public abstract class Variable
     {
-        public string name { get; set; }
+        [SerializeField]
+        private string _name;
+
+        public string name
+        {
+            get => _name;
+            set => _name = value;
+        }
+
         public abstract Type varType { get; }
 
         public object value
@@ -52,8 +62,10 @@ namespace NodeCanvas.Framework
         public override string ToString() => name;
     }
 
+    [Serializable]
     public class Variable<T> : Variable
     {
+        [SerializeField]
         private T _value;
 
         public override Type varType => typeof(T);
