@@ -13,6 +13,7 @@ namespace NodeCanvas.Framework
         private static readonly Dictionary<Type, FieldInfo[]> ParameterFields = new Dictionary<Type, FieldInfo[]>();
 
         private bool _initialized;
+        private bool _agentFound;
         private string _initError;
 
         internal Graph ownerSystem { get; private set; }
@@ -62,12 +63,13 @@ namespace NodeCanvas.Framework
             if (!ReferenceEquals(agent, graph.agent))
             {
                 agent = graph.agent;
-                if (!BindAgent(agent))
-                {
+                _agentFound = BindAgent(agent);
+                if (!_agentFound)
                     Debug.LogError("Task '" + name + "': agent '" + (agent != null ? agent.name : "null") + "' has no " + AgentTypeName);
-                    return false;
-                }
             }
+
+            if (!_agentFound)
+                return false;
 
             if (!ReferenceEquals(blackboard, graph.blackboard))
             {
