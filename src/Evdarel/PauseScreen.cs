@@ -1,12 +1,10 @@
 using UnityEngine;
 using UnityEngine.UI;
-using DG.Tweening;
 using Evdarel.Data;
-using CydaNix.UI.Menu;
 using CydaNix.UI.Dialogue;
 using Rewired;
 using Evdarel.Fishes;
-using static GameModel;
+using static Evdarel.GameModel;
 
 namespace Evdarel
 {

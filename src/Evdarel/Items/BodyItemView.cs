@@ -1,11 +1,9 @@
 using System.Collections.Generic;
-using TinyMessenger;
 using System.Linq;
 
 namespace Evdarel.Items
 {
     using UnityEngine;
-    using Gameplay;
 
     /// <summary>
     /// Hull part: sets base health and Rigidbody mass, owns the passive ability and cycles the
