@@ -4,7 +4,7 @@ using JetBrains.Annotations;
 using UnityEngine;
 using Evdarel.Interfaces;
 using Evdarel.Items;
-using Evdarel.Items.Loot;
+using static Evdarel.Items.Loot;
 
 namespace Actors.AI
 {
