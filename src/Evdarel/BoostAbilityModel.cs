@@ -1,3 +1,4 @@
+using UnityEngine;
 namespace Evdarel{
     [System.Serializable]
     public sealed class BoostAbilityModel : TimeBasedSpecialAbilityModel

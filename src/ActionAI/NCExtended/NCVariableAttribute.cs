@@ -7,11 +7,13 @@ namespace ActionAI.NCExtended {
     /// variable's type.
     /// </summary>
     public class NCVariableAttribute : PropertyAttribute {
-        public NCVariableAttribute(Type valueType = null, bool editable = true) {
+        public NCVariableAttribute(Type valueType = null, bool editable = true, bool publicsOnly = true) {
+            PublicsOnly = publicsOnly;
             ValueType = valueType;
             Editable = editable;
         }
         public Type ValueType { get; set; }
         public bool Editable { get; set; }
+        public bool PublicsOnly { get; set; }
     }
 }

@@ -2,14 +2,6 @@ using System;
 
 namespace Evdarel.SaveSystem
 {
-    public interface IInitialLoadAwareSaveSystem : ISaveSystem
-    {
-        bool InitalLoadPerformed { get; }
-        event Action OnInitialLoadPerformed;
-        InitialLoadAwareSaveSystemMemento CreateLoadAwareMemento();
-        void ApplyLoadAwareMemento(InitialLoadAwareSaveSystemMemento memento);
-    }
-
     /// <summary>
     /// Carries the initial-load subscribers from a disposed system to its replacement; the
     /// performed flag is not carried.
