@@ -681,7 +681,7 @@ public class BossSSWhaleStateController : MonoBehaviour
         showEndGame(DelayToShowStry);
 
         Evdarel.HarpoonGunView harpoon = null;
-        if(Evdarel.GameView.Instance.Style.CurrentPlayerStyle == CurrentPlayerStyleEnum.PLAYER_0)
+        if(Evdarel.GameView.Instance.Style.CurrentPlayerStyle == PlayerStyleEnum.SINGLEPLAYER_DEFAULT)
         {
             if (Evdarel.GameView.Instance.LevelView.Player0.Hooked != null)
             {

@@ -35,7 +35,7 @@ public class BossWhaleEnergyCore : MonoBehaviour {
         myBoss.LooseEnergyCore(this);
     }
 
-    public void Detach(float damageOnDetach)
+    public void Detach(float damageOnDetach = -1)
     {
         detachable.InstantDetach(damageOnDetach);
     }

@@ -236,7 +236,7 @@ public class EnemyNotifier : MonoBehaviour
 		yield return new WaitForSeconds (GameModeSettings.Current.TransitionDelay);
 
 		// Interpolation keeps the player's rigidbody smooth while the time scale is low.
-		if (GameView.Instance.Style.CurrentPlayerStyle == PlayerStyle.Single)
+		if (GameView.Instance.Style.CurrentPlayerStyle == PlayerStyleEnum.SINGLEPLAYER_DEFAULT)
 			GameView.Instance.LevelView.Player0.myRigidbody.interpolation = RigidbodyInterpolation.Interpolate;
 		else
 			GameView.Instance.LevelView.PlayerCoop.myRigidbody.interpolation = RigidbodyInterpolation.Interpolate;
@@ -267,7 +267,7 @@ public class EnemyNotifier : MonoBehaviour
 			yield return null;
 		}
 
-		if (GameView.Instance.Style.CurrentPlayerStyle == PlayerStyle.Single)
+		if (GameView.Instance.Style.CurrentPlayerStyle == PlayerStyleEnum.SINGLEPLAYER_DEFAULT)
 			GameView.Instance.LevelView.Player0.myRigidbody.interpolation = RigidbodyInterpolation.None;
 		else
 			GameView.Instance.LevelView.PlayerCoop.myRigidbody.interpolation = RigidbodyInterpolation.None;

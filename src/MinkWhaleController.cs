@@ -140,7 +140,7 @@ public class MinkWhaleController : MonoListener
 			Vector3 position = base.transform.position;
 			_enemies.AddRange(_attackSensor.HitBy);
 			_enemies.AddRange(_bumpSensor.HitBy);
-			Transform nearest = Filters.NCFilters.FindNearestActor(base.transform, _enemies);
+			Transform nearest = ActionAI.NCExtended.NCConditions.Filters.NCFilters.FindNearestActor(base.transform, _enemies);
 			// With no attacker within AttackingRange the target is cleared, and the timer stays
 			// below zero so a check runs every frame.
 			if (nearest == null || (nearest.position - position).sqrMagnitude > FishModel.AttackingRange * FishModel.AttackingRange)

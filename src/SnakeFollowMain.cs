@@ -433,7 +433,7 @@ public class SnakeFollowMain : MonoBehaviour, IFollowTransform
 
     private void checkForSeaMineDrop()
     {
-        if (GameView.Instance.Style.CurrentPlayerStyle == Style.PlayerStyle.Single)
+        if (GameView.Instance.Style.CurrentPlayerStyle == PlayerStyleEnum.SINGLEPLAYER_DEFAULT)
         {
             // Mines are dropped only while the player is hooked onto this boss's hierarchy and is
             // behind it; they spawn at the last segment's position.

@@ -563,7 +563,7 @@ public class SnakeFollowSegment : MonoBehaviour, IFollowTransform
             {
                 // Stops rotations and salvos still running on the dying segment.
                 StopAllCoroutines();
-                if (GameView.Instance.Style.CurrentPlayerStyle==PlayerStyle.SINGLE)
+                if (GameView.Instance.Style.CurrentPlayerStyle==PlayerStyleEnum.SINGLEPLAYER_DEFAULT)
                 { 
                 // The head loses exactly this segment's share of its health, credited to the
                 // current player.

@@ -90,10 +90,10 @@ public class StoryContainer : UnityEngine.MonoBehaviour
 			// must start at 1 to match PPKEY_STORY_SCREENS.
 			string storyKey = ((Evdarel.PlayerSettings.PPKEY_STORY_SCREENS)((int)this.StoryType - 1)).ToString();
 			// Saves only on the first viewing, so later viewings do not save again.
-			if (AbstractPlayerPrefs.SingletonPlayerPrefs.Instance.GetInt(storyKey, 0) != 1)
+			if (Evdarel.AbstractPlayerPrefs.SingletonPlayerPrefs.Instance.GetInt(storyKey, 0) != 1)
 			{
-				AbstractPlayerPrefs.SingletonPlayerPrefs.Instance.SetInt(storyKey, 1);
-				SaveSystem.SingletonSaveSystem.Instance.SaveAll();
+				Evdarel.AbstractPlayerPrefs.SingletonPlayerPrefs.Instance.SetInt(storyKey, 1);
+				Evdarel.SaveSystem.SingletonSaveSystem.Instance.SaveAll();
 			}
 			GameView.Instance.SetGameState(this.myExitState);
 			return;

@@ -240,7 +240,7 @@ public class TutorialController : MonoBehaviour
         player.AddInputEventDelegate(OnContinue);
         waitingForKey = true;
         getCurrentMissionSettings();
-        GameScreen.Instance.ShowTutorialPanel();
+        GameScreen.Instance.ShowTutorialPanel(0);
         ShowTip(currentText, waitingForKey);
         TutorialScreen.Instance.TipsPanel.Show();
         currentText++;

@@ -97,8 +97,8 @@ public class UICanvas : MonoListener
 
   [SerializeField] bool KeepCameraIfInRun = false;
 
-  [SerializeField] GameModel.State InRunBackState = GameModel.State.INVALID;
-  [SerializeField] GameModel.State OutOfRunBackState = GameModel.State.INVALID;
+  [SerializeField] GameModel.State InRunBackState = GameModel.State.NONE;
+  [SerializeField] GameModel.State OutOfRunBackState = GameModel.State.NONE;
 
   public bool IgnoreSafeArea = false;
 
@@ -178,11 +178,11 @@ public class UICanvas : MonoListener
         Announcer.Instance.HideModal();
         return;
       }
-      // During a run InRunBackState is used when it is set. If it is INVALID, OutOfRunBackState is
-      // used even during a run. If both are INVALID, the state does not change.
-      if (GameView.Instance.IsInRun && InRunBackState != GameModel.State.INVALID)
+      // During a run InRunBackState is used when it is set. If it is NONE, OutOfRunBackState is
+      // used even during a run. If both are NONE, the state does not change.
+      if (GameView.Instance.IsInRun && InRunBackState != GameModel.State.NONE)
         GameView.Instance.SetGameState(InRunBackState);
-      else if (OutOfRunBackState != GameModel.State.INVALID)
+      else if (OutOfRunBackState != GameModel.State.NONE)
         GameView.Instance.SetGameState(OutOfRunBackState);
 
       // This reads the state after the change above, so no cancel sound plays when going back

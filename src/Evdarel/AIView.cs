@@ -35,6 +35,10 @@ namespace Evdarel
         void UnregisterOnLootDrop(EventHandler<OnLootDropArgs> action);
         bool AlwaysProcess { get; set; }
         void SetHostile(bool ishostile);
+        void SetHomePoint(VecOrTrans homePoint);
+        void ColliderStartDeactivation(float duration);
+        IPersona CurrentPersona { get; }
+        bool IsReallyActive { get; set; }
     }
     
     /// <summary>

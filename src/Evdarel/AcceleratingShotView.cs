@@ -35,7 +35,7 @@ namespace Evdarel
 			{
 				if (Model.explodeOnDeath)
 				{
-					AoeExplode();
+					AoeExplode(null);
 				}
 				// No return follows, so a shot that dies still moves once more this step.
 				DestroyMe();

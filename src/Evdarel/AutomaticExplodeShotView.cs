@@ -17,7 +17,7 @@ namespace Evdarel
             {
                 if (Model.explodeOnDeath)
                 {
-                    AoeExplode();
+                    AoeExplode(null);
                 }
 
                 DestroyMe();
@@ -27,7 +27,7 @@ namespace Evdarel
             // Explodes after explodeTime whether or not explodeOnDeath is set.
             if (Model.timer >= Model.explodeTime)
             {
-                AoeExplode();
+                AoeExplode(null);
                 DestroyMe();
             }
 

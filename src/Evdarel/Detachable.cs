@@ -281,7 +281,7 @@ namespace Evdarel
 			// tank shield
 			if (DamageOnDetache > 0)
 			{
-				if (GameView.Instance.Style.CurrentPlayerStyle == EvdarelPlayerStyle.Styles.Single)
+				if (GameView.Instance.Style.CurrentPlayerStyle == PlayerStyleEnum.SINGLEPLAYER_DEFAULT)
 				{
 					owner.GotAttackedBy(GameView.Instance.LevelView.Player0, DamageOnDetache);
 				}

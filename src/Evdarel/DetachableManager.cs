@@ -72,7 +72,7 @@ namespace Evdarel {
     /// part.
     /// </summary>
     void SetupDetachable(Transform newParent, Detachable.DetachableTypes detachType) {
-      var detachPrefab = Evdarel.Actors.ActionAI.Core.AISettings.Instance.DetachablePrefab;
+      var detachPrefab = Actors.ActionAI.Core.AISettings.Instance.DetachablePrefab;
       if (detachPrefab != null) {
         var tmp = GameObject.Instantiate(detachPrefab, newParent.position, newParent.rotation);
         // Instantiate appends "(Clone)" to the name. Restoring the prefab name keeps later name

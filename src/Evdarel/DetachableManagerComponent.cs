@@ -48,7 +48,7 @@ namespace Evdarel {
       this.owner = owner;
       var allChilds = owner.myTransform.GetComponentsInChildren<Transform>();
       // The prefab is read once per Setup and reused for every tagged child.
-      _detachablePrefab = Evdarel.Actors.ActionAI.Core.AISettings.Instance.DetachablePrefab;
+      _detachablePrefab = Actors.ActionAI.Core.AISettings.Instance.DetachablePrefab;
       for (var i = 0; i < allChilds.Length; i++) {
         if (allChilds[i].name.Contains("DM_ME_SH")) {
           SetupDetachable(allChilds[i], Detachable.DetachableTypes.SHIELD);

@@ -70,19 +70,19 @@ namespace Evdarel
 
             // The scene cameras are replaced by the holder's instances when it has them; a null
             // result keeps the inspector assignment.
-            GameObject cm = Evdarel.GameObjectHolder.Instance.RequestGameObject(GameObjectHolder.GameObjectType.CrashCineMachine);
+            GameObject cm = GameObjectHolder.Instance.RequestGameObject(GameObjectHolder.GameObjectType.CrashCineMachine);
             if (cm != null)
             {
                 crashHomeCamera = cm.GetComponent<CinemachineVirtualCamera>();
             }
 
-            GameObject cm2 = Evdarel.GameObjectHolder.Instance.RequestGameObject(GameObjectHolder.GameObjectType.DiveCineMachine);
+            GameObject cm2 = GameObjectHolder.Instance.RequestGameObject(GameObjectHolder.GameObjectType.DiveCineMachine);
             if (cm2 != null)
             {
                 diveHomeCamera = cm2.GetComponent<CinemachineVirtualCamera>();
             }
 
-            diveAnimationPlayerHinge = Evdarel.GameObjectHolder.Instance.RequestGameObject(GameObjectHolder.GameObjectType.LandingAirplaneHinge);
+            diveAnimationPlayerHinge = GameObjectHolder.Instance.RequestGameObject(GameObjectHolder.GameObjectType.LandingAirplaneHinge);
         }
 
         public override void OnDestroy()

@@ -173,9 +173,9 @@ namespace Evdarel
 			}
 
 			// Auto-exit waits until the credits have reached the bottom and the song has ended or
-			// stopped. A NULL_STATE exitState turns auto-exit off, and exitTriggered makes sure it
+			// stopped. A NONE exitState turns auto-exit off, and exitTriggered makes sure it
 			// starts only once.
-			if (!exitTriggered && verticalScrollbar.value <= 0 && exitState != GameModel.State.NULL_STATE)
+			if (!exitTriggered && verticalScrollbar.value <= 0 && exitState != GameModel.State.NONE)
 			{
 				if (SkyWhaleSongAudioSource.time >= SkyWhaleSongAudioSource.clip.length || !SkyWhaleSongAudioSource.isPlaying )
 				{

@@ -8,7 +8,6 @@ using Evdarel.Items;
 using JetBrains.Annotations;
 using UnityEngine;
 using UnityEngine.Serialization;
-using ActorType = global::ActorType;
 
 namespace Evdarel
 {

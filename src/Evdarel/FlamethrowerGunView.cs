@@ -74,8 +74,8 @@ namespace Evdarel
                     if (microMission != null)
                     {
                         var type = microMission.EntranceType;
-                        // Only metal hidden entrances burn faster.
-                        if (type == bfMetalBurningEnum.Metal)
+                        // Only burnable hidden entrances burn.
+                        if (type == HiddenEntranceMicroMission.EntranceTypeEnum.BURNABLE)
                         {
                             microMission.IncreaseBurnRate();
                         }

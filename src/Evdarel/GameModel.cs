@@ -49,6 +49,7 @@ namespace Evdarel
             ZEPPELIN_HANGAR = 39,
             ZEPPELIN_LEVEL_RISE = 40,
             ZEPPELIN_GAME_OVER = 41,
+            Bubblemenu = 42,
 
         }
 

@@ -10,7 +10,7 @@ namespace Evdarel
         {
             
             // Only PLAYER1 records the game over and later resets progress.
-            if (GameView.Instance.Style.CurrentPlayerStyle == StyleCommon.PlayerStyles.PLAYER1)
+            if (GameView.Instance.Style.CurrentPlayerStyle == PlayerStyleEnum.SINGLEPLAYER_DEFAULT)
             {
                 GameView.Instance.PlayerGameOver();
             }
@@ -26,7 +26,7 @@ namespace Evdarel
 
         public void ButtonStartMainMenu() {
 
-            if (GameView.Instance.Style.CurrentPlayerStyle == StyleCommon.PlayerStyles.PLAYER1)
+            if (GameView.Instance.Style.CurrentPlayerStyle == PlayerStyleEnum.SINGLEPLAYER_DEFAULT)
             {
                 GameView.Instance.ResetGameProgress(true, true);
             }
@@ -42,7 +42,7 @@ namespace Evdarel
 
         public void ButtonStartHangar(){
 
-            if (GameView.Instance.Style.CurrentPlayerStyle == StyleCommon.PlayerStyles.PLAYER1)
+            if (GameView.Instance.Style.CurrentPlayerStyle == PlayerStyleEnum.SINGLEPLAYER_DEFAULT)
             {
                 GameView.Instance.ResetGameProgress(true, true);
             }
@@ -61,7 +61,7 @@ namespace Evdarel
             // after a game over that was never left.
             if (gameObject.activeInHierarchy)
             {
-                if (GameView.Instance.Style.CurrentPlayerStyle == StyleCommon.PlayerStyles.PLAYER1)
+                if (GameView.Instance.Style.CurrentPlayerStyle == PlayerStyleEnum.SINGLEPLAYER_DEFAULT)
                 {
                     GameView.Instance.ResetGameProgress(true, true);
                 }

@@ -273,7 +273,7 @@ namespace Evdarel
 		void onLayerReady() {
 			LevelView.OnLevelBuilt -= onLayerReady;
 			if (secondLast != null) {
-				if (Instance.Style.CurrentPlayerStyle == PlayerStyleEnum.STORY) {
+				if (Instance.Style.CurrentPlayerStyle == PlayerStyleEnum.SINGLEPLAYER_DEFAULT) {
 					Instance.LevelView.Player0.UsePortal(secondLast.MyPortal.gameObject);
 				} else {
 					Instance.LevelView.PlayerCoop.UsePortal(secondLast.MyPortal.gameObject);
@@ -515,7 +515,7 @@ namespace Evdarel
 
 		private void SetupDive()
 		{
-			if (Instance.Style.CurrentPlayerStyle == PlayerStyleEnum.STORY)
+			if (Instance.Style.CurrentPlayerStyle == PlayerStyleEnum.SINGLEPLAYER_DEFAULT)
 				this.LevelView.SetupDive(this.Controller.SetupDive(this.LevelView.Player0.Health));
 			else
 				this.LevelView.SetupDive(this.Controller.SetupDive(this.LevelView.PlayerCoop.Health));

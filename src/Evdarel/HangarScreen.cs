@@ -538,7 +538,7 @@ namespace Evdarel
 
             ButtonApply();
             enableFirstWeapon();
-            GameView.Instance.Style.SetPlayerStyle(Evdarel.PlayerStyleEnum.SINGLEPLAYER_DEFAULT);
+            GameView.Instance.Style.SetPlayerStyle(PlayerStyleEnum.SINGLEPLAYER_DEFAULT);
             GameView.Instance.SetGameState(GameModel.State.LEVEL_RISE);
         }
 
@@ -556,7 +556,7 @@ namespace Evdarel
                 enableFirstWeapon();
             }
             logStart();
-            GameView.Instance.Style.SetPlayerStyle(Evdarel.PlayerStyleEnum.SINGLEPLAYER_DEFAULT);
+            GameView.Instance.Style.SetPlayerStyle(PlayerStyleEnum.SINGLEPLAYER_DEFAULT);
             GameView.Instance.SetGameState(GameModel.State.LEVEL_RISE);
         }
 
@@ -567,7 +567,7 @@ namespace Evdarel
             GameModeSettings.Instance.DisableTutorialLevelLoading();
             ButtonApply();
             enableFirstWeapon();
-            GameView.Instance.Style.SetPlayerStyle(Evdarel.PlayerStyleEnum.SINGLEPLAYER_DEFAULT);
+            GameView.Instance.Style.SetPlayerStyle(PlayerStyleEnum.SINGLEPLAYER_DEFAULT);
             GameView.Instance.SetGameState(GameModel.State.LEVEL_RISE);
         }
 

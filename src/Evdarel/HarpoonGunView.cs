@@ -73,7 +73,7 @@ namespace Evdarel {
             // down.
             if (e.Value == GameModel.State.DIVE && GameView.Instance.LastState != GameModel.State.PAUSE && Hooked != null)
             {
-                if (GameView.Instance.Style.CurrentPlayerStyle == PlayerStyle.SINGLE)
+                if (GameView.Instance.Style.CurrentPlayerStyle == PlayerStyleEnum.SINGLEPLAYER_DEFAULT)
                 {
                     if (owner != null && owner.ActorType == ActorType.Player && GameView.Instance.LevelView.Player0.CurrentHealth <= 0)
                     {

@@ -92,7 +92,7 @@ namespace Evdarel
         {
             if (GameModeSettings.Current.ShowStoryScreen)
             {
-                if (GameView.Instance.Style.CurrentPlayerStyle == PlayerStyle.STYLE_00)
+                if (GameView.Instance.Style.CurrentPlayerStyle == PlayerStyleEnum.SINGLEPLAYER_DEFAULT)
                 {
                     if ((!tutorialStorySeen) || (!storySeen))
                     {
@@ -160,7 +160,7 @@ namespace Evdarel
 
             // STYLE_00 uses the solo animation and Player0; any other style uses the coop
             // animation and PlayerCoop.
-            if (GameView.Instance.Style.CurrentPlayerStyle == PlayerStyle.STYLE_00)
+            if (GameView.Instance.Style.CurrentPlayerStyle == PlayerStyleEnum.SINGLEPLAYER_DEFAULT)
             {
                 GameView.Instance.LevelView.Player0.ToggleVisibility(false);
                 startAnim.Play();
@@ -194,7 +194,7 @@ namespace Evdarel
             animatedCubeCoop.SetActive(true);
 
 
-            if (GameView.Instance.Style.CurrentPlayerStyle == PlayerStyle.STYLE_00)
+            if (GameView.Instance.Style.CurrentPlayerStyle == PlayerStyleEnum.SINGLEPLAYER_DEFAULT)
             {
                 // Unlock and visibility are skipped when the level view or the player is missing.
                 if (GameView.Instance.LevelView != null && GameView.Instance.LevelView.Player0 != null)

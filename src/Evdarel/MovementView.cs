@@ -133,7 +133,7 @@ namespace Evdarel
         {
             // In the level style, an animation lock freezes all thrust and sway; if CanMove is
             // false, nothing moves in any style.
-            if ((GameView.Instance.Style.CurrentPlayerStyle == PlayerStyleCase.Level && this.Model.AnimLock) || !this.Model.CanMove)
+            if ((GameView.Instance.Style.CurrentPlayerStyle == PlayerStyleEnum.SINGLEPLAYER_DEFAULT && this.Model.AnimLock) || !this.Model.CanMove)
             {
                 return;
             }

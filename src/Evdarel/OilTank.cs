@@ -100,7 +100,7 @@ namespace Evdarel {
         actorTmp.myRigidbody.AddForce(forceDir.normalized * PlayerSettings.Tank_Explosion_Force * forceDir.sqrMagnitude /
           (PlayerSettings.Tank_Explosion_Radius * PlayerSettings.Tank_Explosion_Radius));
         // Damage is credited to whichever player object is active in the current play style.
-        if (GameView.Instance.Style.CurrentPlayerStyle == PlayerMode.PlayerModeStyle.COMM0_PLANE) {
+        if (GameView.Instance.Style.CurrentPlayerStyle == PlayerStyleEnum.SINGLEPLAYER_DEFAULT) {
           actorTmp.GotAttackedBy(GameView.Instance.LevelView.Player0, PlayerSettings.Tank_Explosion_Damage, false);
         } else {
           actorTmp.GotAttackedBy(GameView.Instance.LevelView.PlayerCoop, PlayerSettings.Tank_Explosion_Damage, false);

@@ -72,7 +72,7 @@ namespace Evdarel
 						return;
 					break;
 				
-				case PlayerStyleEnum.DEFAULT:
+				case PlayerStyleEnum.SINGLEPLAYER_DEFAULT:
 					// In default mode an existing portal is not spawned a second time.
 					if (isPortal && spawnedObject != null)
 						return;
@@ -124,7 +124,7 @@ namespace Evdarel
 			if (GameView.Instance.Style.CurrentPlayerStyle == PlayerStyleEnum.ZEPPELIN_COOP && !_spawnInCoop)
 				return null;
 
-			if (GameView.Instance.Style.CurrentPlayerStyle == PlayerStyleEnum.DEFAULT && isPortal &&
+			if (GameView.Instance.Style.CurrentPlayerStyle == PlayerStyleEnum.SINGLEPLAYER_DEFAULT && isPortal &&
 			    spawnedObject != null)
 				return null;
 			

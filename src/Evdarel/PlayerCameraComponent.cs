@@ -96,7 +96,7 @@ namespace Evdarel
             List<bool> levelMulti = new List<bool>();
             if (GameView.Instance.CurrentState == GameModel.State.LEVEL || GameView.Instance.CurrentState == GameModel.State.LEVEL_RISE || GameView.Instance.CurrentState == GameModel.State.ZEPPELIN_LEVEL_RISE)
             {
-                if ((GameView.Instance.Style.CurrentPlayerStyle == PlayerStyleEnum.ARCADE || GameView.Instance.Style.CurrentPlayerStyle == PlayerStyleEnum.ARCADE_COOP))
+                if ((GameView.Instance.Style.CurrentPlayerStyle == PlayerStyleEnum.SINGLEPLAYER_DEFAULT || GameView.Instance.Style.CurrentPlayerStyle == PlayerStyleEnum.ARCADE_COOP))
                 {
                     foreach (PlayerView player in GameView.Instance.LevelView.Players)
                     {

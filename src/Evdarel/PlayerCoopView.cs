@@ -298,7 +298,7 @@ namespace Evdarel
         public void GotAttackedBy(ISkyActorView attacker, float damage, bool overrideInvulnerability = false)
         {
             damage *= this.ownDamageMultiplier;
-            if ((Object)GameView.Instance != (Object)null && GameView.Instance.Paused || this.Model.IsInvulnerable)
+            if ((object)GameView.Instance != (object)null && GameView.Instance.Paused || this.Model.IsInvulnerable)
                 return;
             if (this.Model.DontCountFriendlyFire && attacker.ActorType == this.ActorType)
                 return;
@@ -548,7 +548,7 @@ namespace Evdarel
         {
             this._currentLayer = 1;
             // The layer is reset to 1 even when there is no level to register with.
-            if ((Object)GameView.Instance == (Object)null || (Object)GameView.Instance.LevelView == (Object)null)
+            if ((object)GameView.Instance == (object)null || (object)GameView.Instance.LevelView == (object)null)
                 return;
             GameView.Instance.LevelView.ActorManager.Register((ISkyActorView)this);
         }
@@ -884,7 +884,7 @@ namespace Evdarel
             Encyclopedia.Instance.AddEntry(puv.EncyclopediaPickup, false);
             if (puv.EncyclopediaPickup.GetLootType() == Evdarel.Items.Loot.LootType.ITEM_FULLITEM && this.OnScrapCollected != null)
                 this.OnScrapCollected();
-            puv.PickMeUp((MonoBehaviour)this);
+            puv.PickMeUp((ISkyActorView)this);
         }
 
         public void UsePortal(GameObject portal)

@@ -8,6 +8,7 @@ using Evdarel.Particles;
 using Rewired;
 using UnityEngine;
 using Utils.Behaviours;
+using Action = RewiredConsts.Action;
 
 namespace Evdarel
 {
@@ -653,14 +654,14 @@ namespace Evdarel
             }
             player = ReInput.players.GetPlayer(Model.PlayerID);
 
-            player.AddInputEventDelegate(OnRightStick, UpdateLoopType.Update, Action.RightStickX);
-            player.AddInputEventDelegate(OnRightStick, UpdateLoopType.Update, Action.RightStickY);
-            player.AddInputEventDelegate(OnWeaponFire, UpdateLoopType.Update, Action.Fire);
+            player.AddInputEventDelegate(OnRightStick, UpdateLoopType.Update, Action.AimHorizontal);
+            player.AddInputEventDelegate(OnRightStick, UpdateLoopType.Update, Action.AimVertical);
+            player.AddInputEventDelegate(OnWeaponFire, UpdateLoopType.Update, Action.ShootWeapon);
 
-            player.AddInputEventDelegate(OnHarpoonFire, UpdateLoopType.Update, Action.HarpoonFire);
+            player.AddInputEventDelegate(OnHarpoonFire, UpdateLoopType.Update, Action.ShootHarpoon);
 
             player.AddInputEventDelegate(OnSwitchWeapon, UpdateLoopType.Update, Action.SwitchWeapon);
-            player.AddInputEventDelegate(OnSpecialAbility, UpdateLoopType.Update, Action.Dodge);
+            player.AddInputEventDelegate(OnSpecialAbility, UpdateLoopType.Update, Action.SpecialAbility);
             player.AddInputEventDelegate(OnReelIn, UpdateLoopType.Update, Action.ReelIn);
             player.AddInputEventDelegate(OnTogglePause, UpdateLoopType.Update, Action.Pause);
             weaponInputRegistered = true;
@@ -677,14 +678,14 @@ namespace Evdarel
                 return;
             }
 
-            player.RemoveInputEventDelegate(OnRightStick, UpdateLoopType.Update, Action.RightStickX);
-            player.RemoveInputEventDelegate(OnRightStick, UpdateLoopType.Update, Action.RightStickY);
+            player.RemoveInputEventDelegate(OnRightStick, UpdateLoopType.Update, Action.AimHorizontal);
+            player.RemoveInputEventDelegate(OnRightStick, UpdateLoopType.Update, Action.AimVertical);
 
-            player.RemoveInputEventDelegate(OnWeaponFire, UpdateLoopType.Update, Action.Fire);
-            player.RemoveInputEventDelegate(OnHarpoonFire, UpdateLoopType.Update, Action.HarpoonFire);
+            player.RemoveInputEventDelegate(OnWeaponFire, UpdateLoopType.Update, Action.ShootWeapon);
+            player.RemoveInputEventDelegate(OnHarpoonFire, UpdateLoopType.Update, Action.ShootHarpoon);
 
             player.RemoveInputEventDelegate(OnSwitchWeapon, UpdateLoopType.Update, Action.SwitchWeapon);
-            player.RemoveInputEventDelegate(OnSpecialAbility, UpdateLoopType.Update, Action.Dodge);
+            player.RemoveInputEventDelegate(OnSpecialAbility, UpdateLoopType.Update, Action.SpecialAbility);
             player.RemoveInputEventDelegate(OnReelIn, UpdateLoopType.Update, Action.ReelIn);
             player.RemoveInputEventDelegate(OnTogglePause, UpdateLoopType.Update, Action.Pause);
 
@@ -701,7 +702,7 @@ namespace Evdarel
                 return;
             }
 
-            player.RemoveInputEventDelegate(OnWeaponFire, UpdateLoopType.Update, Action.Fire);
+            player.RemoveInputEventDelegate(OnWeaponFire, UpdateLoopType.Update, Action.ShootWeapon);
             player.RemoveInputEventDelegate(OnSwitchWeapon, UpdateLoopType.Update, Action.SwitchWeapon);
             weaponInputRegistered = false;
             if (Weapon != null)
@@ -715,7 +716,7 @@ namespace Evdarel
                 return;
             }
 
-            player.AddInputEventDelegate(OnWeaponFire, UpdateLoopType.Update, Action.Fire);
+            player.AddInputEventDelegate(OnWeaponFire, UpdateLoopType.Update, Action.ShootWeapon);
             player.AddInputEventDelegate(OnSwitchWeapon, UpdateLoopType.Update, Action.SwitchWeapon);
             weaponInputRegistered = true;
             if (Weapon != null)
@@ -729,7 +730,7 @@ namespace Evdarel
                 return;
             }
 
-            player.RemoveInputEventDelegate(OnHarpoonFire, UpdateLoopType.Update, Action.HarpoonFire);
+            player.RemoveInputEventDelegate(OnHarpoonFire, UpdateLoopType.Update, Action.ShootHarpoon);
             harpoonInputRegistered = false;
         }
 
@@ -740,7 +741,7 @@ namespace Evdarel
                 return;
             }
 
-            player.AddInputEventDelegate(OnHarpoonFire, UpdateLoopType.Update, Action.HarpoonFire);
+            player.AddInputEventDelegate(OnHarpoonFire, UpdateLoopType.Update, Action.ShootHarpoon);
             harpoonInputRegistered = true;
         }
 
@@ -906,9 +907,9 @@ namespace Evdarel
 
         private Sprite getReturnButton()
         {
-            var actionElement = ReInput.mapping.GetAction((int)ControllerActionCategory.RETURN);
+            var actionElement = ReInput.mapping.GetAction(Action.ReturnHome);
             var categoryId = actionElement.categoryId;
-            return VisualButtonMapper.Instance.GetIcon((int)ControllerActionCategory.RETURN, categoryId, false);
+            return VisualButtonMapper.Instance.GetIcon(Action.ReturnHome, categoryId, false);
         }
 
         private void hideHealthWarning()
@@ -1083,7 +1084,7 @@ namespace Evdarel
                     return;
                 }
                 else
-                    RightStickDir = player.GetAxis2D(Action.RightStickX, Action.RightStickY);
+                    RightStickDir = player.GetAxis2D(Action.AimHorizontal, Action.AimVertical);
             }
             lastMousePos = Input.mousePosition;
         }

@@ -474,7 +474,7 @@ namespace Evdarel
                         if (_timer > SafeTime)
                         {
                             _timer = 0;
-                            if (Model.StoryToShow != GameStateAfterStoryScreen.None)
+                            if (Model.StoryToShow != StoryPanelTypeEnum.NONE)
                             {
                                 SingletonPlayerPrefs.Instance.SetInt(Model.PPKEY.ToString(), 1);
                                 SingletonPlayerPrefs.Instance.Save();
@@ -486,7 +486,7 @@ namespace Evdarel
             }
             base.OnFixedUpdate();
             if (!storySeen && portalTransferStarted && GameModeSettings.Current.ShowStoryScreen
-                && UpwardsAnim.isPlaying && Model.StoryToShow != GameStateAfterStoryScreen.None
+                && UpwardsAnim.isPlaying && Model.StoryToShow != StoryPanelTypeEnum.NONE
                 && !storyTriggered)
             {
                 float time = 0;

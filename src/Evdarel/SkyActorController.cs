@@ -97,7 +97,7 @@ namespace Evdarel
  
         // The cast assumes a Player attacker is always a PlayerView when the player style is
         // active; any other view would throw here.
-        if (GameView.Instance.Style.CurrentPlayerStyle == PlayerStyle.Player)
+        if (GameView.Instance.Style.CurrentPlayerStyle == PlayerStyleEnum.SINGLEPLAYER_DEFAULT)
         {
           var p = attacker as PlayerView;
           p!.AddKillStat(Model.myType);

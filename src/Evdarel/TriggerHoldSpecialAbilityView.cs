@@ -19,7 +19,7 @@ namespace Evdarel
 				_player = ReInput.players.GetPlayer(Model.PlayerID);
 				// Pressing the special ability button while it is held aborts it, via
 				// OnTogglePause.
-				_player.AddInputEventDelegate(OnTogglePause, UpdateLoopType.Update, PlayerActions.SpecialAbility);
+				_player.AddInputEventDelegate(OnTogglePause, UpdateLoopType.Update, RewiredConsts.Action.SpecialAbility);
 			}
 
 			if (owner.ActorType == ActorType.Player)
@@ -42,7 +42,7 @@ namespace Evdarel
 			base.Teardown();
 
 			if (_player != null)
-				_player.RemoveInputEventDelegate(OnTogglePause, UpdateLoopType.Update, PlayerActions.SpecialAbility);
+				_player.RemoveInputEventDelegate(OnTogglePause, UpdateLoopType.Update, RewiredConsts.Action.SpecialAbility);
 
 			if (_playerView != null)
 				_playerView.Model.OnDeath -= AbortAbility;

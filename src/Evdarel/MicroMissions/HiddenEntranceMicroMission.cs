@@ -63,7 +63,7 @@ namespace Evdarel.MicroMissions {
             switch (EntranceType) {
                 case EntranceTypeEnum.BOOSTBREAKABLE:
                     if (col.gameObject.tag.Equals("Player")) {
-                        if(GameView.Instance.Style.CurrentPlayerStyle == GameModel.PlayerStyle.SINGLE) {
+                        if(GameView.Instance.Style.CurrentPlayerStyle == PlayerStyleEnum.SINGLEPLAYER_DEFAULT) {
                             if (GameView.Instance.LevelView.Player0.IsBoosting) {
                                 breakEntrance();
                             }
@@ -89,7 +89,7 @@ namespace Evdarel.MicroMissions {
                     }
                     break;
                 case EntranceTypeEnum.HARPOONSWING:
-                    if (GameView.Instance.Style.CurrentPlayerStyle == GameModel.PlayerStyle.SINGLE) {
+                    if (GameView.Instance.Style.CurrentPlayerStyle == PlayerStyleEnum.SINGLEPLAYER_DEFAULT) {
                         // Harpoon contact alone is not enough; the player must currently be hooked
                         // to something.
                         if (col.name.Contains("Harpoon") && GameView.Instance.LevelView.Player0.Hooked != null) {

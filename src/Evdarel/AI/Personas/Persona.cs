@@ -25,6 +25,7 @@ namespace Evdarel.AI.Personas
             IDLE,
             ATTACKING,
             SCOUTING,
+            NONE,
         }
 
         public enum PersonaTypes

@@ -1,4 +1,5 @@
 namespace Evdarel.Boid.Behaviors {
+    using Evdarel.Interfaces;
     using UnityEngine;
 
     public class BoidObstableRaycasterView : BaseBehaviorView<BoidObstableRaycasterModel, BoidObstableRaycasterController> {
