@@ -1,0 +1,94 @@
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.IO;
+using System.Linq;
+using Rewired;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.UI;
+
+namespace Start
+{
+    // The device stand-in: a script of timed input actions, one a line, "<seconds> <verb> <args>":
+    //   2.5 key Space          a keyboard key pressed for one frame (the engine's Input)
+    //   3 press UISubmit 0.2   a Rewired action of player 0 held for the given seconds (default one frame)
+    //   4 click ButtonStartGame   a click on the active button of that name
+    //   5 type NameInput Amelia   text typed into the active input field of that name
+    // Blank lines and lines starting with # are skipped.
+    public sealed class InputScript
+    {
+        readonly List<(float time, string verb, string[] args)> _steps = new List<(float, string, string[])>();
+        readonly List<(float until, Action release)> _held = new List<(float, Action)>();
+        int _next;
+
+        public float Length => _steps.Count == 0 ? 0f : _steps.Max(s => s.time);
+
+        public static InputScript Parse(string text)
+        {
+            var script = new InputScript();
+            foreach (string raw in text.Split('\n'))
+            {
+                string line = raw.Trim();
+                if (line.Length == 0 || line.StartsWith("#")) continue;
+                string[] parts = line.Split((char[])null, StringSplitOptions.RemoveEmptyEntries);
+                if (parts.Length < 3) throw new FormatException("input script line needs '<seconds> <verb> <args>': " + line);
+                script._steps.Add((float.Parse(parts[0], CultureInfo.InvariantCulture), parts[1], parts.Skip(2).ToArray()));
+            }
+            script._steps.Sort((a, b) => a.time.CompareTo(b.time));
+            return script;
+        }
+
+        public static InputScript Load(string path) => Parse(File.ReadAllText(path));
+
+        // Called before each frame: releases what was held long enough and applies the steps that are due.
+        public void Apply(float now)
+        {
+            foreach (var h in _held.Where(h => h.until <= now).ToList())
+            {
+                _held.Remove(h);
+                h.release();
+            }
+            while (_next < _steps.Count && _steps[_next].time <= now)
+            {
+                var step = _steps[_next++];
+                Console.WriteLine("[input] " + step.verb + " " + string.Join(" ", step.args));
+                Run(step.verb, step.args, now);
+            }
+        }
+
+        void Run(string verb, string[] args, float now)
+        {
+            switch (verb)
+            {
+                case "key":
+                    var key = (KeyCode)Enum.Parse(typeof(KeyCode), args[0]);
+                    EngineHost.SetKey(key, true);
+                    _held.Add((now + 0.001f, () => EngineHost.SetKey(key, false)));
+                    break;
+                case "press":
+                    string action = args[0];
+                    float seconds = args.Length > 1 ? float.Parse(args[1], CultureInfo.InvariantCulture) : 0.001f;
+                    RewiredDeviceStandIn.SetAction(0, action, 1f);
+                    _held.Add((now + seconds, () => RewiredDeviceStandIn.SetAction(0, action, 0f)));
+                    break;
+                case "click":
+                    GameObject target = Named(args[0], typeof(Button));
+                    ExecuteEvents.Execute(target, new PointerEventData(EventSystem.current), ExecuteEvents.pointerClickHandler);
+                    break;
+                case "type":
+                    Named(args[0], typeof(InputField)).GetComponent<InputField>().text = string.Join(" ", args.Skip(1));
+                    break;
+                default:
+                    throw new FormatException("unknown input verb: " + verb);
+            }
+        }
+
+        static GameObject Named(string name, Type control)
+        {
+            foreach (Component c in UnityEngine.Object.FindObjectsOfType(control))
+                if (c.gameObject.name == name) return c.gameObject;
+            throw new InvalidOperationException("no active " + control.Name + " named " + name);
+        }
+    }
+}
