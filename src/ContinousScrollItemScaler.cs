@@ -4,6 +4,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Rewired;
 using Evdarel;
+using AbstractPlayerPrefs = Evdarel.AbstractPlayerPrefs;
 using UnityEngine.EventSystems;
 using Evdarel.SaveSystem;
 using System.Linq;

@@ -1,4 +1,5 @@
 using Evdarel;
+using AbstractPlayerPrefs = Evdarel.AbstractPlayerPrefs;
 using UnityEngine;
 
 public class ControllerModalScreen:MonoBehaviour {

@@ -142,12 +142,12 @@ namespace Evdarel
             return obj;
         }
 
-        public void RequestParticle(ParticleType theParticle, Vector3 position, Transform theTransform)
+        public void RequestParticle(ParticleType theParticle, Vector3 position, Transform theTransform = null)
         {
             RequestParticleWithReference(theParticle, position, theTransform);
         }
 
-        public GameObject RequestParticleWithReference(ParticleType theParticle, Vector3 position, Transform theTransform)
+        public GameObject RequestParticleWithReference(ParticleType theParticle, Vector3 position, Transform theTransform = null)
         {
             ParticlePoolObject particle = GetParticle(theParticle);
 

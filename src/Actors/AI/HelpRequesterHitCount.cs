@@ -4,7 +4,7 @@ using ActionAI.Sensors;
 using Evdarel;
 using JetBrains.Annotations;
 using UnityEngine;
-using CydaNix;
+using Util = CydaNix.Util;
 
 namespace Actors.AI
 {

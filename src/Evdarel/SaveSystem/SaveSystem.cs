@@ -11,6 +11,7 @@ using Evdarel.SaveSystem.SerializeMethods;
 using Evdarel.SaveSystem.SType;
 using Evdarel.Utilities;
 using Evdarel.Utilities.ReflectionExtended;
+using UnityEngine;
 
 namespace Evdarel.SaveSystem
 {

@@ -10,4 +10,10 @@ namespace Evdarel.Utilities {
         public TFirst First { get; private set; }
         public TSecond Second { get; private set; }
     }
+
+    public static class Pair {
+        public static Pair<TFirst, TSecond> Create<TFirst, TSecond>(TFirst first, TSecond second) {
+            return new Pair<TFirst, TSecond>(first, second);
+        }
+    }
 }

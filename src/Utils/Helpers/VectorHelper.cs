@@ -1,6 +1,6 @@
 using System;
 
-using CydaNix.Util;
+using Util = CydaNix.Util;
 
 using UnityEngine;
 
