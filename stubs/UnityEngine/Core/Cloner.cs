@@ -77,6 +77,30 @@ namespace UnityEngine
             !f.IsNotSerialized && !f.IsInitOnly && !f.IsLiteral &&
             (f.DeclaringType.Assembly == s_Engine || f.IsPublic || f.IsDefined(typeof(SerializeField), true) || f.IsDefined(typeof(SerializeReference), true));
 
+        // As the engine's serializer does for a new script: null serialized strings, arrays, lists and
+        // serializable classes get empty values.
+        internal static void InitSerializedFields(object o, int depth = 0)
+        {
+            if (depth > 4) return;
+            for (Type t = o.GetType(); t != null && t.Assembly != s_Engine; t = t.BaseType)
+                foreach (FieldInfo f in t.GetFields(Flags))
+                {
+                    if (!Serialized(f) || f.GetValue(o) != null) continue;
+                    Type ft = f.FieldType;
+                    object v = null;
+                    if (ft == typeof(string)) v = "";
+                    else if (ft.IsArray && ft.GetArrayRank() == 1) v = Array.CreateInstance(ft.GetElementType(), 0);
+                    else if (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>)) v = Activator.CreateInstance(ft);
+                    else if (ft.IsClass && !ft.IsAbstract && !typeof(Object).IsAssignableFrom(ft) && !typeof(Delegate).IsAssignableFrom(ft)
+                             && ft.IsDefined(typeof(SerializableAttribute), false) && ft.GetConstructor(Type.EmptyTypes) != null && ft != t)
+                    {
+                        v = Activator.CreateInstance(ft);
+                        InitSerializedFields(v, depth + 1);
+                    }
+                    if (v != null) f.SetValue(o, v);
+                }
+        }
+
         static void CopyFields(object from, object to, Dictionary<object, object> map)
         {
             for (Type t = from.GetType(); t != null && t != typeof(object); t = t.BaseType)

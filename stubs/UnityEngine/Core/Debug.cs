@@ -37,7 +37,7 @@ namespace UnityEngine
         {
             if (!unityLogger.logEnabled) return;
             string prefix = type == LogType.Log ? "" : type + ": ";
-            Console.WriteLine(prefix + message);
+            Console.WriteLine(prefix + message + (string.IsNullOrEmpty(stack) ? "" : "\n" + stack));
             Application.RaiseLog(message, stack ?? "", type);
         }
 

@@ -71,6 +71,7 @@ namespace UnityEngine
                 return rt;
             }
             var c = (Component)Activator.CreateInstance(componentType, true);
+            Cloner.InitSerializedFields(c);
             AttachComponent(c);
             foreach (RequireComponent req in componentType.GetCustomAttributes(typeof(RequireComponent), true))
                 foreach (Type t in new[] { req.m_Type0, req.m_Type1, req.m_Type2 })

@@ -13,6 +13,7 @@ namespace UnityEngine
         {
             var so = (ScriptableObject)Activator.CreateInstance(type, true);
             so.name = "";
+            Cloner.InitSerializedFields(so);
             s_Instances.Add(so);
             Messages.Send(so, "Awake", null);
             Messages.Send(so, "OnEnable", null);

@@ -1,0 +1,61 @@
+using System;
+using System.Collections.Generic;
+using Evdarel;
+using Evdarel.Items;
+using Evdarel.Items.Crafting;
+using UnityEngine;
+
+namespace Start
+{
+    // The item catalogue that the game scene's ItemManagerView holds: prefabs carrying their item
+    // views and models (IDs, prices); art is a blank placeholder.
+    public static partial class Scenes
+    {
+        static GameObject Asset(GameObject go)
+        {
+            EngineHost.MakeAsset(go);
+            return go;
+        }
+
+        static Transform Item<TView, TModel>(string id, Action<TModel> set = null) where TView : Component where TModel : ItemModel, new()
+        {
+            var go = new GameObject(id);
+            var view = go.AddComponent<TView>();
+            var model = new TModel { ID = id, name = id, gamePrefab = Asset(new GameObject(id + " (art)")).transform, priceBuying = 100, priceSelling = 50 };
+            set?.Invoke(model);
+            typeof(TView).GetField("Model").SetValue(view, model);
+            return Asset(go).transform;
+        }
+
+        static void BuildItemCatalogue(ItemManagerView items, GameModeData mode)
+        {
+            items.Model = new ItemManagerModel
+            {
+                chassisPrefabs = new[] { Item<BodyItemView, BodyItemModel>("CH_Starter") },
+                enginePrefabs = new[] { Item<EngineItemView, EngineItemModel>("EN_Starter") },
+                wingPrefabs = new[] { Item<WingItemView, WingItemModel>("WI_Starter") },
+                weaponPrefabs = new[]
+                {
+                    Item<WeaponItemView, WeaponItemModel>("WE_MachineGun"),
+                    Item<WeaponItemView, WeaponItemModel>("WE_Shotgun"),
+                    Item<WeaponItemView, WeaponItemModel>("WE_Rocket"),
+                },
+                skinPrefabs = new[] { Item<SkinItemView, SkinItemModel>("SK_Starter") },
+                enemyPrefabs = new Transform[0],
+                baseMaterialPrefabs = new BaseCraftable[0],
+                craftablePrefabs = new CraftedCraftable[0],
+                finalCraftedPrefabs = new CraftedCraftable[0],
+                fishPrefabs = new FishAIView[0],
+                harpoonPrefab = Item<WeaponItemView, WeaponItemModel>("WE_Harpoon"),
+            };
+            mode.Start_Chassis = "CH_Starter";
+            mode.Start_Engine = "EN_Starter";
+            mode.Start_Wings = "WI_Starter";
+            mode.Start_Skin = "SK_Starter";
+            mode.Start_Primary_Weapon = "WE_MachineGun";
+            mode.Start_Secondary_Weapon = "WE_Rocket";
+            mode.Start_Alternate_Weapon = "WE_Shotgun";
+            mode.AdditionlStartingItems = new List<string>();
+        }
+    }
+}

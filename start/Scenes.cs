@@ -1,0 +1,54 @@
+using System;
+using Evdarel;
+using Evdarel.Items;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.UI;
+
+namespace Start
+{
+    // The build's scenes, each as code that creates what the game's scene would hold.
+    public static partial class Scenes
+    {
+        public static void Register()
+        {
+            EngineHost.RegisterScene("Loader", BuildLoader);
+            EngineHost.RegisterScene("Game", BuildGame);
+        }
+
+        // Scene 0: the loader, which loads the other scenes additively.
+        static void BuildLoader()
+        {
+            var loader = new GameObject("FirstSceneLoader").AddComponent<FirstSceneLoader>();
+            loader.LoadingCanvas = new GameObject("LoadingCanvas", typeof(RectTransform));
+            loader.LoadingCanvas.AddComponent<Canvas>();
+            loader.ProgressFill = UI<Image>("ProgressFill", loader.LoadingCanvas.transform);
+        }
+
+        // Scene 1: the core: camera, input, item catalogue, game modes and MonoParent.
+        static void BuildGame()
+        {
+            var camera = new GameObject("Main Camera") { tag = "MainCamera" };
+            camera.AddComponent<Camera>();
+            camera.AddComponent<AudioListener>();
+            var events = new GameObject("EventSystem");
+            events.AddComponent<EventSystem>();
+            events.AddComponent<Rewired.Integration.UnityUI.RewiredStandaloneInputModule>();
+
+            var items = new GameObject("ItemManager").AddComponent<ItemManagerView>();
+            var mode = ScriptableObject.CreateInstance<GameModeData>();
+            mode.name = "Default";
+            mode.InitalGameState = GameModel.State.SPLASH_SCREEN;
+            BuildItemCatalogue(items, mode);
+            new GameObject("GameModeSettings").AddComponent<GameModeSettings>().GameModes = new[] { mode };
+            new GameObject("MonoParent").AddComponent<MonoParent>();
+        }
+
+        static T UI<T>(string name, Transform parent) where T : Component
+        {
+            var go = new GameObject(name, typeof(RectTransform));
+            go.transform.SetParent(parent, false);
+            return go.AddComponent<T>();
+        }
+    }
+}
