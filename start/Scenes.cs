@@ -14,6 +14,7 @@ namespace Start
         {
             EngineHost.RegisterScene("Loader", BuildLoader);
             EngineHost.RegisterScene("Game", BuildGame);
+            EngineHost.RegisterScene("Menus", BuildMenus);
         }
 
         // Scene 0: the loader, which loads the other scenes additively.

@@ -47,7 +47,10 @@ namespace UnityEngine.EventSystems
         {
             var handlers = Handlers<T>(target);
             foreach (var h in handlers)
-                functor(h, eventData);
+            {
+                try { functor(h, eventData); }
+                catch (System.Exception e) { Debug.LogException(e); }
+            }
             return handlers.Count > 0;
         }
 
