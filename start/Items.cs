@@ -56,6 +56,7 @@ namespace Start
             mode.Start_Secondary_Weapon = "WE_Rocket";
             mode.Start_Alternate_Weapon = "WE_Shotgun";
             mode.AdditionlStartingItems = new List<string>();
+            AddCatalogueItems(items.Model, mode);
         }
     }
 }

@@ -92,6 +92,10 @@ namespace Start
             var main = Screen("MainMenuCanvas", GameModel.State.MAIN_MENU);
             Buttons(Wire(Sub<MainMenuScreen>(main)), "ButtonStartLevel", "ButtonStarCoOp", "ButtonStartNewGame", "ButtonShowOptions",
                 "ButtonShowCredits", "ButtonShowCinematicsOverview", "ButtonQuit", "ButtonBack");
+
+            BuildRunScreens();
+            BuildEconomyScreens();
+            BuildMetaScreens();
         }
     }
 }

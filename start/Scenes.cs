@@ -15,6 +15,7 @@ namespace Start
             EngineHost.RegisterScene("Loader", BuildLoader);
             EngineHost.RegisterScene("Game", BuildGame);
             EngineHost.RegisterScene("Menus", BuildMenus);
+            EngineHost.RegisterScene("Level", BuildLevelScene);
         }
 
         // Scene 0: the loader, which loads the other scenes additively.
@@ -44,6 +45,16 @@ namespace Start
             new GameObject("GameModeSettings").AddComponent<GameModeSettings>().GameModes = new[] { mode };
             new GameObject("MonoParent").AddComponent<MonoParent>();
         }
+
+        // Scene 3: the run's world (levels, spawners, the plane's scene parts).
+        static void BuildLevelScene() => BuildRunWorld();
+
+        // Each area of the game adds its part to the scenes in a file of its own.
+        static partial void BuildRunWorld();
+        static partial void BuildRunScreens();
+        static partial void BuildEconomyScreens();
+        static partial void BuildMetaScreens();
+        static partial void AddCatalogueItems(ItemManagerModel model, GameModeData mode);
 
         static T UI<T>(string name, Transform parent) where T : Component
         {
