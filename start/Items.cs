@@ -17,28 +17,39 @@ namespace Start
             return go;
         }
 
-        static Transform Item<TView, TModel>(string id, Action<TModel> set = null) where TView : Component where TModel : ItemModel, new()
+        // anchors: the art's children that the plane's other parts are mounted on.
+        static Transform Item<TView, TModel>(string id, Action<TModel> set = null, params string[] anchors) where TView : Component where TModel : ItemModel, new()
         {
             var go = new GameObject(id);
             var view = go.AddComponent<TView>();
-            var model = new TModel { ID = id, name = id, gamePrefab = Asset(new GameObject(id + " (art)")).transform, priceBuying = 100, priceSelling = 50 };
+            var art = new GameObject(id + " (art)");
+            foreach (string a in anchors) new GameObject(a).transform.SetParent(art.transform, false);
+            var model = new TModel { ID = id, name = id, gamePrefab = Asset(art).transform, priceBuying = 100, priceSelling = 50 };
             set?.Invoke(model);
             typeof(TView).GetField("Model").SetValue(view, model);
             return Asset(go).transform;
+        }
+
+        // A weapon item whose prefab carries its gun view.
+        static Transform Gun<TGun, TGunModel>(string id) where TGun : Component where TGunModel : BaseModel, new()
+        {
+            Transform item = Item<WeaponItemView, WeaponItemModel>(id);
+            typeof(TGun).GetField("Model").SetValue(item.gameObject.AddComponent<TGun>(), new TGunModel());
+            return item;
         }
 
         static void BuildItemCatalogue(ItemManagerView items, GameModeData mode)
         {
             items.Model = new ItemManagerModel
             {
-                chassisPrefabs = new[] { Item<BodyItemView, BodyItemModel>("CH_Starter") },
-                enginePrefabs = new[] { Item<EngineItemView, EngineItemModel>("EN_Starter") },
-                wingPrefabs = new[] { Item<WingItemView, WingItemModel>("WI_Starter") },
+                chassisPrefabs = new[] { Item<BodyItemView, BodyItemModel>("CH_Starter", m => m.AvailableSkins = new List<SkinItemView>(), "WI_ME", "WM_ME") },
+                enginePrefabs = new[] { Item<EngineItemView, EngineItemModel>("EN_Starter", m => m.AvailableSkins = new List<SkinItemView>()) },
+                wingPrefabs = new[] { Item<WingItemView, WingItemModel>("WI_Starter", m => m.AvailableSkins = new List<SkinItemView>(), "EN_ME") },
                 weaponPrefabs = new[]
                 {
-                    Item<WeaponItemView, WeaponItemModel>("WE_MachineGun"),
-                    Item<WeaponItemView, WeaponItemModel>("WE_Shotgun"),
-                    Item<WeaponItemView, WeaponItemModel>("WE_Rocket"),
+                    Gun<MachineGunView, MachineGunModel>("WE_MachineGun"),
+                    Gun<ShotGunView, ShotGunModel>("WE_Shotgun"),
+                    Gun<StandardGunView, StandardGunModel>("WE_Rocket"),
                 },
                 skinPrefabs = new[] { Item<SkinItemView, SkinItemModel>("SK_Starter") },
                 enemyPrefabs = new Transform[0],
@@ -46,7 +57,7 @@ namespace Start
                 craftablePrefabs = new CraftedCraftable[0],
                 finalCraftedPrefabs = new CraftedCraftable[0],
                 fishPrefabs = new FishAIView[0],
-                harpoonPrefab = Item<WeaponItemView, WeaponItemModel>("WE_Harpoon"),
+                harpoonPrefab = Gun<HarpoonGunView, HarpoonGunModel>("WE_Harpoon"),
             };
             mode.Start_Chassis = "CH_Starter";
             mode.Start_Engine = "EN_Starter";

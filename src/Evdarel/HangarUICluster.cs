@@ -10,7 +10,7 @@ namespace Evdarel
     public class HangarUICluster
     {
         public List<KeyValuePair<RepositoryItem, RectTransform>> ItemList;
-        public List<KeyValuePair<RepositoryItem, RectTransform>> ActiveItemList = new List<KeyValuePair<RepositoryItem, RectTransform>>();
+        public List<KeyValuePair<RepositoryItem, RectTransform>> ActiveItemList;
         public Transform ContainerLeft;
         public Transform ContainerMiddle;
         public Transform ContainerRight;
@@ -21,6 +21,7 @@ namespace Evdarel
         public HangarUICluster(List<KeyValuePair<RepositoryItem, RectTransform>> itemList, Transform left, Transform middle, Transform right, LocalizerView description, RepositoryItem selected)
         {
             ItemList = itemList;
+            ActiveItemList = new List<KeyValuePair<RepositoryItem, RectTransform>>(itemList);
             ContainerLeft = left;
             ContainerMiddle = middle;
             ContainerRight = right;
