@@ -40,18 +40,20 @@ namespace Start
 
         static void BuildItemCatalogue(ItemManagerView items, GameModeData mode)
         {
+            Transform skin = Item<SkinItemView, SkinItemModel>("SK_Starter");
+            var skins = new List<SkinItemView> { skin.GetComponent<SkinItemView>() };
             items.Model = new ItemManagerModel
             {
-                chassisPrefabs = new[] { Item<BodyItemView, BodyItemModel>("CH_Starter", m => m.AvailableSkins = new List<SkinItemView>(), "WI_ME", "WM_ME") },
-                enginePrefabs = new[] { Item<EngineItemView, EngineItemModel>("EN_Starter", m => m.AvailableSkins = new List<SkinItemView>()) },
-                wingPrefabs = new[] { Item<WingItemView, WingItemModel>("WI_Starter", m => m.AvailableSkins = new List<SkinItemView>(), "EN_ME") },
+                chassisPrefabs = new[] { Item<BodyItemView, BodyItemModel>("CH_Starter", m => { m.AvailableSkins = m.ownedSkins = skins; m.CurrentSkin = skins[0]; }, "WI_ME", "WM_ME") },
+                enginePrefabs = new[] { Item<EngineItemView, EngineItemModel>("EN_Starter", m => { m.AvailableSkins = m.ownedSkins = skins; m.CurrentSkin = skins[0]; }) },
+                wingPrefabs = new[] { Item<WingItemView, WingItemModel>("WI_Starter", m => { m.AvailableSkins = m.ownedSkins = skins; m.CurrentSkin = skins[0]; }, "EN_ME") },
                 weaponPrefabs = new[]
                 {
                     Gun<MachineGunView, MachineGunModel>("WE_MachineGun"),
                     Gun<ShotGunView, ShotGunModel>("WE_Shotgun"),
                     Gun<StandardGunView, StandardGunModel>("WE_Rocket"),
                 },
-                skinPrefabs = new[] { Item<SkinItemView, SkinItemModel>("SK_Starter") },
+                skinPrefabs = new[] { skin },
                 enemyPrefabs = new Transform[0],
                 baseMaterialPrefabs = new BaseCraftable[0],
                 craftablePrefabs = new CraftedCraftable[0],
