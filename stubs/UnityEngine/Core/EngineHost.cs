@@ -75,6 +75,7 @@ namespace UnityEngine
             CallAll("Update");
             foreach (MonoBehaviour b in s_Behaviours.ToArray()) if (!b.m_Destroyed && b.m_Invokes.Count > 0) b.RunInvokes();
             RunCoroutines(WaitPhase.Update);
+            Animation.Evaluate();
             SceneManager.ProcessPending();
             CallAll("LateUpdate");
             RunCoroutines(WaitPhase.EndOfFrame);
