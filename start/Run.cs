@@ -79,7 +79,6 @@ namespace Start
         {
             var plane = new GameObject("Player") { tag = "Player" };
             plane.SetActive(false);
-            Node("GRA-CON", plane.transform);
             plane.AddComponent<Rigidbody>().useGravity = false;
             plane.AddComponent<SphereCollider>().radius = 5f;
             plane.AddComponent<PlaneCustomizationManager>().turretPrefab = Turret();
@@ -87,8 +86,10 @@ namespace Start
             movement.Model = new MovementModel();
             movement.shipModelTurner = Node("ShipModelTurner", plane.transform);
             movement.shipModelSwayer = Node("ShipModelSwayer", movement.shipModelTurner.transform);
+            Node("GRA-CON", movement.shipModelSwayer.transform);
             var view = plane.AddComponent<PlayerView>();
             view.Model = new PlayerModel { healthSystem = new HealthSystem(), speed = 30f, CanUsePortal = true, myType = ActorType.Player };
+            view.shipModel = movement.shipModelTurner.transform;
             view.Model.TutorialInfoSprite = Node("TutorialInfo", plane.transform, typeof(SpriteRenderer)).GetComponent<SpriteRenderer>();
             Asset(plane);
             plane.SetActive(true);
@@ -110,7 +111,7 @@ namespace Start
             {
                 var level = new GameObject(GameModeSettings.Current.LevelPrefix + layer);
                 Node("Enemies", level.transform);
-                level.AddComponent<Level>();
+                level.AddComponent<Level>().FishContainer = Node("Fishes", level.transform).transform;
             }
         }
     }
