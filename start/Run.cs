@@ -107,6 +107,8 @@ namespace Start
             Wire(new GameObject("ParticleSpawner").AddComponent<ParticleSpawner>());
             Wire(new GameObject("FractionMatrix").AddComponent<Actors.AI.FractionMatrix>());
             Wire(new GameObject("PlayerCamera").AddComponent<PlayerCameraComponent>());
+            Wire(new GameObject("SpawnManager").AddComponent<SpawnManger>());
+            new GameObject("SecondarySpeciesLayers").AddComponent<Evdarel.Fishes.SecondarySpeciesLayers>().SecondarySpecies.Add(new Evdarel.Fishes.SecondarySpeciesData());
             for (int layer = 1; layer <= 3; layer++)
             {
                 var level = new GameObject(GameModeSettings.Current.LevelPrefix + layer);
