@@ -13,8 +13,8 @@ namespace Start
     // The device stand-in: a script of timed input actions, one a line, "<seconds> <verb> <args>":
     //   2.5 key Space          a keyboard key pressed for one frame (the engine's Input)
     //   3 press UISubmit 0.2   a Rewired action of player 0 held for the given seconds (default one frame)
-    //   4 click ButtonStartGame   a click on the active button of that name
-    //   5 type NameInput Amelia   text typed into the active input field of that name
+    //   4 click ButtonStartGame   a click on the active button or toggle of that name
+    //   5 type NameInput Amelia   text typed into the active input field (or a value set on the slider) of that name
     // Blank lines and lines starting with # are skipped.
     public sealed class InputScript
     {
@@ -73,11 +73,13 @@ namespace Start
                     _held.Add((now + seconds, () => RewiredDeviceStandIn.SetAction(0, action, 0f)));
                     break;
                 case "click":
-                    GameObject target = Named(args[0], typeof(Button));
+                    GameObject target = Named(args[0], typeof(Selectable));
                     ExecuteEvents.Execute(target, new PointerEventData(EventSystem.current), ExecuteEvents.pointerClickHandler);
                     break;
                 case "type":
-                    Named(args[0], typeof(InputField)).GetComponent<InputField>().text = string.Join(" ", args.Skip(1));
+                    GameObject field = Named(args[0], typeof(Selectable));
+                    if (field.GetComponent<Slider>() is Slider slider) slider.value = float.Parse(args[1], CultureInfo.InvariantCulture);
+                    else field.GetComponent<InputField>().text = string.Join(" ", args.Skip(1));
                     break;
                 default:
                     throw new FormatException("unknown input verb: " + verb);
@@ -86,9 +88,10 @@ namespace Start
 
         static GameObject Named(string name, Type control)
         {
+            // Only a control on a shown canvas can be clicked, as the UI's raycaster would hit it.
             foreach (Component c in UnityEngine.Object.FindObjectsOfType(control))
-                if (c.gameObject.name == name) return c.gameObject;
-            throw new InvalidOperationException("no active " + control.Name + " named " + name);
+                if (c.gameObject.name == name && c.GetComponentsInParent<Canvas>().All(canvas => canvas.enabled)) return c.gameObject;
+            throw new InvalidOperationException("no " + control.Name + " named " + name + " on a shown canvas");
         }
     }
 }

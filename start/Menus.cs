@@ -42,6 +42,14 @@ namespace Start
             foreach (string n in names) Node(n, parent, typeof(Toggle));
         }
 
+        // As the scene's onValueChanged calls the handler with its toggle.
+        static void OnToggle(Component script, Transform toggle, string handler) => OnToggle(script, toggle.GetComponent<Toggle>(), handler);
+        static void OnToggle(Component script, Toggle toggle, string handler)
+        {
+            var m = script.GetType().GetMethod(handler, new[] { typeof(Toggle) });
+            toggle.onValueChanged.AddListener(on => m.Invoke(script, new object[] { toggle }));
+        }
+
         static void BuildMenus()
         {
             var audioManager = Wire(new GameObject("AudioManager").AddComponent<AudioManager>());
@@ -61,13 +69,25 @@ namespace Start
             Node("Text", announcer.button2.transform, typeof(Text));
 
             var options = Screen("OptionsCanvas", GameModel.State.OPTIONS);
+            var optionsScreen = Wire(Node("OptionsScreen", options.transform).AddComponent<OptionsScreen>(), "modal");
+            optionsScreen.modal = announcer;
+            Buttons(optionsScreen, "ButtonBack");
+            var language = Wire(Node("Language", options.transform).AddComponent<LanguageOptions>());
+            Buttons(language, "NextLanguage", "PreviousLanguage");
+            Localized("OptionsTitle", options.transform).Model.LanguageKey = "LOC_CANCEL";
             var audio = Wire(Node("Audio", options.transform).AddComponent<AudioOptions>());
+            audio.mixer = audioManager._masterMixer;
             Wire(audio.SoundEnvController);
             audio.SoundEnvController.gameObject.AddComponent<AudioSource>();
             Toggles(audio.SoundEnvController.SoundEnvironmentToggles, "stereo", "51", "71", "prologic");
             var display = Wire(Node("Display", options.transform).AddComponent<OptionsDisplayScreen>());
             Toggles(display.FullScreenToggles, "fullscreenon", "fullscreenoff");
             Toggles(display.ColorButtons, "WHITE", "RED", "GREEN");
+            Buttons(display, "IncreaseFPS", "DecreaseFPS");
+            OnToggle(display, display.FullScreenToggles.GetChild(0), "SetFullscreenOn");
+            OnToggle(display, display.FullScreenToggles.GetChild(1), "SetFullscreenOff");
+            OnToggle(display, (Toggle)typeof(OptionsDisplayScreen).GetField("vsyncToggleOn", Fields).GetValue(display), "SetVSyncOn");
+            OnToggle(display, (Toggle)typeof(OptionsDisplayScreen).GetField("vsyncToggleOff", Fields).GetValue(display), "SetVSyncOff");
             var gameplay = Node("Gameplay", options.transform).AddComponent<OptionsGameplayScreen>();
             gameplay.MouseSensitivity = Node("MouseSensitivity", gameplay.transform, typeof(Slider)).GetComponent<Slider>();
             gameplay.ButtonGravity = Node("ButtonGravity", gameplay.transform, typeof(Slider)).GetComponent<Slider>();
@@ -78,6 +98,12 @@ namespace Start
             Toggles(gameplay.DamageInfoToggles, "damageon", "damageoff");
             foreach (RectTransform pair in new[] { gameplay.ShowFPSToggle, gameplay.AutoReturnToggle, gameplay.VibrationToggle, gameplay.CameraShakeToggle, gameplay.UseControllerToggle })
                 Toggles(pair, "hideon", "hideoff");
+            OnToggle(gameplay, gameplay.SteeringToggles.GetChild(0), "SetSteeringAbsolute");
+            OnToggle(gameplay, gameplay.SteeringToggles.GetChild(1), "SetSteeringRelative");
+            OnToggle(gameplay, gameplay.VibrationToggle.GetChild(0), "SetVibrationTrue");
+            OnToggle(gameplay, gameplay.VibrationToggle.GetChild(1), "SetVibrationFalse");
+            gameplay.MouseSensitivity.onValueChanged.AddListener(v => gameplay.MouseSensitivityChanged(gameplay.MouseSensitivity));
+            Buttons(gameplay, "IncreaseFPS", "DecreaseFPS");
 
             var splash = Screen("SplashCanvas", GameModel.State.SPLASH_SCREEN);
             var splashScreen = Node("SplashScreen", splash.transform).AddComponent<SplashScreen>();
@@ -91,7 +117,14 @@ namespace Start
 
             var main = Screen("MainMenuCanvas", GameModel.State.MAIN_MENU);
             Buttons(Wire(Sub<MainMenuScreen>(main)), "ButtonStartLevel", "ButtonStarCoOp", "ButtonStartNewGame", "ButtonShowOptions",
-                "ButtonShowCredits", "ButtonShowCinematicsOverview", "ButtonQuit", "ButtonBack");
+                "ButtonShowCredits", "ButtonShowCinematicsOverview", "ButtonQuit", "ButtonBack", "ButtonSignUp", "ButtonShowUpdates");
+
+            var signUp = Screen("SignUpCanvas", GameModel.State.SIGNUP_SCREEN);
+            var signUpScreen = Wire(Node("SignUpScreen", signUp.transform).AddComponent<SignUpScreen>());
+            signUpScreen.RequiredTextFields = new[] { signUpScreen.FirstName, signUpScreen.LastName, signUpScreen.EMail };
+            Toggles(signUpScreen.Gender.transform, "female", "male");
+            foreach (Toggle t in signUpScreen.Gender.GetComponentsInChildren<Toggle>(true)) t.group = signUpScreen.Gender;
+            Buttons(signUpScreen, "SavePerson", "ButtonMainMenu");
 
             BuildRunScreens();
             BuildEconomyScreens();

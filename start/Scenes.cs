@@ -44,6 +44,7 @@ namespace Start
             BuildItemCatalogue(items, mode);
             new GameObject("GameModeSettings").AddComponent<GameModeSettings>().GameModes = new[] { mode };
             new GameObject("MonoParent").AddComponent<MonoParent>();
+            new GameObject("PlayerPrefsSaver").AddComponent<PlayerPrefsSaver>();
         }
 
         // Scene 3: the run's world (levels, spawners, the plane's scene parts).

@@ -10,7 +10,7 @@ namespace Game.Tests
     // load context holding fresh copies of the game, the engine stand-in and this assembly.
     public static class Isolated
     {
-        static readonly string[] Fresh = { "Game", "UnityEngine", "Game.Tests", "Start" };
+        static readonly string[] Fresh = { "Game", "UnityEngine", "Game.Tests", "Start", "System.Runtime.Serialization.Formatters" };
 
         sealed class Context : AssemblyLoadContext
         {
@@ -32,7 +32,8 @@ namespace Game.Tests
                 MethodInfo m = body.Method;
                 Type type = tests.GetType(m.DeclaringType.FullName, true);
                 object target = m.IsStatic ? null : type.GetField("<>9", BindingFlags.Static | BindingFlags.Public)?.GetValue(null) ?? Activator.CreateInstance(type, true);
-                type.GetMethod(m.Name, BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic).Invoke(target, null);
+                using (context.EnterContextualReflection())
+                    type.GetMethod(m.Name, BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic).Invoke(target, null);
             }
             catch (TargetInvocationException e) { ExceptionDispatchInfo.Capture(e.InnerException).Throw(); }
             finally { context.Unload(); }

@@ -8,10 +8,11 @@ namespace Game.Tests
 {
     public class StartTests
     {
-        // Boots the start's scenes with a fresh data folder and runs the input script.
-        public static GameRun Run(string script, float seconds)
+        // Boots the start's scenes with a fresh data folder (or the one given, kept between starts)
+        // and runs the input script.
+        public static GameRun Run(string script, float seconds, string dataFolder = null)
         {
-            EngineHost.PersistentDataPath = Path.Combine(Path.GetTempPath(), "game-tests-" + Path.GetRandomFileName());
+            EngineHost.PersistentDataPath = dataFolder ?? Path.Combine(Path.GetTempPath(), "game-tests-" + Path.GetRandomFileName());
             var run = new GameRun(InputScript.Parse(script));
             run.Run(seconds);
             return run;

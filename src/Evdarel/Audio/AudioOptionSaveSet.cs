@@ -10,7 +10,7 @@ namespace Evdarel.Audio
         public float AUDIO_VOL_SFX;
 
         /// <summary>
-        /// Copies the current values of the three exposed mixer parameters as they are.
+        /// Copies the current values of the three exposed mixer parameters as slider values (0..1).
         /// </summary>
         public static AudioOptionSaveSet CreateFromMixer(AudioMixer mixer)
         {
@@ -19,13 +19,13 @@ namespace Evdarel.Audio
             float volSet;
 
             mixer.GetFloat("volMaster", out volSet);
-            optionSet.AUDIO_VOL_MASTER = volSet;
+            optionSet.AUDIO_VOL_MASTER = AudioManager.CalculateToFloat(volSet);
 
             mixer.GetFloat("volSound", out volSet);
-            optionSet.AUDIO_VOL_SOUND = volSet;
+            optionSet.AUDIO_VOL_SOUND = AudioManager.CalculateToFloat(volSet);
 
             mixer.GetFloat("volSfx", out volSet);
-            optionSet.AUDIO_VOL_SFX = volSet;
+            optionSet.AUDIO_VOL_SFX = AudioManager.CalculateToFloat(volSet);
 
             return optionSet;
         }

@@ -85,9 +85,9 @@ namespace Evdarel.Options
 			AudioOptionSaveSet currentSet = AudioManager.Instance.SaveSet;
 			if (currentSet != null)
 			{
-				uiSliderMasterVolume.value = AudioManager.CalculateToFloat(currentSet.AUDIO_VOL_MASTER);
-				uiSliderSoundVolume.value = AudioManager.CalculateToFloat(currentSet.AUDIO_VOL_SOUND);
-				uiSliderSfxVolume.value = AudioManager.CalculateToFloat(currentSet.AUDIO_VOL_SFX);
+				uiSliderMasterVolume.value = currentSet.AUDIO_VOL_MASTER;
+				uiSliderSoundVolume.value = currentSet.AUDIO_VOL_SOUND;
+				uiSliderSfxVolume.value = currentSet.AUDIO_VOL_SFX;
 			}
 		}
 		
