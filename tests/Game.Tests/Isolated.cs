@@ -26,8 +26,11 @@ namespace Game.Tests
         public static void Run(Action body)
         {
             var context = new Context();
+            string data = Directory.CreateTempSubdirectory("game-test-").FullName;
             try
             {
+                // Saves (player prefs, save files) go to a fresh folder, so no test reads another's.
+                context.LoadFromAssemblyName(new AssemblyName("UnityEngine")).GetType("UnityEngine.EngineHost").GetProperty("PersistentDataPath").SetValue(null, data);
                 Assembly tests = context.LoadFromAssemblyName(typeof(Isolated).Assembly.GetName());
                 MethodInfo m = body.Method;
                 Type type = tests.GetType(m.DeclaringType.FullName, true);
@@ -35,7 +38,7 @@ namespace Game.Tests
                 type.GetMethod(m.Name, BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic).Invoke(target, null);
             }
             catch (TargetInvocationException e) { ExceptionDispatchInfo.Capture(e.InnerException).Throw(); }
-            finally { context.Unload(); }
+            finally { context.Unload(); Directory.Delete(data, true); }
         }
     }
 }

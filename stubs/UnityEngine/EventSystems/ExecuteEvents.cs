@@ -64,7 +64,7 @@ namespace UnityEngine.EventSystems
 
     public class EventTrigger : MonoBehaviour, IPointerEnterHandler, IPointerExitHandler, ISelectHandler, IDeselectHandler
     {
-        public class TriggerEvent : UnityEvent<BaseEventData> { }
+        [System.Serializable] public class TriggerEvent : UnityEvent<BaseEventData> { }
 
         public class Entry
         {
