@@ -1,4 +1,3 @@
-using System.IO;
 using Evdarel;
 using Start;
 using UnityEngine;
@@ -8,11 +7,10 @@ namespace Game.Tests
 {
     public class StartTests
     {
-        // Boots the start's scenes with a fresh data folder (or the one given, kept between starts)
-        // and runs the input script.
+        // Boots the start's scenes (with the given data folder, kept between starts) and runs the input script.
         public static GameRun Run(string script, float seconds, string dataFolder = null)
         {
-            EngineHost.PersistentDataPath = dataFolder ?? Path.Combine(Path.GetTempPath(), "game-tests-" + Path.GetRandomFileName());
+            if (dataFolder != null) EngineHost.PersistentDataPath = dataFolder;
             var run = new GameRun(InputScript.Parse(script));
             run.Run(seconds);
             return run;
