@@ -1,10 +1,18 @@
 using System;
+using System.Collections.Generic;
+using System.Text;
 using System.IO;
 using System.Linq;
 using Evdarel;
 using Evdarel.Fishes;
 using Evdarel.Items;
 using Evdarel.SaveSystem;
+using Evdarel.SaveSystem.Attributes;
+using Evdarel.SaveSystem.Events;
+using Evdarel.SaveSystem.Registrar;
+using Evdarel.SaveSystem.SaveStrategies;
+using Evdarel.SaveSystem.SerializeMethods;
+using Newtonsoft.Json.Linq;
 using CydaNix.UI.Dialogue;
 using Start;
 using UnityEngine;
@@ -88,6 +96,124 @@ namespace Game.Tests
             Assert.False(Announcer.Instance.ModalVisible);
             Assert.Equal(GameModel.State.START, run.States.Last());
             Directory.Delete(Folder("corrupt"), true);
+        });
+
+        class Box : ISaveable
+        {
+            public string UniqueIdentifier { get; set; } = "box";
+            [Save] int money;
+            [Save] List<string> Parts { get; set; } = new List<string>();
+            [Save] float factor = 1f;
+            public int NotSaved, Loads;
+            public Box(int m, float f, params string[] parts) { money = m; factor = f; Parts.AddRange(parts); NotSaved = m; }
+            public string State => $"{money} {factor} {string.Join(",", Parts)}";
+            public MigrationData Migrate(MigrationData data, int currentVersion, int latestVersion) => data;
+            [AfterLoad] void Loaded() => Loads++;
+        }
+
+        static SaveSystem Files(string folder, Box box)
+        {
+            var system = new SaveSystem(new SaveablesRegistrar(), new FileStrategy(folder, new JsonSerializer()));
+            system.Registrar.RegisterSaveable(SaveTypes.Player, box);
+            return system;
+        }
+
+        [Fact]
+        public void SaveMembersGoAsJsonIntoOneFilePerSaveTypeAndComeBack() => Isolated.Run(() =>
+        {
+            string folder = Folder("json");
+            Directory.CreateDirectory(folder);
+            Files(folder, new Box(7, 0.25f, "EN_Starter", "WE_Rocket")).SaveAll();
+            Assert.Equal(new[] { "Save.Metadata.bin", "Save.Player.bin" }, Directory.GetFiles(folder).Select(Path.GetFileName).OrderBy(n => n));
+            var json = JObject.Parse(File.ReadAllText(Path.Combine(folder, "Save.Player.bin")));
+            Assert.Equal(new[] { "box.Game.Tests.SaveTests+Box.money", "box.Game.Tests.SaveTests+Box.factor", "box.Game.Tests.SaveTests+Box.Parts" }, json.Properties().Select(p => p.Name));
+            var box = new Box(0, 1f);
+            Files(folder, box).LoadAll();
+            Assert.Equal("7 0.25 EN_Starter,WE_Rocket", box.State);
+            Assert.Equal(0, box.NotSaved);
+            Assert.Equal(1, box.Loads);
+            Directory.Delete(folder, true);
+        });
+
+        [Fact]
+        public void FileStrategyTellsMissingUnreadableAndDeletedFilesApart() => Isolated.Run(() =>
+        {
+            string folder = Folder("files");
+            Directory.CreateDirectory(folder);
+            var strategy = new FileStrategy(folder, new JsonSerializer());
+            var types = new Dictionary<string, Type> { ["a"] = typeof(int) };
+            ResultState state = ResultState.Successful;
+            bool exists = true;
+            strategy.SaveFileExists(r => exists = r.Data);
+            Assert.False(exists);
+            strategy.Load(SaveTypes.Fish, types, r => state = r.State);
+            Assert.Equal(ResultState.NonExistent, state);
+            strategy.Save(SaveTypes.Fish, new Dictionary<string, object> { ["a"] = 3 }, r => { });
+            strategy.Save(SaveTypes.Player, new Dictionary<string, object> { ["a"] = 4 }, r => { });
+            strategy.SaveFileExists(r => exists = r.Data);
+            Assert.True(exists);
+            strategy.Load(SaveTypes.Fish, types, r => Assert.Equal(3, r.Data["a"]));
+            File.WriteAllText(Path.Combine(folder, "Save.Player.bin"), "[1,");
+            strategy.Load(SaveTypes.Player, types, r => state = r.State);
+            Assert.Equal(ResultState.Corrupt, state);
+            strategy.Delete(SaveTypes.Player, r => state = r.State);
+            Assert.Equal(new[] { "Save.Fish.bin" }, Directory.GetFiles(folder).Select(Path.GetFileName));
+            Directory.Delete(folder, true);
+        });
+
+        [Fact]
+        public void PlayerPrefsStrategyKeepsEachSaveTypeUnderItsKeyUntilDeleted() => Isolated.Run(() =>
+        {
+            var system = new SaveSystem(new SaveablesRegistrar());
+            system.Registrar.RegisterSaveable(SaveTypes.Player, new Box(9, 0.5f, "CH_Starter"));
+            bool exists = true;
+            system.SaveFileExists(e => exists = e);
+            Assert.False(exists);
+            system.SaveAll();
+            Assert.Contains("CH_Starter", Encoding.UTF8.GetString(Convert.FromBase64String(PlayerPrefs.GetString("Evdarel.Player"))));
+            system.SaveFileExists(e => exists = e);
+            Assert.True(exists);
+            var box = new Box(0, 1f);
+            var second = new SaveSystem(new SaveablesRegistrar());
+            second.Registrar.RegisterSaveable(SaveTypes.Player, box);
+            second.LoadAll();
+            Assert.Equal("9 0.5 CH_Starter", box.State);
+            second.DeleteAll();
+            second.SaveFileExists(e => exists = e);
+            Assert.False(exists);
+            Assert.False(PlayerPrefs.HasKey("Evdarel.Player"));
+        });
+
+        [Fact]
+        public void SavesWaitForTheFirstLoadAndTheNextSaveHandlerSeesThemAtOnce() => Isolated.Run(() =>
+        {
+            StartTests.Run("", 0.5f);
+            string folder = Path.Combine(Application.persistentDataPath, "queue");
+            Directory.CreateDirectory(folder);
+            var system = new SaveSystemDecorator(Files(folder, new Box(5, 1f)));
+            int seen = 0;
+            system.OnNextSave += types => ++seen > 0;
+            system.SaveAll();
+            system.SaveAll();
+            Assert.Equal(1, seen);
+            Assert.Empty(Directory.GetFiles(folder));
+            bool loaded = false;
+            system.OnInitialLoadPerformed += () => loaded = Directory.GetFiles(folder).Length == 0;
+            system.LoadAll();
+            Assert.True(system.InitalLoadPerformed);
+            Assert.True(loaded);
+            Assert.Equal(2, Directory.GetFiles(folder).Length);
+        });
+
+        [Fact]
+        public void ASaveShowsTheIndicatorForItsMinimumTime() => Isolated.Run(() =>
+        {
+            StartTests.Run("", 0.5f);
+            SingletonSaveSystem.Instance.SaveAll();
+            GameObject save = GameObject.Find("_save");
+            Assert.True(save.activeInHierarchy);
+            EngineHost.RunSeconds(1.2f);
+            Assert.False(save.activeSelf);
         });
     }
 }
