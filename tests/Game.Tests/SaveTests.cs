@@ -79,9 +79,20 @@ namespace Game.Tests
                 Assert.Equal(1, GameView.Instance.Inventory.NumItemsOwned("WE_Rocket", ItemModel.ItemType.Item));
                 Assert.Empty(GameView.Instance.FishPopulation.LevelPopulationList);
                 Assert.False(File.Exists(Path.Combine(Folder("new"), "Save.Player.bin")));
+                Assert.False(PlayerPrefHelper.HasSaveGame);
+                SingletonSaveSystem.Instance.SaveAll();
+                Assert.True(PlayerPrefHelper.HasSaveGame);
             });
             Directory.Delete(Folder("new"), true);
         }
+
+        [Fact]
+        public void NewGameWithoutASaveStartsTheStoryWithoutAsking() => Isolated.Run(() =>
+        {
+            GameRun run = StartTests.Run(Menu + "5 click ButtonStartNewGame", 7f);
+            Assert.False(Announcer.Instance.ModalVisible);
+            Assert.Equal(GameModel.State.STORY_SCREEN, run.States.Last());
+        });
 
         [Fact]
         public void ACorruptSaveFileShowsTheModalAndTheGameGoesOn() => Isolated.Run(() =>
