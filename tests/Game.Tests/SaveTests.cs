@@ -1,22 +1,22 @@
+using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Text;
-using System;
 using CydaNix.UI.Dialogue;
+using Evdarel;
 using Evdarel.Fishes;
 using Evdarel.Items;
+using Evdarel.SaveSystem;
 using Evdarel.SaveSystem.Attributes;
 using Evdarel.SaveSystem.Events;
 using Evdarel.SaveSystem.Registrar;
 using Evdarel.SaveSystem.SaveStrategies;
 using Evdarel.SaveSystem.SerializeMethods;
-using Evdarel.SaveSystem;
-using Evdarel;
 using Newtonsoft.Json.Linq;
 using Start;
-using UnityEngine.UI;
 using UnityEngine;
+using UnityEngine.UI;
 using Xunit;
 
 namespace Game.Tests
