@@ -1,0 +1,230 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Text;
+using CydaNix.UI.Dialogue;
+using Evdarel;
+using Evdarel.Fishes;
+using Evdarel.Items;
+using Evdarel.SaveSystem;
+using Evdarel.SaveSystem.Attributes;
+using Evdarel.SaveSystem.Events;
+using Evdarel.SaveSystem.Registrar;
+using Evdarel.SaveSystem.SaveStrategies;
+using Evdarel.SaveSystem.SerializeMethods;
+using Newtonsoft.Json.Linq;
+using Start;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+namespace Game.Tests
+{
+    public class SaveTests
+    {
+        const string Menu = "3 key Space\n4 press UISubmit\n";
+
+        // A data folder per test, the same in every load context of this test process.
+        static string Folder(string test) => Path.Combine(Path.GetTempPath(), $"save-tests-{Environment.ProcessId}-{test}");
+
+        static GameRun Boot(string folder, string script, float seconds)
+        {
+            EngineHost.PersistentDataPath = folder;
+            var run = new GameRun(InputScript.Parse(script));
+            run.Run(seconds);
+            return run;
+        }
+
+        static void Earn()
+        {
+            GameView game = GameView.Instance;
+            game.GameStatusManager.ChangeCurrentMoney(1234 - game.GameStatusManager.CurrentMoney);
+            game.GameStatusManager.SetPlanePart(GameStatusManagerModel.AirplaneSlotType.MAIN_WEAPON, "WE_Shotgun");
+            game.Inventory.AddOwnedItem("WE_Rocket", ItemModel.ItemType.Item, 2);
+            game.FishPopulation.LevelPopulationList[2] = new LevelPopulation(0.5f, 0.75f);
+            game.PlayerCrash();
+        }
+
+        [Fact]
+        public void WhatACrashSavesIsThereAfterTheNextStart()
+        {
+            Isolated.Run(() => { Boot(Folder("crash"), Menu, 5f); Earn(); });
+            Isolated.Run(() =>
+            {
+                Boot(Folder("crash"), Menu, 5f);
+                GameView game = GameView.Instance;
+                Assert.Equal(1234, game.GameStatusManager.CurrentMoney);
+                Assert.Equal("WE_Shotgun", game.GameStatusManager.CurrentMainWeapon);
+                Assert.Equal(3, game.Inventory.NumItemsOwned("WE_Rocket", ItemModel.ItemType.Item));
+                Assert.Equal(1, game.StatManager.Inventory.GetStatData("WE_Rocket", false).Collected);
+                Assert.Equal(0.5f, game.FishPopulation.LevelPopulationList[2].LevelPopulationFactor);
+                Assert.Equal(0.75f, game.FishPopulation.LevelPopulationList[2].SecondaryPopulationFactor);
+            });
+            Directory.Delete(Folder("crash"), true);
+        }
+
+        [Fact]
+        public void NewGameAsksThenWipesTheSaveAndGoesThroughTheTitleStoryToTheWorkshop()
+        {
+            Isolated.Run(() => { Boot(Folder("new"), Menu, 5f); Earn(); });
+            Isolated.Run(() =>
+            {
+                GameRun run = Boot(Folder("new"), Menu + "5 click ButtonStartNewGame\n6 click button2\n9 press UISubmit\n11 press UISubmit", 5.5f);
+                Assert.True(Announcer.Instance.ModalVisible);
+                Assert.Equal("Really delete your progress?", Announcer.Instance.question.GetComponent<Text>().text);
+                EngineHost.RunSeconds(7f);
+                Assert.Equal(new[] { GameModel.State.SPLASH_SCREEN, GameModel.State.START, GameModel.State.MAIN_MENU, GameModel.State.STORY_SCREEN, GameModel.State.WORKSHOP }, run.States);
+                Assert.Equal(0, GameView.Instance.GameStatusManager.CurrentMoney);
+                Assert.Equal(1, GameView.Instance.Inventory.NumItemsOwned("WE_Rocket", ItemModel.ItemType.Item));
+                Assert.Empty(GameView.Instance.FishPopulation.LevelPopulationList);
+                Assert.False(File.Exists(Path.Combine(Folder("new"), "Save.Player.bin")));
+                Assert.False(PlayerPrefHelper.HasSaveGame);
+                SingletonSaveSystem.Instance.SaveAll();
+                Assert.True(PlayerPrefHelper.HasSaveGame);
+            });
+            Directory.Delete(Folder("new"), true);
+        }
+
+        [Fact]
+        public void NewGameWithoutASaveStartsTheStoryWithoutAsking() => Isolated.Run(() =>
+        {
+            GameRun run = StartTests.Run(Menu + "5 click ButtonStartNewGame", 7f);
+            Assert.False(Announcer.Instance.ModalVisible);
+            Assert.Equal(GameModel.State.STORY_SCREEN, run.States.Last());
+        });
+
+        [Fact]
+        public void ACorruptSaveFileShowsTheModalAndTheGameGoesOn() => Isolated.Run(() =>
+        {
+            Directory.CreateDirectory(Folder("corrupt"));
+            File.WriteAllText(Path.Combine(Folder("corrupt"), "Save.Player.bin"), "{\"GameStatusManagerModel");
+            GameRun run = Boot(Folder("corrupt"), "2.6 click button2\n3 key Space", 2.5f);
+            Assert.True(Announcer.Instance.ModalVisible);
+            Assert.Equal("The save file is damaged.", Announcer.Instance.question.GetComponent<Text>().text);
+            Assert.False(File.Exists(Path.Combine(Folder("corrupt"), "Save.Player.bin")));
+            EngineHost.RunSeconds(1f);
+            Assert.False(Announcer.Instance.ModalVisible);
+            Assert.Equal(GameModel.State.START, run.States.Last());
+            Directory.Delete(Folder("corrupt"), true);
+        });
+
+        class Box : ISaveable
+        {
+            public string UniqueIdentifier { get; set; } = "box";
+            [Save] int money;
+            [Save] List<string> Parts { get; set; } = new List<string>();
+            [Save] float factor = 1f;
+            public int NotSaved, Loads;
+            public Box(int m, float f, params string[] parts) { money = m; factor = f; Parts.AddRange(parts); NotSaved = m; }
+            public string State => $"{money} {factor} {string.Join(",", Parts)}";
+            public MigrationData Migrate(MigrationData data, int currentVersion, int latestVersion) => data;
+            [AfterLoad] void Loaded() => Loads++;
+        }
+
+        static SaveSystem Files(string folder, Box box)
+        {
+            var system = new SaveSystem(new SaveablesRegistrar(), new FileStrategy(folder, new JsonSerializer()));
+            system.Registrar.RegisterSaveable(SaveTypes.Player, box);
+            return system;
+        }
+
+        [Fact]
+        public void SaveMembersGoAsJsonIntoOneFilePerSaveTypeAndComeBack() => Isolated.Run(() =>
+        {
+            string folder = Folder("json");
+            Directory.CreateDirectory(folder);
+            Files(folder, new Box(7, 0.25f, "EN_Starter", "WE_Rocket")).SaveAll();
+            Assert.Equal(new[] { "Save.Metadata.bin", "Save.Player.bin" }, Directory.GetFiles(folder).Select(Path.GetFileName).OrderBy(n => n));
+            var json = JObject.Parse(File.ReadAllText(Path.Combine(folder, "Save.Player.bin")));
+            Assert.Equal(new[] { "box.Game.Tests.SaveTests+Box.money", "box.Game.Tests.SaveTests+Box.factor", "box.Game.Tests.SaveTests+Box.Parts" }, json.Properties().Select(p => p.Name));
+            var box = new Box(0, 1f);
+            Files(folder, box).LoadAll();
+            Assert.Equal("7 0.25 EN_Starter,WE_Rocket", box.State);
+            Assert.Equal(0, box.NotSaved);
+            Assert.Equal(1, box.Loads);
+            Directory.Delete(folder, true);
+        });
+
+        [Fact]
+        public void FileStrategyTellsMissingUnreadableAndDeletedFilesApart() => Isolated.Run(() =>
+        {
+            string folder = Folder("files");
+            Directory.CreateDirectory(folder);
+            var strategy = new FileStrategy(folder, new JsonSerializer());
+            var types = new Dictionary<string, Type> { ["a"] = typeof(int) };
+            ResultState state = ResultState.Successful;
+            bool exists = true;
+            strategy.SaveFileExists(r => exists = r.Data);
+            Assert.False(exists);
+            strategy.Load(SaveTypes.Fish, types, r => state = r.State);
+            Assert.Equal(ResultState.NonExistent, state);
+            strategy.Save(SaveTypes.Fish, new Dictionary<string, object> { ["a"] = 3 }, r => { });
+            strategy.Save(SaveTypes.Player, new Dictionary<string, object> { ["a"] = 4 }, r => { });
+            strategy.SaveFileExists(r => exists = r.Data);
+            Assert.True(exists);
+            strategy.Load(SaveTypes.Fish, types, r => Assert.Equal(3, r.Data["a"]));
+            File.WriteAllText(Path.Combine(folder, "Save.Player.bin"), "[1,");
+            strategy.Load(SaveTypes.Player, types, r => state = r.State);
+            Assert.Equal(ResultState.Corrupt, state);
+            strategy.Delete(SaveTypes.Player, r => state = r.State);
+            Assert.Equal(new[] { "Save.Fish.bin" }, Directory.GetFiles(folder).Select(Path.GetFileName));
+            Directory.Delete(folder, true);
+        });
+
+        [Fact]
+        public void PlayerPrefsStrategyKeepsEachSaveTypeUnderItsKeyUntilDeleted() => Isolated.Run(() =>
+        {
+            var system = new SaveSystem(new SaveablesRegistrar());
+            system.Registrar.RegisterSaveable(SaveTypes.Player, new Box(9, 0.5f, "CH_Starter"));
+            bool exists = true;
+            system.SaveFileExists(e => exists = e);
+            Assert.False(exists);
+            system.SaveAll();
+            Assert.Contains("CH_Starter", Encoding.UTF8.GetString(Convert.FromBase64String(PlayerPrefs.GetString("Evdarel.Player"))));
+            system.SaveFileExists(e => exists = e);
+            Assert.True(exists);
+            var box = new Box(0, 1f);
+            var second = new SaveSystem(new SaveablesRegistrar());
+            second.Registrar.RegisterSaveable(SaveTypes.Player, box);
+            second.LoadAll();
+            Assert.Equal("9 0.5 CH_Starter", box.State);
+            second.DeleteAll();
+            second.SaveFileExists(e => exists = e);
+            Assert.False(exists);
+            Assert.False(PlayerPrefs.HasKey("Evdarel.Player"));
+        });
+
+        [Fact]
+        public void SavesWaitForTheFirstLoadAndTheNextSaveHandlerSeesThemAtOnce() => Isolated.Run(() =>
+        {
+            StartTests.Run("", 0.5f);
+            string folder = Path.Combine(Application.persistentDataPath, "queue");
+            Directory.CreateDirectory(folder);
+            var system = new SaveSystemDecorator(Files(folder, new Box(5, 1f)));
+            int seen = 0;
+            system.OnNextSave += types => ++seen > 0;
+            system.SaveAll();
+            system.SaveAll();
+            Assert.Equal(1, seen);
+            Assert.Empty(Directory.GetFiles(folder));
+            bool loaded = false;
+            system.OnInitialLoadPerformed += () => loaded = Directory.GetFiles(folder).Length == 0;
+            system.LoadAll();
+            Assert.True(system.InitalLoadPerformed);
+            Assert.True(loaded);
+            Assert.Equal(2, Directory.GetFiles(folder).Length);
+        });
+
+        [Fact]
+        public void ASaveShowsTheIndicatorForItsMinimumTime() => Isolated.Run(() =>
+        {
+            StartTests.Run("", 0.5f);
+            SingletonSaveSystem.Instance.SaveAll();
+            GameObject save = GameObject.Find("_save");
+            Assert.True(save.activeInHierarchy);
+            EngineHost.RunSeconds(1.2f);
+            Assert.False(save.activeSelf);
+        });
+    }
+}
