@@ -59,7 +59,7 @@ namespace Start
             audioManager.bossSnapshots = new[] { new AudioMixerSnapshot(audioManager._levelMixer, "boss") };
             Wire(new GameObject("DamageNumberParticles").AddComponent<DamageNumberParticles>());
 
-            var modal = Screen("ModalCanvas");
+            var modal = Screen("ModalCanvas", (GameModel.State[])System.Enum.GetValues(typeof(GameModel.State)));
             var announcer = Node("Announcer", modal.transform).AddComponent<Announcer>();
             Node("Content", announcer.transform);
             announcer.title = Localized("title", announcer.transform);
