@@ -25,17 +25,58 @@ namespace Game.Tests
         public void ChangedOptionsAreReadBackAtTheNextStart()
         {
             if (Directory.Exists(Prefs)) Directory.Delete(Prefs, true);
-            Isolated.Run(() => StartTests.Run(ToOptions + "6 click fullscreenoff\n6.5 click IncreaseFPS\n7 click NextLanguage\n7.5 type uiSliderMasterVolume 0.5\n8 click ButtonBack", 9f, Prefs));
+            Isolated.Run(() => StartTests.Run(ToOptions + "6 click fullscreenoff\n6.2 click relative\n6.5 click IncreaseFPS\n7 click NextLanguage\n7.5 type uiSliderMasterVolume 0.5\n8 click ButtonBack", 9f, Prefs));
             Isolated.Run(() =>
             {
                 StartTests.Run("", 3f, Prefs);
                 IPlayerPrefs prefs = SingletonPlayerPrefs.Instance;
                 Assert.Equal(0, prefs.GetInt("fullscreen", 1));
                 Assert.Equal(65, prefs.GetInt("fpslimit", 60));
+                Assert.Equal("relative", prefs.GetString("steering", "absolute"));
                 Assert.Equal(SystemLanguage.German, GameView.Instance.LanguageManager.CurrentLanguage);
                 Assert.False(Screen.fullScreen);
                 Assert.Equal(0.5f, Object.FindObjectOfType<Evdarel.Options.AudioOptions>().uiSliderMasterVolume.value, 2);
             });
         }
+    
+
+        [Fact]
+        public void FrameLimitStopsAtItsBounds() => Isolated.Run(() =>
+        {
+            StartTests.Run(ToOptions, 6f);
+            var display = Object.FindObjectOfType<OptionsDisplayScreen>();
+            for (int i = 0; i < 20; i++) display.IncreaseFPS();
+            Assert.Equal("120", display.FPSInput.text);
+            Assert.Equal(120, SingletonPlayerPrefs.Instance.GetInt("fpslimit", 0));
+            for (int i = 0; i < 30; i++) display.DecreaseFPS();
+            Assert.Equal("15", display.FPSInput.text);
+        });
+
+        [Fact]
+        public void SignUpAppendsThePersonAndRefusesAnEmptyField() => Isolated.Run(() =>
+        {
+            StartTests.Run("3 key Space\n4 press UISubmit\n5 click ButtonSignUp\n6 type FirstName Ada\n6 type EMail ada@example.org\n7 click SavePerson", 7.5f);
+            Assert.Equal(GameModel.State.SIGNUP_SCREEN, GameView.Instance.CurrentState);
+            Assert.Equal("The field LastName is required.", CydaNix.UI.Dialogue.Announcer.Instance.question.GetComponent<Text>().text);
+            Object.FindObjectOfType<SignUpScreen>().LastName.text = "Lovelace";
+            Object.FindObjectOfType<SignUpScreen>().SavePerson();
+            Assert.Equal(GameModel.State.MAIN_MENU, GameView.Instance.CurrentState);
+            string file = Path.Combine(Application.persistentDataPath, "GDC17_People.txt");
+            Assert.Equal(new[] { "Ada,Lovelace,ada@example.org," }, File.ReadAllLines(file));
+        });
+
+        [Fact]
+        public void QuitAsksFirstAndCancelClosesTheModal() => Isolated.Run(() =>
+        {
+            StartTests.Run("3 key Space\n4 press UISubmit\n5 click ButtonQuit\n6 press UICancel", 7f);
+            Assert.False(CydaNix.UI.Dialogue.Announcer.Instance.ModalVisible);
+            Assert.False(Application.isQuitting);
+            var menu = Object.FindObjectOfType<MainMenuScreen>();
+            EngineHost.RunSeconds(1f);
+            menu.ButtonQuit();
+            Assert.True(CydaNix.UI.Dialogue.Announcer.Instance.ModalVisible);
+            CydaNix.UI.Dialogue.Announcer.Instance.button2.onClick.Invoke();
+            Assert.True(Application.isQuitting);
+        });
     }
 }
