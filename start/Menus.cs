@@ -129,6 +129,8 @@ namespace Start
             BuildRunScreens();
             BuildEconomyScreens();
             BuildMetaScreens();
+            BuildInputScreens();
+            BuildExamples();
         }
     }
 }

@@ -48,13 +48,20 @@ namespace Start
         }
 
         // Scene 3: the run's world (levels, spawners, the plane's scene parts).
-        static void BuildLevelScene() => BuildRunWorld();
+        static void BuildLevelScene()
+        {
+            BuildRunWorld();
+            BuildWorldVisuals();
+        }
 
         // Each area of the game adds its part to the scenes in a file of its own.
         static partial void BuildRunWorld();
         static partial void BuildRunScreens();
         static partial void BuildEconomyScreens();
         static partial void BuildMetaScreens();
+        static partial void BuildInputScreens();
+        static partial void BuildWorldVisuals();
+        static partial void BuildExamples();
         static partial void AddCatalogueItems(ItemManagerModel model, GameModeData mode);
 
         static T UI<T>(string name, Transform parent) where T : Component
