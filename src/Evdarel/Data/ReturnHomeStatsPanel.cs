@@ -1,23 +1,7 @@
-using UnityEngine.UI;
-
 namespace Evdarel.Data
 {
-    // What the run brought home, shown on the return home screen.
-    public class ReturnHomeStatsPanel : AbstractStatsPanel
+    // What the run brought home, shown on the return home screen: the same figures as the pause menu's.
+    public class ReturnHomeStatsPanel : PauseStatsPanel
     {
-        public Text[] FishRarityTexts = new Text[4];
-        public Text EnemiesText;
-        public Text PickupsText;
-
-        public override void Populate()
-        {
-            int[] rarity = CalculateFishRarity();
-            for (int i = 0; i < FishRarityTexts.Length && i < rarity.Length; i++)
-            {
-                if (FishRarityTexts[i] != null) FishRarityTexts[i].text = rarity[i].ToString();
-            }
-            if (EnemiesText != null) EnemiesText.text = CurrentRunEnemies.Count.ToString();
-            if (PickupsText != null) PickupsText.text = CurrentRunPickups.Count.ToString();
-        }
     }
 }
