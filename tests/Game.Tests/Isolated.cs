@@ -10,7 +10,7 @@ namespace Game.Tests
     // load context holding fresh copies of the game, the engine stand-in and this assembly.
     public static class Isolated
     {
-        static readonly string[] Fresh = { "Game", "UnityEngine", "Game.Tests", "Start" };
+        static readonly string[] Fresh = { "Game", "UnityEngine", "Game.Tests", "Start", "System.Runtime.Serialization.Formatters" };
 
         sealed class Context : AssemblyLoadContext
         {
@@ -26,16 +26,20 @@ namespace Game.Tests
         public static void Run(Action body)
         {
             var context = new Context();
+            string data = Directory.CreateTempSubdirectory("game-test-").FullName;
             try
             {
+                // Saves (player prefs, save files) go to a fresh folder, so no test reads another's.
+                context.LoadFromAssemblyName(new AssemblyName("UnityEngine")).GetType("UnityEngine.EngineHost").GetProperty("PersistentDataPath").SetValue(null, data);
                 Assembly tests = context.LoadFromAssemblyName(typeof(Isolated).Assembly.GetName());
                 MethodInfo m = body.Method;
                 Type type = tests.GetType(m.DeclaringType.FullName, true);
                 object target = m.IsStatic ? null : type.GetField("<>9", BindingFlags.Static | BindingFlags.Public)?.GetValue(null) ?? Activator.CreateInstance(type, true);
-                type.GetMethod(m.Name, BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic).Invoke(target, null);
+                using (context.EnterContextualReflection())
+                    type.GetMethod(m.Name, BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic).Invoke(target, null);
             }
             catch (TargetInvocationException e) { ExceptionDispatchInfo.Capture(e.InnerException).Throw(); }
-            finally { context.Unload(); }
+            finally { context.Unload(); Directory.Delete(data, true); }
         }
     }
 }
