@@ -36,7 +36,7 @@ namespace Start
             Node("AUTOGEN_FixedCam", game.CameraBackground.transform, typeof(Cinemachine.CinemachineVirtualCamera));
             gameScreen.gameObject.SetActive(false);
 
-            LaunchAnimation(mount, gameScreen);
+            LaunchAnimation(mount);
 
             var pause = Screen("PauseCanvas", GameModel.State.PAUSE);
             var pauseScreen = Wire(Sub<PauseScreen>(pause));
@@ -46,7 +46,7 @@ namespace Start
 
         // The launch from the hangar: its clip sets the bridge's running flag while it plays and
         // finished at its end, as the scene's animation would.
-        static void LaunchAnimation(GameObject planeRotator, GameScreen gameScreen)
+        static void LaunchAnimation(GameObject planeRotator)
         {
             const float seconds = 3f;
             var go = new GameObject("LaunchAnimationManager");
@@ -55,7 +55,7 @@ namespace Start
             launch.startAnim = go.AddComponent<Animation>();
             launch.startAnim.clip = new AnimationClip { name = "Launch", length = seconds };
             launch.startAnim.clip.SetCurve("", typeof(LaunchAnimatorBridge), "running", AnimationCurve.Linear(0f, 1f, seconds, 1f));
-            launch.startAnim.clip.SetCurve("", typeof(LaunchAnimatorBridge), "finished", new AnimationCurve(new Keyframe(0f, 0f), new Keyframe(seconds - 0.1f, 0f), new Keyframe(seconds, 1f)));
+            launch.startAnim.clip.SetCurve("", typeof(LaunchAnimatorBridge), "finished", new AnimationCurve(new Keyframe(0f, 0f), new Keyframe(seconds - 0.01f, 0f), new Keyframe(seconds, 1f)));
             launch.startAnimCoop = Node("CoopLaunch", go.transform, typeof(Animation)).GetComponent<Animation>();
             launch.startAnimCoop.clip = new AnimationClip { name = "LaunchCoop", length = seconds };
             launch.PlaneRotator = planeRotator;
