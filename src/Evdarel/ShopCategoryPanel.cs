@@ -17,7 +17,12 @@ namespace Evdarel
 
         public virtual void Awake()
         {
-            BuildPanels();
+            if (panels == null) BuildPanels();
+        }
+
+        public void OnEnable()
+        {
+            UpdateStock();
         }
 
         private void BuildPanels()

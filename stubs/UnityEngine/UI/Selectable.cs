@@ -68,7 +68,7 @@ namespace UnityEngine.UI
 
     public class Button : Selectable, IPointerClickHandler, ISubmitHandler
     {
-        public class ButtonClickedEvent : UnityEvent { }
+        [System.Serializable] public class ButtonClickedEvent : UnityEvent { }
 
         public ButtonClickedEvent onClick = new ButtonClickedEvent();
 
@@ -89,7 +89,7 @@ namespace UnityEngine.UI
 
     public class Toggle : Selectable, IPointerClickHandler, ISubmitHandler
     {
-        public class ToggleEvent : UnityEvent<bool> { }
+        [System.Serializable] public class ToggleEvent : UnityEvent<bool> { }
 
         ToggleGroup toggleGroup;
         bool on;
@@ -180,7 +180,7 @@ namespace UnityEngine.UI
 
     public class Slider : Selectable
     {
-        public class SliderEvent : UnityEvent<float> { }
+        [System.Serializable] public class SliderEvent : UnityEvent<float> { }
 
         float min, max = 1f, current;
         bool whole;
@@ -214,7 +214,7 @@ namespace UnityEngine.UI
 
     public class Scrollbar : Selectable
     {
-        public class ScrollEvent : UnityEvent<float> { }
+        [System.Serializable] public class ScrollEvent : UnityEvent<float> { }
 
         float current;
 

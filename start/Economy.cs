@@ -1,0 +1,62 @@
+using System.Linq;
+using Evdarel;
+using Evdarel.Audio;
+using Evdarel.Items;
+using Evdarel.Localization;
+using UnityEngine;
+using UnityEngine.Audio;
+using UnityEngine.UI;
+
+namespace Start
+{
+    // The economy's screens in the menus scene (shop, gunsmith) and its items in the catalogue.
+    public static partial class Scenes
+    {
+        static partial void AddCatalogueItems(ItemManagerModel model, GameModeData mode)
+        {
+            model.weaponPrefabs = model.weaponPrefabs.Concat(new[]
+            {
+                Item<WeaponItemView, WeaponItemModel>("WE_Cannon", m => { m.priceBuying = 300; m.priceSelling = 150; }),
+                Item<WeaponItemView, WeaponItemModel>("WE_Laser", m => { m.priceBuying = 5000; m.priceSelling = 2500; }),
+            }).ToArray();
+            model.chassisPrefabs = model.chassisPrefabs.Append(Item<BodyItemView, BodyItemModel>("CH_Heavy", m => m.priceBuying = 800)).ToArray();
+        }
+
+        // A shop tile as the shop's prefab holds it: texts, price, counter, overlay, icon and its buttons.
+        static ShopItemPanel ItemPanelPrefab()
+        {
+            var panel = Node("ShopItemPanel", null).AddComponent<ShopItemPanel>();
+            panel.numOfItemsText = Node("numOfItemsText", Node("Counter", panel.transform).transform, typeof(Text)).GetComponent<Text>();
+            foreach (var f in typeof(ShopItemPanel).GetFields().Where(f => f.FieldType == typeof(LocalizerView)))
+                f.SetValue(panel, Localized(f.Name, panel.transform));
+            Wire(panel);
+            Buttons(panel, "ButtonBuy", "ButtonTrade");
+            return Asset(panel.gameObject).GetComponent<ShopItemPanel>();
+        }
+
+        static T Category<T>(Transform parent, ShopItemPanel prefab, params string[] ids) where T : ShopCategoryPanel
+        {
+            var go = Node(typeof(T).Name, parent);
+            var category = go.AddComponent<T>();
+            category.itemIDs = ids;
+            category.itemPanelPrefab = prefab;
+            category.itemContainer = Node("itemContainer", go.transform).transform;
+            return category;
+        }
+
+        static partial void BuildEconomyScreens()
+        {
+            new AudioMixerGroup(Object.FindObjectOfType<AudioManager>()._sfxMixer, "UI");
+            new GameObject("AudioUIButtons").AddComponent<AudioUIButtons>();
+            ShopItemPanel prefab = ItemPanelPrefab();
+
+            var shop = Wire(Sub<ShopScreen>(Screen("ShopCanvas", GameModel.State.SHOP)));
+            Category<ShopCategoryPanel>(shop.transform, prefab, "WE_Cannon", "WE_Laser", "CH_Heavy");
+            Buttons(shop, "ButtonBack");
+
+            var gunsmith = Wire(Node("GunsmithShopScreen", Screen("GunsmithCanvas", GameModel.State.GUNSMITH_SHOP).transform.GetChild(0).GetChild(0)).AddComponent<GunsmithShopScreen>());
+            Category<TradeShopCategoryPanel>(gunsmith.transform, prefab).possibleItemIDs = new[] { "WE_Cannon" };
+            Buttons(gunsmith, "ButtonBack");
+        }
+    }
+}
