@@ -20,6 +20,23 @@ namespace Start
                 Item<WeaponItemView, WeaponItemModel>("WE_Laser", m => { m.priceBuying = 5000; m.priceSelling = 2500; }),
             }).ToArray();
             model.chassisPrefabs = model.chassisPrefabs.Append(Item<BodyItemView, BodyItemModel>("CH_Heavy", m => m.priceBuying = 800)).ToArray();
+            model.moneyPrefab = Pickup("Money");
+            model.healthPrefab = Pickup("Health");
+            model.genericItemPrefab = Pickup("GenericItem");
+            model.weaponChestPrefab = Pickup("WeaponChest");
+            model.weaponChestPrefab.gameObject.AddComponent<WeaponChest>();
+        }
+
+        // A drop as the loot prefabs hold it: a pickup view with its renderer and a trigger box, tagged "Pickup".
+        static Transform Pickup(string name)
+        {
+            var go = new GameObject(name, typeof(BoxCollider)) { tag = "Pickup" };
+            go.GetComponent<BoxCollider>().isTrigger = true;
+            var view = go.AddComponent<PickupView>();
+            view.Model = new PickupModel();
+            view.myRenderer = new GameObject("Renderer", typeof(MeshRenderer)).GetComponent<MeshRenderer>();
+            view.myRenderer.transform.SetParent(go.transform, false);
+            return Asset(go).transform;
         }
 
         // A shop tile as the shop's prefab holds it: texts, price, counter, overlay, icon and its buttons.

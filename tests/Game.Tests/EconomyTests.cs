@@ -48,5 +48,78 @@ namespace Game.Tests
             Assert.Equal("200", Object.FindObjectOfType<ShopScreen>().moneyText.text);
             Assert.True(Saved("WE_Cannon"));
         });
+
+        [Fact]
+        public void ShopRefusesWhatCostsMoreThanTheMoneyHeldOrIsOwned() => Isolated.Run(() =>
+        {
+            Open(GameModel.State.SHOP, 500);
+            Click(Panel<ShopScreen>("WE_Laser"), "ButtonBuy");
+            Assert.Equal(0, Owned("WE_Laser"));
+            Assert.Equal(500, Game.GameStatusManager.CurrentMoney);
+            Click(Panel<ShopScreen>("WE_Cannon"), "ButtonBuy");
+            Click(Panel<ShopScreen>("WE_Cannon"), "ButtonBuy");
+            Assert.Equal(1, Owned("WE_Cannon"));
+            Assert.Equal(200, Game.GameStatusManager.CurrentMoney);
+            ShopItemPanel heavy = Panel<ShopScreen>("CH_Heavy");
+            Assert.Equal(heavy.disabledTextColor, heavy.priceText.color);
+        });
+
+        [Fact]
+        public void SellingPaysTheSellingPriceAndKeepsTheLastStartingItem() => Isolated.Run(() =>
+        {
+            Open(GameModel.State.SHOP, 500);
+            Click(Panel<ShopScreen>("WE_Cannon"), "ButtonBuy");
+            Game.Inventory.SellItem("WE_Cannon", ItemModel.ItemType.Item);
+            Assert.Equal(0, Owned("WE_Cannon"));
+            Assert.Equal(350, Game.GameStatusManager.CurrentMoney);
+            Game.Inventory.SellItem("WE_MachineGun", ItemModel.ItemType.Item);
+            Assert.Equal(1, Owned("WE_MachineGun"));
+            Assert.Equal(350, Game.GameStatusManager.CurrentMoney);
+        });
+
+        [Fact]
+        public void ShopBackReturnsToTheWorkshop() => Isolated.Run(() =>
+        {
+            Open(GameModel.State.SHOP, 0);
+            Click(Object.FindObjectOfType<ShopScreen>(), "ButtonBack");
+            Assert.Equal(GameModel.State.WORKSHOP, Game.CurrentState);
+        });
+
+        // An enemy's loot dropped, picked up by the player and kept when the run ends: a crash commits it, a cancel not.
+        static PickupView DropAndPickUp(string id)
+        {
+            var particles = new GameObject("ParticleSpawner").AddComponent<ParticleSpawner>();
+            particles.allParticles = System.Enum.GetValues(typeof(ParticleSpawner.ParticleType)).Cast<object>().Select(t => new GameObject(t.ToString())).ToArray();
+            var enemy = new GameObject("Enemy").AddComponent<LootManagerComponent>();
+            enemy.SetSingleLoot(id, 100, Loot.LootType.ITEM_FULLITEM);
+            enemy.DropLoot();
+            EngineHost.RunFrames(1);
+            PickupView pickup = Object.FindObjectsOfType<PickupView>().Single();
+            var player = new GameObject("Player", typeof(Rigidbody)).AddComponent<PlayerView>();
+            player.PickupPickup(pickup);
+            EngineHost.RunFrames(1);
+            return pickup;
+        }
+
+        [Fact]
+        public void J4_LootPickedUpInARunIsCommittedToTheInventory() => Isolated.Run(() =>
+        {
+            Open(GameModel.State.WORKSHOP, 0);
+            Assert.True(DropAndPickUp("WE_Laser") == null);
+            Assert.Equal(0, Owned("WE_Laser"));
+            Game.PlayerCrash();
+            Assert.Equal(1, Owned("WE_Laser"));
+            Assert.True(Saved("WE_Laser"));
+        });
+
+        [Fact]
+        public void ACancelledRunDiscardsItsLoot() => Isolated.Run(() =>
+        {
+            Open(GameModel.State.WORKSHOP, 0);
+            DropAndPickUp("WE_Laser");
+            Game.PlayerCancelRun();
+            Game.PlayerCrash();
+            Assert.Equal(0, Owned("WE_Laser"));
+        });
     }
 }
