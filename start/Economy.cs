@@ -14,17 +14,21 @@ namespace Start
     {
         static partial void AddCatalogueItems(ItemManagerModel model, GameModeData mode)
         {
-            model.weaponPrefabs = model.weaponPrefabs.Concat(new[]
-            {
-                Item<WeaponItemView, WeaponItemModel>("WE_Cannon", m => { m.priceBuying = 300; m.priceSelling = 150; }),
-                Item<WeaponItemView, WeaponItemModel>("WE_Laser", m => { m.priceBuying = 5000; m.priceSelling = 2500; }),
-            }).ToArray();
-            model.chassisPrefabs = model.chassisPrefabs.Append(Item<BodyItemView, BodyItemModel>("CH_Heavy", m => m.priceBuying = 800)).ToArray();
+            model.weaponPrefabs = model.weaponPrefabs.Concat(new[] { Gun<StandardGunView, StandardGunModel>("WE_Cannon"), Gun<StandardGunView, StandardGunModel>("WE_Laser") }).ToArray();
+            Price(model.weaponPrefabs[^2], 300, 150);
+            Price(model.weaponPrefabs[^1], 5000, 2500);
             model.moneyPrefab = Pickup("Money");
             model.healthPrefab = Pickup("Health");
             model.genericItemPrefab = Pickup("GenericItem");
             model.weaponChestPrefab = Pickup("WeaponChest");
             model.weaponChestPrefab.gameObject.AddComponent<WeaponChest>();
+        }
+
+        static void Price(Transform item, int buying, int selling)
+        {
+            ItemModel model = item.GetComponent<IItemView>().InsecureModelAccess;
+            model.priceBuying = buying;
+            model.priceSelling = selling;
         }
 
         // A drop as the loot prefabs hold it: a pickup view with its renderer and a trigger box, tagged "Pickup".
@@ -68,7 +72,7 @@ namespace Start
             ShopItemPanel prefab = ItemPanelPrefab();
 
             var shop = Wire(Sub<ShopScreen>(Screen("ShopCanvas", GameModel.State.SHOP)));
-            Category<ShopCategoryPanel>(shop.transform, prefab, "WE_Cannon", "WE_Laser", "CH_Heavy");
+            Category<ShopCategoryPanel>(shop.transform, prefab, "WE_Cannon", "WE_Laser");
             Buttons(shop, "ButtonBack");
 
             var gunsmith = Wire(Node("GunsmithShopScreen", Screen("GunsmithCanvas", GameModel.State.GUNSMITH_SHOP).transform.GetChild(0).GetChild(0)).AddComponent<GunsmithShopScreen>());

@@ -60,8 +60,8 @@ namespace Game.Tests
             Click(Panel<ShopScreen>("WE_Cannon"), "ButtonBuy");
             Assert.Equal(1, Owned("WE_Cannon"));
             Assert.Equal(200, Game.GameStatusManager.CurrentMoney);
-            ShopItemPanel heavy = Panel<ShopScreen>("CH_Heavy");
-            Assert.Equal(heavy.disabledTextColor, heavy.priceText.color);
+            ShopItemPanel laser = Panel<ShopScreen>("WE_Laser");
+            Assert.Equal(laser.disabledTextColor, laser.priceText.color);
         });
 
         [Fact]
@@ -88,6 +88,8 @@ namespace Game.Tests
         // An enemy's loot dropped, picked up by the player and kept when the run ends: a crash commits it, a cancel not.
         static PickupView DropAndPickUp(string id)
         {
+            if (ParticleSpawner.Instance != null) Object.Destroy(ParticleSpawner.Instance.gameObject);
+            ParticleSpawner.Instance = null;
             var particles = new GameObject("ParticleSpawner").AddComponent<ParticleSpawner>();
             particles.allParticles = System.Enum.GetValues(typeof(ParticleSpawner.ParticleType)).Cast<object>().Select(t => new GameObject(t.ToString())).ToArray();
             var enemy = new GameObject("Enemy").AddComponent<LootManagerComponent>();
