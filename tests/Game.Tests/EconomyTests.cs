@@ -85,6 +85,29 @@ namespace Game.Tests
             Assert.Equal(GameModel.State.WORKSHOP, Game.CurrentState);
         });
 
+        const string ToLevel = ToWorkshop + "\n6 click ButtonStartHangar\n7 click ButtonStartLevel";
+
+        [Fact]
+        public void J2_TradesAWeaponAtTheGunsmith() => Isolated.Run(() =>
+        {
+            StartTests.Run(ToLevel, 12f);
+            // The game screen's weapon slot (an icon under a slot), until the run's scene holds it.
+            var slot = new GameObject("Weapon");
+            new GameObject("Icon", typeof(Image)).transform.SetParent(slot.transform, false);
+            Object.FindObjectOfType<GameScreen>(true).weaponObjects = new[] { slot };
+            Game.LevelView.Player0.AssignNewPrimaryWeapon("WE_MachineGun");
+            Game.GameStatusManager.ChangeCurrentMoney(500);
+            Game.SetGameState(GameModel.State.GUNSMITH_SHOP);
+            EngineHost.RunFrames(3);
+            Click(Panel<GunsmithShopScreen>("WE_Cannon"), "ButtonTrade");
+            Assert.Equal(1, Owned("WE_Cannon"));
+            Assert.Equal(0, Owned("WE_MachineGun"));
+            Assert.Equal("WE_Cannon", Game.LevelView.Player0.CurrentPrimaryWeaponID);
+            Assert.Equal(200, Game.GameStatusManager.CurrentMoney);
+            Click(Object.FindObjectOfType<GunsmithShopScreen>(), "ButtonBack");
+            Assert.Equal(GameModel.State.LEVEL, Game.CurrentState);
+        });
+
         // An enemy's loot dropped, picked up by the player and kept when the run ends: a crash commits it, a cancel not.
         static PickupView DropAndPickUp(string id)
         {
