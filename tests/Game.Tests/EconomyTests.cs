@@ -108,6 +108,43 @@ namespace Game.Tests
             Assert.Equal(GameModel.State.LEVEL, Game.CurrentState);
         });
 
+        // A friendly trader of the level next to the player, as the level's trader prefab holds it.
+        static T Trader<T>() where T : TradeInterface
+        {
+            var go = new GameObject("Trader", typeof(BoxCollider));
+            go.SetActive(false);
+            go.transform.position = Game.LevelView.PlayerTransform.position + Vector3.right * 10f;
+            go.AddComponent<Actors.ActionAI.AISkyActor>();
+            var trade = go.AddComponent<T>();
+            trade.MinDistanceToTrade = 200f;
+            trade.ColorFadeTarget = new GameObject("Fade", typeof(SpriteRenderer)).GetComponent<SpriteRenderer>();
+            trade.ScaleTarget = new GameObject("Scale", typeof(SpriteRenderer)).GetComponent<SpriteRenderer>();
+            trade.ColorFadeEasing = AnimationCurve.Linear(0f, 0f, 1f, 1f);
+            go.SetActive(true);
+            return trade;
+        }
+
+        static void Hold(string action, float seconds)
+        {
+            Rewired.RewiredDeviceStandIn.SetAction(0, action, 1f);
+            EngineHost.RunSeconds(seconds);
+            Rewired.RewiredDeviceStandIn.SetAction(0, action, 0f);
+            EngineHost.RunFrames(2);
+        }
+
+        [Fact]
+        public void J3_TradesOilForMoneyAtAnOilTrader() => Isolated.Run(() =>
+        {
+            StartTests.Run(ToLevel, 12f);
+            Game.SetGameState(GameModel.State.LEVEL);
+            Game.GameStatusManager.ChangeCurrentOil(100f);
+            Trader<TradeInterfaceOil>();
+            EngineHost.RunFrames(3);
+            Hold("Interaction", 0.3f);
+            Assert.True(Game.GameStatusManager.CurrentOil < 100f);
+            Assert.Equal(100 - (int)Game.GameStatusManager.CurrentOil, Game.GameStatusManager.CurrentMoney);
+        });
+
         // An enemy's loot dropped, picked up by the player and kept when the run ends: a crash commits it, a cancel not.
         static PickupView DropAndPickUp(string id)
         {
