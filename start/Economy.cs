@@ -14,9 +14,7 @@ namespace Start
     {
         static partial void AddCatalogueItems(ItemManagerModel model, GameModeData mode)
         {
-            model.weaponPrefabs = model.weaponPrefabs.Concat(new[] { Gun<StandardGunView, StandardGunModel>("WE_Cannon"), Gun<StandardGunView, StandardGunModel>("WE_Laser") }).ToArray();
-            Price(model.weaponPrefabs[^2], 300, 150);
-            Price(model.weaponPrefabs[^1], 5000, 2500);
+            model.weaponPrefabs = model.weaponPrefabs.Concat(new[] { ShopGun("WE_Cannon", 300, 150), ShopGun("WE_Laser", 5000, 2500) }).ToArray();
             model.moneyPrefab = Pickup("Money");
             model.healthPrefab = Pickup("Health");
             model.genericItemPrefab = Pickup("GenericItem");
@@ -24,11 +22,15 @@ namespace Start
             model.weaponChestPrefab.gameObject.AddComponent<WeaponChest>();
         }
 
-        static void Price(Transform item, int buying, int selling)
+        // A gun sold in the shop; its model holds the serializer's empty list of selection-only parts.
+        static Transform ShopGun(string id, int buying, int selling)
         {
+            Transform item = Gun<StandardGunView, StandardGunModel>(id);
+            item.GetComponent<StandardGunView>().Model.OnlyActiveWhenSelected = new GameObject[0];
             ItemModel model = item.GetComponent<IItemView>().InsecureModelAccess;
             model.priceBuying = buying;
             model.priceSelling = selling;
+            return item;
         }
 
         // A drop as the loot prefabs hold it: a pickup view with its renderer and a trigger box, tagged "Pickup".
@@ -78,6 +80,17 @@ namespace Start
             var gunsmith = Wire(Node("GunsmithShopScreen", Screen("GunsmithCanvas", GameModel.State.GUNSMITH_SHOP).transform.GetChild(0).GetChild(0)).AddComponent<GunsmithShopScreen>());
             Category<TradeShopCategoryPanel>(gunsmith.transform, prefab).possibleItemIDs = new[] { "WE_Cannon" };
             Buttons(gunsmith, "ButtonBack");
+
+            // The game screen's offer of a gunmetal trader: the weapon's icon, and the price under
+            // its currency icons (money, oil).
+            var game = Object.FindObjectOfType<GameScreen>(true);
+            if (game == null) return;
+            game.WeaponObjectToTrade = Node("WeaponObjectToTrade", game.transform);
+            Node("Icon", game.WeaponObjectToTrade.transform, typeof(Image));
+            var price = Node("TradePrice", game.transform).transform;
+            Node("MoneyIcon", price);
+            Node("OilIcon", price);
+            game.WeaponObjectToTradePrice = Node("WeaponObjectToTradePrice", price, typeof(Text)).GetComponent<Text>();
         }
     }
 }

@@ -87,15 +87,22 @@ namespace Game.Tests
 
         const string ToLevel = ToWorkshop + "\n6 click ButtonStartHangar\n7 click ButtonStartLevel";
 
-        [Fact]
-        public void J2_TradesAWeaponAtTheGunsmith() => Isolated.Run(() =>
+        // Flies into a level with the starting gun on the plane.
+        static void InLevel()
         {
             StartTests.Run(ToLevel, 12f);
             // The game screen's weapon slot (an icon under a slot), until the run's scene holds it.
             var slot = new GameObject("Weapon");
             new GameObject("Icon", typeof(Image)).transform.SetParent(slot.transform, false);
             Object.FindObjectOfType<GameScreen>(true).weaponObjects = new[] { slot };
+            Game.SetGameState(GameModel.State.LEVEL);
             Game.LevelView.Player0.AssignNewPrimaryWeapon("WE_MachineGun");
+        }
+
+        [Fact]
+        public void J2_TradesAWeaponAtTheGunsmith() => Isolated.Run(() =>
+        {
+            InLevel();
             Game.GameStatusManager.ChangeCurrentMoney(500);
             Game.SetGameState(GameModel.State.GUNSMITH_SHOP);
             EngineHost.RunFrames(3);
@@ -135,14 +142,30 @@ namespace Game.Tests
         [Fact]
         public void J3_TradesOilForMoneyAtAnOilTrader() => Isolated.Run(() =>
         {
-            StartTests.Run(ToLevel, 12f);
-            Game.SetGameState(GameModel.State.LEVEL);
+            InLevel();
             Game.GameStatusManager.ChangeCurrentOil(100f);
             Trader<TradeInterfaceOil>();
             EngineHost.RunFrames(3);
             Hold("Interaction", 0.3f);
             Assert.True(Game.GameStatusManager.CurrentOil < 100f);
             Assert.Equal(100 - (int)Game.GameStatusManager.CurrentOil, Game.GameStatusManager.CurrentMoney);
+        });
+
+        [Fact]
+        public void J3_SwapsTheWeaponOnceAtAGunmetalTraderForOil() => Isolated.Run(() =>
+        {
+            InLevel();
+            Game.GameStatusManager.ChangeCurrentOil(100f);
+            var trader = Trader<TradeInterfaceGunmetal>();
+            trader.CurrencyType = TradeInterfaceGunmetal.CurrencyTypeEnum.OIL;
+            trader.SetWeaponIDs(new[] { "WE_Cannon" });
+            trader.SetSwapPrice(30);
+            trader.Initalize();
+            EngineHost.RunFrames(3);
+            Hold("Interaction", 0.1f);
+            Hold("Interaction", 0.1f);
+            Assert.Equal("WE_Cannon", Game.GameStatusManager.CurrentMainWeapon);
+            Assert.Equal(70f, Game.GameStatusManager.CurrentOil);
         });
 
         // An enemy's loot dropped, picked up by the player and kept when the run ends: a crash commits it, a cancel not.
