@@ -157,7 +157,7 @@ public class TradeInterface : MonoBehaviour
 
 	public virtual void OnInteraction(InputActionEventData data)
 	{
-		if (this.IsInRange)
+		if (this.IsInRange && data.GetButtonDown())
 		{
 			GameView.Instance.SetGameState(GameModel.State.GUNSMITH_SHOP);
 		}

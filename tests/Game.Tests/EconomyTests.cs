@@ -104,8 +104,11 @@ namespace Game.Tests
         {
             InLevel();
             Game.GameStatusManager.ChangeCurrentMoney(500);
-            Game.SetGameState(GameModel.State.GUNSMITH_SHOP);
+            Trader<TradeInterface>();
             EngineHost.RunFrames(3);
+            Assert.Equal(GameModel.State.LEVEL, Game.CurrentState);
+            Hold("Interaction", 0.05f);
+            Assert.Equal(GameModel.State.GUNSMITH_SHOP, Game.CurrentState);
             Click(Panel<GunsmithShopScreen>("WE_Cannon"), "ButtonTrade");
             Assert.Equal(1, Owned("WE_Cannon"));
             Assert.Equal(0, Owned("WE_MachineGun"));
