@@ -16,13 +16,12 @@ namespace Game.Tests
         static GameView Game => GameView.Instance;
         static int Owned(string id) => Game.Inventory.NumItemsOwned(id, ItemModel.ItemType.Item);
 
-        // Boots to the workshop with the given money and shows the state's screen.
-        static void Open(GameModel.State state, int money)
+        // Boots to the workshop, opens the shop from there and hands the player money.
+        static void Shop(int money)
         {
-            StartTests.Run(ToWorkshop, 6f);
+            StartTests.Run(ToWorkshop + "\n6 click ButtonStartShop", 7f);
+            Assert.Equal(GameModel.State.SHOP, Game.CurrentState);
             Game.GameStatusManager.ChangeCurrentMoney(money);
-            Game.SetGameState(state);
-            EngineHost.RunFrames(3);
         }
 
         static ShopItemPanel Panel<TScreen>(string id) where TScreen : Component =>
@@ -41,7 +40,7 @@ namespace Game.Tests
         [Fact]
         public void J1_BuysAnItemInTheShop() => Isolated.Run(() =>
         {
-            Open(GameModel.State.SHOP, 500);
+            Shop(500);
             Click(Panel<ShopScreen>("WE_Cannon"), "ButtonBuy");
             Assert.Equal(1, Owned("WE_Cannon"));
             Assert.Equal(200, Game.GameStatusManager.CurrentMoney);
@@ -52,7 +51,7 @@ namespace Game.Tests
         [Fact]
         public void ShopRefusesWhatCostsMoreThanTheMoneyHeldOrIsOwned() => Isolated.Run(() =>
         {
-            Open(GameModel.State.SHOP, 500);
+            Shop(500);
             Click(Panel<ShopScreen>("WE_Laser"), "ButtonBuy");
             Assert.Equal(0, Owned("WE_Laser"));
             Assert.Equal(500, Game.GameStatusManager.CurrentMoney);
@@ -67,7 +66,7 @@ namespace Game.Tests
         [Fact]
         public void SellingPaysTheSellingPriceAndKeepsTheLastStartingItem() => Isolated.Run(() =>
         {
-            Open(GameModel.State.SHOP, 500);
+            Shop(500);
             Click(Panel<ShopScreen>("WE_Cannon"), "ButtonBuy");
             Game.Inventory.SellItem("WE_Cannon", ItemModel.ItemType.Item);
             Assert.Equal(0, Owned("WE_Cannon"));
@@ -80,7 +79,7 @@ namespace Game.Tests
         [Fact]
         public void ShopBackReturnsToTheWorkshop() => Isolated.Run(() =>
         {
-            Open(GameModel.State.SHOP, 0);
+            Shop(0);
             Click(Object.FindObjectOfType<ShopScreen>(), "ButtonBack");
             Assert.Equal(GameModel.State.WORKSHOP, Game.CurrentState);
         });
@@ -172,28 +171,27 @@ namespace Game.Tests
         });
 
         // An enemy's loot dropped, picked up by the player and kept when the run ends: a crash commits it, a cancel not.
-        static PickupView DropAndPickUp(string id)
+        // An enemy dies at the player's plane and drops the item, which the plane flies into.
+        static PickupView DropAtThePlayer(string id)
         {
             if (ParticleSpawner.Instance != null) Object.Destroy(ParticleSpawner.Instance.gameObject);
             ParticleSpawner.Instance = null;
             var particles = new GameObject("ParticleSpawner").AddComponent<ParticleSpawner>();
             particles.allParticles = System.Enum.GetValues(typeof(ParticleSpawner.ParticleType)).Cast<object>().Select(t => new GameObject(t.ToString())).ToArray();
             var enemy = new GameObject("Enemy").AddComponent<LootManagerComponent>();
+            enemy.transform.position = Game.LevelView.PlayerTransform.position;
             enemy.SetSingleLoot(id, 100, Loot.LootType.ITEM_FULLITEM);
             enemy.DropLoot();
-            EngineHost.RunFrames(1);
             PickupView pickup = Object.FindObjectsOfType<PickupView>().Single();
-            var player = new GameObject("Player", typeof(Rigidbody)).AddComponent<PlayerView>();
-            player.PickupPickup(pickup);
-            EngineHost.RunFrames(1);
+            EngineHost.RunFrames(3);
             return pickup;
         }
 
         [Fact]
         public void J4_LootPickedUpInARunIsCommittedToTheInventory() => Isolated.Run(() =>
         {
-            Open(GameModel.State.WORKSHOP, 0);
-            Assert.True(DropAndPickUp("WE_Laser") == null);
+            InLevel();
+            Assert.True(DropAtThePlayer("WE_Laser") == null);
             Assert.Equal(0, Owned("WE_Laser"));
             Game.PlayerCrash();
             Assert.Equal(1, Owned("WE_Laser"));
@@ -203,8 +201,8 @@ namespace Game.Tests
         [Fact]
         public void ACancelledRunDiscardsItsLoot() => Isolated.Run(() =>
         {
-            Open(GameModel.State.WORKSHOP, 0);
-            DropAndPickUp("WE_Laser");
+            InLevel();
+            DropAtThePlayer("WE_Laser");
             Game.PlayerCancelRun();
             Game.PlayerCrash();
             Assert.Equal(0, Owned("WE_Laser"));
