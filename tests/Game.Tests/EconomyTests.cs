@@ -170,10 +170,32 @@ namespace Game.Tests
             Assert.Equal(70f, Game.GameStatusManager.CurrentOil);
         });
 
-        // An enemy's loot dropped, picked up by the player and kept when the run ends: a crash commits it, a cancel not.
+        [Fact]
+        public void TradersRefuseWhatCostsMoreThanTheMoneyOrOilHeld() => Isolated.Run(() =>
+        {
+            InLevel();
+            Game.GameStatusManager.ChangeCurrentMoney(100);
+            Game.GameStatusManager.ChangeCurrentOil(10f);
+            var gunmetal = Trader<TradeInterfaceGunmetal>();
+            gunmetal.CurrencyType = TradeInterfaceGunmetal.CurrencyTypeEnum.OIL;
+            gunmetal.SetWeaponIDs(new[] { "WE_Cannon" });
+            gunmetal.SetSwapPrice(30);
+            gunmetal.Initalize();
+            EngineHost.RunFrames(3);
+            Hold("Interaction", 0.1f);
+            Assert.Equal("WE_MachineGun", Game.GameStatusManager.CurrentMainWeapon);
+            Assert.Equal(10f, Game.GameStatusManager.CurrentOil);
+            Game.SetGameState(GameModel.State.GUNSMITH_SHOP);
+            EngineHost.RunFrames(2);
+            Click(Panel<GunsmithShopScreen>("WE_Cannon"), "ButtonTrade");
+            Assert.Equal(0, Owned("WE_Cannon"));
+            Assert.Equal(100, Game.GameStatusManager.CurrentMoney);
+        });
+
         // An enemy dies at the player's plane and drops the item, which the plane flies into.
         static PickupView DropAtThePlayer(string id)
         {
+            // A particle of each type for the pickup effects, until the run's particle spawner holds them.
             if (ParticleSpawner.Instance != null) Object.Destroy(ParticleSpawner.Instance.gameObject);
             ParticleSpawner.Instance = null;
             var particles = new GameObject("ParticleSpawner").AddComponent<ParticleSpawner>();
