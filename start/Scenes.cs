@@ -44,16 +44,24 @@ namespace Start
             BuildItemCatalogue(items, mode);
             new GameObject("GameModeSettings").AddComponent<GameModeSettings>().GameModes = new[] { mode };
             new GameObject("MonoParent").AddComponent<MonoParent>();
+            new GameObject("PlayerPrefsSaver").AddComponent<PlayerPrefsSaver>();
         }
 
         // Scene 3: the run's world (levels, spawners, the plane's scene parts).
-        static void BuildLevelScene() => BuildRunWorld();
+        static void BuildLevelScene()
+        {
+            BuildRunWorld();
+            BuildWorldVisuals();
+        }
 
         // Each area of the game adds its part to the scenes in a file of its own.
         static partial void BuildRunWorld();
         static partial void BuildRunScreens();
         static partial void BuildEconomyScreens();
         static partial void BuildMetaScreens();
+        static partial void BuildInputScreens();
+        static partial void BuildWorldVisuals();
+        static partial void BuildExamples();
         static partial void AddCatalogueItems(ItemManagerModel model, GameModeData mode);
 
         static T UI<T>(string name, Transform parent) where T : Component
