@@ -1,4 +1,4 @@
-// Stand-in for Unity UI Extensions' ScrollPositionController: holds the data count and raises position updates.
+// Stand-in for Unity UI Extensions' ScrollPositionController: holds the scroll position within the data count and raises its updates.
 using System;
 using UnityEngine.Events;
 
@@ -18,6 +18,11 @@ namespace UnityEngine.UI.Extensions
         public void SetDataCount(int count)
         {
             dataCount = count;
+        }
+
+        public void JumpTo(int index)
+        {
+            OnUpdatePosition.Invoke(Mathf.Clamp(index, 0, Mathf.Max(dataCount - 1, 0)));
         }
     }
 }

@@ -59,11 +59,11 @@ namespace UnityEngine.UI.Extensions.Examples
                 int i = (currentIndex + activeCellLength);
                 // Wraps the data index onto the pooled cells.
                 cIndex = GetLoopIndex(i, cells.Count);
+                UpdateCellForIndex(cells[cIndex], i);
                 if (cells[cIndex].gameObject.activeSelf)
                 {
                     cells[cIndex].UpdatePosition(k);
                 }
-                UpdateCellForIndex(cells[cIndex], i);
                 activeCellLength++;
             }
 
