@@ -131,6 +131,8 @@ namespace Start
             BuildMetaScreens();
             BuildInputScreens();
             BuildExamples();
+            BuildCraftingScreens();
+            BuildMetaGame();
         }
     }
 }

@@ -52,6 +52,10 @@ namespace Start
         {
             BuildRunWorld();
             BuildWorldVisuals();
+            BuildRunExtras();
+            BuildEnemies();
+            BuildBosses();
+            BuildFish();
         }
 
         // Each area of the game adds its part to the scenes in a file of its own.
@@ -62,6 +66,12 @@ namespace Start
         static partial void BuildInputScreens();
         static partial void BuildWorldVisuals();
         static partial void BuildExamples();
+        static partial void BuildRunExtras();
+        static partial void BuildEnemies();
+        static partial void BuildBosses();
+        static partial void BuildFish();
+        static partial void BuildCraftingScreens();
+        static partial void BuildMetaGame();
         static partial void AddCatalogueItems(ItemManagerModel model, GameModeData mode);
 
         static T UI<T>(string name, Transform parent) where T : Component
