@@ -830,9 +830,8 @@ namespace Evdarel
             if (WeaponAlternate != null)
             {
                 WeaponAlternate.SetOwner(this);
-                // The harpoon's owner is set only inside this alternate-weapon check.
-                Harpoon.SetOwner(this);
             }
+            Harpoon.SetOwner(this);
 
             if (Weapon2 != null)
             {

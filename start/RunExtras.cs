@@ -1,0 +1,93 @@
+using System.Linq;
+using Evdarel;
+using Evdarel.Data;
+using Evdarel.Items;
+using UnityEngine;
+using UnityEngine.UI;
+
+namespace Start
+{
+    // How a run goes on and ends: the dive level, the end screens, the portal and the plane's abilities (Level scene).
+    public static partial class Scenes
+    {
+        static partial void BuildRunExtras()
+        {
+            var game = Object.FindObjectOfType<GameScreen>(true);
+            Nest(game.DiveTimerBar.transform, "DiveTimer", "DiveTimerFrame");
+            Nest(game.moneyText.transform, "Money");
+            Nest(game.moneyTextCoop.transform, "MoneyCoop");
+            foreach (string part in new[] { "Fill", "Frame", "Time" })
+                Node(part, game.TimeLimitGame.transform, part == "Time" ? typeof(Text) : typeof(Image));
+            ItemManagerView.Instance.Model.DiveLevel = DiveLevel();
+            Harpoon(ItemManagerView.Instance.Model.harpoonPrefab.GetComponent<HarpoonGunView>());
+            EndScreens();
+        }
+
+        // Puts a wired child under holder objects, as the screen's prefab nests it.
+        static void Nest(Transform child, params string[] holders)
+        {
+            Transform parent = child.parent;
+            foreach (string h in holders) parent = Node(h, parent).transform;
+            child.SetParent(parent, false);
+        }
+
+        // The dive level prefab (ItemManagerModel.DiveLevel): home island at the origin.
+        static GameObject DiveLevel()
+        {
+            var go = new GameObject("DiveLevel");
+            go.SetActive(false);
+            var dive = go.AddComponent<DiveManagerView>();
+            dive.Model = new DiveManagerModel { planeDistance = 50f, CrashSpeedCurve = AnimationCurve.Linear(0f, 0.01f, 1f, 0.02f), MaxCrashSpeed = 30000f };
+            dive.prefabDummyPlayer = Asset(new GameObject("DummyPlayer", typeof(GameObjectLerper)));
+            dive.prefabExplosionProxy = Asset(new GameObject("ExplosionProxy"));
+            Wire(dive, "diveAnimationPlayerHinge", "crashHomeCamera", "diveHomeCamera");
+            dive.diveCam.SetActive(false);
+            dive.crashCam.SetActive(false);
+            Asset(go);
+            go.SetActive(true);
+            return go;
+        }
+
+        // The harpoon's rope (a line of jointed bodies) and the stump it leaves in what it hooks.
+        static void Harpoon(HarpoonGunView gun)
+        {
+            var joint = new GameObject("RopeJoint", typeof(Rigidbody), typeof(ConfigurableJoint));
+            var rope = new GameObject("HarpoonRope", typeof(LineRenderer)).AddComponent<ConstrainedRope>();
+            rope.RopeJoint = Asset(joint);
+            gun.harpoonManagerPrefab = Asset(rope.gameObject).transform;
+        }
+
+        static void EndScreens()
+        {
+            var home = EndScreen<ReturnHomeScreen>("ReturnHomeCanvas", GameModel.State.RETURN_HOME);
+            home.statsPanel = Stats<ReturnHomeStatsPanel>(home.transform);
+            home.craftableStatsPanel = Stats<CrashLostCargoStatsPanel>(home.transform);
+            Wire(home);
+            Buttons(home, "ButtonWorkshop", "ButtonStartMainMenu");
+            var crash = EndScreen<CrashHomeScreen>("CrashHomeCanvas", GameModel.State.CRASH_HOME);
+            crash.lostCargoPanel = Stats<CrashLostCargoStatsPanel>(crash.transform);
+            crash.salvagedCargoPanel = Stats<CrashLostCargoStatsPanel>(crash.transform);
+            Wire(crash);
+            Wire(Node("CrashLostPartsStatsPanel", crash.transform).AddComponent<CrashLostPartsStatsPanel>());
+            Buttons(crash, "ButtonWorkshop", "ButtonStartMainMenu");
+            var over = EndScreen<GameOverScreen>("GameOverCanvas", GameModel.State.GAME_OVER);
+            Buttons(over, "ButtonStartHangar", "ButtonStartMainMenu");
+        }
+
+        static T EndScreen<T>(string name, GameModel.State state) where T : Component
+        {
+            var canvas = Screen(name, state);
+            Transform panel = canvas.transform.GetChild(0);
+            panel.gameObject.SetActive(false);
+            return Node(typeof(T).Name, panel.GetChild(0)).AddComponent<T>();
+        }
+
+        static T Stats<T>(Transform parent) where T : AbstractStatsPanel
+        {
+            var panel = Wire(Node(typeof(T).Name, parent).AddComponent<T>());
+            if (panel is PauseStatsPanel stats)
+                for (int i = 0; i < stats.FishRarityTexts.Length; i++) stats.FishRarityTexts[i] = Node("FishRarity" + i, panel.transform, typeof(Text)).GetComponent<Text>();
+            return panel;
+        }
+    }
+}
