@@ -20,6 +20,7 @@ namespace Start
                 Node(part, game.TimeLimitGame.transform, part == "Time" ? typeof(Text) : typeof(Image));
             ItemManagerView.Instance.Model.DiveLevel = DiveLevel();
             Harpoon(ItemManagerView.Instance.Model.harpoonPrefab.GetComponent<HarpoonGunView>());
+            new GameObject("LostCargoTracker").AddComponent<LostCargoTracker>();
             EndScreens();
         }
 
@@ -67,6 +68,7 @@ namespace Start
             var crash = EndScreen<CrashHomeScreen>("CrashHomeCanvas", GameModel.State.CRASH_HOME);
             crash.lostCargoPanel = Stats<CrashLostCargoStatsPanel>(crash.transform);
             crash.salvagedCargoPanel = Stats<CrashLostCargoStatsPanel>(crash.transform);
+            crash.salvagedCargoPanel.ItemStatType = CrashLostCargoStatsPanel.ItemStatTypeEnum.SALVAGED;
             Wire(crash);
             Wire(Node("CrashLostPartsStatsPanel", crash.transform).AddComponent<CrashLostPartsStatsPanel>());
             Buttons(crash, "ButtonWorkshop", "ButtonStartMainMenu");
@@ -87,6 +89,8 @@ namespace Start
             var panel = Wire(Node(typeof(T).Name, parent).AddComponent<T>());
             if (panel is PauseStatsPanel stats)
                 for (int i = 0; i < stats.FishRarityTexts.Length; i++) stats.FishRarityTexts[i] = Node("FishRarity" + i, panel.transform, typeof(Text)).GetComponent<Text>();
+            foreach (var f in typeof(T).GetFields().Where(f => f.FieldType == typeof(Image)))
+                Node("Amount", ((Image)f.GetValue(panel)).transform, typeof(Text));
             return panel;
         }
     }

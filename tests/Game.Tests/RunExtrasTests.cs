@@ -10,12 +10,42 @@ namespace Game.Tests
     {
         const string ToLevel = "3 key Space\n4 press UISubmit\n5 click ButtonStartLevel\n6 click ButtonStartHangar\n7 click ButtonStartLevel\n";
 
+        static GameModel.State[] From(GameRun run, GameModel.State first) => run.States.Skip(run.States.LastIndexOf(first)).ToArray();
+
         [Fact]
-        public void Probe() => Isolated.Run(() =>
+        public void HoldingReturnHomeDivesHomeAndCommitsTheRunsOil() => Isolated.Run(() =>
         {
-            GameRun run = StartTests.Run(ToLevel + "11 press ReturnHome 1.5", 11f);
-            for (int i = 0; i < 10; i++) { EngineHost.RunSeconds(1f); System.Console.WriteLine($"PROBE {Time.time} {GameView.Instance.CurrentState} {GameView.Instance.LevelView.Player0.transform.position}"); }
-            System.Console.WriteLine("PROBE " + string.Join(",", run.States));
+            GameRun run = StartTests.Run(ToLevel + "11 press ReturnHome 1.5\n18 click ButtonWorkshop", 10.5f);
+            GameStatusManagerView status = GameView.Instance.GameStatusManager;
+            int money = status.CurrentMoney;
+            status.ChangeCurrentOil(100f);
+            EngineHost.RunSeconds(8f);
+            Assert.Equal(new[] { GameModel.State.LEVEL, GameModel.State.DIVE, GameModel.State.RETURN_HOME, GameModel.State.WORKSHOP }, From(run, GameModel.State.LEVEL));
+            Assert.Equal(0f, status.CurrentOil);
+            Assert.True(status.CurrentMoney > money);
+        });
+
+        [Fact]
+        public void LosingAllHealthCrashesHome() => Isolated.Run(() =>
+        {
+            GameRun run = StartTests.Run(ToLevel + "18 click ButtonWorkshop", 11f);
+            PlayerView player = GameView.Instance.LevelView.Player0;
+            player.GotAttackedBy(null, player.Model.healthSystem.MaxHealth * 2, true);
+            EngineHost.RunSeconds(8f);
+            Assert.Equal(new[] { GameModel.State.LEVEL, GameModel.State.DIVE, GameModel.State.CRASH_HOME, GameModel.State.WORKSHOP }, From(run, GameModel.State.LEVEL));
+        });
+
+        [Fact]
+        public void QuittingFromThePauseScreenThrowsTheRunAway() => Isolated.Run(() =>
+        {
+            GameRun run = StartTests.Run(ToLevel + "11 press Pause\n12 click ButtonStartMainMenu\n13 click button2", 10.5f);
+            GameStatusManagerView status = GameView.Instance.GameStatusManager;
+            int money = status.CurrentMoney;
+            status.ChangeCurrentOil(100f);
+            EngineHost.RunSeconds(3f);
+            Assert.Equal(new[] { GameModel.State.LEVEL, GameModel.State.PAUSE, GameModel.State.MAIN_MENU }, From(run, GameModel.State.LEVEL));
+            Assert.Equal(0f, status.CurrentOil);
+            Assert.Equal(money, status.CurrentMoney);
         });
     }
 }
