@@ -16,10 +16,18 @@ namespace Start
             Nest(game.DiveTimerBar.transform, "DiveTimer", "DiveTimerFrame");
             Nest(game.moneyText.transform, "Money");
             Nest(game.moneyTextCoop.transform, "MoneyCoop");
+            game.FlyInEasing ??= AnimationCurve.Linear(0f, 0f, 1f, 1f);
+            game.FlyOutEasing ??= game.FlyInEasing;
+            game.TransitionEasing ??= game.FlyInEasing;
             foreach (string part in new[] { "Fill", "Frame", "Time" })
                 Node(part, game.TimeLimitGame.transform, part == "Time" ? typeof(Text) : typeof(Image));
             ItemManagerView.Instance.Model.DiveLevel = DiveLevel();
             Harpoon(ItemManagerView.Instance.Model.harpoonPrefab.GetComponent<HarpoonGunView>());
+            var numbers = Object.FindObjectOfType<DamageNumberParticles>();
+            typeof(DamageNumberParticles).GetField("ps", Fields).SetValue(numbers, Enumerable.Range(0, 10).Select(i => Node("Digit" + i, numbers.transform, typeof(ParticleSystem)).GetComponent<ParticleSystem>()).ToArray());
+            var particles = Object.FindObjectOfType<ParticleSpawner>();
+            if (particles.allParticles.Length == 0)
+                particles.allParticles = System.Enum.GetNames(typeof(ParticleSpawner.ParticleType)).Select(n => Asset(new GameObject(n, typeof(ParticleSystem)))).ToArray();
             new GameObject("LostCargoTracker").AddComponent<LostCargoTracker>();
             EndScreens();
         }
@@ -38,10 +46,13 @@ namespace Start
             var go = new GameObject("DiveLevel");
             go.SetActive(false);
             var dive = go.AddComponent<DiveManagerView>();
-            dive.Model = new DiveManagerModel { planeDistance = 50f, CrashSpeedCurve = AnimationCurve.Linear(0f, 0.01f, 1f, 0.02f), MaxCrashSpeed = 30000f };
+            dive.Model = new DiveManagerModel { planeDistance = 50f, CrashSpeedCurve = AnimationCurve.Linear(0f, 0.2f, 1f, 0.5f), MaxCrashSpeed = 30000f };
             dive.prefabDummyPlayer = Asset(new GameObject("DummyPlayer", typeof(GameObjectLerper)));
             dive.prefabExplosionProxy = Asset(new GameObject("ExplosionProxy"));
             Wire(dive, "diveAnimationPlayerHinge", "crashHomeCamera", "diveHomeCamera");
+            var island = Node("HomeIsland", go.transform, typeof(BoxCollider), typeof(ReportCollisionWithPlayer));
+            island.transform.localPosition = new Vector3(0f, -20f, 0f);
+            island.GetComponent<BoxCollider>().size = new Vector3(4000f, 40f, 4000f);
             dive.diveCam.SetActive(false);
             dive.crashCam.SetActive(false);
             Asset(go);
@@ -70,7 +81,7 @@ namespace Start
             crash.salvagedCargoPanel = Stats<CrashLostCargoStatsPanel>(crash.transform);
             crash.salvagedCargoPanel.ItemStatType = CrashLostCargoStatsPanel.ItemStatTypeEnum.SALVAGED;
             Wire(crash);
-            Wire(Node("CrashLostPartsStatsPanel", crash.transform).AddComponent<CrashLostPartsStatsPanel>());
+            Stats<CrashLostPartsStatsPanel>(crash.transform).gameObject.AddComponent<AudioSource>();
             Buttons(crash, "ButtonWorkshop", "ButtonStartMainMenu");
             var over = EndScreen<GameOverScreen>("GameOverCanvas", GameModel.State.GAME_OVER);
             Buttons(over, "ButtonStartHangar", "ButtonStartMainMenu");

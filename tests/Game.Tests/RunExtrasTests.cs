@@ -30,7 +30,7 @@ namespace Game.Tests
         {
             GameRun run = StartTests.Run(ToLevel + "18 click ButtonWorkshop", 11f);
             PlayerView player = GameView.Instance.LevelView.Player0;
-            player.GotAttackedBy(null, player.Model.healthSystem.MaxHealth * 2, true);
+            player.GotAttackedBy(player, player.Model.healthSystem.MaxHealth * 2, true);
             EngineHost.RunSeconds(8f);
             Assert.Equal(new[] { GameModel.State.LEVEL, GameModel.State.DIVE, GameModel.State.CRASH_HOME, GameModel.State.WORKSHOP }, From(run, GameModel.State.LEVEL));
         });

@@ -33,7 +33,7 @@ namespace UnityEngine
     [Serializable]
     public class AnimationCurve
     {
-        readonly List<Keyframe> m_Keys = new List<Keyframe>();
+        List<Keyframe> m_Keys = new List<Keyframe>();
         public WrapMode preWrapMode = WrapMode.ClampForever;
         public WrapMode postWrapMode = WrapMode.ClampForever;
 
