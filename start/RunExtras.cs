@@ -30,6 +30,34 @@ namespace Start
                 particles.allParticles = System.Enum.GetNames(typeof(ParticleSpawner.ParticleType)).Select(n => Asset(new GameObject(n, typeof(ParticleSystem)))).ToArray();
             new GameObject("LostCargoTracker").AddComponent<LostCargoTracker>();
             EndScreens();
+            Portal(GameObject.Find(GameModeSettings.Current.LevelPrefix + 1).GetComponent<Level>(), 35f);
+        }
+
+        // A portal up to the next layer, ahead of the plane's start: open while no hostile is near; its
+        // rise clip sets the bridge's flags as the scene's animation would.
+        static PortalManagerView Portal(Level level, float ahead)
+        {
+            const float seconds = 2f;
+            var go = new GameObject("Portal", typeof(RadarSender)) { tag = "Portal" };
+            go.SetActive(false);
+            go.transform.SetParent(level.transform, false);
+            go.transform.position = new Vector3(0f, PlayerSettings.Level_Y_Interval, ahead);
+            var portal = go.AddComponent<PortalManagerView>();
+            portal.Model = new PortalManagerModel { StoryToShow = StoryPanelTypeEnum.NONE, ExcludeActorTypes = new ActorType[0] };
+            portal.PortalLevel = level;
+            portal.PortalCollider = go.AddComponent<SphereCollider>();
+            portal.PortalCollider.isTrigger = true;
+            portal.PortalCollider.radius = 10f;
+            portal.TransitionEasing = AnimationCurve.Linear(0f, 0f, 1f, 1f);
+            var rise = Node("UpwardsAnim", go.transform, typeof(Animation));
+            portal.UpwardsAnim = rise.GetComponent<Animation>();
+            portal.UpwardsAnim.clip = new AnimationClip { name = "Rise", length = seconds };
+            portal.UpwardsAnim.clip.SetCurve("", typeof(PortalAnimatorBridge), "running", AnimationCurve.Linear(0f, 1f, seconds, 1f));
+            portal.UpwardsAnim.clip.SetCurve("", typeof(PortalAnimatorBridge), "finished", new AnimationCurve(new Keyframe(0f, 0f), new Keyframe(seconds - 0.01f, 0f), new Keyframe(seconds, 1f)));
+            rise.AddComponent<PortalAnimatorBridge>().myPortal = portal;
+            Wire(portal);
+            go.SetActive(true);
+            return portal;
         }
 
         // Puts a wired child under holder objects, as the screen's prefab nests it.

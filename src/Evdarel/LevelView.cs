@@ -289,16 +289,11 @@ namespace Evdarel
 			return LevelManager.IsOnLayer(go, this.Model.CurrentLevel);
 		}
 
-        /// <summary>
-        /// The bounds are read before SetupLevel increments the level, so here they come from the
-        /// level being left.
-        /// </summary>
         public void GoToNextLevel()
         {
+            Controller.SetupLevel();
             this.LevelBounds = PlayerSettings.LEVEL_SETRADIUS[Model.CurrentLevel - 1];
             this.LevelBoundsSqr = this.LevelBounds * this.LevelBounds;
-
-            Controller.SetupLevel();
         }
     }
 }

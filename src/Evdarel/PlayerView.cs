@@ -1528,7 +1528,7 @@ namespace Evdarel
                 harpoon.DetachRope();
             }
 
-            portalManager.StartAnimation(movement);
+            portalManager.StartAnimation(movement, 0f);
             currentLayer = GameView.Instance.LevelView.CurrentLayer;
         }
 

@@ -47,5 +47,16 @@ namespace Game.Tests
             Assert.Equal(0f, status.CurrentOil);
             Assert.Equal(money, status.CurrentMoney);
         });
+    
+        [Fact]
+        public void FlyingIntoTheOpenPortalRisesToLayerTwo() => Isolated.Run(() =>
+        {
+            GameRun run = StartTests.Run(ToLevel, 16f);
+            LevelView level = GameView.Instance.LevelView;
+            Assert.Equal(new[] { GameModel.State.LEVEL_RISE, GameModel.State.LEVEL, GameModel.State.LEVEL_RISE, GameModel.State.LEVEL }, From(run, GameModel.State.CUSTOMISATION).Skip(1));
+            Assert.Equal(2, level.CurrentLayer);
+            Assert.Equal(600f, level.Player0.transform.position.y, 1);
+            Assert.Equal(PlayerSettings.LEVEL_SETRADIUS[1], level.LevelBounds);
+        });
     }
 }
