@@ -19,6 +19,9 @@ namespace Start
             game.FlyInEasing ??= AnimationCurve.Linear(0f, 0f, 1f, 1f);
             game.FlyOutEasing ??= game.FlyInEasing;
             game.TransitionEasing ??= game.FlyInEasing;
+            Transform icons = Node("Icons", game.SpecialAbilityAnnouncer).transform;
+            foreach (var f in typeof(GameScreen).GetFields().Where(f => f.Name.StartsWith("SpecialAbility_")))
+                ((Component)f.GetValue(game)).transform.SetParent(icons, false);
             foreach (string part in new[] { "Fill", "Frame", "Time" })
                 Node(part, game.TimeLimitGame.transform, part == "Time" ? typeof(Text) : typeof(Image));
             ItemManagerView.Instance.Model.DiveLevel = DiveLevel();
@@ -56,7 +59,6 @@ namespace Start
             portal.UpwardsAnim.clip.SetCurve("", typeof(PortalAnimatorBridge), "finished", new AnimationCurve(new Keyframe(0f, 0f), new Keyframe(seconds - 0.01f, 0f), new Keyframe(seconds, 1f)));
             rise.AddComponent<PortalAnimatorBridge>().myPortal = portal;
             Wire(portal);
-            go.SetActive(true);
             return portal;
         }
 

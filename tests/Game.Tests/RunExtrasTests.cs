@@ -1,5 +1,6 @@
 using System.Linq;
 using Evdarel;
+using Evdarel.Items;
 using Start;
 using UnityEngine;
 using Xunit;
@@ -57,6 +58,20 @@ namespace Game.Tests
             Assert.Equal(2, level.CurrentLayer);
             Assert.Equal(600f, level.Player0.transform.position.y, 1);
             Assert.Equal(PlayerSettings.LEVEL_SETRADIUS[1], level.LevelBounds);
+        });
+    
+        [Fact]
+        public void ABoostEngineMultipliesCollisionDamageForTheBoostOnly() => Isolated.Run(() =>
+        {
+            StartTests.Run(ToLevel + "11 press SpecialAbility 0.2", 5.5f);
+            ItemManagerView.Instance.Model.enginePrefabs[0].GetComponent<EngineItemView>().Model.specialAbility = EngineItemModel.SpecialAbility.BOOST;
+            EngineHost.RunSeconds(5f);
+            PlayerView player = GameView.Instance.LevelView.Player0;
+            float damage = player.DealingCollisionDamage;
+            EngineHost.RunSeconds(1f);
+            Assert.Equal(damage * 5f, player.DealingCollisionDamage);
+            EngineHost.RunSeconds(9f);
+            Assert.Equal(damage, player.DealingCollisionDamage);
         });
     }
 }
