@@ -187,7 +187,7 @@ namespace Evdarel
             // 76.32 or closer.
             float ratio = Mathf.InverseLerp(maxDistance, minDistance, distance);
 
-            Color newColor = Color.Lerp(NearColor, FarColor, ratio);
+            Color newColor = Color.Lerp(FarColor, NearColor, ratio);
             return newColor;
         }
     }

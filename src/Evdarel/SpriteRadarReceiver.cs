@@ -203,7 +203,7 @@ namespace Evdarel
             float distance = Vector3.Distance(t.position, playerTransform.position);
             float ratio = Mathf.InverseLerp(maxDistance, minDistance, distance);
 
-            Color newColor = Color.Lerp(NearColor, FarColor, ratio);
+            Color newColor = Color.Lerp(FarColor, NearColor, ratio);
             return newColor;
         }
     }

@@ -1,7 +1,9 @@
 using System;
 using System.Collections.ObjectModel;
+using System.Linq;
 using Evdarel.Cloudicles.CloudColors;
 using Evdarel.Cloudicles.CloudLayouts;
+using Evdarel.Cloudicles.CloudShapes;
 using Evdarel.Cloudicles.Settings;
 using Evdarel.Cloudicles.Shaders;
 using JetBrains.Annotations;
@@ -218,6 +220,8 @@ namespace Evdarel.Cloudicles
             // run first.
             _materialProperty = new MaterialPropertyBlock();
             _renderer.GetPropertyBlock(_materialProperty);
+            // A cloud without a saved mesh is scattered from its CloudShape children, Factor particles each.
+            if (ParticleCount == 0) GenerateCloudicles(GetComponentsInChildren<CloudShape>().SelectMany(s => Enumerable.Range(0, Mathf.RoundToInt(s.Factor)).Select(i => s.RandomPointInShape())).ToArray());
         }
 
         private void CreateLayout()

@@ -1,0 +1,131 @@
+using System.Linq;
+using System.Reflection;
+using Evdarel;
+using Evdarel.Audio;
+using Evdarel.Cloudicles;
+using Evdarel.Particles;
+using UnityEngine;
+using UnityEngine.Audio;
+using Xunit;
+using Type = Evdarel.ParticleSpawner.ParticleType;
+
+namespace Game.Tests
+{
+    public class WorldTests
+    {
+        const string ToWorkshop = "3 key Space\n4 press UISubmit\n5 click ButtonStartLevel\n";
+
+        static AudioMixerSnapshot Current(AudioMixer mixer) =>
+            (AudioMixerSnapshot)typeof(AudioMixer).GetField("m_Current", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(mixer);
+
+        // J5: the level scene's cloud is scattered from its two shapes into quads (CPU layout: no geometry shaders here).
+        [Fact]
+        public void CloudIsGeneratedFromItsShapes() => Isolated.Run(() =>
+        {
+            StartTests.Run("", 1f);
+            var clouds = GameObject.Find("WorldClouds").GetComponent<CloudiclesSystem>();
+            Mesh mesh = clouds.GetComponent<MeshFilter>().sharedMesh;
+            Assert.Equal(50, clouds.ParticleCount);
+            Assert.Equal(200, mesh.vertexCount);
+            Assert.Equal(300, mesh.triangles.Length);
+            Assert.True(mesh.bounds.size.y > 4 * 2f);
+        });
+
+        [Fact]
+        public void RemovedCloudiclesTakeTheirQuadsAlong() => Isolated.Run(() =>
+        {
+            StartTests.Run("", 1f);
+            var clouds = GameObject.Find("WorldClouds").GetComponent<CloudiclesSystem>();
+            clouds.RemoveCloudicles(0, 1);
+            clouds.AddCloudicles(new[] { new Vector3(0, 100, 0) });
+            Mesh mesh = clouds.GetComponent<MeshFilter>().sharedMesh;
+            Assert.Equal(49, clouds.ParticleCount);
+            Assert.Equal(196, mesh.vertexCount);
+            Assert.Equal(294, mesh.triangles.Length);
+            Assert.Contains(new Vector3(0, 100, 0), clouds.Positions);
+        });
+
+        // J7: a requested effect is a prewarmed one from the pool and goes back after its time.
+        [Fact]
+        public void RequestedParticleComesFromThePoolAndGoesBack() => Isolated.Run(() =>
+        {
+            StartTests.Run("", 1f);
+            var pool = ParticleSpawner.Instance._pools[Type.FishDeath];
+            Assert.Equal(5, pool.Count);
+            Assert.All(pool, p => Assert.False(p.gameObject.activeSelf));
+            GameObject effect = ParticleSpawner.Instance.RequestParticleWithReference(Type.FishDeath, new Vector3(1, 2, 3));
+            Assert.Same(pool[0].gameObject, effect);
+            Assert.True(effect.activeSelf);
+            Assert.Equal(new Vector3(1, 2, 3), effect.transform.position);
+            EngineHost.RunSeconds(12.5f);
+            Assert.False(effect.activeSelf);
+            Assert.Equal(5, pool.Count);
+        });
+
+        [Fact]
+        public void ExhaustedPoolGrowsAndAFollowerKeepsItsOffset() => Isolated.Run(() =>
+        {
+            StartTests.Run("", 1f);
+            var target = new GameObject("Target").transform;
+            for (int i = 0; i < 5; i++) ParticleSpawner.Instance.RequestParticle(Type.Crash, Vector3.zero);
+            GameObject follower = ParticleSpawner.Instance.RequestParticleWithReference(Type.Crash, new Vector3(0, 5, 0), target);
+            Assert.Equal(6, ParticleSpawner.Instance._pools[Type.Crash].Count);
+            target.position = new Vector3(10, 0, 0);
+            EngineHost.Frame();
+            Assert.Equal(new Vector3(10, 5, 0), follower.transform.position);
+            Object.Destroy(target.gameObject);
+            EngineHost.Frame();
+            EngineHost.Frame();
+            Assert.False(follower.activeSelf);
+        });
+
+        // J8: the master slider sets the mixer's value in dB; the workshop switches to its snapshot.
+        [Fact]
+        public void MixerFollowsTheAudioOptionsAndTheStateSwitchesTheSnapshot() => Isolated.Run(() =>
+        {
+            StartTests.Run("3 key Space\n4 press UISubmit\n5 click ButtonShowOptions\n6 type uiSliderMasterVolume 0.5\n7 click ButtonBack\n8 click ButtonStartLevel", 9f);
+            AudioManager audio = AudioManager.Instance;
+            Assert.True(audio.MasterMixer.GetFloat("volMaster", out float db));
+            Assert.Equal(-6.02f, db, 2);
+            Assert.Same(audio.workshopSnap, Current(audio.MasterMixer));
+            Assert.Equal(0.5f, audio.SaveSet.AUDIO_VOL_MASTER, 2);
+        });
+
+        [Fact]
+        public void SilentSliderIsTheMixerFloorAndTheMenuHasItsSnapshot() => Isolated.Run(() =>
+        {
+            StartTests.Run("3 key Space\n4 press UISubmit\n5 click ButtonShowOptions\n6 type uiSliderSfxVolume 0", 7f);
+            Assert.True(AudioManager.Instance.MasterMixer.GetFloat("volSfx", out float db));
+            Assert.Equal(-80f, db);
+            Assert.Equal(-80f, AudioManager.CalculateToDecibel(0));
+            Assert.Same(AudioManager.Instance.menuSnap, Current(AudioManager.Instance.MasterMixer));
+        });
+
+        // J10: the hub's ambient props go off one a frame in a level and come back in the workshop.
+        [Fact]
+        public void HubPropsShowInTheirStatesOnly() => Isolated.Run(() =>
+        {
+            StartTests.Run(ToWorkshop, 6f);
+            Transform props = GameObject.Find("HubAmbientProps").transform;
+            GameView.Instance.SetGameState(GameModel.State.LEVEL);
+            EngineHost.Frame();
+            Assert.False(props.GetChild(0).gameObject.activeSelf);
+            EngineHost.RunFrames(3);
+            Assert.All(props.Cast<Transform>(), c => Assert.False(c.gameObject.activeSelf));
+            GameView.Instance.SetGameState(GameModel.State.WORKSHOP);
+            EngineHost.RunFrames(3);
+            Assert.All(props.Cast<Transform>(), c => Assert.True(c.gameObject.activeSelf));
+        });
+
+        // J12: the windmill turns at its speed in degrees a second.
+        [Fact]
+        public void WindmillTurnsOverFrames() => Isolated.Run(() =>
+        {
+            StartTests.Run("", 1f);
+            Transform mill = GameObject.Find("HubWindmill").transform;
+            float before = mill.eulerAngles.y;
+            EngineHost.RunSeconds(1f);
+            Assert.Equal(30f, Mathf.DeltaAngle(before, mill.eulerAngles.y), 0);
+        });
+    }
+}
