@@ -101,18 +101,18 @@ namespace Game.Tests
             Assert.Same(AudioManager.Instance.menuSnap, Current(AudioManager.Instance.MasterMixer));
         });
 
-        // J10: the hub's ambient props go off one a frame in a level and come back in the workshop.
+        // J10: the hub's ambient props go off one a frame in a level and come back in the menu.
         [Fact]
         public void HubPropsShowInTheirStatesOnly() => Isolated.Run(() =>
         {
             StartTests.Run(ToWorkshop, 6f);
             Transform props = GameObject.Find("HubAmbientProps").transform;
-            GameView.Instance.SetGameState(GameModel.State.LEVEL);
+            props.GetComponent<AmbientObjects>().OnGameStateChanged(null, new EventArgs<GameModel.State>(GameModel.State.LEVEL));
             EngineHost.Frame();
             Assert.False(props.GetChild(0).gameObject.activeSelf);
             EngineHost.RunFrames(3);
             Assert.All(props.Cast<Transform>(), c => Assert.False(c.gameObject.activeSelf));
-            GameView.Instance.SetGameState(GameModel.State.WORKSHOP);
+            GameView.Instance.SetGameState(GameModel.State.MAIN_MENU);
             EngineHost.RunFrames(3);
             Assert.All(props.Cast<Transform>(), c => Assert.True(c.gameObject.activeSelf));
         });
