@@ -384,6 +384,7 @@ namespace Evdarel
 			case GameModel.State.INSTANTEQUIPMENT_SCREEN:
 			case GameModel.State.LEVEL:
 			case GameModel.State.STORY_SCREEN:
+			case GameModel.State.MICROMISSIONS_SCREEN:
 				break;
 			// Any state not listed above tears the level down, so a new state that should keep the
 			// level must be added to the pass-through list.

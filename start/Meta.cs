@@ -1,0 +1,47 @@
+using Evdarel;
+using Evdarel.Localization;
+using UnityEngine;
+using UnityEngine.UI;
+
+namespace Start
+{
+    // The meta-game's scene parts (Menus scene): the micro-mission display and the layer launch info,
+    // the cinematics overview with a button per story, a second story and the encyclopedia.
+    public static partial class Scenes
+    {
+        static partial void BuildMetaGame()
+        {
+            Wire(Node("MissionDisplay", Screen("MicroMissionCanvas", GameModel.State.MICROMISSIONS_SCREEN).transform).AddComponent<MissionDisplayController>());
+
+            var launch = Sub<UISubCanvas>(Screen("SkylayerLaunchCanvas", GameModel.State.LEVEL_RISE)).gameObject.AddComponent<SkylayerLaunchScreen>();
+            launch.dynTextSkylayerNumber = Localized("dynTextSkylayerNumber", launch.transform);
+            launch.dynTextSkylayerName = Localized("dynTextSkylayerName", launch.transform);
+            launch.InfoText = Node("InfoText", Node("MicroMissions", launch.transform).transform, typeof(Text)).GetComponent<Text>();
+            Wire(launch).gameObject.SetActive(false);
+
+            var cinematics = Node("CinematicsOverviewScreen", Screen("CinematicsCanvas", GameModel.State.CINEMATICS_SCREEN).transform).AddComponent<CinematicsOverviewScreen>();
+            Buttons(cinematics, "ButtonBack", "ShowEndCredits");
+            foreach (PlayerSettings.PPKEY_STORY_SCREENS key in System.Enum.GetValues(typeof(PlayerSettings.PPKEY_STORY_SCREENS)))
+            {
+                var button = Node(key.ToString(), cinematics.transform, typeof(Image), typeof(Button));
+                Node("Text", button.transform, typeof(Text));
+                button.AddComponent<CheckStoryAvailability>().PlayerPrefKey = key;
+                int story = (int)key + 1;
+                button.GetComponent<Button>().onClick.AddListener(() => cinematics.ShowStory(story));
+            }
+
+            var panel = Object.FindObjectOfType<StoryScreenPanel>(true);
+            var tutorial = Node("TutorialStory", panel.transform).AddComponent<StoryContainer>();
+            tutorial.StoryType = StoryPanelTypeEnum.TUTORIAL_STORY;
+            Node("Text", Node("Panel0", tutorial.transform, typeof(Image), typeof(AudioSource)).transform, typeof(Text)).transform.parent.gameObject.SetActive(false);
+            tutorial.gameObject.SetActive(false);
+
+            var ency = Sub<UISubCanvas>(Screen("EncyclopediaCanvas", GameModel.State.ENCYCLOPEDIA)).gameObject.AddComponent<EncyclopediaScreen>();
+            ency.prefabEncyEntry = Asset(Node("EncyEntry", null, typeof(Image))).transform;
+            Wire(ency);
+            Buttons(ency, "ButtonBack");
+            ency.gameObject.SetActive(false);
+            Buttons(Object.FindObjectOfType<WorkshopScreen>(true), "ButtonStartEncyclopedia");
+        }
+    }
+}
