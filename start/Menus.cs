@@ -57,7 +57,9 @@ namespace Start
                 if (f.FieldType == typeof(AudioMixerSnapshot)) f.SetValue(audioManager, new AudioMixerSnapshot(audioManager._masterMixer, f.Name));
             audioManager.levelSnapshots = new[] { 1, 2, 3, 4, 5 }.Select(i => new AudioMixerSnapshot(audioManager._levelMixer, "level" + i)).ToArray();
             audioManager.bossSnapshots = new[] { new AudioMixerSnapshot(audioManager._levelMixer, "boss") };
-            Wire(new GameObject("DamageNumberParticles").AddComponent<DamageNumberParticles>());
+            var damageNumbers = Wire(new GameObject("DamageNumberParticles").AddComponent<DamageNumberParticles>());
+            typeof(DamageNumberParticles).GetField("ps", Fields).SetValue(damageNumbers,
+                Enumerable.Range(0, 10).Select(digit => Node("Digit" + digit, damageNumbers.transform, typeof(ParticleSystem)).GetComponent<ParticleSystem>()).ToArray());
 
             var modal = Screen("ModalCanvas", (GameModel.State[])System.Enum.GetValues(typeof(GameModel.State)));
             var announcer = Node("Announcer", modal.transform).AddComponent<Announcer>();
