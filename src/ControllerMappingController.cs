@@ -579,7 +579,7 @@ public class ControllerMappingController : MonoBehaviour, IResetableScreen
 
         var buttonComponent = go.GetComponent<Button>();
 
-        var actionName = go.GetComponentInChildren<Evdarel.Localization.LocalizerView>();
+        var actionName = go.GetComponentInChildren<Evdarel.Localization.LocalizerView>(true);
         actionName.Set(ReInput.mapping.GetAction(action.actionId).descriptiveName);
         VisualButtonDisplay icon = go.transform.GetChild(2).gameObject.GetComponent<VisualButtonDisplay>();
         icon.SetActionID(action.actionId);

@@ -72,7 +72,7 @@ namespace Start
             Node("Start", content, typeof(ScrollBladeConfiguration));
             foreach (var type in new[] { ControllerType.Keyboard, ControllerType.Joystick })
             {
-                var cell = Node(type + "Bindings", content, typeof(ScrollBladeConfiguration));
+                var cell = Node(type + "Mapping", content, typeof(ScrollBladeConfiguration));
                 var list = Node("List", cell.transform);
                 Node("ConnectAPad", cell.transform);
                 var mapping = cell.AddComponent<ControllerMappingController>();

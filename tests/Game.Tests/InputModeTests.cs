@@ -65,7 +65,7 @@ namespace Game.Tests
             var run = new GameRun(InputScript.Parse(ToOptions + "6 click Binding(Clone)\n8 press Reset 2.5\n11 click button2"));
             run.Run(6.5f);
             Press(ReInput.controllers.Keyboard, "N");
-            Assert.Equal("Keyboard/N", Icon(Bindings("KeyboardBindings").GetChild(0)).sprite.name);
+            Assert.Equal("Keyboard/N", Icon(Bindings("KeyboardMapping").GetChild(0)).sprite.name);
             Assert.True(Fires("N", RewiredConsts.Action.ShootWeapon));
             Assert.False(Fires("Space", RewiredConsts.Action.ShootWeapon));
 
@@ -73,7 +73,7 @@ namespace Game.Tests
             Assert.Equal(GameModel.State.OPTIONS, GameView.Instance.CurrentState);
             Assert.True(Fires("Space", RewiredConsts.Action.ShootWeapon));
             Assert.False(Fires("N", RewiredConsts.Action.ShootWeapon));
-            Assert.Equal("Keyboard/Space", Icon(Bindings("KeyboardBindings").GetChild(0)).sprite.name);
+            Assert.Equal("Keyboard/Space", Icon(Bindings("KeyboardMapping").GetChild(0)).sprite.name);
         });
     }
 }
