@@ -53,7 +53,7 @@ public class ManualVisualButtonDisplay : MonoBehaviour
         if (ReWiredMouseHider.UsingController)
         {
             //switch/xbox/ps4
-            string myName = Rewired.ReInput.controllers.GetLastActiveController(Rewired.ControllerType.Joystick).name;
+            string myName = (Rewired.ReInput.controllers.GetLastActiveController(Rewired.ControllerType.Joystick) ?? (Rewired.ReInput.controllers.joystickCount > 0 ? Rewired.ReInput.controllers.Joysticks[0] : null))?.name ?? "";
             // Checks run in order and the first match wins; a name containing "PS" anywhere
             // matches PS4 before the later checks.
             if (myName.Contains("Xbox") || myName.Contains("Microsoft"))

@@ -75,5 +75,97 @@ namespace Game.Tests
             Assert.False(Fires("N", RewiredConsts.Action.ShootWeapon));
             Assert.Equal("Keyboard/Space", Icon(Bindings("KeyboardMapping").GetChild(0)).sprite.name);
         });
+    
+
+        // Pad-dependent parts follow connects and disconnects; losing the last pad forces keyboard mode.
+        [Fact]
+        public void PadDependentPartsFollowTheConnectedPadsAndLosingTheLastPadForcesKeyboard() => Isolated.Run(() =>
+        {
+            StartTests.Run(ToOptions, 6f);
+            Transform pad = GameObject.Find("JoystickMapping").transform;
+            var tab = pad.Find("PadTab").GetComponent<Button>();
+            Assert.Equal((false, false, false, true), (GameObject.Find("PadResetInfo") != null, tab.enabled, pad.GetChild(0).gameObject.activeSelf, pad.GetChild(1).gameObject.activeSelf));
+
+            Joystick joystick = RewiredDeviceStandIn.ConnectJoystick("Sony DualShock 4");
+            EngineHost.Frame();
+            Assert.Equal((true, true, true, false), (GameObject.Find("PadResetInfo") != null, tab.enabled, pad.GetChild(0).gameObject.activeSelf, pad.GetChild(1).gameObject.activeSelf));
+            Press(joystick, "A");
+            Assert.Equal(("PS4/A", "PS4"), (Sprite("SubmitPrompt"), Sprite("ControlsPicture")));
+
+            RewiredDeviceStandIn.DisconnectJoystick(joystick);
+            EngineHost.Frame();
+            Assert.False(ReWiredMouseHider.UsingController);
+            Assert.Equal((false, false, "Keyboard/Return"), (GameObject.Find("PadResetInfo") != null, tab.enabled, Sprite("SubmitPrompt")));
+        });
+
+        // A key bound to another action of the map is a conflict, and no key within 3 s a timeout:
+        // both keep the binding and its icon and give the UI back.
+        [Fact]
+        public void AConflictingKeyOrNoKeyKeepsTheBinding() => Isolated.Run(() =>
+        {
+            StartTests.Run(ToOptions + "6 click Binding(Clone)", 6.5f);
+            var events = Object.FindObjectOfType<EventSystem>();
+            Press(ReInput.controllers.Keyboard, "F");
+            Assert.True(events.enabled);
+            Assert.True(Fires("Space", RewiredConsts.Action.ShootWeapon));
+            Assert.True(Fires("F", RewiredConsts.Action.ShootHarpoon));
+            Transform shoot = Binding("KeyboardMapping", "Keyboard/Space");
+
+            shoot.GetComponent<Button>().onClick.Invoke();
+            Assert.False(events.enabled);
+            Assert.Equal("Blank", Icon(shoot).sprite.name);
+            EngineHost.RunSeconds(3.2f);
+            Assert.True(events.enabled);
+            Assert.Equal("Keyboard/Space", Icon(shoot).sprite.name);
+        });
+
+        // The pad screen (next tab) takes only pad elements: a key is ignored, a pad button is bound.
+        [Fact]
+        public void ThePadScreenBindsPadButtonsAndIgnoresKeys() => Isolated.Run(() =>
+        {
+            var run = new GameRun(InputScript.Parse(ToOptions + "7 press NextTab"));
+            Joystick joystick = null;
+            EngineHost.BeforeFrame += () => joystick ??= Time.unscaledTime > 5.5f ? RewiredDeviceStandIn.ConnectJoystick() : null;
+            run.Run(8f);
+            Transform shoot = Binding("JoystickMapping", "XboxOne/Right Trigger");
+            var events = Object.FindObjectOfType<EventSystem>();
+            shoot.GetComponent<Button>().onClick.Invoke();
+            Press(ReInput.controllers.Keyboard, "N");
+            Assert.False(events.enabled);
+            Press(joystick, "Back");
+            Assert.Equal("XboxOne/Back", Icon(shoot).sprite.name);
+            Player player = ReInput.players.GetPlayer(0);
+            RewiredDeviceStandIn.SetElement(joystick, "Back", 1f);
+            EngineHost.Frame();
+            Assert.True(player.GetButton(RewiredConsts.Action.ShootWeapon));
+            RewiredDeviceStandIn.SetElement(joystick, "Back", 0f);
+            RewiredDeviceStandIn.SetElement(joystick, "Right Trigger", 1f);
+            EngineHost.Frame();
+            Assert.False(player.GetButton(RewiredConsts.Action.ShootWeapon));
+        });
+
+        // The controller question's answer is saved ("usecontrollerasked", "usingcontroller") and the
+        // next start comes up in that mode (a pad is plugged in from the first frame).
+        [Fact]
+        public void TheControllerAnswerIsSavedAndRestoredAtTheNextStart()
+        {
+            if (Directory.Exists(Prefs)) Directory.Delete(Prefs, true);
+            Isolated.Run(() =>
+            {
+                var run = new GameRun(InputScript.Parse("4 click YesUseController"));
+                EngineHost.PersistentDataPath = Prefs;
+                EngineHost.BeforeFrame += () => { if (ReInput.controllers.joystickCount == 0) RewiredDeviceStandIn.ConnectJoystick(); if (Time.unscaledTime > 3.5f && GameView.Instance.CurrentState == GameModel.State.SPLASH_SCREEN) GameView.Instance.SetGameState(GameModel.State.USECONTROLLER_MODAL_SCREEN); };
+                run.Run(5f);
+                Assert.Equal(GameModel.State.START, GameView.Instance.CurrentState);
+                Assert.Equal((1, 1, false), (SingletonPlayerPrefs.Instance.GetInt("usecontrollerasked", 0), SingletonPlayerPrefs.Instance.GetInt("usingcontroller", 0), Cursor.visible));
+            });
+            Isolated.Run(() =>
+            {
+                EngineHost.BeforeFrame += () => { if (ReInput.controllers.joystickCount == 0) RewiredDeviceStandIn.ConnectJoystick(); };
+                StartTests.Run("", 3f, Prefs);
+                Assert.True(ReWiredMouseHider.UsingController);
+                Assert.False(Cursor.visible);
+            });
+        }
     }
 }
