@@ -165,6 +165,12 @@ namespace Game.Tests
                 StartTests.Run("", 3f, Prefs);
                 Assert.True(ReWiredMouseHider.UsingController);
                 Assert.False(Cursor.visible);
+
+                // The options' switch writes "on"/"off" as text, but the answered question makes it write the number after.
+                var gameplay = Object.FindObjectOfType<OptionsGameplayScreen>(true);
+                gameplay.SetUseController(false);
+                gameplay.LoadGameplayOptions();
+                Assert.Equal((0, true, false), (SingletonPlayerPrefs.Instance.GetInt("usingcontroller", 1), Cursor.visible, gameplay.UseControllerToggle.Find("hideon").GetComponent<Toggle>().isOn));
             });
         }
     }
