@@ -22,6 +22,14 @@ namespace Start
             return canvas;
         }
 
+        // Where a screen's content goes: under its first panel, which stays hidden until the screen
+        // shows, as the saved scenes hold it.
+        static Transform Content(UICanvas canvas)
+        {
+            canvas.transform.GetChild(0).gameObject.SetActive(false);
+            return canvas.transform.GetChild(0).GetChild(0);
+        }
+
         static T Sub<T>(UICanvas canvas) where T : UISubCanvas
         {
             var sub = Node(typeof(T).Name, canvas.transform.GetChild(0).GetChild(0)).AddComponent<T>();
@@ -108,21 +116,23 @@ namespace Start
             Buttons(gameplay, "IncreaseFPS", "DecreaseFPS");
 
             var splash = Screen("SplashCanvas", GameModel.State.SPLASH_SCREEN);
-            var splashScreen = Node("SplashScreen", splash.transform).AddComponent<SplashScreen>();
+            var splashScreen = Node("SplashScreen", Content(splash)).AddComponent<SplashScreen>();
             splashScreen.Audio = audio;
             splashScreen.Display = display;
             splashScreen.Gameplay = gameplay;
             Buttons(splashScreen, "ButtonStartGame");
 
             var start = Screen("StartCanvas", GameModel.State.START);
+            Content(start);
             Buttons(Sub<StartMenuScreen>(start), "ButtonStartGame");
 
             var main = Screen("MainMenuCanvas", GameModel.State.MAIN_MENU);
+            Content(main);
             Buttons(Wire(Sub<MainMenuScreen>(main)), "ButtonStartLevel", "ButtonStarCoOp", "ButtonStartNewGame", "ButtonShowOptions",
                 "ButtonShowCredits", "ButtonShowCinematicsOverview", "ButtonQuit", "ButtonBack", "ButtonSignUp", "ButtonShowUpdates");
 
             var signUp = Screen("SignUpCanvas", GameModel.State.SIGNUP_SCREEN);
-            var signUpScreen = Wire(Node("SignUpScreen", signUp.transform).AddComponent<SignUpScreen>());
+            var signUpScreen = Wire(Node("SignUpScreen", Content(signUp)).AddComponent<SignUpScreen>());
             signUpScreen.RequiredTextFields = new[] { signUpScreen.FirstName, signUpScreen.LastName, signUpScreen.EMail };
             Toggles(signUpScreen.Gender.transform, "female", "male");
             foreach (Toggle t in signUpScreen.Gender.GetComponentsInChildren<Toggle>(true)) t.group = signUpScreen.Gender;
