@@ -11,7 +11,8 @@ using UnityEngine.UI;
 namespace Start
 {
     // The device stand-in: a script of timed input actions, one a line, "<seconds> <verb> <args>":
-    //   2.5 key Space          a keyboard key pressed for one frame (the engine's Input)
+    //   2.5 key Space          a keyboard key pressed for one frame (the engine's Input and Rewired's keyboard)
+    //   3 pad A 0.2            a gamepad element pressed for one frame or the given seconds (a pad is connected on first use)
     //   3 press UISubmit 0.2   a Rewired action of player 0 held for the given seconds (default one frame)
     //   4 click ButtonStartGame   a click on the active button or toggle of that name
     //   5 type NameInput Amelia   text typed into the active input field (or a value set on the slider) of that name
@@ -21,6 +22,7 @@ namespace Start
         readonly List<(float time, string verb, string[] args)> _steps = new List<(float, string, string[])>();
         readonly List<(float until, Action release)> _held = new List<(float, Action)>();
         int _next;
+        Joystick _pad;
 
         public float Length => _steps.Count == 0 ? 0f : _steps.Max(s => s.time);
 
@@ -62,9 +64,21 @@ namespace Start
             switch (verb)
             {
                 case "key":
-                    var key = (KeyCode)Enum.Parse(typeof(KeyCode), args[0]);
-                    EngineHost.SetKey(key, true);
-                    _held.Add((now + 0.001f, () => EngineHost.SetKey(key, false)));
+                    bool engineKey = Enum.TryParse(args[0], out KeyCode key), rewiredKey = ReInput.controllers.Keyboard.ElementIdentifiers.Any(e => e.name == args[0]);
+                    if (!engineKey && !rewiredKey) throw new FormatException("unknown key: " + args[0]);
+                    if (engineKey) EngineHost.SetKey(key, true);
+                    if (rewiredKey) RewiredDeviceStandIn.SetElement(ReInput.controllers.Keyboard, args[0], 1f);
+                    _held.Add((now + 0.001f, () =>
+                    {
+                        if (engineKey) EngineHost.SetKey(key, false);
+                        if (rewiredKey) RewiredDeviceStandIn.SetElement(ReInput.controllers.Keyboard, args[0], 0f);
+                    }));
+                    break;
+                case "pad":
+                    _pad ??= RewiredDeviceStandIn.ConnectJoystick();
+                    string element = args[0];
+                    RewiredDeviceStandIn.SetElement(_pad, element, 1f);
+                    _held.Add((now + (args.Length > 1 ? float.Parse(args[1], CultureInfo.InvariantCulture) : 0.001f), () => RewiredDeviceStandIn.SetElement(_pad, element, 0f)));
                     break;
                 case "press":
                     string action = args[0];
