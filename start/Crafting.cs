@@ -1,0 +1,182 @@
+using System.Linq;
+using System.Reflection;
+using Evdarel;
+using Evdarel.Items;
+using Evdarel.Items.Crafting;
+using Evdarel.Localization;
+using Evdarel.SaveSystem;
+using UnityEngine;
+using UnityEngine.UI;
+
+namespace Start
+{
+    // The workbench (Menus scene): the crafting screen, and the catalogue's craft materials and
+    // recipes with the starting materials.
+    public static partial class Scenes
+    {
+        static void Set(object o, string field, object value)
+        {
+            for (var t = o.GetType(); t != null; t = t.BaseType)
+                if (t.GetField(field, Fields | BindingFlags.DeclaredOnly) is FieldInfo f) { f.SetValue(o, value); return; }
+        }
+
+        // A craftable as its prefab holds it, named after its ID (the sheets and GetCraftable find
+        // craftables by name); a recipe makes it a CraftedCraftable.
+        static BaseCraftable Craftable(string id, MaterialGroup group, params BaseCraftable[] recipe)
+        {
+            var go = new GameObject(id);
+            BaseCraftable c = recipe.Length == 0 ? go.AddComponent<BaseCraftable>() : go.AddComponent<CraftedCraftable>();
+            Set(c, "itemID", id);
+            Set(c, "displayName", id);
+            Set(c, "category", group);
+            if (c is CraftedCraftable cc)
+            {
+                Set(cc, "receipe", recipe);
+                Set(cc, "isFinalItem", true);
+                cc.FinalItemGroup = CraftedCraftable.FinalItemGroupEnum.WEAPON;
+            }
+            return Asset(go).GetComponent<BaseCraftable>();
+        }
+
+        // Materials, weapons crafted from them (the starting gun is the tutorial's prototype) and
+        // the materials a new game starts with. GameView built the inventory before this scene, so it
+        // is built and loaded again, as GameView does, to hold them.
+        static BaseCraftable[] AddCraftingItems(ItemManagerModel model)
+        {
+            BaseCraftable scrap = Craftable("CR_Scrap", MaterialGroup.SCRAP_MATERIAL), spring = Craftable("CR_Spring", MaterialGroup.MECHANISM);
+            BaseCraftable powder = Craftable("CR_Powder", MaterialGroup.PYROTECHNIQUE), tube = Craftable("CR_Tube", MaterialGroup.METALWORK);
+            var crafted = new[]
+            {
+                (CraftedCraftable)Craftable("WE_MachineGun", MaterialGroup.AIRPLANE_PART, scrap, powder),
+                (CraftedCraftable)Craftable("WE_Flak", MaterialGroup.AIRPLANE_PART, scrap, spring),
+                (CraftedCraftable)Craftable("WE_Mortar", MaterialGroup.AIRPLANE_PART, scrap, spring, tube),
+            };
+            model.weaponPrefabs = model.weaponPrefabs.Concat(new[] { "WE_Flak", "WE_Mortar" }.Select(id =>
+            {
+                Transform gun = Gun<StandardGunView, StandardGunModel>(id);
+                gun.GetComponent<StandardGunView>().Model.OnlyActiveWhenSelected = new GameObject[0];
+                return gun;
+            })).ToArray();
+            model.baseMaterialPrefabs = model.baseMaterialPrefabs.Concat(new[] { scrap, spring, powder, tube }).ToArray();
+            model.craftablePrefabs = model.craftablePrefabs.Concat(crafted).ToArray();
+            GameModeSettings.Current.AdditionlStartingItems.AddRange(new[] { "CR_Scrap", "CR_Spring", "CR_Powder", "CR_Tube" });
+            GameView.Instance.Inventory.Dispose();
+            typeof(GameView).GetProperty("Inventory").SetValue(GameView.Instance, new Inventory());
+            SingletonSaveSystem.Instance.Load(SaveTypes.Inventory);
+            return model.baseMaterialPrefabs.Concat(model.craftablePrefabs).ToArray();
+        }
+
+        static GameObject Group(string name, Transform parent, int children, params System.Type[] components)
+        {
+            GameObject go = Node(name, parent, components);
+            for (int i = 0; i < children; i++) Node(name + i, go.transform, components);
+            return go;
+        }
+
+        // The resource button prefab: highlight (frame, name), icon, count (with its label), new marker.
+        static GameObject ResourceButton()
+        {
+            GameObject b = Node("ResourceItem", null, typeof(Image), typeof(Button));
+            Localized("Name", Node("Frame", Node("bgHighlight", b.transform).transform).transform);
+            Node("Icon", b.transform, typeof(Image));
+            Node("Count", Node("Label", Node("Amount", b.transform, typeof(Text)).transform).transform, typeof(Text));
+            Node("New", b.transform);
+            return Asset(b);
+        }
+
+        // The idea prefab: icon (group icon), five hints (mark), name, new marker, five matches.
+        static GameObject IdeaButton()
+        {
+            GameObject b = Node("Idea", null, typeof(Image));
+            Node("GroupIcon", Node("Icon", b.transform, typeof(Image)).transform, typeof(Image));
+            foreach (Transform hint in Group("Hints", b.transform, 5, typeof(Image)).transform) Node("Mark", hint, typeof(Image));
+            Localized("Name", Node("NameBox", b.transform).transform);
+            Node("New", b.transform);
+            Group("Matches", b.transform, 5, typeof(Image));
+            return Asset(b);
+        }
+
+        // The invention prefab: frame, name, count label.
+        static GameObject InventionButton()
+        {
+            GameObject b = Node("Invention", null, typeof(Image), typeof(Button));
+            Node("Frame", b.transform);
+            Localized("Name", Node("NameBox", b.transform).transform);
+            Node("Count", Node("Label", Node("LabelBG", b.transform).transform).transform, typeof(Text));
+            return Asset(b);
+        }
+
+        static DescriptionPanel Description(string name, Transform parent)
+        {
+            GameObject go = Node(name, parent);
+            go.SetActive(false);
+            var panel = go.AddComponent<DescriptionPanel>();
+            panel.nameText = Localized("nameText", go.transform);
+            panel.descText = Localized("descText", go.transform);
+            panel.statRating = Group("statRating", go.transform, 2, typeof(Text)).GetComponent<Text>();
+            return Wire(panel);
+        }
+
+        static partial void BuildCraftingScreens()
+        {
+            BaseCraftable[] resources = AddCraftingItems(ItemManagerView.Instance.Model);
+            var canvas = Screen("WorkbenchCanvas", GameModel.State.WORKBENCH);
+            Transform panel = canvas.transform.GetChild(0).GetChild(0);
+            GameObject go = Node("CraftingManager", panel, typeof(AudioSource));
+            go.SetActive(false);
+            var bench = go.AddComponent<CraftingManager>();
+            foreach (string c in new[] { "Scrap", "Metalworks", "Pyrotechnics", "AmmoCases", "Mechanisms", "AdvancedParts" })
+            {
+                Transform container = Node("ResourcesContainer_" + c, Node("Viewport", Node("Resources_" + c, go.transform).transform).transform).transform;
+                typeof(CraftingManager).GetField("ResourcesContainer_" + c).SetValue(bench, container);
+            }
+            bench.ResourceButtonsContainer = Node("ResourceButtonsContainer", go.transform).GetComponent<RectTransform>();
+            for (int i = 0; i < 6; i++)
+            {
+                int group = i;
+                GameObject tab = Node("Tab" + (MaterialGroup)i, bench.ResourceButtonsContainer, typeof(Button));
+                Group("Tab", tab.transform, 2);
+                tab.GetComponent<Button>().onClick.AddListener(() => bench.ActivateResourceTab(group));
+            }
+            bench.Workbench_Slots = Enumerable.Range(0, 5).Select(i => Node("Slot" + i, Node("Workbench", go.transform).transform, typeof(Image)).GetComponent<Image>()).ToArray();
+            foreach (Image slot in bench.Workbench_Slots) Node("Name", slot.transform, typeof(Text));
+            bench.BackButton = Node("BackButton", go.transform, typeof(Button)).GetComponent<RectTransform>();
+            bench.ResourceItemPrefab = ResourceButton();
+            bench.IdeaButtonPrefab = IdeaButton();
+            bench.InventionButtonPrefab = InventionButton();
+            bench.DescriptionTop = Description("DescriptionTop", go.transform);
+            bench.DescriptionBottom = Description("DescriptionBottom", go.transform);
+            Set(bench, "allResources", resources.ToList());
+            Set(bench, "hideNotOwnedItem", true);
+            Set(bench, "lightUpEasing", AnimationCurve.Linear(0f, 0f, 1f, 1f));
+            Wire(bench);
+            bench.Tutorials = CraftingTutorial(bench);
+            Buttons(bench, "TryToCraft", "RemoveItem", "CraftAgain", "ButtonBack", "HideDescription", "GoToInventions");
+            canvas.FirstSelectedButton = bench.BackButton.GetComponent<Button>();
+            canvas.transform.GetChild(0).gameObject.SetActive(false);
+            go.SetActive(true);
+        }
+
+        // The tutorial: put the prototype's scrap in a slot, open the pyrotechnics, put its powder, craft it.
+        static System.Collections.Generic.List<CraftingTutorialStep> CraftingTutorial(CraftingManager bench)
+        {
+            GameObject steps = Node("Tutorial", bench.transform);
+            steps.SetActive(false);
+            var list = new System.Collections.Generic.List<CraftingTutorialStep>();
+            foreach (var (id, listen) in new[] { ("CR_Scrap", "listenForItemInSlot"), (null, "listenForSlotSelection"), ("CR_Powder", "listenForItemInSlot"), ("WE_MachineGun", "listenForCraftedItem") })
+            {
+                GameObject s = Node("Step" + list.Count, steps.transform);
+                s.SetActive(false);
+                var step = s.AddComponent<CraftingTutorialStep>();
+                step.Manager = bench;
+                Set(step, "step", list.Count);
+                Set(step, "itemID", id);
+                Set(step, "materialGroup", MaterialGroup.PYROTECHNIQUE);
+                Set(step, listen, true);
+                Set(step, "dependencies", list.ToList());
+                list.Add(step);
+            }
+            return list;
+        }
+    }
+}

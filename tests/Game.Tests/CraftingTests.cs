@@ -1,0 +1,160 @@
+using System.Linq;
+using Evdarel;
+using Evdarel.Items;
+using Evdarel.Items.Crafting;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.UI;
+using Xunit;
+
+namespace Game.Tests
+{
+    public class CraftingTests
+    {
+        const string ToWorkshop = "3 key Space\n4 press UISubmit\n5 click ButtonStartLevel";
+
+        static GameView Game => GameView.Instance;
+        static int Owned(string id) => Game.Inventory.GetItemByID(id).NumOwned;
+        static int Money => Game.GameStatusManager.CurrentMoney;
+        static CraftingManager Bench => Object.FindObjectOfType<CraftingManager>();
+        static int Filled => Bench.CraftingSlots.Count(s => s != null);
+
+        // Boots to the workshop, hands the player money and opens the workbench.
+        static void Workbench(int money, bool tutorial = false)
+        {
+            StartTests.Run(ToWorkshop, 6f);
+            Game.GameStatusManager.ChangeCurrentMoney(money);
+            GameModeSettings.Current.ShowCraftingTutorial = tutorial;
+            Click("ButtonStartWorkbench");
+            Assert.Equal(GameModel.State.WORKBENCH, Game.CurrentState);
+        }
+
+        // A click on the shown control of that name, as the start's input script makes it.
+        static void Click(string name)
+        {
+            GameObject target = Object.FindObjectsOfType<Selectable>().Single(s => s.name == name && s.gameObject.activeInHierarchy).gameObject;
+            ExecuteEvents.Execute(target, new PointerEventData(EventSystem.current), ExecuteEvents.pointerClickHandler);
+            EngineHost.RunFrames(2);
+        }
+
+        // Puts each material in a slot from its tab.
+        static void Put(params string[] ids)
+        {
+            foreach (string id in ids)
+            {
+                Click("Tab" + Game.Inventory.GetItemByID(id).prefab.GetComponent<BaseCraftable>().Category);
+                Click("Resource_" + id);
+            }
+        }
+
+        static void Craft()
+        {
+            Click("TryToCraft");
+            EngineHost.RunSeconds(2.5f);
+        }
+
+        [Fact]
+        public void J5_CraftsAWeaponFromTwoOwnedResources() => Isolated.Run(() =>
+        {
+            Workbench(100);
+            Put("CR_Scrap", "CR_Spring");
+            Craft();
+            Assert.Equal(0, Owned("CR_Scrap"));
+            Assert.Equal(0, Owned("CR_Spring"));
+            Assert.Equal(1, Owned("WE_Flak"));
+            Assert.Equal(70, Money);
+            // Counted once as owned and once as crafted.
+            Assert.Equal(2, Game.StatManager.Inventory.GetStatData("WE_Flak", false).Collected);
+            Assert.Equal(1, Game.StatManager.Inventory.GetStatData("WEAPON_CRAFTED", false).Collected);
+            Assert.True(Game.Inventory.GetItemByID("WE_Flak").Invented);
+            Assert.Equal(0, Filled);
+        });
+
+        [Fact]
+        public void J5_SellsACraftedWeaponFromTheDescriptionPanel() => Isolated.Run(() =>
+        {
+            Workbench(100);
+            Put("CR_Scrap", "CR_Spring");
+            Craft();
+            Click("GoToInventions");
+            Click("Invention_WE_Flak");
+            Assert.True(Bench.DescriptionBottom.gameObject.activeInHierarchy);
+            Click("ButtonSell");
+            Assert.Equal(0, Owned("WE_Flak"));
+            Assert.Equal(120, Money);
+        });
+
+        [Fact]
+        public void J5_TutorialStepsFollowTheCraftOfThePrototype() => Isolated.Run(() =>
+        {
+            Workbench(30, tutorial: true);
+            Assert.True(Bench.Tutorials[0].gameObject.activeInHierarchy);
+            Put("CR_Spring");
+            Assert.Equal(0, Filled);
+            Put("CR_Scrap");
+            Assert.Equal(1, Bench.CurrentStep);
+            Put("CR_Powder");
+            Assert.Equal(3, Bench.CurrentStep);
+            Craft();
+            Assert.Equal(2, Owned("WE_MachineGun"));
+            Assert.Equal(0, Money);
+            Assert.False(Bench.Tutorials[0].transform.parent.gameObject.activeSelf);
+            Assert.Equal(1, Evdarel.AbstractPlayerPrefs.SingletonPlayerPrefs.Instance.GetInt("craftingtutorial", 0));
+        });
+
+        [Fact]
+        public void ANonMatchingPairLosesTheMoneyAndKeepsTheMaterials() => Isolated.Run(() =>
+        {
+            Workbench(100);
+            Put("CR_Scrap", "CR_Powder");
+            Craft();
+            Assert.Equal(70, Money);
+            Assert.Equal(1, Owned("CR_Scrap"));
+            Assert.Equal(1, Owned("CR_Powder"));
+            Assert.Equal(1, Owned("WE_MachineGun"));
+            Assert.Equal(2, Filled);
+        });
+
+        [Fact]
+        public void CraftIsRefusedWithOneSlotOrTooLittleMoney() => Isolated.Run(() =>
+        {
+            Workbench(20);
+            Put("CR_Scrap");
+            Craft();
+            Assert.Equal(20, Money);
+            Put("CR_Spring");
+            Craft();
+            Assert.Equal(20, Money);
+            Assert.Equal(0, Owned("WE_Flak"));
+            Assert.Equal(1, Owned("CR_Scrap"));
+        });
+
+        [Fact]
+        public void TheRecipeThatExactlyMatchesTheWholeBenchWins() => Isolated.Run(() =>
+        {
+            Workbench(100);
+            Put("CR_Scrap", "CR_Spring", "CR_Tube");
+            Craft();
+            Assert.Equal(1, Owned("WE_Mortar"));
+            Assert.Equal(0, Owned("WE_Flak"));
+            Assert.Equal(55, Money);
+        });
+
+        [Fact]
+        public void BenchTakesAnItemOnlyAsOftenAsOwnedAtMostFiveAndGivesTheLastBack() => Isolated.Run(() =>
+        {
+            StartTests.Run(ToWorkshop, 6f);
+            for (int i = 0; i < 5; i++) Game.Inventory.AddItem("CR_Scrap", false);
+            Click("ButtonStartWorkbench");
+            Put("CR_Spring", "CR_Spring");
+            Assert.Equal(1, Filled);
+            Click("TabSCRAP_MATERIAL");
+            for (int i = 0; i < 6; i++) Click("Resource_CR_Scrap");
+            Assert.Equal(5, Filled);
+            Assert.Equal("2", GameObject.Find("Resource_CR_Scrap").transform.GetChild(2).GetComponent<Text>().text);
+            Click("RemoveItem");
+            Assert.Equal(4, Filled);
+            Assert.Equal("3", GameObject.Find("Resource_CR_Scrap").transform.GetChild(2).GetComponent<Text>().text);
+        });
+    }
+}
