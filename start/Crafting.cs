@@ -38,8 +38,8 @@ namespace Start
             return Asset(go).GetComponent<BaseCraftable>();
         }
 
-        // Materials, weapons crafted from them (the starting gun is the tutorial's prototype) and
-        // the materials a new game starts with. GameView built the inventory before this scene, so it
+        // Materials, weapons crafted from them (the starting gun is the tutorial's prototype), a
+        // second engine and wings for the hangar, and what a new game starts with. GameView built the inventory before this scene, so it
         // is built and loaded again, as GameView does, to hold them.
         static BaseCraftable[] AddCraftingItems(ItemManagerModel model)
         {
@@ -57,9 +57,12 @@ namespace Start
                 gun.GetComponent<StandardGunView>().Model.OnlyActiveWhenSelected = new GameObject[0];
                 return gun;
             })).ToArray();
+            var skins = model.enginePrefabs[0].GetComponent<EngineItemView>().Model.AvailableSkins;
+            model.enginePrefabs = model.enginePrefabs.Append(Item<EngineItemView, EngineItemModel>("EN_Fast", m => { m.AvailableSkins = m.ownedSkins = skins; m.CurrentSkin = skins[0]; m.speed = 400f; m.speedRating = 5; })).ToArray();
+            model.wingPrefabs = model.wingPrefabs.Append(Item<WingItemView, WingItemModel>("WI_Agile", m => { m.AvailableSkins = m.ownedSkins = skins; m.CurrentSkin = skins[0]; m.turnSpeed = 3f; m.turnSpeedRating = 4; }, "EN_ME")).ToArray();
             model.baseMaterialPrefabs = model.baseMaterialPrefabs.Concat(new[] { scrap, spring, powder, tube }).ToArray();
             model.craftablePrefabs = model.craftablePrefabs.Concat(crafted).ToArray();
-            GameModeSettings.Current.AdditionlStartingItems.AddRange(new[] { "CR_Scrap", "CR_Spring", "CR_Powder", "CR_Tube" });
+            GameModeSettings.Current.AdditionlStartingItems.AddRange(new[] { "CR_Scrap", "CR_Spring", "CR_Powder", "CR_Tube", "EN_Fast", "WI_Agile" });
             GameView.Instance.Inventory.Dispose();
             typeof(GameView).GetProperty("Inventory").SetValue(GameView.Instance, new Inventory());
             SingletonSaveSystem.Instance.Load(SaveTypes.Inventory);
@@ -120,6 +123,16 @@ namespace Start
         static partial void BuildCraftingScreens()
         {
             BaseCraftable[] resources = AddCraftingItems(ItemManagerView.Instance.Model);
+            var hangar = Object.FindObjectOfType<HangarScreen>(true);
+            GameObject stats = Node("AirplaneStatsPanel", hangar.transform);
+            stats.SetActive(false);
+            var statsPanel = stats.AddComponent<AirplaneStatsPanel>();
+            foreach (var f in typeof(AirplaneStatsPanel).GetFields().Where(f => f.FieldType == typeof(LocalizerView)))
+                f.SetValue(statsPanel, Localized(f.Name, stats.transform));
+            Wire(statsPanel);
+            stats.SetActive(true);
+            Buttons(hangar, "ShiftChassiLeft", "ShiftChassiRight", "ShiftEngineLeft", "ShiftEngineRight", "ShiftWingsLeft", "ShiftWingsRight",
+                "ShiftPrimaryWeaponLeft", "ShiftPrimaryWeaponRight", "ButtonApply", "NextChassisSkin", "NextEngineSkin", "NextWingsSkin", "PreviousChassisSkin", "PreviousEngineSkin", "PreviousWingsSkin");
             var canvas = Screen("WorkbenchCanvas", GameModel.State.WORKBENCH);
             Transform panel = canvas.transform.GetChild(0).GetChild(0);
             GameObject go = Node("CraftingManager", panel, typeof(AudioSource));

@@ -156,5 +156,38 @@ namespace Game.Tests
             Assert.Equal(4, Filled);
             Assert.Equal("3", GameObject.Find("Resource_CR_Scrap").transform.GetChild(2).GetComponent<Text>().text);
         });
+
+        const string ToHangar = ToWorkshop + "\n6 click ButtonStartHangar";
+
+        [Fact]
+        public void J6_EquipsAnotherEngineAndWingsAndFliesWithThem() => Isolated.Run(() =>
+        {
+            StartTests.Run(ToHangar + "\n6.5 click ShiftEngineRight\n6.7 click ShiftWingsRight\n7 click ButtonStartLevel", 11f);
+            Assert.Equal(GameModel.State.LEVEL, Game.CurrentState);
+            Assert.Equal("EN_Fast", Game.GameStatusManager.CurrentEngine);
+            Assert.Equal("WI_Agile", Game.GameStatusManager.CurrentWings);
+            MovementView movement = Game.LevelView.Player0.Movement;
+            Assert.Equal(400f, movement.Speed);
+            Assert.Equal(3f, movement.TurnSpeed);
+        });
+
+        [Fact]
+        public void HangarPreviewsTheSelectionInTheStatsAndAppliesItOnLeaving() => Isolated.Run(() =>
+        {
+            StartTests.Run(ToHangar, 6.5f);
+            var stats = Object.FindObjectOfType<AirplaneStatsPanel>();
+            Assert.Equal("0", stats.speedText.text);
+            Click("ShiftEngineRight");
+            Assert.Equal("5", stats.speedText.text);
+            Assert.Equal("EN_Starter", Game.GameStatusManager.CurrentEngine);
+            Assert.NotNull(GameObject.Find("PlaneMount_Base").GetComponentsInChildren<EngineItemView>().SingleOrDefault(e => e.Model.ID == "EN_Fast"));
+            Click("ShiftEngineLeft");
+            Click("ShiftWingsLeft");
+            Assert.Equal("4", stats.agilityText.text);
+            Click("ButtonStartWorkshop");
+            Assert.Equal(GameModel.State.WORKSHOP, Game.CurrentState);
+            Assert.Equal("EN_Starter", Game.GameStatusManager.CurrentEngine);
+            Assert.Equal("WI_Agile", Game.GameStatusManager.CurrentWings);
+        });
     }
 }
