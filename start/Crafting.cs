@@ -39,7 +39,7 @@ namespace Start
         }
 
         // Materials, weapons crafted from them (the starting gun is the tutorial's prototype), a
-        // second engine and wings for the hangar, and what a new game starts with. GameView built the inventory before this scene, so it
+        // second engine and wings and a second skin for the hangar, and what a new game starts with. GameView built the inventory before this scene, so it
         // is built and loaded again, as GameView does, to hold them.
         static BaseCraftable[] AddCraftingItems(ItemManagerModel model)
         {
@@ -58,11 +58,20 @@ namespace Start
                 return gun;
             })).ToArray();
             var skins = model.enginePrefabs[0].GetComponent<EngineItemView>().Model.AvailableSkins;
+            Transform red = Item<SkinItemView, SkinItemModel>("SK_Red", m => m.AverageSkinColor = Color.red);
+            skins.Add(red.GetComponent<SkinItemView>());
+            foreach (SkinItemModel m in skins.Select(v => v.Model))
+            {
+                m.ChassiBaseObject = model.chassisPrefabs[0].GetComponent<BodyItemView>();
+                m.EngineBaseObject = model.enginePrefabs[0].GetComponent<EngineItemView>();
+                m.WingsBaseObject = model.wingPrefabs[0].GetComponent<WingItemView>();
+            }
+            model.skinPrefabs = model.skinPrefabs.Append(red).ToArray();
             model.enginePrefabs = model.enginePrefabs.Append(Item<EngineItemView, EngineItemModel>("EN_Fast", m => { m.AvailableSkins = m.ownedSkins = skins; m.CurrentSkin = skins[0]; m.speed = 400f; m.speedRating = 5; })).ToArray();
             model.wingPrefabs = model.wingPrefabs.Append(Item<WingItemView, WingItemModel>("WI_Agile", m => { m.AvailableSkins = m.ownedSkins = skins; m.CurrentSkin = skins[0]; m.turnSpeed = 3f; m.turnSpeedRating = 4; }, "EN_ME")).ToArray();
             model.baseMaterialPrefabs = model.baseMaterialPrefabs.Concat(new[] { scrap, spring, powder, tube }).ToArray();
             model.craftablePrefabs = model.craftablePrefabs.Concat(crafted).ToArray();
-            GameModeSettings.Current.AdditionlStartingItems.AddRange(new[] { "CR_Scrap", "CR_Spring", "CR_Powder", "CR_Tube", "EN_Fast", "WI_Agile" });
+            GameModeSettings.Current.AdditionlStartingItems.AddRange(new[] { "CR_Scrap", "CR_Spring", "CR_Powder", "CR_Tube", "EN_Fast", "WI_Agile", "SK_Red" });
             GameView.Instance.Inventory.Dispose();
             typeof(GameView).GetProperty("Inventory").SetValue(GameView.Instance, new Inventory());
             SingletonSaveSystem.Instance.Load(SaveTypes.Inventory);
@@ -109,6 +118,24 @@ namespace Start
             return Asset(b);
         }
 
+        // A hangar skin switcher for one part (in place of a blank one); its swatch prefab holds the
+        // selection marker and the colour.
+        static SkinsSwitchPanel SkinPanel(HangarScreen hangar, SkinsSwitchPanel blank, GameStatusManagerModel.AirplaneSlotType part)
+        {
+            if (blank != null) Object.DestroyImmediate(blank.gameObject);
+            GameObject go = Node(part + "Skins", hangar.transform);
+            go.SetActive(false);
+            var panel = go.AddComponent<SkinsSwitchPanel>();
+            panel.MySkinPart = part;
+            panel.HangarScreen = hangar;
+            panel.SkinItemPrefab = Node("Skin", null, typeof(Button));
+            Node("Selected", panel.SkinItemPrefab.transform);
+            Node("Colour", panel.SkinItemPrefab.transform, typeof(Image));
+            Asset(panel.SkinItemPrefab);
+            go.SetActive(true);
+            return panel;
+        }
+
         static DescriptionPanel Description(string name, Transform parent)
         {
             GameObject go = Node(name, parent);
@@ -131,6 +158,9 @@ namespace Start
                 f.SetValue(statsPanel, Localized(f.Name, stats.transform));
             Wire(statsPanel);
             stats.SetActive(true);
+            hangar.ChassiSkins = SkinPanel(hangar, hangar.ChassiSkins, GameStatusManagerModel.AirplaneSlotType.CHASSIS);
+            hangar.EngineSkins = SkinPanel(hangar, hangar.EngineSkins, GameStatusManagerModel.AirplaneSlotType.ENGINE);
+            hangar.WingsSkins = SkinPanel(hangar, hangar.WingsSkins, GameStatusManagerModel.AirplaneSlotType.WINGS);
             Buttons(hangar, "ShiftChassiLeft", "ShiftChassiRight", "ShiftEngineLeft", "ShiftEngineRight", "ShiftWingsLeft", "ShiftWingsRight",
                 "ShiftPrimaryWeaponLeft", "ShiftPrimaryWeaponRight", "ButtonApply", "NextChassisSkin", "NextEngineSkin", "NextWingsSkin", "PreviousChassisSkin", "PreviousEngineSkin", "PreviousWingsSkin");
             var canvas = Screen("WorkbenchCanvas", GameModel.State.WORKBENCH);

@@ -189,5 +189,22 @@ namespace Game.Tests
             Assert.Equal("EN_Starter", Game.GameStatusManager.CurrentEngine);
             Assert.Equal("WI_Agile", Game.GameStatusManager.CurrentWings);
         });
+
+        [Fact]
+        public void J7_SwitchesTheChassisSkinAndBackFromItsPanel() => Isolated.Run(() =>
+        {
+            StartTests.Run(ToHangar, 6.5f);
+            Click("NextChassisSkin");
+            BodyItemView body = GameObject.Find("PlaneMount_Base").GetComponentInChildren<BodyItemView>();
+            Assert.Equal("SK_Red", body.CurrentSkin.ID);
+            Assert.Equal("SK_Red", Game.GameStatusManager.CurrentSkin);
+            var panel = Object.FindObjectOfType<HangarScreen>().ChassiSkins;
+            Button[] swatches = panel.GetComponentsInChildren<Button>().Where(b => b.transform.GetChild(1).GetComponent<Image>().color != Color.red).ToArray();
+            Assert.Single(swatches);
+            Assert.False(swatches[0].transform.GetChild(0).gameObject.activeSelf);
+            ExecuteEvents.Execute(swatches[0].gameObject, new PointerEventData(EventSystem.current), ExecuteEvents.pointerClickHandler);
+            Assert.Equal("SK_Starter", body.CurrentSkin.ID);
+            Assert.Equal("SK_Starter", Game.GameStatusManager.CurrentSkin);
+        });
     }
 }
