@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
 using Evdarel;
@@ -10,8 +11,8 @@ using UnityEngine.UI;
 
 namespace Start
 {
-    // The workbench (Menus scene): the crafting screen, and the catalogue's craft materials and
-    // recipes with the starting materials.
+    // The workbench and the hangar's equipment (Menus scene): the crafting screen, the hangar's part,
+    // skin and stats controls, and the catalogue's materials, recipes, parts and skins they use.
     public static partial class Scenes
     {
         static void Set(object o, string field, object value)
@@ -39,9 +40,9 @@ namespace Start
         }
 
         // Materials, weapons crafted from them (the starting gun is the tutorial's prototype), a
-        // second engine and wings and a second skin for the hangar, and what a new game starts with. GameView built the inventory before this scene, so it
-        // is built and loaded again, as GameView does, to hold them.
-        static BaseCraftable[] AddCraftingItems(ItemManagerModel model)
+        // second engine, wings and skin for the hangar, and what a new game starts with. GameView
+        // built the inventory before this scene, so it is built and loaded again, as GameView does.
+        static BaseCraftable[] AddWorkshopItems(ItemManagerModel model)
         {
             BaseCraftable scrap = Craftable("CR_Scrap", MaterialGroup.SCRAP_MATERIAL), spring = Craftable("CR_Spring", MaterialGroup.MECHANISM);
             BaseCraftable powder = Craftable("CR_Powder", MaterialGroup.PYROTECHNIQUE), tube = Craftable("CR_Tube", MaterialGroup.METALWORK);
@@ -149,8 +150,14 @@ namespace Start
 
         static partial void BuildCraftingScreens()
         {
-            BaseCraftable[] resources = AddCraftingItems(ItemManagerView.Instance.Model);
-            var hangar = Object.FindObjectOfType<HangarScreen>(true);
+            BaseCraftable[] resources = AddWorkshopItems(ItemManagerView.Instance.Model);
+            HangarControls(Object.FindObjectOfType<HangarScreen>(true));
+            Workbench(resources);
+        }
+
+        // The hangar's stats panel, skin switchers and part, weapon and skin buttons.
+        static void HangarControls(HangarScreen hangar)
+        {
             GameObject stats = Node("AirplaneStatsPanel", hangar.transform);
             stats.SetActive(false);
             var statsPanel = stats.AddComponent<AirplaneStatsPanel>();
@@ -163,6 +170,12 @@ namespace Start
             hangar.WingsSkins = SkinPanel(hangar, hangar.WingsSkins, GameStatusManagerModel.AirplaneSlotType.WINGS);
             Buttons(hangar, "ShiftChassiLeft", "ShiftChassiRight", "ShiftEngineLeft", "ShiftEngineRight", "ShiftWingsLeft", "ShiftWingsRight",
                 "ShiftPrimaryWeaponLeft", "ShiftPrimaryWeaponRight", "ButtonApply", "NextChassisSkin", "NextEngineSkin", "NextWingsSkin", "PreviousChassisSkin", "PreviousEngineSkin", "PreviousWingsSkin");
+        }
+
+        // The workbench screen: resource tabs and containers, five slots, the buttons' prefabs, the
+        // description panels and the tutorial.
+        static void Workbench(BaseCraftable[] resources)
+        {
             var canvas = Screen("WorkbenchCanvas", GameModel.State.WORKBENCH);
             Transform panel = canvas.transform.GetChild(0).GetChild(0);
             GameObject go = Node("CraftingManager", panel, typeof(AudioSource));
@@ -201,11 +214,11 @@ namespace Start
         }
 
         // The tutorial: put the prototype's scrap in a slot, open the pyrotechnics, put its powder, craft it.
-        static System.Collections.Generic.List<CraftingTutorialStep> CraftingTutorial(CraftingManager bench)
+        static List<CraftingTutorialStep> CraftingTutorial(CraftingManager bench)
         {
             GameObject steps = Node("Tutorial", bench.transform);
             steps.SetActive(false);
-            var list = new System.Collections.Generic.List<CraftingTutorialStep>();
+            var list = new List<CraftingTutorialStep>();
             foreach (var (id, listen) in new[] { ("CR_Scrap", "listenForItemInSlot"), (null, "listenForSlotSelection"), ("CR_Powder", "listenForItemInSlot"), ("WE_MachineGun", "listenForCraftedItem") })
             {
                 GameObject s = Node("Step" + list.Count, steps.transform);

@@ -82,6 +82,8 @@ namespace Game.Tests
             Click("ButtonSell");
             Assert.Equal(0, Owned("WE_Flak"));
             Assert.Equal(120, Money);
+            // Gains only: the 100 given and the 50 of the sale, not the craft's charge.
+            Assert.Equal(150, Game.StatManager.Inventory.GetStatData("MONEY", false).Collected);
         });
 
         [Fact]
