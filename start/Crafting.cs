@@ -5,7 +5,6 @@ using Evdarel;
 using Evdarel.Items;
 using Evdarel.Items.Crafting;
 using Evdarel.Localization;
-using Evdarel.SaveSystem;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -40,9 +39,8 @@ namespace Start
         }
 
         // Materials, weapons crafted from them (the starting gun is the tutorial's prototype), a
-        // second engine, wings and skin for the hangar, and what a new game starts with. GameView
-        // built the inventory before this scene, so it is built and loaded again, as GameView does.
-        static BaseCraftable[] AddWorkshopItems(ItemManagerModel model)
+        // second engine, wings and skin for the hangar, and what a new game starts with.
+        static partial void AddCraftingItems(ItemManagerModel model, GameModeData mode)
         {
             BaseCraftable scrap = Craftable("CR_Scrap", MaterialGroup.SCRAP_MATERIAL), spring = Craftable("CR_Spring", MaterialGroup.MECHANISM);
             BaseCraftable powder = Craftable("CR_Powder", MaterialGroup.PYROTECHNIQUE), tube = Craftable("CR_Tube", MaterialGroup.METALWORK);
@@ -72,11 +70,7 @@ namespace Start
             model.wingPrefabs = model.wingPrefabs.Append(Item<WingItemView, WingItemModel>("WI_Agile", m => { m.AvailableSkins = m.ownedSkins = skins; m.CurrentSkin = skins[0]; m.turnSpeed = 3f; m.turnSpeedRating = 4; }, "EN_ME")).ToArray();
             model.baseMaterialPrefabs = model.baseMaterialPrefabs.Concat(new[] { scrap, spring, powder, tube }).ToArray();
             model.craftablePrefabs = model.craftablePrefabs.Concat(crafted).ToArray();
-            GameModeSettings.Current.AdditionlStartingItems.AddRange(new[] { "CR_Scrap", "CR_Spring", "CR_Powder", "CR_Tube", "EN_Fast", "WI_Agile", "SK_Red" });
-            GameView.Instance.Inventory.Dispose();
-            typeof(GameView).GetProperty("Inventory").SetValue(GameView.Instance, new Inventory());
-            SingletonSaveSystem.Instance.Load(SaveTypes.Inventory);
-            return model.baseMaterialPrefabs.Concat(model.craftablePrefabs).ToArray();
+            mode.AdditionlStartingItems.AddRange(new[] { "CR_Scrap", "CR_Spring", "CR_Powder", "CR_Tube", "EN_Fast", "WI_Agile", "SK_Red" });
         }
 
         static GameObject Group(string name, Transform parent, int children, params System.Type[] components)
@@ -150,7 +144,8 @@ namespace Start
 
         static partial void BuildCraftingScreens()
         {
-            BaseCraftable[] resources = AddWorkshopItems(ItemManagerView.Instance.Model);
+            ItemManagerModel model = ItemManagerView.Instance.Model;
+            BaseCraftable[] resources = model.baseMaterialPrefabs.Concat(model.craftablePrefabs).ToArray();
             HangarControls(Object.FindObjectOfType<HangarScreen>(true));
             Workbench(resources);
         }

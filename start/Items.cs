@@ -70,6 +70,7 @@ namespace Start
             mode.Start_Alternate_Weapon = "WE_Shotgun";
             mode.AdditionlStartingItems = new List<string>();
             AddCatalogueItems(items.Model, mode);
+            AddCraftingItems(items.Model, mode);
         }
     }
 }

@@ -73,6 +73,7 @@ namespace Start
         static partial void BuildCraftingScreens();
         static partial void BuildMetaGame();
         static partial void AddCatalogueItems(ItemManagerModel model, GameModeData mode);
+        static partial void AddCraftingItems(ItemManagerModel model, GameModeData mode);
 
         static T UI<T>(string name, Transform parent) where T : Component
         {
