@@ -30,7 +30,7 @@ namespace Start
             typeof(DamageNumberParticles).GetField("ps", Fields).SetValue(numbers, Enumerable.Range(0, 10).Select(i => Node("Digit" + i, numbers.transform, typeof(ParticleSystem)).GetComponent<ParticleSystem>()).ToArray());
             var particles = Object.FindObjectOfType<ParticleSpawner>();
             if (particles.allParticles.Length == 0)
-                particles.allParticles = System.Enum.GetNames(typeof(ParticleSpawner.ParticleType)).Select(n => Asset(new GameObject(n, typeof(ParticleSystem)))).ToArray();
+                particles.allParticles = System.Enum.GetNames(typeof(ParticleSpawner.ParticleType)).Select(n => Asset(new GameObject(n, typeof(ParticleSystem), typeof(DestroyBridge)))).ToArray();
             new GameObject("LostCargoTracker").AddComponent<LostCargoTracker>();
             EndScreens();
             Portal(GameObject.Find(GameModeSettings.Current.LevelPrefix + 1).GetComponent<Level>(), 35f);

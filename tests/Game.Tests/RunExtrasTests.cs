@@ -73,5 +73,17 @@ namespace Game.Tests
             EngineHost.RunSeconds(9f);
             Assert.Equal(damage, player.DealingCollisionDamage);
         });
+    
+        [Fact]
+        public void ARageEngineMakesThePlaneTakeHalfAgainTheDamageWhileItLasts() => Isolated.Run(() =>
+        {
+            StartTests.Run(ToLevel + "11 press SpecialAbility 0.2", 5.5f);
+            ItemManagerView.Instance.Model.enginePrefabs[0].GetComponent<EngineItemView>().Model.specialAbility = EngineItemModel.SpecialAbility.RAGE;
+            EngineHost.RunSeconds(6f);
+            PlayerView player = GameView.Instance.LevelView.Player0;
+            float health = player.Health;
+            player.GotAttackedBy(player, 2f, true);
+            Assert.Equal(health - 3f, player.Health, 3);
+        });
     }
 }
