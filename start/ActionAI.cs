@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using ActionAI.Actions.Movement;
 using ActionAI.Core.AIActions;
 using ActionAI.Core.AIAgents;
@@ -43,9 +44,9 @@ namespace Start
 
         // A pirate as its prefab holds it: it finds the nearest enemy, keeps its distance and shoots
         // it with lead; hit by the player it turns hostile and calls a helper; low on health it dives.
-        static GameObject Pirate(string name, Transform helper, Transform shot)
+        static GameObject Pirate(string name, Transform helper)
         {
-            var go = new GameObject(name);
+            var go = new GameObject(name) { tag = "Enemy" };
             go.SetActive(false);
             var body = go.AddComponent<Rigidbody>();
             body.useGravity = false;
@@ -83,15 +84,15 @@ namespace Start
 
             var weapon = new GameObject("Weapon");
             weapon.transform.SetParent(go.transform, false);
-            Set(weapon.AddComponent<AIWeaponController>(), "_friends", "Friends");
+            var aim = weapon.AddComponent<AIWeaponController>();
+            Set(aim, "_friends", "Friends");
+            aim.SetUpConfig(360f, 4f, 10f, 50f, 50f);
             SetIn<AIActionEvaluator>(weapon.AddComponent<AIBlendActionEvaluator>(), "_aiEvaluatorType", AIActionType.Fire);
             weapon.AddComponent<BehaviourTreeOwner>().behaviour = Tree(() => new ActionNode(
-                new NCShoot { Target = Var<Transform>("Target"), PredictionStrength = 1f, SpreadAngle = 30f }));
+                new NCShoot { Target = Var<Transform>("Target"), PredictionStrength = 1f, SpreadAngle = 0f }));
             weapon.AddComponent<BTDecisionMaker>();
-            var gun = new GameObject("Gun").AddComponent<MachineGunView>();
-            gun.transform.SetParent(weapon.transform, false);
-            gun.Model = new MachineGunModel { shotCooldown = 0.5f, shotsPerSalve = 1, interval = 0.1f };
-            gun.shotPrefab = shot;
+            new GameObject("SHORT_DM_ME").transform.SetParent(weapon.transform, false);
+            go.AddComponent<DetachableManagerComponent>().weaponID = "WE_MachineGun";
             Asset(go).SetActive(true);
             return go;
         }
@@ -101,7 +102,7 @@ namespace Start
             var bullet = new GameObject("EnemyShot");
             bullet.AddComponent<Rigidbody>().useGravity = false;
             bullet.AddComponent<SphereCollider>().isTrigger = true;
-            bullet.AddComponent<StandardShotView>().Model = new StandardShotModel { speed = 2f, lifeTime = 1.5f, damage = 5f };
+            bullet.AddComponent<StandardShotView>().Model = new StandardShotModel { speed = 2f, lifeTime = 1.5f, damage = 1f };
             Asset(bullet);
             var pool = new GameObject("EnemyShotPool").AddComponent<ShotPoolView>();
             pool.Model = new ObjectPoolModel { InitalPoolSize = 8, PoolPrefab = bullet };
@@ -111,7 +112,13 @@ namespace Start
 
         static partial void BuildEnemies()
         {
-            new GameObject("AISettings").AddComponent<AISettings>();
+            var mount = new GameObject("Detachable");
+            mount.SetActive(false);
+            mount.AddComponent<Rigidbody>().isKinematic = true;
+            mount.AddComponent<Detachable>();
+            new GameObject("WeaponParent").transform.SetParent(mount.transform, false);
+            Asset(mount).SetActive(true);
+            Set(new GameObject("AISettings").AddComponent<AISettings>(), "_detachablePerfab", mount);
             var station = new GameObject("HelpStation");
             station.SetActive(false);
             station.AddComponent<HelpStationView>().Model = new HelpStationModel { MaxActorsPerType = new HelpStationModel.ActorTypeCount[0], SpawnInterval = 1f };
@@ -124,15 +131,25 @@ namespace Start
                 matrix.FriendshipGrid2D[(int)t].Column[(int)ActorType.Pirate] = matrix.FriendshipGrid2D[(int)t].Column[(int)ActorType.PirateWarmachine] = true;
             }
 
+            var particles = Object.FindObjectOfType<ParticleSpawner>();
+            int count = System.Enum.GetValues(typeof(ParticleSpawner.ParticleType)).Length;
+            if ((particles.allParticles?.Length ?? 0) < count)
+                particles.allParticles = new GameObject[count].Select((p, i) => particles.allParticles?.ElementAtOrDefault(i) ?? Asset(new GameObject(((ParticleSpawner.ParticleType)i).ToString()))).ToArray();
+
+            var numbers = Object.FindObjectOfType<DamageNumberParticles>();
+            if (((ParticleSystem[])typeof(DamageNumberParticles).GetField("ps", Fields).GetValue(numbers))?.Length != 10)
+                Set(numbers, "ps", Enumerable.Range(0, 10).Select(i => Node("Digit" + i, numbers.transform, typeof(ParticleSystem)).GetComponent<ParticleSystem>()).ToArray());
             Transform shot = EnemyShot();
-            Transform helper = Pirate("EN_PirateHelper", null, shot).transform;
+            foreach (Transform item in ItemManagerView.Instance.Model.weaponPrefabs)
+                if (item.GetComponent<IWeaponView>() is IWeaponView gun && gun.ShotPrefab == null) gun.ShotPrefab = shot;
+            Transform helper = Pirate("EN_PirateHelper", null).transform;
             var spawner = new GameObject("PirateSpawner");
             spawner.SetActive(false);
             Transform enemies = GameObject.Find(GameModeSettings.Current.LevelPrefix + 1).transform.Find("Enemies");
             enemies.gameObject.SetActive(false);
             spawner.transform.SetParent(enemies, false);
             spawner.transform.position = new Vector3(0f, 300f, 80f);
-            spawner.AddComponent<PlaceHolderSpawner>().prefab = Pirate("EN_Pirate", helper, shot).transform;
+            spawner.AddComponent<PlaceHolderSpawner>().prefab = Pirate("EN_Pirate", helper).transform;
             spawner.SetActive(true);
         }
     }
