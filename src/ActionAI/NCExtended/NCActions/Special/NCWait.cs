@@ -40,6 +40,7 @@ namespace ActionAI.NCExtended.NCActions.Special
             {
                 _timer = 0;
                 EndAction(true);
+                return;
             }
 
             EndAction(false);

@@ -78,7 +78,7 @@ namespace Assets.Scripts.Actors.ActionAI.Core.AIMisc
 
 			// A unit that came to help this actor never turns it hostile by bumping into it.
 			var helper = e.Value.GetComponentInChildren<HelperSensor>();
-			if (helper != null && helper.Requestor == _actor)
+			if (helper != null && helper.Requestor == _actor.transform)
 				return;
 
 			_actor.IsHostile = true;
@@ -100,7 +100,7 @@ namespace Assets.Scripts.Actors.ActionAI.Core.AIMisc
 			}
 
 			var helper = e.Value.GetComponentInChildren<HelperSensor>();
-			if (helper != null && helper.Requestor == _actor)
+			if (helper != null && helper.Requestor == _actor.transform)
 				return;
 				
 			_actor.IsHostile = true;

@@ -1,0 +1,77 @@
+using System.Linq;
+using ActionAI.Core.AIAgents;
+using Actors.ActionAI;
+using Evdarel;
+using Evdarel.Items;
+using NodeCanvas.Framework;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests
+{
+    public class ActionAITests
+    {
+        const string ToLevel = "3 key Space\n4 press UISubmit\n5 click ButtonStartLevel\n6 click ButtonStartHangar\n7 click ButtonStartLevel\n";
+
+        static PlayerView Player => GameView.Instance.LevelView.Player0;
+        static AISkyActor[] Enemies => Object.FindObjectsOfType<AISkyActor>();
+        static Transform Target(AISkyActor a) => a.GetComponent<Blackboard>().GetValue<Transform>("Target");
+
+        // Flies into the level, where the first level's spawner has put the pirate.
+        static AISkyActor InLevel()
+        {
+            StartTests.Run(ToLevel, 11f);
+            return Assert.Single(Enemies);
+        }
+
+        // A shot of the player's gun, fired from beside the enemy straight at it.
+        static void PlayerShot(AISkyActor at)
+        {
+            Transform prefab = ItemManagerView.Instance.Model.weaponPrefabs[0].GetComponent<IWeaponView>().ShotPrefab;
+            Vector3 from = at.transform.position + Vector3.left * 8f;
+            GameObject shot = GameView.Instance.GetObjectFromPool(prefab.gameObject, from, Quaternion.LookRotation(Vector3.right));
+            shot.GetComponent<StandardShotView>().SetOwner(Player);
+            EngineHost.RunSeconds(0.1f);
+        }
+
+        [Fact]
+        public void J1_J3_APirateFindsThePlayerClosesInAndShootsIt() => Isolated.Run(() =>
+        {
+            AISkyActor pirate = InLevel();
+            Assert.Same(Object.FindObjectOfType<PlaceHolderSpawner>().spawnedObject, pirate.gameObject);
+            Assert.True(pirate.GetComponent<AIAgent>().IsReallyActive);
+            float far = Vector3.Distance(pirate.transform.position, Player.transform.position);
+            float health = Player.CurrentHealth;
+            EngineHost.RunSeconds(2.5f);
+            Assert.Same(Player.transform, Target(pirate));
+            Assert.True(Vector3.Distance(pirate.transform.position, Player.transform.position) < far - 10f);
+            Assert.True(Player.CurrentHealth < health);
+        });
+
+        [Fact]
+        public void J6_J7_J8_ShotByThePlayerItTurnsHostileCallsAHelperAndDivesWhenLow() => Isolated.Run(() =>
+        {
+            AISkyActor pirate = InLevel();
+            Assert.False(pirate.IsHostile);
+            PlayerShot(pirate);
+            Assert.True(pirate.CurrentHealth < 100f);
+            Assert.True(pirate.IsHostile);
+            PlayerShot(pirate);
+            EngineHost.RunSeconds(1.5f);
+            AISkyActor helper = Assert.Single(Enemies, e => e != pirate);
+            Assert.Same(Player.transform, helper.GetComponent<Blackboard>().GetValue<Transform>("FirstPriority"));
+            Assert.Same(Player.transform, Target(helper));
+
+            pirate.GotAttackedBy(Player, 80f);
+            EngineHost.RunSeconds(1.5f);
+            Assert.False(pirate.Dived);
+            EngineHost.RunSeconds(1f);
+            Assert.True(pirate.Dived);
+            Assert.False(pirate.GetComponent<AIAgent>().IsReallyActive);
+            EngineHost.RunSeconds(3f);
+            Assert.True(pirate.transform.position.y < 280f);
+            EngineHost.RunSeconds(20f);
+            Assert.True(pirate == null);
+        });
+    }
+}
