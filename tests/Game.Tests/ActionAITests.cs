@@ -73,5 +73,51 @@ namespace Game.Tests
             EngineHost.RunSeconds(20f);
             Assert.True(pirate == null);
         });
+
+        [Fact]
+        public void J6_KilledByThePlayerItExplodesAndIsGoneWithoutDiving() => Isolated.Run(() =>
+        {
+            AISkyActor pirate = InLevel();
+            bool died = false, dived = false;
+            pirate.OnActorsDeath += (s, e) => died = true;
+            pirate.OnActorDive += (s, e) => dived = true;
+            pirate.GotAttackedBy(Player, 150f);
+            EngineHost.RunSeconds(3f);
+            Assert.True(died);
+            Assert.False(dived);
+            Assert.True(pirate == null);
+        });
+
+        // Rules: the sensor sees only within its radius, but an attacker stays visible beyond it;
+        // help comes once, and only after the second hit; outside LEVEL the agent rests.
+        [Fact]
+        public void Rules_SensorRadiusAttackerMemoryHelpOnceAndRestOutsideTheLevel() => Isolated.Run(() =>
+        {
+            AISkyActor pirate = InLevel();
+            Player.transform.position = pirate.transform.position + new Vector3(300f, 0f, 0f);
+            EngineHost.RunSeconds(0.5f);
+            Assert.Null(Target(pirate));
+
+            PlayerShot(pirate);
+            Player.transform.position = pirate.transform.position + new Vector3(300f, 0f, 0f);
+            EngineHost.RunSeconds(2f);
+            Assert.Same(Player.transform, Target(pirate));
+            Assert.Single(Enemies);
+
+            for (int i = 0; i < 3; i++)
+                PlayerShot(pirate);
+            EngineHost.RunSeconds(4f);
+            Assert.Equal(2, Enemies.Length);
+
+            GameView.Instance.SetGameState(GameModel.State.PAUSE);
+            EngineHost.Frame();
+            Vector3 at = pirate.transform.position;
+            EngineHost.RunSeconds(1f);
+            Assert.False(pirate.GetComponent<AIAgent>().IsReallyActive && pirate.GetComponent<ActionAI.Core.AIControllers.AIPlaneController>().CanMove);
+            Assert.Equal(at, pirate.transform.position);
+            GameView.Instance.SetGameState(GameModel.State.LEVEL);
+            EngineHost.RunSeconds(0.5f);
+            Assert.NotEqual(at, pirate.transform.position);
+        });
     }
 }
