@@ -65,6 +65,8 @@ namespace Start
                 new ConditionNode(new NCFindNearest { Target = Var<Transform>("Target"), Actors = Var<List<Transform>>("Enemies") }),
                 new ActionNode(new NCKeepDistance { RotateTowards = Var<Transform>("Target"), KeepDistance = 40f, DistanceThreshold = 10f })));
             go.AddComponent<BTDecisionMaker>();
+            go.AddComponent<ScriptDecisionMaker>();
+            new GameObject("Bounds").AddComponent<BoundsDetection>().transform.SetParent(go.transform, false);
             go.AddComponent<LootManagerComponent>();
             go.AddComponent<DiveBelowHealth>();
             var requester = go.AddComponent<HelpRequesterHitCount>();

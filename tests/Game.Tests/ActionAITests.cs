@@ -119,5 +119,20 @@ namespace Game.Tests
             EngineHost.RunSeconds(0.5f);
             Assert.NotEqual(at, pirate.transform.position);
         });
+
+        // J4: alone at the level's edge, heading out, the pirate's bounds detection turns it back.
+        [Fact]
+        public void J4_NearTheLevelsEdgeItTurnsBackInside() => Isolated.Run(() =>
+        {
+            AISkyActor pirate = InLevel();
+            float edge = GameView.Instance.LevelView.LevelBounds;
+            pirate.transform.position = new Vector3(edge - 5f, 300f, 0f);
+            pirate.transform.rotation = Quaternion.LookRotation(Vector3.right);
+            pirate.GetComponent<ActionAI.Core.AIControllers.AIPlaneController>().Rotation = pirate.transform.rotation;
+            EngineHost.RunSeconds(3f);
+            Assert.Null(Target(pirate));
+            Assert.True(pirate.transform.forward.x < -0.5f);
+            Assert.True(pirate.transform.position.x < edge);
+        });
     }
 }
