@@ -29,10 +29,6 @@ namespace Start
     // the pirate prefab that the first level's placeholder spawner puts in the level.
     public static partial class Scenes
     {
-        static void Set(object o, string field, object value) => o.GetType().GetField(field, Fields).SetValue(o, value);
-
-        static void SetIn<T>(object o, string field, object value) => typeof(T).GetField(field, Fields).SetValue(o, value);
-
         static BehaviourTree Tree(System.Func<BTNode> build)
         {
             var tree = ScriptableObject.CreateInstance<BehaviourTree>();
@@ -89,7 +85,7 @@ namespace Start
             var aim = weapon.AddComponent<AIWeaponController>();
             Set(aim, "_friends", "Friends");
             aim.SetUpConfig(360f, 4f, 10f, 50f, 50f);
-            SetIn<AIActionEvaluator>(weapon.AddComponent<AIBlendActionEvaluator>(), "_aiEvaluatorType", AIActionType.Fire);
+            Set(weapon.AddComponent<AIBlendActionEvaluator>(), "_aiEvaluatorType", AIActionType.Fire);
             weapon.AddComponent<BehaviourTreeOwner>().behaviour = Tree(() => new ActionNode(
                 new NCShoot { Target = Var<Transform>("Target"), PredictionStrength = 1f, SpreadAngle = 0f }));
             weapon.AddComponent<BTDecisionMaker>();
