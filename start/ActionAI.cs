@@ -39,7 +39,7 @@ namespace Start
         static BBParameter<T> Var<T>(string name) => new BBParameter<T> { name = name };
 
         // A pirate as its prefab holds it: it finds the nearest enemy, keeps its distance and shoots
-        // it with lead; hit by the player it turns hostile and calls a helper; low on health it dives.
+        // it with lead from a catalogue gun that its DetachableManager mounts; hit by the player it turns hostile and calls a helper; low on health it dives.
         static GameObject Pirate(string name, Transform helper)
         {
             var go = new GameObject(name) { tag = "Enemy" };
@@ -95,16 +95,17 @@ namespace Start
             return go;
         }
 
-        static Transform EnemyShot()
+        // The guns' pooled shot (the pirates' guns come from the catalogue, whose guns hold none yet).
+        static Transform GunShot()
         {
-            var bullet = new GameObject("EnemyShot");
+            var bullet = new GameObject("Shot");
             bullet.AddComponent<Rigidbody>().useGravity = false;
             bullet.AddComponent<SphereCollider>().isTrigger = true;
             bullet.AddComponent<StandardShotView>().Model = new StandardShotModel { speed = 2f, lifeTime = 1.5f, damage = 1f };
             Asset(bullet);
-            var pool = new GameObject("EnemyShotPool").AddComponent<ShotPoolView>();
+            var pool = new GameObject("ShotPool").AddComponent<ShotPoolView>();
             pool.Model = new ObjectPoolModel { InitalPoolSize = 8, PoolPrefab = bullet };
-            pool.transform.SetParent(new GameObject("EnemyShots").AddComponent<ShotGameStateBroadcaster>().transform);
+            pool.transform.SetParent(new GameObject("Shots").AddComponent<ShotGameStateBroadcaster>().transform);
             return bullet.transform;
         }
 
@@ -137,7 +138,7 @@ namespace Start
             var numbers = Object.FindObjectOfType<DamageNumberParticles>();
             if (((ParticleSystem[])typeof(DamageNumberParticles).GetField("ps", Fields).GetValue(numbers))?.Length != 10)
                 Set(numbers, "ps", Enumerable.Range(0, 10).Select(i => Node("Digit" + i, numbers.transform, typeof(ParticleSystem)).GetComponent<ParticleSystem>()).ToArray());
-            Transform shot = EnemyShot();
+            Transform shot = GunShot();
             foreach (Transform item in ItemManagerView.Instance.Model.weaponPrefabs)
                 if (item.GetComponent<IWeaponView>() is IWeaponView gun && gun.ShotPrefab == null) gun.ShotPrefab = shot;
             Transform helper = Pirate("EN_PirateHelper", null).transform;
