@@ -33,7 +33,7 @@ namespace Start
                 particles.allParticles = System.Enum.GetNames(typeof(ParticleSpawner.ParticleType)).Select(n => Asset(new GameObject(n, typeof(ParticleSystem), typeof(DestroyBridge)))).ToArray();
             new GameObject("LostCargoTracker").AddComponent<LostCargoTracker>();
             EndScreens();
-            Portal(GameObject.Find(GameModeSettings.Current.LevelPrefix + 1).GetComponent<Level>(), 35f);
+            Portal(GameObject.Find(GameModeSettings.Current.LevelPrefix + 1).GetComponent<Level>(), 150f);
         }
 
         // A portal up to the next layer, ahead of the plane's start: open while no hostile is near; its

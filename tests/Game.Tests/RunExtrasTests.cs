@@ -52,8 +52,10 @@ namespace Game.Tests
         [Fact]
         public void FlyingIntoTheOpenPortalRisesToLayerTwo() => Isolated.Run(() =>
         {
-            GameRun run = StartTests.Run(ToLevel, 16f);
+            GameRun run = StartTests.Run(ToLevel, 11f);
             LevelView level = GameView.Instance.LevelView;
+            level.Player0.GetComponent<Rigidbody>().position = level.Player0.transform.position = new Vector3(0f, 300f, 125f);
+            EngineHost.RunSeconds(8f);
             Assert.Equal(new[] { GameModel.State.LEVEL_RISE, GameModel.State.LEVEL, GameModel.State.LEVEL_RISE, GameModel.State.LEVEL }, From(run, GameModel.State.CUSTOMISATION).Skip(1));
             Assert.Equal(2, level.CurrentLayer);
             Assert.Equal(600f, level.Player0.transform.position.y, 1);
