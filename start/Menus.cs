@@ -145,6 +145,7 @@ namespace Start
             BuildExamples();
             BuildCraftingScreens();
             BuildMetaGame();
+            BuildPhotoMode();
         }
     }
 }

@@ -72,6 +72,7 @@ namespace Start
         static partial void BuildFish();
         static partial void BuildCraftingScreens();
         static partial void BuildMetaGame();
+        static partial void BuildPhotoMode();
         static partial void AddCatalogueItems(ItemManagerModel model, GameModeData mode);
         static partial void AddCraftingItems(ItemManagerModel model, GameModeData mode);
 
