@@ -5,6 +5,7 @@ namespace CydaNix.Analytics
     public class AnalyticsCommon
     {
         static GoogleAnalyticsV4 gua;
+        static GoogleAnalyticsV4 Gua => gua != null ? gua : (gua = Object.FindObjectOfType<GoogleAnalyticsV4>());
 
         public enum EvCategory
         {
@@ -52,28 +53,34 @@ namespace CydaNix.Analytics
 
         public static void startSession()
         {
+            Gua?.StartSession();
         }
 
         public static void GUAEventHit(EvCategory category, EvAction action, EvLabel label, long value = -1)
         {
+            GUAEventHit(category, action, label.ToString(), value);
         }
 
         public static void GUAEventHit(EvCategory category, EvAction action, string label, long value = -1)
         {
+            Gua?.LogEvent(category.ToString(), action.ToString(), label, value);
         }
 
 
         public static void GUAScreenHit(string screenName)
         {
+            Gua?.LogScreen(screenName);
         }
 
 
         public static void GUALogException(string ExceptionDescription, bool isFatal = false)
         {
+            Gua?.LogException(ExceptionDescription, isFatal);
         }
 
         public static void GUALogTiming(EvCategory category, long interval, string name, string label)
         {
+            Gua?.LogTiming(category.ToString(), interval, name, label);
         }
     }
 }

@@ -1,0 +1,70 @@
+using System.IO;
+using System.Linq;
+using Evdarel;
+using Start;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests
+{
+    public class PhotoModeTests
+    {
+        const string ToLevel = "3 key Space\n4 press UISubmit\n5 click ButtonStartLevel\n6 click ButtonStartHangar\n7 click ButtonStartLevel\n";
+        static readonly string Shots = Path.GetFullPath(Application.dataPath + "/../Screenshots/");
+
+        static string[] ShotFiles() => Directory.Exists(Shots) ? Directory.GetFiles(Shots) : new string[0];
+
+        [Fact]
+        public void PausesZoomsTakesAShotAndGoesBackToTheRun() => Isolated.Run(() =>
+        {
+            string[] before = ShotFiles();
+            GameRun run = StartTests.Run(ToLevel + "11 press Pause\n12 click ButtonScreenshotMode\n13 press NextPage 0.5\n14 press UISubmit\n15 click ButtonBack\n16 press Pause", 13.6f);
+            Assert.True(Camera.main.fieldOfView > 61f);
+            EngineHost.RunSeconds(1f);
+            string[] shots = ShotFiles().Except(before).ToArray();
+            try
+            {
+                Assert.Single(shots);
+                Assert.Matches(@"Screenshot_Ultra_\d+-\d+-\d+ at \d+-\d+( \d+)?\.png$", shots[0]);
+                byte[] png = File.ReadAllBytes(shots[0]);
+                Assert.Equal(new byte[] { 137, 80, 78, 71 }, png.Take(4));
+                Assert.Equal(UnityEngine.Screen.width, (png[16] << 24) | (png[17] << 16) | (png[18] << 8) | png[19]);
+                Assert.True(CydaNix.UI.Dialogue.Announcer.Instance.FlashVisible);
+                EngineHost.RunSeconds(2.5f);
+                var states = run.States.SkipWhile(s => s != GameModel.State.PAUSE);
+                Assert.Equal(new[] { GameModel.State.PAUSE, GameModel.State.SCREENSHOT_SCREEN, GameModel.State.PAUSE, GameModel.State.LEVEL }, states);
+            }
+            finally
+            {
+                foreach (string f in shots) File.Delete(f);
+            }
+        });
+
+        [Fact]
+        public void ASecondShotInTheSameMinuteGetsANumber() => Isolated.Run(() =>
+        {
+            string[] before = ShotFiles();
+            StartTests.Run(ToLevel + "11 press Pause\n12 click ButtonScreenshotMode\n13 press UISubmit\n14 press UISubmit", 15f);
+            string[] shots = ShotFiles().Except(before).OrderBy(f => f.Length).ToArray();
+            foreach (string f in shots) File.Delete(f);
+            Assert.Equal(2, shots.Length);
+            Assert.Equal(shots[0].Replace(".png", " 2.png"), shots[1]);
+        });
+
+        [Fact]
+        public void TheTrackerHoldsAScreenHitForEachStateAndTheEventsOfACrash() => Isolated.Run(() =>
+        {
+            GameRun run = StartTests.Run(ToLevel + "18 click ButtonWorkshop", 11f);
+            PlayerView player = GameView.Instance.LevelView.Player0;
+            ISkyActorView enemy = Object.FindObjectsOfType<MonoBehaviour>().OfType<ISkyActorView>().First(a => a.ActorType != ActorType.Player);
+            player.GotAttackedBy(enemy, player.Model.healthSystem.MaxHealth * 2, true);
+            EngineHost.RunSeconds(8f);
+            var hits = Object.FindObjectOfType<GoogleAnalyticsV4>().Hits;
+            var screens = hits.Where(h => h.StartsWith("screen ")).Select(h => h.Substring(7)).ToList();
+            screens = screens.Where((s, i) => i == 0 || screens[i - 1] != s).ToList();
+            Assert.Equal(run.States.Select(s => s.ToString()).SkipWhile(s => s != screens[0]), screens);
+            Assert.Contains(hits, h => h.StartsWith("event PlayerDeathInteraction GoldenShotStats Damage "));
+            Assert.Contains("event GameInteraction CrashHome Level 1", hits);
+        });
+    }
+}
