@@ -52,6 +52,13 @@ namespace Game.Tests
         });
 
         [Fact]
+        public void WithoutSteamAShotGoesToTheDataPathFolder() => Isolated.Run(() =>
+        {
+            Assert.False(Steamworks.SteamManager.Initialized);
+            Assert.IsType<Evdarel.Screenshot.DataPathScreenshotStrategy>(Evdarel.Screenshot.ScreenshotStrategyFactory.Create(1));
+        });
+
+        [Fact]
         public void TheTrackerHoldsAScreenHitForEachStateAndTheEventsOfACrash() => Isolated.Run(() =>
         {
             GameRun run = StartTests.Run(ToLevel + "18 click ButtonWorkshop", 11f);
