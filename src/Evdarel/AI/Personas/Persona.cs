@@ -32,7 +32,7 @@ namespace Evdarel.AI.Personas
         {
             NonePersona,
             NeutralPlanePersona,
-            SinlgeShotPlanePersona,
+            SingleShotPlanePersona,
             DefensivePlanePersona,
             AggresivePlanePersona,
             KamikazePlanePersona,

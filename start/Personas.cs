@@ -1,0 +1,92 @@
+using System;
+using Evdarel;
+using Evdarel.AI.Personas;
+using Evdarel.Items;
+using Evdarel.SniperAI;
+using UnityEngine;
+
+namespace Start
+{
+    // The persona enemies (Level scene): prefabs of the older AI kinds, each placed by a
+    // PlaceHolderSpawner under a level's "Enemies" child, as the level's spawners would.
+    public static partial class Scenes
+    {
+        static partial void BuildBosses()
+        {
+            if (AceManager.instance == null) new GameObject("AceManager").AddComponent<AceManager>().SpawnOnLayers = new();
+            var spawner = UnityEngine.Object.FindObjectOfType<ParticleSpawner>();
+            if (spawner.allParticles == null || spawner.allParticles.Length == 0)
+                spawner.allParticles = Array.ConvertAll(Enum.GetNames(typeof(ParticleSpawner.ParticleType)), n => Asset(new GameObject(n)));
+            Factions(UnityEngine.Object.FindObjectOfType<Actors.AI.FractionMatrix>());
+            Transform enemies = GameObject.Find(GameModeSettings.Current.LevelPrefix + 1).transform.Find("Enemies");
+            Place(enemies, new Vector3(0f, 300f, 60f), Persona<SniperAIView, SniperAIModel>("EN_Sniper", Evdarel.AI.Personas.Persona.PersonaTypes.AggresivePlanePersona, true));
+        }
+
+        // Who may attack whom: the player and the hostile kinds fight each other, fishers hunt fish.
+        static void Factions(Actors.AI.FractionMatrix matrix)
+        {
+            if (matrix.Grid2D != null && matrix.Grid2D.Length > 0) return;
+            matrix.Init();
+            foreach (ActorType foe in new[] { ActorType.Pirate, ActorType.PirateWarmachine, ActorType.SecurityDrone, ActorType.SecurityEnforcer, ActorType.GranariaPolice, ActorType.FortuneHunter })
+                matrix.Grid2D[(int)foe].Column[(int)ActorType.Player] = matrix.Grid2D[(int)ActorType.Player].Column[(int)foe] = true;
+            foreach (ActorType fish in new[] { ActorType.SmallFish, ActorType.MediumFish, ActorType.LargeFish })
+                matrix.Grid2D[(int)ActorType.Fisher].Column[(int)fish] = matrix.Grid2D[(int)ActorType.Player].Column[(int)fish] = true;
+        }
+
+        static void Place(Transform parent, Vector3 at, GameObject prefab)
+        {
+            var spawner = new GameObject("Spawner_" + prefab.name);
+            spawner.SetActive(false);
+            spawner.transform.SetParent(parent, false);
+            spawner.transform.position = at;
+            spawner.AddComponent<PlaceHolderSpawner>().prefab = prefab.transform;
+            spawner.SetActive(true);
+        }
+
+        static Transform enemyShot;
+
+        // The enemies' gun: a machine gun whose shots come from a pool, as the level's shot pools give them.
+        static void EnemyGun(Transform parent)
+        {
+            if (enemyShot == null)
+            {
+                var bullet = new GameObject("EnemyShot") { tag = "Shot" };
+                bullet.AddComponent<Rigidbody>().useGravity = false;
+                bullet.AddComponent<SphereCollider>().isTrigger = true;
+                bullet.AddComponent<StandardShotView>().Model = new StandardShotModel { speed = 3f, lifeTime = 2f, damage = 5f };
+                enemyShot = Asset(bullet).transform;
+                var pool = new GameObject("EnemyShotPool").AddComponent<ShotPoolView>();
+                pool.Model = new ObjectPoolModel { InitalPoolSize = 10, PoolPrefab = bullet };
+                pool.transform.SetParent(new GameObject("EnemyShots").AddComponent<ShotGameStateBroadcaster>().transform);
+            }
+            var gun = new GameObject("Gun").AddComponent<MachineGunView>();
+            gun.Model = new MachineGunModel { shotCooldown = 1f, shotsPerSalve = 1, interval = 0.1f };
+            gun.shotPrefab = enemyShot;
+            gun.transform.SetParent(parent, false);
+        }
+
+        // A persona enemy: body, raycast pathfinder, the view with its model, optionally a gun.
+        static GameObject Persona<TView, TModel>(string id, Evdarel.AI.Personas.Persona.PersonaTypes persona, bool armed, Action<TModel> set = null)
+            where TView : Component where TModel : AIModel, new()
+        {
+            var go = new GameObject(id);
+            go.SetActive(false);
+            go.AddComponent<Rigidbody>().useGravity = false;
+            go.AddComponent<SphereCollider>().radius = 3f;
+            go.AddComponent<AIRaycastPathfindingView>().Model = new AIRaycastPathfindingModel();
+            var model = new TModel
+            {
+                healthSystem = new HealthSystem { MaxHealth = 100f, Health = 100f }, myType = ActorType.Pirate, speed = 20f, personaType = persona,
+                scanRange = 80f, roamingRadius = 40f, aggroRadius = 150f, NoHealthBar = true,
+            };
+            set?.Invoke(model);
+            var view = go.AddComponent<TView>();
+            typeof(TView).GetField("Model").SetValue(view, model);
+            typeof(TView).GetField("detachableManager")?.SetValue(view, new DetachableManager());
+            if (armed) EnemyGun(go.transform);
+            EngineHost.MakeAsset(go);
+            go.SetActive(true);
+            return go;
+        }
+    }
+}
