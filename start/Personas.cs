@@ -19,7 +19,10 @@ namespace Start
                 spawner.allParticles = Array.ConvertAll(Enum.GetNames(typeof(ParticleSpawner.ParticleType)), n => Asset(new GameObject(n)));
             Factions(UnityEngine.Object.FindObjectOfType<Actors.AI.FractionMatrix>());
             Transform enemies = GameObject.Find(GameModeSettings.Current.LevelPrefix + 1).transform.Find("Enemies");
+            enemies.gameObject.SetActive(false);
             Place(enemies, new Vector3(0f, 300f, 60f), Persona<SniperAIView, SniperAIModel>("EN_Sniper", Evdarel.AI.Personas.Persona.PersonaTypes.AggresivePlanePersona, true));
+            GameObject flocker = Flocker(enemies);
+            for (int i = 0; i < 5; i++) Place(enemies, new Vector3(-100f + 6f * i, 300f, 6f * (i % 2)), flocker);
         }
 
         // Who may attack whom: the player and the hostile kinds fight each other, fishers hunt fish.
@@ -31,6 +34,25 @@ namespace Start
                 matrix.Grid2D[(int)foe].Column[(int)ActorType.Player] = matrix.Grid2D[(int)ActorType.Player].Column[(int)foe] = true;
             foreach (ActorType fish in new[] { ActorType.SmallFish, ActorType.MediumFish, ActorType.LargeFish })
                 matrix.Grid2D[(int)ActorType.Fisher].Column[(int)fish] = matrix.Grid2D[(int)ActorType.Player].Column[(int)fish] = true;
+        }
+
+        // A flocking bird kept near its level's origin.
+        static GameObject Flocker(Transform origin)
+        {
+            var go = new GameObject("EN_Flocker");
+            go.SetActive(false);
+            go.AddComponent<SphereCollider>().radius = 1f;
+            go.AddComponent<AIFlockingView>().Model = new AIFlockingModel
+            {
+                origin = origin, minBoidsBeforeReturning = 2, scanRange = 40f, initCollectRange = 60f, tickInterval = 0.2f, maxDistToOrigin = 200f,
+                minMaxSpeed = new Vector2(8f, 12f), overflowMinMaxSpeed = new Vector2(8f, 20f), rndRotSpeed = 0.2f, rndRot = new Vector2(0f, 360f),
+                rndRotChangeInterval = new Vector2(2f, 4f), rndSpeedChange = 1f, rndSpeedChangeInterval = new Vector2(1f, 2f), avoidingTickInterval = 0.2f,
+                startRotDeg = -30f, rayCount = 6, rayLength = 10f, avoidanceRotDegStep = 20f, avoidanceRotMultiplier = 2f, type = 1, rotationF = 2f,
+                cohesionF = 0.05f, seperationF = 0.1f, alignmentF = 0.5f,
+            };
+            Asset(go);
+            go.SetActive(true);
+            return go;
         }
 
         static void Place(Transform parent, Vector3 at, GameObject prefab)

@@ -15,11 +15,9 @@ namespace Game.Tests
         public void Probe() => Isolated.Run(() =>
         {
             GameRun run = StartTests.Run(ToLevel, 11f);
-            var s = Object.FindObjectOfType<SniperAIView>();
-            System.Console.WriteLine("STATE " + GameView.Instance.CurrentState + " sniper " + (s == null ? "null" : s.transform.position + " " + s.Model.currentPersonaMovement + " " + s.Model.currentPersonaAction));
-            var p = GameView.Instance.LevelView.Player0;
-            System.Console.WriteLine("player " + p.transform.position);
-            for (int i = 0; i < 10; i++) { EngineHost.RunSeconds(1f); System.Console.WriteLine(s.transform.position + " " + s.Model.currentPersonaMovement + " " + s.Model.currentPersonaAction + " " + s.Model.ActionTarget + " shots " + Object.FindObjectOfType<ShotPoolView>().ObjectPool.Count(o => o.Active) + " hp " + p.Model.healthSystem.Health); }
+            var f = Object.FindObjectsOfType<AIFlockingView>();
+            System.Console.WriteLine("flock " + f.Length);
+            for (int i = 0; i < 10; i++) { EngineHost.RunSeconds(1f); System.Console.WriteLine(string.Join(" ", f.Select(x => x.transform.position))); }
         });
     }
 }
