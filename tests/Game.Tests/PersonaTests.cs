@@ -1,9 +1,13 @@
+using System;
 using System.Linq;
 using Evdarel;
+using Evdarel.AI.Personas;
+using Evdarel.Helpers;
 using Evdarel.SniperAI;
 using Start;
 using UnityEngine;
 using Xunit;
+using Object = UnityEngine.Object;
 
 namespace Game.Tests
 {
@@ -12,12 +16,106 @@ namespace Game.Tests
         const string ToLevel = "3 key Space\n4 press UISubmit\n5 click ButtonStartLevel\n6 click ButtonStartHangar\n7 click ButtonStartLevel\n";
 
         [Fact]
-        public void Probe() => Isolated.Run(() =>
+        public void TheLevelsSniperRoamsThenNoticesThePlayerPursuesAndFires() => Isolated.Run(() =>
         {
-            GameRun run = StartTests.Run(ToLevel, 11f);
-            var f = Object.FindObjectsOfType<AIFlockingView>();
-            System.Console.WriteLine("flock " + f.Length);
-            for (int i = 0; i < 10; i++) { EngineHost.RunSeconds(1f); System.Console.WriteLine(string.Join(" ", f.Select(x => x.transform.position))); }
+            StartTests.Run(ToLevel, 9.5f);
+            Assert.Equal(GameModel.State.LEVEL_RISE, GameView.Instance.CurrentState);
+            SniperAIView sniper = Object.FindObjectsOfType<SniperAIView>().Single();
+            Assert.IsType<AggresivePlanePersona>(sniper.CurrentPersona);
+            Assert.Equal((Persona.PersonaMoveActions.ROAMING, Persona.PersonaAttackActions.SCOUTING), (sniper.Model.nextPersonaMovement, sniper.Model.nextPersonaAction));
+            Assert.Equal(Persona.PersonaMoveActions.IDLE, sniper.Model.currentPersonaMovement);
+            var shots = Object.FindObjectsOfType<ShotPoolView>().Single(p => p.name == "EnemyShotPool").ObjectPool;
+            Assert.DoesNotContain(shots, s => s.Active);
+            EngineHost.RunSeconds(1.5f);
+            Assert.Equal(GameModel.State.LEVEL, GameView.Instance.CurrentState);
+            Assert.Equal((Persona.PersonaMoveActions.ROAMING, Persona.PersonaAttackActions.SCOUTING), (sniper.Model.currentPersonaMovement, sniper.Model.currentPersonaAction));
+            Assert.Equal((Persona.PersonaMoveActions.PURSUING, Persona.PersonaAttackActions.ATTACKING), (sniper.Model.nextPersonaMovement, sniper.Model.nextPersonaAction));
+            Assert.DoesNotContain(shots, s => s.Active);
+            EngineHost.RunSeconds(1.5f);
+            Assert.Equal((Persona.PersonaMoveActions.PURSUING, Persona.PersonaAttackActions.ATTACKING), (sniper.Model.currentPersonaMovement, sniper.Model.currentPersonaAction));
+            Assert.Same(GameView.Instance.LevelView.Player0, sniper.Model.ActionTarget);
+            Assert.Contains(shots, s => s.Active);
+        });
+
+        [Fact]
+        public void TheLevelsFlockKeepsTogetherAsItFlies() => Isolated.Run(() =>
+        {
+            StartTests.Run(ToLevel, 11f);
+            AIFlockingView[] flock = Object.FindObjectsOfType<AIFlockingView>();
+            Assert.Equal(5, flock.Length);
+            Vector3 start = flock[0].transform.position;
+            EngineHost.RunSeconds(8f);
+            Vector3 centre = flock.Aggregate(Vector3.zero, (c, f) => c + f.transform.position) / flock.Length;
+            Assert.All(flock, f => Assert.InRange(Vector3.Distance(f.transform.position, centre), 0f, 25f));
+            Assert.True(Vector3.Distance(start, flock[0].transform.position) > 20f);
+        });
+
+        static AIModel Model(Persona.PersonaTypes type)
+        {
+            var model = new AIModel { personaType = type, healthSystem = new HealthSystem { MaxHealth = 100f, Health = 100f }, roamingRadius = 10f, aggroRadius = 10f, nrOfStages = 3 };
+            model.SetupStartPersona();
+            return model;
+        }
+
+        [Fact]
+        public void EachPersonaTypeNamesAPersonaClass() => Isolated.Run(() =>
+        {
+            foreach (Persona.PersonaTypes type in Enum.GetValues(typeof(Persona.PersonaTypes)))
+                Assert.Equal(type.ToString(), Model(type).CurrentPersona.GetType().Name);
+        });
+
+        [Fact]
+        public void PersonasOrderTheirMovesAndTheTickTakesThemOn() => Isolated.Run(() =>
+        {
+            AIModel model = Model(Persona.PersonaTypes.AggresivePlanePersona);
+            Assert.Equal((Persona.PersonaMoveActions.ROAMING, Persona.PersonaAttackActions.SCOUTING), (model.nextPersonaMovement, model.nextPersonaAction));
+            model.CurrentPersona.SetHomePosition(new VecOrTrans(new Vector3(1f, 2f, 3f)));
+            model.CurrentPersona.TooFarFromHome();
+            Assert.Equal((Persona.PersonaMoveActions.TRAVELLING, Persona.PersonaAttackActions.SCOUTING), (model.nextPersonaMovement, model.nextPersonaAction));
+            Assert.Equal(new Vector3(1f, 2f, 3f), model.CurrentPersona.TravelTarget.Position);
+            Assert.Equal(Persona.PersonaMoveActions.IDLE, model.currentPersonaMovement);
+            var controller = new AIController<AIModel>();
+            controller.Setup(model);
+            controller.UpdatePersonaActions();
+            Assert.Equal((Persona.PersonaMoveActions.TRAVELLING, Persona.PersonaAttackActions.SCOUTING), (model.currentPersonaMovement, model.currentPersonaAction));
+            Assert.Equal(Time.time + 1f, model.NextRecalculationTime);
+
+            AIModel plain = Model(Persona.PersonaTypes.NeutralPlanePersona);
+            plain.CurrentPersona.TooFarFromHome();
+            Assert.Equal((Persona.PersonaMoveActions.TRAVELLING, Persona.PersonaAttackActions.IDLE), (plain.nextPersonaMovement, plain.nextPersonaAction));
+        });
+
+        [Fact]
+        public void RoamingStaysNearHomeAndTooFarFromHomeIsBeyondTheAggroRadius() => Isolated.Run(() =>
+        {
+            AIModel model = Model(Persona.PersonaTypes.NonePersona);
+            var controller = new AIController<AIModel>();
+            controller.Setup(model);
+            for (int i = 0; i < 20; i++)
+            {
+                controller.CalculateRoamingTarget(new Vector3(50f, 300f, 50f), new Vector3(0f, 0f, 100f));
+                Assert.Equal(300f, model.RoamingTarget.y);
+                Assert.InRange(Vector3.Distance(new Vector3(model.RoamingTarget.x, 0f, model.RoamingTarget.z), new Vector3(0f, 0f, 100f)), 0f, 10.001f);
+            }
+            Assert.False(controller.CheckForReturnHome(new Vector3(9f, 0f, 0f), Vector3.zero));
+            Assert.True(controller.CheckForReturnHome(new Vector3(11f, 0f, 0f), Vector3.zero));
+        });
+
+        [Fact]
+        public void StagesRiseAsHealthFalls() => Isolated.Run(() =>
+        {
+            AIModel model = Model(Persona.PersonaTypes.ZeppelinPersona);
+            int changes = 0;
+            model.OnStageChanged += () => changes++;
+            model.healthSystem.Health = 90f;
+            ((Persona)model.CurrentPersona).ChangeStage();
+            Assert.Equal((0, 0), (model.CurrentStage, changes));
+            model.healthSystem.Health = 60f;
+            ((Persona)model.CurrentPersona).ChangeStage();
+            Assert.Equal((1, 1), (model.CurrentStage, changes));
+            model.healthSystem.Health = 30f;
+            ((Persona)model.CurrentPersona).ChangeStage();
+            Assert.Equal((2, 2), (model.CurrentStage, changes));
         });
     }
 }
