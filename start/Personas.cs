@@ -21,6 +21,16 @@ namespace Start
             Transform enemies = GameObject.Find(GameModeSettings.Current.LevelPrefix + 1).transform.Find("Enemies");
             enemies.gameObject.SetActive(false);
             Place(enemies, new Vector3(0f, 300f, 60f), Persona<SniperAIView, SniperAIModel>("EN_Sniper", Evdarel.AI.Personas.Persona.PersonaTypes.AggresivePlanePersona, true));
+            GameObject fisher = Persona<FisherAIView, FisherAIModel>("EN_Fisher", Evdarel.AI.Personas.Persona.PersonaTypes.FisherPlanePersona, false, m =>
+            {
+                m.myType = ActorType.Fisher;
+                m.MaxFishCatchCount = 3;
+                m.DiveTransitionDuration = 1f;
+                m.DeleteAfterDive = true;
+            });
+            var harpoon = UnityEngine.Object.Instantiate(ItemManagerView.Instance.Model.harpoonPrefab, fisher.transform).GetComponent<HarpoonGunView>();
+            harpoon.harpoonManagerPrefab = Asset(new GameObject("HarpoonRope", typeof(ConstrainedRope))).transform;
+            Place(enemies, new Vector3(80f, 300f, 0f), fisher);
             GameObject flocker = Flocker(enemies);
             for (int i = 0; i < 5; i++) Place(enemies, new Vector3(-100f + 6f * i, 300f, 6f * (i % 2)), flocker);
         }

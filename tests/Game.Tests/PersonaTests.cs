@@ -50,6 +50,25 @@ namespace Game.Tests
             Assert.True(Vector3.Distance(start, flock[0].transform.position) > 20f);
         });
 
+        [Fact]
+        public void TheLevelsFisherDivesAwayAfterItsCatchCount() => Isolated.Run(() =>
+        {
+            StartTests.Run(ToLevel, 11f);
+            FisherAIView fisher = Object.FindObjectsOfType<FisherAIView>().Single();
+            Assert.Equal(Persona.PersonaMoveActions.ROAMING, fisher.Model.currentPersonaMovement);
+            fisher.IncreaseFishCount();
+            fisher.IncreaseFishCount();
+            EngineHost.RunSeconds(0.5f);
+            Assert.False(fisher.Dived);
+            fisher.IncreaseFishCount();
+            Assert.True(fisher.Dived);
+            Assert.Equal(3, fisher.Model.CollectedLoot.Count);
+            EngineHost.RunSeconds(1.5f);
+            Assert.True(fisher.transform.position.y < 290f);
+            for (int i = 0; i < 20 && fisher != null; i++) EngineHost.RunSeconds(1f);
+            Assert.True(fisher == null);
+        });
+
         static AIModel Model(Persona.PersonaTypes type)
         {
             var model = new AIModel { personaType = type, healthSystem = new HealthSystem { MaxHealth = 100f, Health = 100f }, roamingRadius = 10f, aggroRadius = 10f, nrOfStages = 3 };
