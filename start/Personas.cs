@@ -31,6 +31,21 @@ namespace Start
             var harpoon = UnityEngine.Object.Instantiate(ItemManagerView.Instance.Model.harpoonPrefab, fisher.transform).GetComponent<HarpoonGunView>();
             harpoon.harpoonManagerPrefab = Asset(new GameObject("HarpoonRope", typeof(ConstrainedRope))).transform;
             Place(enemies, new Vector3(80f, 300f, 0f), fisher);
+            var kinds = new[]
+            {
+                Persona<Evdarel.RusherAI.RusherAIView, Evdarel.RusherAI.RusherAIModel>("EN_Rusher", Evdarel.AI.Personas.Persona.PersonaTypes.KamikazePlanePersona, false),
+                Persona<RiskTakerAIView, RiskTakerAIModel>("EN_RiskTaker", Evdarel.AI.Personas.Persona.PersonaTypes.AggresivePlanePersona, true),
+                Persona<FlankingPlaneAIView, FlankingPlaneAIModel>("EN_Flanking", Evdarel.AI.Personas.Persona.PersonaTypes.AggresivePlanePersona, true),
+                Persona<Evdarel.AvoiderAI.AvoiderAIView, Evdarel.AvoiderAI.AvoiderAIModel>("EN_Avoider", Evdarel.AI.Personas.Persona.PersonaTypes.DefensivePlanePersona, true),
+                Persona<TurretAIView, TurretAIModel>("EN_Turret", Evdarel.AI.Personas.Persona.PersonaTypes.TurretPersona, true),
+                Persona<DroneAIView, DroneAIModel>("EN_Drone", Evdarel.AI.Personas.Persona.PersonaTypes.DronePersona, true),
+                Persona<ScoutTowerAIView, ScoutTowerAIModel>("EN_ScoutTower", Evdarel.AI.Personas.Persona.PersonaTypes.ScoutPersona, false),
+            };
+            var regenerate = new GameObject("Regenerate", typeof(ParticleSystem));
+            regenerate.transform.SetParent(kinds[6].transform, false);
+            kinds[6].GetComponent<ScoutTowerAIView>().Model.RegenerateParticleSystem = regenerate.GetComponent<ParticleSystem>();
+            for (int i = 0; i < kinds.Length; i++)
+                Place(enemies, Quaternion.Euler(0f, 45f * i + 20f, 0f) * Vector3.forward * 120f + Vector3.up * 300f, kinds[i]);
             GameObject flocker = Flocker(enemies);
             for (int i = 0; i < 5; i++) Place(enemies, new Vector3(-100f + 6f * i, 300f, 6f * (i % 2)), flocker);
         }

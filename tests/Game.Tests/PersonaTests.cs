@@ -38,6 +38,27 @@ namespace Game.Tests
         });
 
         [Fact]
+        public void EachPersonaKindTheLevelPlacesTakesOrdersFromItsPersona() => Isolated.Run(() =>
+        {
+            StartTests.Run(ToLevel, 11f);
+            var kinds = Object.FindObjectsOfType<MonoBehaviour>().OfType<IAIView>().ToDictionary(v => ((Component)v).name.Replace("(Clone)", ""));
+            var before = kinds.ToDictionary(k => k.Key, k => ((Component)k.Value).transform.position);
+            EngineHost.RunSeconds(3f);
+            var personas = new[] { ("EN_Rusher", "KamikazePlanePersona"), ("EN_RiskTaker", "AggresivePlanePersona"), ("EN_Flanking", "AggresivePlanePersona"), ("EN_Avoider", "DefensivePlanePersona"),
+                ("EN_Drone", "DronePersona"), ("EN_ScoutTower", "ScoutPersona"), ("EN_Turret", "TurretPersona"), ("EN_Fisher", "FisherPlanePersona") };
+            foreach (var (kind, persona) in personas)
+            {
+                IAIView view = kinds[kind];
+                Assert.Equal(persona, view.CurrentPersona.GetType().Name);
+                Vector3 position = ((Component)view).transform.position;
+                Assert.Equal(300f, position.y, 1);
+                float moved = Vector3.Distance(position, before[kind]);
+                if (kind == "EN_Turret") Assert.Equal(0f, moved, 1);
+                else Assert.True(moved > 5f, kind);
+            }
+        });
+
+        [Fact]
         public void TheLevelsFlockKeepsTogetherAsItFlies() => Isolated.Run(() =>
         {
             StartTests.Run(ToLevel, 11f);
