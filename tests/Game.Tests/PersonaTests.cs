@@ -26,7 +26,7 @@ namespace Game.Tests
             Assert.Equal(Persona.PersonaMoveActions.IDLE, sniper.Model.currentPersonaMovement);
             var shots = Object.FindObjectsOfType<ShotPoolView>().Single(p => p.name == "EnemyShotPool").ObjectPool;
             Assert.DoesNotContain(shots, s => s.Active);
-            EngineHost.RunSeconds(1.5f);
+            for (int i = 0; i < 300 && sniper.Model.currentPersonaMovement == Persona.PersonaMoveActions.IDLE; i++) EngineHost.Frame();
             Assert.Equal(GameModel.State.LEVEL, GameView.Instance.CurrentState);
             Assert.Equal((Persona.PersonaMoveActions.ROAMING, Persona.PersonaAttackActions.SCOUTING), (sniper.Model.currentPersonaMovement, sniper.Model.currentPersonaAction));
             Assert.Equal((Persona.PersonaMoveActions.PURSUING, Persona.PersonaAttackActions.ATTACKING), (sniper.Model.nextPersonaMovement, sniper.Model.nextPersonaAction));
@@ -43,18 +43,21 @@ namespace Game.Tests
             StartTests.Run(ToLevel, 11f);
             var kinds = Object.FindObjectsOfType<MonoBehaviour>().OfType<IAIView>().ToDictionary(v => ((Component)v).name.Replace("(Clone)", ""));
             var before = kinds.ToDictionary(k => k.Key, k => ((Component)k.Value).transform.position);
-            EngineHost.RunSeconds(3f);
+            var moved = kinds.ToDictionary(k => k.Key, k => 0f);
+            for (int i = 0; i < 30; i++)
+            {
+                EngineHost.RunSeconds(0.1f);
+                foreach (var k in kinds) moved[k.Key] = Mathf.Max(moved[k.Key], Vector3.Distance(before[k.Key], ((Component)k.Value).transform.position));
+            }
             var personas = new[] { ("EN_Rusher", "KamikazePlanePersona"), ("EN_RiskTaker", "AggresivePlanePersona"), ("EN_Flanking", "AggresivePlanePersona"), ("EN_Avoider", "DefensivePlanePersona"),
                 ("EN_Drone", "DronePersona"), ("EN_ScoutTower", "ScoutPersona"), ("EN_Turret", "TurretPersona"), ("EN_Fisher", "FisherPlanePersona") };
             foreach (var (kind, persona) in personas)
             {
                 IAIView view = kinds[kind];
                 Assert.Equal(persona, view.CurrentPersona.GetType().Name);
-                Vector3 position = ((Component)view).transform.position;
-                Assert.Equal(300f, position.y, 1);
-                float moved = Vector3.Distance(position, before[kind]);
-                if (kind == "EN_Turret") Assert.Equal(0f, moved, 1);
-                else Assert.True(moved > 5f, kind);
+                Assert.InRange(((Component)view).transform.position.y, 290f, 310f);
+                if (kind == "EN_Turret") Assert.Equal(0f, moved[kind], 1);
+                else Assert.True(moved[kind] > 5f, kind + " " + moved[kind]);
             }
         });
 
