@@ -1,9 +1,9 @@
 using System;
 using Evdarel;
-using Evdarel.AI.Personas;
 using Evdarel.Items;
 using Evdarel.SniperAI;
 using UnityEngine;
+using PersonaTypes = Evdarel.AI.Personas.Persona.PersonaTypes;
 
 namespace Start
 {
@@ -20,8 +20,8 @@ namespace Start
             Factions(UnityEngine.Object.FindObjectOfType<Actors.AI.FractionMatrix>());
             Transform enemies = GameObject.Find(GameModeSettings.Current.LevelPrefix + 1).transform.Find("Enemies");
             enemies.gameObject.SetActive(false);
-            Place(enemies, new Vector3(0f, 300f, 60f), Persona<SniperAIView, SniperAIModel>("EN_Sniper", Evdarel.AI.Personas.Persona.PersonaTypes.AggresivePlanePersona, true));
-            GameObject fisher = Persona<FisherAIView, FisherAIModel>("EN_Fisher", Evdarel.AI.Personas.Persona.PersonaTypes.FisherPlanePersona, false, m =>
+            Place(enemies, new Vector3(0f, 300f, 60f), Enemy<SniperAIView, SniperAIModel>("EN_Sniper", PersonaTypes.AggresivePlanePersona, true));
+            GameObject fisher = Enemy<FisherAIView, FisherAIModel>("EN_Fisher", PersonaTypes.FisherPlanePersona, false, m =>
             {
                 m.myType = ActorType.Fisher;
                 m.MaxFishCatchCount = 3;
@@ -33,13 +33,13 @@ namespace Start
             Place(enemies, new Vector3(80f, 300f, 0f), fisher);
             var kinds = new[]
             {
-                Persona<Evdarel.RusherAI.RusherAIView, Evdarel.RusherAI.RusherAIModel>("EN_Rusher", Evdarel.AI.Personas.Persona.PersonaTypes.KamikazePlanePersona, false),
-                Persona<RiskTakerAIView, RiskTakerAIModel>("EN_RiskTaker", Evdarel.AI.Personas.Persona.PersonaTypes.AggresivePlanePersona, true),
-                Persona<FlankingPlaneAIView, FlankingPlaneAIModel>("EN_Flanking", Evdarel.AI.Personas.Persona.PersonaTypes.AggresivePlanePersona, true),
-                Persona<Evdarel.AvoiderAI.AvoiderAIView, Evdarel.AvoiderAI.AvoiderAIModel>("EN_Avoider", Evdarel.AI.Personas.Persona.PersonaTypes.DefensivePlanePersona, true),
-                Persona<TurretAIView, TurretAIModel>("EN_Turret", Evdarel.AI.Personas.Persona.PersonaTypes.TurretPersona, true),
-                Persona<DroneAIView, DroneAIModel>("EN_Drone", Evdarel.AI.Personas.Persona.PersonaTypes.DronePersona, true),
-                Persona<ScoutTowerAIView, ScoutTowerAIModel>("EN_ScoutTower", Evdarel.AI.Personas.Persona.PersonaTypes.ScoutPersona, false),
+                Enemy<Evdarel.RusherAI.RusherAIView, Evdarel.RusherAI.RusherAIModel>("EN_Rusher", PersonaTypes.KamikazePlanePersona, false),
+                Enemy<RiskTakerAIView, RiskTakerAIModel>("EN_RiskTaker", PersonaTypes.AggresivePlanePersona, true),
+                Enemy<FlankingPlaneAIView, FlankingPlaneAIModel>("EN_Flanking", PersonaTypes.AggresivePlanePersona, true),
+                Enemy<Evdarel.AvoiderAI.AvoiderAIView, Evdarel.AvoiderAI.AvoiderAIModel>("EN_Avoider", PersonaTypes.DefensivePlanePersona, true),
+                Enemy<TurretAIView, TurretAIModel>("EN_Turret", PersonaTypes.TurretPersona, true),
+                Enemy<DroneAIView, DroneAIModel>("EN_Drone", PersonaTypes.DronePersona, true),
+                Enemy<ScoutTowerAIView, ScoutTowerAIModel>("EN_ScoutTower", PersonaTypes.ScoutPersona, false),
             };
             var regenerate = new GameObject("Regenerate", typeof(ParticleSystem));
             regenerate.transform.SetParent(kinds[6].transform, false);
@@ -113,7 +113,7 @@ namespace Start
         }
 
         // A persona enemy: body, raycast pathfinder, the view with its model, optionally a gun.
-        static GameObject Persona<TView, TModel>(string id, Evdarel.AI.Personas.Persona.PersonaTypes persona, bool armed, Action<TModel> set = null)
+        static GameObject Enemy<TView, TModel>(string id, PersonaTypes persona, bool armed, Action<TModel> set = null)
             where TView : Component where TModel : AIModel, new()
         {
             var go = new GameObject(id);
