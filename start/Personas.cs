@@ -20,7 +20,7 @@ namespace Start
             Factions(UnityEngine.Object.FindObjectOfType<Actors.AI.FractionMatrix>());
             Transform enemies = GameObject.Find(GameModeSettings.Current.LevelPrefix + 1).transform.Find("Enemies");
             enemies.gameObject.SetActive(false);
-            Place(enemies, new Vector3(0f, 300f, 60f), Enemy<SniperAIView, SniperAIModel>("EN_Sniper", PersonaTypes.AggresivePlanePersona, true));
+            Place(enemies, new Vector3(0f, 300f, -150f), Enemy<SniperAIView, SniperAIModel>("EN_Sniper", PersonaTypes.AggresivePlanePersona, true, m => m.scanRange = 200f));
             GameObject fisher = Enemy<FisherAIView, FisherAIModel>("EN_Fisher", PersonaTypes.FisherPlanePersona, false, m =>
             {
                 m.myType = ActorType.Fisher;

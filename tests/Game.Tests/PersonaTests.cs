@@ -34,6 +34,7 @@ namespace Game.Tests
             EngineHost.RunSeconds(1.5f);
             Assert.Equal((Persona.PersonaMoveActions.PURSUING, Persona.PersonaAttackActions.ATTACKING), (sniper.Model.currentPersonaMovement, sniper.Model.currentPersonaAction));
             Assert.Same(GameView.Instance.LevelView.Player0, sniper.Model.ActionTarget);
+            for (int i = 0; i < 50 && !shots.Any(s => s.Active); i++) EngineHost.RunSeconds(0.1f);
             Assert.Contains(shots, s => s.Active);
         });
 
