@@ -41,6 +41,7 @@ namespace Start
                 Enemy<DroneAIView, DroneAIModel>("EN_Drone", PersonaTypes.DronePersona, true),
                 Enemy<ScoutTowerAIView, ScoutTowerAIModel>("EN_ScoutTower", PersonaTypes.ScoutPersona, false),
             };
+            kinds[4].GetComponent<Rigidbody>().isKinematic = true;
             var regenerate = new GameObject("Regenerate", typeof(ParticleSystem));
             regenerate.transform.SetParent(kinds[6].transform, false);
             kinds[6].GetComponent<ScoutTowerAIView>().Model.RegenerateParticleSystem = regenerate.GetComponent<ParticleSystem>();
