@@ -1,0 +1,140 @@
+using System;
+using Evdarel;
+using Evdarel.Items;
+using Evdarel.SniperAI;
+using UnityEngine;
+using PersonaTypes = Evdarel.AI.Personas.Persona.PersonaTypes;
+
+namespace Start
+{
+    // The persona enemies (Level scene): prefabs of the older AI kinds, each placed by a
+    // PlaceHolderSpawner under a level's "Enemies" child, as the level's spawners would.
+    public static partial class Scenes
+    {
+        static partial void BuildBosses()
+        {
+            if (AceManager.instance == null) new GameObject("AceManager").AddComponent<AceManager>().SpawnOnLayers = new();
+            var spawner = UnityEngine.Object.FindObjectOfType<ParticleSpawner>();
+            if (spawner.allParticles == null || spawner.allParticles.Length == 0)
+                spawner.allParticles = Array.ConvertAll(Enum.GetNames(typeof(ParticleSpawner.ParticleType)), n => Asset(new GameObject(n)));
+            Factions(UnityEngine.Object.FindObjectOfType<Actors.AI.FractionMatrix>());
+            Transform enemies = GameObject.Find(GameModeSettings.Current.LevelPrefix + 1).transform.Find("Enemies");
+            enemies.gameObject.SetActive(false);
+            Place(enemies, new Vector3(0f, 300f, -150f), Enemy<SniperAIView, SniperAIModel>("EN_Sniper", PersonaTypes.AggresivePlanePersona, true, m => m.scanRange = 200f));
+            GameObject fisher = Enemy<FisherAIView, FisherAIModel>("EN_Fisher", PersonaTypes.FisherPlanePersona, false, m =>
+            {
+                m.myType = ActorType.Fisher;
+                m.MaxFishCatchCount = 3;
+                m.DiveTransitionDuration = 1f;
+                m.DeleteAfterDive = true;
+            });
+            var harpoon = UnityEngine.Object.Instantiate(ItemManagerView.Instance.Model.harpoonPrefab, fisher.transform).GetComponent<HarpoonGunView>();
+            harpoon.harpoonManagerPrefab = Asset(new GameObject("HarpoonRope", typeof(ConstrainedRope))).transform;
+            Place(enemies, new Vector3(80f, 300f, 0f), fisher);
+            var kinds = new[]
+            {
+                Enemy<Evdarel.RusherAI.RusherAIView, Evdarel.RusherAI.RusherAIModel>("EN_Rusher", PersonaTypes.KamikazePlanePersona, false),
+                Enemy<RiskTakerAIView, RiskTakerAIModel>("EN_RiskTaker", PersonaTypes.AggresivePlanePersona, true),
+                Enemy<FlankingPlaneAIView, FlankingPlaneAIModel>("EN_Flanking", PersonaTypes.AggresivePlanePersona, true),
+                Enemy<Evdarel.AvoiderAI.AvoiderAIView, Evdarel.AvoiderAI.AvoiderAIModel>("EN_Avoider", PersonaTypes.DefensivePlanePersona, true),
+                Enemy<TurretAIView, TurretAIModel>("EN_Turret", PersonaTypes.TurretPersona, true),
+                Enemy<DroneAIView, DroneAIModel>("EN_Drone", PersonaTypes.DronePersona, true),
+                Enemy<ScoutTowerAIView, ScoutTowerAIModel>("EN_ScoutTower", PersonaTypes.ScoutPersona, false),
+            };
+            kinds[4].GetComponent<Rigidbody>().isKinematic = true;
+            var regenerate = new GameObject("Regenerate", typeof(ParticleSystem));
+            regenerate.transform.SetParent(kinds[6].transform, false);
+            kinds[6].GetComponent<ScoutTowerAIView>().Model.RegenerateParticleSystem = regenerate.GetComponent<ParticleSystem>();
+            for (int i = 0; i < kinds.Length; i++)
+                Place(enemies, Quaternion.Euler(0f, 45f * i + 20f, 0f) * Vector3.forward * 120f + Vector3.up * 300f, kinds[i]);
+            GameObject flocker = Flocker(enemies);
+            for (int i = 0; i < 5; i++) Place(enemies, new Vector3(-100f + 6f * i, 300f, 6f * (i % 2)), flocker);
+        }
+
+        // Who may attack whom: the player and the hostile kinds fight each other, fishers hunt fish.
+        static void Factions(Actors.AI.FractionMatrix matrix)
+        {
+            if (matrix.Grid2D != null && matrix.Grid2D.Length > 0) return;
+            matrix.Init();
+            foreach (ActorType foe in new[] { ActorType.Pirate, ActorType.PirateWarmachine, ActorType.SecurityDrone, ActorType.SecurityEnforcer, ActorType.GranariaPolice, ActorType.FortuneHunter })
+                matrix.Grid2D[(int)foe].Column[(int)ActorType.Player] = matrix.Grid2D[(int)ActorType.Player].Column[(int)foe] = true;
+            foreach (ActorType fish in new[] { ActorType.SmallFish, ActorType.MediumFish, ActorType.LargeFish })
+                matrix.Grid2D[(int)ActorType.Fisher].Column[(int)fish] = matrix.Grid2D[(int)ActorType.Player].Column[(int)fish] = true;
+        }
+
+        // A flocking bird kept near its level's origin.
+        static GameObject Flocker(Transform origin)
+        {
+            var go = new GameObject("EN_Flocker");
+            go.SetActive(false);
+            go.AddComponent<SphereCollider>().radius = 1f;
+            go.AddComponent<AIFlockingView>().Model = new AIFlockingModel
+            {
+                origin = origin, minBoidsBeforeReturning = 2, scanRange = 40f, initCollectRange = 60f, tickInterval = 0.2f, maxDistToOrigin = 200f,
+                minMaxSpeed = new Vector2(8f, 12f), overflowMinMaxSpeed = new Vector2(8f, 20f), rndRotSpeed = 0.2f, rndRot = new Vector2(0f, 360f),
+                rndRotChangeInterval = new Vector2(2f, 4f), rndSpeedChange = 1f, rndSpeedChangeInterval = new Vector2(1f, 2f), avoidingTickInterval = 0.2f,
+                startRotDeg = -30f, rayCount = 6, rayLength = 10f, avoidanceRotDegStep = 20f, avoidanceRotMultiplier = 2f, type = 1, rotationF = 2f,
+                cohesionF = 0.05f, seperationF = 0.1f, alignmentF = 0.5f,
+            };
+            Asset(go);
+            go.SetActive(true);
+            return go;
+        }
+
+        static void Place(Transform parent, Vector3 at, GameObject prefab)
+        {
+            var spawner = new GameObject("Spawner_" + prefab.name);
+            spawner.SetActive(false);
+            spawner.transform.SetParent(parent, false);
+            spawner.transform.position = at;
+            spawner.AddComponent<PlaceHolderSpawner>().prefab = prefab.transform;
+            spawner.SetActive(true);
+        }
+
+        static Transform enemyShot;
+
+        // The enemies' gun: a machine gun whose shots come from a pool, as the level's shot pools give them.
+        static void EnemyGun(Transform parent)
+        {
+            if (enemyShot == null)
+            {
+                var bullet = new GameObject("EnemyShot") { tag = "Shot" };
+                bullet.AddComponent<Rigidbody>().useGravity = false;
+                bullet.AddComponent<SphereCollider>().isTrigger = true;
+                bullet.AddComponent<StandardShotView>().Model = new StandardShotModel { speed = 3f, lifeTime = 2f, damage = 5f };
+                enemyShot = Asset(bullet).transform;
+                var pool = new GameObject("EnemyShotPool").AddComponent<ShotPoolView>();
+                pool.Model = new ObjectPoolModel { InitalPoolSize = 10, PoolPrefab = bullet };
+                pool.transform.SetParent(new GameObject("EnemyShots").AddComponent<ShotGameStateBroadcaster>().transform);
+            }
+            var gun = new GameObject("Gun").AddComponent<MachineGunView>();
+            gun.Model = new MachineGunModel { shotCooldown = 1f, shotsPerSalve = 1, interval = 0.1f };
+            gun.shotPrefab = enemyShot;
+            gun.transform.SetParent(parent, false);
+        }
+
+        // A persona enemy: body, raycast pathfinder, the view with its model, optionally a gun.
+        static GameObject Enemy<TView, TModel>(string id, PersonaTypes persona, bool armed, Action<TModel> set = null)
+            where TView : Component where TModel : AIModel, new()
+        {
+            var go = new GameObject(id);
+            go.SetActive(false);
+            go.AddComponent<Rigidbody>().useGravity = false;
+            go.AddComponent<SphereCollider>().radius = 3f;
+            go.AddComponent<AIRaycastPathfindingView>().Model = new AIRaycastPathfindingModel();
+            var model = new TModel
+            {
+                healthSystem = new HealthSystem { MaxHealth = 100f, Health = 100f }, myType = ActorType.Pirate, speed = 20f, personaType = persona,
+                scanRange = 80f, roamingRadius = 40f, aggroRadius = 150f, NoHealthBar = true,
+            };
+            set?.Invoke(model);
+            var view = go.AddComponent<TView>();
+            typeof(TView).GetField("Model").SetValue(view, model);
+            typeof(TView).GetField("detachableManager")?.SetValue(view, new DetachableManager());
+            if (armed) EnemyGun(go.transform);
+            EngineHost.MakeAsset(go);
+            go.SetActive(true);
+            return go;
+        }
+    }
+}

@@ -1,0 +1,165 @@
+using System;
+using System.Linq;
+using Evdarel;
+using Evdarel.AI.Personas;
+using Evdarel.Helpers;
+using Evdarel.SniperAI;
+using Start;
+using UnityEngine;
+using Xunit;
+using Object = UnityEngine.Object;
+
+namespace Game.Tests
+{
+    public class PersonaTests
+    {
+        const string ToLevel = "3 key Space\n4 press UISubmit\n5 click ButtonStartLevel\n6 click ButtonStartHangar\n7 click ButtonStartLevel\n";
+
+        [Fact]
+        public void TheLevelsSniperRoamsThenNoticesThePlayerPursuesAndFires() => Isolated.Run(() =>
+        {
+            StartTests.Run(ToLevel, 9.5f);
+            Assert.Equal(GameModel.State.LEVEL_RISE, GameView.Instance.CurrentState);
+            SniperAIView sniper = Object.FindObjectsOfType<SniperAIView>().Single();
+            Assert.IsType<AggresivePlanePersona>(sniper.CurrentPersona);
+            Assert.Equal((Persona.PersonaMoveActions.ROAMING, Persona.PersonaAttackActions.SCOUTING), (sniper.Model.nextPersonaMovement, sniper.Model.nextPersonaAction));
+            Assert.Equal(Persona.PersonaMoveActions.IDLE, sniper.Model.currentPersonaMovement);
+            var shots = Object.FindObjectsOfType<ShotPoolView>().Single(p => p.name == "EnemyShotPool").ObjectPool;
+            Assert.DoesNotContain(shots, s => s.Active);
+            for (int i = 0; i < 300 && sniper.Model.currentPersonaMovement == Persona.PersonaMoveActions.IDLE; i++) EngineHost.Frame();
+            Assert.Equal(GameModel.State.LEVEL, GameView.Instance.CurrentState);
+            Assert.Equal((Persona.PersonaMoveActions.ROAMING, Persona.PersonaAttackActions.SCOUTING), (sniper.Model.currentPersonaMovement, sniper.Model.currentPersonaAction));
+            Assert.Equal((Persona.PersonaMoveActions.PURSUING, Persona.PersonaAttackActions.ATTACKING), (sniper.Model.nextPersonaMovement, sniper.Model.nextPersonaAction));
+            Assert.DoesNotContain(shots, s => s.Active);
+            EngineHost.RunSeconds(1.5f);
+            Assert.Equal((Persona.PersonaMoveActions.PURSUING, Persona.PersonaAttackActions.ATTACKING), (sniper.Model.currentPersonaMovement, sniper.Model.currentPersonaAction));
+            Assert.Same(GameView.Instance.LevelView.Player0, sniper.Model.ActionTarget);
+            for (int i = 0; i < 50 && !shots.Any(s => s.Active); i++) EngineHost.RunSeconds(0.1f);
+            Assert.Contains(shots, s => s.Active);
+        });
+
+        [Fact]
+        public void EachPersonaKindTheLevelPlacesTakesOrdersFromItsPersona() => Isolated.Run(() =>
+        {
+            StartTests.Run(ToLevel, 11f);
+            var kinds = Object.FindObjectsOfType<MonoBehaviour>().OfType<IAIView>().ToDictionary(v => ((Component)v).name.Replace("(Clone)", ""));
+            var before = kinds.ToDictionary(k => k.Key, k => ((Component)k.Value).transform.position);
+            var moved = kinds.ToDictionary(k => k.Key, k => 0f);
+            for (int i = 0; i < 30; i++)
+            {
+                EngineHost.RunSeconds(0.1f);
+                foreach (var k in kinds) moved[k.Key] = Mathf.Max(moved[k.Key], Vector3.Distance(before[k.Key], ((Component)k.Value).transform.position));
+            }
+            var personas = new[] { ("EN_Rusher", "KamikazePlanePersona"), ("EN_RiskTaker", "AggresivePlanePersona"), ("EN_Flanking", "AggresivePlanePersona"), ("EN_Avoider", "DefensivePlanePersona"),
+                ("EN_Drone", "DronePersona"), ("EN_ScoutTower", "ScoutPersona"), ("EN_Turret", "TurretPersona"), ("EN_Fisher", "FisherPlanePersona") };
+            foreach (var (kind, persona) in personas)
+            {
+                IAIView view = kinds[kind];
+                Assert.Equal(persona, view.CurrentPersona.GetType().Name);
+                Assert.InRange(((Component)view).transform.position.y, 290f, 310f);
+                if (kind == "EN_Turret") Assert.Equal(0f, moved[kind], 1);
+                else Assert.True(moved[kind] > 5f, kind + " " + moved[kind]);
+            }
+        });
+
+        [Fact]
+        public void TheLevelsFlockKeepsTogetherAsItFlies() => Isolated.Run(() =>
+        {
+            StartTests.Run(ToLevel, 11f);
+            AIFlockingView[] flock = Object.FindObjectsOfType<AIFlockingView>();
+            Assert.Equal(5, flock.Length);
+            Vector3 start = flock[0].transform.position;
+            EngineHost.RunSeconds(8f);
+            Vector3 centre = flock.Aggregate(Vector3.zero, (c, f) => c + f.transform.position) / flock.Length;
+            Assert.All(flock, f => Assert.InRange(Vector3.Distance(f.transform.position, centre), 0f, 25f));
+            Assert.True(Vector3.Distance(start, flock[0].transform.position) > 20f);
+        });
+
+        [Fact]
+        public void TheLevelsFisherDivesAwayAfterItsCatchCount() => Isolated.Run(() =>
+        {
+            StartTests.Run(ToLevel, 11f);
+            FisherAIView fisher = Object.FindObjectsOfType<FisherAIView>().Single();
+            Assert.Equal(Persona.PersonaMoveActions.ROAMING, fisher.Model.currentPersonaMovement);
+            fisher.IncreaseFishCount();
+            fisher.IncreaseFishCount();
+            EngineHost.RunSeconds(0.5f);
+            Assert.False(fisher.Dived);
+            fisher.IncreaseFishCount();
+            Assert.True(fisher.Dived);
+            Assert.Equal(3, fisher.Model.CollectedLoot.Count);
+            EngineHost.RunSeconds(1.5f);
+            Assert.True(fisher.transform.position.y < 290f);
+            for (int i = 0; i < 20 && fisher != null; i++) EngineHost.RunSeconds(1f);
+            Assert.True(fisher == null);
+        });
+
+        static AIModel Model(Persona.PersonaTypes type)
+        {
+            var model = new AIModel { personaType = type, healthSystem = new HealthSystem { MaxHealth = 100f, Health = 100f }, roamingRadius = 10f, aggroRadius = 10f, nrOfStages = 3 };
+            model.SetupStartPersona();
+            return model;
+        }
+
+        [Fact]
+        public void EachPersonaTypeNamesAPersonaClass() => Isolated.Run(() =>
+        {
+            foreach (Persona.PersonaTypes type in Enum.GetValues(typeof(Persona.PersonaTypes)))
+                Assert.Equal(type.ToString(), Model(type).CurrentPersona.GetType().Name);
+        });
+
+        [Fact]
+        public void PersonasOrderTheirMovesAndTheTickTakesThemOn() => Isolated.Run(() =>
+        {
+            AIModel model = Model(Persona.PersonaTypes.AggresivePlanePersona);
+            Assert.Equal((Persona.PersonaMoveActions.ROAMING, Persona.PersonaAttackActions.SCOUTING), (model.nextPersonaMovement, model.nextPersonaAction));
+            model.CurrentPersona.SetHomePosition(new VecOrTrans(new Vector3(1f, 2f, 3f)));
+            model.CurrentPersona.TooFarFromHome();
+            Assert.Equal((Persona.PersonaMoveActions.TRAVELLING, Persona.PersonaAttackActions.SCOUTING), (model.nextPersonaMovement, model.nextPersonaAction));
+            Assert.Equal(new Vector3(1f, 2f, 3f), model.CurrentPersona.TravelTarget.Position);
+            Assert.Equal(Persona.PersonaMoveActions.IDLE, model.currentPersonaMovement);
+            var controller = new AIController<AIModel>();
+            controller.Setup(model);
+            controller.UpdatePersonaActions();
+            Assert.Equal((Persona.PersonaMoveActions.TRAVELLING, Persona.PersonaAttackActions.SCOUTING), (model.currentPersonaMovement, model.currentPersonaAction));
+            Assert.Equal(Time.time + 1f, model.NextRecalculationTime);
+
+            AIModel plain = Model(Persona.PersonaTypes.NeutralPlanePersona);
+            plain.CurrentPersona.TooFarFromHome();
+            Assert.Equal((Persona.PersonaMoveActions.TRAVELLING, Persona.PersonaAttackActions.IDLE), (plain.nextPersonaMovement, plain.nextPersonaAction));
+        });
+
+        [Fact]
+        public void RoamingStaysNearHomeAndTooFarFromHomeIsBeyondTheAggroRadius() => Isolated.Run(() =>
+        {
+            AIModel model = Model(Persona.PersonaTypes.NonePersona);
+            var controller = new AIController<AIModel>();
+            controller.Setup(model);
+            for (int i = 0; i < 20; i++)
+            {
+                controller.CalculateRoamingTarget(new Vector3(50f, 300f, 50f), new Vector3(0f, 0f, 100f));
+                Assert.Equal(300f, model.RoamingTarget.y);
+                Assert.InRange(Vector3.Distance(new Vector3(model.RoamingTarget.x, 0f, model.RoamingTarget.z), new Vector3(0f, 0f, 100f)), 0f, 10.001f);
+            }
+            Assert.False(controller.CheckForReturnHome(new Vector3(9f, 0f, 0f), Vector3.zero));
+            Assert.True(controller.CheckForReturnHome(new Vector3(11f, 0f, 0f), Vector3.zero));
+        });
+
+        [Fact]
+        public void StagesRiseAsHealthFalls() => Isolated.Run(() =>
+        {
+            AIModel model = Model(Persona.PersonaTypes.ZeppelinPersona);
+            int changes = 0;
+            model.OnStageChanged += () => changes++;
+            model.healthSystem.Health = 90f;
+            ((Persona)model.CurrentPersona).ChangeStage();
+            Assert.Equal((0, 0), (model.CurrentStage, changes));
+            model.healthSystem.Health = 60f;
+            ((Persona)model.CurrentPersona).ChangeStage();
+            Assert.Equal((1, 1), (model.CurrentStage, changes));
+            model.healthSystem.Health = 30f;
+            ((Persona)model.CurrentPersona).ChangeStage();
+            Assert.Equal((2, 2), (model.CurrentStage, changes));
+        });
+    }
+}
