@@ -1,0 +1,51 @@
+using Evdarel;
+using Evdarel.Boid.Behaviors;
+using Evdarel.Items;
+using UnityEngine;
+
+namespace Start
+{
+    public static partial class Scenes
+    {
+        // A small fish as its prefab holds it: a trigger body that swims with its school and flees the plane.
+        static FishAIView SmallFish()
+        {
+            var go = new GameObject("FI_SmallFish") { tag = "SmallFish" };
+            go.SetActive(false);
+            go.AddComponent<Rigidbody>().useGravity = false;
+            var body = go.AddComponent<SphereCollider>();
+            body.isTrigger = true;
+            body.radius = 2f;
+            var view = go.AddComponent<FishAIView>();
+            view.Model = new FishAIModel { healthSystem = new HealthSystem { MaxHealth = 1f }, myType = ActorType.SmallFish, scanRange = 60f, worth = 1f, fishName = "FI_SmallFish" };
+            go.AddComponent<AIBoidView>().Model = new AIBoidModel { Type = 1, TickInterval = 0.2f, DefaultSpeed = new Vector2(10f, 20f), InitCollectRange = 100f, ScanRange = 60f };
+            go.AddComponent<BoidSwimView>().Model = new BoidSwimModel();
+            go.AddComponent<BoidFleeView>().Model = new BoidFleeModel { FleeTypes = new[] { ActorType.Player } };
+            Node("Body", go.transform, typeof(Animator), typeof(SkinnedMeshRenderer));
+            Asset(go).SetActive(true);
+            return view;
+        }
+
+        // Each layer's "Fishes" holds a ring of fish spawn points ahead of the plane's path.
+        static partial void BuildFish()
+        {
+            FishAIView fish = SmallFish();
+            ItemManagerView.Instance.Model.fishPrefabs = new[] { fish };
+            for (int layer = 1; layer <= 3; layer++)
+            {
+                Transform fishes = GameObject.Find(GameModeSettings.Current.LevelPrefix + layer).transform.Find("Fishes");
+                for (int i = 0; i < 8; i++)
+                {
+                    var point = new GameObject("FishSpawner" + i);
+                    point.SetActive(false);
+                    point.transform.SetParent(fishes, false);
+                    point.transform.position = new Vector3(10f * (i % 4) - 15f, 300f * layer, 60f + 10f * (i / 4));
+                    var spawner = point.AddComponent<FishPlaceHolderSpawner>();
+                    spawner.prefab = fish.transform;
+                    spawner.activatedOnStart = false;
+                    point.SetActive(true);
+                }
+            }
+        }
+    }
+}
