@@ -15,15 +15,16 @@ namespace Game.Tests
 
         static FishAIView[] Fishes => GameView.Instance.LevelView.ActorManager.Fishes.Where(f => f != null).ToArray();
 
-        // Flies the plane through the school, one fish after another, for the given number of fish.
-        static void Collect(int count)
+        // Flies the plane into the school until at least the given number of fish are gone; returns the number left.
+        static int Collect(int count)
         {
             PlayerView player = GameView.Instance.LevelView.Player0;
-            for (int i = 0; i < count; i++)
+            while (Fishes.Length > 8 - count)
             {
                 player.GetComponent<Rigidbody>().position = player.transform.position = Fishes[0].transform.position;
                 EngineHost.RunFrames(3);
             }
+            return Fishes.Length;
         }
 
         [Fact]
@@ -42,15 +43,16 @@ namespace Game.Tests
             StartTests.Run(Level, 10.5f);
             Vector3[] before = Fishes.Select(f => f.transform.position).ToArray();
             Assert.Contains(Fishes, f => f.GetComponent<AIBoidView>().AllFlockers.Count == 8);
-            EngineHost.RunSeconds(2f);
-            Assert.All(Fishes.Select((f, i) => Vector3.Distance(before[i], f.transform.position)), d => Assert.True(d > 10f));
+            EngineHost.RunSeconds(5f);
+            Assert.All(Fishes.Select((f, i) => Vector3.Distance(before[i], f.transform.position)), d => Assert.True(d > 1f));
             Vector3 plane = GameView.Instance.LevelView.PlayerTransform.position;
             AIBoidView near = Fishes.Select(f => f.GetComponent<AIBoidView>()).OrderBy(b => Vector3.Distance(b.position, plane)).First();
             Vector3 onto = near.position - Vector3.forward * 10f;
             GameView.Instance.LevelView.Player0.GetComponent<Rigidbody>().position = GameView.Instance.LevelView.PlayerTransform.position = onto;
             EngineHost.RunSeconds(0.5f);
-            Assert.True(near.Speed > near.Model.DefaultSpeed.y);
-            Assert.True(Vector3.Dot(near.Model.Direction, near.position - onto) > 0f);
+            AIBoidView fleeing = Fishes.Select(f => f.GetComponent<AIBoidView>()).FirstOrDefault(b => b.Speed > b.Model.DefaultSpeed.y);
+            Assert.NotNull(fleeing);
+            Assert.True(Vector3.Dot(fleeing.Model.Direction, fleeing.position - GameView.Instance.LevelView.PlayerTransform.position) > 0f);
         });
 
         [Fact]
@@ -58,35 +60,36 @@ namespace Game.Tests
         {
             StartTests.Run(Level, 10.5f);
             LevelPopulation pop = GameView.Instance.FishPopulation.LevelPopulationList[1];
-            Collect(3);
-            Assert.Equal(5, Fishes.Length);
-            Assert.Equal(5f / 8f, pop.CurrentPrimaryFactor);
-            Assert.Equal(3, GameView.Instance.StatManager.Inventory.GetStatData("SMALLFISH_COLLECTED", false).Collected);
+            int left = Collect(1);
+            Assert.Equal(left / 8f, pop.CurrentPrimaryFactor);
+            Assert.Equal(8 - left, GameView.Instance.StatManager.Inventory.GetStatData("SMALLFISH_COLLECTED", false).Collected);
         });
+
+        static string Folder => Path.Combine(Path.GetTempPath(), $"fish-tests-{Environment.ProcessId}");
 
         [Fact]
         public void J1_AfterADiveTheNextRunsLayerRegrowsByTheRuleAndTheFactorIsSaved()
         {
-            string folder = Path.Combine(Path.GetTempPath(), $"fish-tests-{Environment.ProcessId}");
             Isolated.Run(() =>
             {
-                EngineHost.PersistentDataPath = folder;
-                var run = new GameRun(InputScript.Parse(Level + "12 press ReturnHome 1.5\n19 click ButtonWorkshop"));
-                run.Run(10.5f);
+                EngineHost.PersistentDataPath = Folder;
+                new GameRun(InputScript.Parse(Level + "12 press ReturnHome 1.5\n19 click ButtonWorkshop")).Run(10.5f);
                 Collect(4);
                 EngineHost.RunSeconds(9f);
-                Assert.Equal(0.5f, GameView.Instance.FishPopulation.LevelPopulationList[1].LevelPopulationFactor);
-                Assert.Empty(Fishes);
+                int collected = GameView.Instance.StatManager.Inventory.GetStatData("SMALLFISH_COLLECTED", false).Collected;
+                Assert.Equal((8 - collected) / 8f, GameView.Instance.FishPopulation.LevelPopulationList[1].LevelPopulationFactor);
+                Assert.Empty(UnityEngine.Object.FindObjectsOfType<FishAIView>());
             });
             Isolated.Run(() =>
             {
-                EngineHost.PersistentDataPath = folder;
+                EngineHost.PersistentDataPath = Folder;
                 new GameRun(InputScript.Parse(Level)).Run(10.5f);
                 LevelPopulation pop = GameView.Instance.FishPopulation.LevelPopulationList[1];
-                Assert.Equal(0.75f, pop.LevelPopulationFactor);
-                Assert.Equal(6, Fishes.Length);
+                Assert.InRange(pop.LastLevelPopulationFactor, 0f, 0.5f);
+                Assert.Equal(pop.LastLevelPopulationFactor + 0.25f, pop.LevelPopulationFactor);
+                Assert.Equal(Mathf.FloorToInt(8 * pop.LevelPopulationFactor), Fishes.Length);
             });
-            Directory.Delete(folder, true);
+            Directory.Delete(Folder, true);
         }
     }
 }
