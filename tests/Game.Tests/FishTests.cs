@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using System.Linq;
 using Evdarel;
+using Evdarel.Boid.Behaviors;
 using Evdarel.Fishes;
 using Start;
 using UnityEngine;
@@ -41,18 +42,21 @@ namespace Game.Tests
         public void J2_TheFishSwimAsASchoolAndFleeThePlane() => Isolated.Run(() =>
         {
             StartTests.Run(Level, 10.5f);
-            Vector3[] before = Fishes.Select(f => f.transform.position).ToArray();
+            AIBoidView fleeing = null;
+            Vector3 from = Vector3.zero;
+            foreach (FishAIView fish in Fishes)
+                fish.GetComponent<BoidFleeView>().RegisterOnFlee(() => { if (fleeing == null) { fleeing = fish.GetComponent<AIBoidView>(); from = fleeing.position; } });
             Assert.Contains(Fishes, f => f.GetComponent<AIBoidView>().AllFlockers.Count == 8);
-            EngineHost.RunSeconds(5f);
-            Assert.All(Fishes.Select((f, i) => Vector3.Distance(before[i], f.transform.position)), d => Assert.True(d > 1f));
-            Vector3 plane = GameView.Instance.LevelView.PlayerTransform.position;
-            AIBoidView near = Fishes.Select(f => f.GetComponent<AIBoidView>()).OrderBy(b => Vector3.Distance(b.position, plane)).First();
-            Vector3 onto = near.position - Vector3.forward * 10f;
+            Vector3[] before = Fishes.Select(f => f.transform.position).ToArray();
+            Vector3 onto = Fishes[7].transform.position - Vector3.forward * 20f;
             GameView.Instance.LevelView.Player0.GetComponent<Rigidbody>().position = GameView.Instance.LevelView.PlayerTransform.position = onto;
             EngineHost.RunSeconds(0.5f);
-            AIBoidView fleeing = Fishes.Select(f => f.GetComponent<AIBoidView>()).FirstOrDefault(b => b.Speed > b.Model.DefaultSpeed.y);
             Assert.NotNull(fleeing);
-            Assert.True(Vector3.Dot(fleeing.Model.Direction, fleeing.position - GameView.Instance.LevelView.PlayerTransform.position) > 0f);
+            Vector3 away = from - onto;
+            EngineHost.RunSeconds(0.5f);
+            Assert.True(fleeing.Speed > fleeing.Model.DefaultSpeed.y);
+            Assert.True(Vector3.Dot(fleeing.position - from, away) > 0f);
+            Assert.All(Fishes.Select((f, i) => Vector3.Distance(before[i], f.transform.position)), d => Assert.True(d > 1f));
         });
 
         [Fact]
@@ -75,6 +79,7 @@ namespace Game.Tests
                 EngineHost.PersistentDataPath = Folder;
                 new GameRun(InputScript.Parse(Level + "12 press ReturnHome 1.5\n19 click ButtonWorkshop")).Run(10.5f);
                 Collect(4);
+                GameView.Instance.LevelView.Player0.GetComponent<Rigidbody>().position = GameView.Instance.LevelView.PlayerTransform.position = new Vector3(200f, 300f, 0f);
                 EngineHost.RunSeconds(9f);
                 int collected = GameView.Instance.StatManager.Inventory.GetStatData("SMALLFISH_COLLECTED", false).Collected;
                 Assert.Equal((8 - collected) / 8f, GameView.Instance.FishPopulation.LevelPopulationList[1].LevelPopulationFactor);
