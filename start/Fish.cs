@@ -26,7 +26,7 @@ namespace Start
             return view;
         }
 
-        // Each layer's "Fishes" holds a school of fish spawn points behind the plane, away from the portal.
+        // Each layer's "Fishes" holds a school of fish spawn points off the plane's launch path, away from the portal.
         static partial void BuildFish()
         {
             FishAIView fish = SmallFish();
@@ -39,7 +39,7 @@ namespace Start
                     var point = new GameObject("FishSpawner" + i);
                     point.SetActive(false);
                     point.transform.SetParent(fishes, false);
-                    point.transform.position = new Vector3(8f * (i % 4) - 60f, 300f * layer, -80f - 8f * (i / 4));
+                    point.transform.position = new Vector3(-100f - 8f * (i / 4), 300f * layer, 8f * (i % 4) - 12f);
                     var spawner = point.AddComponent<FishPlaceHolderSpawner>();
                     spawner.prefab = fish.transform;
                     spawner.activatedOnStart = false;

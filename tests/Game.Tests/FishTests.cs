@@ -52,10 +52,9 @@ namespace Game.Tests
             GameView.Instance.LevelView.Player0.GetComponent<Rigidbody>().position = GameView.Instance.LevelView.PlayerTransform.position = onto;
             EngineHost.RunSeconds(0.5f);
             Assert.NotNull(fleeing);
-            Vector3 away = from - onto;
-            EngineHost.RunSeconds(0.5f);
             Assert.True(fleeing.Speed > fleeing.Model.DefaultSpeed.y);
-            Assert.True(Vector3.Dot(fleeing.position - from, away) > 0f);
+            EngineHost.RunSeconds(1f);
+            Assert.True(Vector3.Distance(fleeing.position, onto) > Vector3.Distance(from, onto) + 10f);
             Assert.All(Fishes.Select((f, i) => Vector3.Distance(before[i], f.transform.position)), d => Assert.True(d > 1f));
         });
 
