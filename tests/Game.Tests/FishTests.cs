@@ -95,5 +95,22 @@ namespace Game.Tests
             });
             Directory.Delete(Folder, true);
         }
+
+        [Fact]
+        public void PopulationRules_FactorsClampSaveCappedAndResetToFullStock() => Isolated.Run(() =>
+        {
+            var pop = new LevelPopulation(1.5f, -0.5f);
+            Assert.Equal(1f, pop.LevelPopulationFactor);
+            Assert.Equal(0f, pop.SecondaryPopulationFactor);
+            Assert.Equal(0f, pop.RealSecondaryPopulationFactor);
+            var item = new FishPopulationSaveItem(3, 1.2f, 0.4f);
+            Assert.Equal((3, 1f, 0.4f), (item.Level, item.LevelPopulationFactor, item.SecondaryPopulationFactor));
+            pop = new LevelPopulation(0.3f, 0.6f);
+            pop.DecreasePrimary();
+            pop.HarvestSurvivingPopulation(new ISkyActorView[0]);
+            Assert.Equal(0.3f, pop.LevelPopulationFactor);
+            pop.ResetPopulation();
+            Assert.Equal((0, 1f, 1f), (pop.NumMaxFishes, pop.LevelPopulationFactor, pop.SecondaryPopulationFactor));
+        });
     }
 }
