@@ -1,0 +1,116 @@
+using System;
+using System.IO;
+using System.Linq;
+using Evdarel;
+using Evdarel.Boid.Behaviors;
+using Evdarel.Fishes;
+using Start;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests
+{
+    public class FishTests
+    {
+        const string Level = "3 key Space\n4 press UISubmit\n5 click ButtonStartLevel\n6 click ButtonStartHangar\n7 click ButtonStartLevel\n";
+
+        static FishAIView[] Fishes => GameView.Instance.LevelView.ActorManager.Fishes.Where(f => f != null).ToArray();
+
+        // Flies the plane into the school until at least the given number of fish are gone; returns the number left.
+        static int Collect(int count)
+        {
+            PlayerView player = GameView.Instance.LevelView.Player0;
+            while (Fishes.Length > 8 - count)
+            {
+                player.GetComponent<Rigidbody>().position = player.transform.position = Fishes[0].transform.position;
+                EngineHost.RunFrames(3);
+            }
+            return Fishes.Length;
+        }
+
+        [Fact]
+        public void J1_TheLayersFishSpawnAsItsPopulationSays() => Isolated.Run(() =>
+        {
+            StartTests.Run(Level, 10.5f);
+            LevelPopulation pop = GameView.Instance.FishPopulation.LevelPopulationList[1];
+            Assert.Equal(8, pop.NumMaxFishes);
+            Assert.Equal(8, pop.SpawnedNumber);
+            Assert.Equal(8, Fishes.Count(f => f.LevelLayer == 1 && !f.Model.IsSecondarySpecies));
+        });
+
+        [Fact]
+        public void J2_TheFishSwimAsASchoolAndFleeThePlane() => Isolated.Run(() =>
+        {
+            StartTests.Run(Level, 10.5f);
+            AIBoidView fleeing = null;
+            Vector3 from = Vector3.zero;
+            foreach (FishAIView fish in Fishes)
+                fish.GetComponent<BoidFleeView>().RegisterOnFlee(() => { if (fleeing == null) { fleeing = fish.GetComponent<AIBoidView>(); from = fleeing.position; } });
+            Assert.Contains(Fishes, f => f.GetComponent<AIBoidView>().AllFlockers.Count == 8);
+            Vector3[] before = Fishes.Select(f => f.transform.position).ToArray();
+            Vector3 onto = Fishes[7].transform.position - Vector3.forward * 20f;
+            GameView.Instance.LevelView.Player0.GetComponent<Rigidbody>().position = GameView.Instance.LevelView.PlayerTransform.position = onto;
+            EngineHost.RunSeconds(0.5f);
+            Assert.NotNull(fleeing);
+            Assert.True(fleeing.Speed > fleeing.Model.DefaultSpeed.y);
+            EngineHost.RunSeconds(1f);
+            Assert.True(Vector3.Distance(fleeing.position, onto) > Vector3.Distance(from, onto) + 10f);
+            Assert.All(Fishes.Select((f, i) => Vector3.Distance(before[i], f.transform.position)), d => Assert.True(d > 1f));
+        });
+
+        [Fact]
+        public void J3_ThePlaneCollectsFishAndThePopulationFalls() => Isolated.Run(() =>
+        {
+            StartTests.Run(Level, 10.5f);
+            LevelPopulation pop = GameView.Instance.FishPopulation.LevelPopulationList[1];
+            int left = Collect(1);
+            Assert.Equal(left / 8f, pop.CurrentPrimaryFactor);
+            Assert.Equal(8 - left, GameView.Instance.StatManager.Inventory.GetStatData("SMALLFISH_COLLECTED", false).Collected);
+        });
+
+        static string Folder => Path.Combine(Path.GetTempPath(), $"fish-tests-{Environment.ProcessId}");
+
+        [Fact]
+        public void J1_AfterADiveTheNextRunsLayerRegrowsByTheRuleAndTheFactorIsSaved()
+        {
+            Isolated.Run(() =>
+            {
+                EngineHost.PersistentDataPath = Folder;
+                new GameRun(InputScript.Parse(Level + "12 press ReturnHome 1.5\n19 click ButtonWorkshop")).Run(10.5f);
+                Collect(4);
+                GameView.Instance.LevelView.Player0.GetComponent<Rigidbody>().position = GameView.Instance.LevelView.PlayerTransform.position = new Vector3(200f, 300f, 0f);
+                EngineHost.RunSeconds(9f);
+                int collected = GameView.Instance.StatManager.Inventory.GetStatData("SMALLFISH_COLLECTED", false).Collected;
+                Assert.Equal((8 - collected) / 8f, GameView.Instance.FishPopulation.LevelPopulationList[1].LevelPopulationFactor);
+                Assert.Empty(UnityEngine.Object.FindObjectsOfType<FishAIView>());
+            });
+            Isolated.Run(() =>
+            {
+                EngineHost.PersistentDataPath = Folder;
+                new GameRun(InputScript.Parse(Level)).Run(10.5f);
+                LevelPopulation pop = GameView.Instance.FishPopulation.LevelPopulationList[1];
+                Assert.InRange(pop.LastLevelPopulationFactor, 0f, 0.5f);
+                Assert.Equal(pop.LastLevelPopulationFactor + 0.25f, pop.LevelPopulationFactor);
+                Assert.Equal(Mathf.FloorToInt(8 * pop.LevelPopulationFactor), Fishes.Length);
+            });
+            Directory.Delete(Folder, true);
+        }
+
+        [Fact]
+        public void PopulationRules_FactorsClampSaveCappedAndResetToFullStock() => Isolated.Run(() =>
+        {
+            var pop = new LevelPopulation(1.5f, -0.5f);
+            Assert.Equal(1f, pop.LevelPopulationFactor);
+            Assert.Equal(0f, pop.SecondaryPopulationFactor);
+            Assert.Equal(0f, pop.RealSecondaryPopulationFactor);
+            var item = new FishPopulationSaveItem(3, 1.2f, 0.4f);
+            Assert.Equal((3, 1f, 0.4f), (item.Level, item.LevelPopulationFactor, item.SecondaryPopulationFactor));
+            pop = new LevelPopulation(0.3f, 0.6f);
+            pop.DecreasePrimary();
+            pop.HarvestSurvivingPopulation(new ISkyActorView[0]);
+            Assert.Equal(0.3f, pop.LevelPopulationFactor);
+            pop.ResetPopulation();
+            Assert.Equal((0, 1f, 1f), (pop.NumMaxFishes, pop.LevelPopulationFactor, pop.SecondaryPopulationFactor));
+        });
+    }
+}
