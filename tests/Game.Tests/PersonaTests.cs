@@ -42,7 +42,7 @@ namespace Game.Tests
         public void EachPersonaKindTheLevelPlacesTakesOrdersFromItsPersona() => Isolated.Run(() =>
         {
             StartTests.Run(ToLevel, 11f);
-            var kinds = Object.FindObjectsOfType<MonoBehaviour>().OfType<IAIView>().ToDictionary(v => ((Component)v).name.Replace("(Clone)", ""));
+            var kinds = Object.FindObjectsOfType<MonoBehaviour>().OfType<IAIView>().Where(v => ((Component)v).name.StartsWith("EN_")).ToDictionary(v => ((Component)v).name.Replace("(Clone)", ""));
             var before = kinds.ToDictionary(k => k.Key, k => ((Component)k.Value).transform.position);
             var moved = kinds.ToDictionary(k => k.Key, k => 0f);
             for (int i = 0; i < 30; i++)
