@@ -30,11 +30,17 @@ namespace Start
             return Asset(go).transform;
         }
 
-        // A weapon item whose prefab carries its gun view.
+        // A weapon item whose prefab carries its gun view, firing the run's bullet; its model's lists
+        // are empty, as the serializer leaves them.
         static Transform Gun<TGun, TGunModel>(string id) where TGun : Component where TGunModel : BaseModel, new()
         {
             Transform item = Item<WeaponItemView, WeaponItemModel>(id);
-            typeof(TGun).GetField("Model").SetValue(item.gameObject.AddComponent<TGun>(), new TGunModel());
+            var model = new TGunModel();
+            foreach (var f in typeof(TGunModel).GetFields())
+                if (f.FieldType.IsArray && f.GetValue(model) == null) f.SetValue(model, Array.CreateInstance(f.FieldType.GetElementType(), 0));
+            var gun = item.gameObject.AddComponent<TGun>();
+            typeof(TGun).GetField("Model").SetValue(gun, model);
+            if (!(gun is HarpoonGunView)) ((IWeaponView)gun).ShotPrefab = Bullet();
             return item;
         }
 
@@ -46,7 +52,7 @@ namespace Start
             {
                 chassisPrefabs = new[] { Item<BodyItemView, BodyItemModel>("CH_Starter", m => { m.AvailableSkins = m.ownedSkins = skins; m.CurrentSkin = skins[0]; }, "WI_ME", "WM_ME") },
                 enginePrefabs = new[] { Item<EngineItemView, EngineItemModel>("EN_Starter", m => { m.AvailableSkins = m.ownedSkins = skins; m.CurrentSkin = skins[0]; }) },
-                wingPrefabs = new[] { Item<WingItemView, WingItemModel>("WI_Starter", m => { m.AvailableSkins = m.ownedSkins = skins; m.CurrentSkin = skins[0]; }, "EN_ME") },
+                wingPrefabs = new[] { Item<WingItemView, WingItemModel>("WI_Starter", m => { m.WeaponMountType = WingItemModel.WeaponMountTypeEnum.TWO_WEAPONS; m.AvailableSkins = m.ownedSkins = skins; m.CurrentSkin = skins[0]; }, "EN_ME") },
                 weaponPrefabs = new[]
                 {
                     Gun<MachineGunView, MachineGunModel>("WE_MachineGun"),
@@ -61,6 +67,8 @@ namespace Start
                 fishPrefabs = new FishAIView[0],
                 harpoonPrefab = Gun<HarpoonGunView, HarpoonGunModel>("WE_Harpoon"),
             };
+            // The harpoon's rope manager, which it hangs on its owner.
+            items.Model.harpoonPrefab.GetComponent<HarpoonGunView>().harpoonManagerPrefab = Asset(new GameObject("HarpoonRope", typeof(LineRenderer), typeof(ConstrainedRope))).transform;
             mode.Start_Chassis = "CH_Starter";
             mode.Start_Engine = "EN_Starter";
             mode.Start_Wings = "WI_Starter";

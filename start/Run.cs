@@ -1,3 +1,5 @@
+using System.Collections.Generic;
+using System.Linq;
 using Evdarel;
 using Evdarel.Items;
 using Evdarel.Localization;
@@ -31,7 +33,14 @@ namespace Start
             mount.SetActive(true);
 
             var game = Screen("GameCanvas", GameModel.State.LEVEL, GameModel.State.LEVEL_RISE);
-            var gameScreen = Wire(Sub<GameScreen>(game));
+            var gameScreen = Sub<GameScreen>(game);
+            // The HUD: money texts on the panels that ShowMoney/HideMoney toggle, the weapon icon under its slot.
+            gameScreen.moneyText = Node("moneyText", Node("MoneyPanel", gameScreen.transform).transform, typeof(Text)).GetComponent<Text>();
+            gameScreen.moneyTextCoop = Node("moneyTextCoop", Node("MoneyPanelCoop", gameScreen.transform).transform, typeof(Text)).GetComponent<Text>();
+            gameScreen.weaponObjects = new[] { Node("Weapon", gameScreen.transform) };
+            Node("Icon", gameScreen.weaponObjects[0].transform, typeof(Image));
+            gameScreen.weaponAlternateObjects = gameScreen.harpoonObjects = new GameObject[0];
+            Wire(gameScreen);
             Node("AUTOGEN_HingeCam", game.CameraBackground.transform, typeof(Cinemachine.CinemachineVirtualCamera));
             Node("AUTOGEN_FixedCam", game.CameraBackground.transform, typeof(Cinemachine.CinemachineVirtualCamera));
             gameScreen.gameObject.SetActive(false);
@@ -104,7 +113,8 @@ namespace Start
             ItemManagerView.Instance.Model.UIHealthCircle = Asset(circle.gameObject).transform;
             var holder = new GameObject("GameObjectHolder").AddComponent<GameObjectHolder>();
             holder.allGameObjects = new[] { Node("DiveCineMachine", holder.transform), Node("CrashCineMachine", holder.transform), Node("LandingAirplaneHinge", holder.transform) };
-            Wire(new GameObject("ParticleSpawner").AddComponent<ParticleSpawner>());
+            var particles = new GameObject("ParticleSpawner").AddComponent<ParticleSpawner>();
+            particles.allParticles = ((ParticleSpawner.ParticleType[])System.Enum.GetValues(typeof(ParticleSpawner.ParticleType))).Select(t => Asset(new GameObject(t.ToString()))).ToArray();
             Wire(new GameObject("FractionMatrix").AddComponent<Actors.AI.FractionMatrix>());
             Wire(new GameObject("PlayerCamera").AddComponent<PlayerCameraComponent>());
             Wire(new GameObject("SpawnManager").AddComponent<SpawnManger>());
@@ -115,6 +125,62 @@ namespace Start
                 Node("Enemies", level.transform);
                 level.AddComponent<Level>().FishContainer = Node("Fishes", level.transform).transform;
             }
+            Shots();
+            Spawners();
+            HealthPacks();
+        }
+
+        // The bullet all guns fire (a trigger sphere moved by its broadcaster), made once and pooled.
+        static Transform bullet;
+        static Transform Bullet()
+        {
+            if (bullet != null) return bullet;
+            var go = new GameObject("Bullet");
+            go.SetActive(false);
+            go.AddComponent<Rigidbody>().isKinematic = true;
+            var sphere = go.AddComponent<SphereCollider>();
+            sphere.isTrigger = true;
+            sphere.radius = 1f;
+            go.AddComponent<StandardShotView>().Model = new StandardShotModel { speed = 4f, lifeTime = 1f, damage = 2f };
+            Asset(go);
+            go.SetActive(true);
+            return bullet = go.transform;
+        }
+
+        static void Shots()
+        {
+            var pool = Node("BulletPool", new GameObject("Shots").AddComponent<ShotGameStateBroadcaster>().transform).AddComponent<ShotPoolView>();
+            pool.Model = new ObjectPoolModel { InitalPoolSize = 20, AllowPoolExpanding = true, PoolPrefab = Bullet().gameObject };
+        }
+
+        // An enemy plane as the spawners put it: a pirate with health 10, a body and collider.
+        static GameObject Pirate()
+        {
+            var go = new GameObject("Pirate") { tag = "Enemy" };
+            go.SetActive(false);
+            go.AddComponent<Rigidbody>().useGravity = false;
+            go.AddComponent<SphereCollider>().radius = 5f;
+            go.AddComponent<Actors.ActionAI.AISkyActor>().Model = new Actors.ActionAI.AISkyActorModel { healthSystem = new HealthSystem(), myType = ActorType.Pirate, speed = 10f };
+            Asset(go);
+            go.SetActive(true);
+            return go;
+        }
+
+        // A pirate once a run on layer 1 inside the level, a plane spawner on layer 1 and the drone limit.
+        static void Spawners()
+        {
+            var spawner = new GameObject("PirateSpawner");
+            spawner.SetActive(false);
+            var layered = spawner.AddComponent<LayerBasedSpawner>();
+            layered.RandomPrefabs = new[] { Pirate() };
+            layered.SpawnOnLayers = new List<SpawnSettings> { new SpawnSettings { Layer = 1, SpawnProbability = 100 } };
+            layered.MinWaitTimeToSpawn = layered.MaxWaitTimeToSpawn = 1;
+            layered.SpawnType = LayerBasedSpawner.SpawnTypeEnum.INSIDE_LEVEL;
+            spawner.SetActive(true);
+        }
+
+        static void HealthPacks()
+        {
         }
     }
 }
