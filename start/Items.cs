@@ -52,7 +52,7 @@ namespace Start
             {
                 chassisPrefabs = new[] { Item<BodyItemView, BodyItemModel>("CH_Starter", m => { m.AvailableSkins = m.ownedSkins = skins; m.CurrentSkin = skins[0]; }, "WI_ME", "WM_ME") },
                 enginePrefabs = new[] { Item<EngineItemView, EngineItemModel>("EN_Starter", m => { m.AvailableSkins = m.ownedSkins = skins; m.CurrentSkin = skins[0]; }) },
-                wingPrefabs = new[] { Item<WingItemView, WingItemModel>("WI_Starter", m => { m.WeaponMountType = WingItemModel.WeaponMountTypeEnum.TWO_WEAPONS; m.AvailableSkins = m.ownedSkins = skins; m.CurrentSkin = skins[0]; }, "EN_ME") },
+                wingPrefabs = new[] { Item<WingItemView, WingItemModel>("WI_Starter", m => { m.WeaponMountType = WingItemModel.WeaponMountTypeEnum.TWO_WEAPONS; m.turnSpeed = 180f; m.AvailableSkins = m.ownedSkins = skins; m.CurrentSkin = skins[0]; }, "EN_ME") },
                 weaponPrefabs = new[]
                 {
                     Gun<MachineGunView, MachineGunModel>("WE_MachineGun"),

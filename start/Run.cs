@@ -47,6 +47,10 @@ namespace Start
 
             LaunchAnimation(mount);
 
+            // The damage numbers' particle systems, one a digit.
+            var numbers = Object.FindObjectOfType<DamageNumberParticles>();
+            typeof(DamageNumberParticles).GetField("ps", Fields).SetValue(numbers, Enumerable.Range(0, 10).Select(i => Node("Digit" + i, numbers.transform, typeof(ParticleSystem)).GetComponent<ParticleSystem>()).ToArray());
+
             var pause = Screen("PauseCanvas", GameModel.State.PAUSE);
             var pauseScreen = Wire(Sub<PauseScreen>(pause));
             Buttons(pauseScreen, "ButtonStartLevel", "ButtonShowOptions", "ButtonStartMainMenu");
@@ -88,7 +92,9 @@ namespace Start
         {
             var plane = new GameObject("Player") { tag = "Player" };
             plane.SetActive(false);
-            plane.AddComponent<Rigidbody>().useGravity = false;
+            var body = plane.AddComponent<Rigidbody>();
+            body.useGravity = false;
+            body.drag = 5f;
             plane.AddComponent<SphereCollider>().radius = 5f;
             plane.AddComponent<PlaneCustomizationManager>().turretPrefab = Turret();
             var movement = plane.AddComponent<MovementView>();
@@ -115,8 +121,15 @@ namespace Start
             holder.allGameObjects = new[] { Node("DiveCineMachine", holder.transform), Node("CrashCineMachine", holder.transform), Node("LandingAirplaneHinge", holder.transform) };
             var particles = new GameObject("ParticleSpawner").AddComponent<ParticleSpawner>();
             particles.allParticles = ((ParticleSpawner.ParticleType[])System.Enum.GetValues(typeof(ParticleSpawner.ParticleType))).Select(t => Asset(new GameObject(t.ToString()))).ToArray();
-            Wire(new GameObject("FractionMatrix").AddComponent<Actors.AI.FractionMatrix>());
-            Wire(new GameObject("PlayerCamera").AddComponent<PlayerCameraComponent>());
+            // Who is whose friend: each kind of actor with its own kind.
+            var fractions = Wire(new GameObject("FractionMatrix").AddComponent<Actors.AI.FractionMatrix>());
+            fractions.Init();
+            for (int i = 0; i < fractions.FriendshipGrid2D.Length; i++) fractions.FriendshipGrid2D[i].Column[i] = true;
+            // The camera rig over the plane, looking down; the main camera rides on it.
+            var rig = Wire(new GameObject("PlayerCamera").AddComponent<PlayerCameraComponent>());
+            rig.verticalDistance = 150f;
+            rig.transform.rotation = Quaternion.Euler(90f, 0f, 0f);
+            Camera.main.transform.SetParent(rig.transform, false);
             Wire(new GameObject("SpawnManager").AddComponent<SpawnManger>());
             new GameObject("SecondarySpeciesLayers").AddComponent<Evdarel.Fishes.SecondarySpeciesLayers>().SecondarySpecies.Add(new Evdarel.Fishes.SecondarySpeciesData());
             for (int layer = 1; layer <= 3; layer++)
@@ -141,7 +154,7 @@ namespace Start
             var sphere = go.AddComponent<SphereCollider>();
             sphere.isTrigger = true;
             sphere.radius = 1f;
-            go.AddComponent<StandardShotView>().Model = new StandardShotModel { speed = 4f, lifeTime = 1f, damage = 2f };
+            go.AddComponent<StandardShotView>().Model = new StandardShotModel { speed = 4f, lifeTime = 2f, damage = 2f };
             Asset(go);
             go.SetActive(true);
             return bullet = go.transform;
