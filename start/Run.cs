@@ -192,8 +192,25 @@ namespace Start
             spawner.SetActive(true);
         }
 
+        // One bonus tree on layer 1, in front of the launched plane, chosen by the manager each run.
         static void HealthPacks()
         {
+            var manager = new GameObject("HealthPackTriggerManager").AddComponent<HealthPackTriggerManager>();
+            manager.SpawnOnLayers = new List<HealthPackSpawnSettings> { new HealthPackSpawnSettings { Layer = 1, HealthPackCount = 1 } };
+            manager.Parable = manager.ThrowEasing = AnimationCurve.Linear(0f, 0f, 1f, 1f);
+            var tree = new GameObject("BonusTree", typeof(BoxCollider));
+            tree.SetActive(false);
+            tree.transform.SetParent(GameObject.Find(GameModeSettings.Current.LevelPrefix + 1).transform, false);
+            tree.transform.position = new Vector3(0f, 300f, 60f);
+            var box = tree.GetComponent<BoxCollider>();
+            box.isTrigger = true;
+            box.size = new Vector3(20f, 20f, 4f);
+            var trigger = tree.AddComponent<HealthPackTrigger>();
+            trigger.TargetTree = Node("LOD0", Node("Tree", tree.transform).transform, typeof(MeshRenderer));
+            trigger.TargetTree.GetComponent<MeshRenderer>().materials = new Material[2];
+            trigger.GoldMaterial = new Material(Shader.Find("Standard"));
+            trigger.glowEffect = Asset(new GameObject("Glow"));
+            tree.SetActive(true);
         }
     }
 }

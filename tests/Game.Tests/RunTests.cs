@@ -1,6 +1,9 @@
 using System.Linq;
 using Evdarel;
+using Evdarel.Items;
+using Rewired;
 using Start;
+using UnityEngine;
 using Xunit;
 
 namespace Game.Tests
@@ -30,6 +33,71 @@ namespace Game.Tests
             Assert.Equal(1, level.CurrentLayer);
             Assert.Equal(300f, level.Player0.transform.position.y, 3);
             Assert.False(level.Player0.Movement.Model.AnimLock);
+        });
+    
+        static PlayerView Plane => GameView.Instance.LevelView.Player0;
+        static Actors.ActionAI.AISkyActor Pirate() => Object.FindObjectsOfType<Actors.ActionAI.AISkyActor>().SingleOrDefault();
+        static int Flying() => Object.FindObjectOfType<ShotPoolView>().ObjectPool.Count(s => s.Active);
+
+        static void Aim(Vector3 at)
+        {
+            Vector3 d = (at - Plane.transform.position).normalized;
+            RewiredDeviceStandIn.SetAction(0, "AimHorizontal", d.x);
+            RewiredDeviceStandIn.SetAction(0, "AimVertical", d.z);
+        }
+
+        // A pirate's bullet fired from behind the plane along its heading.
+        static void ShotFromBehind(float damage)
+        {
+            Transform p = Plane.transform;
+            GameObject bullet = Object.FindObjectOfType<ShotPoolView>().PoolPrefab;
+            var shot = GameView.Instance.GetObjectFromPool(bullet, p.position - p.forward * 15f, p.rotation).GetComponent<StandardShotView>();
+            shot.SetOwner(Pirate());
+            shot.Damage = damage;
+            EngineHost.RunSeconds(0.2f);
+        }
+
+        [Fact]
+        public void J2_TheStickSteersThePlaneAndTheRightStickAimsItsGuns() => Isolated.Run(() =>
+        {
+            StartTests.Run(ToHangar + "11 press MoveHorizontal 1.5\n11 press AimHorizontal 0.5", 11f);
+            float x = Plane.transform.position.x;
+            EngineHost.RunSeconds(2f);
+            Assert.True(Plane.transform.forward.x > 0.99f);
+            Assert.True(Plane.transform.position.x > x + 40f);
+            Assert.Equal(90f, Plane.Model.TurretRotation.eulerAngles.y, 1);
+            Assert.Equal(Plane.Model.TurretRotation, Plane.Weapon.Transform.rotation);
+        });
+
+        [Fact]
+        public void J3_FiresAtThePirateTheSpawnerPutOnLayerOneUntilItDies() => Isolated.Run(() =>
+        {
+            StartTests.Run(ToHangar, 12f);
+            var pirate = Pirate();
+            Assert.Equal("Enemies", pirate.transform.parent.name);
+            RewiredDeviceStandIn.SetAction(0, "ShootWeapon", 1f);
+            for (int i = 0; i < 60 && pirate != null; i++)
+            {
+                Aim(pirate.transform.position);
+                EngineHost.RunSeconds(0.1f);
+            }
+            Assert.True(pirate == null);
+            Assert.True(Flying() > 0);
+            Assert.Equal(GameModel.State.LEVEL, GameView.Instance.CurrentState);
+        });
+
+        [Fact]
+        public void J4_AnEnemyShotCostsHealthAndTheBonusTreesHealthPackGivesFiveBack() => Isolated.Run(() =>
+        {
+            StartTests.Run(ToHangar, 13f);
+            Assert.Equal(20f, Plane.CurrentHealth);
+            ShotFromBehind(6f);
+            Assert.Equal(14f, Plane.CurrentHealth);
+            PickupView pack = Object.FindObjectsOfType<PickupView>().Single(v => v.Model.LootType == Loot.LootType.HEALTH);
+            Plane.transform.position = pack.transform.position;
+            EngineHost.RunFrames(3);
+            Assert.True(pack == null);
+            Assert.Equal(19f, Plane.CurrentHealth);
         });
     }
 }
