@@ -135,6 +135,7 @@ namespace Start
             for (int layer = 1; layer <= 3; layer++)
             {
                 var level = new GameObject(GameModeSettings.Current.LevelPrefix + layer);
+                level.transform.position = new Vector3(0f, layer * PlayerSettings.Level_Y_Interval, 0f);
                 Node("Enemies", level.transform);
                 level.AddComponent<Level>().FishContainer = Node("Fishes", level.transform).transform;
             }
@@ -166,20 +167,20 @@ namespace Start
             pool.Model = new ObjectPoolModel { InitalPoolSize = 20, AllowPoolExpanding = true, PoolPrefab = Bullet().gameObject };
         }
 
-        // An enemy plane as the spawners put it: a pirate with health 10, a body and collider.
-        static GameObject Pirate()
+        // An enemy plane as the spawners put it: health 10, a body and collider.
+        static GameObject Pirate(string name = "Pirate", ActorType type = ActorType.Pirate)
         {
-            var go = new GameObject("Pirate") { tag = "Enemy" };
+            var go = new GameObject(name) { tag = "Enemy" };
             go.SetActive(false);
             go.AddComponent<Rigidbody>().useGravity = false;
             go.AddComponent<SphereCollider>().radius = 5f;
-            go.AddComponent<Actors.ActionAI.AISkyActor>().Model = new Actors.ActionAI.AISkyActorModel { healthSystem = new HealthSystem(), myType = ActorType.Pirate, speed = 10f };
+            go.AddComponent<Actors.ActionAI.AISkyActor>().Model = new Actors.ActionAI.AISkyActorModel { healthSystem = new HealthSystem(), myType = type, speed = 10f };
             Asset(go);
             go.SetActive(true);
             return go;
         }
 
-        // A pirate once a run on layer 1 inside the level, a plane spawner on layer 1 and the drone limit.
+        // A pirate once a run on layer 1 inside the level, drones every 10 s off screen on layer 1, at most 3 drones by the limited spawner.
         static void Spawners()
         {
             var spawner = new GameObject("PirateSpawner");
@@ -190,6 +191,23 @@ namespace Start
             layered.MinWaitTimeToSpawn = layered.MaxWaitTimeToSpawn = 1;
             layered.SpawnType = LayerBasedSpawner.SpawnTypeEnum.INSIDE_LEVEL;
             spawner.SetActive(true);
+
+            var planes = new GameObject("DroneSpawner");
+            planes.SetActive(false);
+            planes.transform.SetParent(GameObject.Find(GameModeSettings.Current.LevelPrefix + 1).transform, false);
+            var planeSpawner = planes.AddComponent<PlaneSpawner>();
+            planeSpawner.planePrefabs = new[] { Pirate("Drone", ActorType.SecurityDrone).transform };
+            planeSpawner.spawnRate = 10f;
+            typeof(PlaneSpawner).GetField("levelLayer", Fields).SetValue(planeSpawner, 1);
+            planes.SetActive(true);
+
+            var limited = new GameObject("DroneLimit");
+            limited.SetActive(false);
+            var limit = limited.AddComponent<LimitedSpawner>();
+            typeof(LimitedSpawner).GetField("_prefabs", Fields).SetValue(limit, new[] { Pirate("Drone", ActorType.SecurityDrone) });
+            typeof(LimitedSpawner).GetField("_limit", Fields).SetValue(limit, 3);
+            typeof(LimitedSpawner).GetField("_spawnerType", Fields).SetValue(limit, LimitedSpawnerType.Drone);
+            limited.SetActive(true);
         }
 
         // One bonus tree on layer 1, in front of the launched plane, chosen by the manager each run.

@@ -15,7 +15,7 @@ namespace Evdarel
 
 		public bool SpawnRandomPosition = true;
 		public Transform[] planePrefabs;
-		private int levelLayer;
+		[SerializeField] private int levelLayer;
 
 		private IAIView aiview;
 

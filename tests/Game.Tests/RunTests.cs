@@ -36,14 +36,19 @@ namespace Game.Tests
         });
     
         static PlayerView Plane => GameView.Instance.LevelView.Player0;
-        static Actors.ActionAI.AISkyActor Pirate() => Object.FindObjectsOfType<Actors.ActionAI.AISkyActor>().SingleOrDefault();
+        static Actors.ActionAI.AISkyActor[] Actors(string name) => Object.FindObjectsOfType<Actors.ActionAI.AISkyActor>().Where(a => a.name == name + "(Clone)").ToArray();
+        static Actors.ActionAI.AISkyActor Pirate() => Actors("Pirate").SingleOrDefault();
         static int Flying() => Object.FindObjectOfType<ShotPoolView>().ObjectPool.Count(s => s.Active);
 
-        static void Aim(Vector3 at)
+        // Steers and aims at the point by both sticks.
+        static void FlyAndAim(Vector3 at)
         {
             Vector3 d = (at - Plane.transform.position).normalized;
-            RewiredDeviceStandIn.SetAction(0, "AimHorizontal", d.x);
-            RewiredDeviceStandIn.SetAction(0, "AimVertical", d.z);
+            foreach (string axis in new[] { "Move", "Aim" })
+            {
+                RewiredDeviceStandIn.SetAction(0, axis + "Horizontal", d.x);
+                RewiredDeviceStandIn.SetAction(0, axis + "Vertical", d.z);
+            }
         }
 
         // A pirate's bullet fired from behind the plane along its heading.
@@ -78,7 +83,7 @@ namespace Game.Tests
             RewiredDeviceStandIn.SetAction(0, "ShootWeapon", 1f);
             for (int i = 0; i < 60 && pirate != null; i++)
             {
-                Aim(pirate.transform.position);
+                FlyAndAim(pirate.transform.position);
                 EngineHost.RunSeconds(0.1f);
             }
             Assert.True(pirate == null);
@@ -98,6 +103,33 @@ namespace Game.Tests
             EngineHost.RunFrames(3);
             Assert.True(pack == null);
             Assert.Equal(19f, Plane.CurrentHealth);
+        });
+    
+        [Fact]
+        public void J9_SpawnersPutOnePirateInLayerOneDronesOffScreenAndCapTheDrones() => Isolated.Run(() =>
+        {
+            StartTests.Run(ToHangar, 7.5f);
+            Assert.Null(Pirate());
+            EngineHost.RunSeconds(1f);
+            Vector3 at = Pirate().transform.position;
+            Assert.Equal(300f, at.y);
+            Assert.InRange(new Vector2(at.x, at.z).magnitude, 20f, PlayerSettings.Level_Radius + PlayerSettings.Level_Radius_Increase);
+            Assert.Equal("DemoLevel1", Pirate().transform.parent.parent.name);
+            Assert.Empty(Actors("Drone"));
+            while (Actors("Drone").Length == 0 && Time.time < 60f) EngineHost.Frame();
+            Assert.InRange(Time.time, 16.5f, 60f);
+            var drone = Assert.Single(Actors("Drone"));
+            Vector3 seen = Camera.main.WorldToViewportPoint(drone.transform.position);
+            Assert.False(seen.x > -0.2f && seen.x < 1.2f && seen.y > -0.2f && seen.y < 1.2f);
+
+            LimitedSpawner limit = GameView.Instance.GetSpawner(LimitedSpawnerType.Drone);
+            GameObject first = limit.SpawnPrefab();
+            Assert.NotNull(limit.SpawnPrefab());
+            Assert.NotNull(limit.SpawnPrefab());
+            Assert.Null(limit.SpawnPrefab());
+            Object.Destroy(first);
+            EngineHost.Frame();
+            Assert.NotNull(limit.SpawnPrefab());
         });
     }
 }
