@@ -210,7 +210,7 @@ namespace Start
             limited.SetActive(true);
         }
 
-        // One bonus tree on layer 1, in front of the launched plane, chosen by the manager each run.
+        // One bonus tree on layer 1, off the launched plane's path, chosen by the manager each run.
         static void HealthPacks()
         {
             var manager = new GameObject("HealthPackTriggerManager").AddComponent<HealthPackTriggerManager>();
@@ -219,7 +219,7 @@ namespace Start
             var tree = new GameObject("BonusTree", typeof(BoxCollider));
             tree.SetActive(false);
             tree.transform.SetParent(GameObject.Find(GameModeSettings.Current.LevelPrefix + 1).transform, false);
-            tree.transform.position = new Vector3(0f, 300f, 60f);
+            tree.transform.position = new Vector3(80f, 300f, 80f);
             var box = tree.GetComponent<BoxCollider>();
             box.isTrigger = true;
             box.size = new Vector3(20f, 20f, 4f);

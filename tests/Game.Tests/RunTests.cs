@@ -98,6 +98,13 @@ namespace Game.Tests
             Assert.Equal(20f, Plane.CurrentHealth);
             ShotFromBehind(6f);
             Assert.Equal(14f, Plane.CurrentHealth);
+            Vector3 tree = GameObject.Find("BonusTree").transform.position;
+            for (int i = 0; i < 100 && Object.FindObjectOfType<PickupView>() == null; i++)
+            {
+                FlyAndAim(tree);
+                EngineHost.RunSeconds(0.05f);
+            }
+            EngineHost.RunSeconds(2f);
             PickupView pack = Object.FindObjectsOfType<PickupView>().Single(v => v.Model.LootType == Loot.LootType.HEALTH);
             Plane.transform.position = pack.transform.position;
             EngineHost.RunFrames(3);
