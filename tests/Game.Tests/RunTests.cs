@@ -98,6 +98,9 @@ namespace Game.Tests
             Assert.Equal(20f, Plane.CurrentHealth);
             ShotFromBehind(6f);
             Assert.Equal(14f, Plane.CurrentHealth);
+            // The way to the tree cleared of the level's enemies, so no bump costs health.
+            Object.Destroy(Pirate().gameObject);
+            Object.Destroy(Object.FindObjectOfType<PlaneSpawner>().gameObject);
             Vector3 tree = GameObject.Find("BonusTree").transform.position;
             for (int i = 0; i < 100 && Object.FindObjectOfType<PickupView>() == null; i++)
             {
@@ -137,6 +140,22 @@ namespace Game.Tests
             Object.Destroy(first);
             EngineHost.Frame();
             Assert.NotNull(limit.SpawnPrefab());
+        });
+    
+        [Fact]
+        public void ThePlaneTakesNoDamageDuringTheLaunchOrThePauseAndFiresNothingWhilePaused() => Isolated.Run(() =>
+        {
+            StartTests.Run(ToHangar + "11 press Pause", 9.5f);
+            Assert.Equal(GameModel.State.LEVEL_RISE, GameView.Instance.CurrentState);
+            Plane.GotAttackedBy(null, 6f);
+            Assert.Equal(20f, Plane.CurrentHealth);
+            EngineHost.RunSeconds(2f);
+            Assert.Equal(GameModel.State.PAUSE, GameView.Instance.CurrentState);
+            Plane.GotAttackedBy(null, 6f);
+            Assert.Equal(20f, Plane.CurrentHealth);
+            RewiredDeviceStandIn.SetAction(0, "ShootWeapon", 1f);
+            EngineHost.RunSeconds(0.5f);
+            Assert.Equal(0, Flying());
         });
     }
 }
