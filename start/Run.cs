@@ -51,6 +51,7 @@ namespace Start
             var numbers = Object.FindObjectOfType<DamageNumberParticles>();
             typeof(DamageNumberParticles).GetField("ps", Fields).SetValue(numbers, Enumerable.Range(0, 10).Select(i => Node("Digit" + i, numbers.transform, typeof(ParticleSystem)).GetComponent<ParticleSystem>()).ToArray());
 
+            new GameObject("GamePauser").AddComponent<GamePauser>();
             var pause = Screen("PauseCanvas", GameModel.State.PAUSE);
             var pauseScreen = Wire(Sub<PauseScreen>(pause));
             Buttons(pauseScreen, "ButtonStartLevel", "ButtonShowOptions", "ButtonStartMainMenu");
