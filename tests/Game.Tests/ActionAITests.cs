@@ -1,0 +1,138 @@
+using System.Linq;
+using ActionAI.Core.AIAgents;
+using Actors.ActionAI;
+using Evdarel;
+using Evdarel.Items;
+using NodeCanvas.Framework;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests
+{
+    public class ActionAITests
+    {
+        const string ToLevel = "3 key Space\n4 press UISubmit\n5 click ButtonStartLevel\n6 click ButtonStartHangar\n7 click ButtonStartLevel\n";
+
+        static PlayerView Player => GameView.Instance.LevelView.Player0;
+        static AISkyActor[] Enemies => Object.FindObjectsOfType<AISkyActor>();
+        static Transform Target(AISkyActor a) => a.GetComponent<Blackboard>().GetValue<Transform>("Target");
+
+        // Flies into the level, where the first level's spawner has put the pirate.
+        static AISkyActor InLevel()
+        {
+            StartTests.Run(ToLevel, 11f);
+            return Assert.Single(Enemies);
+        }
+
+        // A shot of the player's gun, fired from beside the enemy straight at it.
+        static void PlayerShot(AISkyActor at)
+        {
+            Transform prefab = ItemManagerView.Instance.Model.weaponPrefabs[0].GetComponent<IWeaponView>().ShotPrefab;
+            Vector3 from = at.transform.position + Vector3.left * 8f;
+            GameObject shot = GameView.Instance.GetObjectFromPool(prefab.gameObject, from, Quaternion.LookRotation(Vector3.right));
+            shot.GetComponent<StandardShotView>().SetOwner(Player);
+            EngineHost.RunSeconds(0.1f);
+        }
+
+        [Fact]
+        public void J1_J3_APirateFindsThePlayerClosesInAndShootsIt() => Isolated.Run(() =>
+        {
+            AISkyActor pirate = InLevel();
+            Assert.Same(Object.FindObjectOfType<PlaceHolderSpawner>().spawnedObject, pirate.gameObject);
+            Assert.True(pirate.GetComponent<AIAgent>().IsReallyActive);
+            float far = Vector3.Distance(pirate.transform.position, Player.transform.position);
+            float health = Player.CurrentHealth;
+            EngineHost.RunSeconds(2.5f);
+            Assert.Same(Player.transform, Target(pirate));
+            Assert.True(Vector3.Distance(pirate.transform.position, Player.transform.position) < far - 10f);
+            Assert.True(Player.CurrentHealth < health);
+        });
+
+        [Fact]
+        public void J6_J7_J8_ShotByThePlayerItTurnsHostileCallsAHelperAndDivesWhenLow() => Isolated.Run(() =>
+        {
+            AISkyActor pirate = InLevel();
+            Assert.False(pirate.IsHostile);
+            PlayerShot(pirate);
+            Assert.True(pirate.CurrentHealth < 100f);
+            Assert.True(pirate.IsHostile);
+            PlayerShot(pirate);
+            EngineHost.RunSeconds(1.5f);
+            AISkyActor helper = Assert.Single(Enemies, e => e != pirate);
+            Assert.Same(Player.transform, helper.GetComponent<Blackboard>().GetValue<Transform>("FirstPriority"));
+            Assert.Same(Player.transform, Target(helper));
+
+            pirate.GotAttackedBy(Player, 80f);
+            EngineHost.RunSeconds(1.5f);
+            Assert.False(pirate.Dived);
+            EngineHost.RunSeconds(1f);
+            Assert.True(pirate.Dived);
+            Assert.False(pirate.GetComponent<AIAgent>().IsReallyActive);
+            EngineHost.RunSeconds(3f);
+            Assert.True(pirate.transform.position.y < 280f);
+            EngineHost.RunSeconds(20f);
+            Assert.True(pirate == null);
+        });
+
+        [Fact]
+        public void J6_KilledByThePlayerItExplodesAndIsGoneWithoutDiving() => Isolated.Run(() =>
+        {
+            AISkyActor pirate = InLevel();
+            bool died = false, dived = false;
+            pirate.OnActorsDeath += (s, e) => died = true;
+            pirate.OnActorDive += (s, e) => dived = true;
+            pirate.GotAttackedBy(Player, 150f);
+            EngineHost.RunSeconds(3f);
+            Assert.True(died);
+            Assert.False(dived);
+            Assert.True(pirate == null);
+        });
+
+        // Rules: the sensor sees only within its radius, but an attacker stays visible beyond it;
+        // help comes once, and only after the second hit; outside LEVEL the agent rests.
+        [Fact]
+        public void Rules_SensorRadiusAttackerMemoryHelpOnceAndRestOutsideTheLevel() => Isolated.Run(() =>
+        {
+            AISkyActor pirate = InLevel();
+            Player.transform.position = pirate.transform.position + new Vector3(300f, 0f, 0f);
+            EngineHost.RunSeconds(0.5f);
+            Assert.Null(Target(pirate));
+
+            PlayerShot(pirate);
+            Player.transform.position = pirate.transform.position + new Vector3(300f, 0f, 0f);
+            EngineHost.RunSeconds(2f);
+            Assert.Same(Player.transform, Target(pirate));
+            Assert.Single(Enemies);
+
+            for (int i = 0; i < 3; i++)
+                PlayerShot(pirate);
+            EngineHost.RunSeconds(4f);
+            Assert.Equal(2, Enemies.Length);
+
+            GameView.Instance.SetGameState(GameModel.State.PAUSE);
+            EngineHost.Frame();
+            Vector3 at = pirate.transform.position;
+            EngineHost.RunSeconds(1f);
+            Assert.False(pirate.GetComponent<AIAgent>().IsReallyActive && pirate.GetComponent<ActionAI.Core.AIControllers.AIPlaneController>().CanMove);
+            Assert.Equal(at, pirate.transform.position);
+            GameView.Instance.SetGameState(GameModel.State.LEVEL);
+            EngineHost.RunSeconds(0.5f);
+            Assert.NotEqual(at, pirate.transform.position);
+        });
+
+        // J4: alone at the level's edge, heading out, the pirate's bounds detection turns it back.
+        [Fact]
+        public void J4_NearTheLevelsEdgeItTurnsBackInside() => Isolated.Run(() =>
+        {
+            AISkyActor pirate = InLevel();
+            float edge = GameView.Instance.LevelView.LevelBounds;
+            pirate.transform.position = new Vector3(edge - 5f, 300f, 0f);
+            pirate.transform.rotation = Quaternion.LookRotation(Vector3.right);
+            pirate.GetComponent<ActionAI.Core.AIControllers.AIPlaneController>().Rotation = pirate.transform.rotation;
+            EngineHost.RunSeconds(3f);
+            Assert.Null(Target(pirate));
+            Assert.True(pirate.transform.forward.x < -0.5f);
+            Assert.True(pirate.transform.position.x < edge);
+        });
+    }
+}
