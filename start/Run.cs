@@ -168,26 +168,22 @@ namespace Start
             pool.Model = new ObjectPoolModel { InitalPoolSize = 20, AllowPoolExpanding = true, PoolPrefab = Bullet().gameObject };
         }
 
-        // An enemy plane as the spawners put it: health 10, a body and collider.
-        static GameObject Pirate(string name = "Pirate", ActorType type = ActorType.Pirate)
+        // What the spawners put in the level: a wreck drifting in, a drone; a body and a collider.
+        static GameObject Prop(string name)
         {
-            var go = new GameObject(name) { tag = "Enemy" };
-            go.SetActive(false);
-            go.AddComponent<Rigidbody>().useGravity = false;
-            go.AddComponent<SphereCollider>().radius = 5f;
-            go.AddComponent<Actors.ActionAI.AISkyActor>().Model = new Actors.ActionAI.AISkyActorModel { healthSystem = new HealthSystem(), myType = type, speed = 10f };
-            Asset(go);
-            go.SetActive(true);
-            return go;
+            var go = new GameObject(name, typeof(SphereCollider));
+            go.AddComponent<Rigidbody>().isKinematic = true;
+            go.GetComponent<SphereCollider>().radius = 5f;
+            return Asset(go);
         }
 
-        // A pirate once a run on layer 1 inside the level, drones every 10 s off screen on layer 1, at most 3 drones by the limited spawner.
+        // A wreck once a run on layer 1 inside the level, drones every 10 s off screen on layer 1, at most 3 drones by the limited spawner.
         static void Spawners()
         {
-            var spawner = new GameObject("PirateSpawner");
+            var spawner = new GameObject("WreckSpawner");
             spawner.SetActive(false);
             var layered = spawner.AddComponent<LayerBasedSpawner>();
-            layered.RandomPrefabs = new[] { Pirate() };
+            layered.RandomPrefabs = new[] { Prop("Wreck") };
             layered.SpawnOnLayers = new List<SpawnSettings> { new SpawnSettings { Layer = 1, SpawnProbability = 100 } };
             layered.MinWaitTimeToSpawn = layered.MaxWaitTimeToSpawn = 1;
             layered.SpawnType = LayerBasedSpawner.SpawnTypeEnum.INSIDE_LEVEL;
@@ -197,7 +193,7 @@ namespace Start
             planes.SetActive(false);
             planes.transform.SetParent(GameObject.Find(GameModeSettings.Current.LevelPrefix + 1).transform, false);
             var planeSpawner = planes.AddComponent<PlaneSpawner>();
-            planeSpawner.planePrefabs = new[] { Pirate("Drone", ActorType.SecurityDrone).transform };
+            planeSpawner.planePrefabs = new[] { Prop("Drone").transform };
             planeSpawner.spawnRate = 10f;
             typeof(PlaneSpawner).GetField("levelLayer", Fields).SetValue(planeSpawner, 1);
             planes.SetActive(true);
@@ -205,7 +201,7 @@ namespace Start
             var limited = new GameObject("DroneLimit");
             limited.SetActive(false);
             var limit = limited.AddComponent<LimitedSpawner>();
-            typeof(LimitedSpawner).GetField("_prefabs", Fields).SetValue(limit, new[] { Pirate("Drone", ActorType.SecurityDrone) });
+            typeof(LimitedSpawner).GetField("_prefabs", Fields).SetValue(limit, new[] { Prop("Drone") });
             typeof(LimitedSpawner).GetField("_limit", Fields).SetValue(limit, 3);
             typeof(LimitedSpawner).GetField("_spawnerType", Fields).SetValue(limit, LimitedSpawnerType.Drone);
             limited.SetActive(true);
