@@ -33,18 +33,18 @@ namespace Start
                 particles.allParticles = System.Enum.GetNames(typeof(ParticleSpawner.ParticleType)).Select(n => Asset(new GameObject(n, typeof(ParticleSystem), typeof(DestroyBridge)))).ToArray();
             new GameObject("LostCargoTracker").AddComponent<LostCargoTracker>();
             EndScreens();
-            Portal(GameObject.Find(GameModeSettings.Current.LevelPrefix + 1).GetComponent<Level>(), 150f);
+            Portal(GameObject.Find(GameModeSettings.Current.LevelPrefix + 1).GetComponent<Level>(), new Vector2(-150f, 0f));
         }
 
-        // A portal up to the next layer, ahead of the plane's start: open while no hostile is near; its
+        // A portal up to the next layer, beside the plane's start (out of its flight path): open while no hostile is near; its
         // rise clip sets the bridge's flags as the scene's animation would.
-        static PortalManagerView Portal(Level level, float ahead)
+        static PortalManagerView Portal(Level level, Vector2 at)
         {
             const float seconds = 2f;
             var go = new GameObject("Portal", typeof(RadarSender)) { tag = "Portal" };
             go.SetActive(false);
             go.transform.SetParent(level.transform, false);
-            go.transform.position = new Vector3(0f, PlayerSettings.Level_Y_Interval, ahead);
+            go.transform.position = new Vector3(at.x, PlayerSettings.Level_Y_Interval, at.y);
             var portal = go.AddComponent<PortalManagerView>();
             portal.Model = new PortalManagerModel { StoryToShow = StoryPanelTypeEnum.NONE, ExcludeActorTypes = new ActorType[0] };
             portal.PortalLevel = level;

@@ -17,10 +17,11 @@ namespace Game.Tests
         static AISkyActor[] Enemies => Object.FindObjectsOfType<AISkyActor>();
         static Transform Target(AISkyActor a) => a.GetComponent<Blackboard>().GetValue<Transform>("Target");
 
-        // Flies into the level, where the first level's spawner has put the pirate.
+        // Flies into the level, where the first level's spawner has put the pirate; the plane is then held still.
         static AISkyActor InLevel()
         {
             StartTests.Run(ToLevel, 11f);
+            Player.GetComponent<Rigidbody>().isKinematic = true;
             return Assert.Single(Enemies);
         }
 

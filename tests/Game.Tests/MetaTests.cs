@@ -92,7 +92,7 @@ namespace Game.Tests
             Assert.False(money.IsLocked);
         });
 
-        // A gate race of three gates ahead of the plane on layer 1, as the level's prefab would hold it.
+        // A gate race of three gates beside the plane's flight path on layer 1, as the level's prefab would hold it.
         static void AddGateRace(Scene scene, LoadSceneMode mode)
         {
             if (scene.name != "Level") return;
@@ -100,6 +100,7 @@ namespace Game.Tests
             if (level == null || level.transform.Find("GateRace") != null) return;
             var race = new GameObject("GateRace");
             race.transform.SetParent(level.transform, false);
+            race.transform.localPosition = new Vector3(200f, 0f, 0f);
             for (int i = 0; i < 3; i++)
             {
                 var gate = new GameObject("Gate" + i, typeof(BoxCollider), typeof(MMGateRelais));
@@ -134,7 +135,7 @@ namespace Game.Tests
             SceneManager.sceneLoaded += AddGateRace;
             GameRun run = StartTests.Run(ToLevel, 12f);
             Assert.Equal("0/1", Object.FindObjectOfType<SkylayerLaunchScreen>(true).InfoText.text);
-            PlaceGates(6f, 10f);
+            PlaceGates(6f, 60f);
             EngineHost.RunSeconds(0.5f);
             Assert.Equal(GameModel.State.MICROMISSIONS_SCREEN, Game.CurrentState);
             Assert.True(Race().MissionStarted);
@@ -151,7 +152,7 @@ namespace Game.Tests
             SceneManager.sceneLoaded += AddGateRace;
             StartTests.Run(ToLevel, 12f);
             typeof(GateRaceMission).GetField("TimeLimit", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).SetValue(Race(), 3f);
-            PlaceGates(6f, 30f);
+            PlaceGates(6f, 300f);
             EngineHost.RunSeconds(0.5f);
             Assert.Equal(GameModel.State.MICROMISSIONS_SCREEN, Game.CurrentState);
             EngineHost.RunSeconds(3.5f);

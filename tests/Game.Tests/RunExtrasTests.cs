@@ -54,7 +54,7 @@ namespace Game.Tests
         {
             GameRun run = StartTests.Run(ToLevel, 11f);
             LevelView level = GameView.Instance.LevelView;
-            level.Player0.GetComponent<Rigidbody>().position = level.Player0.transform.position = new Vector3(0f, 300f, 125f);
+            level.Player0.GetComponent<Rigidbody>().position = level.Player0.transform.position = new Vector3(-150f, 300f, -25f);
             EngineHost.RunSeconds(8f);
             Assert.Equal(new[] { GameModel.State.LEVEL_RISE, GameModel.State.LEVEL, GameModel.State.LEVEL_RISE, GameModel.State.LEVEL }, From(run, GameModel.State.CUSTOMISATION).Skip(1));
             Assert.Equal(2, level.CurrentLayer);
@@ -69,6 +69,7 @@ namespace Game.Tests
             ItemManagerView.Instance.Model.enginePrefabs[0].GetComponent<EngineItemView>().Model.specialAbility = EngineItemModel.SpecialAbility.BOOST;
             EngineHost.RunSeconds(5f);
             PlayerView player = GameView.Instance.LevelView.Player0;
+            player.GetComponent<Rigidbody>().isKinematic = true;
             float damage = player.DealingCollisionDamage;
             EngineHost.RunSeconds(1f);
             Assert.Equal(damage * 5f, player.DealingCollisionDamage);
