@@ -21,7 +21,9 @@ namespace Game.Tests
         static AISkyActor InLevel()
         {
             StartTests.Run(ToLevel, 11f);
-            Player.GetComponent<Rigidbody>().isKinematic = true;
+            var body = Player.GetComponent<Rigidbody>();
+            body.isKinematic = true;
+            body.velocity = Vector3.zero;
             return Assert.Single(Enemies);
         }
 
@@ -41,6 +43,9 @@ namespace Game.Tests
             AISkyActor pirate = InLevel();
             Assert.Same(Object.FindObjectOfType<PlaceHolderSpawner>().spawnedObject, pirate.gameObject);
             Assert.True(pirate.GetComponent<AIAgent>().IsReallyActive);
+            // The plane has flown up to the pirate by now: the pirate is put back 90 ahead of it, within its sensor, facing it.
+            pirate.GetComponent<Rigidbody>().position = pirate.transform.position = Player.transform.position + Player.transform.forward * 90f;
+            pirate.transform.rotation = pirate.GetComponent<ActionAI.Core.AIControllers.AIPlaneController>().Rotation = Quaternion.LookRotation(-Player.transform.forward);
             float far = Vector3.Distance(pirate.transform.position, Player.transform.position);
             float health = Player.CurrentHealth;
             EngineHost.RunSeconds(2.5f);
@@ -95,6 +100,8 @@ namespace Game.Tests
         public void Rules_SensorRadiusAttackerMemoryHelpOnceAndRestOutsideTheLevel() => Isolated.Run(() =>
         {
             AISkyActor pirate = InLevel();
+            // Health enough to outlast both pirates' fire, so the run stays in the level.
+            Player.Model.healthSystem.MaxHealth = Player.Model.healthSystem.Health = 1000f;
             Player.transform.position = pirate.transform.position + new Vector3(300f, 0f, 0f);
             EngineHost.RunSeconds(0.5f);
             Assert.Null(Target(pirate));
