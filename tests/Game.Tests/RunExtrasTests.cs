@@ -70,6 +70,8 @@ namespace Game.Tests
             EngineHost.RunSeconds(5f);
             PlayerView player = GameView.Instance.LevelView.Player0;
             player.GetComponent<Rigidbody>().isKinematic = true;
+            // Health enough to outlast the level's enemies' fire, so the run stays in the level.
+            player.Model.healthSystem.MaxHealth = player.Model.healthSystem.Health = 1000f;
             float damage = player.DealingCollisionDamage;
             EngineHost.RunSeconds(1f);
             Assert.Equal(damage * 5f, player.DealingCollisionDamage);
