@@ -1,3 +1,5 @@
+using System.Collections.Generic;
+using System.Linq;
 using Evdarel;
 using Evdarel.Items;
 using Evdarel.Localization;
@@ -31,13 +33,25 @@ namespace Start
             mount.SetActive(true);
 
             var game = Screen("GameCanvas", GameModel.State.LEVEL, GameModel.State.LEVEL_RISE);
-            var gameScreen = Wire(Sub<GameScreen>(game));
+            var gameScreen = Sub<GameScreen>(game);
+            // The HUD: money texts on the panels that ShowMoney/HideMoney toggle, the weapon icon under its slot.
+            gameScreen.moneyText = Node("moneyText", Node("MoneyPanel", gameScreen.transform).transform, typeof(Text)).GetComponent<Text>();
+            gameScreen.moneyTextCoop = Node("moneyTextCoop", Node("MoneyPanelCoop", gameScreen.transform).transform, typeof(Text)).GetComponent<Text>();
+            gameScreen.weaponObjects = new[] { Node("Weapon", gameScreen.transform) };
+            Node("Icon", gameScreen.weaponObjects[0].transform, typeof(Image));
+            gameScreen.weaponAlternateObjects = gameScreen.harpoonObjects = new GameObject[0];
+            Wire(gameScreen);
             Node("AUTOGEN_HingeCam", game.CameraBackground.transform, typeof(Cinemachine.CinemachineVirtualCamera));
             Node("AUTOGEN_FixedCam", game.CameraBackground.transform, typeof(Cinemachine.CinemachineVirtualCamera));
             gameScreen.gameObject.SetActive(false);
 
             LaunchAnimation(mount);
 
+            // The damage numbers' particle systems, one a digit.
+            var numbers = Object.FindObjectOfType<DamageNumberParticles>();
+            typeof(DamageNumberParticles).GetField("ps", Fields).SetValue(numbers, Enumerable.Range(0, 10).Select(i => Node("Digit" + i, numbers.transform, typeof(ParticleSystem)).GetComponent<ParticleSystem>()).ToArray());
+
+            new GameObject("GamePauser").AddComponent<GamePauser>();
             var pause = Screen("PauseCanvas", GameModel.State.PAUSE);
             var pauseScreen = Wire(Sub<PauseScreen>(pause));
             Buttons(pauseScreen, "ButtonStartLevel", "ButtonShowOptions", "ButtonStartMainMenu");
@@ -79,7 +93,9 @@ namespace Start
         {
             var plane = new GameObject("Player") { tag = "Player" };
             plane.SetActive(false);
-            plane.AddComponent<Rigidbody>().useGravity = false;
+            var body = plane.AddComponent<Rigidbody>();
+            body.useGravity = false;
+            body.drag = 5f;
             plane.AddComponent<SphereCollider>().radius = 5f;
             plane.AddComponent<PlaneCustomizationManager>().turretPrefab = Turret();
             var movement = plane.AddComponent<MovementView>();
@@ -104,17 +120,112 @@ namespace Start
             ItemManagerView.Instance.Model.UIHealthCircle = Asset(circle.gameObject).transform;
             var holder = new GameObject("GameObjectHolder").AddComponent<GameObjectHolder>();
             holder.allGameObjects = new[] { Node("DiveCineMachine", holder.transform), Node("CrashCineMachine", holder.transform), Node("LandingAirplaneHinge", holder.transform) };
-            Wire(new GameObject("ParticleSpawner").AddComponent<ParticleSpawner>());
-            Wire(new GameObject("FractionMatrix").AddComponent<Actors.AI.FractionMatrix>());
-            Wire(new GameObject("PlayerCamera").AddComponent<PlayerCameraComponent>());
+            var particles = new GameObject("ParticleSpawner").AddComponent<ParticleSpawner>();
+            particles.allParticles = ((ParticleSpawner.ParticleType[])System.Enum.GetValues(typeof(ParticleSpawner.ParticleType))).Select(t => Asset(new GameObject(t.ToString()))).ToArray();
+            // Who is whose friend: each kind of actor with its own kind.
+            var fractions = Wire(new GameObject("FractionMatrix").AddComponent<Actors.AI.FractionMatrix>());
+            fractions.Init();
+            for (int i = 0; i < fractions.FriendshipGrid2D.Length; i++) fractions.FriendshipGrid2D[i].Column[i] = true;
+            // The camera rig over the plane, looking down; the main camera rides on it.
+            var rig = Wire(new GameObject("PlayerCamera").AddComponent<PlayerCameraComponent>());
+            rig.verticalDistance = 150f;
+            rig.transform.rotation = Quaternion.Euler(90f, 0f, 0f);
+            Camera.main.transform.SetParent(rig.transform, false);
             Wire(new GameObject("SpawnManager").AddComponent<SpawnManger>());
             new GameObject("SecondarySpeciesLayers").AddComponent<Evdarel.Fishes.SecondarySpeciesLayers>().SecondarySpecies.Add(new Evdarel.Fishes.SecondarySpeciesData());
             for (int layer = 1; layer <= 3; layer++)
             {
                 var level = new GameObject(GameModeSettings.Current.LevelPrefix + layer);
+                level.transform.position = new Vector3(0f, layer * PlayerSettings.Level_Y_Interval, 0f);
                 Node("Enemies", level.transform);
                 level.AddComponent<Level>().FishContainer = Node("Fishes", level.transform).transform;
             }
+            Shots();
+            Spawners();
+            HealthPacks();
+        }
+
+        // The bullet all guns fire (a trigger sphere moved by its broadcaster), made once and pooled.
+        static Transform bullet;
+        static Transform Bullet()
+        {
+            if (bullet != null) return bullet;
+            var go = new GameObject("Bullet");
+            go.SetActive(false);
+            go.AddComponent<Rigidbody>().isKinematic = true;
+            var sphere = go.AddComponent<SphereCollider>();
+            sphere.isTrigger = true;
+            sphere.radius = 1f;
+            go.AddComponent<StandardShotView>().Model = new StandardShotModel { speed = 4f, lifeTime = 2f, damage = 2f };
+            Asset(go);
+            go.SetActive(true);
+            return bullet = go.transform;
+        }
+
+        static void Shots()
+        {
+            var pool = Node("BulletPool", new GameObject("Shots").AddComponent<ShotGameStateBroadcaster>().transform).AddComponent<ShotPoolView>();
+            pool.Model = new ObjectPoolModel { InitalPoolSize = 20, AllowPoolExpanding = true, PoolPrefab = Bullet().gameObject };
+        }
+
+        // What the spawners put in the level: a wreck drifting in, a drone; a body and a collider.
+        static GameObject Prop(string name)
+        {
+            var go = new GameObject(name, typeof(SphereCollider));
+            go.AddComponent<Rigidbody>().isKinematic = true;
+            go.GetComponent<SphereCollider>().radius = 5f;
+            return Asset(go);
+        }
+
+        // A wreck once a run on layer 1 inside the level, drones every 10 s off screen on layer 1, at most 3 drones by the limited spawner.
+        static void Spawners()
+        {
+            var spawner = new GameObject("WreckSpawner");
+            spawner.SetActive(false);
+            var layered = spawner.AddComponent<LayerBasedSpawner>();
+            layered.RandomPrefabs = new[] { Prop("Wreck") };
+            layered.SpawnOnLayers = new List<SpawnSettings> { new SpawnSettings { Layer = 1, SpawnProbability = 100 } };
+            layered.MinWaitTimeToSpawn = layered.MaxWaitTimeToSpawn = 1;
+            layered.SpawnType = LayerBasedSpawner.SpawnTypeEnum.INSIDE_LEVEL;
+            spawner.SetActive(true);
+
+            var planes = new GameObject("DroneSpawner");
+            planes.SetActive(false);
+            planes.transform.SetParent(GameObject.Find(GameModeSettings.Current.LevelPrefix + 1).transform, false);
+            var planeSpawner = planes.AddComponent<PlaneSpawner>();
+            planeSpawner.planePrefabs = new[] { Prop("Drone").transform };
+            planeSpawner.spawnRate = 10f;
+            typeof(PlaneSpawner).GetField("levelLayer", Fields).SetValue(planeSpawner, 1);
+            planes.SetActive(true);
+
+            var limited = new GameObject("DroneLimit");
+            limited.SetActive(false);
+            var limit = limited.AddComponent<LimitedSpawner>();
+            typeof(LimitedSpawner).GetField("_prefabs", Fields).SetValue(limit, new[] { Prop("Drone") });
+            typeof(LimitedSpawner).GetField("_limit", Fields).SetValue(limit, 3);
+            typeof(LimitedSpawner).GetField("_spawnerType", Fields).SetValue(limit, LimitedSpawnerType.Drone);
+            limited.SetActive(true);
+        }
+
+        // One bonus tree on layer 1, off the launched plane's path, chosen by the manager each run.
+        static void HealthPacks()
+        {
+            var manager = new GameObject("HealthPackTriggerManager").AddComponent<HealthPackTriggerManager>();
+            manager.SpawnOnLayers = new List<HealthPackSpawnSettings> { new HealthPackSpawnSettings { Layer = 1, HealthPackCount = 1 } };
+            manager.Parable = manager.ThrowEasing = AnimationCurve.Linear(0f, 0f, 1f, 1f);
+            var tree = new GameObject("BonusTree", typeof(BoxCollider));
+            tree.SetActive(false);
+            tree.transform.SetParent(GameObject.Find(GameModeSettings.Current.LevelPrefix + 1).transform, false);
+            tree.transform.position = new Vector3(80f, 300f, 80f);
+            var box = tree.GetComponent<BoxCollider>();
+            box.isTrigger = true;
+            box.size = new Vector3(20f, 20f, 4f);
+            var trigger = tree.AddComponent<HealthPackTrigger>();
+            trigger.TargetTree = Node("LOD0", Node("Tree", tree.transform).transform, typeof(MeshRenderer));
+            trigger.TargetTree.GetComponent<MeshRenderer>().materials = new Material[2];
+            trigger.GoldMaterial = new Material(Shader.Find("Standard"));
+            trigger.glowEffect = Asset(new GameObject("Glow"));
+            tree.SetActive(true);
         }
     }
 }
