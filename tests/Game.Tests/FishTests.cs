@@ -76,10 +76,10 @@ namespace Game.Tests
             Isolated.Run(() =>
             {
                 EngineHost.PersistentDataPath = Folder;
-                new GameRun(InputScript.Parse(Level + "12 press ReturnHome 1.5\n19 click ButtonWorkshop")).Run(10.5f);
+                new GameRun(InputScript.Parse(Level + "12 press ReturnHome 1.5\n20 click ButtonWorkshop")).Run(10.5f);
                 Collect(4);
                 GameView.Instance.LevelView.Player0.GetComponent<Rigidbody>().position = GameView.Instance.LevelView.PlayerTransform.position = new Vector3(200f, 300f, 0f);
-                EngineHost.RunSeconds(9f);
+                EngineHost.RunSeconds(10f);
                 int collected = GameView.Instance.StatManager.Inventory.GetStatData("SMALLFISH_COLLECTED", false).Collected;
                 Assert.Equal((8 - collected) / 8f, GameView.Instance.FishPopulation.LevelPopulationList[1].LevelPopulationFactor);
                 Assert.Empty(UnityEngine.Object.FindObjectsOfType<FishAIView>());

@@ -20,6 +20,7 @@ namespace Game.Tests
         {
             StartTests.Run(ToLevel, 9.5f);
             Assert.Equal(GameModel.State.LEVEL_RISE, GameView.Instance.CurrentState);
+            GameView.Instance.LevelView.Player0.GetComponent<Rigidbody>().isKinematic = true;
             SniperAIView sniper = Object.FindObjectsOfType<SniperAIView>().Single();
             Assert.IsType<AggresivePlanePersona>(sniper.CurrentPersona);
             Assert.Equal((Persona.PersonaMoveActions.ROAMING, Persona.PersonaAttackActions.SCOUTING), (sniper.Model.nextPersonaMovement, sniper.Model.nextPersonaAction));
