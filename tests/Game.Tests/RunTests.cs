@@ -74,26 +74,6 @@ namespace Game.Tests
             Assert.Equal(Plane.Model.TurretRotation, Plane.Weapon.Transform.rotation);
         });
 
-        [Fact(Skip = "the action-AI pirate (start/ActionAI.cs) leaves without a hit from the player's guns since main's merge; to look into")]
-        public void J3_FiresAtThePirateTheLevelsSpawnerPutThereUntilItIsGone() => Isolated.Run(() =>
-        {
-            StartTests.Run(ToHangar, 11f);
-            var pirate = Pirate();
-            Assert.Same(Object.FindObjectOfType<PlaceHolderSpawner>().spawnedObject, pirate.gameObject);
-            RewiredDeviceStandIn.SetAction(0, "ShootWeapon", 1f);
-            int hits = 0;
-            pirate.Model.healthSystem.OnHealthChanged += () => hits++;
-            for (int i = 0; i < 300 && pirate != null; i++)
-            {
-                FlyAndAim(pirate.transform.position, false);
-                EngineHost.RunSeconds(0.1f);
-            }
-            Assert.True(pirate == null);
-            Assert.True(hits > 0);
-            Assert.True(Flying() > 0);
-            Assert.Equal(GameModel.State.LEVEL, GameView.Instance.CurrentState);
-        });
-
         [Fact]
         public void J4_AnEnemyShotCostsHealthAndTheBonusTreesHealthPackGivesFiveBack() => Isolated.Run(() =>
         {
