@@ -11,7 +11,7 @@ namespace Game.Tests
 {
     public class ActionAITests
     {
-        const string ToLevel = "3 key Space\n4 press UISubmit\n5 click ButtonStartLevel\n6 click ButtonStartHangar\n7 click ButtonStartLevel\n";
+        const string ToLevel = StartTests.ToLevel;
 
         static PlayerView Player => GameView.Instance.LevelView.Player0;
         static AISkyActor[] Enemies => Object.FindObjectsOfType<AISkyActor>();

@@ -11,7 +11,7 @@ namespace Game.Tests
 {
     public class CraftingTests
     {
-        const string ToWorkshop = "3 key Space\n4 press UISubmit\n5 click ButtonStartLevel";
+        const string ToWorkshop = StartTests.ToWorkshop;
 
         static GameView Game => GameView.Instance;
         static int Owned(string id) => Game.Inventory.GetItemByID(id).NumOwned;

@@ -11,7 +11,7 @@ namespace Game.Tests
 {
     public class EconomyTests
     {
-        const string ToWorkshop = "3 key Space\n4 press UISubmit\n5 click ButtonStartLevel";
+        const string ToWorkshop = StartTests.ToWorkshop;
 
         static GameView Game => GameView.Instance;
         static int Owned(string id) => Game.Inventory.NumItemsOwned(id, ItemModel.ItemType.Item);
@@ -84,7 +84,7 @@ namespace Game.Tests
             Assert.Equal(GameModel.State.WORKSHOP, Game.CurrentState);
         });
 
-        const string ToLevel = ToWorkshop + "\n6 click ButtonStartHangar\n7 click ButtonStartLevel";
+        const string ToLevel = StartTests.ToLevel;
 
         // Flies into a level with the starting gun on the plane.
         static void InLevel()

@@ -12,7 +12,7 @@ namespace Game.Tests
 {
     public class FishTests
     {
-        const string Level = "3 key Space\n4 press UISubmit\n5 click ButtonStartLevel\n6 click ButtonStartHangar\n7 click ButtonStartLevel\n";
+        const string Level = StartTests.ToLevel;
 
         static FishAIView[] Fishes => GameView.Instance.LevelView.ActorManager.Fishes.Where(f => f != null).ToArray();
 

@@ -16,7 +16,7 @@ namespace Game.Tests
     // come from the Rewired device stand-in.
     public class InputModeTests
     {
-        const string ToMenu = "3 key Space\n4 press UISubmit\n";
+        const string ToMenu = StartTests.ToMainMenu;
         const string ToOptions = ToMenu + "5 click ButtonShowOptions\n";
         static readonly string Prefs = Path.Combine(Path.GetTempPath(), "game-tests-input");
 

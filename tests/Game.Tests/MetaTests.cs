@@ -23,8 +23,8 @@ namespace Game.Tests
 {
     public class MetaTests
     {
-        const string ToWorkshop = "3 key Space\n4 press UISubmit\n5 click ButtonStartLevel\n";
-        const string ToLevel = ToWorkshop + "6 click ButtonStartHangar\n7 click ButtonStartLevel\n";
+        const string ToWorkshop = StartTests.ToWorkshop;
+        const string ToLevel = StartTests.ToLevel;
 
         static GameView Game => GameView.Instance;
         static string Folder(string test) => Path.Combine(Path.GetTempPath(), $"meta-tests-{Environment.ProcessId}-{test}");

@@ -10,7 +10,7 @@ namespace Game.Tests
 {
     public class OptionsTests
     {
-        const string ToOptions = "3 key Space\n4 press UISubmit\n5 click ButtonShowOptions\n";
+        const string ToOptions = StartTests.ToMainMenu + "5 click ButtonShowOptions\n";
         static readonly string Prefs = Path.Combine(Path.GetTempPath(), "game-tests-options");
 
         [Fact]
@@ -55,7 +55,7 @@ namespace Game.Tests
         [Fact]
         public void SignUpAppendsThePersonAndRefusesAnEmptyField() => Isolated.Run(() =>
         {
-            StartTests.Run("3 key Space\n4 press UISubmit\n5 click ButtonSignUp\n6 type FirstName Ada\n6 type EMail ada@example.org\n7 click SavePerson", 7.5f);
+            StartTests.Run(StartTests.ToMainMenu + "5 click ButtonSignUp\n6 type FirstName Ada\n6 type EMail ada@example.org\n7 click SavePerson", 7.5f);
             Assert.Equal(GameModel.State.SIGNUP_SCREEN, GameView.Instance.CurrentState);
             Assert.Equal("The field LastName is required.", CydaNix.UI.Dialogue.Announcer.Instance.question.GetComponent<Text>().text);
             Object.FindObjectOfType<SignUpScreen>().LastName.text = "Lovelace";
@@ -68,7 +68,7 @@ namespace Game.Tests
         [Fact]
         public void QuitAsksFirstAndCancelClosesTheModal() => Isolated.Run(() =>
         {
-            StartTests.Run("3 key Space\n4 press UISubmit\n5 click ButtonQuit\n6 press UICancel", 7f);
+            StartTests.Run(StartTests.ToMainMenu + "5 click ButtonQuit\n6 press UICancel", 7f);
             Assert.False(CydaNix.UI.Dialogue.Announcer.Instance.ModalVisible);
             Assert.False(Application.isQuitting);
             var menu = Object.FindObjectOfType<MainMenuScreen>();

@@ -13,7 +13,7 @@ namespace Game.Tests
 {
     public class PersonaTests
     {
-        const string ToLevel = "3 key Space\n4 press UISubmit\n5 click ButtonStartLevel\n6 click ButtonStartHangar\n7 click ButtonStartLevel\n";
+        const string ToLevel = StartTests.ToLevel;
 
         [Fact]
         public void TheLevelsSniperRoamsThenNoticesThePlayerPursuesAndFires() => Isolated.Run(() =>

@@ -9,7 +9,7 @@ namespace Game.Tests
 {
     public class PhotoModeTests
     {
-        const string ToLevel = "3 key Space\n4 press UISubmit\n5 click ButtonStartLevel\n6 click ButtonStartHangar\n7 click ButtonStartLevel\n";
+        const string ToLevel = StartTests.ToLevel;
         static readonly string Shots = Path.GetFullPath(Application.dataPath + "/../Screenshots/");
 
         static string[] ShotFiles() => Directory.Exists(Shots) ? Directory.GetFiles(Shots) : new string[0];

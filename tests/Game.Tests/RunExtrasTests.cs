@@ -9,7 +9,7 @@ namespace Game.Tests
 {
     public class RunExtrasTests
     {
-        const string ToLevel = "3 key Space\n4 press UISubmit\n5 click ButtonStartLevel\n6 click ButtonStartHangar\n7 click ButtonStartLevel\n";
+        const string ToLevel = StartTests.ToLevel;
 
         static GameModel.State[] From(GameRun run, GameModel.State first) => run.States.Skip(run.States.LastIndexOf(first)).ToArray();
 

@@ -10,7 +10,7 @@ namespace Game.Tests
 {
     public class RunTests
     {
-        const string ToHangar = "3 key Space\n4 press UISubmit\n5 click ButtonStartLevel\n6 click ButtonStartHangar\n7 click ButtonStartLevel\n";
+        const string ToHangar = StartTests.ToLevel;
 
         [Fact]
         public void LaunchesFromTheHangarIntoTheLevelThenPausesAndResumes() => Isolated.Run(() =>

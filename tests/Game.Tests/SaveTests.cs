@@ -23,7 +23,7 @@ namespace Game.Tests
 {
     public class SaveTests
     {
-        const string Menu = "3 key Space\n4 press UISubmit\n";
+        const string Menu = StartTests.ToMainMenu;
 
         // A data folder per test, the same in every load context of this test process.
         static string Folder(string test) => Path.Combine(Path.GetTempPath(), $"save-tests-{Environment.ProcessId}-{test}");

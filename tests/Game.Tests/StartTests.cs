@@ -7,6 +7,11 @@ namespace Game.Tests
 {
     public class StartTests
     {
+        // Input scripts to the main menu, the workshop and a launched run (LEVEL at about 10 s).
+        public const string ToMainMenu = "3 key Space\n4 press UISubmit\n";
+        public const string ToWorkshop = ToMainMenu + "5 click ButtonStartLevel\n";
+        public const string ToLevel = ToWorkshop + "6 click ButtonStartHangar\n7 click ButtonStartLevel\n";
+
         // Boots the start's scenes (with the given data folder, kept between starts) and runs the input script.
         public static GameRun Run(string script, float seconds, string dataFolder = null)
         {
@@ -19,7 +24,7 @@ namespace Game.Tests
         [Fact]
         public void BootsThroughTheLoaderAndPressesThroughTheMenus() => Isolated.Run(() =>
         {
-            GameRun run = Run("3 key Space\n4 press UISubmit\n5 click ButtonStartLevel", 6f);
+            GameRun run = Run(ToWorkshop, 6f);
             Assert.Equal(new[] { GameModel.State.SPLASH_SCREEN, GameModel.State.START, GameModel.State.MAIN_MENU, GameModel.State.WORKSHOP }, run.States);
         });
 

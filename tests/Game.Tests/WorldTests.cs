@@ -13,7 +13,7 @@ namespace Game.Tests
 {
     public class WorldTests
     {
-        const string ToWorkshop = "3 key Space\n4 press UISubmit\n5 click ButtonStartLevel\n";
+        const string ToWorkshop = StartTests.ToWorkshop;
 
         static AudioMixerSnapshot Current(AudioMixer mixer) =>
             (AudioMixerSnapshot)typeof(AudioMixer).GetField("m_Current", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(mixer);
@@ -83,7 +83,7 @@ namespace Game.Tests
         [Fact]
         public void MixerFollowsTheAudioOptionsAndTheStateSwitchesTheSnapshot() => Isolated.Run(() =>
         {
-            StartTests.Run("3 key Space\n4 press UISubmit\n5 click ButtonShowOptions\n6 type uiSliderMasterVolume 0.5\n7 click ButtonBack\n8 click ButtonStartLevel", 9f);
+            StartTests.Run(StartTests.ToMainMenu + "5 click ButtonShowOptions\n6 type uiSliderMasterVolume 0.5\n7 click ButtonBack\n8 click ButtonStartLevel", 9f);
             AudioManager audio = AudioManager.Instance;
             Assert.True(audio.MasterMixer.GetFloat("volMaster", out float db));
             Assert.Equal(-6.02f, db, 2);
@@ -94,7 +94,7 @@ namespace Game.Tests
         [Fact]
         public void SilentSliderIsTheMixerFloorAndTheMenuHasItsSnapshot() => Isolated.Run(() =>
         {
-            StartTests.Run("3 key Space\n4 press UISubmit\n5 click ButtonShowOptions\n6 type uiSliderSfxVolume 0", 7f);
+            StartTests.Run(StartTests.ToMainMenu + "5 click ButtonShowOptions\n6 type uiSliderSfxVolume 0", 7f);
             Assert.True(AudioManager.Instance.MasterMixer.GetFloat("volSfx", out float db));
             Assert.Equal(-80f, db);
             Assert.Equal(-80f, AudioManager.CalculateToDecibel(0));
