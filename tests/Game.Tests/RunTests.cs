@@ -93,10 +93,11 @@ namespace Game.Tests
             }
             EngineHost.RunSeconds(2f);
             PickupView pack = Object.FindObjectsOfType<PickupView>().Single(v => v.Model.LootType == Loot.LootType.HEALTH);
+            float before = Plane.CurrentHealth;
             Plane.transform.position = pack.transform.position;
             EngineHost.RunFrames(3);
             Assert.True(pack == null);
-            Assert.Equal(health - 1f, Plane.CurrentHealth);
+            Assert.Equal(before + 5f, Plane.CurrentHealth);
         });
     
         [Fact]
