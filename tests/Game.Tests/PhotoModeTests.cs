@@ -44,7 +44,10 @@ namespace Game.Tests
         public void ASecondShotInTheSameMinuteGetsANumber() => Isolated.Run(() =>
         {
             string[] before = ShotFiles();
-            StartTests.Run(ToLevel + "11 press Pause\n12 click ButtonScreenshotMode\n13 press UISubmit\n14 press UISubmit", 15f);
+            StartTests.Run(ToLevel + "11 press Pause\n12 click ButtonScreenshotMode\n13 press UISubmit\n14 press UISubmit", 12.9f);
+            // The names go by the clock's minute: the two shots are taken well inside one.
+            if (System.DateTime.Now.Second > 40) System.Threading.Thread.Sleep((61 - System.DateTime.Now.Second) * 1000);
+            EngineHost.RunSeconds(2.1f);
             string[] shots = ShotFiles().Except(before).OrderBy(f => f.Length).ToArray();
             foreach (string f in shots) File.Delete(f);
             Assert.Equal(2, shots.Length);
