@@ -77,6 +77,8 @@ namespace Start
             launch.DoorEasing = launch.RotatorEasing = AnimationCurve.Linear(0f, 0f, 1f, 1f);
             Wire(launch);
             go.AddComponent<LaunchAnimatorBridge>().myLaunch = launch;
+            // Held still while a story shows over the launch, as the scene's launch holds a Pausable.
+            go.AddComponent<Utils.Behaviours.Pausable>();
             go.SetActive(true);
         }
 

@@ -15,6 +15,8 @@ namespace Start
             var panel = Node("StoryScreenPanel", Node("StoryCanvas", null, typeof(Canvas)).transform).AddComponent<StoryScreenPanel>();
             panel.BlackScreen = Node("BlackScreen", Node("Fade", panel.transform).transform, typeof(Image)).GetComponent<Image>();
             typeof(StoryScreenPanel).GetField("FadeToBlackEasing", Fields).SetValue(panel, AnimationCurve.Linear(0f, 0f, 1f, 1f));
+            // A half-second fade, so the tutorial story, asked for halfway through the 3 s launch, shows before the launch ends.
+            typeof(StoryScreenPanel).GetField("FadeToBlackDuration", Fields).SetValue(panel, 0.5f);
             var story = Node("TitleStory", panel.transform).AddComponent<StoryContainer>();
             story.StoryType = StoryPanelTypeEnum.TITLE_STORY;
             for (int i = 0; i < 2; i++)

@@ -1,0 +1,135 @@
+using System.Collections.Generic;
+using System.Linq;
+using ActionAI.Core.AIControllers;
+using Evdarel;
+using Evdarel.Items;
+using NodeCanvas.Framework;
+using UnityEngine;
+using UnityEngine.UI;
+
+namespace Start
+{
+    // The in-game tutorial (Level scene): its tips panel on the game screen and the tutorial level
+    // of layer 1 with the controller, its settings and the goals of each mission; the level's
+    // content stays hidden until a tutorial run shows it.
+    public static partial class Scenes
+    {
+        static partial void BuildTutorial()
+        {
+            var game = Object.FindObjectOfType<GameScreen>(true);
+            var screen = Node("TutorialScreen", game.transform).AddComponent<TutorialScreen>();
+            screen.TipsPanel = Wire(Node("TipsPanel", screen.transform).AddComponent<TutorialTipsPanel>());
+            Wire(screen);
+            screen.TipsPanel.Hide();
+
+            var level = new GameObject("TutorialLevel1");
+            level.transform.position = new Vector3(0f, PlayerSettings.Level_Y_Interval, 0f);
+            var tutorialLevel = level.AddComponent<Level>();
+            tutorialLevel.IsTutorialLevel = true;
+            tutorialLevel.FishContainer = Node("Fishes", level.transform).transform;
+            Portal(tutorialLevel, new Vector2(-150f, 0f));
+
+            var holder = Node("Tutorial", level.transform);
+            holder.SetActive(false);
+            var controller = holder.AddComponent<TutorialController>();
+            TutorialSettings s = controller.settings = new TutorialSettings();
+            Transform at(string name, float x, float z) => Placeholder(name, holder.transform, x, z);
+
+            // Two scraps to collect, two golden trees, two arches, on both sides of the plane's start.
+            s.tutorialCraftables = new List<TutorialCraftableSettings>
+            {
+                new TutorialCraftableSettings { craftableID = "CR_Scrap", placeholder = at("Scrap1", 60f, 60f) },
+                new TutorialCraftableSettings { craftableID = "CR_Scrap", placeholder = at("Scrap2", -60f, 60f) },
+            };
+            // The scrap's pickup visual, which the spawned pickup shows.
+            Set(ItemManagerView.Instance.GetCraftable("CR_Scrap"), "pickupItem", Asset(new GameObject("CR_Scrap (pickup)", typeof(MeshRenderer))));
+            s.goldenLeaves = new Material(Shader.Find("Standard"));
+            s.trees = new List<TutorialGoldenTreeSettings> { Tree(at("Tree1", 120f, 0f)), Tree(at("Tree2", -120f, 0f)) };
+            s.gates = new List<GameObject> { at("Gate1", 0f, 150f).gameObject, at("Gate2", 0f, -150f).gameObject };
+            s.gates.ForEach(g => g.SetActive(false));
+            s.gatePrefab = Archway();
+
+            s.policePlaceholder = at("PolicePlaceholder", 0f, -60f);
+            var police = new GameObject("GranariaPolice");
+            police.SetActive(false);
+            police.AddComponent<Rigidbody>().useGravity = false;
+            police.AddComponent<Blackboard>().AddVariable("FollowTarget", typeof(Transform));
+            police.AddComponent<AIPlaneController>();
+            s.policePrefab = Asset(police);
+
+            s.fishes = new List<TutorialFishSettings> { new TutorialFishSettings { prefab = Goal("Fish", true), placeholder = at("Fish1", 80f, -80f) } };
+            s.fishToCatchNumber = 1;
+            var target = Node("Target1", holder.transform, typeof(BoxCollider)).AddComponent<TutorialTargetController>();
+            target.transform.position = new Vector3(-80f, PlayerSettings.Level_Y_Interval, -80f);
+            s.targets = new List<TutorialTargetController> { target };
+            s.dronePrefab = Goal("TutorialDrone", true);
+            s.dronePrefab.AddComponent<TutorialDroneController>();
+            s.dronesPlaceholders = new List<GameObject> { at("Drone1", 100f, 100f).gameObject };
+            s.portalDronePrefab = Goal("PortalDrone", true);
+            s.portalDronePrefab.AddComponent<Blackboard>().AddVariable("Portal", typeof(Transform));
+            s.portalDronePrefab.AddComponent<TutorialDroneController>().portalDrone = true;
+            s.portalDronesPlaceholders = new List<GameObject> { at("PortalDrone1", -100f, 100f).gameObject };
+            s.turretPlaceholder = at("TurretPlaceholder", 0f, 100f);
+            s.turretPrefab = Goal("TrainerTurret", false);
+            s.turretPrefab.AddComponent<DetachableTrainerController>();
+            s.shieldsNumber = 1;
+
+            s.missionSettings = System.Enum.GetValues(typeof(TutorialController.TutorialStateEnum)).Cast<TutorialController.TutorialStateEnum>()
+                .Where(m => m != TutorialController.TutorialStateEnum.START).Select(m => new MissionSettings
+                {
+                    mission = m,
+                    progressTitle = "LOC_TUTORIAL_" + m + "_PROGRESS",
+                    tips = new[]
+                    {
+                        new TutorialTip { tipWindow = TutorialTip.TipWindow.INSTRUCTOR, tipText = "LOC_TUTORIAL_" + m + "_1" },
+                        new TutorialTip { tipWindow = TutorialTip.TipWindow.GAME_MECHANICS, tipText = "LOC_TUTORIAL_" + m + "_2" },
+                    },
+                    buttonPrefabs = new GameObject[0],
+                }).ToList();
+        }
+
+        static Transform Placeholder(string name, Transform parent, float x, float z)
+        {
+            var go = new GameObject(name);
+            go.transform.SetParent(parent, false);
+            go.transform.position = new Vector3(x, PlayerSettings.Level_Y_Interval, z);
+            return go.transform;
+        }
+
+        // A goal prefab with its body and collider (a trigger where the plane flies into it).
+        static GameObject Goal(string name, bool trigger)
+        {
+            var go = new GameObject(name, typeof(SphereCollider));
+            go.AddComponent<Rigidbody>().isKinematic = true;
+            go.GetComponent<SphereCollider>().radius = 5f;
+            go.GetComponent<SphereCollider>().isTrigger = trigger;
+            return Asset(go);
+        }
+
+        // A tree whose leaves (material 1) turn golden, with its glow and the trigger the plane flies through.
+        static TutorialGoldenTreeSettings Tree(Transform at)
+        {
+            var tree = Node("Tree", at, typeof(MeshRenderer));
+            tree.GetComponent<MeshRenderer>().materials = new[] { new Material(Shader.Find("Standard")), new Material(Shader.Find("Standard")) };
+            var glow = Node("Glow", at);
+            glow.SetActive(false);
+            var collider = Node("Crown", at, typeof(BoxCollider));
+            collider.GetComponent<BoxCollider>().isTrigger = true;
+            collider.GetComponent<BoxCollider>().size = new Vector3(20f, 20f, 20f);
+            return new TutorialGoldenTreeSettings { tree = tree, colliders = new[] { collider }, positionInArray = 1, glowEffect = glow };
+        }
+
+        // The arch prefab: its passage is the trigger that counts the plane once it has flown through.
+        static GameObject Archway()
+        {
+            var arch = new GameObject("Archway");
+            var passage = Node("Passage", arch.transform, typeof(BoxCollider));
+            passage.GetComponent<BoxCollider>().isTrigger = true;
+            passage.GetComponent<BoxCollider>().size = new Vector3(20f, 20f, 4f);
+            var archway = passage.AddComponent<ArchwayCollisionController>();
+            archway.gate = arch;
+            arch.AddComponent<TutorialGateController>().archwayCollisionController = archway;
+            return Asset(arch);
+        }
+    }
+}

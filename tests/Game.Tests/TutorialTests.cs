@@ -1,0 +1,100 @@
+using System.IO;
+using System.Linq;
+using Evdarel;
+using Evdarel.AbstractPlayerPrefs;
+using Rewired;
+using Start;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests
+{
+    public class TutorialTests
+    {
+        static readonly string Prefs = Path.Combine(Path.GetTempPath(), "game-tests-tutorial");
+
+        // To the hangar; the in-game tutorial's mode is switched on before the launch at 7 s.
+        static GameRun ToHangar(string script)
+        {
+            GameRun run = StartTests.Run(script, 6.5f, Prefs);
+            GameModeSettings.Current.ShowInGameTutorial = true;
+            return run;
+        }
+
+        static void Press(string action)
+        {
+            RewiredDeviceStandIn.SetAction(0, action, 1f);
+            EngineHost.Frame();
+            RewiredDeviceStandIn.SetAction(0, action, 0f);
+            EngineHost.RunSeconds(0.2f);
+        }
+
+        static void FlyTo(float x, float z)
+        {
+            PlayerView plane = GameView.Instance.LevelView.Player0;
+            plane.GetComponent<Rigidbody>().position = plane.transform.position = new Vector3(x, 300f, z);
+            EngineHost.RunSeconds(0.2f);
+        }
+
+        [Fact]
+        public void ANewPlayersFirstLaunchIsTheTutorialWhoseSkipLeavesLaterLaunchesNormal()
+        {
+            if (Directory.Exists(Prefs)) Directory.Delete(Prefs, true);
+            Isolated.Run(() =>
+            {
+                // The launch shows the tutorial story (one press), then the tutorial's first tip.
+                GameRun run = ToHangar(StartTests.ToLevel + "12 press UISubmit\n");
+                EngineHost.RunSeconds(7f);
+                GameView.Instance.LevelView.Player0.GetComponent<Rigidbody>().isKinematic = true;
+                TutorialTipsPanel tips = TutorialScreen.Instance.TipsPanel;
+                TutorialController tutorial = TutorialController.Instance;
+                Assert.Equal(new[] { GameModel.State.LEVEL_RISE, GameModel.State.STORY_SCREEN, GameModel.State.LEVEL_RISE, GameModel.State.LEVEL }, run.States.SkipWhile(s => s != GameModel.State.LEVEL_RISE));
+                Assert.Equal("Welcome aboard! Let's see what this plane can do.", tips.examinerText.text);
+
+                Press("UIConfirm");
+                Assert.Equal("Fly into the scrap to collect it.", tips.gameMechanicsText.text);
+                Assert.Equal("Scrap collected: 0/2", tips.progressText.text);
+                FlyTo(60f, 60f);
+                Assert.Equal("Scrap collected: 1/2", tips.progressText.text);
+                FlyTo(-60f, 60f);
+                Assert.Equal(TutorialController.TutorialStateEnum.FLY_THROUGH_TREES, tutorial.TutorialState);
+                Assert.Equal("Well done. Now the golden trees.", tips.examinerText.text);
+
+                Press("UIConfirm");
+                Assert.Equal("Golden trees: 0/2", tips.progressText.text);
+                FlyTo(120f, 0f);
+                Assert.Equal("Golden trees: 1/2", tips.progressText.text);
+                FlyTo(-120f, 0f);
+                Assert.Equal(TutorialController.TutorialStateEnum.FLY_BELOW_ARCHES, tutorial.TutorialState);
+                Assert.Equal("Nice flying! Try the arches next.", tips.examinerText.text);
+
+                Press("UIConfirm");
+                Assert.Equal("Arches passed: 0/2", tips.progressText.text);
+                FlyTo(0f, 150f);
+                FlyTo(0f, 100f);
+                Assert.Equal("Arches passed: 1/2", tips.progressText.text);
+                FlyTo(0f, -150f);
+                FlyTo(0f, -100f);
+                Assert.Equal(TutorialController.TutorialStateEnum.CATCH_FISH, tutorial.TutorialState);
+                Assert.Equal("Fish swim in the sky here.", tips.examinerText.text);
+
+                // Holding the skip (action 22) ends the tutorial with a dive.
+                RewiredDeviceStandIn.SetAction(0, "Reset", 1f);
+                EngineHost.RunSeconds(2f);
+                RewiredDeviceStandIn.SetAction(0, "Reset", 0f);
+                Assert.Equal(GameModel.State.DIVE, run.States.Last());
+                Assert.Equal(1, SingletonPlayerPrefs.Instance.GetInt("ingametutorial", 0));
+                Assert.False(tips.gameObject.activeSelf);
+            });
+            Isolated.Run(() =>
+            {
+                GameRun run = ToHangar(StartTests.ToLevel);
+                EngineHost.RunSeconds(4.5f);
+                Assert.Equal(new[] { GameModel.State.LEVEL_RISE, GameModel.State.LEVEL }, run.States.SkipWhile(s => s != GameModel.State.LEVEL_RISE));
+                Assert.False(GameModeSettings.Instance.LoadTutorial);
+                Assert.Null(TutorialController.Instance);
+            });
+            Directory.Delete(Prefs, true);
+        }
+    }
+}
