@@ -70,8 +70,7 @@ namespace Start
             s.portalDronePrefab.AddComponent<TutorialDroneController>().portalDrone = true;
             s.portalDronesPlaceholders = new List<GameObject> { at("PortalDrone1", -100f, 100f).gameObject };
             s.turretPlaceholder = at("TurretPlaceholder", 0f, 100f);
-            s.turretPrefab = Goal("TrainerTurret", false);
-            s.turretPrefab.AddComponent<DetachableTrainerController>();
+            s.turretPrefab = TrainerTurret();
             s.shieldsNumber = 1;
 
             s.missionSettings = System.Enum.GetValues(typeof(TutorialController.TutorialStateEnum)).Cast<TutorialController.TutorialStateEnum>()
@@ -104,6 +103,20 @@ namespace Start
             go.GetComponent<SphereCollider>().radius = 5f;
             go.GetComponent<SphereCollider>().isTrigger = trigger;
             return Asset(go);
+        }
+
+        // The turret whose shield the harpoon pulls off: its detachable manager mounts the shield and
+        // the trainer beside it hears each part that comes off.
+        static GameObject TrainerTurret()
+        {
+            var turret = Goal("TrainerTurret", false);
+            turret.SetActive(false);
+            turret.AddComponent<Actors.ActionAI.AISkyActor>().Model = new Actors.ActionAI.AISkyActorModel { healthSystem = new HealthSystem { MaxHealth = 100f }, myType = ActorType.Pirate };
+            new GameObject("DM_ME_SH").transform.SetParent(turret.transform, false);
+            turret.AddComponent<DetachableManagerComponent>();
+            turret.AddComponent<DetachableTrainerController>();
+            turret.SetActive(true);
+            return turret;
         }
 
         // A tree whose leaves (material 1) turn golden, with its glow and the trigger the plane flies through.

@@ -14,9 +14,9 @@ namespace Game.Tests
         static readonly string Prefs = Path.Combine(Path.GetTempPath(), "game-tests-tutorial");
 
         // To the hangar; the in-game tutorial's mode is switched on before the launch at 7 s.
-        static GameRun ToHangar(string script)
+        static GameRun ToHangar(string script, string dataFolder = null)
         {
-            GameRun run = StartTests.Run(script, 6.5f, Prefs);
+            GameRun run = StartTests.Run(script, 6.5f, dataFolder);
             GameModeSettings.Current.ShowInGameTutorial = true;
             return run;
         }
@@ -43,7 +43,7 @@ namespace Game.Tests
             Isolated.Run(() =>
             {
                 // The launch shows the tutorial story (one press), then the tutorial's first tip.
-                GameRun run = ToHangar(StartTests.ToLevel + "12 press UISubmit\n");
+                GameRun run = ToHangar(StartTests.ToLevel + "12 press UISubmit\n", Prefs);
                 EngineHost.RunSeconds(7f);
                 GameView.Instance.LevelView.Player0.GetComponent<Rigidbody>().isKinematic = true;
                 TutorialTipsPanel tips = TutorialScreen.Instance.TipsPanel;
@@ -88,7 +88,7 @@ namespace Game.Tests
             });
             Isolated.Run(() =>
             {
-                GameRun run = ToHangar(StartTests.ToLevel);
+                GameRun run = ToHangar(StartTests.ToLevel, Prefs);
                 EngineHost.RunSeconds(4.5f);
                 Assert.Equal(new[] { GameModel.State.LEVEL_RISE, GameModel.State.LEVEL }, run.States.SkipWhile(s => s != GameModel.State.LEVEL_RISE));
                 Assert.False(GameModeSettings.Instance.LoadTutorial);
@@ -96,5 +96,20 @@ namespace Game.Tests
             });
             Directory.Delete(Prefs, true);
         }
+
+        [Fact]
+        public void AShieldPulledOffTheTrainerTurretCompletesTheHarpoonMission() => Isolated.Run(() =>
+        {
+            ToHangar(StartTests.ToLevel + "12 press UISubmit\n");
+            EngineHost.RunSeconds(7f);
+            GameView.Instance.LevelView.Player0.GetComponent<Rigidbody>().isKinematic = true;
+            TutorialController tutorial = TutorialController.Instance;
+            tutorial.TutorialState = TutorialController.TutorialStateEnum.HARPOON_SHIELDS;
+            Press("UIConfirm");
+            Object.FindObjectOfType<DetachableTrainerController>().GetComponentInChildren<Detachable>().InstantDetach();
+            EngineHost.RunSeconds(0.2f);
+            Assert.Equal(TutorialController.TutorialStateEnum.DIVE, tutorial.TutorialState);
+            Assert.Equal("You are ready to fly!", TutorialScreen.Instance.TipsPanel.examinerText.text);
+        });
     }
 }
