@@ -111,5 +111,16 @@ namespace Game.Tests
             Assert.Equal(TutorialController.TutorialStateEnum.DIVE, tutorial.TutorialState);
             Assert.Equal("You are ready to fly!", TutorialScreen.Instance.TipsPanel.examinerText.text);
         });
+
+        [Fact]
+        public void QuittingTheTutorialFromPauseCancelsItButLeavesItUnfinished() => Isolated.Run(() =>
+        {
+            GameRun run = ToHangar(StartTests.ToLevel + "12 press UISubmit\n14 press UIConfirm\n15 press Pause\n16 click ButtonStartMainMenu\n17 click button2\n");
+            EngineHost.RunSeconds(11f);
+            Assert.Equal(new[] { GameModel.State.LEVEL, GameModel.State.PAUSE, GameModel.State.MAIN_MENU }, run.States.Skip(run.States.Count - 3));
+            Assert.False(TutorialScreen.Instance.TipsPanel.gameObject.activeSelf);
+            Assert.False(Radar.Instance.IsTutorial);
+            Assert.Equal(0, SingletonPlayerPrefs.Instance.GetInt("ingametutorial", 0));
+        });
     }
 }
