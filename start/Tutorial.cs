@@ -5,7 +5,6 @@ using Evdarel;
 using Evdarel.Items;
 using NodeCanvas.Framework;
 using UnityEngine;
-using UnityEngine.UI;
 
 namespace Start
 {
@@ -35,7 +34,7 @@ namespace Start
             TutorialSettings s = controller.settings = new TutorialSettings();
             Transform at(string name, float x, float z) => Placeholder(name, holder.transform, x, z);
 
-            // Two scraps to collect, two golden trees, two arches, on both sides of the plane's start.
+            // Two scraps to collect, two golden trees, two arches; the goals of the later missions lie off the plane's path.
             s.tutorialCraftables = new List<TutorialCraftableSettings>
             {
                 new TutorialCraftableSettings { craftableID = "CR_Scrap", placeholder = at("Scrap1", 60f, 60f) },
@@ -69,7 +68,7 @@ namespace Start
             s.portalDronePrefab.AddComponent<Blackboard>().AddVariable("Portal", typeof(Transform));
             s.portalDronePrefab.AddComponent<TutorialDroneController>().portalDrone = true;
             s.portalDronesPlaceholders = new List<GameObject> { at("PortalDrone1", -100f, 100f).gameObject };
-            s.turretPlaceholder = at("TurretPlaceholder", 0f, 100f);
+            s.turretPlaceholder = at("TurretPlaceholder", 150f, -150f);
             s.turretPrefab = TrainerTurret();
             s.shieldsNumber = 1;
 

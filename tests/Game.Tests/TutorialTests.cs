@@ -13,7 +13,8 @@ namespace Game.Tests
     {
         static readonly string Prefs = Path.Combine(Path.GetTempPath(), "game-tests-tutorial");
 
-        // To the hangar; the in-game tutorial's mode is switched on before the launch at 7 s.
+        // To the hangar, then the mode is made one that shows the in-game tutorial before the launch at 7 s
+        // (the start's default mode keeps it off, so its launches stay normal levels).
         static GameRun ToHangar(string script, string dataFolder = null)
         {
             GameRun run = StartTests.Run(script, 6.5f, dataFolder);
