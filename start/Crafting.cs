@@ -35,6 +35,7 @@ namespace Start
                 Set(cc, "isFinalItem", true);
                 cc.FinalItemGroup = CraftedCraftable.FinalItemGroupEnum.WEAPON;
             }
+            else Set(c, "pickupItem", Pickup(id).gameObject);
             return Asset(go).GetComponent<BaseCraftable>();
         }
 

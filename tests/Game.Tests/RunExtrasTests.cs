@@ -186,5 +186,30 @@ namespace Game.Tests
             EngineHost.RunSeconds(4f);
             Assert.Equal(new[] { GameModel.State.LEVEL, GameModel.State.DIVE, GameModel.State.GAME_OVER, GameModel.State.CUSTOMISATION }, From(run, GameModel.State.LEVEL));
         });
+
+        [Fact]
+        public void ARockOnTheWayDownSlowsTheDiveAndDropsTheLastCargo() => Isolated.Run(() =>
+        {
+            StartTests.Run(ToLevel + "11 press ReturnHome 1.5", 11f);
+            PlayerView player = GameView.Instance.LevelView.Player0;
+            foreach (string id in new[] { "CR_Scrap", "CR_Tube" })
+            {
+                var loot = Object.Instantiate(ItemManagerView.Instance.Model.genericItemPrefab).GetComponent<PickupView>();
+                loot.SetupLoot(Loot.LootType.ITEM_SCRAPS, id);
+                player.PickupPickup(loot);
+            }
+            EngineHost.RunSeconds(2f);
+            Assert.Equal(GameModel.State.DIVE, GameView.Instance.CurrentState);
+            var rock = new GameObject("Rock", typeof(BoxCollider)) { tag = "Rock" };
+            rock.transform.SetParent(new GameObject("Rocks").transform, false);
+            rock.GetComponent<BoxCollider>().isTrigger = true;
+            float speed = player.Movement.DiveSpeed;
+            // The number of items dropped is Random.Range(0, 3); this seed draws 1.
+            Random.InitState(1);
+            player.OnTriggerEnter(rock.GetComponent<Collider>());
+            Assert.Equal(new[] { "CR_Tube" }, LostCargoTracker.LostItems);
+            Assert.True(player.Movement.DiveSpeed < speed);
+            Assert.False(rock.transform.parent.gameObject.activeSelf);
+        });
     }
 }
