@@ -115,6 +115,8 @@ namespace Start
             Buttons(crash, "ButtonWorkshop", "ButtonStartMainMenu");
             var over = EndScreen<GameOverScreen>("GameOverCanvas", GameModel.State.GAME_OVER);
             Buttons(over, "ButtonStartHangar", "ButtonStartMainMenu");
+            var won = EndScreen<GameWonScreen>("GameWonCanvas", GameModel.State.GAME_WON);
+            Buttons(won, "ButtonStartMainMenu");
         }
 
         static T EndScreen<T>(string name, GameModel.State state) where T : Component

@@ -177,6 +177,7 @@ namespace Game.Tests
         public void MissingTheIslandInACrashIsGameOverAndTheHangarStartsAfresh() => Isolated.Run(() =>
         {
             GameRun run = StartTests.Run(ToLevel + "15 click ButtonStartHangar", 11f);
+            GameView.Instance.Inventory.AddItem("WE_Cannon");
             PlayerView player = GameView.Instance.LevelView.Player0;
             player.GotAttackedBy(player, player.Model.healthSystem.MaxHealth * 2, true);
             while (GameView.Instance.LevelView.DiveManager == null) EngineHost.Frame();
@@ -185,6 +186,7 @@ namespace Game.Tests
             player.GetComponent<Rigidbody>().position = player.transform.position = new Vector3(player.transform.position.x, -700f, player.transform.position.z);
             EngineHost.RunSeconds(4f);
             Assert.Equal(new[] { GameModel.State.LEVEL, GameModel.State.DIVE, GameModel.State.GAME_OVER, GameModel.State.CUSTOMISATION }, From(run, GameModel.State.LEVEL));
+            Assert.Equal(0, GameView.Instance.Inventory.NumItemsOwned("WE_Cannon", ItemModel.ItemType.Item));
         });
 
         [Fact]
@@ -210,6 +212,21 @@ namespace Game.Tests
             Assert.Equal(new[] { "CR_Tube" }, LostCargoTracker.LostItems);
             Assert.True(player.Movement.DiveSpeed < speed);
             Assert.False(rock.transform.parent.gameObject.activeSelf);
+        });
+
+        [Fact]
+        public void TheGameWonScreenCommitsTheRunAndGoesBackToTheMainMenu() => Isolated.Run(() =>
+        {
+            GameRun run = StartTests.Run(ToLevel + "13 click ButtonStartMainMenu", 11f);
+            GameStatusManagerView status = GameView.Instance.GameStatusManager;
+            int money = status.CurrentMoney;
+            status.ChangeCurrentOil(100f);
+            // What a boss zeppelin whose model ends the game sets as it dies.
+            GameView.Instance.SetGameState(GameModel.State.GAME_WON);
+            EngineHost.RunSeconds(3f);
+            Assert.Equal(new[] { GameModel.State.LEVEL, GameModel.State.GAME_WON, GameModel.State.MAIN_MENU }, From(run, GameModel.State.LEVEL));
+            Assert.Equal(0f, status.CurrentOil);
+            Assert.True(status.CurrentMoney > money);
         });
     }
 }
