@@ -132,6 +132,9 @@ namespace Start
             var panel = Wire(Node(typeof(T).Name, parent).AddComponent<T>());
             if (panel is PauseStatsPanel stats)
                 for (int i = 0; i < stats.FishRarityTexts.Length; i++) stats.FishRarityTexts[i] = Node("FishRarity" + i, panel.transform, typeof(Text)).GetComponent<Text>();
+            // The cargo panel reads each material's count under its image's name: the catalogue's materials.
+            if (panel is CrashLostCargoStatsPanel cargo)
+                (cargo.MetalScrap.name, cargo.Machinery.name, cargo.Gunpowder.name, cargo.Pipes.name) = ("CR_Scrap", "CR_Spring", "CR_Powder", "CR_Tube");
             foreach (var f in typeof(T).GetFields().Where(f => f.FieldType == typeof(Image)))
                 Node("Amount", ((Image)f.GetValue(panel)).transform, typeof(Text));
             return panel;

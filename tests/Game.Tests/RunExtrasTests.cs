@@ -190,7 +190,7 @@ namespace Game.Tests
         });
 
         [Fact]
-        public void ARockOnTheWayDownSlowsTheDiveAndDropsTheLastCargo() => Isolated.Run(() =>
+        public void ARockOnTheWayDownSlowsTheDiveAndDropsTheLastCargoShownAsLostAtHome() => Isolated.Run(() =>
         {
             StartTests.Run(ToLevel + "11 press ReturnHome 1.5", 11f);
             PlayerView player = GameView.Instance.LevelView.Player0;
@@ -212,6 +212,11 @@ namespace Game.Tests
             Assert.Equal(new[] { "CR_Tube" }, LostCargoTracker.LostItems);
             Assert.True(player.Movement.DiveSpeed < speed);
             Assert.False(rock.transform.parent.gameObject.activeSelf);
+            EngineHost.RunSeconds(6f);
+            Assert.Equal(GameModel.State.RETURN_HOME, GameView.Instance.CurrentState);
+            Transform lost = Object.FindObjectOfType<ReturnHomeScreen>().craftableStatsPanel.Pipes.transform;
+            Assert.Equal("CR_Tube", lost.name);
+            Assert.Equal("1", lost.GetComponentInChildren<UnityEngine.UI.Text>().text);
         });
 
         [Fact]
