@@ -6,6 +6,7 @@ using Evdarel.Cloudicles.CloudColors;
 using Evdarel.Cloudicles.CloudShapes;
 using Evdarel.Particles;
 using UnityEngine;
+using UnityEngine.UI;
 
 namespace Start
 {
@@ -38,6 +39,52 @@ namespace Start
             Node("HubCrates", ambient.transform);
             Node("HubLanterns", ambient.transform);
             new GameObject("HubWindmill").AddComponent<RotateMe>().speed = 30;
+
+            BuildRadar();
+        }
+
+        // The radar's edge arrows: world sprites placed as the main camera renders, and screen arrows on the HUD;
+        // the minimap's camera draws into the texture that its panel (child 0) shows.
+        static void BuildRadar()
+        {
+            var arrow = new GameObject("RadarIndicator");
+            arrow.SetActive(false);
+            var indicator = arrow.AddComponent<Indicator>();
+            Sprite sprite = Sprite.Create(null, new Rect(0, 0, 32, 32), new Vector2(0.5f, 0.5f));
+            foreach (var f in new[] { "enemyIndicator", "portalIndicator", "fishIndicator", "fortuneHunter", "tutorialGoalIndicator", "playerOffScreenIndicator", "hyperFuelIndicator" })
+            {
+                var child = Node(f, arrow.transform, typeof(SpriteRenderer), typeof(Image));
+                child.GetComponent<SpriteRenderer>().sprite = sprite;
+                child.SetActive(false);
+                typeof(Indicator).GetField(f).SetValue(indicator, child);
+            }
+            Asset(arrow).SetActive(true);
+
+            GameObject camera = Camera.main.gameObject;
+            var sprites = Node("SpriteRadar", camera.AddComponent<OnPreRenderBroadcaster>().transform, typeof(IndicatorPool));
+            sprites.SetActive(false);
+            sprites.GetComponent<IndicatorPool>().indicatorPrefab = indicator;
+            var spriteRadar = sprites.AddComponent<SpriteRadarReceiver>();
+            spriteRadar.NearColor = Color.red;
+            spriteRadar.FarColor = Color.blue;
+            var hud = new GameObject("RadarHud", typeof(Canvas), typeof(IndicatorPool));
+            hud.SetActive(false);
+            hud.GetComponent<IndicatorPool>().indicatorPrefab = indicator;
+            var hudRadar = hud.AddComponent<RadarReciever>();
+            hudRadar.NearColor = Color.red;
+            hudRadar.FarColor = Color.blue;
+            sprites.SetActive(true);
+            hud.SetActive(true);
+
+            var map = new GameObject("UIMiniMap", typeof(RectTransform));
+            map.SetActive(false);
+            Node("MiniMapPanel", map.transform).SetActive(false);
+            var miniMap = map.AddComponent<UIMiniMap>();
+            miniMap.MiniMapCamera = Node("MiniMapCamera", map.transform, typeof(Camera)).GetComponent<Camera>();
+            miniMap.MiniMapCamera.orthographic = true;
+            miniMap.MiniMapRenderTex = new RenderTexture(256, 256, 16);
+            miniMap.RenderTarget = UI<RawImage>("RenderTarget", map.transform.GetChild(0));
+            map.SetActive(true);
         }
     }
 }

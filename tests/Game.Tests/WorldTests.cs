@@ -3,9 +3,11 @@ using System.Reflection;
 using Evdarel;
 using Evdarel.Audio;
 using Evdarel.Cloudicles;
+using Evdarel.Items;
 using Evdarel.Particles;
 using UnityEngine;
 using UnityEngine.Audio;
+using UnityEngine.UI;
 using Xunit;
 using Type = Evdarel.ParticleSpawner.ParticleType;
 
@@ -43,6 +45,33 @@ namespace Game.Tests
             Assert.Equal(196, mesh.vertexCount);
             Assert.Equal(294, mesh.triangles.Length);
             Assert.Contains(new Vector3(0, 100, 0), clouds.Positions);
+        });
+
+        // J6: with a fish radar body (and an enemy radar), the radar lists the fish, the enemies and the portal in range;
+        // a fish far to the side gets an edge arrow in the near colour.
+        [Fact]
+        public void RadarListsTheFishAndEnemiesInRangeAndPointsToOneOffScreen() => Isolated.Run(() =>
+        {
+            StartTests.Run(StartTests.ToLevel, 1f);
+            ItemManagerView.Instance.Model.chassisPrefabs[0].GetComponent<BodyItemView>().Model.passiveAbility = BodyItemModel.PassiveAbility.FISH_RADAR;
+            EngineHost.RunSeconds(9.5f);
+            PlayerView player = GameView.Instance.LevelView.Player0;
+            player.GetComponent<Rigidbody>().isKinematic = true;
+            new EnemyRadarPassiveAbility().SetupAbility(player);
+            ActorManager actors = GameView.Instance.LevelView.ActorManager;
+            FishAIView fish = actors.Fishes[0];
+            fish.GetComponent<AIBoidView>().position = fish.transform.position = player.transform.position + new Vector3(0f, 0f, -120f);
+            EngineHost.RunFrames(12);
+            var targets = Radar.Instance.GetTargets();
+            Assert.Contains(targets, t => t == fish.transform);
+            Assert.Contains(targets, t => t.CompareTag("Enemy"));
+            Assert.Contains(targets, t => t.CompareTag("Portal"));
+            // The sprite arrows stand 100 units before the camera, the HUD's arrows in screen pixels (z = 0); both on the bottom edge.
+            Indicator[] arrows = Object.FindObjectsOfType<Indicator>().Where(i => i.fishIndicator.activeSelf).ToArray();
+            Indicator sprite = arrows.Single(i => Camera.main.WorldToScreenPoint(i.transform.position) is Vector3 s && Mathf.Abs(s.z - 100f) < 1f && s.y < Screen.height * 0.1f);
+            Indicator hud = arrows.Single(i => i.transform.position.z == 0f && i.transform.position.y < Screen.height * 0.1f);
+            Assert.True(sprite.fishIndicator.GetComponent<SpriteRenderer>().color.r > 0.5f);
+            Assert.True(hud.fishIndicator.GetComponent<Image>().color.r > 0.5f);
         });
 
         // J7: a requested effect is a prewarmed one from the pool and goes back after its time.

@@ -78,6 +78,10 @@ namespace UnityEngine
             Animation.Evaluate();
             SceneManager.ProcessPending();
             CallAll("LateUpdate");
+            // Each enabled camera's scripts hear OnPreRender before it would draw.
+            foreach (MonoBehaviour b in s_Behaviours.ToArray())
+                if (Messages.Has(b, "OnPreRender") && b.m_Started && !b.m_Destroyed && b.isActiveAndEnabled && b.GetComponent<Camera>() is Camera c && c.isActiveAndEnabled)
+                    Messages.Send(b, "OnPreRender", null);
             RunCoroutines(WaitPhase.EndOfFrame);
             foreach (var d in s_DelayedDestroys.Where(d => d.time <= Time.time).ToList())
             {
@@ -91,11 +95,19 @@ namespace UnityEngine
         static void RunStarts()
         {
             foreach (MonoBehaviour b in s_Behaviours.ToArray())
-                if (!b.m_Started && b.m_OnEnableCalled && !b.m_Destroyed && b.enabled && b.gameObject.activeInHierarchy)
+                if (!b.m_Started && b.m_OnEnableCalled && !b.m_Destroyed && b.enabled && b.gameObject.activeInHierarchy && !DestroyPending(b))
                 {
                     b.m_Started = true;
                     Messages.Send(b, "Start", null);
                 }
+        }
+
+        // A script whose object was given to Destroy before its first frame is never started.
+        static bool DestroyPending(MonoBehaviour b)
+        {
+            if (b.m_DestroyQueued) return true;
+            for (Transform t = b.transform; t != null; t = t.parent) if (t.gameObject.m_DestroyQueued) return true;
+            return false;
         }
 
         static void CallAll(string message)
