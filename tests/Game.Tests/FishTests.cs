@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Linq;
+using Assets.Scripts.AmplifyEvdarel;
 using Evdarel;
 using Evdarel.Boid.Behaviors;
 using Evdarel.Fishes;
@@ -58,14 +59,18 @@ namespace Game.Tests
             Assert.All(Fishes.Select((f, i) => Vector3.Distance(before[i], f.transform.position)), d => Assert.True(d > 1f));
         });
 
+        // The pause screen's panel shows the fallen stock.
         [Fact]
         public void J3_ThePlaneCollectsFishAndThePopulationFalls() => Isolated.Run(() =>
         {
-            StartTests.Run(Level, 10.5f);
+            StartTests.Run(Level + "12 press Pause", 10.5f);
             LevelPopulation pop = GameView.Instance.FishPopulation.LevelPopulationList[1];
             int left = Collect(1);
             Assert.Equal(left / 8f, pop.CurrentPrimaryFactor);
             Assert.Equal(8 - left, GameView.Instance.StatManager.Inventory.GetStatData("SMALLFISH_COLLECTED", false).Collected);
+            EngineHost.RunSeconds(2f);
+            Assert.Equal(GameModel.State.PAUSE, GameView.Instance.CurrentState);
+            Assert.Equal(left / 8f, UnityEngine.Object.FindObjectOfType<FishPopulationPanel>().primaryFishBar.fillAmount);
         });
 
         static string Folder => Path.Combine(Path.GetTempPath(), $"fish-tests-{Environment.ProcessId}");
@@ -91,7 +96,12 @@ namespace Game.Tests
                 LevelPopulation pop = GameView.Instance.FishPopulation.LevelPopulationList[1];
                 Assert.InRange(pop.LastLevelPopulationFactor, 0f, 0.5f);
                 Assert.Equal(pop.LastLevelPopulationFactor + 0.25f, pop.LevelPopulationFactor);
-                Assert.Equal(Mathf.FloorToInt(8 * pop.LevelPopulationFactor), Fishes.Length);
+                Assert.Equal(Mathf.FloorToInt(8 * pop.LevelPopulationFactor), Fishes.Count(f => !f.Model.IsSecondarySpecies));
+                // The room the thinned school leaves goes to the secondary species; the layer's colour grading follows the stock.
+                Assert.Equal(Mathf.FloorToInt(8 * pop.RealSecondaryPopulationFactor), Fishes.Count(f => f.Model.IsSecondarySpecies && f.name.StartsWith("FI_Jelly")));
+                var grading = GameObject.Find("PopulationLUT1").GetComponent<PopulationLUTLerp>();
+                Assert.Equal(pop.LevelPopulationFactor, grading.LerpAmount);
+                Assert.Same(grading.ResultLUT, grading.GetComponent<AmplifyColorVolume>().LutTexture);
             });
             Directory.Delete(Folder, true);
         }
