@@ -55,6 +55,7 @@ namespace Start
             BuildRunExtras();
             BuildEnemies();
             BuildBosses();
+            BuildBossFights();
             BuildFish();
         }
 
@@ -69,6 +70,7 @@ namespace Start
         static partial void BuildRunExtras();
         static partial void BuildEnemies();
         static partial void BuildBosses();
+        static partial void BuildBossFights();
         static partial void BuildFish();
         static partial void BuildCraftingScreens();
         static partial void BuildMetaGame();

@@ -1,0 +1,68 @@
+using System.Linq;
+using Evdarel;
+using Start;
+using UnityEngine;
+using Xunit;
+using Object = UnityEngine.Object;
+
+namespace Game.Tests
+{
+    public class BossTests
+    {
+        const string ToLevel = StartTests.ToLevel;
+
+        static PlayerView Player => GameView.Instance.LevelView.Player0;
+
+        // Flies into the level and up through the portal to the second layer, where the boss spawners
+        // place the bosses; the plane is then held still with health enough for the fight.
+        static GameRun OnLayerTwo(string script = ToLevel)
+        {
+            GameRun run = StartTests.Run(script, 11f);
+            Player.GetComponent<Rigidbody>().position = Player.transform.position = new Vector3(-150f, 300f, -25f);
+            EngineHost.RunSeconds(8f);
+            Assert.Equal(2, GameView.Instance.LevelView.CurrentLayer);
+            var body = Player.GetComponent<Rigidbody>();
+            body.isKinematic = true;
+            body.velocity = Vector3.zero;
+            Player.Model.healthSystem.MaxHealth = Player.Model.healthSystem.Health = 10000f;
+            return run;
+        }
+
+        static void PlaceNear(Component boss, Vector3 offset)
+        {
+            Player.GetComponent<Rigidbody>().position = Player.transform.position = boss.transform.position + offset;
+        }
+
+        [Fact]
+        public void TheZeppelinBossChangesStageAsItsHealthFallsAndItsFallWinsTheGame() => Isolated.Run(() =>
+        {
+            GameRun run = OnLayerTwo();
+            ZeppelinAIView zeppelin = Assert.Single(Object.FindObjectsOfType<ZeppelinAIView>());
+            Assert.Same(Object.FindObjectOfType<BossSpawner>().spawnedObject, zeppelin.gameObject);
+            PlaceNear(zeppelin, new Vector3(-60f, 0f, 0f));
+            float max = zeppelin.Model.healthSystem.MaxHealth;
+            zeppelin.GotAttackedBy(Player, max * 0.1f);
+            EngineHost.RunSeconds(1f);
+            Assert.Equal(0, zeppelin.Model.CurrentStage);
+            IWeaponView front = zeppelin.FrontWeapons.Single();
+            Assert.IsType<MachineGunView>(front);
+
+            zeppelin.GotAttackedBy(Player, max * 0.3f);
+            EngineHost.RunSeconds(0.5f);
+            Assert.Equal(1, zeppelin.Model.CurrentStage);
+            Assert.IsType<ShotGunView>(zeppelin.FrontWeapons.Single());
+            Assert.Same(zeppelin.planeStagePrefabs[0], zeppelin.planeSpawner.planePrefabs[0]);
+
+            zeppelin.GotAttackedBy(Player, max * 0.3f);
+            EngineHost.RunSeconds(0.5f);
+            Assert.Equal(2, zeppelin.Model.CurrentStage);
+            Assert.IsType<StandardGunView>(zeppelin.FrontWeapons.Single());
+            Assert.Same(zeppelin.planeStagePrefabs[1], zeppelin.planeSpawner.planePrefabs[0]);
+
+            zeppelin.GotAttackedBy(Player, max);
+            EngineHost.RunSeconds(0.5f);
+            Assert.Equal(GameModel.State.GAME_WON, run.States.Last());
+            Assert.Contains(Scenes.ZeppelinBoss, GameView.Instance.GameStatusManager.DefeatedBosses);
+        });
+    }
+}
