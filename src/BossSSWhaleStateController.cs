@@ -952,7 +952,7 @@ public class BossSSWhaleStateController : MonoBehaviour
         if (myAI.CurrentHealth > maxLife)
         {
             float damageValue = myAI.CurrentHealth - maxLife;
-            if (Evdarel.GameView.Instance.LevelView == null || Evdarel.GameView.Instance.LevelView.Player0 == null)
+            if (Evdarel.GameView.Instance.LevelView != null && Evdarel.GameView.Instance.LevelView.Player0 != null)
             {
                 if (myAI != null)
                 {

@@ -3,6 +3,7 @@ using Evdarel;
 using Evdarel.Environment.DisplayControllers;
 using Evdarel.Items;
 using UnityEngine;
+using Object = UnityEngine.Object;
 using PersonaTypes = Evdarel.AI.Personas.Persona.PersonaTypes;
 
 namespace Start
@@ -11,14 +12,19 @@ namespace Start
     // the plane rises in; the home shows the bosses already defeated.
     public static partial class Scenes
     {
-        public const string ZeppelinBoss = "BOSS_Zeppelin";
+        public const string ZeppelinBoss = "BOSS_Zeppelin", WhaleBossName = "BOSS_Whale";
 
         static partial void BuildBossFights()
         {
             Transform enemies = GameObject.Find(GameModeSettings.Current.LevelPrefix + 2).transform.Find("Enemies");
             enemies.gameObject.SetActive(false);
             PlaceBoss(enemies, new Vector3(150f, 600f, 100f), Zeppelin());
+            PlaceBoss(enemies, new Vector3(0f, 600f, 220f), WhaleBoss());
             Trophies();
+            // The shockwave's charge and the sonar are particle systems.
+            var particles = Object.FindObjectOfType<ParticleSpawner>();
+            foreach (var type in new[] { ParticleSpawner.ParticleType.BossShockwave, ParticleSpawner.ParticleType.WhaleSonarAttack })
+                if (particles.allParticles[(int)type].GetComponent<ParticleSystem>() == null) particles.allParticles[(int)type].AddComponent<ParticleSystem>();
         }
 
         static void PlaceBoss(Transform parent, Vector3 at, GameObject prefab)
@@ -77,6 +83,98 @@ namespace Start
             view.planeSpawner = escorts;
             view.planeStagePrefabs = new[] { Prop("Escort1").transform, Prop("Escort2").transform, Prop("Escort3").transform };
             Asset(go).SetActive(true);
+            return go;
+        }
+
+        // The W.H.A.L.E.: a turning hull whose laser sweeps the layer; four energy cores carry its life, and as
+        // they go it passes its stages' life triggers, each entered through a shockwave.
+        static GameObject WhaleBoss()
+        {
+            var go = new GameObject(WhaleBossName);
+            go.SetActive(false);
+            var body = go.AddComponent<Rigidbody>();
+            body.useGravity = false;
+            body.isKinematic = true;
+            go.AddComponent<SphereCollider>().radius = 8f;
+            go.AddComponent<Animator>();
+            var view = go.AddComponent<GenericPlaneAIView>();
+            view.Model = new GenericPlaneAIModel
+            {
+                healthSystem = new HealthSystem { MaxHealth = 400f, Health = 400f }, myType = ActorType.Pirate, personaType = PersonaTypes.TurretPersona,
+                scanRange = 60f, roamingRadius = 10f, aggroRadius = 100f, NoHealthBar = true,
+            };
+            view.detachableManager = new DetachableManager();
+            view.lootManager = new LootManager { dropItems = new Loot[0] };
+            Notifier(go.transform, WhaleBossName);
+            var boss = go.AddComponent<BossSSWhaleStateController>();
+
+            var laserHolder = new GameObject("Laser");
+            laserHolder.transform.SetParent(go.transform, false);
+            var laser = laserHolder.AddComponent<BossSSWhaleLaser>();
+            laser.DamagePerTick = 1f;
+            Set(laser, "particleShowers", new[] { Child("Shower0", laserHolder.transform), Child("Shower1", laserHolder.transform) });
+            Set(laser, "pivotParticles", new[] { Child("Pivot", laserHolder.transform) });
+            Set(laser, "laserLineMaterial", new Material(Shader.Find("Standard")));
+            Set(laser, "laserStartEasing", AnimationCurve.Linear(0f, 0f, 1f, 1f));
+            Set(laser, "laserShutdownEasing", AnimationCurve.Linear(0f, 0f, 1f, 1f));
+            Set(laser, "laserDistance", 60f);
+            Set(laser, "LaserHitMask", (LayerMask)~0);
+
+            GameObject shockwave = Child("Shockwave", go.transform);
+            var catcher = Child("BulletCatcher", go.transform).AddComponent<SphereCollider>();
+            catcher.isTrigger = true;
+            var locators = new Transform[2];
+            for (int i = 0; i < locators.Length; i++)
+            {
+                locators[i] = Child("WeaponPod" + i, go.transform).transform;
+                locators[i].localPosition = new Vector3(i == 0 ? 6f : -6f, -4f, 0f);
+            }
+            var pods = new Transform[4];
+            for (int i = 0; i < pods.Length; i++)
+            {
+                pods[i] = Child("Pod" + i, go.transform).transform;
+                pods[i].localPosition = Quaternion.Euler(0f, 90f * i, 0f) * Vector3.forward * 6f + Vector3.up * 6f;
+                Transform mount = Child("DM_ME_ENERGY_CORE", Child("Socket", pods[i]).transform).transform;
+                var core = Child("EnergyCore", mount);
+                core.AddComponent<Rigidbody>().isKinematic = true;
+                core.AddComponent<SphereCollider>().radius = 1.5f;
+                core.AddComponent<Detachable>().findOwnerOnAwake = true;
+                Set(core.AddComponent<BossWhaleEnergyCore>(), "myBoss", boss);
+            }
+            var linear = AnimationCurve.Linear(0f, 0f, 1f, 1f);
+            Set(boss, "laser", laserHolder.transform);
+            Set(boss, "shockWaveObject", shockwave.transform);
+            Set(boss, "bulletCatcher", catcher);
+            Set(boss, "speedChangeEasing", linear);
+            Set(boss, "ShockWaveChargeEasing", linear);
+            Set(boss, "ShockWaveDechargeEasing", linear);
+            Set(boss, "ShockwaveChargetime", 1f);
+            Set(boss, "ShockwaveGrowSpeed", 2f);
+            Set(boss, "weaponLocators", locators);
+            Set(boss, "weapons", new[] { "WE_MachineGun" });
+            Set(boss, "sphereLocators", pods);
+            Set(boss, "stateVisualizingMaterial", new Material(Shader.Find("Standard")));
+            boss.StoryExitState = GameModel.State.GAME_WON;
+            boss.Stages = new[]
+            {
+                WhaleStage(1f, 0.5f, AnimationStateEnum.LASER, AnimationStateEnum.WEAPONPODS),
+                WhaleStage(0.6f, -1f, AnimationStateEnum.LASER, AnimationStateEnum.VULNERABLE),
+                WhaleStage(0.3f, 1.5f, AnimationStateEnum.WEAPONPODS, AnimationStateEnum.LASER, AnimationStateEnum.VULNERABLE),
+            };
+            Asset(go).SetActive(true);
+            return go;
+        }
+
+        static BossSSWhaleStage WhaleStage(float lifeTrigger, float laserSpeed, params AnimationStateEnum[] order) => new BossSSWhaleStage
+        {
+            LinearLifeTrigger = lifeTrigger, ActiveWalls = new EnergyWall[0], RotationSpeedAndDirection = 0.1f, LaserRotationSpeedAndDirection = laserSpeed,
+            StateOrder = order, LaserDuration = 4f, WeaponPodsDuration = 3f, VulnerableDuration = 3f,
+        };
+
+        static GameObject Child(string name, Transform parent)
+        {
+            var go = new GameObject(name);
+            go.transform.SetParent(parent, false);
             return go;
         }
 

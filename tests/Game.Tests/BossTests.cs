@@ -64,5 +64,31 @@ namespace Game.Tests
             Assert.Equal(GameModel.State.GAME_WON, run.States.Last());
             Assert.Contains(Scenes.ZeppelinBoss, GameView.Instance.GameStatusManager.DefeatedBosses);
         });
+    
+        [Fact]
+        public void TheWhaleBossChangesStageAtItsLifeTriggersAndItsLaserBurnsThePlayer() => Isolated.Run(() =>
+        {
+            var entered = new System.Collections.Generic.List<BossSSWhaleStage>();
+            BossSSWhaleStateController.OnStageChanged += entered.Add;
+            OnLayerTwo();
+            BossSSWhaleStateController whale = Assert.Single(Object.FindObjectsOfType<BossSSWhaleStateController>());
+            Transform laser = whale.GetComponentInChildren<BossSSWhaleLaser>().transform;
+            PlaceNear(whale, laser.forward * 30f);
+            float health = Player.CurrentHealth;
+            EngineHost.RunSeconds(0.5f);
+            Assert.True(Player.CurrentHealth < health);
+
+            PlaceNear(whale, new Vector3(0f, 40f, -100f));
+            BossWhaleEnergyCore[] cores = whale.GetComponentsInChildren<BossWhaleEnergyCore>();
+            // Each core shot away takes its share of the life with it; the stages come at 100 %, 60 % and 30 %.
+            foreach (int stage in new[] { 0, 1, 2 })
+            {
+                Object.Destroy(cores[stage].gameObject);
+                EngineHost.RunSeconds(4f);
+                Assert.InRange(whale.MyAI.CurrentHealth, 1f, whale.MyAI.MaxHealth / 4f * (3 - stage));
+                Assert.Equal(stage, whale.CurrentStage);
+                Assert.Same(whale.Stages[stage], entered.Last());
+            }
+        });
     }
 }
