@@ -1,7 +1,15 @@
 using System.Collections.Generic;
+using ActionAI.Core.AIAgents;
+using ActionAI.Core.AIAssigners;
+using ActionAI.Core.AIControllers;
+using ActionAI.Core.AIEvaluators;
+using ActionAI.Sensors;
+using Actors.ActionAI;
+using Actors.AI;
 using Evdarel;
 using Evdarel.Environment.DisplayControllers;
 using Evdarel.Items;
+using NodeCanvas.Framework;
 using UnityEngine;
 using Object = UnityEngine.Object;
 using PersonaTypes = Evdarel.AI.Personas.Persona.PersonaTypes;
@@ -20,6 +28,7 @@ namespace Start
             enemies.gameObject.SetActive(false);
             PlaceBoss(enemies, new Vector3(150f, 600f, 100f), Zeppelin());
             PlaceBoss(enemies, new Vector3(0f, 600f, 220f), WhaleBoss());
+            MinkWhales();
             Trophies();
             // The shockwave's charge and the sonar are particle systems.
             var particles = Object.FindObjectOfType<ParticleSpawner>();
@@ -163,6 +172,49 @@ namespace Start
             };
             Asset(go).SetActive(true);
             return go;
+        }
+
+        // The mink whale: once a run, a whale swims in from beyond the second layer's edge; it turns on whoever hits or
+        // bumps it (a jump to the side, a ram or a sonar ahead), and each harpoon stuck in it slows it.
+        static void MinkWhales()
+        {
+            var go = new GameObject("EN_MinkWhale") { tag = "Enemy" };
+            go.SetActive(false);
+            var body = go.AddComponent<Rigidbody>();
+            body.useGravity = false;
+            body.drag = 5f;
+            go.AddComponent<SphereCollider>().radius = 6f;
+            go.AddComponent<AISkyActor>().Model = new AISkyActorModel { healthSystem = new HealthSystem { MaxHealth = 200f }, myType = ActorType.LargeFish, speed = 8f, NoHealthBar = true };
+            go.AddComponent<AIAgent>();
+            var bb = go.AddComponent<Blackboard>();
+            foreach (string list in new[] { "AttackedBy", "BumpedBy" }) bb.AddVariable(list, typeof(List<Transform>));
+            bb.AddVariable("Target", typeof(Transform));
+            go.AddComponent<BaseAIActionAssigner>();
+            go.AddComponent<AIPlaneController>().SetConfigData(60f, 7f, 8f, 1f);
+            go.AddComponent<AIBlendActionEvaluator>();
+            go.AddComponent<Animator>();
+            go.AddComponent<NotHookable>();
+            var sensors = Child("Sensors", go.transform);
+            Set(sensors.AddComponent<AttackedBySensor>(), "_memoryHitLast", "AttackedBy");
+            Set(sensors.AddComponent<HitByActorSensor>(), "_memoryBumpLast", "BumpedBy");
+            var whale = go.AddComponent<MinkWhaleController>();
+            whale.FishModel = new WhaleAIModel
+            {
+                AttackingSpeed = 8f, SpeedDecreasePerHarpoon = 1.5f, AttackingRange = 150f, HarpoonableHealth = 50f, JumpMaintainDuration = 1f,
+                RotationEasing = AnimationCurve.Linear(0f, 0f, 1f, 1f),
+            };
+            Set(whale, "_targetVariable", "Target");
+            foreach (string audio in new[] { "_slamAudio", "_sonarAudio", "_ramAudio" }) Set(whale, audio, Child(audio, go.transform).AddComponent<AudioSource>());
+            Asset(go).SetActive(true);
+
+            var spawner = new GameObject("WhaleSpawner");
+            spawner.SetActive(false);
+            var layered = spawner.AddComponent<LayerBasedSpawnerWhale>();
+            layered.RandomPrefabs = new[] { go };
+            layered.SpawnOnLayers = new List<SpawnSettings> { new SpawnSettings { Layer = 2, SpawnProbability = 100 } };
+            layered.MinWaitTimeToSpawn = layered.MaxWaitTimeToSpawn = 1;
+            layered.SpawnType = LayerBasedSpawner.SpawnTypeEnum.OUTSIDE_LEVEL;
+            spawner.SetActive(true);
         }
 
         static BossSSWhaleStage WhaleStage(float lifeTrigger, float laserSpeed, params AnimationStateEnum[] order) => new BossSSWhaleStage

@@ -1,5 +1,8 @@
 using System.Linq;
+using Actors.ActionAI;
+using ActionAI.Core.AIControllers;
 using Evdarel;
+using NodeCanvas.Framework;
 using Start;
 using UnityEngine;
 using Xunit;
@@ -89,6 +92,26 @@ namespace Game.Tests
                 Assert.Equal(stage, whale.CurrentStage);
                 Assert.Same(whale.Stages[stage], entered.Last());
             }
+        });
+    
+        [Fact]
+        public void TheMinkWhaleJumpsAtAnAttackerBesideItAndAHarpoonSlowsIt() => Isolated.Run(() =>
+        {
+            OnLayerTwo();
+            MinkWhaleController whale = Assert.Single(Object.FindObjectsOfType<MinkWhaleController>());
+            Animator animator = whale.GetComponent<Animator>();
+            Assert.Equal(0, animator.GetInteger("AttackType"));
+            PlaceNear(whale, whale.transform.right * 40f);
+            whale.GetComponent<AISkyActor>().GotAttackedBy(Player, 1f);
+            EngineHost.RunSeconds(0.2f);
+            Assert.Equal(2, animator.GetInteger("AttackType"));
+            Assert.Same(Player.transform, whale.GetComponent<Blackboard>().GetValue<Transform>("Target"));
+
+            var fly = whale.GetComponent<AIPlaneController>();
+            float max = fly.MaxSpeed;
+            ((HarpoonGunView)Player.Model.Harpoon).AttachRope(1f, whale.GetComponent<Collider>(), whale.transform.position);
+            Assert.Equal(1, whale.FishModel.stuckHarpoons);
+            Assert.True(fly.MaxSpeed < max, max + " " + fly.MaxSpeed);
         });
     }
 }
