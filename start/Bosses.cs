@@ -110,7 +110,7 @@ namespace Start
             view.Model = new GenericPlaneAIModel
             {
                 healthSystem = new HealthSystem { MaxHealth = 400f, Health = 400f }, myType = ActorType.Pirate, personaType = PersonaTypes.TurretPersona,
-                scanRange = 60f, roamingRadius = 10f, aggroRadius = 100f, NoHealthBar = true,
+                scanRange = 60f, roamingRadius = 10f, aggroRadius = 100f, NoHealthBar = true, PreventGameObjectDestruction = true,
             };
             view.detachableManager = new DetachableManager();
             view.lootManager = new LootManager { dropItems = new Loot[0] };
@@ -163,7 +163,9 @@ namespace Start
             Set(boss, "weapons", new[] { "WE_MachineGun" });
             Set(boss, "sphereLocators", pods);
             Set(boss, "stateVisualizingMaterial", new Material(Shader.Find("Standard")));
-            boss.StoryExitState = GameModel.State.GAME_WON;
+            boss.StoryExitState = GameModel.State.MAIN_MENU;
+            boss.DelayToShowStry = 2f;
+            boss.FadeToBlackDuration = 1f;
             boss.Stages = new[]
             {
                 WhaleStage(1f, 0.5f, AnimationStateEnum.LASER, AnimationStateEnum.WEAPONPODS),
@@ -230,16 +232,19 @@ namespace Start
             return go;
         }
 
-        // The home's trophy shelf: shows the zeppelin once it is defeated.
+        // The hub's trophy shelf: a display for each boss, shown once the boss is defeated.
         static void Trophies()
         {
-            var go = new GameObject("BossTrophies");
-            go.SetActive(false);
-            var display = go.AddComponent<BossDisplayController>();
-            display.BossID = ZeppelinBoss;
-            display.CheckOnStates = new List<GameModel.State> { GameModel.State.MAIN_MENU, GameModel.State.WORKSHOP, GameModel.State.RETURN_HOME, GameModel.State.CRASH_HOME, GameModel.State.GAME_WON };
-            new GameObject("ZeppelinTrophy").transform.SetParent(go.transform, false);
-            go.SetActive(true);
+            foreach (string bossId in new[] { ZeppelinBoss, WhaleBossName })
+            {
+                var go = new GameObject("HubTrophy_" + bossId);
+                go.SetActive(false);
+                var display = go.AddComponent<BossDisplayController>();
+                display.BossID = bossId;
+                display.CheckOnStates = new List<GameModel.State> { GameModel.State.MAIN_MENU, GameModel.State.WORKSHOP, GameModel.State.RETURN_HOME, GameModel.State.CRASH_HOME };
+                Child("Trophy", go.transform);
+                go.SetActive(true);
+            }
         }
     }
 }

@@ -20,6 +20,11 @@ namespace Start
             for (int i = 0; i < 2; i++)
                 Node("Text", Node("Panel" + i, story.transform, typeof(Image), typeof(AudioSource)).transform, typeof(Text)).transform.parent.gameObject.SetActive(false);
             story.gameObject.SetActive(false);
+            // The story the last boss's fall ends the game with.
+            var end = Node("GameEndStory", panel.transform).AddComponent<StoryContainer>();
+            end.StoryType = StoryPanelTypeEnum.GAMEEND_STORY;
+            Node("Text", Node("Panel0", end.transform, typeof(Image), typeof(AudioSource)).transform, typeof(Text)).transform.parent.gameObject.SetActive(false);
+            end.gameObject.SetActive(false);
         }
     }
 }

@@ -3,6 +3,7 @@ using Actors.ActionAI;
 using ActionAI.Core.AIControllers;
 using Evdarel;
 using NodeCanvas.Framework;
+using Rewired;
 using Start;
 using UnityEngine;
 using Xunit;
@@ -112,6 +113,32 @@ namespace Game.Tests
             ((HarpoonGunView)Player.Model.Harpoon).AttachRope(1f, whale.GetComponent<Collider>(), whale.transform.position);
             Assert.Equal(1, whale.FishModel.stuckHarpoons);
             Assert.True(fly.MaxSpeed < max, max + " " + fly.MaxSpeed);
+        });
+    
+        [Fact]
+        public void ADefeatedBossShowsAmongTheHubsTrophiesBackHome() => Isolated.Run(() =>
+        {
+            GameRun run = OnLayerTwo();
+            BossSSWhaleStateController whale = Assert.Single(Object.FindObjectsOfType<BossSSWhaleStateController>());
+            GameObject whaleTrophy = GameObject.Find("HubTrophy_" + Scenes.WhaleBossName), zeppelinTrophy = GameObject.Find("HubTrophy_" + Scenes.ZeppelinBoss);
+            Assert.False(whaleTrophy.transform.GetChild(0).gameObject.activeSelf);
+            PlaceNear(whale, new Vector3(0f, 40f, -100f));
+            // With its last energy core shot away the W.H.A.L.E. falls, and the game-end story plays.
+            foreach (BossWhaleEnergyCore core in whale.GetComponentsInChildren<BossWhaleEnergyCore>())
+            {
+                Object.Destroy(core.gameObject);
+                EngineHost.RunSeconds(4f);
+            }
+            Assert.Contains(Scenes.WhaleBossName, GameView.Instance.GameStatusManager.DefeatedBosses);
+            EngineHost.RunSeconds(1f);
+            Assert.Equal(GameModel.State.STORY_SCREEN, GameView.Instance.CurrentState);
+            RewiredDeviceStandIn.SetAction(0, "UISubmit", 1f);
+            EngineHost.Frame();
+            RewiredDeviceStandIn.SetAction(0, "UISubmit", 0f);
+            EngineHost.RunSeconds(1f);
+            Assert.Equal(GameModel.State.MAIN_MENU, run.States.Last());
+            Assert.True(whaleTrophy.transform.GetChild(0).gameObject.activeSelf);
+            Assert.False(zeppelinTrophy.transform.GetChild(0).gameObject.activeSelf);
         });
     }
 }
