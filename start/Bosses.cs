@@ -9,6 +9,7 @@ using Actors.AI;
 using Evdarel;
 using Evdarel.Environment.DisplayControllers;
 using Evdarel.Items;
+using Evdarel.Particles;
 using NodeCanvas.Framework;
 using UnityEngine;
 using Object = UnityEngine.Object;
@@ -30,10 +31,17 @@ namespace Start
             PlaceBoss(enemies, new Vector3(0f, 600f, 220f), WhaleBoss());
             MinkWhales();
             Trophies();
-            // The shockwave's charge and the sonar are particle systems.
+            // The shockwave's charge is a particle system; the whale's sonar one whose trigger pushes and hurts.
             var particles = Object.FindObjectOfType<ParticleSpawner>();
-            foreach (var type in new[] { ParticleSpawner.ParticleType.BossShockwave, ParticleSpawner.ParticleType.WhaleSonarAttack })
-                if (particles.allParticles[(int)type].GetComponent<ParticleSystem>() == null) particles.allParticles[(int)type].AddComponent<ParticleSystem>();
+            GameObject charge = particles.allParticles[(int)ParticleSpawner.ParticleType.BossShockwave];
+            if (charge.GetComponent<ParticleSystem>() == null) charge.AddComponent<ParticleSystem>();
+            var sonar = new GameObject(nameof(ParticleSpawner.ParticleType.WhaleSonarAttack), typeof(ParticleSystem), typeof(ParticlePoolObject));
+            sonar.SetActive(false);
+            var wave = Child("Sonar", sonar.transform);
+            wave.AddComponent<BoxCollider>().isTrigger = true;
+            wave.AddComponent<WhaleAbilities.SonarCollision>();
+            Asset(sonar).SetActive(true);
+            particles.allParticles[(int)ParticleSpawner.ParticleType.WhaleSonarAttack] = sonar;
         }
 
         static void PlaceBoss(Transform parent, Vector3 at, GameObject prefab)
