@@ -19,9 +19,9 @@ namespace Game.Tests
 
         // Flies into the level and up through the portal to the second layer, where the boss spawners
         // place the bosses; the plane is then held still with health enough for the fight.
-        static GameRun OnLayerTwo(string script = ToLevel)
+        static GameRun OnLayerTwo()
         {
-            GameRun run = StartTests.Run(script, 11f);
+            GameRun run = StartTests.Run(ToLevel, 11f);
             Player.GetComponent<Rigidbody>().position = Player.transform.position = new Vector3(-150f, 300f, -25f);
             EngineHost.RunSeconds(8f);
             Assert.Equal(2, GameView.Instance.LevelView.CurrentLayer);
@@ -42,7 +42,9 @@ namespace Game.Tests
         {
             GameRun run = OnLayerTwo();
             ZeppelinAIView zeppelin = Assert.Single(Object.FindObjectsOfType<ZeppelinAIView>());
-            Assert.Same(Object.FindObjectOfType<BossSpawner>().spawnedObject, zeppelin.gameObject);
+            BossSpawner spawner = Object.FindObjectsOfType<BossSpawner>().Single(s => s.prefab.name == Scenes.ZeppelinBoss);
+            Assert.Same(spawner.spawnedObject, zeppelin.gameObject);
+            Assert.Null(spawner.Spawn());
             PlaceNear(zeppelin, new Vector3(-60f, 0f, 0f));
             float max = zeppelin.Model.healthSystem.MaxHealth;
             zeppelin.GotAttackedBy(Player, max * 0.1f);
