@@ -76,8 +76,13 @@ namespace Game.Tests
         {
             var entered = new System.Collections.Generic.List<BossSSWhaleStage>();
             BossSSWhaleStateController.OnStageChanged += entered.Add;
+            var states = new System.Collections.Generic.List<AnimationStateEnum>();
+            BossSSWhaleStateController.OnStateChanged += states.Add;
             OnLayerTwo();
             BossSSWhaleStateController whale = Assert.Single(Object.FindObjectsOfType<BossSSWhaleStateController>());
+            // Its states take turns; in the laser state the beam sweeps round.
+            for (int i = 0; i < 100 && states.Last() != AnimationStateEnum.LASER; i++) EngineHost.RunSeconds(0.1f);
+            Assert.Equal(AnimationStateEnum.LASER, states.Last());
             Transform laser = whale.GetComponentInChildren<BossSSWhaleLaser>().transform;
             PlaceNear(whale, laser.forward * 30f);
             float health = Player.CurrentHealth;
@@ -95,6 +100,7 @@ namespace Game.Tests
                 Assert.Equal(stage, whale.CurrentStage);
                 Assert.Same(whale.Stages[stage], entered.Last());
             }
+            Assert.Contains(AnimationStateEnum.WEAPONPODS, states);
         });
     
         [Fact]
