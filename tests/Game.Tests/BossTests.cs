@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Linq;
 using Actors.ActionAI;
 using ActionAI.Core.AIControllers;
@@ -70,13 +71,13 @@ namespace Game.Tests
             Assert.Equal(GameModel.State.GAME_WON, run.States.Last());
             Assert.Contains(Scenes.ZeppelinBoss, GameView.Instance.GameStatusManager.DefeatedBosses);
         });
-    
+
         [Fact]
         public void TheWhaleBossChangesStageAtItsLifeTriggersAndItsLaserBurnsThePlayer() => Isolated.Run(() =>
         {
-            var entered = new System.Collections.Generic.List<BossSSWhaleStage>();
+            var entered = new List<BossSSWhaleStage>();
             BossSSWhaleStateController.OnStageChanged += entered.Add;
-            var states = new System.Collections.Generic.List<AnimationStateEnum>();
+            var states = new List<AnimationStateEnum>();
             BossSSWhaleStateController.OnStateChanged += states.Add;
             OnLayerTwo();
             BossSSWhaleStateController whale = Assert.Single(Object.FindObjectsOfType<BossSSWhaleStateController>());
@@ -102,7 +103,7 @@ namespace Game.Tests
             }
             Assert.Contains(AnimationStateEnum.WEAPONPODS, states);
         });
-    
+
         [Fact]
         public void TheMinkWhaleJumpsAtAnAttackerBesideItAndAHarpoonSlowsIt() => Isolated.Run(() =>
         {
@@ -122,7 +123,7 @@ namespace Game.Tests
             Assert.Equal(1, whale.FishModel.stuckHarpoons);
             Assert.True(fly.MaxSpeed < max, max + " " + fly.MaxSpeed);
         });
-    
+
         [Fact]
         public void ADefeatedBossShowsAmongTheHubsTrophiesBackHome() => Isolated.Run(() =>
         {
