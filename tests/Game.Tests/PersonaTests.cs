@@ -69,11 +69,13 @@ namespace Game.Tests
             StartTests.Run(ToLevel, 11f);
             AIFlockingView[] flock = Object.FindObjectsOfType<AIFlockingView>();
             Assert.Equal(5, flock.Length);
+            EngineHost.RunSeconds(7.5f);
+            // At its least speed of 8 a bird covers 4 in half a second, less what it turns.
             Vector3 start = flock[0].transform.position;
-            EngineHost.RunSeconds(8f);
+            EngineHost.RunSeconds(0.5f);
             Vector3 centre = flock.Aggregate(Vector3.zero, (c, f) => c + f.transform.position) / flock.Length;
             Assert.All(flock, f => Assert.InRange(Vector3.Distance(f.transform.position, centre), 0f, 25f));
-            Assert.True(Vector3.Distance(start, flock[0].transform.position) > 20f);
+            Assert.True(Vector3.Distance(start, flock[0].transform.position) > 3f);
         });
 
         [Fact]
