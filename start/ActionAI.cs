@@ -25,7 +25,7 @@ using UnityEngine;
 
 namespace Start
 {
-    // The action AI's scene parts (Level scene): its settings, the help station, the faction grid and
+    // The action AI's scene parts (Level scene): its settings, the help station, the range activator, the faction grid and
     // the pirate prefab that the first level's placeholder spawner puts in the level.
     public static partial class Scenes
     {
@@ -39,7 +39,7 @@ namespace Start
         static BBParameter<T> Var<T>(string name) => new BBParameter<T> { name = name };
 
         // A pirate as its prefab holds it: it finds the nearest enemy, keeps its distance and shoots
-        // it with lead from a catalogue gun that its DetachableManager mounts; hit by the player it turns hostile and calls a helper; low on health it dives.
+        // it with lead from a catalogue gun that its DetachableManager mounts; killed it drops money; hit by the player it turns hostile and calls a helper; low on health it dives.
         static GameObject Pirate(string name, Transform helper)
         {
             var go = new GameObject(name) { tag = "Enemy" };
@@ -63,7 +63,7 @@ namespace Start
             go.AddComponent<BTDecisionMaker>();
             go.AddComponent<ScriptDecisionMaker>();
             new GameObject("Bounds").AddComponent<BoundsDetection>().transform.SetParent(go.transform, false);
-            go.AddComponent<LootManagerComponent>();
+            Set(go.AddComponent<LootManagerComponent>(), "_dropItems", new[] { new Loot { lootType = Loot.LootType.MONEY, lootRarity = 100, numberDroped = 3, lootID = "" } });
             go.AddComponent<DiveBelowHealth>();
             var requester = go.AddComponent<HelpRequesterHitCount>();
             Set(requester, "_helpers", helper == null ? new Transform[0] : new[] { helper });
@@ -122,6 +122,7 @@ namespace Start
             station.SetActive(false);
             station.AddComponent<HelpStationView>().Model = new HelpStationModel { MaxActorsPerType = new HelpStationModel.ActorTypeCount[0], SpawnInterval = 1f };
             station.SetActive(true);
+            new GameObject("AIRangeActivator").AddComponent<AIRangeActivator>();
             var matrix = Object.FindObjectOfType<FractionMatrix>();
             matrix.Init();
             foreach (var t in new[] { ActorType.Pirate, ActorType.PirateWarmachine })

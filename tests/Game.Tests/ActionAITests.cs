@@ -81,17 +81,40 @@ namespace Game.Tests
         });
 
         [Fact]
-        public void J6_KilledByThePlayerItExplodesAndIsGoneWithoutDiving() => Isolated.Run(() =>
+        public void J6_KilledByThePlayerItExplodesDropsItsLootAndIsGoneWithoutDiving() => Isolated.Run(() =>
         {
             AISkyActor pirate = InLevel();
             bool died = false, dived = false;
             pirate.OnActorsDeath += (s, e) => died = true;
             pirate.OnActorDive += (s, e) => dived = true;
+            Vector3 at = pirate.transform.position;
             pirate.GotAttackedBy(Player, 150f);
+            PickupView[] loot = Object.FindObjectsOfType<PickupView>();
+            Assert.Equal(3, loot.Length);
+            Assert.All(loot, p => Assert.Equal(Loot.LootType.MONEY, p.Model.LootType));
+            Assert.All(loot, p => Assert.InRange(Vector3.Distance(p.transform.position, at), 1.9f, 2.1f));
             EngineHost.RunSeconds(3f);
             Assert.True(died);
             Assert.False(dived);
             Assert.True(pirate == null);
+        });
+
+        // J5: far from the camera the range activator puts the pirate to rest, near again it flies on.
+        [Fact]
+        public void J5_FarFromThePlayerItIsCulledAndNearAgainItWakes() => Isolated.Run(() =>
+        {
+            AISkyActor pirate = InLevel();
+            var agent = pirate.GetComponent<AIAgent>();
+            Assert.True(agent.IsReallyActive);
+            Vector3 far = Player.transform.position + new Vector3(200f, 0f, 0f);
+            pirate.GetComponent<Rigidbody>().position = pirate.transform.position = far;
+            EngineHost.RunSeconds(1f);
+            Assert.False(agent.IsReallyActive);
+            Vector3 near = Player.transform.position + new Vector3(150f, 0f, 0f);
+            pirate.GetComponent<Rigidbody>().position = pirate.transform.position = near;
+            EngineHost.RunSeconds(1f);
+            Assert.True(agent.IsReallyActive);
+            Assert.True(Vector3.Distance(near, pirate.transform.position) > 5f);
         });
 
         // Rules: the sensor sees only within its radius, but an attacker stays visible beyond it;
@@ -102,12 +125,12 @@ namespace Game.Tests
             AISkyActor pirate = InLevel();
             // Health enough to outlast both pirates' fire, so the run stays in the level.
             Player.Model.healthSystem.MaxHealth = Player.Model.healthSystem.Health = 1000f;
-            Player.transform.position = pirate.transform.position + new Vector3(300f, 0f, 0f);
+            Player.transform.position = pirate.transform.position + new Vector3(150f, 0f, 0f);
             EngineHost.RunSeconds(0.5f);
             Assert.Null(Target(pirate));
 
             PlayerShot(pirate);
-            Player.transform.position = pirate.transform.position + new Vector3(300f, 0f, 0f);
+            Player.transform.position = pirate.transform.position + new Vector3(150f, 0f, 0f);
             EngineHost.RunSeconds(2f);
             Assert.Same(Player.transform, Target(pirate));
             Assert.Single(Enemies);
@@ -134,6 +157,8 @@ namespace Game.Tests
         {
             AISkyActor pirate = InLevel();
             float edge = GameView.Instance.LevelView.LevelBounds;
+            // The plane (and the camera over it) 150 behind, beyond the sensor's reach, within the range activator's.
+            Player.transform.position = new Vector3(edge - 155f, 300f, 0f);
             pirate.transform.position = new Vector3(edge - 5f, 300f, 0f);
             pirate.transform.rotation = Quaternion.LookRotation(Vector3.right);
             pirate.GetComponent<ActionAI.Core.AIControllers.AIPlaneController>().Rotation = pirate.transform.rotation;

@@ -74,6 +74,56 @@ namespace Game.Tests
             Assert.Equal(Plane.Model.TurretRotation, Plane.Weapon.Transform.rotation);
         });
 
+        // Held in place with health to outlast the pirates' fire.
+        static void Hold()
+        {
+            Plane.GetComponent<Rigidbody>().isKinematic = true;
+            Plane.Model.healthSystem.MaxHealth = Plane.Model.healthSystem.Health = 1000f;
+        }
+
+        [Fact]
+        public void J3_ShootsThePirateTheLevelsSpawnerPutThereUntilItDies() => Isolated.Run(() =>
+        {
+            StartTests.Run(ToHangar + "11 press ShootWeapon 6", 11f);
+            Hold();
+            var pirate = Pirate();
+            Assert.Same(Object.FindObjectOfType<PlaceHolderSpawner>().spawnedObject, pirate.gameObject);
+            bool died = false;
+            pirate.OnActorsDeath += (s, e) => died = true;
+            float health = pirate.CurrentHealth;
+            for (int i = 0; i < 10; i++)
+            {
+                FlyAndAim(pirate.transform.position, false);
+                EngineHost.RunSeconds(0.1f);
+            }
+            Assert.True(Flying() > 0);
+            Assert.True(pirate.CurrentHealth < health);
+            // Worn down to three shots, it dies before its dive below a quarter of its health comes.
+            pirate.Model.healthSystem.Health = 6f;
+            for (int i = 0; i < 20 && pirate != null; i++)
+            {
+                FlyAndAim(pirate.transform.position, false);
+                EngineHost.RunSeconds(0.1f);
+            }
+            Assert.True(died);
+            Assert.True(pirate == null);
+        });
+
+        [Fact]
+        public void J4_BumpingIntoThePirateCostsBothTheOthersCollisionDamage() => Isolated.Run(() =>
+        {
+            StartTests.Run(ToHangar, 11f);
+            Hold();
+            var pirate = Pirate();
+            pirate.GetComponentInChildren<ActionAI.Core.AIControllers.AIWeaponController>().Deactivate();
+            EngineHost.RunSeconds(1f);
+            float plane = Plane.CurrentHealth, enemy = pirate.CurrentHealth;
+            pirate.GetComponent<Rigidbody>().position = pirate.transform.position = Plane.transform.position + Vector3.right * 6f;
+            EngineHost.RunSeconds(0.05f);
+            Assert.Equal(plane - pirate.DealingCollisionDamage, Plane.CurrentHealth);
+            Assert.Equal(enemy - Plane.DealingCollisionDamage, pirate.CurrentHealth);
+        });
+
         [Fact]
         public void J4_AnEnemyShotCostsHealthAndTheBonusTreesHealthPackGivesFiveBack() => Isolated.Run(() =>
         {
@@ -112,6 +162,7 @@ namespace Game.Tests
             Assert.InRange(new Vector2(at.x, at.z).magnitude, 20f, PlayerSettings.Level_Radius + PlayerSettings.Level_Radius_Increase);
             Assert.Equal("DemoLevel1", wreck.parent.parent.name);
             Assert.Empty(Spawned("Drone"));
+            Hold();
             while (Spawned("Drone").Length == 0 && Time.time < 60f) EngineHost.Frame();
             Assert.InRange(Time.time, 16.5f, 60f);
             var drone = Assert.Single(Spawned("Drone"));
