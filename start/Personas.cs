@@ -31,6 +31,18 @@ namespace Start
             var harpoon = UnityEngine.Object.Instantiate(ItemManagerView.Instance.Model.harpoonPrefab, fisher.transform).GetComponent<HarpoonGunView>();
             harpoon.harpoonManagerPrefab = Asset(new GameObject("HarpoonRope", typeof(ConstrainedRope))).transform;
             Place(enemies, new Vector3(80f, 300f, 0f), fisher);
+            // A fortune hunter after drops alone, with room for three.
+            Place(enemies, new Vector3(-60f, 300f, 150f), Enemy<FortuneHunterAIView, FortuneHunterAIModel>("EN_FortuneHunter", PersonaTypes.NeutralPlanePersona, false, m =>
+            {
+                m.myType = ActorType.FortuneHunter;
+                m.CollectLoot = new[] { Loot.LootType.MONEY, Loot.LootType.HEALTH };
+                m.CollectProbability = 100;
+                m.RushProbability = 0;
+                m.MaxItemsHolding = 3;
+                m.DropCarriedLoot = true;
+                m.DiveTransitionDuration = 1f;
+                m.DeleteAfterDive = true;
+            }));
             var kinds = new[]
             {
                 Enemy<Evdarel.RusherAI.RusherAIView, Evdarel.RusherAI.RusherAIModel>("EN_Rusher", PersonaTypes.KamikazePlanePersona, false),

@@ -3,6 +3,7 @@ using System.Linq;
 using Evdarel;
 using Evdarel.AI.Personas;
 using Evdarel.Helpers;
+using Evdarel.Items;
 using Evdarel.SniperAI;
 using Start;
 using UnityEngine;
@@ -93,6 +94,24 @@ namespace Game.Tests
             Assert.True(fisher.transform.position.y < 290f);
             for (int i = 0; i < 20 && fisher != null; i++) EngineHost.RunSeconds(1f);
             Assert.True(fisher == null);
+        });
+
+        [Fact]
+        public void TheLevelsFortuneHunterCollectsADropAheadOfIt() => Isolated.Run(() =>
+        {
+            StartTests.Run(ToLevel, 11f);
+            GameView.Instance.LevelView.Player0.GetComponent<Rigidbody>().isKinematic = true;
+            FortuneHunterAIView hunter = Object.FindObjectsOfType<FortuneHunterAIView>().Single();
+            Transform at = hunter.transform;
+            var drop = Object.Instantiate(ItemManagerView.Instance.MoneyPrefab, at.position + at.forward * 25f + at.right * 8f, Quaternion.identity).GetComponent<PickupView>();
+            drop.SetupLoot(Loot.LootType.MONEY, "");
+            int held = hunter.Model.CollectedLoot.Count;
+            EngineHost.RunSeconds(0.3f);
+            Assert.Equal(FortuneHunterAIModel.FortuneHunterState.COLLECT, hunter.Model.CurrState);
+            for (int i = 0; i < 30 && drop != null; i++) EngineHost.RunSeconds(0.1f);
+            Assert.True(drop == null);
+            Assert.Equal(held + 1, hunter.Model.CollectedLoot.Count);
+            Assert.Equal(Loot.LootType.MONEY, hunter.Model.CollectedLoot.Last().LootType);
         });
 
         static AIModel Model(Persona.PersonaTypes type)
