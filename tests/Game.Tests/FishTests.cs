@@ -80,8 +80,7 @@ namespace Game.Tests
         {
             Isolated.Run(() =>
             {
-                EngineHost.PersistentDataPath = Folder;
-                new GameRun(InputScript.Parse(Level + "12 press ReturnHome 1.5\n20 click ButtonWorkshop")).Run(10.5f);
+                StartTests.Run(Level + "12 press ReturnHome 1.5\n20 click ButtonWorkshop", 10.5f, Folder);
                 Collect(4);
                 GameView.Instance.LevelView.Player0.GetComponent<Rigidbody>().position = GameView.Instance.LevelView.PlayerTransform.position = new Vector3(200f, 300f, 0f);
                 EngineHost.RunSeconds(10f);
@@ -91,8 +90,7 @@ namespace Game.Tests
             });
             Isolated.Run(() =>
             {
-                EngineHost.PersistentDataPath = Folder;
-                new GameRun(InputScript.Parse(Level)).Run(10.5f);
+                StartTests.Run(Level, 10.5f, Folder);
                 LevelPopulation pop = GameView.Instance.FishPopulation.LevelPopulationList[1];
                 Assert.InRange(pop.LastLevelPopulationFactor, 0f, 0.5f);
                 Assert.Equal(pop.LastLevelPopulationFactor + 0.25f, pop.LevelPopulationFactor);
