@@ -14,6 +14,7 @@ namespace Start
     //   2.5 key Space          a keyboard key pressed for one frame (the engine's Input and Rewired's keyboard)
     //   3 pad A 0.2            a gamepad element pressed for one frame or the given seconds (a pad is connected on first use)
     //   3 press UISubmit 0.2   a Rewired action of player 0 held for the given seconds (default one frame)
+    //   3 press 1 Submit       the same for the Rewired player of that number
     //   4 click ButtonStartGame   a click on the active button or toggle of that name
     //   5 type NameInput Amelia   text typed into the active input field (or a value set on the slider) of that name
     // Blank lines and lines starting with # are skipped.
@@ -81,10 +82,12 @@ namespace Start
                     _held.Add((now + (args.Length > 1 ? float.Parse(args[1], CultureInfo.InvariantCulture) : 0.001f), () => RewiredDeviceStandIn.SetElement(_pad, element, 0f)));
                     break;
                 case "press":
+                    int player = args.Length > 1 && int.TryParse(args[0], out int p) ? p : 0;
+                    if (player != 0 || args[0] == "0") args = args.Skip(1).ToArray();
                     string action = args[0];
                     float seconds = args.Length > 1 ? float.Parse(args[1], CultureInfo.InvariantCulture) : 0.001f;
-                    RewiredDeviceStandIn.SetAction(0, action, 1f);
-                    _held.Add((now + seconds, () => RewiredDeviceStandIn.SetAction(0, action, 0f)));
+                    RewiredDeviceStandIn.SetAction(player, action, 1f);
+                    _held.Add((now + seconds, () => RewiredDeviceStandIn.SetAction(player, action, 0f)));
                     break;
                 case "click":
                     GameObject target = Named(args[0], typeof(Selectable));

@@ -146,6 +146,7 @@ namespace Start
             BuildCraftingScreens();
             BuildMetaGame();
             BuildPhotoMode();
+            BuildCoopScreens();
         }
     }
 }

@@ -56,6 +56,7 @@ namespace Start
             BuildEnemies();
             BuildBosses();
             BuildFish();
+            BuildCoop();
         }
 
         // Each area of the game adds its part to the scenes in a file of its own.
@@ -73,6 +74,8 @@ namespace Start
         static partial void BuildCraftingScreens();
         static partial void BuildMetaGame();
         static partial void BuildPhotoMode();
+        static partial void BuildCoopScreens();
+        static partial void BuildCoop();
         static partial void AddCatalogueItems(ItemManagerModel model, GameModeData mode);
         static partial void AddCraftingItems(ItemManagerModel model, GameModeData mode);
 

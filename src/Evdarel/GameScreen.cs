@@ -1036,8 +1036,8 @@ namespace Evdarel
                 case GameModel.State.ZEPPELIN_LEVEL_RISE:
                     Activate();
                     // The launch animation plays only when the rise comes directly from
-                    // CUSTOMISATION.
-                    if (GameView.Instance.LastState == GameModel.State.CUSTOMISATION)
+                    // CUSTOMISATION or, for the zeppelin, from its hangar.
+                    if (GameView.Instance.LastState == GameModel.State.CUSTOMISATION || GameView.Instance.LastState == GameModel.State.ZEPPELIN_HANGAR)
                     {
                         LaunchAnimationManager.Instance.StartAnimation();
                     }
