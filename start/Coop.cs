@@ -54,11 +54,29 @@ namespace Start
         }
 
         // Layer of the crew stations, so an empty station's pointer ray finds them and not the hull.
-        const int StationLayer = 9;
+        const int StationLayer = 12;
 
         static partial void BuildCoop()
         {
             ItemManagerView.Instance.Model.CoOpPlayer = Zeppelin();
+
+            // A wave of three drones every 5 s on layer 1 (in the zeppelin's runs only), off a screen edge.
+            var waves = Node("WaveCoopSpawner", GameObject.Find(GameModeSettings.Current.LevelPrefix + 1).transform);
+            waves.SetActive(false);
+            var spawner = waves.AddComponent<WaveCoopSpawner>();
+            var formation = ScriptableObject.CreateInstance<WaveFormation>();
+            formation.Positions = new List<Vector3> { new Vector3(-10f, 0f, 0f), Vector3.zero, new Vector3(10f, 0f, 0f) };
+            GameObject drone = Prop("WaveDrone");
+            drone.tag = "Enemy";
+            typeof(WaveCoopSpawner).GetField("_spawnLayer", Fields).SetValue(spawner, 1);
+            typeof(WaveCoopSpawner).GetField("_spawnTime", Fields).SetValue(spawner, 5f);
+            typeof(WaveCoopSpawner).GetField("_sequences", Fields).SetValue(spawner, new List<WaveSequence> { new WaveSequence { Formation = formation, Spawn = new List<GameObject> { drone, drone, drone } } });
+
+            // The arcade second player's joiner, on the run's HUD while a plane (not the zeppelin) flies.
+            var game = Object.FindObjectOfType<GameScreen>(true);
+            var arcade = Node("Arcade", game.transform).AddComponent<PlayerStyleDependentGameObject>();
+            arcade.AllowedPlayerStyles = new List<PlayerStyleEnum> { PlayerStyleEnum.SINGLEPLAYER_DEFAULT, PlayerStyleEnum.ARCADE_COOP };
+            arcade.Target = Node("Player2CoopJoiner", arcade.transform, typeof(Player2CoopJoiner));
         }
 
         // The zeppelin prefab (ItemManagerModel.CoOpPlayer): a hull with four seats (empty stations, one a player,

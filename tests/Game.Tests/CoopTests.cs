@@ -1,0 +1,48 @@
+using System.Linq;
+using Evdarel;
+using Start;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests
+{
+    public class CoopTests
+    {
+        // To the zeppelin hangar; players 0 and 1 join (Submit) and player 0 launches (PauseGame): LEVEL at about 10 s.
+        const string ToHangar = StartTests.ToMainMenu + "5 click ButtonStarCoOp\n";
+        const string ToZeppelin = ToHangar + "6 press Submit\n6.5 press 1 Submit\n7 press PauseGame\n";
+
+        static GameModel.State[] From(GameRun run, GameModel.State first) => run.States.Skip(run.States.IndexOf(first)).ToArray();
+
+        [Fact]
+        public void TwoPlayersJoinInTheHangarAndLaunchTheZeppelin() => Isolated.Run(() =>
+        {
+            GameRun run = StartTests.Run(ToZeppelin, 12f);
+            Assert.Equal(new[] { GameModel.State.ZEPPELIN_HANGAR, GameModel.State.ZEPPELIN_LEVEL_RISE, GameModel.State.LEVEL }, From(run, GameModel.State.ZEPPELIN_HANGAR));
+            var crew = ZeppelinCoopPlayerManager.Instance.ZeppelinPlayers;
+            Assert.Equal(new[] { true, true, false, false }, crew.Select(p => p.HasJoined));
+            Assert.All(crew.Take(2), p => Assert.True(p.IsAtStation && p.InputRegistered));
+            PlayerCoopView zeppelin = GameView.Instance.LevelView.PlayerCoop;
+            Assert.Same(crew[1].MyEmptyStation, zeppelin.EmptyStationP2);
+            Assert.Equal(300f, zeppelin.transform.position.y, 1);
+        });
+
+        [Fact]
+        public void OneSteersAtTheRudderWhileTheOtherFiresTheTurretAtAWave() => Isolated.Run(() =>
+        {
+            // Player 0 points up to the rudder and gets in, player 1 right to the left turret; then 0 steers and 1 fires.
+            StartTests.Run(ToZeppelin + "11 press StickY 0.3\n11.5 press Submit\n11 press 1 StickX 0.3\n11.5 press 1 Submit\n13 press StickX 1\n13 press 1 Interact 1", 12.9f);
+            PlayerCoopView zeppelin = GameView.Instance.LevelView.PlayerCoop;
+            zeppelin.Model.healthSystem.MaxHealth = zeppelin.Model.healthSystem.Health = 10000f;
+            Assert.Equal(1, zeppelin.LeftTurretStation.CurrentPlayer.PlayerID);
+            Assert.Equal(0, zeppelin.RudderStation.CurrentPlayer.PlayerID);
+            Quaternion heading = zeppelin.transform.rotation;
+            int shots = Object.FindObjectsOfType<StandardShotView>().Length;
+            EngineHost.RunSeconds(1f);
+            Assert.NotEqual(heading, zeppelin.transform.rotation);
+            Assert.True(Object.FindObjectsOfType<StandardShotView>().Length > shots);
+            EngineHost.RunSeconds(3f);
+            Assert.Equal(3, Object.FindObjectsOfType<Collider>().Count(c => c.name.StartsWith("WaveDrone")));
+        });
+    }
+}
