@@ -303,6 +303,7 @@ public class Level : MonoBehaviour
 		case GameModel.State.WORKSHOP:
 		case GameModel.State.CUSTOMISATION:
 		case GameModel.State.GAME_OVER:
+		case GameModel.State.ZEPPELIN_GAME_OVER:
 		case GameModel.State.GAME_WON:
 		case GameModel.State.RETURN_HOME:
 		case GameModel.State.CRASH_HOME:

@@ -155,9 +155,9 @@ namespace Evdarel
 
         public bool ReflectsBullets { get; private set; }
 
-        public float MaxHealth { get; private set; }
+        public float MaxHealth => this.Model.healthSystem.MaxHealth;
 
-        public float CurrentHealth { get; private set; }
+        public float CurrentHealth => this.Model.healthSystem.Health;
 
         public bool IsInvulnerable { get; set; }
 

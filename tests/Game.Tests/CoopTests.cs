@@ -44,5 +44,49 @@ namespace Game.Tests
             EngineHost.RunSeconds(3f);
             Assert.Equal(3, Object.FindObjectsOfType<Collider>().Count(c => c.name.StartsWith("WaveDrone")));
         });
+        [Fact]
+        public void APlayerWhoseControllerDropsOutLeavesTheCrew() => Isolated.Run(() =>
+        {
+            StartTests.Run(ToZeppelin, 11f);
+            Rewired.RewiredDeviceStandIn.ConnectJoystick();
+            Rewired.Joystick second = Rewired.RewiredDeviceStandIn.ConnectJoystick();
+            var crew = ZeppelinCoopPlayerManager.Instance.ZeppelinPlayers;
+            PlayerCoopView zeppelin = GameView.Instance.LevelView.PlayerCoop;
+            Assert.Same(crew[1], zeppelin.EmptyStationP2.CurrentPlayer);
+            Rewired.RewiredDeviceStandIn.DisconnectJoystick(second);
+            Assert.False(crew[1].HasJoined || crew[1].InputRegistered || crew[1].IsAtStation);
+            Assert.Null(zeppelin.EmptyStationP2.CurrentPlayer);
+            Assert.False(GameScreen.Instance.P2Panel.gameObject.activeSelf);
+            Assert.True(crew[0].HasJoined && crew[0].IsAtStation);
+            Assert.Equal(GameModel.State.LEVEL, GameView.Instance.CurrentState);
+        });
+
+        [Fact]
+        public void TheZeppelinsDestructionEndsInZeppelinGameOver() => Isolated.Run(() =>
+        {
+            GameRun run = StartTests.Run(ToZeppelin, 11f);
+            PlayerCoopView zeppelin = GameView.Instance.LevelView.PlayerCoop;
+            float health = zeppelin.CurrentHealth;
+            zeppelin.GotAttackedBy(null, 10f, true);
+            Assert.Equal(health - 10f, zeppelin.CurrentHealth);
+            zeppelin.GotAttackedBy(null, zeppelin.MaxHealth, true);
+            EngineHost.RunSeconds(0.5f);
+            Assert.Equal(new[] { GameModel.State.LEVEL, GameModel.State.ZEPPELIN_GAME_OVER }, From(run, GameModel.State.LEVEL));
+            Assert.Null(GameView.Instance.LevelView);
+            Assert.False(GameObject.Find(GameModeSettings.Current.LevelPrefix + 1).transform.Find("WaveCoopSpawner").gameObject.activeSelf);
+        });
+
+        [Fact]
+        public void ASecondPlayerJoinsASinglePlayerRunInArcadeMode() => Isolated.Run(() =>
+        {
+            StartTests.Run(StartTests.ToLevel + "11 press 1 Submit", 10.9f);
+            LevelView level = GameView.Instance.LevelView;
+            Assert.Null(level.Player1);
+            EngineHost.RunSeconds(0.5f);
+            Assert.Equal(PlayerStyleEnum.ARCADE_COOP, GameView.Instance.Style.CurrentPlayerStyle);
+            Assert.NotNull(level.Player1);
+            Assert.NotSame(level.Player0, level.Player1);
+            Assert.Equal(GameModel.State.LEVEL, GameView.Instance.CurrentState);
+        });
     }
 }
