@@ -88,5 +88,19 @@ namespace Game.Tests
             Assert.NotSame(level.Player0, level.Player1);
             Assert.Equal(GameModel.State.LEVEL, GameView.Instance.CurrentState);
         });
+        [Fact]
+        public void FlyingIntoThePortalRisesTheZeppelinToLayerTwo() => Isolated.Run(() =>
+        {
+            GameRun run = StartTests.Run(ToZeppelin, 11f);
+            LevelView level = GameView.Instance.LevelView;
+            PlayerCoopView zeppelin = level.PlayerCoop;
+            zeppelin.Model.healthSystem.MaxHealth = zeppelin.Model.healthSystem.Health = 10000f;
+            zeppelin.GetComponent<Rigidbody>().position = zeppelin.transform.position = new Vector3(-150f, 300f, -25f);
+            EngineHost.RunSeconds(8f);
+            Assert.Equal(new[] { GameModel.State.LEVEL, GameModel.State.ZEPPELIN_LEVEL_RISE, GameModel.State.LEVEL }, From(run, GameModel.State.LEVEL));
+            Assert.Equal(2, level.CurrentLayer);
+            Assert.Equal(600f, zeppelin.transform.position.y, 1);
+            Assert.Null(zeppelin.transform.parent);
+        });
     }
 }
