@@ -54,7 +54,7 @@ namespace Start
         }
 
         // Layer of the crew stations, so an empty station's pointer ray finds them and not the hull.
-        const int StationLayer = 12;
+        const int StationLayer = 12, ShieldSlotLayer = 13;
 
         static partial void BuildCoop()
         {
@@ -107,9 +107,7 @@ namespace Start
             for (int i = 0; i < 4; i++)
             {
                 var seat = Station<EmptyStation>("EmptyStationP" + (i + 1), deck, new Vector3(0f, 2f * i, 0f));
-                Transform arrowCanvas = Node("ArrowCanvas", seat.transform, typeof(Canvas)).transform;
-                arrowCanvas.localRotation = Quaternion.Euler(90f, 0f, 0f);
-                seat.MyArrow = Node("Arrow", arrowCanvas, typeof(Image)).GetComponent<Image>();
+                seat.MyArrow = Pointer(seat.transform);
                 Node("TakeOverRing", seat.MyArrow.transform, typeof(Image));
                 seat.rayMask = 1 << StationLayer;
                 seat.JumpParabel = seat.JumpEasing = AnimationCurve.Linear(0f, 0f, 1f, 1f);
@@ -133,7 +131,7 @@ namespace Start
             view.LeftTurretStation = Turret(deck, "LeftTurretStation", new Vector3(0f, 0f, 15f));
             view.RightTurretStation = Turret(deck, "RightTurretStation", new Vector3(0f, 0f, -15f));
 
-            var harpoon = Station<HarpoonStation>("HarpoonStation", deck, new Vector3(-15f, 0f, 15f));
+            var harpoon = Station<HarpoonStation>("HarpoonStation", deck, new Vector3(15f, 0f, -15f));
             harpoon.Harpoon = Object.Instantiate(ItemManagerView.Instance.Model.harpoonPrefab.gameObject, harpoon.transform).GetComponent<HarpoonGunView>();
             view.HarpoonStation = Wire(harpoon);
 
@@ -143,14 +141,22 @@ namespace Start
             Node("SmartBombCanvas", bomb.transform, typeof(Canvas));
             view.SmartBombStation = Wire(bomb);
 
-            var shield = Station<ShieldStation>("ShieldStation", deck, new Vector3(15f, 0f, -15f));
+            // The shield station builds shields on its slot, which its pointer finds (stick up: -x) on a layer of its own.
+            var shield = Station<ShieldStation>("ShieldStation", deck, new Vector3(-15f, 0f, 15f));
             shield.TimerFill = Node("Fill", Node("Timer", shield.transform).transform, typeof(Image)).GetComponent<Image>();
             shield.ShieldHighlighter = Node("ShieldHighlighter", shield.transform);
-            shield.ShieldHighlighter.AddComponent<ShieldHighlighter>().InteractionButton = Node("InteractionButton", shield.ShieldHighlighter.transform);
+            shield.ShieldHighlighter.AddComponent<ShieldHighlighter>().InteractionButton = Prompt("InteractionButton", RewiredConsts.Action.Submit);
+            shield.ShieldHighlighter.GetComponent<ShieldHighlighter>().InteractionButton.transform.SetParent(shield.ShieldHighlighter.transform, false);
+            shield.SubmitButtonPrefab = Asset(Prompt("SubmitButton", RewiredConsts.Action.Submit));
+            shield.InteractButtonPrefab = Asset(Prompt("InteractButton", RewiredConsts.Action.Interact));
+            shield.MyArrow = Pointer(shield.transform);
             var slot = Node("ShieldSlot", go.transform, typeof(BoxCollider));
-            slot.transform.localPosition = new Vector3(0f, 0f, -10f);
+            slot.layer = ShieldSlotLayer;
+            slot.transform.localPosition = new Vector3(-25f, 0f, 15f);
+            slot.GetComponent<BoxCollider>().size = new Vector3(4f, 4f, 4f);
             Node("Locator", slot.transform);
             shield.ShieldPositions = new Collider[] { slot.GetComponent<BoxCollider>() };
+            shield.rayMask = 1 << ShieldSlotLayer;
             shield.ShieldPrefab = ShieldPrefab();
             shield.gearRunEasing = AnimationCurve.Linear(0f, 0f, 1f, 1f);
             shield.gameObject.AddComponent<AudioSource>();
@@ -189,6 +195,22 @@ namespace Start
             Node("AngleCanvas", turret.transform, typeof(Canvas));
             typeof(TurretStation).GetField("angelCanvas", Fields).SetValue(turret, turret.transform.Find("AngleCanvas").GetComponent<Canvas>());
             return Wire(turret);
+        }
+
+        // A station's pointer: an arrow on a canvas lying flat.
+        static Image Pointer(Transform station)
+        {
+            Transform canvas = Node("ArrowCanvas", station, typeof(Canvas)).transform;
+            canvas.localRotation = Quaternion.Euler(90f, 0f, 0f);
+            return Node("Arrow", canvas, typeof(Image)).GetComponent<Image>();
+        }
+
+        // A button prompt of the co-op controls.
+        static GameObject Prompt(string name, int action)
+        {
+            var go = Node(name, null, typeof(Image));
+            go.AddComponent<VisualButtonDisplay>().SetActionID(action);
+            return go;
         }
 
         static GameObject ShieldPrefab()

@@ -102,5 +102,27 @@ namespace Game.Tests
             Assert.Equal(600f, zeppelin.transform.position.y, 1);
             Assert.Null(zeppelin.transform.parent);
         });
+        [Fact]
+        public void AtTheShieldStationAPlayerBuildsAShieldByPressingItsSequence() => Isolated.Run(() =>
+        {
+            // Player 0 points up-right to the shield station and gets in, points up at its slot and starts a build.
+            StartTests.Run(ToZeppelin + "11 press StickX 0.5\n11 press StickY 0.5\n11.2 press Submit\n12 press StickY 0.2\n12.5 press Submit", 12.6f);
+            PlayerCoopView zeppelin = GameView.Instance.LevelView.PlayerCoop;
+            zeppelin.Model.healthSystem.MaxHealth = zeppelin.Model.healthSystem.Health = 10000f;
+            Assert.Equal(0, zeppelin.ShieldStation.CurrentPlayer.PlayerID);
+            var sequence = (System.Collections.IList)typeof(ShieldStation).GetField("currentSequence", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(zeppelin.ShieldStation);
+            Assert.Equal(2, sequence.Count);
+            foreach (object input in sequence)
+            {
+                string action = input.ToString() == "SUBMIT" ? "Submit" : "Interact";
+                Rewired.RewiredDeviceStandIn.SetAction(0, action, 1f);
+                EngineHost.RunSeconds(0.1f);
+                Rewired.RewiredDeviceStandIn.SetAction(0, action, 0f);
+                EngineHost.RunSeconds(0.1f);
+            }
+            CoopShield shield = zeppelin.GetComponentInChildren<CoopShield>();
+            Assert.Equal(0, shield.CurrentShieldLevel);
+            Assert.Equal(new[] { true, false, false }, shield.ShieldLevels.Select(l => l.activeSelf));
+        });
     }
 }
