@@ -124,5 +124,23 @@ namespace Game.Tests
             Assert.Equal(0, shield.CurrentShieldLevel);
             Assert.Equal(new[] { true, false, false }, shield.ShieldLevels.Select(l => l.activeSelf));
         });
+        [Fact]
+        public void InTheHangarCancelLeavesAndWithNobodyJoinedGoesBackToTheMainMenu() => Isolated.Run(() =>
+        {
+            GameRun run = StartTests.Run(ToHangar + "6 press Submit\n6.5 press 1 Submit\n7 press 1 Cancel", 7.5f);
+            ZeppelinHangarPanel hangar = Object.FindObjectOfType<ZeppelinHangarPanel>();
+            var crew = ZeppelinCoopPlayerManager.Instance.ZeppelinPlayers;
+            Assert.Equal(new[] { true, false }, crew.Take(2).Select(p => p.HasJoined));
+            Assert.True(hangar.LaunchButton.activeSelf);
+            Rewired.RewiredDeviceStandIn.SetAction(0, "Cancel", 1f);
+            EngineHost.RunSeconds(0.1f);
+            Rewired.RewiredDeviceStandIn.SetAction(0, "Cancel", 0f);
+            EngineHost.RunSeconds(0.1f);
+            Assert.False(crew[0].HasJoined || hangar.LaunchButton.activeSelf);
+            Assert.Equal(GameModel.State.ZEPPELIN_HANGAR, GameView.Instance.CurrentState);
+            Rewired.RewiredDeviceStandIn.SetAction(0, "Cancel", 1f);
+            EngineHost.RunSeconds(0.1f);
+            Assert.Equal(new[] { GameModel.State.ZEPPELIN_HANGAR, GameModel.State.MAIN_MENU }, From(run, GameModel.State.ZEPPELIN_HANGAR));
+        });
     }
 }
