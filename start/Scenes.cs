@@ -58,6 +58,7 @@ namespace Start
             BuildBossFights();
             BuildFish();
             BuildTutorial();
+            BuildCoop();
         }
 
         // Each area of the game adds its part to the scenes in a file of its own.
@@ -77,6 +78,8 @@ namespace Start
         static partial void BuildMetaGame();
         static partial void BuildPhotoMode();
         static partial void BuildTutorial();
+        static partial void BuildCoopScreens();
+        static partial void BuildCoop();
         static partial void AddCatalogueItems(ItemManagerModel model, GameModeData mode);
         static partial void AddCraftingItems(ItemManagerModel model, GameModeData mode);
 

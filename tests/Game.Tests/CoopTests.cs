@@ -1,0 +1,146 @@
+using System.Linq;
+using Evdarel;
+using Start;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests
+{
+    public class CoopTests
+    {
+        // To the zeppelin hangar; players 0 and 1 join (Submit) and player 0 launches (PauseGame): LEVEL at about 10 s.
+        const string ToHangar = StartTests.ToMainMenu + "5 click ButtonStarCoOp\n";
+        const string ToZeppelin = ToHangar + "6 press Submit\n6.5 press 1 Submit\n7 press PauseGame\n";
+
+        static GameModel.State[] From(GameRun run, GameModel.State first) => run.States.Skip(run.States.IndexOf(first)).ToArray();
+
+        [Fact]
+        public void TwoPlayersJoinInTheHangarAndLaunchTheZeppelin() => Isolated.Run(() =>
+        {
+            GameRun run = StartTests.Run(ToZeppelin, 12f);
+            Assert.Equal(new[] { GameModel.State.ZEPPELIN_HANGAR, GameModel.State.ZEPPELIN_LEVEL_RISE, GameModel.State.LEVEL }, From(run, GameModel.State.ZEPPELIN_HANGAR));
+            var crew = ZeppelinCoopPlayerManager.Instance.ZeppelinPlayers;
+            Assert.Equal(new[] { true, true, false, false }, crew.Select(p => p.HasJoined));
+            Assert.All(crew.Take(2), p => Assert.True(p.IsAtStation && p.InputRegistered));
+            PlayerCoopView zeppelin = GameView.Instance.LevelView.PlayerCoop;
+            Assert.Same(crew[1].MyEmptyStation, zeppelin.EmptyStationP2);
+            Assert.Equal(300f, zeppelin.transform.position.y, 1);
+        });
+
+        [Fact]
+        public void OneSteersAtTheRudderWhileTheOtherFiresTheTurretAtAWave() => Isolated.Run(() =>
+        {
+            // Player 0 points up to the rudder and gets in, player 1 right to the left turret; then 0 steers and 1 fires.
+            StartTests.Run(ToZeppelin + "11 press StickY 0.3\n11.5 press Submit\n11 press 1 StickX 0.3\n11.5 press 1 Submit\n13 press StickX 1\n13 press 1 Interact 1", 12.9f);
+            PlayerCoopView zeppelin = GameView.Instance.LevelView.PlayerCoop;
+            zeppelin.Model.healthSystem.MaxHealth = zeppelin.Model.healthSystem.Health = 10000f;
+            Assert.Equal(1, zeppelin.LeftTurretStation.CurrentPlayer.PlayerID);
+            Assert.Equal(0, zeppelin.RudderStation.CurrentPlayer.PlayerID);
+            Quaternion heading = zeppelin.transform.rotation;
+            int shots = Object.FindObjectsOfType<StandardShotView>().Length;
+            EngineHost.RunSeconds(1f);
+            Assert.NotEqual(heading, zeppelin.transform.rotation);
+            Assert.True(Object.FindObjectsOfType<StandardShotView>().Length > shots);
+            EngineHost.RunSeconds(3f);
+            Assert.Equal(3, Object.FindObjectsOfType<Collider>().Count(c => c.name.StartsWith("WaveDrone")));
+        });
+        [Fact]
+        public void APlayerWhoseControllerDropsOutLeavesTheCrew() => Isolated.Run(() =>
+        {
+            StartTests.Run(ToZeppelin, 11f);
+            Rewired.RewiredDeviceStandIn.ConnectJoystick();
+            Rewired.Joystick second = Rewired.RewiredDeviceStandIn.ConnectJoystick();
+            var crew = ZeppelinCoopPlayerManager.Instance.ZeppelinPlayers;
+            PlayerCoopView zeppelin = GameView.Instance.LevelView.PlayerCoop;
+            Assert.Same(crew[1], zeppelin.EmptyStationP2.CurrentPlayer);
+            Rewired.RewiredDeviceStandIn.DisconnectJoystick(second);
+            Assert.False(crew[1].HasJoined || crew[1].InputRegistered || crew[1].IsAtStation);
+            Assert.Null(zeppelin.EmptyStationP2.CurrentPlayer);
+            Assert.False(GameScreen.Instance.P2Panel.gameObject.activeSelf);
+            Assert.True(crew[0].HasJoined && crew[0].IsAtStation);
+            Assert.Equal(GameModel.State.LEVEL, GameView.Instance.CurrentState);
+        });
+
+        [Fact]
+        public void TheZeppelinsDestructionEndsInZeppelinGameOver() => Isolated.Run(() =>
+        {
+            GameRun run = StartTests.Run(ToZeppelin, 11f);
+            PlayerCoopView zeppelin = GameView.Instance.LevelView.PlayerCoop;
+            float health = zeppelin.CurrentHealth;
+            zeppelin.GotAttackedBy(null, 10f, true);
+            Assert.Equal(health - 10f, zeppelin.CurrentHealth);
+            zeppelin.GotAttackedBy(null, zeppelin.MaxHealth, true);
+            EngineHost.RunSeconds(0.5f);
+            Assert.Equal(new[] { GameModel.State.LEVEL, GameModel.State.ZEPPELIN_GAME_OVER }, From(run, GameModel.State.LEVEL));
+            Assert.Null(GameView.Instance.LevelView);
+            Assert.False(GameObject.Find(GameModeSettings.Current.LevelPrefix + 1).transform.Find("WaveCoopSpawner").gameObject.activeSelf);
+        });
+
+        [Fact]
+        public void ASecondPlayerJoinsASinglePlayerRunInArcadeMode() => Isolated.Run(() =>
+        {
+            StartTests.Run(StartTests.ToLevel + "11 press 1 Submit", 10.9f);
+            LevelView level = GameView.Instance.LevelView;
+            Assert.Null(level.Player1);
+            EngineHost.RunSeconds(0.5f);
+            Assert.Equal(PlayerStyleEnum.ARCADE_COOP, GameView.Instance.Style.CurrentPlayerStyle);
+            Assert.NotNull(level.Player1);
+            Assert.NotSame(level.Player0, level.Player1);
+            Assert.Equal(GameModel.State.LEVEL, GameView.Instance.CurrentState);
+        });
+        [Fact]
+        public void FlyingIntoThePortalRisesTheZeppelinToLayerTwo() => Isolated.Run(() =>
+        {
+            GameRun run = StartTests.Run(ToZeppelin, 11f);
+            LevelView level = GameView.Instance.LevelView;
+            PlayerCoopView zeppelin = level.PlayerCoop;
+            zeppelin.Model.healthSystem.MaxHealth = zeppelin.Model.healthSystem.Health = 10000f;
+            zeppelin.GetComponent<Rigidbody>().position = zeppelin.transform.position = new Vector3(-150f, 300f, -25f);
+            EngineHost.RunSeconds(8f);
+            Assert.Equal(new[] { GameModel.State.LEVEL, GameModel.State.ZEPPELIN_LEVEL_RISE, GameModel.State.LEVEL }, From(run, GameModel.State.LEVEL));
+            Assert.Equal(2, level.CurrentLayer);
+            Assert.Equal(600f, zeppelin.transform.position.y, 1);
+            Assert.Null(zeppelin.transform.parent);
+        });
+        [Fact]
+        public void AtTheShieldStationAPlayerBuildsAShieldByPressingItsSequence() => Isolated.Run(() =>
+        {
+            // Player 0 points up-right to the shield station and gets in, points up at its slot and starts a build.
+            StartTests.Run(ToZeppelin + "11 press StickX 0.5\n11 press StickY 0.5\n11.2 press Submit\n12 press StickY 0.2\n12.5 press Submit", 12.6f);
+            PlayerCoopView zeppelin = GameView.Instance.LevelView.PlayerCoop;
+            zeppelin.Model.healthSystem.MaxHealth = zeppelin.Model.healthSystem.Health = 10000f;
+            Assert.Equal(0, zeppelin.ShieldStation.CurrentPlayer.PlayerID);
+            var sequence = (System.Collections.IList)typeof(ShieldStation).GetField("currentSequence", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(zeppelin.ShieldStation);
+            Assert.Equal(2, sequence.Count);
+            foreach (object input in sequence)
+            {
+                string action = input.ToString() == "SUBMIT" ? "Submit" : "Interact";
+                Rewired.RewiredDeviceStandIn.SetAction(0, action, 1f);
+                EngineHost.RunSeconds(0.1f);
+                Rewired.RewiredDeviceStandIn.SetAction(0, action, 0f);
+                EngineHost.RunSeconds(0.1f);
+            }
+            CoopShield shield = zeppelin.GetComponentInChildren<CoopShield>();
+            Assert.Equal(0, shield.CurrentShieldLevel);
+            Assert.Equal(new[] { true, false, false }, shield.ShieldLevels.Select(l => l.activeSelf));
+        });
+        [Fact]
+        public void InTheHangarCancelLeavesAndWithNobodyJoinedGoesBackToTheMainMenu() => Isolated.Run(() =>
+        {
+            GameRun run = StartTests.Run(ToHangar + "6 press Submit\n6.5 press 1 Submit\n7 press 1 Cancel", 7.5f);
+            ZeppelinHangarPanel hangar = Object.FindObjectOfType<ZeppelinHangarPanel>();
+            var crew = ZeppelinCoopPlayerManager.Instance.ZeppelinPlayers;
+            Assert.Equal(new[] { true, false }, crew.Take(2).Select(p => p.HasJoined));
+            Assert.True(hangar.LaunchButton.activeSelf);
+            Rewired.RewiredDeviceStandIn.SetAction(0, "Cancel", 1f);
+            EngineHost.RunSeconds(0.1f);
+            Rewired.RewiredDeviceStandIn.SetAction(0, "Cancel", 0f);
+            EngineHost.RunSeconds(0.1f);
+            Assert.False(crew[0].HasJoined || hangar.LaunchButton.activeSelf);
+            Assert.Equal(GameModel.State.ZEPPELIN_HANGAR, GameView.Instance.CurrentState);
+            Rewired.RewiredDeviceStandIn.SetAction(0, "Cancel", 1f);
+            EngineHost.RunSeconds(0.1f);
+            Assert.Equal(new[] { GameModel.State.ZEPPELIN_HANGAR, GameModel.State.MAIN_MENU }, From(run, GameModel.State.ZEPPELIN_HANGAR));
+        });
+    }
+}
