@@ -58,7 +58,7 @@ namespace Start
 
         static partial void BuildCoop()
         {
-            ItemManagerView.Instance.Model.CoOpPlayer = Zeppelin();
+            ItemManagerView.Instance.Model.CoOpPlayer = CoopZeppelin();
 
             // A wave of three drones every 5 s on layer 1 (in the zeppelin's runs only), off a screen edge.
             var waves = Node("WaveCoopSpawner", GameObject.Find(GameModeSettings.Current.LevelPrefix + 1).transform);
@@ -82,7 +82,7 @@ namespace Start
         // The zeppelin prefab (ItemManagerModel.CoOpPlayer): a hull with four seats (empty stations, one a player,
         // stacked so each seat's pointer sweeps the same ring) and the crew stations around them. A seat's pointer
         // (its arrow on a canvas lying flat) points along -x for stick up, +z for right, +x for down, -z for left.
-        static GameObject Zeppelin()
+        static GameObject CoopZeppelin()
         {
             var go = new GameObject("Zeppelin") { tag = "Player" };
             go.SetActive(false);
