@@ -56,6 +56,7 @@ namespace Start
             BuildEnemies();
             BuildBosses();
             BuildFish();
+            BuildAbilities();
         }
 
         // Each area of the game adds its part to the scenes in a file of its own.
@@ -70,6 +71,7 @@ namespace Start
         static partial void BuildEnemies();
         static partial void BuildBosses();
         static partial void BuildFish();
+        static partial void BuildAbilities();
         static partial void BuildCraftingScreens();
         static partial void BuildMetaGame();
         static partial void BuildPhotoMode();

@@ -17,9 +17,8 @@ namespace Evdarel
 			if (ReInput.isReady)
 			{
 				_player = ReInput.players.GetPlayer(Model.PlayerID);
-				// Pressing the special ability button while it is held aborts it, via
-				// OnTogglePause.
-				_player.AddInputEventDelegate(OnTogglePause, UpdateLoopType.Update, RewiredConsts.Action.SpecialAbility);
+				// Pausing while it is held aborts it, via OnTogglePause.
+				_player.AddInputEventDelegate(OnTogglePause, UpdateLoopType.Update, RewiredConsts.Action.Pause);
 			}
 
 			if (owner.ActorType == ActorType.Player)
@@ -42,7 +41,7 @@ namespace Evdarel
 			base.Teardown();
 
 			if (_player != null)
-				_player.RemoveInputEventDelegate(OnTogglePause, UpdateLoopType.Update, RewiredConsts.Action.SpecialAbility);
+				_player.RemoveInputEventDelegate(OnTogglePause, UpdateLoopType.Update, RewiredConsts.Action.Pause);
 
 			if (_playerView != null)
 				_playerView.Model.OnDeath -= AbortAbility;

@@ -1,6 +1,7 @@
 // Stand-in for Unity's ParticleSystem and the modules the scripts set (engine stand-in): it keeps
 // its settings and its emitting and paused state on its own clock; particles are counted by
-// their lifetimes, not drawn.
+// their lifetimes, not drawn. With collision messages on, each physics step while its particles live
+// it reports the colliders within its shape's radius to its object as OnParticleCollision.
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -11,7 +12,7 @@ namespace UnityEngine
     {
         float m_Duration = 5f, m_Rate = 10f, m_Radius = 1f;
         MinMaxCurve m_Lifetime = 5f;
-        bool m_Loop = true, m_Emitting, m_Paused;
+        bool m_Loop = true, m_Emitting, m_Paused, m_Collides, m_SendCollisionMessages;
         float m_Base, m_At, m_EmitStart, m_LastEmit = float.NegativeInfinity;
         MeshRenderer m_ShapeRenderer;
         readonly List<float> m_Deaths = new List<float>();
@@ -44,6 +45,13 @@ namespace UnityEngine
             public MeshRenderer meshRenderer { get => s.m_ShapeRenderer; set => s.m_ShapeRenderer = value; }
         }
 
+        public struct CollisionModule
+        {
+            internal ParticleSystem s;
+            public bool enabled { get => s.m_Collides; set => s.m_Collides = value; }
+            public bool sendCollisionMessages { get => s.m_SendCollisionMessages; set => s.m_SendCollisionMessages = value; }
+        }
+
         public struct EmitParams
         {
             public Vector3 position { get; set; }
@@ -55,6 +63,7 @@ namespace UnityEngine
         public MainModule main => new MainModule { s = this };
         public EmissionModule emission => new EmissionModule { s = this };
         public ShapeModule shape => new ShapeModule { s = this };
+        public CollisionModule collision => new CollisionModule { s = this };
 
         float Now => m_Base + (m_Paused ? 0f : Time.time - m_At);
         bool Emitting => m_Emitting && (m_Loop || Now - m_EmitStart < m_Duration);
@@ -110,6 +119,16 @@ namespace UnityEngine
             float now = Now;
             m_Deaths.RemoveAll(d => d <= now);
             for (int i = 0; i < count; i++) m_Deaths.Add(now + m_Lifetime.constant);
+        }
+
+        internal static void Collide()
+        {
+            foreach (ParticleSystem p in Object.FindObjectsOfType<ParticleSystem>())
+            {
+                if (!p.m_Collides || !p.m_SendCollisionMessages || !p.IsAlive(false)) continue;
+                foreach (Collider c in Physics.OverlapSphere(p.transform.position, p.m_Radius))
+                    if (c.gameObject != p.gameObject) p.gameObject.SendMessage("OnParticleCollision", c.gameObject, SendMessageOptions.DontRequireReceiver);
+            }
         }
     }
 }

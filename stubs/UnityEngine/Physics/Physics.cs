@@ -160,6 +160,7 @@ namespace UnityEngine
             }
             foreach (var pair in before)
                 if (!now.ContainsKey(pair.Key) && live.Contains(pair.Value.a) && live.Contains(pair.Value.b)) Tell(pair.Value, "Exit");
+            ParticleSystem.Collide();
         }
 
         static void Tell(Pair t, string phase)

@@ -1,0 +1,175 @@
+using System.Linq;
+using Evdarel;
+using Evdarel.Items;
+using Start;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests
+{
+    public class AbilityTests
+    {
+        const string ToLevel = StartTests.ToLevel;
+
+        // Boots to the level with the starter engine carrying the ability, the plane held still and hardy enough to outlast the enemies' fire.
+        static PlayerView Level(string script, float seconds, EngineItemModel.SpecialAbility ability)
+        {
+            StartTests.Run(ToLevel + script, 5.5f);
+            ItemManagerView.Instance.Model.enginePrefabs[0].GetComponent<EngineItemView>().Model.specialAbility = ability;
+            EngineHost.RunSeconds(seconds - 5.5f);
+            PlayerView player = GameView.Instance.LevelView.Player0;
+            player.GetComponent<Rigidbody>().isKinematic = true;
+            player.Model.healthSystem.MaxHealth = player.Model.healthSystem.Health = 1000f;
+            return player;
+        }
+
+        static float[] Amplifiers(PlayerView player) => Object.FindObjectsOfType<StandardShotView>().Where(s => s.Owner == player).Select(s => s.Model.DamageAmplifier).ToArray();
+
+        [Fact]
+        public void AnOverdriveEngineDoublesTheShotsDamageWhileItLasts() => Isolated.Run(() =>
+        {
+            PlayerView player = Level("11 press SpecialAbility 0.2\n12 press ShootWeapon 0.1\n20.5 press ShootWeapon 0.1", 10.5f, EngineItemModel.SpecialAbility.OVERDRIVE);
+            EngineHost.RunSeconds(1.7f);
+            Assert.Equal(new[] { 2f }, Amplifiers(player).Distinct());
+            EngineHost.RunSeconds(8.5f);
+            Assert.Equal(new[] { 1f }, Amplifiers(player).Distinct());
+        });
+
+        [Fact]
+        public void AReflectEngineTurnsAnEnemyShotBackWhileItLasts() => Isolated.Run(() =>
+        {
+            PlayerView player = Level("11 press SpecialAbility 0.2", 11.5f, EngineItemModel.SpecialAbility.REFLECT);
+            StandardShotView Shoot()
+            {
+                Transform plane = player.transform;
+                var shot = GameView.Instance.GetObjectFromPool(player.Weapon.ShotPrefab.gameObject, plane.position - plane.forward * 3f, plane.rotation).GetComponent<StandardShotView>();
+                shot.SetOwner(Object.FindObjectsOfType<MonoBehaviour>().OfType<ISkyActorView>().First(a => a.ActorType == ActorType.Pirate));
+                EngineHost.RunFrames(3);
+                return shot;
+            }
+            StandardShotView reflected = Shoot();
+            Assert.Same(player, reflected.Owner);
+            Assert.True(reflected.gameObject.activeSelf);
+            EngineHost.RunSeconds(6f);
+            StandardShotView hit = Shoot();
+            Assert.NotSame(player, hit.Owner);
+            Assert.False(hit.gameObject.activeSelf);
+        });
+
+        [Fact]
+        public void AStandoffEngineArmoursAndHoldsThePlaneOnlyWhileTheButtonIsHeld() => Isolated.Run(() =>
+        {
+            PlayerView player = Level("11 press SpecialAbility 2", 10.9f, EngineItemModel.SpecialAbility.STANDOFF);
+            float armour = player.CurrentArmor;
+            EngineHost.RunSeconds(0.6f);
+            Assert.Equal(armour + 50f, player.CurrentArmor);
+            Assert.False(player.Movement.Model.CanMove);
+            EngineHost.RunSeconds(2f);
+            Assert.Equal(armour, player.CurrentArmor);
+            Assert.True(player.Movement.Model.CanMove);
+        });
+
+        [Fact]
+        public void ASlowdownGasEngineLeavesACloudThatSlowsWhatItTouchesUntilItIsGone() => Isolated.Run(() =>
+        {
+            PlayerView player = Level("11 press SpecialAbility 0.2", 11.5f, EngineItemModel.SpecialAbility.SLOWDOWNGAS);
+            var body = new GameObject("Crate", typeof(SphereCollider)).AddComponent<Rigidbody>();
+            body.useGravity = false;
+            float SpeedAfterAStep()
+            {
+                body.position = body.transform.position = player.transform.position + Vector3.right * 8f;
+                body.velocity = Vector3.up * 10f;
+                EngineHost.RunSeconds(0.05f);
+                return body.velocity.magnitude;
+            }
+            Assert.True(SpeedAfterAStep() < 7f);
+            EngineHost.RunSeconds(14f);
+            Assert.Equal(10f, SpeedAfterAStep(), 3);
+        });
+
+        [Fact]
+        public void ABodysPassiveAbilityShowsOnThePlaneTheRadarAndTheSpawns() => Isolated.Run(() =>
+        {
+            StartTests.Run(ToLevel, 5.5f);
+            ItemManagerView.Instance.Model.chassisPrefabs[0].GetComponent<BodyItemView>().Model.passiveAbility = BodyItemModel.PassiveAbility.PROTECTOR;
+            EngineHost.RunSeconds(5.5f);
+            PlayerView player = GameView.Instance.LevelView.Player0;
+            player.GetComponent<Rigidbody>().isKinematic = true;
+            Assert.False(player.Model.takesBumpDamage);
+            var body = player.GetComponentInChildren<BodyItemView>();
+            void Give(BodyItemModel.PassiveAbility ability)
+            {
+                body.Model.passiveAbility = ability;
+                body.Start();
+                EngineHost.RunSeconds(0.1f);
+            }
+            Give(BodyItemModel.PassiveAbility.SUMMON);
+            Assert.Equal(0.5f, GameView.Instance.GlobalSpawnRateFactor);
+            Give(BodyItemModel.PassiveAbility.SAFETY_NET);
+            Assert.Equal(1f, GameView.Instance.GlobalSpawnRateFactor);
+            Assert.Equal(0.5f, player.Movement.DiveSpeed);
+            Give(BodyItemModel.PassiveAbility.FISH_RADAR);
+            Assert.Equal(Radar.RadarFilterMatrix.PORTALS | Radar.RadarFilterMatrix.FISHES, Radar.Instance.GetFilterMatrix());
+            Give(BodyItemModel.PassiveAbility.ENEMY_RADAR);
+            Assert.Equal(Radar.RadarFilterMatrix.PORTALS | Radar.RadarFilterMatrix.FISHES | Radar.RadarFilterMatrix.ENEMY, Radar.Instance.GetFilterMatrix());
+            Give(BodyItemModel.PassiveAbility.LASER_SIGHT);
+            LineRenderer laser = player.GetComponent<PlaneCustomizationManager>().MyTurret.GetComponentInChildren<LineRenderer>();
+            Assert.True(Vector3.Distance(player.AimDir.normalized, (laser.GetPosition(1) - laser.GetPosition(0)).normalized) < 1e-3f);
+            var pickup = new GameObject("Pickup", typeof(BoxCollider)) { tag = "Pickup" }.AddComponent<PickupView>();
+            pickup.Model = new PickupModel();
+            pickup.transform.position = player.transform.position + Vector3.right * 30f;
+            Give(BodyItemModel.PassiveAbility.PICKUP_MAGNET);
+            Assert.True(pickup.Model.Attracting);
+        });
+
+        static void Hold(HarpoonGunView gun, System.Action place)
+        {
+            for (float t = 0f; t < 1f && gun.Hooked == null; t += EngineHost.FrameTime)
+            {
+                place();
+                EngineHost.Frame();
+            }
+        }
+
+        [Fact]
+        public void TheHarpoonHooksAFishAndReelsItIn() => Isolated.Run(() =>
+        {
+            PlayerView player = Level("12 press ShootHarpoon 0.1\n13 press ReelIn 3", 11.9f, EngineItemModel.SpecialAbility.NONE);
+            var gun = (HarpoonGunView)player.Harpoon;
+            FishAIView fish = Object.FindObjectsOfType<FishAIView>().First();
+            // The fish swims, so it is held in the harpoon's line of fire until something is hooked.
+            Hold(gun, () => fish.transform.position = gun.transform.position + gun.transform.forward * 15f);
+            Assert.Same(fish.gameObject, gun.Hooked);
+            Assert.True(fish.IsHooked);
+            Assert.Equal("HarpoonStump", fish.transform.parent.name);
+            float distance = gun.HarpoonRope.CurrentDistance;
+            EngineHost.RunSeconds(3f);
+            Assert.True(gun.HarpoonRope.CurrentDistance < distance);
+        });
+
+        [Fact]
+        public void TheHarpoonTearsTheWeaponMountOffAPirate() => Isolated.Run(() =>
+        {
+            PlayerView player = Level("12 press ShootHarpoon 0.1\n15 press ShootHarpoon 0.1", 11.9f, EngineItemModel.SpecialAbility.NONE);
+            var gun = (HarpoonGunView)player.Harpoon;
+            Detachable mount = Object.FindObjectsOfType<Detachable>().First(d => d.Owner != null);
+            var pirate = mount.Owner;
+            Assert.NotNull(pirate.myTransform.GetComponentInChildren<IWeaponView>());
+            Hold(gun, () => pirate.myRigidbody.position = pirate.myTransform.position += gun.transform.position + gun.transform.forward * 15f - mount.transform.position);
+            Assert.Same(mount.gameObject, gun.Hooked);
+            // The plane pulls away until the rope is taut and has built force enough.
+            Vector3 away = (player.transform.position - mount.transform.position).normalized * 0.5f;
+            for (float t = 0f; t < 1.5f && !mount.IsDetached; t += EngineHost.FrameTime)
+            {
+                player.GetComponent<Rigidbody>().position = player.transform.position += away;
+                EngineHost.Frame();
+            }
+            Assert.True(mount.IsDetached);
+            Assert.Null(mount.transform.parent);
+            Assert.Null(pirate.myTransform.GetComponentInChildren<IWeaponView>());
+            EngineHost.RunSeconds(2.5f);
+            Assert.Null(gun.Hooked);
+            Assert.False(gun.HasARope);
+        });
+    }
+}
