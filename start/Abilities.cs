@@ -8,7 +8,7 @@ using UnityEngine;
 namespace Start
 {
     // The plane's abilities and harpoon (Level scene): the abilities' effects as the particle pool holds them, the laser sight's
-    // material, the harpoon's shot, stump and sound, and a hookable collider with a highlight on the enemies' detachable mount.
+    // material, the minimap, the harpoon's shot, stump and sound, and a hookable collider with a highlight on the enemies' detachable mount.
     public static partial class Scenes
     {
         static partial void BuildAbilities()
@@ -18,6 +18,7 @@ namespace Start
                 if (!effects[(int)type].GetComponent<DestroyBridge>()) effects[(int)type].AddComponent<DestroyBridge>();
             effects[(int)ParticleSpawner.ParticleType.SlowDownGas] = SlowdownGas();
             new GameObject("MaterialProvider").AddComponent<MaterialProvider>().LaserSightMaterial = new Material(Shader.Find("Standard")) { name = "LaserSight" };
+            MiniMap();
 
             var gun = ItemManagerView.Instance.Model.harpoonPrefab.GetComponent<HarpoonGunView>();
             gun.gameObject.AddComponent<AudioSource>();
@@ -32,6 +33,18 @@ namespace Start
             hook.isTrigger = true;
             hook.radius = 5f;
             new GameObject("Highlight").AddComponent<BlindHighlight>().transform.SetParent(mount.transform, false);
+        }
+
+        // The minimap that the minimap passive shows: its map (child 0, hidden), camera and the texture the camera renders to.
+        static void MiniMap()
+        {
+            var go = new GameObject("UIMiniMap", typeof(RectTransform));
+            go.SetActive(false);
+            Node("Map", go.transform).SetActive(false);
+            var map = go.AddComponent<UIMiniMap>();
+            map.MiniMapRenderTex = new RenderTexture(256, 256, 0);
+            Wire(map);
+            go.SetActive(true);
         }
 
         // The slowdown gas: a cloud whose particles report what they touch to its collider script.

@@ -88,7 +88,7 @@ namespace Game.Tests
         });
 
         [Fact]
-        public void ABodysPassiveAbilityShowsOnThePlaneTheRadarAndTheSpawns() => Isolated.Run(() =>
+        public void ABodysPassiveAbilityShowsOnThePlaneTheRadarTheMapAndTheSpawns() => Isolated.Run(() =>
         {
             StartTests.Run(ToLevel, 5.5f);
             ItemManagerView.Instance.Model.chassisPrefabs[0].GetComponent<BodyItemView>().Model.passiveAbility = BodyItemModel.PassiveAbility.PROTECTOR;
@@ -112,6 +112,8 @@ namespace Game.Tests
             Assert.Equal(Radar.RadarFilterMatrix.PORTALS | Radar.RadarFilterMatrix.FISHES, Radar.Instance.GetFilterMatrix());
             Give(BodyItemModel.PassiveAbility.ENEMY_RADAR);
             Assert.Equal(Radar.RadarFilterMatrix.PORTALS | Radar.RadarFilterMatrix.FISHES | Radar.RadarFilterMatrix.ENEMY, Radar.Instance.GetFilterMatrix());
+            Give(BodyItemModel.PassiveAbility.MINIMAP);
+            Assert.True(UIMiniMap.Instance.transform.GetChild(0).gameObject.activeSelf);
             Give(BodyItemModel.PassiveAbility.LASER_SIGHT);
             LineRenderer laser = player.GetComponent<PlaneCustomizationManager>().MyTurret.GetComponentInChildren<LineRenderer>();
             Assert.True(Vector3.Distance(player.AimDir.normalized, (laser.GetPosition(1) - laser.GetPosition(0)).normalized) < 1e-3f);
