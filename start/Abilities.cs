@@ -8,7 +8,8 @@ using UnityEngine;
 namespace Start
 {
     // The plane's abilities and harpoon (Level scene): the abilities' effects as the particle pool holds them, the laser sight's
-    // material, the minimap, the harpoon's shot, stump and sound, and a hookable collider with a highlight on the enemies' detachable mount.
+    // material, the minimap, the harpoon's shot, stump and sound, and a hookable collider (within its owner's hull)
+    // with a highlight on the enemies' detachable mount.
     public static partial class Scenes
     {
         static partial void BuildAbilities()
@@ -31,7 +32,7 @@ namespace Start
             mount.tag = "Detachable";
             var hook = mount.AddComponent<SphereCollider>();
             hook.isTrigger = true;
-            hook.radius = 5f;
+            hook.radius = 3f;
             new GameObject("Highlight").AddComponent<BlindHighlight>().transform.SetParent(mount.transform, false);
         }
 

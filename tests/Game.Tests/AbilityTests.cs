@@ -1,7 +1,6 @@
 using System.Linq;
 using Evdarel;
 using Evdarel.Items;
-using Start;
 using UnityEngine;
 using Xunit;
 
@@ -157,7 +156,11 @@ namespace Game.Tests
             Detachable mount = Object.FindObjectsOfType<Detachable>().First(d => d.Owner != null);
             var pirate = mount.Owner;
             Assert.NotNull(pirate.myTransform.GetComponentInChildren<IWeaponView>());
+            // The pirate flies, so it is held in the harpoon's line of fire, its hull set aside for the shot to reach the mount within it.
+            var hull = pirate.myTransform.GetComponent<Collider>();
+            hull.enabled = false;
             Hold(gun, () => pirate.myRigidbody.position = pirate.myTransform.position += gun.transform.position + gun.transform.forward * 15f - mount.transform.position);
+            hull.enabled = true;
             Assert.Same(mount.gameObject, gun.Hooked);
             // The plane pulls away until the rope is taut and has built force enough.
             Vector3 away = (player.transform.position - mount.transform.position).normalized * 0.5f;
