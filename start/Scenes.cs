@@ -59,6 +59,7 @@ namespace Start
             BuildFish();
             BuildTutorial();
             BuildCoop();
+            BuildAbilities();
         }
 
         // Each area of the game adds its part to the scenes in a file of its own.
@@ -74,6 +75,7 @@ namespace Start
         static partial void BuildBosses();
         static partial void BuildBossFights();
         static partial void BuildFish();
+        static partial void BuildAbilities();
         static partial void BuildCraftingScreens();
         static partial void BuildMetaGame();
         static partial void BuildPhotoMode();
