@@ -19,6 +19,13 @@ namespace Game.Tests
             var states = run.States.SkipWhile(s => s != GameModel.State.CUSTOMISATION).ToArray();
             Assert.Equal(GameModel.State.LEVEL_RISE, states[1]);
             Assert.Equal(new[] { GameModel.State.LEVEL, GameModel.State.PAUSE, GameModel.State.LEVEL, GameModel.State.PAUSE, GameModel.State.LEVEL }, states.Skip(states.Length - 5));
+            // The window losing its focus pauses the run; getting it back leaves the pause to the player.
+            EngineHost.SendToAll("OnApplicationFocus", false);
+            Assert.Equal(GameModel.State.PAUSE, GameView.Instance.CurrentState);
+            EngineHost.SendToAll("OnApplicationFocus", true);
+            EngineHost.RunFrames(2);
+            Assert.Equal(GameModel.State.PAUSE, GameView.Instance.CurrentState);
+            Assert.Equal(GameModel.State.LEVEL, GameView.Instance.StateBeforePause);
         });
 
         [Fact]
