@@ -28,8 +28,7 @@ namespace Start
                 m.DiveTransitionDuration = 1f;
                 m.DeleteAfterDive = true;
             });
-            var harpoon = UnityEngine.Object.Instantiate(ItemManagerView.Instance.Model.harpoonPrefab, fisher.transform).GetComponent<HarpoonGunView>();
-            harpoon.harpoonManagerPrefab = Asset(new GameObject("HarpoonRope", typeof(ConstrainedRope))).transform;
+            UnityEngine.Object.Instantiate(ItemManagerView.Instance.Model.harpoonPrefab, fisher.transform);
             Place(enemies, new Vector3(80f, 300f, 0f), fisher);
             // A fortune hunter after drops alone, with room for three.
             Place(enemies, new Vector3(-60f, 300f, 150f), Enemy<FortuneHunterAIView, FortuneHunterAIModel>("EN_FortuneHunter", PersonaTypes.NeutralPlanePersona, false, m =>

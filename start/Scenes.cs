@@ -54,12 +54,12 @@ namespace Start
             BuildWorldVisuals();
             BuildRunExtras();
             BuildEnemies();
+            BuildAbilities();
             BuildBosses();
             BuildBossFights();
             BuildFish();
             BuildTutorial();
             BuildCoop();
-            BuildAbilities();
         }
 
         // Each area of the game adds its part to the scenes in a file of its own.

@@ -148,6 +148,21 @@ namespace Evdarel
             }
         }
 
+        public override void AttackTarget()
+        {
+            if (!Model.IsReallyActive)
+                return;
+
+            // Its one weapon, the harpoon, is aimed at the target fish and pressed anew, so one
+            // shot goes out per cooldown.
+            foreach (var wpn in Weapons)
+            {
+                wpn.Rotate(Quaternion.LookRotation(_currentTraget.position - wpn.Transform.position, Vector3.up));
+                wpn.ShootTrigger(false, 1f);
+                wpn.ShootTrigger(true, 1f);
+            }
+        }
+
         #endregion
 
         public override void ProcessPersonaAction()
