@@ -28,7 +28,10 @@ namespace Start
                 m.DiveTransitionDuration = 1f;
                 m.DeleteAfterDive = true;
             });
-            UnityEngine.Object.Instantiate(ItemManagerView.Instance.Model.harpoonPrefab, fisher.transform);
+            var harpoon = UnityEngine.Object.Instantiate(ItemManagerView.Instance.Model.harpoonPrefab, fisher.transform).GetComponent<HarpoonGunView>();
+            // Its rope reels a catch in nearer than the plane's, to within the fisher's collect distance.
+            harpoon.harpoonManagerPrefab = Asset(UnityEngine.Object.Instantiate(harpoon.harpoonManagerPrefab.gameObject)).transform;
+            harpoon.harpoonManagerPrefab.GetComponent<ConstrainedRope>().MinJointLength = 2f;
             Place(enemies, new Vector3(80f, 300f, 0f), fisher);
             // A fortune hunter after drops alone, with room for three.
             Place(enemies, new Vector3(-60f, 300f, 150f), Enemy<FortuneHunterAIView, FortuneHunterAIModel>("EN_FortuneHunter", PersonaTypes.NeutralPlanePersona, false, m =>
