@@ -80,18 +80,35 @@ namespace Game.Tests
         });
 
         [Fact]
-        public void TheLevelsFisherDivesAwayAfterItsCatchCount() => Isolated.Run(() =>
+        public void TheLevelsFisherHooksAFishReelsItInAndDivesAwayAfterItsCatchCount() => Isolated.Run(() =>
         {
             StartTests.Run(ToLevel, 11f);
             FisherAIView fisher = Object.FindObjectsOfType<FisherAIView>().Single();
             Assert.Equal(Persona.PersonaMoveActions.ROAMING, fisher.Model.currentPersonaMovement);
-            fisher.IncreaseFishCount();
+            // The plane and the fisher held still, and a fish of the level's school held 15 ahead of it, within its scan range.
+            GameView.Instance.LevelView.Player0.GetComponent<Rigidbody>().isKinematic = true;
+            var body = fisher.GetComponent<Rigidbody>();
+            body.isKinematic = true;
+            FishAIView fish = Object.FindObjectsOfType<FishAIView>().First(f => f.name.StartsWith("FI_SmallFish"));
+            fish.GetComponent<AIBoidView>().enabled = false;
+            fish.transform.position = fisher.transform.position + fisher.transform.forward * 15f;
+            var harpoon = fisher.GetComponentInChildren<HarpoonGunView>();
+            for (int i = 0; i < 60 && harpoon.Hooked == null; i++) EngineHost.RunSeconds(0.05f);
+            Assert.Same(fish.gameObject, harpoon.Hooked);
+            Assert.True(fish.IsHooked && harpoon.HasARope);
+            Assert.True(Vector3.Distance(fish.transform.position, fisher.transform.position) > 12f);
+            int loot = fisher.Model.CollectedLoot.Count;
+            for (int i = 0; i < 60 && fish != null; i++) EngineHost.RunSeconds(0.05f);
+            Assert.True(fish == null);
+            Assert.False(harpoon.HasARope);
+            Assert.Equal((1, loot + 1), (fisher.Model.FishCatchCount, fisher.Model.CollectedLoot.Count));
+            body.isKinematic = false;
             fisher.IncreaseFishCount();
             EngineHost.RunSeconds(0.5f);
             Assert.False(fisher.Dived);
             fisher.IncreaseFishCount();
             Assert.True(fisher.Dived);
-            Assert.Equal(3, fisher.Model.CollectedLoot.Count);
+            Assert.Equal(loot + 3, fisher.Model.CollectedLoot.Count);
             EngineHost.RunSeconds(1.5f);
             Assert.True(fisher.transform.position.y < 290f);
             for (int i = 0; i < 20 && fisher != null; i++) EngineHost.RunSeconds(1f);
