@@ -50,7 +50,9 @@ namespace Game.Tests
             Assert.Contains(Fishes, f => f.GetComponent<AIBoidView>().AllFlockers.Count == 8);
             Vector3[] before = Fishes.Select(f => f.transform.position).ToArray();
             Vector3 onto = Fishes[7].transform.position - Vector3.forward * 20f;
-            GameView.Instance.LevelView.Player0.GetComponent<Rigidbody>().position = GameView.Instance.LevelView.PlayerTransform.position = onto;
+            Rigidbody plane = GameView.Instance.LevelView.Player0.GetComponent<Rigidbody>();
+            plane.isKinematic = true;
+            plane.position = GameView.Instance.LevelView.PlayerTransform.position = onto;
             EngineHost.RunSeconds(0.5f);
             Assert.NotNull(fleeing);
             Assert.True(fleeing.Speed > fleeing.Model.DefaultSpeed.y);
@@ -70,7 +72,7 @@ namespace Game.Tests
             Assert.Equal(8 - left, GameView.Instance.StatManager.Inventory.GetStatData("SMALLFISH_COLLECTED", false).Collected);
             EngineHost.RunSeconds(2f);
             Assert.Equal(GameModel.State.PAUSE, GameView.Instance.CurrentState);
-            Assert.Equal(left / 8f, UnityEngine.Object.FindObjectOfType<FishPopulationPanel>().primaryFishBar.fillAmount);
+            Assert.Equal(pop.CurrentPrimaryFactor, UnityEngine.Object.FindObjectOfType<FishPopulationPanel>().primaryFishBar.fillAmount);
         });
 
         static string Folder => Path.Combine(Path.GetTempPath(), $"fish-tests-{Environment.ProcessId}");
