@@ -139,7 +139,7 @@ namespace Game.Tests
             var gun = (HarpoonGunView)player.Harpoon;
             FishAIView fish = Object.FindObjectsOfType<FishAIView>().First();
             // The fish swims, so it is held in the harpoon's line of fire until something is hooked.
-            Hold(gun, () => fish.transform.position = gun.transform.position + gun.transform.forward * 15f);
+            Hold(gun, () => fish.transform.position = gun.transform.position + gun.transform.forward * 25f);
             Assert.Same(fish.gameObject, gun.Hooked);
             Assert.True(fish.IsHooked);
             Assert.Equal("HarpoonStump", fish.transform.parent.name);

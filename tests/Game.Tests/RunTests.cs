@@ -169,7 +169,9 @@ namespace Game.Tests
             Assert.InRange(new Vector2(at.x, at.z).magnitude, 20f, PlayerSettings.Level_Radius + PlayerSettings.Level_Radius_Increase);
             Assert.Equal("DemoLevel1", wreck.parent.parent.name);
             Assert.Empty(Spawned("Drone"));
+            // The plane, and with it the camera, held far off the level, so that where the spawner's draw puts a drone is off screen.
             Hold();
+            Plane.GetComponent<Rigidbody>().position = Plane.transform.position = new Vector3(0f, 300f, 3000f);
             while (Spawned("Drone").Length == 0 && Time.time < 60f) EngineHost.Frame();
             Assert.InRange(Time.time, 16.5f, 60f);
             var drone = Assert.Single(Spawned("Drone"));
