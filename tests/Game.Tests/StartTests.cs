@@ -16,9 +16,8 @@ namespace Game.Tests
         public static GameRun Run(string script, float seconds, string dataFolder = null)
         {
             if (dataFolder != null) EngineHost.PersistentDataPath = dataFolder;
-            // The engine and the game seed their random numbers by the clock: a test's run draws the same numbers each time.
+            // The engine seeds its Random by the clock: each test's start draws from one seed.
             Random.InitState(1);
-            CydaNix.Util.RealRandom.rnd = CydaNix.Util.RealRandom.GetNewRandomGen(1);
             var run = new GameRun(InputScript.Parse(script));
             run.Run(seconds);
             return run;
