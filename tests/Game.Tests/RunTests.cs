@@ -82,6 +82,14 @@ namespace Game.Tests
         });
 
         // Held in place with health to outlast the pirates' fire.
+        // The level's other actors and spawners removed, so that nothing else hits the plane.
+        static void OnlyThePlaneAnd(Transform keep)
+        {
+            foreach (var actor in Object.FindObjectsOfType<MonoBehaviour>().OfType<ISkyActorView>())
+                if (!actor.myTransform.IsChildOf(Plane.transform) && (keep == null || !actor.myTransform.IsChildOf(keep))) Object.Destroy(actor.myTransform.gameObject);
+            Object.Destroy(Object.FindObjectOfType<PlaneSpawner>().gameObject);
+        }
+
         static void Hold()
         {
             Plane.GetComponent<Rigidbody>().isKinematic = true;
@@ -123,6 +131,7 @@ namespace Game.Tests
             Hold();
             var pirate = Pirate();
             pirate.GetComponentInChildren<ActionAI.Core.AIControllers.AIWeaponController>().Deactivate();
+            OnlyThePlaneAnd(pirate.transform);
             EngineHost.RunSeconds(1f);
             float plane = Plane.CurrentHealth, enemy = pirate.CurrentHealth;
             pirate.GetComponent<Rigidbody>().position = pirate.transform.position = Plane.transform.position + Vector3.right * 6f;
@@ -135,9 +144,8 @@ namespace Game.Tests
         public void J4_AnEnemyShotCostsHealthAndTheBonusTreesHealthPackGivesFiveBack() => Isolated.Run(() =>
         {
             StartTests.Run(ToHangar, 10.2f);
-            // The way to the tree cleared of the level's enemies and their shots, so nothing else costs health.
-            Object.Destroy(Pirate().gameObject);
-            Object.Destroy(Object.FindObjectOfType<PlaneSpawner>().gameObject);
+            // The way to the tree cleared of the level's enemies and their shots, so nothing else costs health or takes the pack.
+            OnlyThePlaneAnd(null);
             EngineHost.RunSeconds(2f);
             float health = Plane.CurrentHealth;
             ShotFromBehind(6f);
@@ -148,6 +156,9 @@ namespace Game.Tests
                 FlyAndAim(tree);
                 EngineHost.RunSeconds(0.05f);
             }
+            // Held back from the tree while the pack comes out.
+            Plane.GetComponent<Rigidbody>().isKinematic = true;
+            Plane.GetComponent<Rigidbody>().position = Plane.transform.position -= Plane.transform.forward * 60f;
             EngineHost.RunSeconds(2f);
             PickupView pack = Object.FindObjectsOfType<PickupView>().Single(v => v.Model.LootType == Loot.LootType.HEALTH);
             float before = Plane.CurrentHealth;
