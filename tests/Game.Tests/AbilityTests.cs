@@ -38,11 +38,14 @@ namespace Game.Tests
         public void AReflectEngineTurnsAnEnemyShotBackWhileItLasts() => Isolated.Run(() =>
         {
             PlayerView player = Level("11 press SpecialAbility 0.2", 11.5f, EngineItemModel.SpecialAbility.REFLECT);
+            ISkyActorView pirate = Object.FindObjectsOfType<MonoBehaviour>().OfType<ISkyActorView>().First(a => a.ActorType == ActorType.Pirate);
+            RunTests.OnlyThePlaneAnd(pirate.myTransform);
+            pirate.myTransform.gameObject.SetActive(false);
             StandardShotView Shoot()
             {
                 Transform plane = player.transform;
                 var shot = GameView.Instance.GetObjectFromPool(player.Weapon.ShotPrefab.gameObject, plane.position - plane.forward * 3f, plane.rotation).GetComponent<StandardShotView>();
-                shot.SetOwner(Object.FindObjectsOfType<MonoBehaviour>().OfType<ISkyActorView>().First(a => a.ActorType == ActorType.Pirate));
+                shot.SetOwner(pirate);
                 EngineHost.RunFrames(3);
                 return shot;
             }

@@ -83,7 +83,7 @@ namespace Game.Tests
 
         // Held in place with health to outlast the pirates' fire.
         // The level's other actors and spawners removed, so that nothing else hits the plane.
-        static void OnlyThePlaneAnd(Transform keep)
+        internal static void OnlyThePlaneAnd(Transform keep)
         {
             foreach (var actor in Object.FindObjectsOfType<MonoBehaviour>().OfType<ISkyActorView>())
                 if (!actor.myTransform.IsChildOf(Plane.transform) && (keep == null || !actor.myTransform.IsChildOf(keep))) Object.Destroy(actor.myTransform.gameObject);
