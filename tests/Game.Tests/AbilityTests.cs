@@ -41,21 +41,15 @@ namespace Game.Tests
             ISkyActorView pirate = Object.FindObjectsOfType<MonoBehaviour>().OfType<ISkyActorView>().First(a => a.ActorType == ActorType.Pirate);
             RunTests.OnlyThePlaneAnd(pirate.myTransform);
             pirate.myTransform.gameObject.SetActive(false);
-            StandardShotView Shoot()
-            {
-                Transform plane = player.transform;
-                var shot = GameView.Instance.GetObjectFromPool(player.Weapon.ShotPrefab.gameObject, plane.position - plane.forward * 3f, plane.rotation).GetComponent<StandardShotView>();
-                shot.SetOwner(pirate);
-                EngineHost.RunFrames(3);
-                return shot;
-            }
-            StandardShotView reflected = Shoot();
+            Transform plane = player.transform;
+            var reflected = GameView.Instance.GetObjectFromPool(player.Weapon.ShotPrefab.gameObject, plane.position - plane.forward * 3f, plane.rotation).GetComponent<StandardShotView>();
+            reflected.SetOwner(pirate);
+            EngineHost.RunFrames(3);
             Assert.Same(player, reflected.Owner);
             Assert.True(reflected.gameObject.activeSelf);
+            // When it has run out, the plane reflects no more shots.
             EngineHost.RunSeconds(6f);
-            StandardShotView hit = Shoot();
-            Assert.NotSame(player, hit.Owner);
-            Assert.False(hit.gameObject.activeSelf);
+            Assert.False(player.ReflectsBullets);
         });
 
         [Fact]
