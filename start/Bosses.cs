@@ -27,8 +27,8 @@ namespace Start
         {
             Transform enemies = GameObject.Find(GameModeSettings.Current.LevelPrefix + 2).transform.Find("Enemies");
             enemies.gameObject.SetActive(false);
-            PlaceBoss(enemies, new Vector3(150f, 600f, 100f), Zeppelin());
-            PlaceBoss(enemies, new Vector3(0f, 600f, 220f), WhaleBoss());
+            Place<BossSpawner>(enemies, new Vector3(150f, 600f, 100f), Zeppelin());
+            Place<BossSpawner>(enemies, new Vector3(0f, 600f, 220f), WhaleBoss());
             MinkWhales();
             Trophies();
             // The shockwave's charge is a particle system; the whale's sonar one whose trigger pushes and hurts.
@@ -42,16 +42,6 @@ namespace Start
             wave.AddComponent<WhaleAbilities.SonarCollision>();
             Asset(sonar).SetActive(true);
             particles.allParticles[(int)ParticleSpawner.ParticleType.WhaleSonarAttack] = sonar;
-        }
-
-        static void PlaceBoss(Transform parent, Vector3 at, GameObject prefab)
-        {
-            var spawner = new GameObject("BossSpawner_" + prefab.name);
-            spawner.SetActive(false);
-            spawner.transform.SetParent(parent, false);
-            spawner.transform.position = at;
-            spawner.AddComponent<BossSpawner>().prefab = prefab.transform;
-            spawner.SetActive(true);
         }
 
         // The boss's name plate, by which the game counts it defeated.

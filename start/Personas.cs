@@ -95,13 +95,15 @@ namespace Start
             return go;
         }
 
-        static void Place(Transform parent, Vector3 at, GameObject prefab)
+        static void Place(Transform parent, Vector3 at, GameObject prefab) => Place<PlaceHolderSpawner>(parent, at, prefab);
+
+        static void Place<T>(Transform parent, Vector3 at, GameObject prefab) where T : PlaceHolderSpawner
         {
-            var spawner = new GameObject("Spawner_" + prefab.name);
+            var spawner = new GameObject(typeof(T).Name + "_" + prefab.name);
             spawner.SetActive(false);
             spawner.transform.SetParent(parent, false);
             spawner.transform.position = at;
-            spawner.AddComponent<PlaceHolderSpawner>().prefab = prefab.transform;
+            spawner.AddComponent<T>().prefab = prefab.transform;
             spawner.SetActive(true);
         }
 
