@@ -30,6 +30,13 @@ namespace Start
             return canvas.transform.GetChild(0).GetChild(0);
         }
 
+        // Where Cancel on the canvas goes: the state its own Back button goes to.
+        static UICanvas BackTo(UICanvas canvas, GameModel.State state)
+        {
+            Set(canvas, "OutOfRunBackState", state);
+            return canvas;
+        }
+
         static T Sub<T>(UICanvas canvas) where T : UISubCanvas
         {
             var sub = Node(typeof(T).Name, canvas.transform.GetChild(0).GetChild(0)).AddComponent<T>();
@@ -69,10 +76,17 @@ namespace Start
             typeof(DamageNumberParticles).GetField("ps", Fields).SetValue(damageNumbers,
                 Enumerable.Range(0, 10).Select(digit => Node("Digit" + digit, damageNumbers.transform, typeof(ParticleSystem)).GetComponent<ParticleSystem>()).ToArray());
 
-            var modal = Screen("ModalCanvas", (GameModel.State[])System.Enum.GetValues(typeof(GameModel.State)));
-            var announcer = Node("Announcer", modal.transform).AddComponent<Announcer>();
+            // The announcer's canvas follows no state: the announcer shows and hides it, and hiding switches
+            // off the panel that holds the announcer and its buttons (a short fade lets the announcer hand
+            // the selection back first).
+            var modal = Screen("ModalCanvas");
+            Set(modal, "ignoreAllStates", true);
+            modal.ShowTransition = new CanvasTransition { TransitionType = CanvasTransition.TransitionTypeEnum.FADE, Duration = 0.2f, Easing = AnimationCurve.Linear(0f, 0f, 1f, 1f) };
+            modal.HideTransition = modal.ShowTransition;
+            var announcer = Node("Announcer", modal.transform.GetChild(0).GetChild(0)).AddComponent<Announcer>();
             Node("Content", announcer.transform);
             announcer.title = Localized("title", announcer.transform);
+            announcer.title.Model.LanguageKey = "LOC_ANNOUNCERTITLE";
             announcer.question = Localized("question", announcer.transform);
             Wire(announcer);
             Node("Text", announcer.button1.transform, typeof(Text));
@@ -112,7 +126,18 @@ namespace Start
             OnToggle(gameplay, gameplay.SteeringToggles.GetChild(1), "SetSteeringRelative");
             OnToggle(gameplay, gameplay.VibrationToggle.GetChild(0), "SetVibrationTrue");
             OnToggle(gameplay, gameplay.VibrationToggle.GetChild(1), "SetVibrationFalse");
+            OnToggle(gameplay, gameplay.DamageInfoToggles.GetChild(0), "SetDamageInfoTrue");
+            OnToggle(gameplay, gameplay.DamageInfoToggles.GetChild(1), "SetDamageInfoFalse");
+            OnToggle(gameplay, gameplay.AutoReturnToggle.GetChild(0), "SetAutoReturnTrue");
+            OnToggle(gameplay, gameplay.AutoReturnToggle.GetChild(1), "SetAutoReturnFalse");
+            OnToggle(gameplay, gameplay.CameraShakeToggle.GetChild(0), "SetCameraShakeTrue");
+            OnToggle(gameplay, gameplay.CameraShakeToggle.GetChild(1), "SetCameraShakeFalse");
+            OnToggle(gameplay, gameplay.ShowFPSToggle.GetChild(0), "SetShowFPSTrue");
+            OnToggle(gameplay, gameplay.ShowFPSToggle.GetChild(1), "SetShowFPSFalse");
+            OnToggle(gameplay, gameplay.UseControllerToggle.GetChild(0), "SetUseControllerOn");
+            OnToggle(gameplay, gameplay.UseControllerToggle.GetChild(1), "SetUseControllerOff");
             gameplay.MouseSensitivity.onValueChanged.AddListener(v => gameplay.MouseSensitivityChanged(gameplay.MouseSensitivity));
+            gameplay.ButtonGravity.onValueChanged.AddListener(v => gameplay.ButtonGravityChanged(gameplay.ButtonGravity));
             Buttons(gameplay, "IncreaseFPS", "DecreaseFPS");
 
             var splash = Screen("SplashCanvas", GameModel.State.SPLASH_SCREEN);
@@ -128,10 +153,37 @@ namespace Start
 
             var main = Screen("MainMenuCanvas", GameModel.State.MAIN_MENU);
             Content(main);
-            Buttons(Wire(Sub<MainMenuScreen>(main)), "ButtonStartLevel", "ButtonStarCoOp", "ButtonStartNewGame", "ButtonShowOptions",
-                "ButtonShowCredits", "ButtonShowCinematicsOverview", "ButtonQuit", "ButtonBack", "ButtonSignUp", "ButtonShowUpdates");
+            var mainMenu = Wire(Sub<MainMenuScreen>(main));
+            Buttons(mainMenu, "ButtonStartLevel", "ButtonStarCoOp", "ButtonStartNewGame", "ButtonShowOptions",
+                "ButtonShowCredits", "ButtonShowCinematicsOverview", "ButtonQuit", "ButtonBack", "ButtonSignUp", "ButtonShowUpdates",
+                "GoToSteamForum", "ButtonOpenManual", "GoToTwitch", "SendFeedbackEmail", "ShowStack");
+            // The updates stack is offered where the game mode shows it.
+            mainMenu.transform.Find("ShowStack").gameObject.SetActive(GameModeSettings.Current.ShowUpdatesStack);
 
-            var signUp = Screen("SignUpCanvas", GameModel.State.SIGNUP_SCREEN);
+            // The credits, and the updates (one screen, also for the stack): a panel scrolling its list and
+            // going back to the main menu at its end.
+            CreditsPanel Credits(UICanvas canvas)
+            {
+                var panel = Wire(Node("CreditsPanel", Content(BackTo(canvas, GameModel.State.MAIN_MENU))).AddComponent<CreditsPanel>());
+                Set(panel, "exitState", GameModel.State.MAIN_MENU);
+                Buttons(panel, "ButtonBack");
+                return panel;
+            }
+            Credits(Screen("CreditsCanvas", GameModel.State.CREDITS_SCREEN));
+            Credits(Screen("UpdatesCanvas", GameModel.State.UPDATES_SCREEN, GameModel.State.UPDATES_STACK));
+            // The end credits, from the cinematics overview: the song plays while they scroll, the camera
+            // shows the end plane, and a held Reset skips them.
+            var endCredits = Node("EndCreditsPanel", Content(Screen("EndCreditsCanvas", GameModel.State.ENDCREDITS_SCREEN)));
+            endCredits.SetActive(false);
+            var endPanel = Wire(endCredits.AddComponent<EndCreditsPanel>());
+            Set(endPanel, "exitState", GameModel.State.MAIN_MENU);
+            endPanel.SkyWhaleSongAudioSource.clip = AudioClip.Create("SkyWhaleSong", 44100 * 5, 1, 44100, false);
+            endPanel.SkipRing.transform.SetParent(Node("Skip", endPanel.transform).transform, false);
+            endPanel.EndCameraGameObject = Asset(new GameObject("EndCamera", typeof(Camera)));
+            Buttons(endPanel, "ButtonBack");
+            endCredits.SetActive(true);
+
+            var signUp = BackTo(Screen("SignUpCanvas", GameModel.State.SIGNUP_SCREEN), GameModel.State.MAIN_MENU);
             var signUpScreen = Wire(Node("SignUpScreen", Content(signUp)).AddComponent<SignUpScreen>());
             signUpScreen.RequiredTextFields = new[] { signUpScreen.FirstName, signUpScreen.LastName, signUpScreen.EMail };
             Toggles(signUpScreen.Gender.transform, "female", "male");

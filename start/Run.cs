@@ -14,7 +14,7 @@ namespace Start
     {
         static partial void BuildRunScreens()
         {
-            var workshop = Screen("WorkshopCanvas", GameModel.State.WORKSHOP);
+            var workshop = BackTo(Screen("WorkshopCanvas", GameModel.State.WORKSHOP), GameModel.State.MAIN_MENU);
             Buttons(Wire(Sub<WorkshopScreen>(workshop)), "ButtonStartHangar", "ButtonStartWorkbench", "ButtonStartShop", "ButtonBack");
 
             var hangarCanvas = Screen("HangarCanvas", GameModel.State.CUSTOMISATION);

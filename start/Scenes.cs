@@ -39,10 +39,19 @@ namespace Start
 
             var items = new GameObject("ItemManager").AddComponent<ItemManagerView>();
             var mode = ScriptableObject.CreateInstance<GameModeData>();
-            mode.name = "Default";
+            mode.name = "DefaultMode";
             mode.InitalGameState = GameModel.State.SPLASH_SCREEN;
+            mode.ShowUpdatesStack = true;
             BuildItemCatalogue(items, mode);
-            new GameObject("GameModeSettings").AddComponent<GameModeSettings>().GameModes = new[] { mode };
+            // The fair's mode (OptionsRedeemCodeScreen's cheat switches to it): the same start items, a run
+            // ends by its time limit, idle players go back to the start and their progress is wiped,
+            // the tutorial only by the hangar's button, no updates stack.
+            var exhibition = UnityEngine.Object.Instantiate(mode);
+            exhibition.name = "ExhibitionMode";
+            exhibition.ExhibitionIdleReset = exhibition.HasTimeLimit = true;
+            exhibition.ShowInGameTutorial = exhibition.ShowCraftingTutorial = exhibition.ShowUpdatesStack = false;
+            exhibition.ShowExplicitTutorialButton = true;
+            new GameObject("GameModeSettings").AddComponent<GameModeSettings>().GameModes = new[] { mode, exhibition };
             new GameObject("MonoParent").AddComponent<MonoParent>();
             new GameObject("PlayerPrefsSaver").AddComponent<PlayerPrefsSaver>();
         }

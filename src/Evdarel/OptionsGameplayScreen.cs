@@ -392,20 +392,15 @@ namespace Evdarel
 
         public void SetUseController(bool isEnabled)
         {
-            string controllerstate = (!isEnabled) ? "off" : "on";
-            SingletonPlayerPrefs.Instance.SetString("usingcontroller", controllerstate);
+            SingletonPlayerPrefs.Instance.SetInt("usingcontroller", isEnabled ? 1 : 0);
             ReWiredMouseHider.SetControllerUsing(isEnabled, this.gameObject);
         }
 
-        /// <summary>
-        /// Inside this branch isOn is always true, so the stored state is always "on".
-        /// </summary>
         public void SetUseControllerOn(Toggle theToggle)
 		{	
 			if(theToggle.isOn)
 			{	
-				string controllerstate = (!theToggle.isOn) ? "off" : "on";
-				SingletonPlayerPrefs.Instance.SetString("usingcontroller", controllerstate);
+				SingletonPlayerPrefs.Instance.SetInt("usingcontroller", 1);
 				ReWiredMouseHider.SetControllerUsing(true, this.gameObject);
             }
 		}
@@ -414,10 +409,7 @@ namespace Evdarel
         {
             if (theToggle.isOn)
             {
-                // Inside this branch isOn is always true, so this stores "on" even when controller
-                // use is being turned off.
-                string controllerstate = (!theToggle.isOn) ? "off" : "on";
-                SingletonPlayerPrefs.Instance.SetString("usingcontroller", controllerstate);
+                SingletonPlayerPrefs.Instance.SetInt("usingcontroller", 0);
                 ReWiredMouseHider.SetControllerUsing(false, this.gameObject);
             }
         }

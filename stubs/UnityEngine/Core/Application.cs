@@ -60,6 +60,8 @@ namespace UnityEngine
             isQuitting = true;
             EngineHost.SendToAll("OnApplicationQuit");
             quitting?.Invoke();
+            // The engine writes the player prefs to disk when the application quits.
+            PlayerPrefs.Save();
             Debug.Log("Application.Quit(" + exitCode + ")");
         }
         public static void OpenURL(string url) => Debug.Log("Application.OpenURL: " + url);

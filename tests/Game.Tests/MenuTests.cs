@@ -1,0 +1,64 @@
+using System.IO;
+using CydaNix.UI.Dialogue;
+using Evdarel;
+using Evdarel.AbstractPlayerPrefs;
+using Start;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+using State = Evdarel.GameModel.State;
+
+namespace Game.Tests
+{
+    public class MenuTests
+    {
+        [Fact]
+        public void TheMenuScreensOpenAndCancelGoesBackToTheMainMenu() => Isolated.Run(() =>
+        {
+            GameRun run = StartTests.Run(StartTests.ToMainMenu + "5 click ButtonShowCredits\n6 press UICancel\n7 click ButtonShowUpdates\n8 click ButtonBack\n"
+                + "9 click ShowStack\n10 press UICancel\n11 click ButtonSignUp\n12 press UICancel\n13 click ButtonShowCinematicsOverview\n14 press UICancel\n"
+                + "15 click ButtonStartLevel\n16 press UICancel", 17f);
+            Assert.Equal(new[] { State.SPLASH_SCREEN, State.START, State.MAIN_MENU, State.CREDITS_SCREEN, State.MAIN_MENU, State.UPDATES_SCREEN, State.MAIN_MENU,
+                State.UPDATES_STACK, State.MAIN_MENU, State.SIGNUP_SCREEN, State.MAIN_MENU, State.CINEMATICS_SCREEN, State.MAIN_MENU, State.WORKSHOP, State.MAIN_MENU }, run.States);
+        });
+
+        [Fact]
+        public void TheCreditsScrollToTheirEndAndReturnToTheMainMenu() => Isolated.Run(() =>
+        {
+            GameRun run = StartTests.Run(StartTests.ToMainMenu + "5 click ButtonShowCredits", 14f);
+            Assert.Equal(new[] { State.CREDITS_SCREEN, State.MAIN_MENU }, run.States.GetRange(3, 2));
+        });
+
+        [Fact]
+        public void AClosedModalLeavesNoButtonThatSubmitPresses() => Isolated.Run(() =>
+        {
+            StartTests.Run(StartTests.ToMainMenu + "5 click ButtonQuit\n6 press UICancel\n7 click ButtonShowOptions\n8 press UISubmit", 9f);
+            Assert.Equal("Notice", Announcer.Instance.title.GetComponent<Text>().text);
+            Assert.False(Announcer.Instance.button1.gameObject.activeInHierarchy);
+            Assert.Equal(State.OPTIONS, GameView.Instance.CurrentState);
+        });
+
+        [Fact]
+        public void QuittingWritesThePlayerPrefsThatTheNextStartReads()
+        {
+            string data = Path.Combine(Path.GetTempPath(), "game-tests-quit");
+            if (Directory.Exists(data)) Directory.Delete(data, true);
+            Isolated.Run(() => StartTests.Run(StartTests.ToMainMenu + "5 click ButtonStartNewGame\n8 press UISubmit\n9 press UISubmit\n10 press UISubmit\n"
+                + "12 click ButtonBack\n13 click ButtonQuit\n14 click button2", 15f, Path.Combine(Path.GetTempPath(), "game-tests-quit")));
+            Isolated.Run(() =>
+            {
+                StartTests.Run("", 1f, Path.Combine(Path.GetTempPath(), "game-tests-quit"));
+                Assert.Equal(1, SingletonPlayerPrefs.Instance.GetInt(PlayerSettings.PPKEY_STORY_SCREENS.PPKEY_TITLE_STORY.ToString(), 0));
+            });
+        }
+
+        [Fact]
+        public void GameplayTogglesAndTheButtonGravityWriteTheirPrefs() => Isolated.Run(() =>
+        {
+            StartTests.Run(StartTests.ToMainMenu + "5 click ButtonShowOptions\n6 click damageoff\n6.5 type ButtonGravity 0.9", 7f);
+            Assert.Equal("off", SingletonPlayerPrefs.Instance.GetString("damageinfo", "on"));
+            Assert.Equal(0.9f, SingletonPlayerPrefs.Instance.GetFloat("buttongravity", 0f), 3);
+            Assert.Equal(9000f, Rewired.ReInput.mapping.GetInputBehavior(0, 0).digitalAxisGravity, 1);
+        });
+    }
+}
