@@ -106,7 +106,18 @@ namespace Start
             Toggles(audio.SoundEnvController.SoundEnvironmentToggles, "stereo", "51", "71", "prologic");
             var display = Wire(Node("Display", options.transform).AddComponent<OptionsDisplayScreen>());
             Toggles(display.FullScreenToggles, "fullscreenon", "fullscreenoff");
-            Toggles(display.ColorButtons, "WHITE", "RED", "GREEN");
+            foreach (string color in new[] { "WHITE", "YELLOW", "ORANGE", "RED", "PURPLE", "CYAN" })
+                Node("Button_" + color, display.ColorButtons, typeof(Button)).GetComponent<Button>().onClick.AddListener(() => display.SaveHUDColor(color));
+            display.gameObject.AddComponent<Evdarel.ScreenSettings.ResolutionConstrainer>();
+            // Quality and resolution: the display manager holding the saved set, and its screen, whose
+            // apply button asks to keep a new resolution.
+            new GameObject("DisplayManager").AddComponent<Evdarel.Display.DisplayManager>();
+            var displayOptions = Wire(Node("DisplayOptions", options.transform).AddComponent<DisplayOptions>());
+            displayOptions.FullScreenSelectable = display.FullScreenToggles.GetChild(0).GetComponent<Toggle>();
+            displayOptions.uiResolutionApplyButton.onClick.AddListener(displayOptions.OnRequestResolutionChange);
+            Toggles(displayOptions.transform, "Bloom", "StylizedFog");
+            displayOptions.transform.Find("Bloom").GetComponent<Toggle>().onValueChanged.AddListener(displayOptions.OnBloomToggleChange);
+            displayOptions.transform.Find("StylizedFog").GetComponent<Toggle>().onValueChanged.AddListener(displayOptions.OnStylizedFogToggleChange);
             Buttons(display, "IncreaseFPS", "DecreaseFPS");
             OnToggle(display, display.FullScreenToggles.GetChild(0), "SetFullscreenOn");
             OnToggle(display, display.FullScreenToggles.GetChild(1), "SetFullscreenOff");
@@ -157,6 +168,11 @@ namespace Start
             Buttons(mainMenu, "ButtonStartLevel", "ButtonStarCoOp", "ButtonStartNewGame", "ButtonShowOptions",
                 "ButtonShowCredits", "ButtonShowCinematicsOverview", "ButtonQuit", "ButtonBack", "ButtonSignUp", "ButtonShowUpdates",
                 "GoToSteamForum", "ButtonOpenManual", "GoToTwitch", "SendFeedbackEmail", "ShowStack");
+            main.transform.GetChild(0).GetChild(0).gameObject.AddComponent<SafeAreaFix>();
+            // The title shrinks on screens wider than 2:1.
+            var logo = Node("Logo", mainMenu.transform, typeof(Image)).AddComponent<ScreenRatioDependentTransform>();
+            logo.defaultLocalScale = Vector3.one;
+            logo.adjustedLocalScale = new Vector3(0.8f, 0.8f, 1f);
             // The updates stack is offered where the game mode shows it.
             mainMenu.transform.Find("ShowStack").gameObject.SetActive(GameModeSettings.Current.ShowUpdatesStack);
 

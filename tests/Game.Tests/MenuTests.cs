@@ -1,6 +1,7 @@
 using System.IO;
 using CydaNix.UI.Dialogue;
 using Evdarel;
+using CydaNix.Util;
 using Evdarel.AbstractPlayerPrefs;
 using Start;
 using UnityEngine;
@@ -59,6 +60,26 @@ namespace Game.Tests
             Assert.Equal("off", SingletonPlayerPrefs.Instance.GetString("damageinfo", "on"));
             Assert.Equal(0.9f, SingletonPlayerPrefs.Instance.GetFloat("buttongravity", 0f), 3);
             Assert.Equal(9000f, Rewired.ReInput.mapping.GetInputBehavior(0, 0).digitalAxisGravity, 1);
+        });
+    
+
+        [Fact]
+        public void ANewResolutionIsRevertedUnlessKeptAndTheDisplaySettingsAreSaved() => Isolated.Run(() =>
+        {
+            StartTests.Run(StartTests.ToMainMenu + "5 click ButtonShowOptions\n6 click Button_RED\n6.5 type uiQualitySlider 2\n7 type uiResolutionSlider 1\n7.5 click uiResolutionApplyButton\n"
+                + "19 type uiResolutionSlider 1\n19.5 click uiResolutionApplyButton\n20.5 click button2", 8f);
+            Assert.Equal("RED", SingletonPlayerPrefs.Instance.GetString("hudcolor", ""));
+            Assert.Equal(2, QualitySettings.GetQualityLevel());
+            Assert.Equal(1600, Screen.width);
+            Assert.EndsWith("(1600x900)?", Announcer.Instance.question.GetComponent<Text>().text);
+            EngineHost.RunSeconds(10f);
+            Assert.Equal(1280, Screen.width);
+            Assert.False(Announcer.Instance.ModalVisible);
+
+            EngineHost.RunSeconds(3f);
+            Assert.Equal(1600, Screen.width);
+            var saved = (Evdarel.Display.DisplayOptionsSaveSet)PlayerPrefsSerializer.Load("PPKEY_DisplayOptionsSaveSet");
+            Assert.Equal((2, 1600, 900), (saved.qualityLevel, saved.screenResolutionWidth, saved.screenResolutionHeight));
         });
     }
 }
