@@ -81,19 +81,17 @@ namespace Game.Tests
         [Fact]
         public void PadDependentPartsFollowTheConnectedPadsAndLosingTheLastPadForcesKeyboard() => Isolated.Run(() =>
         {
-            StartTests.Run(ToOptions, 6f);
+            StartTests.Run(ToOptions + "6.5 pad connect Sony_DualShock_4\n7 pad A\n8 pad disconnect", 6f);
             Transform pad = GameObject.Find("JoystickMapping").transform;
             var tab = pad.Find("PadTab").GetComponent<Button>();
             Assert.Equal((false, false, false, true), (GameObject.Find("PadResetInfo") != null, tab.enabled, pad.GetChild(0).gameObject.activeSelf, pad.GetChild(1).gameObject.activeSelf));
 
-            Joystick joystick = RewiredDeviceStandIn.ConnectJoystick("Sony DualShock 4");
-            EngineHost.Frame();
+            EngineHost.RunSeconds(0.6f);
             Assert.Equal((true, true, true, false), (GameObject.Find("PadResetInfo") != null, tab.enabled, pad.GetChild(0).gameObject.activeSelf, pad.GetChild(1).gameObject.activeSelf));
-            Press(joystick, "A");
+            EngineHost.RunSeconds(0.6f);
             Assert.Equal(("PS4/A", "PS4"), (Sprite("SubmitPrompt"), Sprite("ControlsPicture")));
 
-            RewiredDeviceStandIn.DisconnectJoystick(joystick);
-            EngineHost.Frame();
+            EngineHost.RunSeconds(1f);
             Assert.False(ReWiredMouseHider.UsingController);
             Assert.Equal((false, false, "Keyboard/Return"), (GameObject.Find("PadResetInfo") != null, tab.enabled, Sprite("SubmitPrompt")));
         });

@@ -15,16 +15,11 @@ namespace Game.Tests
         [Fact]
         public void LaunchesFromTheHangarIntoTheLevelThenPausesAndResumes() => Isolated.Run(() =>
         {
-            GameRun run = StartTests.Run(ToHangar + "11 press Pause\n12 press Pause\n13 press Pause\n14 click ButtonStartLevel", 15f);
+            GameRun run = StartTests.Run(ToHangar + "11 press Pause\n12 press Pause\n13 press Pause\n14 click ButtonStartLevel\n15 focus off\n16 focus on", 17f);
             var states = run.States.SkipWhile(s => s != GameModel.State.CUSTOMISATION).ToArray();
             Assert.Equal(GameModel.State.LEVEL_RISE, states[1]);
-            Assert.Equal(new[] { GameModel.State.LEVEL, GameModel.State.PAUSE, GameModel.State.LEVEL, GameModel.State.PAUSE, GameModel.State.LEVEL }, states.Skip(states.Length - 5));
             // The window losing its focus pauses the run; getting it back leaves the pause to the player.
-            EngineHost.SendToAll("OnApplicationFocus", false);
-            Assert.Equal(GameModel.State.PAUSE, GameView.Instance.CurrentState);
-            EngineHost.SendToAll("OnApplicationFocus", true);
-            EngineHost.RunFrames(2);
-            Assert.Equal(GameModel.State.PAUSE, GameView.Instance.CurrentState);
+            Assert.Equal(new[] { GameModel.State.LEVEL, GameModel.State.PAUSE, GameModel.State.LEVEL, GameModel.State.PAUSE, GameModel.State.LEVEL, GameModel.State.PAUSE }, states.Skip(states.Length - 6));
             Assert.Equal(GameModel.State.LEVEL, GameView.Instance.StateBeforePause);
         });
 
@@ -72,12 +67,12 @@ namespace Game.Tests
         [Fact]
         public void J2_TheStickSteersThePlaneAndTheRightStickAimsItsGuns() => Isolated.Run(() =>
         {
-            StartTests.Run(ToHangar + "11 press MoveHorizontal 1.5\n11 press AimHorizontal 0.5", 11f);
+            StartTests.Run(ToHangar + "11 press MoveHorizontal 1.5 -1\n11 press AimHorizontal 0.5 -1", 11f);
             float x = Plane.transform.position.x;
             EngineHost.RunSeconds(2f);
-            Assert.True(Plane.transform.forward.x > 0.99f);
-            Assert.True(Plane.transform.position.x > x + 40f);
-            Assert.Equal(90f, Plane.Model.TurretRotation.eulerAngles.y, 1);
+            Assert.True(Plane.transform.forward.x < -0.99f);
+            Assert.True(Plane.transform.position.x < x - 40f);
+            Assert.Equal(270f, Plane.Model.TurretRotation.eulerAngles.y, 1);
             Assert.Equal(Plane.Model.TurretRotation, Plane.Weapon.Transform.rotation);
         });
 

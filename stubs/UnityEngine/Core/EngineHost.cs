@@ -134,6 +134,13 @@ namespace UnityEngine
                 if (!b.m_Destroyed && b.isActiveAndEnabled) Messages.Send(b, message, arg);
         }
 
+        // The window loses or gets the focus: the engine tells the application and every script.
+        public static void SetFocus(bool focus)
+        {
+            Application.SetFocus(focus);
+            SendToAll("OnApplicationFocus", focus);
+        }
+
         // ---- objects ----
         internal static int SceneForNewObjects => SceneManager.SceneForNewObjects;
         internal static void RegisterObject(GameObject go) => s_Objects.Add(go);
