@@ -59,7 +59,9 @@ namespace Start
                     Gun<ShotGunView, ShotGunModel>("WE_Shotgun"),
                     Gun<StandardGunView, StandardGunModel>("WE_Rocket"),
                 },
-                skinPrefabs = new[] { skin },
+                // The starter skin and the skins that the event codes redeem.
+                skinPrefabs = new[] { skin, Item<SkinItemView, SkinItemModel>(PlayerSettings.CODEREDEEM_SPECIAL_SKIN_GDC_ITEMID), Item<SkinItemView, SkinItemModel>(PlayerSettings.CODEREDEEM_SPECIAL_SKIN_GAMESCOM_ITEMID),
+                    Item<SkinItemView, SkinItemModel>(PlayerSettings.CODEREDEEM_SPECIAL_SKIN_GDC2017_ITEMID) },
                 enemyPrefabs = new Transform[0],
                 baseMaterialPrefabs = new BaseCraftable[0],
                 craftablePrefabs = new CraftedCraftable[0],

@@ -123,6 +123,10 @@ namespace Start
             OnToggle(display, display.FullScreenToggles.GetChild(1), "SetFullscreenOff");
             OnToggle(display, (Toggle)typeof(OptionsDisplayScreen).GetField("vsyncToggleOn", Fields).GetValue(display), "SetVSyncOn");
             OnToggle(display, (Toggle)typeof(OptionsDisplayScreen).GetField("vsyncToggleOff", Fields).GetValue(display), "SetVSyncOff");
+            Buttons(Node("AudioScreen", options.transform).AddComponent<OptionsAudioScreen>(), "ButtonBack");
+            var controllerOptions = Node("ControllerOptions", options.transform).AddComponent<ControllerOptions>();
+            controllerOptions.modal = announcer;
+            Buttons(controllerOptions, "OnResetButton");
             var gameplay = Node("Gameplay", options.transform).AddComponent<OptionsGameplayScreen>();
             gameplay.MouseSensitivity = Node("MouseSensitivity", gameplay.transform, typeof(Slider)).GetComponent<Slider>();
             gameplay.ButtonGravity = Node("ButtonGravity", gameplay.transform, typeof(Slider)).GetComponent<Slider>();
@@ -158,7 +162,7 @@ namespace Start
             splashScreen.Gameplay = gameplay;
             Buttons(splashScreen, "ButtonStartGame");
 
-            var start = Screen("StartCanvas", GameModel.State.START);
+            var start = Screen("StartCanvas", GameModel.State.START, GameModel.State.IDLE_SCREEN);
             Content(start);
             Buttons(Sub<StartMenuScreen>(start), "ButtonStartGame");
 
@@ -215,6 +219,37 @@ namespace Start
             BuildMetaGame();
             BuildPhotoMode();
             BuildCoopScreens();
+            BuildRedeemCodeScreen(options);
+        }
+
+        // The code entry of the options: the master code opens the cheat panel, a button a cheat, whose
+        // pad sequences (CheatSequence) also work from the other menus while the panel is open; the
+        // event codes add their skins.
+        static void BuildRedeemCodeScreen(UICanvas options)
+        {
+            var redeem = Node("RedeemCodeScreen", options.transform);
+            redeem.SetActive(false);
+            var screen = redeem.AddComponent<OptionsRedeemCodeScreen>();
+            screen.ShopScreen = Object.FindObjectOfType<ShopScreen>(true);
+            Wire(screen);
+            Buttons(screen, "CheckCheat", "ButtonBack");
+            foreach (OptionsRedeemCodeScreen.CheatEnum cheat in System.Enum.GetValues(typeof(OptionsRedeemCodeScreen.CheatEnum)))
+                Node(cheat.ToString(), screen.CheatPanel, typeof(Button)).GetComponent<Button>().onClick.AddListener(() => screen.ActivateCheat((int)cheat));
+            var sequences = screen.CheatPanel.gameObject.AddComponent<Evdarel.Interfaces.CheatSequence>();
+            Evdarel.Interfaces.SequenceCheat Sequence(OptionsRedeemCodeScreen.CheatEnum cheat, params int[] actions)
+            {
+                var sequence = new Evdarel.Interfaces.SequenceCheat { Lable = cheat.ToString(), OnCheatEntered = new UnityEngine.Events.UnityEvent(), ActionSequence = actions.ToList() };
+                sequence.OnCheatEntered.AddListener(() => screen.ActivateCheat((int)cheat));
+                return sequence;
+            }
+            sequences.Cheats = new System.Collections.Generic.List<Evdarel.Interfaces.SequenceCheat>
+            {
+                Sequence(OptionsRedeemCodeScreen.CheatEnum.EXHIBITION_MODE, RewiredConsts.Action.DPadUp, RewiredConsts.Action.DPadUp, RewiredConsts.Action.DPadDown, RewiredConsts.Action.DPadDown),
+                Sequence(OptionsRedeemCodeScreen.CheatEnum.INVINCIBLE, RewiredConsts.Action.DPadLeft, RewiredConsts.Action.DPadRight, RewiredConsts.Action.DPadLeft, RewiredConsts.Action.DPadRight),
+                Sequence(OptionsRedeemCodeScreen.CheatEnum.LEVELUP, RewiredConsts.Action.LB, RewiredConsts.Action.RB, RewiredConsts.Action.LB, RewiredConsts.Action.RB),
+            };
+            screen.CheatPanel.gameObject.SetActive(false);
+            redeem.SetActive(true);
         }
     }
 }

@@ -56,8 +56,8 @@ namespace Game.Tests
         [Fact]
         public void GameplayTogglesAndTheButtonGravityWriteTheirPrefs() => Isolated.Run(() =>
         {
-            StartTests.Run(StartTests.ToMainMenu + "5 click ButtonShowOptions\n6 click damageoff\n6.5 type ButtonGravity 0.9", 7f);
-            Assert.Equal("off", SingletonPlayerPrefs.Instance.GetString("damageinfo", "on"));
+            StartTests.Run(StartTests.ToMainMenu + "5 click ButtonShowOptions\n6 click damageoff\n6.2 click CameraShakeToggle/hideoff\n6.3 click ShowFPSToggle/hideon\n6.5 type ButtonGravity 0.9", 7f);
+            Assert.Equal(("off", "off", "on"), (SingletonPlayerPrefs.Instance.GetString("damageinfo", "on"), SingletonPlayerPrefs.Instance.GetString("camerashake", "on"), SingletonPlayerPrefs.Instance.GetString("showfps", "off")));
             Assert.Equal(0.9f, SingletonPlayerPrefs.Instance.GetFloat("buttongravity", 0f), 3);
             Assert.Equal(9000f, Rewired.ReInput.mapping.GetInputBehavior(0, 0).digitalAxisGravity, 1);
         });
@@ -80,6 +80,22 @@ namespace Game.Tests
             Assert.Equal(1600, Screen.width);
             var saved = (Evdarel.Display.DisplayOptionsSaveSet)PlayerPrefsSerializer.Load("PPKEY_DisplayOptionsSaveSet");
             Assert.Equal((2, 1600, 900), (saved.qualityLevel, saved.screenResolutionWidth, saved.screenResolutionHeight));
+        });
+    
+
+        [Fact]
+        public void CodesRedeemSkinsAndTheMasterCodesCheatsSwitchToTheExhibitionMode() => Isolated.Run(() =>
+        {
+            StartTests.Run(StartTests.ToMainMenu + "5 click ButtonShowOptions\n6 type CheatInput gdcskin\n6.2 click CheckCheat\n6.5 type CheatInput wrongcode\n6.7 click CheckCheat\n"
+                + "7 type CheatInput DevMasterCode\n7.2 click CheckCheat\n7.5 click MONEY\n8 click OptionsScreen/ButtonBack\n"
+                + "9 press DPadUp\n9.2 press DPadUp\n9.4 press DPadDown\n9.6 press DPadDown\n10 click ButtonStartLevel\n11 click ButtonStartHangar\n12 click ButtonStartLevel", 16f);
+            Assert.Equal(1, GameView.Instance.Inventory.GetItemByID(PlayerSettings.CODEREDEEM_SPECIAL_SKIN_GDC_ITEMID).NumOwned);
+            Assert.Equal(0, GameView.Instance.Inventory.GetItemByID(PlayerSettings.CODEREDEEM_SPECIAL_SKIN_GAMESCOM_ITEMID).NumOwned);
+            Assert.True(GameView.Instance.MasterCheat);
+            Assert.True(GameView.Instance.GameStatusManager.CurrentMoney >= 50000);
+            Assert.Equal("ExhibitionMode", GameModeSettings.Current.name);
+            Assert.Equal(State.LEVEL, GameView.Instance.CurrentState);
+            Assert.True(Object.FindObjectOfType<GameScreen>().TimeLimitGame.gameObject.activeSelf);
         });
     }
 }
