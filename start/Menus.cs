@@ -19,6 +19,8 @@ namespace Start
             Node("safeAreaWrapper", Node("Panel", go.transform).transform);
             var canvas = go.AddComponent<UICanvas>();
             canvas.ActivationStates.AddRange(states);
+            // Any input restarts the exhibition mode's idle and progress-wipe timers.
+            Set(canvas, "subscribeToAnyInput", true);
             return canvas;
         }
 
@@ -220,6 +222,7 @@ namespace Start
             BuildPhotoMode();
             BuildCoopScreens();
             BuildRedeemCodeScreen(options);
+            BuildMenuParts(main, start, splash);
         }
 
         // The code entry of the options: the master code opens the cheat panel, a button a cheat, whose

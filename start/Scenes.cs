@@ -69,6 +69,7 @@ namespace Start
             BuildFish();
             BuildTutorial();
             BuildCoop();
+            BuildMenuLevelParts();
         }
 
         // Each area of the game adds its part to the scenes in a file of its own.

@@ -97,5 +97,31 @@ namespace Game.Tests
             Assert.Equal(State.LEVEL, GameView.Instance.CurrentState);
             Assert.True(Object.FindObjectOfType<GameScreen>().TimeLimitGame.gameObject.activeSelf);
         });
+    
+
+        [Fact]
+        public void TheMainMenuShowsItsVersionAndItsMusicPlaysInTheMenusOnly() => Isolated.Run(() =>
+        {
+            StartTests.Run(StartTests.ToMainMenu + "6 click ButtonStartLevel\n7 click ButtonStartHangar\n8 click ButtonStartLevel", 5.5f);
+            Assert.StartsWith("v", GameObject.Find("VersionNumber").GetComponent<Text>().text);
+            Assert.False(GameObject.Find("ContinueHint"));
+            Assert.True(Object.FindObjectOfType<AudioSettingsRestorer>().gameObject.activeSelf);
+            EngineHost.RunSeconds(3f);
+            Assert.Equal(State.LEVEL_RISE, GameView.Instance.CurrentState);
+            Assert.False(Object.FindObjectOfType<AudioSettingsRestorer>(true).gameObject.activeSelf);
+        });
+
+        [Fact]
+        public void TheDiveScreenShowsTheDiveAndItsPauseOffersNoOptions() => Isolated.Run(() =>
+        {
+            StartTests.Run(StartTests.ToLevel + "11 press ReturnHome 1.5\n12.8 focus off", 12.7f);
+            Assert.Equal(State.DIVE, GameView.Instance.CurrentState);
+            DiveScreen dive = Object.FindObjectOfType<DiveScreen>();
+            Assert.True(dive.panel_dive.gameObject.activeSelf);
+            Assert.False(dive.panel_crash.gameObject.activeSelf);
+            EngineHost.RunSeconds(0.5f);
+            Assert.Equal(State.PAUSE, GameView.Instance.CurrentState);
+            Assert.False(Object.FindObjectOfType<PauseScreen>().transform.Find("ButtonShowOptions").GetComponent<Button>().interactable);
+        });
     }
 }

@@ -25,7 +25,7 @@ namespace Game.Tests
             try
             {
                 Assert.Single(shots);
-                Assert.Matches(@"Screenshot_Ultra_\d+-\d+-\d+ at \d+-\d+( \d+)?\.png$", shots[0]);
+                Assert.Matches("Screenshot_" + QualitySettings.names[QualitySettings.GetQualityLevel()] + @"_\d+-\d+-\d+ at \d+-\d+( \d+)?\.png$", shots[0]);
                 byte[] png = File.ReadAllBytes(shots[0]);
                 Assert.Equal(new byte[] { 137, 80, 78, 71 }, png.Take(4));
                 Assert.Equal(UnityEngine.Screen.width, (png[16] << 24) | (png[17] << 16) | (png[18] << 8) | png[19]);
