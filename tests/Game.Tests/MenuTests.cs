@@ -1,4 +1,5 @@
 using System.IO;
+using System.Linq;
 using CydaNix.UI.Dialogue;
 using Evdarel;
 using CydaNix.Util;
@@ -122,6 +123,18 @@ namespace Game.Tests
             EngineHost.RunSeconds(0.5f);
             Assert.Equal(State.PAUSE, GameView.Instance.CurrentState);
             Assert.False(Object.FindObjectOfType<PauseScreen>().transform.Find("ButtonShowOptions").GetComponent<Button>().interactable);
+        });
+    
+
+        [Fact]
+        public void TheRebindListNamesItsActionsAndItsResetAsksFirst() => Isolated.Run(() =>
+        {
+            StartTests.Run(StartTests.ToMainMenu + "5 click ButtonShowOptions\n6 click OnResetButton", 6.5f);
+            string[] labels = Object.FindObjectsOfType<ControllerMappingController>().SelectMany(c => c.Container.GetComponentsInChildren<Evdarel.Localization.LocalizerView>(true)).Select(v => v.GetComponent<Text>().text).ToArray();
+            Assert.NotEmpty(labels);
+            Assert.All(labels, l => Assert.False(string.IsNullOrEmpty(l) || l == "LOC_MISSING", l));
+            Assert.Contains("Shoot weapon", labels);
+            Assert.Equal("Reset the bindings?", Announcer.Instance.question.GetComponent<Text>().text);
         });
     }
 }
