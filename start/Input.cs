@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Linq;
 using Evdarel;
 using Evdarel.Localization;
@@ -37,6 +38,24 @@ namespace Start
             mapper.Generic = Icons("Generic", pad);
             mapper.Keyboard = Icons("Keyboard", ReInput.controllers.Keyboard.ElementIdentifiers.Select(e => e.name).ToArray());
             mapper.UnknownButton = Picture("Unknown");
+            // The icon table by controller, the keyboard's first as the fallback.
+            mode.AddComponent<InputImages>().InputImageRelations = new[] { ("None", mapper.Keyboard), ("XboxOne", mapper.XboxOne), ("PS4", mapper.PS4), ("Switch", mapper.Switch), ("BitDo8", mapper.BitDo8), ("Generic", mapper.Generic) }
+                .Select(set => new ControlerSource { ControllerName = set.Item1, InputImageRelations = set.Item2.Mappings.Select(m => new ControlerSource.NamedImage { ButtonName = m.ReWiredButtonName, image = m.Icon }).ToList() }).ToList();
+            mode.AddComponent<ConsoleMouseDisabler>();
+
+            // The platform parts of the menus, here on a PC: the quit button only acts on a PC or Mac, and
+            // the start screen's hint and the controls' legend picture read their set for the PC in the
+            // saved (or the system's) language. The main menu's SwitchControllerAssignment (the Switch's
+            // controller applet) is made from its field with the main menu.
+            var quit = UnityEngine.Object.FindObjectOfType<MainMenuScreen>(true).transform.Find("ButtonQuit").gameObject.AddComponent<PlatformDependentInteractable>();
+            quit.AllowOnPS4 = quit.AllowOnXboxOne = quit.AllowOnSwitch = false;
+            var hint = Node("PressAnyKey", UnityEngine.Object.FindObjectOfType<StartMenuScreen>(true).transform, typeof(Text)).AddComponent<PlatformSpecificManualSystemLanguageLocalizer>();
+            typeof(PlatformSpecificManualSystemLanguageLocalizer).GetField("textComponent", Fields).SetValue(hint, hint.GetComponent<Text>());
+            hint.Sets = new List<PlatformSpecificSystemLanguageTextSet>
+            {
+                new PlatformSpecificSystemLanguageTextSet { Language = SystemLanguage.English, FieldText = "Press any button", LanguageKeyPCMac = "Press any key" },
+                new PlatformSpecificSystemLanguageTextSet { Language = SystemLanguage.German, FieldText = "Beliebigen Knopf drücken", LanguageKeyPCMac = "Beliebige Taste drücken" },
+            };
 
             var prompts = Screen("PromptsCanvas", GameModel.State.START, GameModel.State.MAIN_MENU, GameModel.State.OPTIONS);
             Node("SubmitPrompt", prompts.transform, typeof(Image)).AddComponent<VisualButtonDisplay>().SetActionID(RewiredConsts.Action.UISubmit);
@@ -60,6 +79,10 @@ namespace Start
             var carousel = Node("Carousel", panel.GetChild(0));
             Transform content = Node("Content", Node("Viewport", carousel.transform).transform).transform;
             var scaler = Wire(carousel.AddComponent<ContinousScrollItemScaler>(), "BackButtonLink", "OnScreenControllerPS4", "OnScreenControllerXboxOne");
+            // The consoles' on-screen keyboards, hidden on a PC or Mac.
+            scaler.OnScreenControllerPS4 = Wire(Node("OnScreenControllerPS4", carousel.transform, typeof(PlatformDependantGameObject)).AddComponent<BFPS4OnScreenInput>());
+            scaler.OnScreenControllerXboxOne = Wire(Node("OnScreenControllerXboxOne", carousel.transform, typeof(PlatformDependantGameObject)).AddComponent<BFXboxOneOnScreenInput>());
+            foreach (var console in carousel.GetComponentsInChildren<PlatformDependantGameObject>(true)) console.AllowOnPCMac = false;
             scaler.ScrollEasing = AnimationCurve.Linear(0f, 0f, 1f, 1f);
             typeof(ContinousScrollItemScaler).GetField("listenForReset", Fields).SetValue(scaler, true);
 
@@ -68,6 +91,18 @@ namespace Start
             Node("Frame", binding.transform);
             Node("Icon", binding.transform, typeof(Image)).AddComponent<VisualButtonDisplay>();
             EngineHost.MakeAsset(binding);
+
+            // The legend: the fire action's name and icon, and a picture of the controls in the language.
+            var legend = Node("FireWeapon1Legend", panel, typeof(Text)).AddComponent<DisplayInputButton>();
+            legend.CustomPlayerAction = DisplayInputButton.CustomPlayerActions.FireWeapon1;
+            legend.TargetImage = Node("Icon", legend.transform, typeof(Image)).GetComponent<Image>();
+            var legendPicture = Node("ControlsLegend", panel, typeof(Image)).AddComponent<PlatformSpecificManualImageLanguageLocalizer>();
+            typeof(PlatformSpecificManualImageLanguageLocalizer).GetField("imageComponent", Fields).SetValue(legendPicture, legendPicture.GetComponent<Image>());
+            legendPicture.Sets = new List<PlatformSpecificSystemLanguageImageSet>
+            {
+                new PlatformSpecificSystemLanguageImageSet { Language = SystemLanguage.English, FieldText = Picture("Legend/English"), LanguageKeyPCMac = Picture("Legend/English/PC") },
+                new PlatformSpecificSystemLanguageImageSet { Language = SystemLanguage.German, FieldText = Picture("Legend/German"), LanguageKeyPCMac = Picture("Legend/German/PC") },
+            };
 
             Node("Start", content, typeof(ScrollBladeConfiguration));
             foreach (var type in new[] { ControllerType.Keyboard, ControllerType.Joystick })

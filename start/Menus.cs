@@ -142,7 +142,6 @@ namespace Start
             BuildEconomyScreens();
             BuildMetaScreens();
             BuildInputScreens();
-            BuildExamples();
             BuildCraftingScreens();
             BuildMetaGame();
             BuildPhotoMode();

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Globalization;
+using System.Linq;
 using Evdarel;
 using UnityEngine;
 
@@ -12,17 +13,20 @@ namespace Start
     {
         public readonly List<GameModel.State> States = new List<GameModel.State>();
         readonly InputScript _script;
+        readonly bool _examples;
 
-        public GameRun(InputScript script)
+        public GameRun(InputScript script, bool examples = false)
         {
             _script = script;
-            Scenes.Register();
+            _examples = examples;
+            Scenes.Register(examples);
             EngineHost.BeforeFrame += OnFrame;
         }
 
         void OnFrame()
         {
             _script.Apply(Time.unscaledTime);
+            if (_examples) Scenes.ShowExamples();
             if (GameView.Instance == null) return;
             GameModel.State state = GameView.Instance.CurrentState;
             if (States.Count > 0 && States[States.Count - 1] == state) return;
@@ -39,12 +43,14 @@ namespace Start
 
     public static class Program
     {
-        // dotnet run --project start [input-script] [seconds]
+        // dotnet run --project start [examples] [input-script] [seconds]
         public static int Main(string[] args)
         {
+            bool examples = args.Length > 0 && args[0] == "examples";
+            if (examples) args = args.Skip(1).ToArray();
             InputScript script = args.Length > 0 ? InputScript.Load(args[0]) : InputScript.Parse("");
             float seconds = args.Length > 1 ? float.Parse(args[1], CultureInfo.InvariantCulture) : script.Length + 3f;
-            new GameRun(script).Run(seconds);
+            new GameRun(script, examples).Run(seconds);
             return 0;
         }
     }

@@ -10,8 +10,13 @@ namespace Start
     // The build's scenes, each as code that creates what the game's scene would hold.
     public static partial class Scenes
     {
-        public static void Register()
+        public static void Register(bool examples = false)
         {
+            if (examples)
+            {
+                EngineHost.RegisterScene("Examples", BuildExamples);
+                return;
+            }
             EngineHost.RegisterScene("Loader", BuildLoader);
             EngineHost.RegisterScene("Game", BuildGame);
             EngineHost.RegisterScene("Menus", BuildMenus);

@@ -1,5 +1,5 @@
 using System.Linq;
-using System.Reflection;
+using Start;
 using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.UI.Extensions;
@@ -8,62 +8,49 @@ using Xunit;
 
 namespace Game.Tests
 {
-    // src holds no cell class for the example; its scene's cell prefab would show the item's text.
-    public class ExampleCell : FancyScrollViewCell<Example01CellDto>
-    {
-        public float Position = -1f;
-        public override void UpdateContent(Example01CellDto itemData) => GetComponent<Text>().text = itemData.Message;
-        public override void UpdatePosition(float position) => Position = position;
-    }
-
+    // The UI extension examples, through the start's examples scene and its input script.
     public class ExampleTests
     {
-        static void Set(object o, System.Type t, string field, object value) =>
-            t.GetField(field, BindingFlags.Instance | BindingFlags.NonPublic).SetValue(o, value);
+        static void Run(string script, float seconds) => new GameRun(InputScript.Parse(script), true).Run(seconds);
+
+        static (string, float)[] Cells()
+        {
+            var view = Object.FindObjectOfType<Example01ScrollView>();
+            return view.GetComponentsInChildren<Example01ScrollViewCell>().Where(c => c.transform.parent == view.transform)
+                .Select(c => (c.GetComponent<Text>().text, c.transform.localPosition.y)).OrderByDescending(c => c.y).ToArray();
+        }
 
         [Fact]
-        public void ScrollViewFillsItsCellsWithTheItemsTextAndMovesThemWithTheScrollPosition() => Isolated.Run(() =>
+        public void ScrollViewShowsTheFirstItemsAndADragUpScrollsThreeItemsOn() => Isolated.Run(() =>
         {
-            EngineHost.RegisterScene("Example", () =>
-            {
-                var view = new GameObject("ScrollView").AddComponent<Example01ScrollView>();
-                var shops = new GameObject("shops").transform;
-                shops.SetParent(view.transform, false);
-                for (int i = 0; i < 5; i++)
-                    new GameObject("Cell", typeof(Text), typeof(ExampleCell)).transform.SetParent(shops, false);
-                Set(view, typeof(Example01ScrollView), "shops", shops);
-                Set(view, typeof(Example01ScrollView), "scrollPositionController", view.gameObject.AddComponent<ScrollPositionController>());
-                Set(view, typeof(FancyScrollView<Example01CellDto>), "cellInterval", 0.25f);
-                Set(view, typeof(FancyScrollView<Example01CellDto>), "cellOffset", 0.5f);
-                Set(new GameObject("Scene").AddComponent<Example01Scene>(), typeof(Example01Scene), "scrollView", view);
-            });
-            EngineHost.Boot();
-            EngineHost.Frame();
-            var view = Object.FindObjectOfType<Example01ScrollView>();
-            var cells = view.GetComponentsInChildren<ExampleCell>(true).Where(c => c.transform.parent == view.transform).ToList();
-            Assert.Equal(5, cells.Count);
-            Assert.Equal(new[] { "Cell 0", "Cell 1", "Cell 2" }, cells.Where(c => c.gameObject.activeSelf).Select(c => c.GetComponent<Text>().text).OrderBy(t => t));
-            view.GetComponent<ScrollPositionController>().JumpTo(10);
-            var shown = cells.Where(c => c.gameObject.activeSelf).OrderBy(c => c.Position).ToList();
-            Assert.Equal(new[] { "Cell 8", "Cell 9", "Cell 10", "Cell 11", "Cell 12" }, shown.Select(c => c.GetComponent<Text>().text));
-            Assert.Equal(new[] { 0f, 0.25f, 0.5f, 0.75f, 1f }, shown.Select(c => c.Position));
+            // A drag down at the top scrolls nowhere.
+            Run("1 mouse 200 540 0 0.5\n1.2 mouse 200 240\n2 mouse 200 540 0 1\n2.5 mouse 200 840", 2f);
+            Assert.Equal(new[] { ("Cell 0", 0f), ("Cell 1", -125f), ("Cell 2", -250f) }, Cells());
+            EngineHost.RunSeconds(1f);
+            Assert.Equal(new[] { ("Cell 1", 250f), ("Cell 2", 125f), ("Cell 3", 0f), ("Cell 4", -125f), ("Cell 5", -250f) }, Cells());
         });
 
         [Fact]
-        public void VRCursorFollowsTheScaledMouseAndGivesTheModuleItsPosition() => Isolated.Run(() =>
+        public void CooldownButtonsClickRunsTheSoftMaskCutOffUpOverItsTimeout() => Isolated.Run(() =>
         {
-            EngineHost.RegisterScene("Example", () =>
-            {
-                var cursor = new GameObject("Cursor").AddComponent<VRCursor>();
-                cursor.xSens = cursor.ySens = 0.01f;
-                cursor.transform.position = new Vector3(0f, 0f, 5f);
-            });
-            EngineHost.Boot();
-            EngineHost.SetMousePosition(new Vector3(200f, 300f, 0f));
-            EngineHost.Frame();
-            var position = Object.FindObjectOfType<VRCursor>().transform.position;
-            Assert.True(Vector3.Distance(new Vector3(2f, 2f, 5f), position) < 1e-4f);
-            Assert.Equal(position, VRInputModule.cursorPosition);
+            Run("1 click CooldownButton", 3f);
+            var mask = Object.FindObjectOfType<SoftMaskScript>();
+            Assert.Equal(0.5f, mask.CutOff, 1);
+            EngineHost.RunSeconds(3f);
+            Assert.Equal(1f, mask.CutOff);
+        });
+
+        [Fact]
+        public void VRCursorFollowsTheMouseAndAClickOnTheToggleSubmitsIt() => Isolated.Run(() =>
+        {
+            // A click off the toggle does nothing.
+            Run("1 mouse 200 300 0\n2 mouse 960 540\n2.5 mouse 960 540 0", 2f);
+            Vector3 cursor = Object.FindObjectOfType<VRCursor>().transform.position;
+            Assert.True(Vector3.Distance(new Vector3(2f, 2f, 5f), cursor) < 1e-4f);
+            Assert.Equal(cursor, VRInputModule.cursorPosition);
+            Assert.False(GameObject.Find("VRToggle").GetComponent<Toggle>().isOn);
+            EngineHost.RunSeconds(1f);
+            Assert.True(GameObject.Find("VRToggle").GetComponent<Toggle>().isOn);
         });
     }
 }

@@ -98,6 +98,34 @@ namespace Game.Tests
             Assert.Equal((false, false, "Keyboard/Return"), (GameObject.Find("PadResetInfo") != null, tab.enabled, Sprite("SubmitPrompt")));
         });
 
+        // Each kind of pad, told by its name, gets its own prompts and picture; an unknown pad gets the
+        // generic prompts and the Xbox picture.
+        [Fact]
+        public void EachPadKindGetsItsOwnPromptsAndPicture() => Isolated.Run(() =>
+        {
+            StartTests.Run(ToMenu + "5 pad connect Nintendo_Switch_Pro_Controller\n5.5 pad A\n6 pad connect 8Bitdo_SN30_Pro\n6.5 pad A\n7 pad connect USB_Gamepad\n7.5 pad A", 5.9f);
+            Assert.Equal(("Switch/A", "Switch"), (Sprite("SubmitPrompt"), Sprite("ControlsPicture")));
+            EngineHost.RunSeconds(1f);
+            Assert.Equal(("BitDo8/A", "BitDo8"), (Sprite("SubmitPrompt"), Sprite("ControlsPicture")));
+            EngineHost.RunSeconds(1f);
+            Assert.Equal(("Generic/A", "XboxOne"), (Sprite("SubmitPrompt"), Sprite("ControlsPicture")));
+        });
+
+        // On a PC in German: the PC's hint and legend picture in German, the quit button acting, the
+        // consoles' on-screen keyboards hidden.
+        [Fact]
+        public void PlatformPartsTakeThePCsSetInTheSystemsLanguage() => Isolated.Run(() =>
+        {
+            Application.systemLanguage = SystemLanguage.German;
+            StartTests.Run(ToOptions, 3.5f);
+            Assert.Equal("Beliebige Taste drücken", GameObject.Find("PressAnyKey").GetComponent<Text>().text);
+            EngineHost.RunSeconds(1f);
+            Assert.True(GameObject.Find("ButtonQuit").GetComponent<Button>().interactable);
+            EngineHost.RunSeconds(1.5f);
+            Assert.Equal("Legend/German/PC", Sprite("ControlsLegend"));
+            Assert.False(Object.FindObjectOfType<BFPS4OnScreenInput>(true).gameObject.activeSelf || Object.FindObjectOfType<BFXboxOneOnScreenInput>(true).gameObject.activeSelf);
+        });
+
         // A key bound to another action of the map is a conflict, and no key within 3 s a timeout:
         // both keep the binding and its icon and give the UI back.
         [Fact]

@@ -1,4 +1,5 @@
-// Stand-in for Unity UI Extensions' ScrollPositionController: holds the scroll position within the data count and raises its updates.
+// Stand-in for Unity UI Extensions' ScrollPositionController: holds the scroll position within the data count,
+// moves it by a drag with the left mouse button and raises its updates.
 using System;
 using UnityEngine.Events;
 
@@ -13,16 +14,26 @@ namespace UnityEngine.UI.Extensions
 
         public UpdatePositionEvent OnUpdatePosition = new UpdatePositionEvent();
 
+        // Screen pixels that a drag moves for one item.
+        public float itemHeight = 100f;
+
         private int dataCount;
+        private float position;
+        private float dragY;
 
         public void SetDataCount(int count)
         {
             dataCount = count;
         }
 
-        public void JumpTo(int index)
+        // Dragging up brings the later items in.
+        private void Update()
         {
-            OnUpdatePosition.Invoke(Mathf.Clamp(index, 0, Mathf.Max(dataCount - 1, 0)));
+            if (Input.GetMouseButtonDown(0)) dragY = Input.mousePosition.y;
+            if (!Input.GetMouseButton(0) || Input.mousePosition.y == dragY) return;
+            position = Mathf.Clamp(position + (Input.mousePosition.y - dragY) / itemHeight, 0f, Mathf.Max(dataCount - 1, 0));
+            dragY = Input.mousePosition.y;
+            OnUpdatePosition.Invoke(position);
         }
     }
 }

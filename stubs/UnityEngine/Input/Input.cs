@@ -37,6 +37,7 @@ namespace UnityEngine
 
         public static bool GetKey(KeyCode key) => Get(key).held;
         public static bool GetKeyDown(KeyCode key) => Get(key).held && Get(key).downFrame == Time.frameCount;
+        public static bool GetMouseButton(int button) => GetKey(KeyCode.Mouse0 + button);
         public static bool GetMouseButtonDown(int button) => GetKeyDown(KeyCode.Mouse0 + button);
         public static bool anyKeyDown => s_AnyDownFrame == Time.frameCount;
     }
