@@ -216,7 +216,6 @@ namespace Start
             BuildEconomyScreens();
             BuildMetaScreens();
             BuildInputScreens();
-            BuildExamples();
             BuildCraftingScreens();
             BuildMetaGame();
             BuildPhotoMode();
