@@ -5,14 +5,12 @@ using UnityStandardAssets.ImageEffects;
 
 namespace Start
 {
-    // Photo mode: the pause screen's button, the photo-mode canvas, the impostor manager and the
-    // analytics tracker.
+    // Photo mode: the pause screen's button, the photo-mode canvas and the impostor manager.
     public static partial class Scenes
     {
         static partial void BuildPhotoMode()
         {
             new GameObject("ImposterManager").AddComponent<ImposterManager>();
-            new GameObject("GoogleAnalytics").AddComponent<GoogleAnalyticsV4>();
             if (Camera.main.GetComponent<DepthOfField>() == null) Camera.main.gameObject.AddComponent<DepthOfField>();
             Buttons(Object.FindObjectOfType<PauseScreen>(true), "ButtonScreenshotMode");
 
@@ -22,6 +20,8 @@ namespace Start
             var photo = panel.AddComponent<PhotoModeScreen>();
             photo.MinFieldOfView = 10f;
             photo.MaxFieldOfView = 120f;
+            photo.RotationSpeedX = photo.RotationSpeedY = 2f;
+            photo.MaxElevation = 85f;
             photo.ToolSliderSensitivity = 1f;
             photo.ToolsScrollView = Scroll("Tools", panel.transform, "Loc_DepthOfField");
             photo.FiltersScrollView = Scroll("Filters", panel.transform, "Loc_FilterNone");

@@ -43,6 +43,8 @@ namespace Start
             mode.InitalGameState = GameModel.State.SPLASH_SCREEN;
             BuildItemCatalogue(items, mode);
             new GameObject("GameModeSettings").AddComponent<GameModeSettings>().GameModes = new[] { mode };
+            // The analytics tracker stands before MonoParent, whose GameView starts the session.
+            new GameObject("GoogleAnalytics").AddComponent<GoogleAnalyticsV4>();
             new GameObject("MonoParent").AddComponent<MonoParent>();
             new GameObject("PlayerPrefsSaver").AddComponent<PlayerPrefsSaver>();
         }

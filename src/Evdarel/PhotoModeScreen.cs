@@ -296,6 +296,7 @@ namespace Evdarel
 
 			cam = Camera.main;
 			dof = cam.GetComponent<DepthOfField>();
+			originalFoV = cam.fieldOfView;
 			rotationTarget = GameView.Instance.LevelView.PlayerTransform;
 			// Reads the current camera offset from the character so the first orbit continues from
 			// where the camera already is.
@@ -321,8 +322,6 @@ namespace Evdarel
 			{
 				CinemachineCamera.enabled = true;
 			}
-			// originalFoV is only set by its field default here, so the field of view is reset to
-			// that value on exit.
 			cam.fieldOfView = originalFoV;
 			dof.enabled = false;
 		}

@@ -41,6 +41,19 @@ namespace Game.Tests
         });
 
         [Fact]
+        public void TheLookTurnsThePhotoCameraAndLeavingGivesTheRunItsFieldOfViewBack() => Isolated.Run(() =>
+        {
+            StartTests.Run(ToLevel + "11 press Pause\n12 click ButtonScreenshotMode\n13 press NextPage 0.5\n14 press MouseLookX 0.5\n15 click ButtonBack", 13.9f);
+            float fov = Camera.main.fieldOfView, yaw = Camera.main.transform.eulerAngles.y;
+            EngineHost.RunSeconds(0.8f);
+            Assert.Equal(90f, fov, 1.5f);
+            Assert.Equal(yaw + 60f, Camera.main.transform.eulerAngles.y, 2.5f);
+            EngineHost.RunSeconds(0.5f);
+            Assert.Equal(GameModel.State.PAUSE, GameView.Instance.CurrentState);
+            Assert.Equal(60f, Camera.main.fieldOfView);
+        });
+
+        [Fact]
         public void ASecondShotInTheSameMinuteGetsANumber() => Isolated.Run(() =>
         {
             string[] before = ShotFiles();
@@ -70,6 +83,7 @@ namespace Game.Tests
             player.GotAttackedBy(enemy, player.Model.healthSystem.MaxHealth * 2, true);
             EngineHost.RunSeconds(8f);
             var hits = Object.FindObjectOfType<GoogleAnalyticsV4>().Hits;
+            Assert.Equal("session", hits[0]);
             var screens = hits.Where(h => h.StartsWith("screen ")).Select(h => h.Substring(7)).ToList();
             screens = screens.Where((s, i) => i == 0 || screens[i - 1] != s).ToList();
             Assert.Equal(run.States.Select(s => s.ToString()).SkipWhile(s => s != screens[0]), screens);
