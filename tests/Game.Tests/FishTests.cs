@@ -8,6 +8,7 @@ using Evdarel.Fishes;
 using Start;
 using UnityEngine;
 using Xunit;
+using Object = UnityEngine.Object;
 
 namespace Game.Tests
 {
@@ -99,12 +100,79 @@ namespace Game.Tests
                 Assert.Equal(Mathf.FloorToInt(8 * pop.LevelPopulationFactor), Fishes.Count(f => !f.Model.IsSecondarySpecies));
                 // The room the thinned school leaves goes to the secondary species; the layer's colour grading follows the stock.
                 Assert.Equal(Mathf.FloorToInt(8 * pop.RealSecondaryPopulationFactor), Fishes.Count(f => f.Model.IsSecondarySpecies && f.name.StartsWith("FI_Jelly")));
+                // A jelly's tentacle line runs from where it swims now through its three segments.
+                Transform tentacle = Kind("FI_Jelly")[0].transform.Find("Tentacles");
+                var line = tentacle.GetComponent<LineRenderer>();
+                Assert.Equal((4, tentacle.position), (line.positionCount, line.GetPosition(0)));
                 var grading = GameObject.Find("PopulationLUT1").GetComponent<PopulationLUTLerp>();
                 Assert.Equal(pop.LevelPopulationFactor, grading.LerpAmount);
                 Assert.Same(grading.ResultLUT, grading.GetComponent<AmplifyColorVolume>().LutTexture);
             });
             Directory.Delete(Folder, true);
         }
+
+        static FishAIView[] Kind(string name) => Fishes.Where(f => f.name.StartsWith(name)).ToArray();
+
+        // Holds the plane still at the given offset from the fish and lets the world run.
+        static void HoldPlaneBy(Component fish, Vector3 offset, float seconds)
+        {
+            PlayerView player = GameView.Instance.LevelView.Player0;
+            var body = player.GetComponent<Rigidbody>();
+            body.isKinematic = true;
+            body.velocity = Vector3.zero;
+            body.position = player.transform.position = fish.transform.position + offset;
+            EngineHost.RunSeconds(seconds);
+        }
+
+        // The second layer holds a species of each kind that the behaviours are written for.
+        [Fact]
+        public void J2_TheSecondLayersSpeciesActByTheirKinds() => Isolated.Run(() =>
+        {
+            StartTests.Run(Level, 11f);
+            PlayerView player = GameView.Instance.LevelView.Player0;
+            player.GetComponent<Rigidbody>().position = player.transform.position = new Vector3(-150f, 300f, -25f);
+            EngineHost.RunSeconds(8f);
+            Assert.Equal(2, GameView.Instance.LevelView.CurrentLayer);
+            player.Model.healthSystem.MaxHealth = player.Model.healthSystem.Health = 10000f;
+
+            // The fire fish school merges into one, and a fleeing fire fish trails fire.
+            FishAIView[] fire = Kind("FI_FireFish");
+            Assert.All(fire, f => Assert.Equal(fire.Length, f.GetComponent<AIBoidView>().AllFlockers.Count));
+            HoldPlaneBy(fire[0], Vector3.back * 15f, 0.5f);
+            Assert.Contains(fire, f => f.GetComponent<BoidFleeFiretrail>().FireTrail.isPlaying);
+
+            // The turtles keep to the island, and hide in their shells from the plane.
+            FishAIView turtle = Kind("FI_SeaTurtle")[0];
+            Assert.Equal(GameObject.FindWithTag("Rock").transform.position, turtle.GetComponent<BoidSwimView>().Model.origin);
+            HoldPlaneBy(turtle, Vector3.back * 15f, 0.5f);
+            Assert.True(turtle.IsInvulnerable);
+            Assert.False(turtle.GetComponent<Collider>().isTrigger);
+
+            // The puffer fish hangs still until the plane bumps it, then swims off.
+            FishAIView puffer = Kind("FI_PufferFish")[0];
+            HoldPlaneBy(puffer, Vector3.back * 40f, 0.1f);
+            Vector3 still = puffer.transform.position;
+            EngineHost.RunSeconds(1f);
+            Assert.Equal(still, puffer.transform.position);
+            HoldPlaneBy(puffer, Vector3.back * 4f, 0.1f);
+            HoldPlaneBy(puffer, Vector3.back * 40f, 1f);
+            Assert.True(Vector3.Distance(still, puffer.transform.position) > 5f);
+
+            // The spitter spits at the plane; the rammer rams it.
+            FishAIView spitter = Kind("FI_SpitFish")[0];
+            HoldPlaneBy(spitter, spitter.transform.forward * 50f, 0f);
+            bool spat = false;
+            for (int i = 0; i < 36 && !spat; i++)
+            {
+                EngineHost.RunFrames(5);
+                spat = Object.FindObjectsOfType<StandardShotView>().Any(s => s.name.StartsWith("FI_SpitShot"));
+            }
+            Assert.True(spat);
+            FishAIView rammer = Kind("FI_RamFish")[0];
+            float health = player.Model.healthSystem.Health;
+            HoldPlaneBy(rammer, rammer.transform.forward * 40f, 4f);
+            Assert.True(player.Model.healthSystem.Health < health);
+        });
 
         [Fact]
         public void PopulationRules_FactorsClampSaveCappedAndResetToFullStock() => Isolated.Run(() =>

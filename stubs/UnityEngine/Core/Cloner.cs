@@ -73,8 +73,11 @@ namespace UnityEngine
             catch (MissingMethodException) { return System.Runtime.CompilerServices.RuntimeHelpers.GetUninitializedObject(o.GetType()); }
         }
 
+        // The engine's serializer keeps no dictionaries, sets or other collections but arrays and
+        // List<T>: a clone keeps what its own constructor put there.
         static bool Serialized(FieldInfo f) =>
             !f.IsNotSerialized && !f.IsInitOnly && !f.IsLiteral &&
+            !(f.FieldType.Namespace?.StartsWith("System.Collections") == true && !(f.FieldType.IsGenericType && f.FieldType.GetGenericTypeDefinition() == typeof(List<>))) &&
             (f.DeclaringType.Assembly == s_Engine || f.IsPublic || f.IsDefined(typeof(SerializeField), true) || f.IsDefined(typeof(SerializeReference), true));
 
         // As the engine's serializer does for a new script: null serialized strings, arrays, lists and
