@@ -110,7 +110,7 @@ namespace Start
             School(turtle, new Vector3(130f, 600f, -130f), 2);
             School(rammer, new Vector3(40f, 600f, -120f), 2, 40f);
             School(spitter, new Vector3(-40f, 600f, -140f), 2, 40f);
-            School(salp, new Vector3(0f, 600f, 100f), 3);
+            School(salp, new Vector3(-60f, 600f, -100f), 3);
         }
 
         // The secondary jelly trails tentacles of jointed segments, is pushed off what touches it, and

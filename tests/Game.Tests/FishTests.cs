@@ -135,6 +135,9 @@ namespace Game.Tests
             Assert.Equal(2, GameView.Instance.LevelView.CurrentLayer);
             player.Model.healthSystem.MaxHealth = player.Model.healthSystem.Health = 10000f;
 
+            // The salps have linked into a chain.
+            Assert.All(Kind("FI_Salp"), s => Assert.NotNull(s.GetComponent<Evdarel.Boid.Behaviors.SecondaryFishes.SalpChain>()));
+
             // The fire fish school merges into one, and a fleeing fire fish trails fire.
             FishAIView[] fire = Kind("FI_FireFish");
             Assert.All(fire, f => Assert.Equal(fire.Length, f.GetComponent<AIBoidView>().AllFlockers.Count));
