@@ -97,6 +97,7 @@ namespace Start
             rock.transform.SetParent(fishes.parent, false);
             rock.transform.position = new Vector3(150f, 600f, -150f);
             rock.AddComponent<BoxCollider>().size = new Vector3(20f, 20f, 20f);
+            rock.AddComponent<DrawGizmoByString>();
 
             void School(GameObject prefab, Vector3 at, int count, float spacing = 6f)
             {

@@ -41,6 +41,7 @@ namespace Start
             new GameObject("HubWindmill").AddComponent<RotateMe>().speed = 30;
 
             BuildRadar();
+            BuildEffects();
         }
 
         // The radar's edge arrows: world sprites placed as the main camera renders, and screen arrows on the HUD;

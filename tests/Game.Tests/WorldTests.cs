@@ -156,5 +156,36 @@ namespace Game.Tests
             EngineHost.RunSeconds(1f);
             Assert.Equal(30f, Mathf.DeltaAngle(before, mill.eulerAngles.y), 0);
         });
+
+        // J11, J12, J8: the camera's effects, the hub's moving props, the guns' shot sound and the plane's
+        // damage smoke and layer ring, each acting on the world as the run goes.
+        [Fact]
+        public void TheWorldsSmallEffectsActInPlay() => Isolated.Run(() =>
+        {
+            StartTests.Run(StartTests.ToLevel + "12 press ShootWeapon 0.5", 12.1f);
+            Camera camera = Camera.main;
+            Assert.Equal((800f, DepthTextureMode.Depth), (camera.layerCullDistances[8], camera.depthTextureMode));
+            Assert.Equal(1 << 11, camera.transform.Find(Evdarel.ParticleCamera.ParticlesCamera.PARTICLES_CAMERA_NAME).GetComponent<Camera>().cullingMask);
+            Assert.Equal(0, camera.cullingMask & (1 << 11));
+            PlayerView player = GameView.Instance.LevelView.Player0;
+            Assert.Contains(player.GetComponentsInChildren<AudioActionObject>(), a => a.GetComponent<AudioSource>().isPlaying);
+            Transform ring = player.transform.Find("LayerRing");
+            Assert.Equal((300f, 33), (ring.position.y, ring.GetComponent<LineRenderer>().positionCount));
+            var firework = GameObject.Find("HubFirework");
+            Assert.False(firework.GetComponent<ParticleSystem>().isPlaying);
+            Assert.Equal(12.5f, firework.transform.position.z, 0);
+
+            Transform lantern = GameObject.Find("HubLanternGlow").transform, cloud = GameObject.Find("DriftingCloud").transform;
+            (float scale, float drift) = (lantern.localScale.x, cloud.position.z);
+            ISkyActorView enemy = Object.FindObjectsOfType<MonoBehaviour>().OfType<ISkyActorView>().First(a => a.ActorType != ActorType.Player);
+            player.GotAttackedBy(enemy, player.Model.healthSystem.MaxHealth * 0.3f);
+            EngineHost.RunSeconds(0.3f);
+            Assert.NotEqual(scale, lantern.localScale.x);
+            Assert.Equal(drift + 0.6f, cloud.position.z, 1);
+            // A smoke more for each quarter of the health lost.
+            float damage = 100f - 100f * player.Model.healthSystem.Percentage;
+            Assert.Equal(new[] { 1, 2, 3 }.Select(i => damage > 25f * i), new[] { 1, 2, 3 }.Select(i => player.transform.Find("DamageSmoke" + i).gameObject.activeSelf));
+            Assert.Contains(true, new[] { 1, 2, 3 }.Select(i => player.transform.Find("DamageSmoke" + i).gameObject.activeSelf));
+        });
     }
 }
