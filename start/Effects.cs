@@ -16,7 +16,7 @@ namespace Start
     // The world's small effects and sounds (Level scene): the main camera's culling, outline and
     // particle camera; the guns' shot sound and the harpoon rope's strain sound; the plane's damage
     // smoke and layer ring; the particle pool's returns; the hub's moving props; the hangar's build
-    // hologram; and the loading and menu screens' moving texts and icons.
+    // hologram and fan; and the screens' moving texts and icons.
     public static partial class Scenes
     {
         // A child part of a prefab, built inactive so that nothing of it wakes before the prefab is used.
@@ -117,6 +117,46 @@ namespace Start
             typeof(NanoBuildEffect).GetField("_appearCurve", Fields).SetValue(hologram.AddComponent<NanoBuildEffect>(), AnimationCurve.Linear(0f, 0f, 1f, 1f));
             hologram.AddComponent<SetRenderQueue>().RenderQueue = 3100;
             hologram.SetActive(true);
+            // Its fan turns at full speed in the hub and slows while a run is on.
+            var fan = new GameObject("HangarFan").AddComponent<StateDependentRotateMeByAxis>();
+            (fan.speed, fan.rotateZ) = (90f, true);
+            fan.ActivateStates = new() { GameModel.State.WORKSHOP, GameModel.State.CUSTOMISATION };
+            fan.DeactivateStates = new() { GameModel.State.LEVEL, GameModel.State.LEVEL_RISE };
+
+            BuildScreenEffects();
+        }
+
+        static Transform ScreenContent(string canvas) => GameObject.Find(canvas).transform.GetChild(0).GetChild(0);
+
+        // The screens' moving texts and icons.
+        static void BuildScreenEffects()
+        {
+            // The splash fades its backdrop and caption in.
+            Transform splash = ScreenContent("SplashCanvas");
+            var backdrop = UI<Image>("SplashBackdrop", splash);
+            backdrop.gameObject.AddComponent<FadeOutAlpha>().theGraphic = backdrop;
+            var caption = UI<Text>("SplashCaption", splash);
+            caption.gameObject.AddComponent<FadeOutAlphaText>().theGraphic = caption;
+            // The start screen's prompt blinks; the main menu's title fades in letter by letter.
+            UI<Text>("PressAnyButton", ScreenContent("StartCanvas")).gameObject.AddComponent<TextBlinker>().SetSpeed(3f);
+            var title = UI<Text>("MenuTitle", ScreenContent("MainMenuCanvas"));
+            title.text = Application.productName;
+            title.gameObject.AddComponent<FadeInUIText>().theTextComponent = title;
+            // The hangar points at its launch with a blinking, swaying arrow and a turning propeller.
+            Transform hangar = ScreenContent("HangarCanvas");
+            var arrow = UI<Image>("LaunchArrow", hangar).gameObject;
+            arrow.AddComponent<ImageBlinker>().SetSpeed(4f);
+            var sway = arrow.AddComponent<Effect_SwayIt>();
+            (sway.doesY, sway.strength) = (true, 5f);
+            var propeller = UI<RotateMeByAxisUI>("PropellerIcon", hangar);
+            (propeller.rotateZ, propeller.speed) = (true, 180f);
+            // The HUD's fuel warning blinks; the save indicator's icon turns while it shows.
+            var warning = UI<Image>("FuelWarning", ScreenContent("GameCanvas"));
+            warning.gameObject.AddComponent<Effect_Blinkit>().theImage = warning;
+            var spinner = UI<Image>("SavingIcon", GameObject.Find("SaveLoadCanvas").transform).gameObject.AddComponent<LoadingIconRotator>();
+            typeof(LoadingIconRotator).GetField("StandStillTime", Fields).SetValue(spinner, 0.25f);
+            typeof(LoadingIconRotator).GetField("RotationTime", Fields).SetValue(spinner, 0.5f);
+            typeof(LoadingIconRotator).GetField("RotationEasing", Fields).SetValue(spinner, AnimationCurve.Linear(0f, 0f, 1f, 1f));
         }
     }
 }

@@ -187,5 +187,28 @@ namespace Game.Tests
             Assert.Equal(new[] { 1, 2, 3 }.Select(i => damage > 25f * i), new[] { 1, 2, 3 }.Select(i => player.transform.Find("DamageSmoke" + i).gameObject.activeSelf));
             Assert.Contains(true, new[] { 1, 2, 3 }.Select(i => player.transform.Find("DamageSmoke" + i).gameObject.activeSelf));
         });
+
+        // J12: the splash's fades end at their colours; in the hangar the launch arrow blinks and sways and
+        // the propeller icon turns; the hangar's fan turns at full speed in the hub and slower in the run.
+        [Fact]
+        public void TheScreensMovingPartsActWhileTheirScreenShows() => Isolated.Run(() =>
+        {
+            StartTests.Run(ToWorkshop + "6 click ButtonStartHangar\n7 click ButtonStartLevel", 6.5f);
+            GameObject backdrop = Object.FindObjectsOfType<Image>(true).First(i => i.name == "SplashBackdrop").gameObject;
+            Assert.Equal(1f, backdrop.GetComponent<Image>().color.a);
+            Assert.Null(backdrop.GetComponent<FadeOutAlpha>());
+            Transform arrow = GameObject.Find("LaunchArrow").transform, propeller = GameObject.Find("PropellerIcon").transform, fan = GameObject.Find("HangarFan").transform;
+            (float alpha, float y, float turn, float fanTurn) = (arrow.GetComponent<Image>().color.a, ((RectTransform)arrow).anchoredPosition3D.y, propeller.eulerAngles.z, fan.eulerAngles.z);
+            EngineHost.RunSeconds(0.25f);
+            Assert.NotEqual(alpha, arrow.GetComponent<Image>().color.a);
+            Assert.NotEqual(y, ((RectTransform)arrow).anchoredPosition3D.y);
+            Assert.Equal(45f, Mathf.DeltaAngle(turn, propeller.eulerAngles.z), 1);
+            Assert.Equal(22.5f, Mathf.DeltaAngle(fanTurn, fan.eulerAngles.z), 1);
+            EngineHost.RunSeconds(1f);
+            Assert.Equal(GameModel.State.LEVEL_RISE, GameView.Instance.CurrentState);
+            fanTurn = fan.eulerAngles.z;
+            EngineHost.RunSeconds(0.25f);
+            Assert.Equal(11.25f, Mathf.DeltaAngle(fanTurn, fan.eulerAngles.z), 1);
+        });
     }
 }
