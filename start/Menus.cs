@@ -89,7 +89,10 @@ namespace Start
             audio.mixer = audioManager._masterMixer;
             Wire(audio.SoundEnvController);
             audio.SoundEnvController.gameObject.AddComponent<AudioSource>();
-            Toggles(audio.SoundEnvController.SoundEnvironmentToggles, "stereo", "51", "71", "prologic");
+            // The sound environment's toggles, by the names SoundEnvironmentController looks for: stereo, 5.1, 7.1, prologic.
+            Toggles(audio.SoundEnvController.SoundEnvironmentToggles, "soundenv_0", "soundenv_1", "soundenv_2", "soundenv_3");
+            foreach (var (i, handler) in new[] { (0, "SetStereoSound"), (1, "Set51Sound"), (2, "Set71Sound") })
+                OnToggle(audio.SoundEnvController, audio.SoundEnvController.SoundEnvironmentToggles.GetChild(i), handler);
             var display = Wire(Node("Display", options.transform).AddComponent<OptionsDisplayScreen>());
             Toggles(display.FullScreenToggles, "fullscreenon", "fullscreenoff");
             Toggles(display.ColorButtons, "WHITE", "RED", "GREEN");

@@ -21,6 +21,15 @@ namespace Game.Tests
             Assert.Equal("Abbrechen", GameObject.Find("OptionsTitle").GetComponent<Text>().text);
         });
 
+        // The 5.1 toggle sets the speaker mode and keeps the choice; prologic has no handler of its own.
+        [Fact]
+        public void TheSoundEnvironmentToggleSetsTheSpeakerMode() => Isolated.Run(() =>
+        {
+            StartTests.Run(ToOptions + "6 click soundenv_1\n7 click soundenv_3", 8f);
+            Assert.Equal(AudioSpeakerMode.Mode5point1, AudioSettings.GetConfiguration().speakerMode);
+            Assert.Equal(1, SingletonPlayerPrefs.Instance.GetInt("soundenvironment", 0));
+        });
+
         [Fact]
         public void ChangedOptionsAreReadBackAtTheNextStart()
         {
