@@ -57,6 +57,8 @@ namespace Start
             exhibition.ShowInGameTutorial = exhibition.ShowCraftingTutorial = exhibition.ShowUpdatesStack = false;
             exhibition.ShowExplicitTutorialButton = true;
             new GameObject("GameModeSettings").AddComponent<GameModeSettings>().GameModes = new[] { mode, exhibition };
+            // The analytics tracker stands before MonoParent, whose GameView starts the session.
+            new GameObject("GoogleAnalytics").AddComponent<GoogleAnalyticsV4>();
             new GameObject("MonoParent").AddComponent<MonoParent>();
             new GameObject("PlayerPrefsSaver").AddComponent<PlayerPrefsSaver>();
         }

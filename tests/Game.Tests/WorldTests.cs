@@ -156,5 +156,59 @@ namespace Game.Tests
             EngineHost.RunSeconds(1f);
             Assert.Equal(30f, Mathf.DeltaAngle(before, mill.eulerAngles.y), 0);
         });
+
+        // J11, J12, J8: the camera's effects, the hub's moving props, the guns' shot sound and the plane's
+        // damage smoke and layer ring, each acting on the world as the run goes.
+        [Fact]
+        public void TheWorldsSmallEffectsActInPlay() => Isolated.Run(() =>
+        {
+            StartTests.Run(StartTests.ToLevel + "12 press ShootWeapon 0.5", 12.1f);
+            Camera camera = Camera.main;
+            Assert.Equal((800f, DepthTextureMode.Depth), (camera.layerCullDistances[8], camera.depthTextureMode));
+            Assert.Equal(1 << 11, camera.transform.Find(Evdarel.ParticleCamera.ParticlesCamera.PARTICLES_CAMERA_NAME).GetComponent<Camera>().cullingMask);
+            Assert.Equal(0, camera.cullingMask & (1 << 11));
+            PlayerView player = GameView.Instance.LevelView.Player0;
+            Assert.Contains(player.GetComponentsInChildren<AudioActionObject>(), a => a.GetComponent<AudioSource>().isPlaying);
+            Transform ring = player.transform.Find("LayerRing");
+            Assert.Equal((300f, 33), (ring.position.y, ring.GetComponent<LineRenderer>().positionCount));
+            var firework = GameObject.Find("HubFirework");
+            Assert.False(firework.GetComponent<ParticleSystem>().isPlaying);
+            Assert.Equal(12.5f, firework.transform.position.z, 0);
+
+            Transform lantern = GameObject.Find("HubLanternGlow").transform, cloud = GameObject.Find("DriftingCloud").transform;
+            (float scale, float drift) = (lantern.localScale.x, cloud.position.z);
+            ISkyActorView enemy = Object.FindObjectsOfType<MonoBehaviour>().OfType<ISkyActorView>().First(a => a.ActorType != ActorType.Player);
+            player.GotAttackedBy(enemy, player.Model.healthSystem.MaxHealth * 0.3f);
+            EngineHost.RunSeconds(0.3f);
+            Assert.NotEqual(scale, lantern.localScale.x);
+            Assert.Equal(drift + 0.6f, cloud.position.z, 1);
+            // A smoke more for each quarter of the health lost.
+            float damage = 100f - 100f * player.Model.healthSystem.Percentage;
+            Assert.Equal(new[] { 1, 2, 3 }.Select(i => damage > 25f * i), new[] { 1, 2, 3 }.Select(i => player.transform.Find("DamageSmoke" + i).gameObject.activeSelf));
+            Assert.Contains(true, new[] { 1, 2, 3 }.Select(i => player.transform.Find("DamageSmoke" + i).gameObject.activeSelf));
+        });
+
+        // J12: the splash's fades end at their colours; in the hangar the launch arrow blinks and sways and
+        // the propeller icon turns; the hangar's fan turns at full speed in the hub and slower in the run.
+        [Fact]
+        public void TheScreensMovingPartsActWhileTheirScreenShows() => Isolated.Run(() =>
+        {
+            StartTests.Run(ToWorkshop + "6 click ButtonStartHangar\n7 click ButtonStartLevel", 6.5f);
+            GameObject backdrop = Object.FindObjectsOfType<Image>(true).First(i => i.name == "SplashBackdrop").gameObject;
+            Assert.Equal(1f, backdrop.GetComponent<Image>().color.a);
+            Assert.Null(backdrop.GetComponent<FadeOutAlpha>());
+            Transform arrow = GameObject.Find("LaunchArrow").transform, propeller = GameObject.Find("PropellerIcon").transform, fan = GameObject.Find("HangarFan").transform;
+            (float alpha, float y, float turn, float fanTurn) = (arrow.GetComponent<Image>().color.a, ((RectTransform)arrow).anchoredPosition3D.y, propeller.eulerAngles.z, fan.eulerAngles.z);
+            EngineHost.RunSeconds(0.25f);
+            Assert.NotEqual(alpha, arrow.GetComponent<Image>().color.a);
+            Assert.NotEqual(y, ((RectTransform)arrow).anchoredPosition3D.y);
+            Assert.Equal(45f, Mathf.DeltaAngle(turn, propeller.eulerAngles.z), 1);
+            Assert.Equal(22.5f, Mathf.DeltaAngle(fanTurn, fan.eulerAngles.z), 1);
+            EngineHost.RunSeconds(1f);
+            Assert.Equal(GameModel.State.LEVEL_RISE, GameView.Instance.CurrentState);
+            fanTurn = fan.eulerAngles.z;
+            EngineHost.RunSeconds(0.25f);
+            Assert.Equal(11.25f, Mathf.DeltaAngle(fanTurn, fan.eulerAngles.z), 1);
+        });
     }
 }
