@@ -74,11 +74,13 @@ public class AmeliaReactionController : MonoBehaviour
     {
         switch (e.Value)
         {
-            // A new run clears the crash and death flags carried over from the previous run.
+            // A new run clears the crash and death flags carried over from the previous run, and lets the
+            // workshop after it react again.
             case Evdarel.GameModel.State.LEVEL_RISE:
                 // reset
                 wasDeath = false;
                 wasCrash = false;
+                evaluated = false;
                 break;
             case Evdarel.GameModel.State.GAME_OVER:
                 wasDeath = true;

@@ -590,6 +590,7 @@ public class BossSSWhaleStateController : MonoBehaviour
             weaponView.RotationFrozen = true;
             weaponView.ContinuousShooting = true;
             spawnedWeapons.Add(weaponView);
+            weaponView.SetOwner(myAI);
             weaponView.Setup(Evdarel.WeaponModel.WeaponSlot.PRIMARY, gameModel);
 
             //set child locator transform as parent
@@ -681,7 +682,7 @@ public class BossSSWhaleStateController : MonoBehaviour
         showEndGame(DelayToShowStry);
 
         Evdarel.HarpoonGunView harpoon = null;
-        if(Evdarel.GameView.Instance.Style.CurrentPlayerStyle == PlayerStyleEnum.SINGLEPLAYER_DEFAULT)
+        if(Evdarel.GameView.Instance.Style.CurrentPlayerStyle != PlayerStyleEnum.ZEPPELIN_COOP)
         {
             if (Evdarel.GameView.Instance.LevelView.Player0.Hooked != null)
             {
@@ -894,11 +895,12 @@ public class BossSSWhaleStateController : MonoBehaviour
         }
         if (tempCore != null)
         {
-            tempCore.Detach();
             if (this.myEnergyCores.Contains(tempCore))
             {
                 this.myEnergyCores.Remove(tempCore);
             }
+            // The health that took the core is already lost: it falls off without its bomb damage.
+            tempCore.Detach(0);
             tempCore.transform.parent.parent.parent.gameObject.SetActive(false);
         }
         updateLife();

@@ -57,7 +57,7 @@ public class Level : MonoBehaviour
 	/// </summary>
 	public static PickupView[] HyperFuels => hyperFuels;
 
-	private static PickupView[] hyperFuels;
+	private static PickupView[] hyperFuels = new PickupView[0];
 
 	private PickupView[] localhyperFuels;
 

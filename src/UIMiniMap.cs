@@ -70,11 +70,7 @@ public class UIMiniMap : MonoBehaviour
 
 	public void onGameStateChange(object sender, EventArgs<GameModel.State> e)
 	{
-		// Nothing here sets rising back, so the zoom keeps updating from the first rise onward.
-		if (e.Value == GameModel.State.LEVEL_RISE)
-		{
-			this.rising = true;
-		}
+		this.rising = e.Value == GameModel.State.LEVEL_RISE;
 	}
 
 	private IEnumerator CaptureMap()

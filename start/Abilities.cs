@@ -8,7 +8,7 @@ using UnityEngine;
 namespace Start
 {
     // The plane's abilities and harpoon (Level scene): the abilities' effects as the particle pool holds them, the laser sight's
-    // material, the harpoon's shot, stump and sound, and a hookable collider (within its owner's hull)
+    // material, the harpoon's shot, stump, deflect and sound, and a hookable collider (on its owner's nose)
     // with a highlight on the enemies' detachable mount.
     public static partial class Scenes
     {
@@ -18,12 +18,17 @@ namespace Start
             foreach (var type in new[] { ParticleSpawner.ParticleType.AbilityOverdriveBegin, ParticleSpawner.ParticleType.AbilityReflectBegin, ParticleSpawner.ParticleType.AbilityStandStill })
                 if (!effects[(int)type].GetComponent<DestroyBridge>()) effects[(int)type].AddComponent<DestroyBridge>();
             effects[(int)ParticleSpawner.ParticleType.SlowDownGas] = SlowdownGas();
+            // The harpoon's deflect effect: a harpoon knocked away from what it can't stick to, which falls until its effect hides.
+            var deflect = Node("DeflectedHarpoon", effects[(int)ParticleSpawner.ParticleType.HarpoonDeflect].transform, typeof(Rigidbody));
+            Set(deflect.AddComponent<Evdarel.HarpoonRope.DeflectHarpoon>(), "_topParent", effects[(int)ParticleSpawner.ParticleType.HarpoonDeflect]);
             new GameObject("MaterialProvider").AddComponent<MaterialProvider>().LaserSightMaterial = new Material(Shader.Find("Standard")) { name = "LaserSight" };
 
             var gun = ItemManagerView.Instance.Model.harpoonPrefab.GetComponent<HarpoonGunView>();
             gun.gameObject.AddComponent<AudioSource>();
             gun.harpoonPrefab = Asset(new GameObject("HarpoonStump"));
-            new GameObject("HarpoonRopeMount").transform.SetParent(gun.harpoonPrefab.transform, false);
+            // The stump holds what it hooks by the rope (a fish collected by touch unhooks through it); the rope's mount turns by steps.
+            gun.harpoonPrefab.AddComponent<ConstrainedRopeJoint>();
+            new GameObject("HarpoonRopeMount", typeof(Assets.Scripts.Weapons.GunEffects.HarpoonSpazmConstrainer)).transform.SetParent(gun.harpoonPrefab.transform, false);
             Node("Body", gun.harpoonPrefab.transform, typeof(SphereCollider)).GetComponent<SphereCollider>().enabled = false;
             gun.shotPrefab = HarpoonShot();
 
@@ -52,6 +57,7 @@ namespace Start
         {
             var shot = new GameObject("HarpoonShot");
             shot.AddComponent<Rigidbody>().useGravity = false;
+            shot.AddComponent<Utils.Behaviours.Pausable>();
             shot.AddComponent<SphereCollider>().isTrigger = true;
             shot.AddComponent<HarpoonShotView>().Model = new HarpoonShotModel { speed = 2f, lifeTime = 1.5f, sticksToFish = true, sticksToObstacles = true, sticksToEnemies = true, sticksToWeapons = true };
             Asset(shot);

@@ -40,7 +40,7 @@ namespace Start
 
         // A pirate as its prefab holds it: it finds the nearest enemy, keeps its distance and shoots
         // it with lead from a catalogue gun that its DetachableManager mounts; killed it drops money; hit by the player it turns hostile and calls a helper; low on health it dives.
-        static GameObject Pirate(string name, Transform helper)
+        static GameObject Pirate(string name, Transform helper, bool drone = false)
         {
             var go = new GameObject(name) { tag = "Enemy" };
             go.SetActive(false);
@@ -48,13 +48,14 @@ namespace Start
             body.useGravity = false;
             body.drag = 5f;
             go.AddComponent<SphereCollider>().radius = 4f;
-            go.AddComponent<AISkyActor>().Model = new AISkyActorModel { healthSystem = new HealthSystem { MaxHealth = 100f }, myType = ActorType.Pirate, speed = 20f, DiveTransitionDuration = 1f, DeleteAfterDive = true };
+            go.AddComponent<AISkyActor>().Model = new AISkyActorModel { healthSystem = new HealthSystem { MaxHealth = 40f }, myType = ActorType.Pirate, speed = 20f, DiveTransitionDuration = 1f, DeleteAfterDive = true };
             go.AddComponent<AIAgent>();
+            go.AddComponent<Utils.Behaviours.Pausable>();
             var bb = go.AddComponent<Blackboard>();
             foreach (string list in new[] { "Enemies", "Friends", "AttackedBy" }) bb.AddVariable(list, typeof(List<Transform>));
             foreach (string t in new[] { "Target", "FirstPriority", "Requestor" }) bb.AddVariable(t, typeof(Transform));
             go.AddComponent<BaseAIActionAssigner>();
-            var plane = go.AddComponent<AIPlaneController>();
+            AIPlaneController plane = drone ? go.AddComponent<AIDroneController>() : go.AddComponent<AIPlaneController>();
             plane.SetConfigData(120f, 1f, 3f, 1f);
             go.AddComponent<AIBlendActionEvaluator>();
             go.AddComponent<BehaviourTreeOwner>().behaviour = Tree(() => new Sequencer(
@@ -89,11 +90,22 @@ namespace Start
             weapon.AddComponent<BehaviourTreeOwner>().behaviour = Tree(() => new ActionNode(
                 new NCShoot { Target = Var<Transform>("Target"), PredictionStrength = 1f, SpreadAngle = 0f }));
             weapon.AddComponent<BTDecisionMaker>();
+            // The weapon mount sits on the nose, its hook reaching out beyond the hull.
             new GameObject("SHORT_DM_ME").transform.SetParent(weapon.transform, false);
+            weapon.transform.Find("SHORT_DM_ME").localPosition = new Vector3(0f, 0f, 6f);
+            weapon.AddComponent<DetachableWeapon>();
+            // A flamethrower sets the pirate alight; its model sways as it turns.
+            go.AddComponent<Burnable>();
+            var swayer = new GameObject("Swayer").AddComponent<Actors.PlaneLogic.PlaneSwayer>();
+            swayer.transform.SetParent(go.transform, false);
+            Set(swayer, "_shipModelSwayer", Node("ShipModelSwayer", swayer.transform).transform);
             go.AddComponent<DetachableManagerComponent>().weaponID = "WE_MachineGun";
             Asset(go).SetActive(true);
             return go;
         }
+
+        // The co-op waves' drone: the pirate flown by a drone's controller, which faces apart from where it moves.
+        static GameObject Drone(string name) => Pirate(name, null, true);
 
         // The guns' pooled shot (the pirates' guns come from the catalogue, whose guns hold none yet).
         static Transform GunShot()
@@ -102,6 +114,7 @@ namespace Start
             bullet.AddComponent<Rigidbody>().useGravity = false;
             bullet.AddComponent<SphereCollider>().isTrigger = true;
             bullet.AddComponent<StandardShotView>().Model = new StandardShotModel { speed = 2f, lifeTime = 1.5f, damage = 1f };
+            bullet.AddComponent<Utils.Behaviours.Pausable>();
             Asset(bullet);
             var pool = new GameObject("ShotPool").AddComponent<ShotPoolView>();
             pool.Model = new ObjectPoolModel { InitalPoolSize = 8, PoolPrefab = bullet };
@@ -148,7 +161,7 @@ namespace Start
             Transform enemies = GameObject.Find(GameModeSettings.Current.LevelPrefix + 1).transform.Find("Enemies");
             enemies.gameObject.SetActive(false);
             spawner.transform.SetParent(enemies, false);
-            spawner.transform.position = new Vector3(0f, 300f, 80f);
+            spawner.transform.position = new Vector3(-70f, 300f, 60f);
             spawner.AddComponent<PlaceHolderSpawner>().prefab = Pirate("EN_Pirate", helper).transform;
             spawner.SetActive(true);
         }

@@ -2,7 +2,10 @@ using System.Collections.Generic;
 using ActionAI.Core.AIAgents;
 using ActionAI.Core.AIAssigners;
 using ActionAI.Core.AIControllers;
+using ActionAI.Core.AIDecisionMakers;
 using ActionAI.Core.AIEvaluators;
+using ActionAI.NCExtended.NCActions.Movement;
+using ActionAI.NCExtended.NCConditions.Filters;
 using ActionAI.Sensors;
 using Actors.ActionAI;
 using Actors.AI;
@@ -10,6 +13,7 @@ using Evdarel;
 using Evdarel.Environment.DisplayControllers;
 using Evdarel.Items;
 using Evdarel.Particles;
+using NodeCanvas.BehaviourTrees;
 using NodeCanvas.Framework;
 using UnityEngine;
 using Object = UnityEngine.Object;
@@ -60,6 +64,7 @@ namespace Start
             var body = go.AddComponent<Rigidbody>();
             body.useGravity = false;
             body.isKinematic = true;
+            go.AddComponent<Utils.Behaviours.Pausable>();
             go.AddComponent<SphereCollider>().radius = 12f;
             go.AddComponent<AIRaycastPathfindingView>().Model = new AIRaycastPathfindingModel();
             Notifier(go.transform, ZeppelinBoss);
@@ -71,9 +76,6 @@ namespace Start
                 mount.transform.localRotation = Quaternion.LookRotation(side);
                 EnemyGun(mount.transform);
             }
-            var escorts = new GameObject("EscortSpawner").AddComponent<CustomParentPlaneSpawner>();
-            escorts.transform.SetParent(go.transform, false);
-            escorts.planePrefabs = new Transform[1];
             var view = go.AddComponent<ZeppelinAIView>();
             view.Model = new ZeppelinAIModel
             {
@@ -83,12 +85,22 @@ namespace Start
                 weaponStagesBack = new[] { "WE_MachineGun", "WE_Shotgun", "WE_Rocket" },
                 weaponStagesLeft = new[] { "WE_MachineGun", "WE_Shotgun", "WE_Rocket" },
                 weaponStagesRight = new[] { "WE_MachineGun", "WE_Shotgun", "WE_Rocket" },
-                spawningForStages = new[] { false, false, false }, spawnRatesForStages = new[] { 30, 20, 10 },
+                spawningForStages = new[] { true, true, true }, spawnRatesForStages = new[] { 30, 20, 10 },
             };
             view.myDetachableManager = new DetachableManager();
             view.lootManager = new LootManager { dropItems = new Loot[0] };
+            // Its escorts, one kind a stage: rushers, then risk takers, then flankers.
+            view.planeStagePrefabs = new[]
+            {
+                Enemy<Evdarel.RusherAI.RusherAIView, Evdarel.RusherAI.RusherAIModel>("EN_Escort1", PersonaTypes.KamikazePlanePersona, false).transform,
+                Enemy<RiskTakerAIView, RiskTakerAIModel>("EN_Escort2", PersonaTypes.AggresivePlanePersona, true).transform,
+                Enemy<FlankingPlaneAIView, FlankingPlaneAIModel>("EN_Escort3", PersonaTypes.AggresivePlanePersona, true).transform,
+            };
+            var escorts = new GameObject("EscortSpawner").AddComponent<CustomParentPlaneSpawner>();
+            escorts.transform.SetParent(go.transform, false);
+            escorts.planePrefabs = new[] { view.planeStagePrefabs[0] };
+            escorts.spawnRate = view.Model.spawnRatesForStages[0];
             view.planeSpawner = escorts;
-            view.planeStagePrefabs = new[] { Prop("Escort1").transform, Prop("Escort2").transform, Prop("Escort3").transform };
             Asset(go).SetActive(true);
             return go;
         }
@@ -102,6 +114,7 @@ namespace Start
             var body = go.AddComponent<Rigidbody>();
             body.useGravity = false;
             body.isKinematic = true;
+            go.AddComponent<Utils.Behaviours.Pausable>();
             go.AddComponent<SphereCollider>().radius = 8f;
             go.AddComponent<Animator>();
             var view = go.AddComponent<GenericPlaneAIView>();
@@ -134,7 +147,7 @@ namespace Start
             for (int i = 0; i < locators.Length; i++)
             {
                 locators[i] = Child("WeaponPod" + i, go.transform).transform;
-                locators[i].localPosition = new Vector3(i == 0 ? 6f : -6f, -4f, 0f);
+                locators[i].localPosition = new Vector3(i == 0 ? 10f : -10f, -4f, 0f);
             }
             var pods = new Transform[4];
             for (int i = 0; i < pods.Length; i++)
@@ -183,6 +196,7 @@ namespace Start
             var body = go.AddComponent<Rigidbody>();
             body.useGravity = false;
             body.drag = 5f;
+            go.AddComponent<Utils.Behaviours.Pausable>();
             go.AddComponent<SphereCollider>().radius = 6f;
             go.AddComponent<AISkyActor>().Model = new AISkyActorModel { healthSystem = new HealthSystem { MaxHealth = 200f }, myType = ActorType.LargeFish, speed = 8f, NoHealthBar = true };
             go.AddComponent<AIAgent>();
@@ -192,6 +206,13 @@ namespace Start
             go.AddComponent<BaseAIActionAssigner>();
             go.AddComponent<AIPlaneController>().SetConfigData(60f, 7f, 8f, 1f);
             go.AddComponent<AIBlendActionEvaluator>();
+            // It wanders its part of the sky, and circles whoever it has turned on.
+            go.AddComponent<BehaviourTreeOwner>().behaviour = Tree(() => new Selector(
+                new Sequencer(
+                    new ConditionNode(new NCValidTarget { Target = Var<Transform>("Target") }),
+                    new ActionNode(new NCStrafeAround { RotateTowards = Var<Transform>("Target"), StrafeRight = true, KeepDistance = 40f })),
+                new ActionNode(new NCWander { WanderAround = new BBParameter<Vector3>(), Distance = 60f, TargetAngle = 20f, ZoneAngle = 45f, ArrivedDistance = 10f })));
+            go.AddComponent<BTDecisionMaker>();
             go.AddComponent<Animator>();
             go.AddComponent<NotHookable>();
             var sensors = Child("Sensors", go.transform);

@@ -66,8 +66,7 @@ namespace Start
             var spawner = waves.AddComponent<WaveCoopSpawner>();
             var formation = ScriptableObject.CreateInstance<WaveFormation>();
             formation.Positions = new List<Vector3> { new Vector3(-10f, 0f, 0f), Vector3.zero, new Vector3(10f, 0f, 0f) };
-            GameObject drone = Prop("WaveDrone");
-            drone.tag = "Enemy";
+            GameObject drone = Drone("WaveDrone");
             typeof(WaveCoopSpawner).GetField("_spawnLayer", Fields).SetValue(spawner, 1);
             typeof(WaveCoopSpawner).GetField("_spawnTime", Fields).SetValue(spawner, 5f);
             typeof(WaveCoopSpawner).GetField("_sequences", Fields).SetValue(spawner, new List<WaveSequence> { new WaveSequence { Formation = formation, Spawn = new List<GameObject> { drone, drone, drone } } });
@@ -89,6 +88,7 @@ namespace Start
             var body = go.AddComponent<Rigidbody>();
             body.useGravity = false;
             body.drag = 5f;
+            go.AddComponent<Utils.Behaviours.Pausable>();
             go.AddComponent<SphereCollider>().radius = 8f;
             var movement = go.AddComponent<MovementView>();
             movement.Model = new MovementModel();

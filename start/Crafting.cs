@@ -53,7 +53,7 @@ namespace Start
             };
             model.weaponPrefabs = model.weaponPrefabs.Concat(new[] { "WE_Flak", "WE_Mortar" }.Select(id =>
             {
-                Transform gun = Gun<StandardGunView, StandardGunModel>(id);
+                Transform gun = Gun<StandardGunView, StandardGunModel>(id, 2, 3);
                 gun.GetComponent<StandardGunView>().Model.OnlyActiveWhenSelected = new GameObject[0];
                 return gun;
             })).ToArray();
@@ -68,10 +68,11 @@ namespace Start
             }
             model.skinPrefabs = model.skinPrefabs.Append(red).ToArray();
             model.enginePrefabs = model.enginePrefabs.Append(Item<EngineItemView, EngineItemModel>("EN_Fast", m => { m.AvailableSkins = m.ownedSkins = skins; m.CurrentSkin = skins[0]; m.speed = 400f; m.speedRating = 5; })).ToArray();
-            model.wingPrefabs = model.wingPrefabs.Append(Item<WingItemView, WingItemModel>("WI_Agile", m => { m.AvailableSkins = m.ownedSkins = skins; m.CurrentSkin = skins[0]; m.turnSpeed = 3f; m.turnSpeedRating = 4; }, "EN_ME")).ToArray();
+            model.wingPrefabs = model.wingPrefabs.Append(Item<WingItemView, WingItemModel>("WI_Agile", m => { m.AvailableSkins = m.ownedSkins = skins; m.CurrentSkin = skins[0]; m.turnSpeed = 3f; m.turnSpeedRating = 4; m.WeaponMountType = WingItemModel.WeaponMountTypeEnum.ONE_WEAPON; }, "EN_ME")).ToArray();
             model.baseMaterialPrefabs = model.baseMaterialPrefabs.Concat(new[] { scrap, spring, powder, tube }).ToArray();
             model.craftablePrefabs = model.craftablePrefabs.Concat(crafted).ToArray();
             mode.AdditionlStartingItems.AddRange(new[] { "CR_Scrap", "CR_Spring", "CR_Powder", "CR_Tube", "EN_Fast", "WI_Agile", "SK_Red" });
+            mode.ShowCraftingTutorial = true;
         }
 
         static GameObject Group(string name, Transform parent, int children, params System.Type[] components)
@@ -165,7 +166,7 @@ namespace Start
             hangar.EngineSkins = SkinPanel(hangar, hangar.EngineSkins, GameStatusManagerModel.AirplaneSlotType.ENGINE);
             hangar.WingsSkins = SkinPanel(hangar, hangar.WingsSkins, GameStatusManagerModel.AirplaneSlotType.WINGS);
             Buttons(hangar, "ShiftChassiLeft", "ShiftChassiRight", "ShiftEngineLeft", "ShiftEngineRight", "ShiftWingsLeft", "ShiftWingsRight",
-                "ShiftPrimaryWeaponLeft", "ShiftPrimaryWeaponRight", "ButtonApply", "NextChassisSkin", "NextEngineSkin", "NextWingsSkin", "PreviousChassisSkin", "PreviousEngineSkin", "PreviousWingsSkin");
+                "ShiftPrimaryWeaponLeft", "ShiftPrimaryWeaponRight", "ShiftAlternateWeaponLeft", "ShiftAlternateWeaponRight", "ButtonApply", "NextChassisSkin", "NextEngineSkin", "NextWingsSkin", "PreviousChassisSkin", "PreviousEngineSkin", "PreviousWingsSkin");
         }
 
         // The workbench screen: resource tabs and containers, five slots, the buttons' prefabs, the
@@ -204,6 +205,13 @@ namespace Start
             Wire(bench);
             bench.Tutorials = CraftingTutorial(bench);
             Buttons(bench, "TryToCraft", "RemoveItem", "CraftAgain", "ButtonBack", "HideDescription", "GoToInventions");
+            // The inventions' tab, shown once an airplane part is invented; its fourth child marks a new one.
+            Transform inventions = bench.transform.Find("GoToInventions");
+            foreach (string c in new[] { "Frame", "Icon", "Label", "New" }) Node(c, inventions);
+            var inventionsTab = Node("InventionsTab", go.transform).AddComponent<CraftingTabController>();
+            Set(inventionsTab, "manager", bench);
+            Set(inventionsTab, "_materialGroup", MaterialGroup.AIRPLANE_PART);
+            Set(inventionsTab, "tabTransform", inventions);
             canvas.FirstSelectedButton = bench.BackButton.GetComponent<Button>();
             canvas.transform.GetChild(0).gameObject.SetActive(false);
             go.SetActive(true);

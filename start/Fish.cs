@@ -15,6 +15,7 @@ namespace Start
             var go = new GameObject(name) { tag = "SmallFish" };
             go.SetActive(false);
             go.AddComponent<Rigidbody>().useGravity = false;
+            go.AddComponent<Utils.Behaviours.Pausable>();
             var body = go.AddComponent<SphereCollider>();
             body.isTrigger = true;
             body.radius = 2f;

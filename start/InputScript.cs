@@ -28,6 +28,7 @@ namespace Start
     {
         readonly List<(float time, string verb, string[] args)> _steps = new List<(float, string, string[])>();
         readonly List<(float until, Action release)> _held = new List<(float, Action)>();
+        readonly List<Action> _ui = new List<Action>();
         int _next;
         Joystick _pad;
 
@@ -117,21 +118,38 @@ namespace Start
                     EngineHost.SetFocus(args[0] == "on");
                     break;
                 case "click":
-                    GameObject target = Named(args[0], typeof(Selectable));
-                    if (target == null) break;
-                    var pointer = new PointerEventData(EventSystem.current);
-                    ExecuteEvents.Execute(target, pointer, ExecuteEvents.pointerDownHandler);
-                    ExecuteEvents.Execute(target, pointer, ExecuteEvents.pointerUpHandler);
-                    ExecuteEvents.Execute(target, pointer, ExecuteEvents.pointerClickHandler);
-                    break;
                 case "type":
-                    GameObject field = Named(args[0], typeof(Selectable));
-                    if (field == null) break;
-                    if (field.GetComponent<Slider>() is Slider slider) slider.value = float.Parse(args[1], CultureInfo.InvariantCulture);
-                    else field.GetComponent<InputField>().text = string.Join(" ", args.Skip(1));
+                    _ui.Add(() => Ui(verb, args));
                     break;
                 default:
                     throw new FormatException("unknown input verb: " + verb);
+            }
+        }
+
+        // The EventSystem sends the pointer's events in its Update, after the frame's physics steps.
+        public void ApplyUi()
+        {
+            foreach (Action a in _ui.ToArray()) a();
+            _ui.Clear();
+        }
+
+        void Ui(string verb, string[] args)
+        {
+            if (verb == "click")
+            {
+                GameObject target = Named(args[0], typeof(Selectable));
+                if (target == null) return;
+                var pointer = new PointerEventData(EventSystem.current);
+                ExecuteEvents.Execute(target, pointer, ExecuteEvents.pointerDownHandler);
+                ExecuteEvents.Execute(target, pointer, ExecuteEvents.pointerUpHandler);
+                ExecuteEvents.Execute(target, pointer, ExecuteEvents.pointerClickHandler);
+            }
+            else
+            {
+                GameObject field = Named(args[0], typeof(Selectable));
+                if (field == null) return;
+                if (field.GetComponent<Slider>() is Slider slider) slider.value = float.Parse(args[1], CultureInfo.InvariantCulture);
+                else field.GetComponent<InputField>().text = string.Join(" ", args.Skip(1));
             }
         }
 

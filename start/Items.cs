@@ -31,14 +31,15 @@ namespace Start
         }
 
         // A weapon item whose prefab carries its gun view, firing the run's bullet; its model's lists
-        // are empty, as the serializer leaves them.
-        static Transform Gun<TGun, TGunModel>(string id) where TGun : Component where TGunModel : BaseModel, new()
+        // are empty, as the serializer leaves them. The ratings are the hangar's stats (0-5).
+        static Transform Gun<TGun, TGunModel>(string id, int damageRating = 0, int cooldownRating = 0, Action<TGunModel> set = null) where TGun : Component where TGunModel : BaseModel, new()
         {
-            Transform item = Item<WeaponItemView, WeaponItemModel>(id);
+            Transform item = Item<WeaponItemView, WeaponItemModel>(id, m => { m.damageRating = damageRating; m.cooldownRating = cooldownRating; });
             var model = new TGunModel();
             foreach (var f in typeof(TGunModel).GetFields())
                 if (f.FieldType.IsArray && f.GetValue(model) == null) f.SetValue(model, Array.CreateInstance(f.FieldType.GetElementType(), 0));
             var gun = item.gameObject.AddComponent<TGun>();
+            set?.Invoke(model);
             typeof(TGun).GetField("Model").SetValue(gun, model);
             if (!(gun is HarpoonGunView)) ((IWeaponView)gun).ShotPrefab = Bullet();
             return item;
@@ -50,14 +51,14 @@ namespace Start
             var skins = new List<SkinItemView> { skin.GetComponent<SkinItemView>() };
             items.Model = new ItemManagerModel
             {
-                chassisPrefabs = new[] { Item<BodyItemView, BodyItemModel>("CH_Starter", m => { m.AvailableSkins = m.ownedSkins = skins; m.CurrentSkin = skins[0]; }, "WI_ME", "WM_ME") },
+                chassisPrefabs = new[] { Item<BodyItemView, BodyItemModel>("CH_Starter", m => { m.health = 100f; m.AvailableSkins = m.ownedSkins = skins; m.CurrentSkin = skins[0]; }, "WI_ME", "WM_ME") },
                 enginePrefabs = new[] { Item<EngineItemView, EngineItemModel>("EN_Starter", m => { m.AvailableSkins = m.ownedSkins = skins; m.CurrentSkin = skins[0]; }) },
                 wingPrefabs = new[] { Item<WingItemView, WingItemModel>("WI_Starter", m => { m.WeaponMountType = WingItemModel.WeaponMountTypeEnum.TWO_WEAPONS; m.turnSpeed = 180f; m.AvailableSkins = m.ownedSkins = skins; m.CurrentSkin = skins[0]; }, "EN_ME") },
                 weaponPrefabs = new[]
                 {
-                    Gun<MachineGunView, MachineGunModel>("WE_MachineGun"),
-                    Gun<ShotGunView, ShotGunModel>("WE_Shotgun"),
-                    Gun<StandardGunView, StandardGunModel>("WE_Rocket"),
+                    Gun<MachineGunView, MachineGunModel>("WE_MachineGun", 1, 4),
+                    Gun<ShotGunView, ShotGunModel>("WE_Shotgun", 3, 1, m => { m.nrOfBullets = 5; m.spreadAngle = 30f; m.shotCooldown = 0.8f; }),
+                    Gun<StandardGunView, StandardGunModel>("WE_Rocket", 2, 2),
                 },
                 // The starter skin and the skins that the event codes redeem.
                 skinPrefabs = new[] { skin, Item<SkinItemView, SkinItemModel>(PlayerSettings.CODEREDEEM_SPECIAL_SKIN_GDC_ITEMID), Item<SkinItemView, SkinItemModel>(PlayerSettings.CODEREDEEM_SPECIAL_SKIN_GAMESCOM_ITEMID),
@@ -80,6 +81,7 @@ namespace Start
             mode.Start_Alternate_Weapon = "WE_Shotgun";
             mode.AdditionlStartingItems = new List<string>();
             AddCatalogueItems(items.Model, mode);
+            AddWeaponItems(items.Model, mode);
             AddCraftingItems(items.Model, mode);
         }
     }

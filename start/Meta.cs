@@ -6,7 +6,8 @@ using UnityEngine.UI;
 namespace Start
 {
     // The meta-game's scene parts (Menus scene): the micro-mission display and the layer launch info,
-    // the cinematics overview with a button per story, a second story and the encyclopedia.
+    // the cinematics overview with a button per story, the tutorial's and the cherry-blossom stories,
+    // Amelia's reactions and the encyclopedia.
     public static partial class Scenes
     {
         static partial void BuildMetaGame()
@@ -31,10 +32,32 @@ namespace Start
             }
 
             var panel = Object.FindObjectOfType<StoryScreenPanel>(true);
-            var tutorial = Node("TutorialStory", panel.transform).AddComponent<StoryContainer>();
-            tutorial.StoryType = StoryPanelTypeEnum.TUTORIAL_STORY;
-            Node("Text", Node("Panel0", tutorial.transform, typeof(Image), typeof(AudioSource)).transform, typeof(Text)).transform.parent.gameObject.SetActive(false);
-            tutorial.gameObject.SetActive(false);
+            // The tutorial's story and the cherry-blossom story that the first normal launch shows.
+            foreach (var story in new[] { StoryPanelTypeEnum.TUTORIAL_STORY, StoryPanelTypeEnum.CHERRYBLOSSOM_STORY })
+            {
+                var container = Node(story.ToString(), panel.transform).AddComponent<StoryContainer>();
+                container.StoryType = story;
+                Node("Text", Node("Panel0", container.transform, typeof(Image), typeof(AudioSource)).transform, typeof(Text)).transform.parent.gameObject.SetActive(false);
+                container.gameObject.SetActive(false);
+            }
+
+            // Amelia in the workshop reacts to the last run: a crash, or money brought home.
+            GameObject amelia = Object.FindObjectOfType<LaunchAnimationManager>(true).Amelia;
+            var animator = amelia.AddComponent<Animator>();
+            foreach (var (condition, state, weight) in new[] { (AmeliaReactionController.ConditionEnum.CRASH_DEATH, "Sad", 1f), (AmeliaReactionController.ConditionEnum.MONEY, "Happy", 2f) })
+            {
+                var reaction = amelia.AddComponent<AmeliaReactionController>();
+                reaction.MyAnimator = animator;
+                reaction.Condition = condition;
+                reaction.OnCrash = reaction.OnDeath = condition == AmeliaReactionController.ConditionEnum.CRASH_DEATH;
+                reaction.TargetStateString = state;
+                reaction.Weight = weight;
+            }
+
+            // The achievement framework's usage example (its achievement EXAMPLE_01 is in the table) and its tester.
+            var achievements = new GameObject("AchievementExample");
+            achievements.AddComponent<Evdarel.Achievements.Example.AchievementUsageExample>();
+            achievements.AddComponent<Evdarel.Achievements.Framework.Manager.Testing.AchievementTester>();
 
             var ency = Sub<UISubCanvas>(Screen("EncyclopediaCanvas", GameModel.State.ENCYCLOPEDIA)).gameObject.AddComponent<EncyclopediaScreen>();
             ency.prefabEncyEntry = Asset(Node("EncyEntry", null, typeof(Image))).transform;

@@ -25,6 +25,7 @@ namespace Start
             {
                 m.myType = ActorType.Fisher;
                 m.MaxFishCatchCount = 3;
+                m.FishScanRange = 60f;
                 m.DiveTransitionDuration = 1f;
                 m.DeleteAfterDive = true;
             });
@@ -32,7 +33,7 @@ namespace Start
             // Its rope reels a catch in nearer than the plane's, to within the fisher's collect distance.
             harpoon.harpoonManagerPrefab = Asset(UnityEngine.Object.Instantiate(harpoon.harpoonManagerPrefab.gameObject)).transform;
             harpoon.harpoonManagerPrefab.GetComponent<ConstrainedRope>().MinJointLength = 2f;
-            Place(enemies, new Vector3(80f, 300f, 0f), fisher);
+            Place(enemies, new Vector3(-10f, 300f, 40f), fisher);
             // A fortune hunter after drops alone, with room for three.
             Place(enemies, new Vector3(-60f, 300f, 150f), Enemy<FortuneHunterAIView, FortuneHunterAIModel>("EN_FortuneHunter", PersonaTypes.NeutralPlanePersona, false, m =>
             {
@@ -116,6 +117,7 @@ namespace Start
             {
                 var bullet = new GameObject("EnemyShot") { tag = "Shot" };
                 bullet.AddComponent<Rigidbody>().useGravity = false;
+                bullet.AddComponent<Utils.Behaviours.Pausable>();
                 bullet.AddComponent<SphereCollider>().isTrigger = true;
                 bullet.AddComponent<StandardShotView>().Model = new StandardShotModel { speed = 3f, lifeTime = 2f, damage = 5f };
                 enemyShot = Asset(bullet).transform;
@@ -135,7 +137,11 @@ namespace Start
         {
             var go = new GameObject(id);
             go.SetActive(false);
-            go.AddComponent<Rigidbody>().useGravity = false;
+            var body = go.AddComponent<Rigidbody>();
+            body.useGravity = false;
+            // The pathfinder pushes with the speed each physics step: the drag holds the body at that speed.
+            body.drag = 1f;
+            go.AddComponent<Utils.Behaviours.Pausable>();
             go.AddComponent<SphereCollider>().radius = 3f;
             go.AddComponent<AIRaycastPathfindingView>().Model = new AIRaycastPathfindingModel();
             var model = new TModel
@@ -147,6 +153,7 @@ namespace Start
             var view = go.AddComponent<TView>();
             typeof(TView).GetField("Model").SetValue(view, model);
             typeof(TView).GetField("detachableManager")?.SetValue(view, new DetachableManager());
+            typeof(TView).GetField("lootManager")?.SetValue(view, EnemyLoot(id));
             if (armed) EnemyGun(go.transform);
             EngineHost.MakeAsset(go);
             go.SetActive(true);

@@ -21,6 +21,7 @@ namespace Start
             _examples = examples;
             Scenes.Register(examples);
             EngineHost.BeforeFrame += OnFrame;
+            EngineHost.BeforeUpdate += _script.ApplyUi;
         }
 
         void OnFrame()

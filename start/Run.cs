@@ -29,10 +29,13 @@ namespace Start
             mount.SetActive(false);
             Node("GRA-CON", mount.transform);
             mount.AddComponent<DummySkyActor>();
-            mount.AddComponent<PlaneCustomizationManager>().turretPrefab = Turret();
+            var preview = mount.AddComponent<PlaneCustomizationManager>();
+            preview.turretPrefab = Turret();
+            // The hangar's plane only shows its parts: its guns are stripped of their function.
+            preview.VisualsOnly = true;
             mount.SetActive(true);
 
-            var game = Screen("GameCanvas", GameModel.State.LEVEL, GameModel.State.LEVEL_RISE);
+            var game = Screen("GameCanvas", GameModel.State.LEVEL, GameModel.State.LEVEL_RISE, GameModel.State.DIVE);
             var gameScreen = Sub<GameScreen>(game);
             // The HUD: money texts on the panels that ShowMoney/HideMoney toggle, the weapon icon under its slot.
             gameScreen.moneyText = Node("moneyText", Node("MoneyPanel", gameScreen.transform).transform, typeof(Text)).GetComponent<Text>();
@@ -99,6 +102,7 @@ namespace Start
             body.useGravity = false;
             body.drag = 5f;
             plane.AddComponent<SphereCollider>().radius = 5f;
+            plane.AddComponent<Utils.Behaviours.Pausable>();
             plane.AddComponent<PlaneCustomizationManager>().turretPrefab = Turret();
             var movement = plane.AddComponent<MovementView>();
             movement.Model = new MovementModel();
@@ -152,13 +156,14 @@ namespace Start
         static Transform Bullet()
         {
             if (bullet != null) return bullet;
-            var go = new GameObject("Bullet");
+            var go = new GameObject("Bullet") { tag = "Shot" };
             go.SetActive(false);
             go.AddComponent<Rigidbody>().isKinematic = true;
             var sphere = go.AddComponent<SphereCollider>();
             sphere.isTrigger = true;
             sphere.radius = 1f;
             go.AddComponent<StandardShotView>().Model = new StandardShotModel { speed = 4f, lifeTime = 2f, damage = 2f };
+            go.AddComponent<Utils.Behaviours.Pausable>();
             Asset(go);
             go.SetActive(true);
             return bullet = go.transform;
@@ -173,7 +178,7 @@ namespace Start
         // What the spawners put in the level: a wreck drifting in, a drone; a body and a collider.
         static GameObject Prop(string name)
         {
-            var go = new GameObject(name, typeof(SphereCollider));
+            var go = new GameObject(name, typeof(SphereCollider), typeof(Utils.Behaviours.Pausable));
             go.AddComponent<Rigidbody>().isKinematic = true;
             go.GetComponent<SphereCollider>().radius = 5f;
             return Asset(go);

@@ -70,7 +70,10 @@ namespace Start
             child.SetParent(parent, false);
         }
 
-        // The dive level prefab (ItemManagerModel.DiveLevel): home island at the origin.
+        // The dive level prefab (ItemManagerModel.DiveLevel): home island at the origin, wide enough to land on from
+        // the level's middle and to be missed by a crash steered aside; on the way down, under the islands' parent that
+        // turns to where the dive starts, rocks in the dive's line and a floating island beside it, each slowing the dive
+        // once and dropping cargo.
         static GameObject DiveLevel()
         {
             var go = new GameObject("DiveLevel");
@@ -82,12 +85,26 @@ namespace Start
             Wire(dive, "diveAnimationPlayerHinge", "crashHomeCamera", "diveHomeCamera");
             var island = Node("HomeIsland", go.transform, typeof(BoxCollider), typeof(ReportCollisionWithPlayer));
             island.transform.localPosition = new Vector3(0f, -20f, 0f);
-            island.GetComponent<BoxCollider>().size = new Vector3(4000f, 40f, 4000f);
+            island.GetComponent<BoxCollider>().size = new Vector3(300f, 40f, 300f);
+            var floating = Node("FloatingIsland", dive.islandParent).AddComponent<Island>();
+            floating.transform.localPosition = new Vector3(35f, 0f, 180f);
+            floating.IslandColliders = new Collider[] { Obstacle(floating.transform, 40f) };
+            var rocks = Node("Rocks", dive.islandParent);
+            rocks.transform.localPosition = new Vector3(0f, 0f, 90f);
+            Obstacle(rocks.transform, 30f).tag = "Rock";
             dive.diveCam.SetActive(false);
             dive.crashCam.SetActive(false);
             Asset(go);
             go.SetActive(true);
             return go;
+        }
+
+        static BoxCollider Obstacle(Transform parent, float size)
+        {
+            var box = Node("Obstacle", parent, typeof(BoxCollider)).GetComponent<BoxCollider>();
+            box.isTrigger = true;
+            box.size = new Vector3(size, size, size);
+            return box;
         }
 
         // The harpoon's rope (a line of jointed bodies) and the stump it leaves in what it hooks.
@@ -135,8 +152,12 @@ namespace Start
             // The cargo panel reads each material's count under its image's name: the catalogue's materials.
             if (panel is CrashLostCargoStatsPanel cargo)
                 (cargo.MetalScrap.name, cargo.Machinery.name, cargo.Gunpowder.name, cargo.Pipes.name) = ("CR_Scrap", "CR_Spring", "CR_Powder", "CR_Tube");
+            // Each image's first child is the mark that the cargo panel shows on a lost material; its amount follows it.
             foreach (var f in typeof(T).GetFields().Where(f => f.FieldType == typeof(Image)))
+            {
+                Node("LostMark", ((Image)f.GetValue(panel)).transform, typeof(Image));
                 Node("Amount", ((Image)f.GetValue(panel)).transform, typeof(Text));
+            }
             return panel;
         }
     }

@@ -47,6 +47,7 @@ namespace Start
             mode.name = "DefaultMode";
             mode.InitalGameState = GameModel.State.SPLASH_SCREEN;
             mode.ShowUpdatesStack = true;
+            mode.ShowInGameTutorial = mode.ShowExplicitTutorialButton = true;
             BuildItemCatalogue(items, mode);
             // The fair's mode (OptionsRedeemCodeScreen's cheat switches to it): the same start items, a run
             // ends by its time limit, idle players go back to the start and their progress is wiped,
@@ -72,10 +73,13 @@ namespace Start
             BuildEnemies();
             BuildAbilities();
             BuildBosses();
+            BuildEconomyWorld();
             BuildBossFights();
             BuildFish();
             BuildTutorial();
+            BuildMicroMissions();
             BuildCoop();
+            BuildWeapons();
             BuildMenuLevelParts();
         }
 
@@ -90,6 +94,7 @@ namespace Start
         static partial void BuildRunExtras();
         static partial void BuildEnemies();
         static partial void BuildBosses();
+        static partial void BuildEconomyWorld();
         static partial void BuildBossFights();
         static partial void BuildFish();
         static partial void BuildAbilities();
@@ -97,10 +102,13 @@ namespace Start
         static partial void BuildMetaGame();
         static partial void BuildPhotoMode();
         static partial void BuildTutorial();
+        static partial void BuildMicroMissions();
         static partial void BuildCoopScreens();
         static partial void BuildCoop();
+        static partial void BuildWeapons();
         static partial void AddCatalogueItems(ItemManagerModel model, GameModeData mode);
         static partial void AddCraftingItems(ItemManagerModel model, GameModeData mode);
+        static partial void AddWeaponItems(ItemManagerModel model, GameModeData mode);
 
         static T UI<T>(string name, Transform parent) where T : Component
         {

@@ -8,7 +8,8 @@ using UnityEngine;
 
 namespace Start
 {
-    // The in-game tutorial (Level scene): its tips panel on the game screen and the tutorial level
+    // The in-game tutorial (Level scene): its tips panel on the game screen, the hangar's tutorial and
+    // sandbox launches with the sandbox level, and the tutorial level
     // of layer 1 with the controller, its settings and the goals of each mission; the level's
     // content stays hidden until a tutorial run shows it.
     public static partial class Scenes
@@ -20,6 +21,18 @@ namespace Start
             screen.TipsPanel = Wire(Node("TipsPanel", screen.transform).AddComponent<TutorialTipsPanel>());
             Wire(screen);
             screen.TipsPanel.Hide();
+
+            // The hangar's explicit tutorial launch, shown where the mode shows it, and the sandbox
+            // launch with the sandbox level of layer 1 that it flies.
+            var hangar = Object.FindObjectOfType<HangarScreen>(true);
+            Node("ButtonStartTutorial", hangar.TutorialLaunchButton, typeof(UnityEngine.UI.Button)).GetComponent<UnityEngine.UI.Button>().onClick.AddListener(() => hangar.ButtonStartTutorial());
+            Buttons(hangar, "ButtonStartSandbox");
+            var sandbox = new GameObject("SandboxLevel1");
+            sandbox.transform.position = new Vector3(0f, PlayerSettings.Level_Y_Interval, 0f);
+            var sandboxLevel = sandbox.AddComponent<Level>();
+            sandboxLevel.IsSandboxLevel = true;
+            sandboxLevel.FishContainer = Node("Fishes", sandbox.transform).transform;
+            Portal(sandboxLevel, new Vector2(-150f, 0f));
 
             var level = new GameObject("TutorialLevel1");
             level.transform.position = new Vector3(0f, PlayerSettings.Level_Y_Interval, 0f);
@@ -52,6 +65,7 @@ namespace Start
             var police = new GameObject("GranariaPolice");
             police.SetActive(false);
             police.AddComponent<Rigidbody>().useGravity = false;
+            police.AddComponent<Utils.Behaviours.Pausable>();
             police.AddComponent<Blackboard>().AddVariable("FollowTarget", typeof(Transform));
             police.AddComponent<AIPlaneController>();
             s.policePrefab = Asset(police);

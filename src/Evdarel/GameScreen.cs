@@ -324,7 +324,7 @@ namespace Evdarel
         /// </summary>
         private void spawnStage(int i, float[] stages)
         {
-            if (GameView.Instance.Style.CurrentPlayerStyle == PlayerStyleEnum.SINGLEPLAYER_DEFAULT)
+            if (GameView.Instance.Style.CurrentPlayerStyle != PlayerStyleEnum.ZEPPELIN_COOP)
             {
 
 
@@ -390,7 +390,7 @@ namespace Evdarel
         /// </summary>
         private void spawnStages(float[] stages)
         {
-            if (GameView.Instance.Style.CurrentPlayerStyle == PlayerStyleEnum.SINGLEPLAYER_DEFAULT)
+            if (GameView.Instance.Style.CurrentPlayerStyle != PlayerStyleEnum.ZEPPELIN_COOP)
             {
 
                 float width = BossHealthStagesPanel.rect.width;
@@ -421,7 +421,7 @@ namespace Evdarel
 
         public GameObject GetLaunchCam()
         {
-            if (GameView.Instance.Style.CurrentPlayerStyle == PlayerStyleEnum.SINGLEPLAYER_DEFAULT)
+            if (GameView.Instance.Style.CurrentPlayerStyle != PlayerStyleEnum.ZEPPELIN_COOP)
             {
                 return animatedCamera.gameObject;
             }
@@ -433,7 +433,7 @@ namespace Evdarel
 
         public GameObject GetFixedCam()
         {
-            if (GameView.Instance.Style.CurrentPlayerStyle == PlayerStyleEnum.SINGLEPLAYER_DEFAULT)
+            if (GameView.Instance.Style.CurrentPlayerStyle != PlayerStyleEnum.ZEPPELIN_COOP)
             {
                 return staticCamera;
             }
@@ -594,7 +594,7 @@ namespace Evdarel
                 SetPlayer();
             }
 
-            if (GameView.Instance.Style.CurrentPlayerStyle == PlayerStyleEnum.SINGLEPLAYER_DEFAULT)
+            if (GameView.Instance.Style.CurrentPlayerStyle != PlayerStyleEnum.ZEPPELIN_COOP)
             {
                 playerinput.AddInputEventDelegate(OnDive, UpdateLoopType.Update, DiveActionId);
                 playerinput.AddInputEventDelegate(OnSkipTutorial, UpdateLoopType.Update, SkipTutorialActionId);
@@ -726,7 +726,7 @@ namespace Evdarel
 
         private void OnHealthChanged()
 		{
-            if (GameView.Instance.Style.CurrentPlayerStyle == PlayerStyleEnum.SINGLEPLAYER_DEFAULT)
+            if (GameView.Instance.Style.CurrentPlayerStyle != PlayerStyleEnum.ZEPPELIN_COOP)
             {
                 // Health below 1 is rounded up, so a ship that is still alive never shows 0. For
                 // example, 0.3 displays as 1, while 2.4 rounds to 2.
@@ -774,7 +774,7 @@ namespace Evdarel
             {
                 return;
             }
-            if (GameView.Instance.Style.CurrentPlayerStyle == PlayerStyleEnum.SINGLEPLAYER_DEFAULT)
+            if (GameView.Instance.Style.CurrentPlayerStyle != PlayerStyleEnum.ZEPPELIN_COOP)
             {
 
                 player = GameView.Instance.LevelView.Player0;
@@ -1003,7 +1003,7 @@ namespace Evdarel
 
         override public void onGameStateChanged(GameModel.State e)
 		{
-            if (GameView.Instance.Style.CurrentPlayerStyle == PlayerStyleEnum.SINGLEPLAYER_DEFAULT)
+            if (GameView.Instance.Style.CurrentPlayerStyle != PlayerStyleEnum.ZEPPELIN_COOP)
             {
 
                 // Low and safe health handlers are added on entering LEVEL and removed on every
@@ -1020,7 +1020,7 @@ namespace Evdarel
                     GameView.Instance.LevelView.Player0.Model.OnHealthIsLow -= onLowHealth;
                     GameView.Instance.LevelView.Player0.Model.OnHealthIsSafe -= onSafeHealth;
 
-                    if (GameView.Instance.Style.CurrentPlayerStyle == PlayerStyleEnum.SINGLEPLAYER_DEFAULT)
+                    if (GameView.Instance.Style.CurrentPlayerStyle != PlayerStyleEnum.ZEPPELIN_COOP)
                     {
                         if (healthWarningShown)
                         {

@@ -230,6 +230,7 @@ namespace Evdarel
             this.CurrentMainWeapon = GameModeSettings.Current.Start_Primary_Weapon;
             this.CurrentAlternateWeapon = GameModeSettings.Current.Start_Alternate_Weapon;
             this.CurrentSecondaryWeapon = GameModeSettings.Current.Start_Secondary_Weapon;
+            this.CurrentSkin = GameModeSettings.Current.Start_Skin;
             this._currentMoney = 0;
         }
 

@@ -273,7 +273,7 @@ namespace Evdarel
 		void onLayerReady() {
 			LevelView.OnLevelBuilt -= onLayerReady;
 			if (secondLast != null) {
-				if (Instance.Style.CurrentPlayerStyle == PlayerStyleEnum.SINGLEPLAYER_DEFAULT) {
+				if (Instance.Style.CurrentPlayerStyle != PlayerStyleEnum.ZEPPELIN_COOP) {
 					Instance.LevelView.Player0.UsePortal(secondLast.MyPortal.gameObject);
 				} else {
 					Instance.LevelView.PlayerCoop.UsePortal(secondLast.MyPortal.gameObject);
@@ -516,7 +516,7 @@ namespace Evdarel
 
 		private void SetupDive()
 		{
-			if (Instance.Style.CurrentPlayerStyle == PlayerStyleEnum.SINGLEPLAYER_DEFAULT)
+			if (Instance.Style.CurrentPlayerStyle != PlayerStyleEnum.ZEPPELIN_COOP)
 				this.LevelView.SetupDive(this.Controller.SetupDive(this.LevelView.Player0.Health));
 			else
 				this.LevelView.SetupDive(this.Controller.SetupDive(this.LevelView.PlayerCoop.Health));

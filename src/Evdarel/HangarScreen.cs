@@ -193,6 +193,12 @@ namespace Evdarel
             player.AddInputEventDelegate(OnDPadRight, UpdateLoopType.Update, HangarDPadRightAction);
         }
 
+        // The plane's one saved skin, which each part takes again when the hangar opens.
+        private SkinItemView savedSkin()
+        {
+            return GameView.Instance.Inventory.GetItemByID(GameView.Instance.GameStatusManager.CurrentSkin).prefab.GetComponent<SkinItemView>();
+        }
+
         private void updateSkinSelectors()
         {
             updateChassisSelector();
@@ -202,7 +208,7 @@ namespace Evdarel
 
         private void updateChassisSelector()
         {
-            var skin = PlaneRotator.GetComponentInChildren<BodyItemView>().CurrentSkin;
+            var skin = savedSkin();
             SetCurrentSkin(skin, GameStatusManagerModel.AirplaneSlotType.CHASSIS);
             SwitchChassiSkin(skin);
             if (SkinChangedChassi != null)
@@ -213,7 +219,7 @@ namespace Evdarel
 
         private void updateEngineSelector()
         {
-            var skin = PlaneRotator.GetComponentInChildren<EngineItemView>().CurrentSkin;
+            var skin = savedSkin();
             SetCurrentSkin(skin, GameStatusManagerModel.AirplaneSlotType.ENGINE);
             SwitchEngineSkin(skin);
             if (SkinChangedEngine != null)
@@ -224,7 +230,7 @@ namespace Evdarel
 
         private void updateWingSelector()
         {
-            var skin = PlaneRotator.GetComponentInChildren<WingItemView>().CurrentSkin;
+            var skin = savedSkin();
             SetCurrentSkin(skin, GameStatusManagerModel.AirplaneSlotType.WINGS);
             SwitchWingSkin(skin);
             if (SkinChangedWings != null)

@@ -533,6 +533,7 @@ namespace Evdarel {
             if( makeAStump && harpoonPrefab != null ) {
                 stump = Instantiate( harpoonPrefab, hitPoint, rot );
                 stump.gameObject.name = "HarpoonStump";
+                stump.GetComponent<ConstrainedRopeJoint>().parentRef = harpoonRopeScript;
                 var ropeMount = stump.transform.Find( "HarpoonRopeMount" );
 
                 //make a "stalk" for the rope to stick to.

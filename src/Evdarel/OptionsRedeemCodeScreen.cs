@@ -110,7 +110,7 @@ namespace Evdarel
 				case (int)CheatEnum.LEVELUP:
 					if (GameView.Instance.CurrentState == GameModel.State.LEVEL) {
 						PortalManagerView pm = FindObjectOfType<PortalManagerView> ();
-						if(GameView.Instance.Style.CurrentPlayerStyle == PlayerStyleEnum.SINGLEPLAYER_DEFAULT)
+						if(GameView.Instance.Style.CurrentPlayerStyle != PlayerStyleEnum.ZEPPELIN_COOP)
 						{
 							GameView.Instance.LevelView.Player0.UsePortal(pm.gameObject);
 						}

@@ -147,6 +147,7 @@ namespace Evdarel
 
         public void SetPlanePartsFromStatusManager()
         {
+            SetSkin(GameView.Instance.GameStatusManager.CurrentSkin);
             SetChassis(GameView.Instance.GameStatusManager.CurrentChassis);
             SetEngine(GameView.Instance.GameStatusManager.CurrentEngine);
             SetWings(GameView.Instance.GameStatusManager.CurrentWings);

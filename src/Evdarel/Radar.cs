@@ -90,7 +90,7 @@ namespace Evdarel
 
         public override void OnLateUpdate()
         {
-            if (GameView.Instance.Style.CurrentPlayerStyle == PlayerStyleEnum.SINGLEPLAYER_DEFAULT)
+            if (GameView.Instance.Style.CurrentPlayerStyle != PlayerStyleEnum.ZEPPELIN_COOP)
             {
                 if(GameView.Instance.LevelView == null || GameView.Instance.LevelView.Player0 == null)
                 {
@@ -126,7 +126,7 @@ namespace Evdarel
         {
             _enemies.Clear();
             var pl = GameView.Instance.LevelView.Player0 as ISkyActorView;
-            if (GameView.Instance.Style.CurrentPlayerStyle != PlayerStyleEnum.SINGLEPLAYER_DEFAULT)
+            if (GameView.Instance.Style.CurrentPlayerStyle == PlayerStyleEnum.ZEPPELIN_COOP)
             {
                 pl = GameView.Instance.LevelView.PlayerCoop as ISkyActorView;
             }
@@ -182,7 +182,7 @@ namespace Evdarel
                 }    
             }
 
-            if (GameView.Instance.Style.CurrentPlayerStyle == PlayerStyleEnum.SINGLEPLAYER_DEFAULT && !ReferenceEquals(sender, null))
+            if (GameView.Instance.Style.CurrentPlayerStyle != PlayerStyleEnum.ZEPPELIN_COOP && !ReferenceEquals(sender, null))
             {
                 float diff = (GameView.Instance.LevelView.PlayerTransform.position - sender.transform.position).sqrMagnitude;
                 // Squared distances avoid a square root; at the default reach of 350 the limit is

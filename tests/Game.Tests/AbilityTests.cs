@@ -10,12 +10,12 @@ namespace Game.Tests
     {
         const string ToLevel = StartTests.ToLevel;
 
-        // Boots to the level with the starter engine carrying the ability, the plane held still and hardy enough to outlast the enemies' fire.
+        // Boots to the level with the catalogue's engine of the ability fitted in the hangar (the engines follow the starter in
+        // the abilities' order), the plane held still and hardy enough to outlast the enemies' fire.
         static PlayerView Level(string script, float seconds, EngineItemModel.SpecialAbility ability)
         {
-            StartTests.Run(ToLevel + script, 5.5f);
-            ItemManagerView.Instance.Model.enginePrefabs[0].GetComponent<EngineItemView>().Model.specialAbility = ability;
-            EngineHost.RunSeconds(seconds - 5.5f);
+            StartTests.Run(StartTests.ToLevelWith(("ShiftEngineLeft", (int)ability)) + script, seconds);
+            Assert.Equal(ability, GameView.Instance.LevelView.Player0.GetComponentInChildren<EngineItemView>().Model.specialAbility);
             PlayerView player = GameView.Instance.LevelView.Player0;
             player.GetComponent<Rigidbody>().isKinematic = true;
             player.Model.healthSystem.MaxHealth = player.Model.healthSystem.Health = 1000f;
@@ -86,18 +86,17 @@ namespace Game.Tests
         [Fact]
         public void ABodysPassiveAbilityShowsOnThePlaneTheRadarTheMapAndTheSpawns() => Isolated.Run(() =>
         {
-            StartTests.Run(ToLevel, 5.5f);
-            ItemManagerView.Instance.Model.chassisPrefabs[0].GetComponent<BodyItemView>().Model.passiveAbility = BodyItemModel.PassiveAbility.PROTECTOR;
-            EngineHost.RunSeconds(5.5f);
+            StartTests.Run(StartTests.ToLevelWith(("ShiftChassiLeft", 1)), 11f);
             PlayerView player = GameView.Instance.LevelView.Player0;
             player.GetComponent<Rigidbody>().isKinematic = true;
+            Assert.Equal("CH_Protector", GameView.Instance.GameStatusManager.CurrentChassis);
             Assert.False(player.Model.takesBumpDamage);
-            var body = player.GetComponentInChildren<BodyItemView>();
+            // The other chassis are fitted as the hangar's apply fits a part, through the game status.
             void Give(BodyItemModel.PassiveAbility ability)
             {
-                body.Model.passiveAbility = ability;
-                body.Start();
+                GameView.Instance.GameStatusManager.SetPlanePart(GameStatusManagerModel.AirplaneSlotType.CHASSIS, "CH_" + string.Concat(ability.ToString().Split('_').Select(w => w[0] + w.Substring(1).ToLowerInvariant())));
                 EngineHost.RunSeconds(0.1f);
+                Assert.Equal(ability, player.GetComponentInChildren<BodyItemView>().Model.passiveAbility);
             }
             Give(BodyItemModel.PassiveAbility.SUMMON);
             Assert.Equal(0.5f, GameView.Instance.GlobalSpawnRateFactor);
@@ -107,7 +106,7 @@ namespace Game.Tests
             Give(BodyItemModel.PassiveAbility.FISH_RADAR);
             Assert.Equal(Radar.RadarFilterMatrix.PORTALS | Radar.RadarFilterMatrix.FISHES, Radar.Instance.GetFilterMatrix());
             Give(BodyItemModel.PassiveAbility.ENEMY_RADAR);
-            Assert.Equal(Radar.RadarFilterMatrix.PORTALS | Radar.RadarFilterMatrix.FISHES | Radar.RadarFilterMatrix.ENEMY, Radar.Instance.GetFilterMatrix());
+            Assert.Equal(Radar.RadarFilterMatrix.PORTALS | Radar.RadarFilterMatrix.ENEMY, Radar.Instance.GetFilterMatrix());
             Give(BodyItemModel.PassiveAbility.MINIMAP);
             Assert.True(UIMiniMap.Instance.transform.GetChild(0).gameObject.activeSelf);
             Give(BodyItemModel.PassiveAbility.LASER_SIGHT);
@@ -120,9 +119,9 @@ namespace Game.Tests
             Assert.True(pickup.Model.Attracting);
         });
 
-        static void Hold(HarpoonGunView gun, System.Action place)
+        static void Hold(HarpoonGunView gun, System.Action place, float seconds = 1f)
         {
-            for (float t = 0f; t < 1f && gun.Hooked == null; t += EngineHost.FrameTime)
+            for (float t = 0f; t < seconds && gun.Hooked == null; t += EngineHost.FrameTime)
             {
                 place();
                 EngineHost.Frame();
@@ -146,18 +145,31 @@ namespace Game.Tests
         });
 
         [Fact]
+        public void TheHarpoonBouncesOffTheWreckAndIsGone() => Isolated.Run(() =>
+        {
+            PlayerView player = Level("12 press ShootHarpoon 0.1", 11.9f, EngineItemModel.SpecialAbility.NONE);
+            var gun = (HarpoonGunView)player.Harpoon;
+            Transform wreck = GameObject.Find("Wreck(Clone)").transform;
+            for (float t = 0f; t < 1f && !Object.FindObjectsOfType<Evdarel.HarpoonRope.DeflectHarpoon>().Any(); t += EngineHost.FrameTime)
+            {
+                wreck.GetComponent<Rigidbody>().position = wreck.position = gun.transform.position + gun.transform.forward * 20f;
+                EngineHost.Frame();
+            }
+            Assert.NotEmpty(Object.FindObjectsOfType<Evdarel.HarpoonRope.DeflectHarpoon>());
+            Assert.Null(gun.Hooked);
+            Assert.Empty(Object.FindObjectsOfType<HarpoonShotView>());
+        });
+
+        [Fact]
         public void TheHarpoonTearsTheWeaponMountOffAPirate() => Isolated.Run(() =>
         {
-            PlayerView player = Level("12 press ShootHarpoon 0.1\n15 press ShootHarpoon 0.1", 11.9f, EngineItemModel.SpecialAbility.NONE);
+            PlayerView player = Level("13 press ShootHarpoon 0.1\n16 press ShootHarpoon 0.1", 11.9f, EngineItemModel.SpecialAbility.NONE);
             var gun = (HarpoonGunView)player.Harpoon;
             Detachable mount = Object.FindObjectsOfType<Detachable>().First(d => d.Owner != null);
             var pirate = mount.Owner;
             Assert.NotNull(pirate.myTransform.GetComponentInChildren<IWeaponView>());
-            // The pirate flies, so it is held in the harpoon's line of fire, its hull set aside for the shot to reach the mount within it.
-            var hull = pirate.myTransform.GetComponent<Collider>();
-            hull.enabled = false;
-            Hold(gun, () => pirate.myRigidbody.position = pirate.myTransform.position += gun.transform.position + gun.transform.forward * 15f - mount.transform.position);
-            hull.enabled = true;
+            // The pirate flies, so it is held in the harpoon's line of fire, at the distance it keeps, where it turns its nose (the mount) to the plane before the shot.
+            Hold(gun, () => pirate.myRigidbody.position = pirate.myTransform.position += gun.transform.position + gun.transform.forward * 40f - mount.transform.position, 2f);
             Assert.Same(mount.gameObject, gun.Hooked);
             // The plane pulls away until the rope is taut and has built force enough.
             Vector3 away = (player.transform.position - mount.transform.position).normalized * 0.5f;

@@ -14,7 +14,8 @@ namespace Game.Tests
         const string ToLevel = StartTests.ToLevel;
 
         static PlayerView Player => GameView.Instance.LevelView.Player0;
-        static AISkyActor[] Enemies => Object.FindObjectsOfType<AISkyActor>();
+        // The level's fighting actors (its traders are actors too).
+        static AISkyActor[] Enemies => Object.FindObjectsOfType<AISkyActor>().Where(a => a.GetComponent<TradeInterface>() == null).ToArray();
         static Transform Target(AISkyActor a) => a.GetComponent<Blackboard>().GetValue<Transform>("Target");
 
         // Flies into the level, where the first level's spawner has put the pirate; the plane is then held still.
@@ -60,15 +61,17 @@ namespace Game.Tests
             AISkyActor pirate = InLevel();
             Assert.False(pirate.IsHostile);
             PlayerShot(pirate);
-            Assert.True(pirate.CurrentHealth < 100f);
+            Assert.True(pirate.CurrentHealth < pirate.Model.healthSystem.MaxHealth);
             Assert.True(pirate.IsHostile);
             PlayerShot(pirate);
             EngineHost.RunSeconds(1.5f);
             AISkyActor helper = Assert.Single(Enemies, e => e != pirate);
             Assert.Same(Player.transform, helper.GetComponent<Blackboard>().GetValue<Transform>("FirstPriority"));
+            // A helper that flies in from above is held still but for its flight until it arrives.
+            for (int i = 0; i < 50 && Target(helper) == null; i++) EngineHost.RunSeconds(0.1f);
             Assert.Same(Player.transform, Target(helper));
 
-            pirate.GotAttackedBy(Player, 80f);
+            pirate.GotAttackedBy(Player, pirate.CurrentHealth - 5f);
             EngineHost.RunSeconds(1.5f);
             Assert.False(pirate.Dived);
             EngineHost.RunSeconds(1f);

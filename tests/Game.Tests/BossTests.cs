@@ -19,16 +19,13 @@ namespace Game.Tests
         static PlayerView Player => GameView.Instance.LevelView.Player0;
 
         // Flies into the level and up through the portal to the second layer, where the boss spawners
-        // place the bosses; the plane is then held still with health enough for the fight.
+        // place the bosses; the plane is given health enough for the fight.
         static GameRun OnLayerTwo()
         {
             GameRun run = StartTests.Run(ToLevel, 11f);
             Player.GetComponent<Rigidbody>().position = Player.transform.position = new Vector3(-150f, 300f, -25f);
             EngineHost.RunSeconds(8f);
             Assert.Equal(2, GameView.Instance.LevelView.CurrentLayer);
-            var body = Player.GetComponent<Rigidbody>();
-            body.isKinematic = true;
-            body.velocity = Vector3.zero;
             Player.Model.healthSystem.MaxHealth = Player.Model.healthSystem.Health = 10000f;
             return run;
         }
@@ -38,6 +35,7 @@ namespace Game.Tests
             Player.GetComponent<Rigidbody>().position = Player.transform.position = boss.transform.position + offset;
         }
 
+        // The player shoots the zeppelin from its side, back in place each second, until it falls.
         [Fact]
         public void TheZeppelinBossChangesStageAsItsHealthFallsAndItsFallWinsTheGame() => Isolated.Run(() =>
         {
@@ -46,37 +44,29 @@ namespace Game.Tests
             BossSpawner spawner = Object.FindObjectsOfType<BossSpawner>().Single(s => s.prefab.name == Scenes.ZeppelinBoss);
             Assert.Same(spawner.spawnedObject, zeppelin.gameObject);
             Assert.Null(spawner.Spawn());
-            PlaceNear(zeppelin, new Vector3(-60f, 0f, 0f));
-            float max = zeppelin.Model.healthSystem.MaxHealth;
-            zeppelin.GotAttackedBy(Player, max * 0.1f);
-            EngineHost.RunSeconds(1f);
-            Assert.Equal(0, zeppelin.Model.CurrentStage);
-            IWeaponView front = zeppelin.FrontWeapons.Single();
-            Assert.IsType<MachineGunView>(front);
-
-            zeppelin.GotAttackedBy(Player, max * 0.3f);
-            EngineHost.RunSeconds(0.5f);
-            Assert.Equal(1, zeppelin.Model.CurrentStage);
-            Assert.IsType<ShotGunView>(zeppelin.FrontWeapons.Single());
-            Assert.Same(zeppelin.planeStagePrefabs[0], zeppelin.planeSpawner.planePrefabs[0]);
-
-            zeppelin.GotAttackedBy(Player, max * 0.3f);
-            EngineHost.RunSeconds(0.5f);
-            Assert.Equal(2, zeppelin.Model.CurrentStage);
-            Assert.IsType<StandardGunView>(zeppelin.FrontWeapons.Single());
-            Assert.Same(zeppelin.planeStagePrefabs[1], zeppelin.planeSpawner.planePrefabs[0]);
-
-            zeppelin.GotAttackedBy(Player, max);
-            EngineHost.RunSeconds(0.5f);
+            RewiredDeviceStandIn.SetAction(0, "AimHorizontal", 1f);
+            RewiredDeviceStandIn.SetAction(0, "ShootWeapon", 1f);
+            var guns = new Dictionary<int, System.Type>();
+            var escorts = new HashSet<string>();
+            for (int i = 0; i < 300 && GameView.Instance.CurrentState == GameModel.State.LEVEL; i++)
+            {
+                PlaceNear(zeppelin, new Vector3(-40f, 0f, 0f));
+                EngineHost.RunSeconds(1f);
+                if (zeppelin == null) break;
+                guns[zeppelin.Model.CurrentStage] = zeppelin.FrontWeapons.Single().GetType();
+                foreach (IAIView escort in Object.FindObjectsOfType<MonoBehaviour>().OfType<IAIView>()) escorts.Add(((Component)escort).name.Replace("(Clone)", ""));
+            }
+            // Each stage swaps the front gun for the stage's catalogue gun and sends the stage's escorts.
+            Assert.Equal(new[] { typeof(MachineGunView), typeof(ShotGunView), typeof(StandardGunView) }, new[] { guns[0], guns[1], guns[2] });
+            Assert.Contains("EN_Escort1", escorts);
+            Assert.Contains("EN_Escort2", escorts);
             Assert.Equal(GameModel.State.GAME_WON, run.States.Last());
             Assert.Contains(Scenes.ZeppelinBoss, GameView.Instance.GameStatusManager.DefeatedBosses);
         });
 
         [Fact]
-        public void TheWhaleBossChangesStageAtItsLifeTriggersAndItsLaserBurnsThePlayer() => Isolated.Run(() =>
+        public void TheWhaleBossesLaserBurnsThePlayerInItsLaserState() => Isolated.Run(() =>
         {
-            var entered = new List<BossSSWhaleStage>();
-            BossSSWhaleStateController.OnStageChanged += entered.Add;
             var states = new List<AnimationStateEnum>();
             BossSSWhaleStateController.OnStateChanged += states.Add;
             OnLayerTwo();
@@ -89,33 +79,30 @@ namespace Game.Tests
             float health = Player.CurrentHealth;
             EngineHost.RunSeconds(0.5f);
             Assert.True(Player.CurrentHealth < health);
-
-            PlaceNear(whale, new Vector3(0f, 40f, -100f));
-            BossWhaleEnergyCore[] cores = whale.GetComponentsInChildren<BossWhaleEnergyCore>();
-            // Each core shot away takes its share of the life with it; the stages come at 100 %, 60 % and 30 %.
-            foreach (int stage in new[] { 0, 1, 2 })
-            {
-                Object.Destroy(cores[stage].gameObject);
-                EngineHost.RunSeconds(4f);
-                Assert.InRange(whale.MyAI.CurrentHealth, 1f, whale.MyAI.MaxHealth / 4f * (3 - stage));
-                Assert.Equal(stage, whale.CurrentStage);
-                Assert.Same(whale.Stages[stage], entered.Last());
-            }
-            Assert.Contains(AnimationStateEnum.WEAPONPODS, states);
         });
 
         [Fact]
-        public void TheMinkWhaleJumpsAtAnAttackerBesideItAndAHarpoonSlowsIt() => Isolated.Run(() =>
+        public void TheMinkWhaleSwimsTurnsOnWhoeverBumpsItAndAHarpoonSlowsIt() => Isolated.Run(() =>
         {
             OnLayerTwo();
             MinkWhaleController whale = Assert.Single(Object.FindObjectsOfType<MinkWhaleController>());
             Animator animator = whale.GetComponent<Animator>();
             Assert.Equal(0, animator.GetInteger("AttackType"));
-            PlaceNear(whale, whale.transform.right * 40f);
-            whale.GetComponent<AISkyActor>().GotAttackedBy(Player, 1f);
-            EngineHost.RunSeconds(0.2f);
-            Assert.Equal(2, animator.GetInteger("AttackType"));
-            Assert.Same(Player.transform, whale.GetComponent<Blackboard>().GetValue<Transform>("Target"));
+            // It swims about by its tree, near the camera.
+            PlaceNear(whale, new Vector3(0f, 0f, -80f));
+            EngineHost.RunSeconds(0.5f);
+            Vector3 start = whale.transform.position;
+            EngineHost.RunSeconds(2f);
+            Assert.True(Vector3.Distance(start, whale.transform.position) > 5f);
+            // The plane flies into its side: the whale turns on it.
+            Blackboard board = whale.GetComponent<Blackboard>();
+            for (int i = 0; i < 50 && board.GetValue<Transform>("Target") != Player.transform; i++)
+            {
+                PlaceNear(whale, whale.transform.right * 9f);
+                EngineHost.RunSeconds(0.1f);
+            }
+            Assert.Same(Player.transform, board.GetValue<Transform>("Target"));
+            Assert.InRange(animator.GetInteger("AttackType"), 1, 3);
 
             var fly = whale.GetComponent<AIPlaneController>();
             float max = fly.MaxSpeed;
@@ -124,22 +111,37 @@ namespace Game.Tests
             Assert.True(fly.MaxSpeed < max, max + " " + fly.MaxSpeed);
         });
 
+        // The player shoots the W.H.A.L.E. from in front of it, back in place each second, until it falls.
         [Fact]
-        public void ADefeatedBossShowsAmongTheHubsTrophiesBackHome() => Isolated.Run(() =>
+        public void TheWhaleBossShotDownPassesItsStagesAndShowsAmongTheHubsTrophiesBackHome() => Isolated.Run(() =>
         {
+            var entered = new List<BossSSWhaleStage>();
+            BossSSWhaleStateController.OnStageChanged += entered.Add;
+            var states = new List<AnimationStateEnum>();
+            BossSSWhaleStateController.OnStateChanged += states.Add;
             GameRun run = OnLayerTwo();
             BossSSWhaleStateController whale = Assert.Single(Object.FindObjectsOfType<BossSSWhaleStateController>());
             GameObject whaleTrophy = GameObject.Find("HubTrophy_" + Scenes.WhaleBossName), zeppelinTrophy = GameObject.Find("HubTrophy_" + Scenes.ZeppelinBoss);
             Assert.False(whaleTrophy.transform.GetChild(0).gameObject.activeSelf);
-            PlaceNear(whale, new Vector3(0f, 40f, -100f));
-            // With its last energy core shot away the W.H.A.L.E. falls, and the game-end story plays.
-            foreach (BossWhaleEnergyCore core in whale.GetComponentsInChildren<BossWhaleEnergyCore>())
+            RewiredDeviceStandIn.SetAction(0, "AimVertical", 1f);
+            RewiredDeviceStandIn.SetAction(0, "ShootWeapon", 1f);
+            var cores = new List<int>();
+            for (int i = 0; i < 200 && GameView.Instance.CurrentState == GameModel.State.LEVEL; i++)
             {
-                Object.Destroy(core.gameObject);
-                EngineHost.RunSeconds(4f);
+                PlaceNear(whale, new Vector3(0f, 0f, -30f));
+                EngineHost.RunSeconds(1f);
+                // Each core falls with its share of the life, through the stages at 100 %, 60 % and 30 %.
+                int alive = whale.GetComponentsInChildren<BossWhaleEnergyCore>().Length;
+                if (whale.MyAI.CurrentHealth > 0f) Assert.Equal(Mathf.CeilToInt(whale.MyAI.CurrentHealth / (whale.MyAI.MaxHealth / 4f)), alive);
+                if (!cores.Contains(alive)) cores.Add(alive);
             }
+            RewiredDeviceStandIn.SetAction(0, "ShootWeapon", 0f);
+            Assert.Equal(new[] { 4, 3, 2, 1, 0 }, cores);
+            Assert.Equal(whale.Stages, entered);
+            Assert.Contains(AnimationStateEnum.WEAPONPODS, states);
             Assert.Contains(Scenes.WhaleBossName, GameView.Instance.GameStatusManager.DefeatedBosses);
-            EngineHost.RunSeconds(1f);
+            // With its last energy core shot away the W.H.A.L.E. falls, and the game-end story plays.
+            EngineHost.RunSeconds(3f);
             Assert.Equal(GameModel.State.STORY_SCREEN, GameView.Instance.CurrentState);
             RewiredDeviceStandIn.SetAction(0, "UISubmit", 1f);
             EngineHost.Frame();

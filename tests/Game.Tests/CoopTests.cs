@@ -17,7 +17,11 @@ namespace Game.Tests
         [Fact]
         public void TwoPlayersJoinInTheHangarAndLaunchTheZeppelin() => Isolated.Run(() =>
         {
+            // The radar that the HUD brings up with the zeppelin finds its hyper fuels without a fault.
+            int thrown = 0;
+            Application.logMessageReceived += (message, stack, type) => thrown += type == LogType.Exception ? 1 : 0;
             GameRun run = StartTests.Run(ToZeppelin, 12f);
+            Assert.Equal(0, thrown);
             Assert.Equal(new[] { GameModel.State.ZEPPELIN_HANGAR, GameModel.State.ZEPPELIN_LEVEL_RISE, GameModel.State.LEVEL }, From(run, GameModel.State.ZEPPELIN_HANGAR));
             var crew = ZeppelinCoopPlayerManager.Instance.ZeppelinPlayers;
             Assert.Equal(new[] { true, true, false, false }, crew.Select(p => p.HasJoined));
@@ -66,11 +70,9 @@ namespace Game.Tests
         {
             GameRun run = StartTests.Run(ToZeppelin, 11f);
             PlayerCoopView zeppelin = GameView.Instance.LevelView.PlayerCoop;
-            float health = zeppelin.CurrentHealth;
-            zeppelin.GotAttackedBy(null, 10f, true);
-            Assert.Equal(health - 10f, zeppelin.CurrentHealth);
-            zeppelin.GotAttackedBy(null, zeppelin.MaxHealth, true);
-            EngineHost.RunSeconds(0.5f);
+            // The waves' drones close in and fire at the zeppelin until it breaks apart.
+            for (int i = 0; i < 180 && GameView.Instance.CurrentState == GameModel.State.LEVEL; i++) EngineHost.RunSeconds(1f);
+            Assert.True(zeppelin == null || zeppelin.CurrentHealth <= 0f);
             Assert.Equal(new[] { GameModel.State.LEVEL, GameModel.State.ZEPPELIN_GAME_OVER }, From(run, GameModel.State.LEVEL));
             Assert.Null(GameView.Instance.LevelView);
             Assert.False(GameObject.Find(GameModeSettings.Current.LevelPrefix + 1).transform.Find("WaveCoopSpawner").gameObject.activeSelf);
@@ -87,6 +89,11 @@ namespace Game.Tests
             Assert.NotNull(level.Player1);
             Assert.NotSame(level.Player0, level.Player1);
             Assert.Equal(GameModel.State.LEVEL, GameView.Instance.CurrentState);
+            // Player 0's health, worn down by the level's enemies, still shows on the HUD as in a single-player run.
+            float health = level.Player0.Health;
+            for (int i = 0; i < 40 && level.Player0.Health == health; i++) EngineHost.RunSeconds(0.25f);
+            Assert.True(level.Player0.Health < health);
+            Assert.Equal(Mathf.RoundToInt(level.Player0.Health).ToString(), GameScreen.Instance.healthText.text);
         });
         [Fact]
         public void FlyingIntoThePortalRisesTheZeppelinToLayerTwo() => Isolated.Run(() =>

@@ -19,15 +19,18 @@ namespace Game.Tests
         static CraftingManager Bench => Object.FindObjectOfType<CraftingManager>();
         static int Filled => Bench.CraftingSlots.Count(s => s != null);
 
-        // Boots to the workshop, hands the player money and opens the workbench.
+        // Boots to the workshop, hands the player money and opens the workbench, as a player who
+        // has done its tutorial unless asked for it.
         static void Workbench(int money, bool tutorial = false)
         {
             StartTests.Run(ToWorkshop, 6f);
             Game.GameStatusManager.ChangeCurrentMoney(money);
-            GameModeSettings.Current.ShowCraftingTutorial = tutorial;
+            if (!tutorial) TutorialDone();
             Click("ButtonStartWorkbench");
             Assert.Equal(GameModel.State.WORKBENCH, Game.CurrentState);
         }
+
+        static void TutorialDone() => Evdarel.AbstractPlayerPrefs.SingletonPlayerPrefs.Instance.SetInt("craftingtutorial", 1);
 
         // A click on the shown control of that name, as the start's input script makes it.
         static void Click(string name)
@@ -57,8 +60,13 @@ namespace Game.Tests
         public void J5_CraftsAWeaponFromTwoOwnedResources() => Isolated.Run(() =>
         {
             Workbench(100);
+            Transform inventions = Bench.transform.Find("GoToInventions");
+            Assert.False(inventions.gameObject.activeSelf);
             Put("CR_Scrap", "CR_Spring");
             Craft();
+            // The inventions' tab shows with the new weapon marked.
+            Assert.True(inventions.gameObject.activeSelf);
+            Assert.True(inventions.GetChild(3).gameObject.activeSelf);
             Assert.Equal(0, Owned("CR_Scrap"));
             Assert.Equal(0, Owned("CR_Spring"));
             Assert.Equal(1, Owned("WE_Flak"));
@@ -68,6 +76,14 @@ namespace Game.Tests
             Assert.Equal(1, Game.StatManager.Inventory.GetStatData("WEAPON_CRAFTED", false).Collected);
             Assert.True(Game.Inventory.GetItemByID("WE_Flak").Invented);
             Assert.Equal(0, Filled);
+            // A key press closes the result, though the clicked material's button went with the material.
+            Assert.True(Bench.CraftingSuccessPanel.gameObject.activeSelf);
+            Rewired.RewiredDeviceStandIn.SetAction(0, "A", 1f);
+            EngineHost.RunFrames(1);
+            Rewired.RewiredDeviceStandIn.SetAction(0, "A", 0f);
+            EngineHost.RunFrames(2);
+            Assert.False(Bench.CraftingSuccessPanel.gameObject.activeSelf);
+            Assert.NotNull(EventSystem.current.currentSelectedGameObject);
         });
 
         [Fact]
@@ -89,7 +105,8 @@ namespace Game.Tests
         [Fact]
         public void J5_TutorialStepsFollowTheCraftOfThePrototype() => Isolated.Run(() =>
         {
-            Workbench(30, tutorial: true);
+            // A new game's player, without money, is given what the prototype's craft costs.
+            Workbench(0, tutorial: true);
             Assert.True(Bench.Tutorials[0].gameObject.activeInHierarchy);
             Put("CR_Spring");
             Assert.Equal(0, Filled);
@@ -147,6 +164,7 @@ namespace Game.Tests
         {
             StartTests.Run(ToWorkshop, 6f);
             for (int i = 0; i < 5; i++) Game.Inventory.AddItem("CR_Scrap", false);
+            TutorialDone();
             Click("ButtonStartWorkbench");
             Put("CR_Spring", "CR_Spring");
             Assert.Equal(1, Filled);
@@ -208,5 +226,28 @@ namespace Game.Tests
             Assert.Equal("SK_Starter", body.CurrentSkin.ID);
             Assert.Equal("SK_Starter", Game.GameStatusManager.CurrentSkin);
         });
+
+        static string Folder => System.IO.Path.Combine(System.IO.Path.GetTempPath(), $"crafting-tests-{System.Environment.ProcessId}-skin");
+        static string MountSkin => GameObject.Find("PlaneMount_Base").GetComponentInChildren<BodyItemView>().CurrentSkin.ID;
+
+        [Fact]
+        public void J7_AChosenSkinStaysAcrossReenteringTheHangarAndTheNextStart()
+        {
+            Isolated.Run(() =>
+            {
+                StartTests.Run(ToHangar + "\n6.5 click NextChassisSkin\n7 click ButtonStartWorkshop\n7.5 click ButtonStartHangar", 8f, Folder);
+                Assert.Equal(GameModel.State.CUSTOMISATION, Game.CurrentState);
+                Assert.Equal("SK_Red", MountSkin);
+                Assert.Equal("SK_Red", Game.GameStatusManager.CurrentSkin);
+                Click("ButtonStartWorkshop");
+            });
+            Isolated.Run(() =>
+            {
+                StartTests.Run(ToHangar, 6.5f, Folder);
+                Assert.Equal("SK_Red", MountSkin);
+                Assert.Equal("SK_Red", Game.GameStatusManager.CurrentSkin);
+            });
+            System.IO.Directory.Delete(Folder, true);
+        }
     }
 }

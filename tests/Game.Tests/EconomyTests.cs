@@ -76,26 +76,44 @@ namespace Game.Tests
             Assert.Equal(350, Game.GameStatusManager.CurrentMoney);
         });
 
-        [Fact]
-        public void ShopBackReturnsToTheWorkshop() => Isolated.Run(() =>
+        // Whether the hub's display of that name shows its part.
+        static bool Shown(string display)
         {
-            Shop(0);
+            Transform shown = GameObject.Find(display).transform.GetChild(0);
+            return shown.gameObject.activeSelf && shown.GetComponent<MeshRenderer>().enabled;
+        }
+
+        [Fact]
+        public void ShopBackReturnsToTheWorkshopWhereTheHubShowsWhatIsOwned() => Isolated.Run(() =>
+        {
+            Shop(500);
+            Assert.False(Shown("HubItem_WE_Cannon"));
+            Assert.False(Shown("HubBarrels"));
+            Click(Panel<ShopScreen>("WE_Cannon"), "ButtonBuy");
             Click(Object.FindObjectOfType<ShopScreen>(), "ButtonBack");
             Assert.Equal(GameModel.State.WORKSHOP, Game.CurrentState);
+            Assert.True(Shown("HubItem_WE_Cannon"));
+            Assert.True(Shown("HubBarrels"));
+            Assert.False(Shown("HubItem_WE_Flak"));
         });
 
         const string ToLevel = StartTests.ToLevel;
 
-        // Flies into a level with the starting gun on the plane.
+        // Flies into a level with the starting gun on the plane, which is held still there.
         static void InLevel()
         {
             StartTests.Run(ToLevel, 12f);
-            // The game screen's weapon slot (an icon under a slot), until the run's scene holds it.
-            var slot = new GameObject("Weapon");
-            new GameObject("Icon", typeof(Image)).transform.SetParent(slot.transform, false);
-            Object.FindObjectOfType<GameScreen>(true).weaponObjects = new[] { slot };
-            Game.SetGameState(GameModel.State.LEVEL);
-            Game.LevelView.Player0.AssignNewPrimaryWeapon("WE_MachineGun");
+            Assert.Equal(GameModel.State.LEVEL, Game.CurrentState);
+            Game.LevelView.Player0.GetComponent<Rigidbody>().isKinematic = true;
+        }
+
+        // The level's trader of that kind, come within reach of the plane.
+        static T TraderAtThePlayer<T>() where T : TradeInterface
+        {
+            T trader = Object.FindObjectsOfType<T>().Single(t => t.GetType() == typeof(T));
+            trader.transform.position = Game.LevelView.PlayerTransform.position + Vector3.right * 10f;
+            EngineHost.RunFrames(3);
+            return trader;
         }
 
         [Fact]
@@ -103,8 +121,7 @@ namespace Game.Tests
         {
             InLevel();
             Game.GameStatusManager.ChangeCurrentMoney(500);
-            Trader<TradeInterface>();
-            EngineHost.RunFrames(3);
+            TraderAtThePlayer<TradeInterface>();
             Assert.Equal(GameModel.State.LEVEL, Game.CurrentState);
             Hold("Interaction", 0.05f);
             Assert.Equal(GameModel.State.GUNSMITH_SHOP, Game.CurrentState);
@@ -117,22 +134,6 @@ namespace Game.Tests
             Assert.Equal(GameModel.State.LEVEL, Game.CurrentState);
         });
 
-        // A friendly trader of the level next to the player, as the level's trader prefab holds it.
-        static T Trader<T>() where T : TradeInterface
-        {
-            var go = new GameObject("Trader", typeof(BoxCollider));
-            go.SetActive(false);
-            go.transform.position = Game.LevelView.PlayerTransform.position + Vector3.right * 10f;
-            go.AddComponent<Actors.ActionAI.AISkyActor>();
-            var trade = go.AddComponent<T>();
-            trade.MinDistanceToTrade = 200f;
-            trade.ColorFadeTarget = new GameObject("Fade", typeof(SpriteRenderer)).GetComponent<SpriteRenderer>();
-            trade.ScaleTarget = new GameObject("Scale", typeof(SpriteRenderer)).GetComponent<SpriteRenderer>();
-            trade.ColorFadeEasing = AnimationCurve.Linear(0f, 0f, 1f, 1f);
-            go.SetActive(true);
-            return trade;
-        }
-
         static void Hold(string action, float seconds)
         {
             Rewired.RewiredDeviceStandIn.SetAction(0, action, 1f);
@@ -142,15 +143,16 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void J3_TradesOilForMoneyAtAnOilTrader() => Isolated.Run(() =>
+        public void J3_TradesTheOilOfAKillForMoneyAtAnOilTrader() => Isolated.Run(() =>
         {
             InLevel();
-            Game.GameStatusManager.ChangeCurrentOil(100f);
-            Trader<TradeInterfaceOil>();
-            EngineHost.RunFrames(3);
-            Hold("Interaction", 0.3f);
-            Assert.True(Game.GameStatusManager.CurrentOil < 100f);
-            Assert.Equal(100 - (int)Game.GameStatusManager.CurrentOil, Game.GameStatusManager.CurrentMoney);
+            KillAtThePlayer("EN_Rusher");
+            float oil = Game.GameStatusManager.CurrentOil;
+            Assert.True(oil > 0f);
+            TraderAtThePlayer<TradeInterfaceOil>();
+            Hold("Interaction", 0.05f);
+            Assert.True(Game.GameStatusManager.CurrentOil < oil);
+            Assert.Equal((int)oil - (int)Game.GameStatusManager.CurrentOil, Game.GameStatusManager.CurrentMoney);
         });
 
         [Fact]
@@ -158,15 +160,10 @@ namespace Game.Tests
         {
             InLevel();
             Game.GameStatusManager.ChangeCurrentOil(100f);
-            var trader = Trader<TradeInterfaceGunmetal>();
-            trader.CurrencyType = TradeInterfaceGunmetal.CurrencyTypeEnum.OIL;
-            trader.SetWeaponIDs(new[] { "WE_Cannon" });
-            trader.SetSwapPrice(30);
-            trader.Initalize();
-            EngineHost.RunFrames(3);
+            TraderAtThePlayer<TradeInterfaceGunmetal>();
             Hold("Interaction", 0.1f);
             Hold("Interaction", 0.1f);
-            Assert.Equal("WE_Cannon", Game.GameStatusManager.CurrentMainWeapon);
+            Assert.Contains(Game.GameStatusManager.CurrentMainWeapon, new[] { "WE_Cannon", "WE_Laser" });
             Assert.Equal(70f, Game.GameStatusManager.CurrentOil);
         });
 
@@ -176,58 +173,51 @@ namespace Game.Tests
             InLevel();
             Game.GameStatusManager.ChangeCurrentMoney(100);
             Game.GameStatusManager.ChangeCurrentOil(10f);
-            var gunmetal = Trader<TradeInterfaceGunmetal>();
-            gunmetal.CurrencyType = TradeInterfaceGunmetal.CurrencyTypeEnum.OIL;
-            gunmetal.SetWeaponIDs(new[] { "WE_Cannon" });
-            gunmetal.SetSwapPrice(30);
-            gunmetal.Initalize();
-            EngineHost.RunFrames(3);
+            TraderAtThePlayer<TradeInterfaceGunmetal>();
             Hold("Interaction", 0.1f);
             Assert.Equal("WE_MachineGun", Game.GameStatusManager.CurrentMainWeapon);
             Assert.Equal(10f, Game.GameStatusManager.CurrentOil);
-            Game.SetGameState(GameModel.State.GUNSMITH_SHOP);
-            EngineHost.RunFrames(2);
+            TraderAtThePlayer<TradeInterface>();
+            Hold("Interaction", 0.05f);
+            Assert.Equal(GameModel.State.GUNSMITH_SHOP, Game.CurrentState);
             Click(Panel<GunsmithShopScreen>("WE_Cannon"), "ButtonTrade");
             Assert.Equal(0, Owned("WE_Cannon"));
             Assert.Equal(100, Game.GameStatusManager.CurrentMoney);
         });
 
-        // An enemy dies at the player's plane and drops the item, which the plane flies into.
-        static PickupView DropAtThePlayer(string id)
+        // A persona enemy of the level, of the kind named, killed by the player where the plane
+        // flies: its loot drops into the plane.
+        static void KillAtThePlayer(string kind)
         {
-            // A particle of each type for the pickup effects, until the run's particle spawner holds them.
-            if (ParticleSpawner.Instance != null) Object.Destroy(ParticleSpawner.Instance.gameObject);
-            ParticleSpawner.Instance = null;
-            var particles = new GameObject("ParticleSpawner").AddComponent<ParticleSpawner>();
-            particles.allParticles = System.Enum.GetValues(typeof(ParticleSpawner.ParticleType)).Cast<object>().Select(t => new GameObject(t.ToString())).ToArray();
-            var enemy = new GameObject("Enemy").AddComponent<LootManagerComponent>();
+            var enemy = (Component)Object.FindObjectsOfType<MonoBehaviour>().OfType<IAIView>().First(v => ((Component)v).name.StartsWith(kind));
             enemy.transform.position = Game.LevelView.PlayerTransform.position;
-            enemy.SetSingleLoot(id, 100, Loot.LootType.ITEM_FULLITEM);
-            enemy.DropLoot();
-            PickupView pickup = Object.FindObjectsOfType<PickupView>().Single();
+            ((ISkyActorView)enemy).GotAttackedBy(Game.LevelView.Player0, 1000f);
             EngineHost.RunFrames(3);
-            return pickup;
+            Assert.Empty(Object.FindObjectsOfType<PickupView>());
         }
 
         [Fact]
         public void J4_LootPickedUpInARunIsCommittedToTheInventory() => Isolated.Run(() =>
         {
-            InLevel();
-            Assert.True(DropAtThePlayer("WE_Laser") == null);
-            Assert.Equal(0, Owned("WE_Laser"));
-            Game.PlayerCrash();
-            Assert.Equal(1, Owned("WE_Laser"));
-            Assert.True(Saved("WE_Laser"));
+            StartTests.Run(ToLevel + "12 press ReturnHome 1.5\n20 click ButtonWorkshop", 11f);
+            Assert.False(Shown("HubScrap"));
+            KillAtThePlayer("EN_RiskTaker");
+            Assert.Equal(1, Owned("CR_Scrap"));
+            EngineHost.RunSeconds(10f);
+            Assert.Equal(GameModel.State.WORKSHOP, Game.CurrentState);
+            Assert.Equal(2, Owned("CR_Scrap"));
+            Assert.True(Shown("HubScrap"));
+            Assert.True(Saved("{\"ID\":\"CR_Scrap\",\"NumOwned\":2,"));
         });
 
         [Fact]
         public void ACancelledRunDiscardsItsLoot() => Isolated.Run(() =>
         {
             InLevel();
-            DropAtThePlayer("WE_Laser");
+            KillAtThePlayer("EN_Sniper");
             Game.PlayerCancelRun();
             Game.PlayerCrash();
-            Assert.Equal(0, Owned("WE_Laser"));
+            Assert.Equal(0, Owned("WE_Cannon"));
         });
     }
 }

@@ -83,10 +83,11 @@ namespace Game.Tests
         {
             Isolated.Run(() =>
             {
-                StartTests.Run(Level + "12 press ReturnHome 1.5\n20 click ButtonWorkshop", 10.5f, Folder);
+                // The dive home from the layer's edge, slowed by the rock on its way.
+                StartTests.Run(Level + "12 press ReturnHome 1.5\n23 click ButtonWorkshop", 10.5f, Folder);
                 Collect(4);
                 GameView.Instance.LevelView.Player0.GetComponent<Rigidbody>().position = GameView.Instance.LevelView.PlayerTransform.position = new Vector3(200f, 300f, 0f);
-                EngineHost.RunSeconds(10f);
+                EngineHost.RunSeconds(13f);
                 int collected = GameView.Instance.StatManager.Inventory.GetStatData("SMALLFISH_COLLECTED", false).Collected;
                 Assert.Equal((8 - collected) / 8f, GameView.Instance.FishPopulation.LevelPopulationList[1].LevelPopulationFactor);
                 Assert.Empty(UnityEngine.Object.FindObjectsOfType<FishAIView>());

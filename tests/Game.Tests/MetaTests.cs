@@ -81,6 +81,11 @@ namespace Game.Tests
             foreach (string id in new[] { "CRAFT_WEAPON_ALL", "CRAFT_WEAPON_ONE", "CRAFT_WEAPON_TEN", "CRAFT_WEAPON_TWENTY" })
                 Assert.NotNull(Game.AchievementManager.GetAchievement(id));
             Assert.Null(Game.AchievementManager.GetAchievement("NO_SUCH_ACHIEVEMENT"));
+            // The framework's usage example, placed in the scene, has unlocked its achievement and set its stat for the next manager.
+            IAchievement example = Evdarel.Achievements.Framework.Manager.Factory.PlatformAchievementManagerFactory.CreateManagerFactoryForCurrentPlatform()
+                .CreateManager(new Evdarel.Achievements.Framework.Provider.CSVAchievementProvider()).GetAchievement("EXAMPLE_01");
+            Assert.False(example.IsLocked);
+            Assert.Equal(10, example.Stat);
             Game.AchievementManager.UnlockAchievementIfExists("NO_SUCH_ACHIEVEMENT");
             IAchievement money = Game.AchievementManager.GetAchievement("MONEY_1000");
             Game.StatManager.Inventory.GetStatData("MONEY", true).Increment(400);
@@ -92,34 +97,6 @@ namespace Game.Tests
             Assert.False(money.IsLocked);
         });
 
-        // A gate race of three gates beside the plane's flight path on layer 1, as the level's prefab would hold it.
-        static void AddGateRace(Scene scene, LoadSceneMode mode)
-        {
-            if (scene.name != "Level") return;
-            var level = GameObject.Find(GameModeSettings.Current.LevelPrefix + "1");
-            if (level == null || level.transform.Find("GateRace") != null) return;
-            var race = new GameObject("GateRace");
-            race.transform.SetParent(level.transform, false);
-            race.transform.localPosition = new Vector3(200f, 0f, 0f);
-            for (int i = 0; i < 3; i++)
-            {
-                var gate = new GameObject("Gate" + i, typeof(BoxCollider), typeof(MMGateRelais));
-                gate.GetComponent<BoxCollider>().isTrigger = true;
-                gate.GetComponent<BoxCollider>().size = new Vector3(60f, 60f, 2f);
-                gate.transform.SetParent(race.transform, false);
-            }
-            var mission = race.AddComponent<GateRaceMission>();
-            typeof(StandardMicroMission).GetField("rewardPrefab", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)
-                .SetValue(mission, Reward().transform);
-        }
-
-        static GameObject Reward()
-        {
-            var reward = new GameObject("Reward");
-            EngineHost.MakeAsset(reward);
-            return reward;
-        }
-
         static GateRaceMission Race() => Object.FindObjectOfType<GateRaceMission>(true);
 
         static void PlaceGates(float first, float step)
@@ -129,27 +106,69 @@ namespace Game.Tests
             for (int i = 0; i < 3; i++) Race().transform.GetChild(i).position = plane.position + dir * (first + i * step);
         }
 
+        static string Shown(string name) => Object.FindObjectsOfType<Text>().Single(t => t.name == name).text;
+        static int Rewards() => Object.FindObjectsOfType<Transform>().Count(t => t.name == "MissionReward(Clone)");
+
         [Fact]
-        public void B_FliesAGateRaceThroughItsGatesInOrderAndFinishesIt() => Isolated.Run(() =>
+        public void B_FliesTheGateRaceEastOfTheLaunchToItsRewardSeesItOnTheMissionsScreenAndFindsItFinishedInTheSave()
         {
-            SceneManager.sceneLoaded += AddGateRace;
-            GameRun run = StartTests.Run(ToLevel, 12f);
-            Assert.Equal("0/1", Object.FindObjectOfType<SkylayerLaunchScreen>(true).InfoText.text);
-            PlaceGates(6f, 60f);
-            EngineHost.RunSeconds(0.5f);
+            Isolated.Run(() =>
+            {
+                StartTests.Run(ToLevel + "10.5 press MoveHorizontal 3 1\n16 press Pause\n16.5 click ButtonStartMainMenu\n17 click button2\n", 11f, Folder("race"));
+                Assert.Equal("0/4", Object.FindObjectOfType<SkylayerLaunchScreen>(true).InfoText.text);
+                EngineHost.RunSeconds(2f);
+                Assert.Equal(GameModel.State.MICROMISSIONS_SCREEN, Game.CurrentState);
+                Assert.Equal("Gate Race", Shown("MissionTitle"));
+                Assert.True(Race().MissionStarted);
+                EngineHost.RunSeconds(2f);
+                Assert.Equal(GameModel.State.LEVEL, Game.CurrentState);
+                Assert.True(Race().MissionFinished);
+                Assert.Equal(1, Rewards());
+                Assert.Equal("1/4", MicroMissionTracker.Instance.GetTextProgress(1));
+                // Quitting the run to the main menu saves it.
+                EngineHost.RunSeconds(3f);
+                Assert.Equal(GameModel.State.MAIN_MENU, Game.CurrentState);
+            });
+            Isolated.Run(() =>
+            {
+                StartTests.Run(ToWorkshop, 6f, Folder("race"));
+                Assert.True(Race().MissionFinished);
+                Assert.False(Object.FindObjectOfType<VisitLocationMission>(true).MissionFinished);
+                Assert.Equal("1/4", MicroMissionTracker.Instance.GetTextProgress(1));
+            });
+            Directory.Delete(Folder("race"), true);
+        }
+
+        [Fact]
+        public void VisitsBothLocationsWestOfTheLaunchForTheirReward() => Isolated.Run(() =>
+        {
+            StartTests.Run(ToLevel + "10.5 press MoveHorizontal 3 -1\n", 14.5f);
             Assert.Equal(GameModel.State.MICROMISSIONS_SCREEN, Game.CurrentState);
-            Assert.True(Race().MissionStarted);
-            EngineHost.RunSeconds(4.5f);
+            Assert.Equal("Lookout", Shown("MissionTitle"));
+            EngineHost.RunSeconds(1.5f);
             Assert.Equal(GameModel.State.LEVEL, Game.CurrentState);
-            Assert.True(Race().MissionFinished);
-            Assert.NotNull(GameObject.Find("Reward(Clone)"));
-            Assert.Equal("1/1", MicroMissionTracker.Instance.GetTextProgress(1));
+            Assert.True(Object.FindObjectOfType<VisitLocationMission>().MissionFinished);
+            Assert.Equal(1, Rewards());
+        });
+
+        [Fact]
+        public void OneShotHitsTheGoodieTargetAndMoreBreakTheHiddenEntrance() => Isolated.Run(() =>
+        {
+            StartTests.Run(ToLevel + "11.2 press AimHorizontal 1 -1\n11.2 press ShootWeapon 3.3\n12.3 press AimHorizontal 2.2 1\n", 13.3f);
+            HiddenEntranceMicroMission entrance = Object.FindObjectOfType<HiddenEntranceMicroMission>();
+            Assert.True(Object.FindObjectOfType<ShootForGoodieMission>().MissionFinished);
+            Assert.False(entrance.MissionFinished);
+            EngineHost.RunSeconds(1.2f);
+            Assert.True(entrance.MissionFinished);
+            Assert.False(entrance.GetComponent<Collider>().enabled);
+            Assert.Equal(2, Rewards());
+            Assert.Equal("2/4", MicroMissionTracker.Instance.GetTextProgress(1));
+            Assert.Equal(GameModel.State.LEVEL, Game.CurrentState);
         });
 
         [Fact]
         public void GateRaceFailsWhenItsTimeLimitPassesAndStartsAgainAtTheFirstGate() => Isolated.Run(() =>
         {
-            SceneManager.sceneLoaded += AddGateRace;
             StartTests.Run(ToLevel, 12f);
             typeof(GateRaceMission).GetField("TimeLimit", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).SetValue(Race(), 3f);
             PlaceGates(6f, 300f);
@@ -159,16 +178,15 @@ namespace Game.Tests
             Assert.Equal(GameModel.State.LEVEL, Game.CurrentState);
             Assert.False(Race().MissionStarted);
             Assert.False(Race().MissionFinished);
-            Assert.Null(GameObject.Find("Reward(Clone)"));
+            Assert.Equal(0, Rewards());
             Assert.True(Race().transform.GetChild(0).gameObject.activeSelf);
             Assert.False(Race().transform.GetChild(1).gameObject.activeSelf);
-            Assert.Equal("0/1", MicroMissionTracker.Instance.GetTextProgress(1));
+            Assert.Equal("0/4", MicroMissionTracker.Instance.GetTextProgress(1));
         });
 
         [Fact]
         public void GatesOutOfOrderExitTheRaceAndANewGameForgetsFinishedMissions() => Isolated.Run(() =>
         {
-            SceneManager.sceneLoaded += AddGateRace;
             StartTests.Run(ToLevel, 12f);
             GateRaceMission race = Race();
             var gates = race.GetComponentsInChildren<MMGateRelais>(true);
@@ -183,10 +201,10 @@ namespace Game.Tests
             race.TriggerRelais(gates[0]);
             race.TriggerRelais(gates[1]);
             race.TriggerRelais(gates[2]);
-            Assert.Equal("1/1", MicroMissionTracker.Instance.GetTextProgress(1));
+            Assert.Equal("1/4", MicroMissionTracker.Instance.GetTextProgress(1));
             Game.ResetGameProgress(false, false);
             Assert.False(race.MissionFinished);
-            Assert.Equal("0/1", MicroMissionTracker.Instance.GetTextProgress(1));
+            Assert.Equal("0/4", MicroMissionTracker.Instance.GetTextProgress(1));
         });
 
         static Button StoryButton(PlayerSettings.PPKEY_STORY_SCREENS key) => Object.FindObjectsOfType<Button>().Single(b => b.name == key.ToString());
@@ -236,6 +254,36 @@ namespace Game.Tests
             Assert.Equal(1, SingletonPlayerPrefs.Instance.GetInt("PPKEY_TUTORIAL_STORY", 0));
             Assert.Equal(0, SingletonPlayerPrefs.Instance.GetInt("PPKEY_TITLE_STORY", 0));
             Assert.True(StoryButton(PlayerSettings.PPKEY_STORY_SCREENS.PPKEY_TUTORIAL_STORY).interactable);
+        });
+
+        [Fact]
+        public void TheCherryBlossomStoryShowsOnTheFirstLaunchAfterTheTutorialAndAgainFromTheOverview() => Isolated.Run(() =>
+        {
+            GameRun run = StartTests.Run(ToLevel + "11 press UISubmit\n14 press Pause\n14.5 click ButtonStartMainMenu\n15 click button2\n16 click ButtonShowCinematicsOverview\n17 click PPKEY_CHERRYBLOSSOM_STORY\n", 18f, prefs: StartTests.TutorialDone);
+            Assert.Equal(new[] { GameModel.State.LEVEL_RISE, GameModel.State.STORY_SCREEN, GameModel.State.LEVEL_RISE, GameModel.State.LEVEL, GameModel.State.PAUSE, GameModel.State.MAIN_MENU, GameModel.State.CINEMATICS_SCREEN },
+                run.States.SkipWhile(s => s != GameModel.State.LEVEL_RISE).Take(7));
+            EngineHost.RunSeconds(2f);
+            Assert.Equal(GameModel.State.STORY_SCREEN, Game.CurrentState);
+            Assert.True(Object.FindObjectsOfType<StoryContainer>().Single().StoryType == StoryPanelTypeEnum.CHERRYBLOSSOM_STORY);
+            RewiredDeviceStandIn.SetAction(0, "UISubmit", 1f);
+            EngineHost.Frame();
+            RewiredDeviceStandIn.SetAction(0, "UISubmit", 0f);
+            EngineHost.RunSeconds(0.5f);
+            Assert.Equal(GameModel.State.CINEMATICS_SCREEN, Game.CurrentState);
+        });
+
+        [Fact]
+        public void AmeliaLooksSadInTheWorkshopAfterTheRunCrashed() => Isolated.Run(() =>
+        {
+            GameRun run = StartTests.Run(ToLevel + "18 click ButtonWorkshop\n", 11f);
+            PlayerView player = GameView.Instance.LevelView.Player0;
+            player.GotAttackedBy(player, player.Model.healthSystem.MaxHealth * 2, true);
+            EngineHost.RunSeconds(8f);
+            Assert.Equal(new[] { GameModel.State.LEVEL, GameModel.State.DIVE, GameModel.State.CRASH_HOME, GameModel.State.WORKSHOP }, run.States.Skip(run.States.Count - 4));
+            Animator amelia = Object.FindObjectOfType<LaunchAnimationManager>(true).Amelia.GetComponent<Animator>();
+            // The state the animator was last told to play (the stand-in keeps it, as the engine's state machine would).
+            var played = (Dictionary<int, string>)typeof(Animator).GetField("m_State", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(amelia);
+            Assert.Equal("Sad", played[0]);
         });
 
         // An enemy of the level in front of the plane, as the level's enemy prefab would hold it.

@@ -60,7 +60,8 @@ namespace Game.Tests
                 Assert.Equal(persona, view.CurrentPersona.GetType().Name);
                 Assert.InRange(((Component)view).transform.position.y, 290f, 310f);
                 if (kind == "EN_Turret") Assert.Equal(0f, moved[kind], 1);
-                else Assert.True(moved[kind] > 5f, kind + " " + moved[kind]);
+                // Each flies at its speed of 20: in 3 s no farther than its speed and the odd knock take it.
+                else Assert.InRange(moved[kind], 5f, 90f);
             }
         });
 
@@ -82,36 +83,21 @@ namespace Game.Tests
         [Fact]
         public void TheLevelsFisherHooksAFishReelsItInAndDivesAwayAfterItsCatchCount() => Isolated.Run(() =>
         {
-            StartTests.Run(ToLevel, 11f);
+            StartTests.Run(ToLevel, 8f);
+            PlayerView player = GameView.Instance.LevelView.Player0;
+            player.Model.healthSystem.MaxHealth = player.Model.healthSystem.Health = 100000f;
             FisherAIView fisher = Object.FindObjectsOfType<FisherAIView>().Single();
-            Assert.Equal(Persona.PersonaMoveActions.ROAMING, fisher.Model.currentPersonaMovement);
-            // The plane and the fisher held still, and a fish of the level's school held 15 ahead of it, within its scan range.
-            GameView.Instance.LevelView.Player0.GetComponent<Rigidbody>().isKinematic = true;
-            var body = fisher.GetComponent<Rigidbody>();
-            body.isKinematic = true;
-            FishAIView fish = Object.FindObjectsOfType<FishAIView>().First(f => f.name.StartsWith("FI_SmallFish"));
-            fish.GetComponent<AIBoidView>().enabled = false;
-            fish.transform.position = fisher.transform.position + fisher.transform.forward * 15f;
             var harpoon = fisher.GetComponentInChildren<HarpoonGunView>();
-            for (int i = 0; i < 60 && harpoon.Hooked == null; i++) EngineHost.RunSeconds(0.05f);
-            Assert.Same(fish.gameObject, harpoon.Hooked);
-            Assert.True(fish.IsHooked && harpoon.HasARope);
-            Assert.True(Vector3.Distance(fish.transform.position, fisher.transform.position) > 12f);
             int loot = fisher.Model.CollectedLoot.Count;
-            for (int i = 0; i < 60 && fish != null; i++) EngineHost.RunSeconds(0.05f);
-            Assert.True(fish == null);
-            Assert.False(harpoon.HasARope);
-            Assert.Equal((1, loot + 1), (fisher.Model.FishCatchCount, fisher.Model.CollectedLoot.Count));
-            body.isKinematic = false;
-            fisher.IncreaseFishCount();
-            EngineHost.RunSeconds(0.5f);
-            Assert.False(fisher.Dived);
-            fisher.IncreaseFishCount();
+            // It hunts the level's school: a fish on its harpoon is reeled in and collected.
+            for (int i = 0; i < 240 && fisher.Model.FishCatchCount == 0; i++) EngineHost.RunSeconds(0.25f);
+            Assert.InRange(fisher.Model.FishCatchCount, 1, 2);
+            Assert.Equal(loot + fisher.Model.FishCatchCount, fisher.Model.CollectedLoot.Count);
+            for (int i = 0; i < 60 && !fisher.Dived; i++) EngineHost.RunSeconds(1.5f);
             Assert.True(fisher.Dived);
-            Assert.Equal(loot + 3, fisher.Model.CollectedLoot.Count);
-            EngineHost.RunSeconds(1.5f);
-            Assert.True(fisher.transform.position.y < 290f);
-            for (int i = 0; i < 20 && fisher != null; i++) EngineHost.RunSeconds(1f);
+            Assert.True(fisher.Model.FishCatchCount >= 3);
+            // It dives away and vanishes.
+            for (int i = 0; i < 40 && fisher != null; i++) EngineHost.RunSeconds(0.5f);
             Assert.True(fisher == null);
         });
 

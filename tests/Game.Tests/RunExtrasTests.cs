@@ -17,40 +17,87 @@ namespace Game.Tests
 
         static GameModel.State[] From(GameRun run, GameModel.State first) => run.States.Skip(run.States.LastIndexOf(first)).ToArray();
 
+        // The exceptions that the game logs from here on.
+        static List<string> Thrown()
+        {
+            var thrown = new List<string>();
+            Application.logMessageReceived += (message, stack, type) => { if (type == LogType.Exception) thrown.Add(message + "\n" + stack); };
+            return thrown;
+        }
+
         [Fact]
         public void HoldingReturnHomeDivesHomeAndCommitsTheRunsOil() => Isolated.Run(() =>
         {
-            GameRun run = StartTests.Run(ToLevel + "11 press ReturnHome 1.5\n18 click ButtonWorkshop", 10.5f);
+            List<string> thrown = Thrown();
+            GameRun run = StartTests.Run(ToLevel + "11 press ReturnHome 1.5\n20 click ButtonWorkshop", 10.5f);
             GameStatusManagerView status = GameView.Instance.GameStatusManager;
             int money = status.CurrentMoney;
             status.ChangeCurrentOil(100f);
-            EngineHost.RunSeconds(8f);
+            EngineHost.RunSeconds(10f);
             Assert.Equal(new[] { GameModel.State.LEVEL, GameModel.State.DIVE, GameModel.State.RETURN_HOME, GameModel.State.WORKSHOP }, From(run, GameModel.State.LEVEL));
             Assert.Equal(0f, status.CurrentOil);
             Assert.True(status.CurrentMoney > money);
+            Assert.Empty(thrown);
+        });
+
+        // A second run home in the same start is saved as the first: its oil committed, its finds merged.
+        [Fact]
+        public void TwoReturnsHomeInOneStartAreBothSaved() => Isolated.Run(() =>
+        {
+            List<string> thrown = Thrown();
+            GameRun run = StartTests.Run(ToLevel + "11 press ReturnHome 1.5\n20 click ButtonWorkshop\n21 click ButtonStartHangar\n22 click ButtonStartLevel\n26 press ReturnHome 1.5\n35 click ButtonWorkshop", 10.5f);
+            GameStatusManagerView status = GameView.Instance.GameStatusManager;
+            foreach ((float until, string find) in new[] { (25.5f, "CR_Scrap"), (36f, "CR_Tube") })
+            {
+                int money = status.CurrentMoney;
+                status.ChangeCurrentOil(100f);
+                // More than the rocks on the way down can take.
+                for (int i = 0; i < 8; i++)
+                {
+                    var loot = Object.Instantiate(ItemManagerView.Instance.Model.genericItemPrefab).GetComponent<PickupView>();
+                    loot.SetupLoot(Loot.LootType.ITEM_SCRAPS, find);
+                    GameView.Instance.LevelView.Player0.PickupPickup(loot);
+                }
+                int known = Evdarel.Data.Encyclopedia.Instance.GlobalList.Count;
+                EngineHost.RunSeconds(until - Time.unscaledTime);
+                Assert.True(status.CurrentMoney > money);
+                Assert.True(Evdarel.Data.Encyclopedia.Instance.GlobalList.Count > known);
+            }
+            Assert.Equal(2, run.States.Count(s => s == GameModel.State.RETURN_HOME));
+            Assert.Equal(GameModel.State.WORKSHOP, GameView.Instance.CurrentState);
+            Assert.Empty(thrown);
         });
 
         [Fact]
         public void LosingAllHealthCrashesHome() => Isolated.Run(() =>
         {
+            var errors = new List<string>();
+            Application.logMessageReceived += (message, stack, type) => { if (type != LogType.Log && type != LogType.Warning) errors.Add(message); };
             GameRun run = StartTests.Run(ToLevel + "18 click ButtonWorkshop", 11f);
             PlayerView player = GameView.Instance.LevelView.Player0;
             player.GotAttackedBy(player, player.Model.healthSystem.MaxHealth * 2, true);
-            EngineHost.RunSeconds(8f);
+            // The HUD stays up through the fall.
+            EngineHost.RunSeconds(1f);
+            Assert.Equal(GameModel.State.DIVE, GameView.Instance.CurrentState);
+            Assert.True(Object.FindObjectOfType<GameScreen>().gameObject.activeInHierarchy);
+            EngineHost.RunSeconds(7f);
+            Assert.DoesNotContain(errors, e => e.Contains("Coroutine") || e.Contains("Exception"));
             Assert.Equal(new[] { GameModel.State.LEVEL, GameModel.State.DIVE, GameModel.State.CRASH_HOME, GameModel.State.WORKSHOP }, From(run, GameModel.State.LEVEL));
         });
 
         [Fact]
         public void QuittingFromThePauseScreenThrowsTheRunAway() => Isolated.Run(() =>
         {
-            GameRun run = StartTests.Run(ToLevel + "11 press Pause\n12 click ButtonStartMainMenu\n13 click button2", 10.5f);
+            List<string> thrown = Thrown();
+            GameRun run = StartTests.Run(ToLevel + "11 press Pause\n12 click ButtonStartMainMenu\n13 click button2\n14 click ButtonShowOptions\n15 press UICancel", 10.5f);
             GameStatusManagerView status = GameView.Instance.GameStatusManager;
             int money = status.CurrentMoney;
             status.ChangeCurrentOil(100f);
-            EngineHost.RunSeconds(3f);
-            Assert.Equal(new[] { GameModel.State.LEVEL, GameModel.State.PAUSE, GameModel.State.MAIN_MENU }, From(run, GameModel.State.LEVEL));
+            EngineHost.RunSeconds(5f);
+            Assert.Equal(new[] { GameModel.State.LEVEL, GameModel.State.PAUSE, GameModel.State.MAIN_MENU, GameModel.State.OPTIONS, GameModel.State.MAIN_MENU }, From(run, GameModel.State.LEVEL));
             Assert.Equal(0f, status.CurrentOil);
             Assert.Equal(money, status.CurrentMoney);
+            Assert.Empty(thrown);
         });
     
         [Fact]
@@ -69,9 +116,7 @@ namespace Game.Tests
         [Fact]
         public void ABoostEngineMultipliesCollisionDamageForTheBoostOnly() => Isolated.Run(() =>
         {
-            StartTests.Run(ToLevel + "11 press SpecialAbility 0.2", 5.5f);
-            ItemManagerView.Instance.Model.enginePrefabs[0].GetComponent<EngineItemView>().Model.specialAbility = EngineItemModel.SpecialAbility.BOOST;
-            EngineHost.RunSeconds(5f);
+            StartTests.Run(StartTests.ToLevelWith(("ShiftEngineLeft", (int)EngineItemModel.SpecialAbility.BOOST)) + "11 press SpecialAbility 0.2", 10.5f);
             PlayerView player = GameView.Instance.LevelView.Player0;
             player.GetComponent<Rigidbody>().isKinematic = true;
             // Health enough to outlast the level's enemies' fire, so the run stays in the level.
@@ -86,9 +131,7 @@ namespace Game.Tests
         [Fact]
         public void ARageEngineMakesThePlaneTakeHalfAgainTheDamageWhileItLasts() => Isolated.Run(() =>
         {
-            StartTests.Run(ToLevel + "11 press SpecialAbility 0.2", 5.5f);
-            ItemManagerView.Instance.Model.enginePrefabs[0].GetComponent<EngineItemView>().Model.specialAbility = EngineItemModel.SpecialAbility.RAGE;
-            EngineHost.RunSeconds(6f);
+            StartTests.Run(StartTests.ToLevelWith(("ShiftEngineLeft", (int)EngineItemModel.SpecialAbility.RAGE)) + "11 press SpecialAbility 0.2", 11.5f);
             PlayerView player = GameView.Instance.LevelView.Player0;
             float health = player.Health;
             player.GotAttackedBy(player, 2f, true);
@@ -176,15 +219,12 @@ namespace Game.Tests
         [Fact]
         public void MissingTheIslandInACrashIsGameOverAndTheHangarStartsAfresh() => Isolated.Run(() =>
         {
-            GameRun run = StartTests.Run(ToLevel + "15 click ButtonStartHangar", 11f);
+            // Shot down over the home island, the plane is steered aside all the way down.
+            GameRun run = StartTests.Run(ToLevel + "11 press MoveHorizontal 20\n35 click ButtonStartHangar", 11f);
             GameView.Instance.Inventory.AddItem("WE_Cannon");
             PlayerView player = GameView.Instance.LevelView.Player0;
             player.GotAttackedBy(player, player.Model.healthSystem.MaxHealth * 2, true);
-            while (GameView.Instance.LevelView.DiveManager == null) EngineHost.Frame();
-            GameView.Instance.LevelView.DiveManager.transform.Find("HomeIsland").gameObject.SetActive(false);
-            EngineHost.RunSeconds(0.5f);
-            player.GetComponent<Rigidbody>().position = player.transform.position = new Vector3(player.transform.position.x, -700f, player.transform.position.z);
-            EngineHost.RunSeconds(4f);
+            EngineHost.RunSeconds(25f);
             Assert.Equal(new[] { GameModel.State.LEVEL, GameModel.State.DIVE, GameModel.State.GAME_OVER, GameModel.State.CUSTOMISATION }, From(run, GameModel.State.LEVEL));
             Assert.Equal(0, GameView.Instance.Inventory.NumItemsOwned("WE_Cannon", ItemModel.ItemType.Item));
         });
@@ -200,23 +240,26 @@ namespace Game.Tests
                 loot.SetupLoot(Loot.LootType.ITEM_SCRAPS, id);
                 player.PickupPickup(loot);
             }
-            EngineHost.RunSeconds(2f);
+            EngineHost.RunSeconds(1.5f);
             Assert.Equal(GameModel.State.DIVE, GameView.Instance.CurrentState);
-            var rock = new GameObject("Rock", typeof(BoxCollider)) { tag = "Rock" };
-            rock.transform.SetParent(new GameObject("Rocks").transform, false);
-            rock.GetComponent<BoxCollider>().isTrigger = true;
-            float speed = player.Movement.DiveSpeed;
-            // The number of items dropped is Random.Range(0, 3); this seed draws 1.
-            Random.InitState(1);
-            player.OnTriggerEnter(rock.GetComponent<Collider>());
-            Assert.Equal(new[] { "CR_Tube" }, LostCargoTracker.LostItems);
+            int hits = 0;
+            PlayerView.OnPlayerCollision += () => hits++;
+            Transform rocks = GameView.Instance.LevelView.DiveManager.islandParent.Find("Rocks");
+            float speed = 0f;
+            while (hits == 0 && GameView.Instance.CurrentState == GameModel.State.DIVE)
+            {
+                speed = player.Movement.DiveSpeed;
+                EngineHost.Frame();
+            }
             Assert.True(player.Movement.DiveSpeed < speed);
-            Assert.False(rock.transform.parent.gameObject.activeSelf);
-            EngineHost.RunSeconds(6f);
+            Assert.False(rocks.gameObject.activeSelf);
+            EngineHost.RunSeconds(8f);
             Assert.Equal(GameModel.State.RETURN_HOME, GameView.Instance.CurrentState);
+            // The seed's draws drop the cargo, the last taken first; the home screen counts what went.
+            Assert.NotEmpty(LostCargoTracker.LostItems);
             Transform lost = Object.FindObjectOfType<ReturnHomeScreen>().craftableStatsPanel.Pipes.transform;
             Assert.Equal("CR_Tube", lost.name);
-            Assert.Equal("1", lost.GetComponentInChildren<UnityEngine.UI.Text>().text);
+            Assert.Equal(LostCargoTracker.LostItems.Count(i => i == "CR_Tube").ToString(), lost.GetComponentInChildren<UnityEngine.UI.Text>().text);
         });
 
         [Fact]

@@ -91,32 +91,32 @@ namespace Game.Tests
             Plane.Model.healthSystem.MaxHealth = Plane.Model.healthSystem.Health = 1000f;
         }
 
+        static int MoneyTaken => Evdarel.Data.Encyclopedia.Instance.CurrentRun.OfType<Evdarel.Data.IEncyclopediaPickupEntry>().Count(e => e.GetLootType() == Loot.LootType.MONEY);
+
+        // Played as a player would: flying at the pirate with the guns on it until it is down, then through its money.
         [Fact]
-        public void J3_ShootsThePirateTheLevelsSpawnerPutThereUntilItDies() => Isolated.Run(() =>
+        public void J3_ShootsDownThePirateTheLevelsSpawnerPutThereAndCollectsItsDrop() => Isolated.Run(() =>
         {
-            StartTests.Run(ToHangar + "11 press ShootWeapon 6", 11f);
-            Hold();
+            StartTests.Run(ToHangar + "10.5 press ShootWeapon 30", 10.5f);
             var pirate = Pirate();
-            Assert.Same(Object.FindObjectOfType<PlaceHolderSpawner>().spawnedObject, pirate.gameObject);
+            Assert.Same(Object.FindObjectsOfType<PlaceHolderSpawner>().Single(s => s.prefab.name == "EN_Pirate").spawnedObject, pirate.gameObject);
             bool died = false;
             pirate.OnActorsDeath += (s, e) => died = true;
-            float health = pirate.CurrentHealth;
-            for (int i = 0; i < 10; i++)
+            for (int i = 0; i < 200 && pirate != null; i++)
             {
-                FlyAndAim(pirate.transform.position, false);
-                EngineHost.RunSeconds(0.1f);
-            }
-            Assert.True(Flying() > 0);
-            Assert.True(pirate.CurrentHealth < health);
-            // Worn down to three shots, it dies before its dive below a quarter of its health comes.
-            pirate.Model.healthSystem.Health = 6f;
-            for (int i = 0; i < 20 && pirate != null; i++)
-            {
-                FlyAndAim(pirate.transform.position, false);
+                FlyAndAim(pirate.transform.position);
                 EngineHost.RunSeconds(0.1f);
             }
             Assert.True(died);
-            Assert.True(pirate == null);
+            Assert.Equal(GameModel.State.LEVEL, GameView.Instance.CurrentState);
+            Assert.Equal(0, MoneyTaken);
+            for (int i = 0; i < 100 && MoneyTaken == 0; i++)
+            {
+                var drops = Object.FindObjectsOfType<PickupView>().Where(v => v.Model.LootType == Loot.LootType.MONEY).ToArray();
+                if (drops.Length > 0) FlyAndAim(drops.OrderBy(d => (d.transform.position - Plane.transform.position).sqrMagnitude).First().transform.position);
+                EngineHost.RunSeconds(0.1f);
+            }
+            Assert.True(MoneyTaken > 0);
         });
 
         [Fact]
@@ -135,34 +135,67 @@ namespace Game.Tests
             Assert.Equal(enemy - Plane.DealingCollisionDamage, pirate.CurrentHealth);
         });
 
+        // The plane flies through the bonus tree, then on a loop back to the health pack that the tree throws, and takes it.
         [Fact]
         public void J4_AnEnemyShotCostsHealthAndTheBonusTreesHealthPackGivesFiveBack() => Isolated.Run(() =>
         {
             StartTests.Run(ToHangar, 10.2f);
-            // The way to the tree cleared of the level's enemies and their shots, so nothing else costs health or takes the pack.
-            OnlyThePlaneAnd(null);
-            EngineHost.RunSeconds(2f);
             float health = Plane.CurrentHealth;
             ShotFromBehind(6f);
             Assert.Equal(health - 6f, Plane.CurrentHealth);
             Vector3 tree = GameObject.Find("BonusTree").transform.position;
-            for (int i = 0; i < 100 && Object.FindObjectOfType<PickupView>() == null; i++)
+            PickupView Pack() => Object.FindObjectsOfType<PickupView>().SingleOrDefault(v => v.Model.LootType == Loot.LootType.HEALTH);
+            for (int i = 0; i < 200 && Pack() == null; i++)
             {
                 FlyAndAim(tree);
                 EngineHost.RunSeconds(0.05f);
             }
-            // Held back from the tree while the pack comes out.
-            Plane.GetComponent<Rigidbody>().isKinematic = true;
-            Plane.GetComponent<Rigidbody>().position = Plane.transform.position -= Plane.transform.forward * 60f;
+            PickupView pack = Pack();
+            Assert.NotNull(pack);
+            // Away from the tree while the pack lands, then back to it.
+            FlyAndAim(Plane.transform.position - tree + Plane.transform.position);
             EngineHost.RunSeconds(2f);
-            PickupView pack = Object.FindObjectsOfType<PickupView>().Single(v => v.Model.LootType == Loot.LootType.HEALTH);
-            float before = Plane.CurrentHealth;
-            Plane.transform.position = pack.transform.position;
-            EngineHost.RunFrames(3);
+            float before = 0f;
+            for (int i = 0; i < 2000 && pack != null; i++)
+            {
+                FlyAndAim(pack.transform.position);
+                before = Plane.CurrentHealth;
+                EngineHost.Frame();
+            }
             Assert.True(pack == null);
             Assert.Equal(before + 5f, Plane.CurrentHealth);
+            Assert.Contains(Evdarel.Data.Encyclopedia.Instance.CurrentRun.OfType<Evdarel.Data.IEncyclopediaPickupEntry>(), e => e.GetLootType() == Loot.LootType.HEALTH);
         });
     
+        // A run played through as a player would, guns on: the hostile pirates shot down, into the portal once the area is clear,
+        // and on the second layer at the zeppelin boss; the plane lives through it.
+        [Fact]
+        public void ARunIsPlayedThroughThePortalToABossFight() => Isolated.Run(() =>
+        {
+            StartTests.Run(ToHangar + "10.5 press ShootWeapon 200", 10.5f);
+            LevelView level = GameView.Instance.LevelView;
+            Vector3 portal = Object.FindObjectOfType<PortalManagerView>().transform.position;
+            for (int i = 0; i < 1200 && level.CurrentLayer == 1; i++)
+            {
+                var hostile = Object.FindObjectsOfType<Actors.ActionAI.AISkyActor>().Where(a => a.IsHostile && a.ActorType == ActorType.Pirate)
+                    .OrderBy(a => (a.transform.position - Plane.transform.position).sqrMagnitude).FirstOrDefault();
+                FlyAndAim(hostile != null ? hostile.transform.position : portal);
+                EngineHost.RunSeconds(0.1f);
+            }
+            Assert.Equal(2, level.CurrentLayer);
+            EngineHost.RunSeconds(4f);
+            var boss = Assert.Single(Object.FindObjectsOfType<ZeppelinAIView>());
+            float health = boss.Model.healthSystem.Health;
+            for (int i = 0; i < 300 && boss.Model.healthSystem.Health == health; i++)
+            {
+                FlyAndAim(boss.transform.position);
+                EngineHost.RunSeconds(0.1f);
+            }
+            Assert.True(boss.Model.healthSystem.Health < health);
+            Assert.Equal(GameModel.State.LEVEL, GameView.Instance.CurrentState);
+            Assert.True(Plane.CurrentHealth > 0f);
+        });
+
         [Fact]
         public void J9_SpawnersPutOneWreckInLayerOneDronesOffScreenAndCapTheDrones() => Isolated.Run(() =>
         {
@@ -199,15 +232,21 @@ namespace Game.Tests
         {
             StartTests.Run(ToHangar + "11 press Pause", 9.5f);
             Assert.Equal(GameModel.State.LEVEL_RISE, GameView.Instance.CurrentState);
+            float health = Plane.Model.healthSystem.MaxHealth;
             Plane.GotAttackedBy(null, 6f);
-            Assert.Equal(20f, Plane.CurrentHealth);
+            Assert.Equal(health, Plane.CurrentHealth);
             EngineHost.RunSeconds(2f);
             Assert.Equal(GameModel.State.PAUSE, GameView.Instance.CurrentState);
+            health = Plane.CurrentHealth;
             Plane.GotAttackedBy(null, 6f);
-            Assert.Equal(20f, Plane.CurrentHealth);
+            Assert.Equal(health, Plane.CurrentHealth);
+            // The shots in the air when the pause came are held where they are, with the plane.
+            int held = Flying();
+            Vector3 at = Plane.transform.position;
             RewiredDeviceStandIn.SetAction(0, "ShootWeapon", 1f);
             EngineHost.RunSeconds(0.5f);
-            Assert.Equal(0, Flying());
+            Assert.Equal(held, Flying());
+            Assert.Equal(at, Plane.transform.position);
         });
     }
 }

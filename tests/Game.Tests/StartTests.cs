@@ -1,3 +1,4 @@
+using System.Linq;
 using Evdarel;
 using Start;
 using UnityEngine;
@@ -12,10 +13,26 @@ namespace Game.Tests
         public const string ToWorkshop = ToMainMenu + "5 click ButtonStartLevel\n";
         public const string ToLevel = ToWorkshop + "6 click ButtonStartHangar\n7 click ButtonStartLevel\n";
 
-        // Boots the start's scenes (with the given data folder, kept between starts) and runs the input script.
-        public static GameRun Run(string script, float seconds, string dataFolder = null)
+        // To a launched run with parts fitted in the hangar: each shift button clicked the given times (the catalogue's next part each).
+        public static string ToLevelWith(params (string shift, int times)[] clicks) =>
+            ToWorkshop + "6 click ButtonStartHangar\n" + string.Concat(clicks.SelectMany(c => Enumerable.Repeat("6.5 click " + c.shift + "\n", c.times))) + "7 click ButtonStartLevel\n";
+
+        // The player prefs a start finds: a new player's (none), one who has done the in-game tutorial that a
+        // new player's first launch shows, and a returning player's, who has also seen the story that the first
+        // launch after the tutorial shows.
+        public const string NewPlayer = "", TutorialDone = "i\tingametutorial\t1\n", ReturningPlayer = TutorialDone + "i\tPPKEY_CHERRYBLOSSOM_STORY\t1\n";
+
+        // Boots the start's scenes (with the given data folder, kept between starts, holding the given prefs
+        // when it has none yet) and runs the input script.
+        public static GameRun Run(string script, float seconds, string dataFolder = null, string prefs = ReturningPlayer)
         {
             if (dataFolder != null) EngineHost.PersistentDataPath = dataFolder;
+            string file = System.IO.Path.Combine(Application.persistentDataPath, "playerprefs.txt");
+            if (prefs != NewPlayer && !System.IO.File.Exists(file))
+            {
+                System.IO.Directory.CreateDirectory(Application.persistentDataPath);
+                System.IO.File.WriteAllText(file, prefs);
+            }
             // The engine seeds its Random by the clock: each test's start draws from one seed.
             Random.InitState(1);
             var run = new GameRun(InputScript.Parse(script));

@@ -13,14 +13,8 @@ namespace Game.Tests
     {
         static readonly string Prefs = Path.Combine(Path.GetTempPath(), "game-tests-tutorial");
 
-        // To the hangar, then the mode is made one that shows the in-game tutorial before the launch at 7 s
-        // (the start's default mode keeps it off, so its launches stay normal levels).
-        static GameRun ToHangar(string script, string dataFolder = null)
-        {
-            GameRun run = StartTests.Run(script, 6.5f, dataFolder);
-            GameModeSettings.Current.ShowInGameTutorial = true;
-            return run;
-        }
+        // A new player to the hangar, whose launch at 7 s the start's mode makes the in-game tutorial.
+        static GameRun ToHangar(string script, string dataFolder = null) => StartTests.Run(script, 6.5f, dataFolder, prefs: StartTests.NewPlayer);
 
         static void Press(string action)
         {
@@ -89,14 +83,40 @@ namespace Game.Tests
             });
             Isolated.Run(() =>
             {
-                GameRun run = ToHangar(StartTests.ToLevel, Prefs);
-                EngineHost.RunSeconds(4.5f);
-                Assert.Equal(new[] { GameModel.State.LEVEL_RISE, GameModel.State.LEVEL }, run.States.SkipWhile(s => s != GameModel.State.LEVEL_RISE));
+                // The first launch after it is normal and shows the cherry-blossom story.
+                GameRun run = ToHangar(StartTests.ToLevel + "11 press UISubmit\n", Prefs);
+                EngineHost.RunSeconds(7f);
+                Assert.Equal(new[] { GameModel.State.LEVEL_RISE, GameModel.State.STORY_SCREEN, GameModel.State.LEVEL_RISE, GameModel.State.LEVEL }, run.States.SkipWhile(s => s != GameModel.State.LEVEL_RISE));
+                Assert.Equal(1, SingletonPlayerPrefs.Instance.GetInt("PPKEY_CHERRYBLOSSOM_STORY", 0));
                 Assert.False(GameModeSettings.Instance.LoadTutorial);
                 Assert.Null(TutorialController.Instance);
             });
             Directory.Delete(Prefs, true);
         }
+
+        [Fact]
+        public void AReturningPlayerFliesTheTutorialAgainByTheHangarsTutorialButton() => Isolated.Run(() =>
+        {
+            GameRun run = StartTests.Run(StartTests.ToLevel.Replace("7 click ButtonStartLevel", "7 click ButtonStartTutorial") + "11 press UISubmit\n", 15f);
+            Assert.Equal(GameModel.State.LEVEL, GameView.Instance.CurrentState);
+            Assert.True(GameModeSettings.Instance.LoadTutorial);
+            Assert.NotNull(TutorialController.Instance);
+            Assert.True(GameObject.Find("TutorialLevel1").GetComponent<Level>().ChildrenEnabled);
+            // The button's launch tells the tracker the run's plane.
+            GameStatusManagerView status = GameView.Instance.GameStatusManager;
+            Assert.Contains("event StartRunInteraction Chassis " + status.CurrentChassis + " -1", Object.FindObjectOfType<GoogleAnalyticsV4>().Hits);
+            Assert.Contains("event StartRunInteraction Weapon " + status.CurrentMainWeapon + " -1", Object.FindObjectOfType<GoogleAnalyticsV4>().Hits);
+        });
+
+        [Fact]
+        public void TheHangarsSandboxButtonLaunchesTheSandboxLevelWithoutTheTutorial() => Isolated.Run(() =>
+        {
+            StartTests.Run(StartTests.ToLevel.Replace("7 click ButtonStartLevel", "7 click ButtonStartSandbox"), 12f);
+            Assert.Equal(GameModel.State.LEVEL, GameView.Instance.CurrentState);
+            Assert.True(GameObject.Find("SandboxLevel1").GetComponent<Level>().ChildrenEnabled);
+            Assert.False(GameObject.Find(GameModeSettings.Current.LevelPrefix + "1").GetComponent<Level>().ChildrenEnabled);
+            Assert.Null(TutorialController.Instance);
+        });
 
         [Fact]
         public void AShieldPulledOffTheTrainerTurretCompletesTheHarpoonMission() => Isolated.Run(() =>

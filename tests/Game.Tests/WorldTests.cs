@@ -52,9 +52,9 @@ namespace Game.Tests
         [Fact]
         public void RadarListsTheFishAndEnemiesInRangeAndPointsToOneOffScreen() => Isolated.Run(() =>
         {
-            StartTests.Run(StartTests.ToLevel, 1f);
-            ItemManagerView.Instance.Model.chassisPrefabs[0].GetComponent<BodyItemView>().Model.passiveAbility = BodyItemModel.PassiveAbility.FISH_RADAR;
-            EngineHost.RunSeconds(9.5f);
+            // The fish radar chassis is the catalogue's second last: two shifts to the right from the starter.
+            StartTests.Run(StartTests.ToLevelWith(("ShiftChassiRight", 2)), 10.5f);
+            Assert.Equal("CH_FishRadar", GameView.Instance.GameStatusManager.CurrentChassis);
             PlayerView player = GameView.Instance.LevelView.Player0;
             player.GetComponent<Rigidbody>().isKinematic = true;
             new EnemyRadarPassiveAbility().SetupAbility(player);

@@ -24,6 +24,8 @@ namespace UnityEngine
         public static string PersistentDataPath { get; set; }
         // Raised at the start of each frame, before any script runs: the input device stand-in sets its values here.
         public static event Action BeforeFrame;
+        // Raised after the frame's physics steps, before its Update: the UI's pointer events come here.
+        public static event Action BeforeUpdate;
 
         public static void RegisterScene(string name, Action build) => SceneManager.Register(name, build);
         public static void Boot() => SceneManager.LoadNow(0, LoadSceneMode.Single);
@@ -71,6 +73,7 @@ namespace UnityEngine
             }
             Time.time = frameTime; Time.deltaTime = dt;
 
+            BeforeUpdate?.Invoke();
             RunStarts();
             CallAll("Update");
             foreach (MonoBehaviour b in s_Behaviours.ToArray()) if (!b.m_Destroyed && b.m_Invokes.Count > 0) b.RunInvokes();

@@ -90,7 +90,9 @@ namespace ActionAI.Core.AIMisc
 
 			for (int i = 0; i < count; i++)
 			{
-				_agents.Add(actors[i].GetComponent<AIAgent>());
+				var agent = actors[i].GetComponent<AIAgent>();
+				if (agent != null)
+					_agents.Add(agent);
 			}
 		}
 

@@ -453,8 +453,8 @@ namespace Evdarel.Items.Crafting
                         GameView.Instance.Inventory.AddItem(cc.Receipe[i].ItemID, true);
                 }
 
-                // GIVE ENOUGH MONEY
-                int price = getCraftingPriceOfWorkbench();
+                // GIVE ENOUGH MONEY for the prototype (the bench is still empty here)
+                int price = cc.Receipe.Sum(r => getCraftingPrice(r.Category));
                 if (GameView.Instance.GameStatusManager.CurrentMoney < price)
                 {
                     GameView.Instance.GameStatusManager.ChangeCurrentMoney(price);
@@ -533,7 +533,9 @@ namespace Evdarel.Items.Crafting
                 resultPanelShown = false;
                 craftingInProgress = false;
                 currentEventSystem.enabled = true;
-                GameObject tempButton = getResourceUIButton(currentlySelectedResourceItemID, currentlySelectedMaterialGroup);
+                // A material that the craft used up has lost its button (unowned ones are hidden),
+                // so the canvas's first button is selected in its place.
+                GameObject tempButton = resourceItems.ContainsKey(currentlySelectedResourceItemID) ? getResourceUIButton(currentlySelectedResourceItemID, currentlySelectedMaterialGroup) : GetComponentInParent<UICanvas>().FirstSelectedButton.gameObject;
                 lateSelection(tempButton);
                 CraftingSuccessPanel.gameObject.SetActive(false);
                 CraftingFailPanel.gameObject.SetActive(false);
