@@ -43,7 +43,7 @@ namespace Start
                 if (line.Length == 0 || line.StartsWith("#")) continue;
                 string[] parts = line.Split((char[])null, StringSplitOptions.RemoveEmptyEntries);
                 if (parts.Length < 3) throw new FormatException("input script line needs '<seconds> <verb> <args>': " + line);
-                script._steps.Add((float.Parse(parts[0], CultureInfo.InvariantCulture), parts[1], parts.Skip(2).ToArray()));
+                script._steps.Add((float.Parse(parts[0], CultureInfo.InvariantCulture), parts[1], parts.Skip(2).TakeWhile(a => !a.StartsWith("#")).ToArray()));
             }
             script._steps.Sort((a, b) => a.time.CompareTo(b.time));
             return script;

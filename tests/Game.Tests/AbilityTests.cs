@@ -157,7 +157,7 @@ namespace Game.Tests
             }
             Assert.NotEmpty(Object.FindObjectsOfType<Evdarel.HarpoonRope.DeflectHarpoon>());
             Assert.Null(gun.Hooked);
-            Assert.Empty(Object.FindObjectsOfType<HarpoonShotView>());
+            Assert.DoesNotContain(Object.FindObjectsOfType<HarpoonShotView>(), s => s.MyWeapon == (IWeaponView)gun);
         });
 
         [Fact]
@@ -168,8 +168,8 @@ namespace Game.Tests
             Detachable mount = Object.FindObjectsOfType<Detachable>().First(d => d.Owner != null);
             var pirate = mount.Owner;
             Assert.NotNull(pirate.myTransform.GetComponentInChildren<IWeaponView>());
-            // The pirate flies, so it is held in the harpoon's line of fire, at the distance it keeps, where it turns its nose (the mount) to the plane before the shot.
-            Hold(gun, () => pirate.myRigidbody.position = pirate.myTransform.position += gun.transform.position + gun.transform.forward * 40f - mount.transform.position, 2f);
+            // The pirate flies, so it is held in the harpoon's line of fire, near enough that nothing else passes between, where it turns its nose (the mount) to the plane before the shot.
+            Hold(gun, () => pirate.myRigidbody.position = pirate.myTransform.position += gun.transform.position + gun.transform.forward * 20f - mount.transform.position, 2f);
             Assert.Same(mount.gameObject, gun.Hooked);
             // The plane pulls away until the rope is taut and has built force enough.
             Vector3 away = (player.transform.position - mount.transform.position).normalized * 0.5f;

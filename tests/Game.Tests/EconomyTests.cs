@@ -199,7 +199,8 @@ namespace Game.Tests
         [Fact]
         public void J4_LootPickedUpInARunIsCommittedToTheInventory() => Isolated.Run(() =>
         {
-            StartTests.Run(ToLevel + "12 press ReturnHome 1.5\n20 click ButtonWorkshop", 11f);
+            // The dive steered left, past the rock on its line that would take cargo.
+            StartTests.Run(ToLevel + "12 press ReturnHome 1.5\n13.5 press MoveHorizontal 4 -1\n20 click ButtonWorkshop", 11f);
             Assert.False(Shown("HubScrap"));
             KillAtThePlayer("EN_RiskTaker");
             Assert.Equal(1, Owned("CR_Scrap"));
