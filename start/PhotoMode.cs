@@ -5,14 +5,19 @@ using UnityStandardAssets.ImageEffects;
 
 namespace Start
 {
-    // Photo mode: the pause screen's button, the photo-mode canvas and the impostor manager.
+    // Photo mode: the pause screen's button (offered in a pause from the level), the photo-mode canvas and the impostor manager.
     public static partial class Scenes
     {
         static partial void BuildPhotoMode()
         {
             new GameObject("ImposterManager").AddComponent<ImposterManager>();
             if (Camera.main.GetComponent<DepthOfField>() == null) Camera.main.gameObject.AddComponent<DepthOfField>();
-            Buttons(Object.FindObjectOfType<PauseScreen>(true), "ButtonScreenshotMode");
+            var pause = Object.FindObjectOfType<PauseScreen>(true);
+            Buttons(pause, "ButtonScreenshotMode");
+            // The photo mode is offered in a pause from the level, greyed (its label and underline) in one from the dive or the rise.
+            GameObject photoButton = pause.transform.Find("ButtonScreenshotMode").gameObject;
+            Node("Label", photoButton.transform, typeof(Text));
+            photoButton.AddComponent<DisallowOnDiveAndRise>().LineImage = Node("Line", photoButton.transform, typeof(Image)).GetComponent<Image>();
 
             var canvas = Screen("PhotoModeCanvas", GameModel.State.SCREENSHOT_SCREEN);
             GameObject panel = canvas.transform.GetChild(0).gameObject;

@@ -184,13 +184,16 @@ namespace Start
             return Asset(go);
         }
 
-        // A wreck once a run on layer 1 inside the level, drones every 10 s off screen on layer 1, at most 3 drones by the limited spawner.
+        // A wreck once a run on layer 1 inside the level (pushing off what bumps into it), drones every 10 s off screen on layer 1, at most 3 drones by the limited spawner.
         static void Spawners()
         {
             var spawner = new GameObject("WreckSpawner");
             spawner.SetActive(false);
             var layered = spawner.AddComponent<LayerBasedSpawner>();
-            layered.RandomPrefabs = new[] { Prop("Wreck") };
+            // The wreck pushes away the planes (the default layer) that bump into it.
+            GameObject wreck = Prop("Wreck");
+            Set(wreck.AddComponent<AddRepulsiveForceOnCollision>(), "AllowedLayers", (LayerMask)(1 << 0));
+            layered.RandomPrefabs = new[] { wreck };
             layered.SpawnOnLayers = new List<SpawnSettings> { new SpawnSettings { Layer = 1, SpawnProbability = 100 } };
             layered.MinWaitTimeToSpawn = layered.MaxWaitTimeToSpawn = 1;
             layered.SpawnType = LayerBasedSpawner.SpawnTypeEnum.INSIDE_LEVEL;
@@ -214,7 +217,7 @@ namespace Start
             limited.SetActive(true);
         }
 
-        // One bonus tree on layer 1, off the launched plane's path, chosen by the manager each run.
+        // One bonus tree on layer 1, off the launched plane's path, chosen by the manager each run; its crown shakes as it is flown through.
         static void HealthPacks()
         {
             var manager = new GameObject("HealthPackTriggerManager").AddComponent<HealthPackTriggerManager>();
@@ -232,6 +235,11 @@ namespace Start
             trigger.TargetTree.GetComponent<MeshRenderer>().materials = new Material[2];
             trigger.GoldMaterial = new Material(Shader.Find("Standard"));
             trigger.glowEffect = Asset(new GameObject("Glow"));
+            // Its crown shakes its leaves when a plane or an enemy flies through it.
+            var crown = Node("Crown", tree.transform, typeof(BoxCollider));
+            crown.GetComponent<BoxCollider>().isTrigger = true;
+            crown.GetComponent<BoxCollider>().size = new Vector3(20f, 20f, 4f);
+            crown.AddComponent<ParticleTrigger>().desiredParticle = ParticleSpawner.ParticleType.BumpTree;
             tree.SetActive(true);
         }
     }

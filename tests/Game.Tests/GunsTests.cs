@@ -1,5 +1,6 @@
 using System.Linq;
 using Evdarel;
+using Evdarel.Particles;
 using Rewired;
 using UnityEngine;
 using UnityEngine.EventSystems;
@@ -124,6 +125,40 @@ namespace Game.Tests
             var (piercer, blob) = FitAndFire("WE_Piercer", "WE_Blob");
             Assert.True(piercer.shots > 0 && piercer.damage > 0f);
             Assert.True(blob.shots > 0 && blob.damage > 0f);
+        });
+
+        // The level's props: the wreck pushes off a plane that bumps into it, and the bonus tree's crown shakes its leaves as the plane flies through.
+        [Fact]
+        public void TheWreckPushesOffThePlaneAndTheTreesCrownShakesAsItIsFlownThrough() => Isolated.Run(() =>
+        {
+            StartTests.Run(StartTests.ToLevel, 12f);
+            PlayerView player = GameView.Instance.LevelView.Player0;
+            var body = player.GetComponent<Rigidbody>();
+            Transform wreck = Object.FindObjectsOfType<AddRepulsiveForceOnCollision>().Single().transform;
+            Vector3 forward = player.transform.forward;
+            body.position = player.transform.position = wreck.position - forward * 4f;
+            EngineHost.RunSeconds(0.3f);
+            Assert.True(Vector3.Dot(player.transform.position - wreck.position, forward) < -4f);
+
+            Transform crown = Object.FindObjectOfType<ParticleTrigger>().transform;
+            body.position = player.transform.position = crown.position - forward * 12f;
+            EngineHost.RunSeconds(0.5f);
+            Assert.Contains(Object.FindObjectsOfType<ParticlePoolObject>(), p => p.name.StartsWith("BumpTree") && (p.transform.position - crown.position).magnitude < 0.1f);
+        });
+
+        // The pause screen offers the photo mode in a pause from the level, and greys it in one from the dive.
+        [Fact]
+        public void ThePhotoModeIsOfferedInAPauseFromTheLevelAndNotFromTheDive() => Isolated.Run(() =>
+        {
+            StartTests.Run(StartTests.ToLevel + "11 press Pause\n12 press Pause\n13 press ReturnHome 1.5\n15 press Pause", 11.5f);
+            Button photo = Object.FindObjectsOfType<Button>().Single(b => b.name == "ButtonScreenshotMode");
+            Assert.Equal(GameModel.State.PAUSE, GameView.Instance.CurrentState);
+            Assert.True(photo.interactable);
+            EngineHost.RunSeconds(4f);
+            Assert.Equal(GameModel.State.PAUSE, GameView.Instance.CurrentState);
+            Assert.Equal(GameModel.State.DIVE, GameView.Instance.StateBeforePause);
+            Assert.False(photo.interactable);
+            Assert.False(photo.GetComponent<DisallowOnDiveAndRise>().LineImage.enabled);
         });
     }
 }
