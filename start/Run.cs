@@ -149,6 +149,7 @@ namespace Start
             Shots();
             Spawners();
             HealthPacks();
+            TurretStars();
         }
 
         // The bullet all guns fire (a trigger sphere moved by its broadcaster), made once and pooled.
@@ -241,6 +242,27 @@ namespace Start
             crown.GetComponent<BoxCollider>().size = new Vector3(20f, 20f, 4f);
             crown.AddComponent<ParticleTrigger>().desiredParticle = ParticleSpawner.ParticleType.BumpTree;
             tree.SetActive(true);
+        }
+
+        // Stars on layer 1 ahead of the zeppelin's launch: a co-op turret's shot picks one up, and it flies to the turret, which
+        // counts it towards its next level.
+        static void TurretStars()
+        {
+            Transform layer = GameObject.Find(GameModeSettings.Current.LevelPrefix + 1).transform;
+            foreach (Vector3 at in new[] { new Vector3(0f, 300f, 60f), new Vector3(-40f, 300f, 100f), new Vector3(40f, 300f, 100f) })
+            {
+                var star = new GameObject("TurretStar", typeof(SphereCollider));
+                star.SetActive(false);
+                star.transform.SetParent(layer, false);
+                star.transform.position = at;
+                star.GetComponent<SphereCollider>().isTrigger = true;
+                star.GetComponent<SphereCollider>().radius = 3f;
+                var pickUp = star.AddComponent<TurretStarPickUp>();
+                pickUp.HitPFX = ParticleSpawner.ParticleType.SparkEffect;
+                pickUp.PickUpPFX = ParticleSpawner.ParticleType.RewardSparks;
+                pickUp.pickUpEasing = AnimationCurve.EaseInOut(0f, 0f, 1f, 1f);
+                star.SetActive(true);
+            }
         }
     }
 }

@@ -160,5 +160,26 @@ namespace Game.Tests
             Assert.False(photo.interactable);
             Assert.False(photo.GetComponent<DisallowOnDiveAndRise>().LineImage.enabled);
         });
+
+        // A co-op turret's shot picks up a star of the level, which flies to the turret and counts towards its next level.
+        [Fact]
+        public void AZeppelinTurretsShotPicksUpAStarThatFliesToTheTurret() => Isolated.Run(() =>
+        {
+            StartTests.Run(StartTests.ToMainMenu + "5 click ButtonStarCoOp\n6 press Submit\n6.5 press 1 Submit\n7 press PauseGame\n11 press 1 StickX 0.3\n11.5 press 1 Submit\n12.5 press 1 Interact 2", 12.4f);
+            PlayerCoopView zeppelin = GameView.Instance.LevelView.PlayerCoop;
+            zeppelin.Model.healthSystem.MaxHealth = zeppelin.Model.healthSystem.Health = 10000f;
+            var turret = (TurretStation)zeppelin.LeftTurretStation;
+            TurretStarPickUp star = Object.FindObjectsOfType<TurretStarPickUp>().First();
+            Collider collider = star.GetComponent<Collider>();
+            for (int i = 0; i < 120 && collider.enabled; i++)
+            {
+                star.transform.position = turret.WeaponView.Transform.position + turret.WeaponView.Transform.forward * 15f;
+                EngineHost.Frame();
+            }
+            Assert.False(collider.enabled);
+            EngineHost.RunSeconds(1.2f);
+            Assert.False(star.gameObject.activeSelf);
+            Assert.Equal(1, turret.Levels[0].FoundStars);
+        });
     }
 }
