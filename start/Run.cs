@@ -149,6 +149,7 @@ namespace Start
             Shots();
             Spawners();
             HealthPacks();
+            TurretStars();
         }
 
         // The bullet all guns fire (a trigger sphere moved by its broadcaster), made once and pooled.
@@ -184,13 +185,16 @@ namespace Start
             return Asset(go);
         }
 
-        // A wreck once a run on layer 1 inside the level, drones every 10 s off screen on layer 1, at most 3 drones by the limited spawner.
+        // A wreck once a run on layer 1 inside the level (pushing off what bumps into it), drones every 10 s off screen on layer 1, at most 3 drones by the limited spawner.
         static void Spawners()
         {
             var spawner = new GameObject("WreckSpawner");
             spawner.SetActive(false);
             var layered = spawner.AddComponent<LayerBasedSpawner>();
-            layered.RandomPrefabs = new[] { Prop("Wreck") };
+            // The wreck pushes away the planes (the default layer) that bump into it.
+            GameObject wreck = Prop("Wreck");
+            Set(wreck.AddComponent<AddRepulsiveForceOnCollision>(), "AllowedLayers", (LayerMask)(1 << 0));
+            layered.RandomPrefabs = new[] { wreck };
             layered.SpawnOnLayers = new List<SpawnSettings> { new SpawnSettings { Layer = 1, SpawnProbability = 100 } };
             layered.MinWaitTimeToSpawn = layered.MaxWaitTimeToSpawn = 1;
             layered.SpawnType = LayerBasedSpawner.SpawnTypeEnum.INSIDE_LEVEL;
@@ -214,7 +218,7 @@ namespace Start
             limited.SetActive(true);
         }
 
-        // One bonus tree on layer 1, off the launched plane's path, chosen by the manager each run.
+        // One bonus tree on layer 1, off the launched plane's path, chosen by the manager each run; its crown shakes as it is flown through.
         static void HealthPacks()
         {
             var manager = new GameObject("HealthPackTriggerManager").AddComponent<HealthPackTriggerManager>();
@@ -232,7 +236,33 @@ namespace Start
             trigger.TargetTree.GetComponent<MeshRenderer>().materials = new Material[2];
             trigger.GoldMaterial = new Material(Shader.Find("Standard"));
             trigger.glowEffect = Asset(new GameObject("Glow"));
+            // Its crown shakes its leaves when a plane or an enemy flies through it.
+            var crown = Node("Crown", tree.transform, typeof(BoxCollider));
+            crown.GetComponent<BoxCollider>().isTrigger = true;
+            crown.GetComponent<BoxCollider>().size = new Vector3(20f, 20f, 4f);
+            crown.AddComponent<ParticleTrigger>().desiredParticle = ParticleSpawner.ParticleType.BumpTree;
             tree.SetActive(true);
+        }
+
+        // Stars on layer 1 ahead of the zeppelin's launch: a co-op turret's shot picks one up, and it flies to the turret, which
+        // counts it towards its next level.
+        static void TurretStars()
+        {
+            Transform layer = GameObject.Find(GameModeSettings.Current.LevelPrefix + 1).transform;
+            foreach (Vector3 at in new[] { new Vector3(0f, 300f, 60f), new Vector3(-40f, 300f, 100f), new Vector3(40f, 300f, 100f) })
+            {
+                var star = new GameObject("TurretStar", typeof(SphereCollider));
+                star.SetActive(false);
+                star.transform.SetParent(layer, false);
+                star.transform.position = at;
+                star.GetComponent<SphereCollider>().isTrigger = true;
+                star.GetComponent<SphereCollider>().radius = 3f;
+                var pickUp = star.AddComponent<TurretStarPickUp>();
+                pickUp.HitPFX = ParticleSpawner.ParticleType.SparkEffect;
+                pickUp.PickUpPFX = ParticleSpawner.ParticleType.RewardSparks;
+                pickUp.pickUpEasing = AnimationCurve.EaseInOut(0f, 0f, 1f, 1f);
+                star.SetActive(true);
+            }
         }
     }
 }
