@@ -150,14 +150,15 @@ namespace Game.Tests
             PlayerView player = Level("12 press ShootHarpoon 0.1", 11.9f, EngineItemModel.SpecialAbility.NONE);
             var gun = (HarpoonGunView)player.Harpoon;
             Transform wreck = GameObject.Find("Wreck(Clone)").transform;
-            for (float t = 0f; t < 1f && !Object.FindObjectsOfType<Evdarel.HarpoonRope.DeflectHarpoon>().Any(); t += EngineHost.FrameTime)
+            bool Flying() => Object.FindObjectsOfType<HarpoonShotView>().Any(s => s.MyWeapon == (IWeaponView)gun);
+            for (float t = 0f; t < 1f && (t < 0.2f || Flying()); t += EngineHost.FrameTime)
             {
                 wreck.GetComponent<Rigidbody>().position = wreck.position = gun.transform.position + gun.transform.forward * 20f;
                 EngineHost.Frame();
             }
+            Assert.False(Flying());
             Assert.NotEmpty(Object.FindObjectsOfType<Evdarel.HarpoonRope.DeflectHarpoon>());
             Assert.Null(gun.Hooked);
-            Assert.DoesNotContain(Object.FindObjectsOfType<HarpoonShotView>(), s => s.MyWeapon == (IWeaponView)gun);
         });
 
         [Fact]

@@ -35,6 +35,14 @@ namespace Game.Tests
             }
             // The engine seeds its Random by the clock: each test's start draws from one seed.
             Random.InitState(1);
+            // The game's own generator, made when the game starts, takes one seed too.
+            bool seeded = false;
+            EngineHost.BeforeFrame += () =>
+            {
+                if (seeded || GameView.Instance == null) return;
+                seeded = true;
+                CydaNix.Util.RealRandom.rnd = CydaNix.Util.RealRandom.GetNewRandomGen(1);
+            };
             var run = new GameRun(InputScript.Parse(script));
             run.Run(seconds);
             return run;
