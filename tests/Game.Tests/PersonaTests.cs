@@ -88,6 +88,8 @@ namespace Game.Tests
             player.Model.healthSystem.MaxHealth = player.Model.healthSystem.Health = 100000f;
             FisherAIView fisher = Object.FindObjectsOfType<FisherAIView>().Single();
             var harpoon = fisher.GetComponentInChildren<HarpoonGunView>();
+            // The level's fights go on around it: it is kept alive as the plane is.
+            fisher.Model.healthSystem.MaxHealth = fisher.Model.healthSystem.Health = 100000f;
             int loot = fisher.Model.CollectedLoot.Count;
             // It hunts the level's school: a fish on its harpoon is reeled in and collected.
             for (int i = 0; i < 240 && fisher.Model.FishCatchCount == 0; i++) EngineHost.RunSeconds(0.25f);
