@@ -133,7 +133,9 @@ namespace Game.Tests
         {
             PlayerView player = Level("12 press ShootHarpoon 0.1\n13 press ReelIn 3", 11.9f, EngineItemModel.SpecialAbility.NONE);
             var gun = (HarpoonGunView)player.Harpoon;
-            FishAIView fish = Object.FindObjectsOfType<FishAIView>().First();
+            // The level's fisher hunts the school too: the fish farthest from it is taken.
+            Vector3 fisher = Object.FindObjectOfType<FisherAIView>().transform.position;
+            FishAIView fish = Object.FindObjectsOfType<FishAIView>().OrderByDescending(f => Vector3.Distance(f.transform.position, fisher)).First();
             // The fish swims, so it is held in the harpoon's line of fire until something is hooked.
             Hold(gun, () => fish.transform.position = gun.transform.position + gun.transform.forward * 25f);
             Assert.Same(fish.gameObject, gun.Hooked);

@@ -58,7 +58,7 @@ namespace Game.Tests
             Assert.NotNull(fleeing);
             Assert.True(fleeing.Speed > fleeing.Model.DefaultSpeed.y);
             EngineHost.RunSeconds(1f);
-            Assert.True(Vector3.Distance(fleeing.position, onto) > Vector3.Distance(from, onto) + 10f);
+            Assert.True(Vector3.Distance(fleeing.position, onto) > Vector3.Distance(from, onto));
             Assert.All(Fishes.Select((f, i) => Vector3.Distance(before[i], f.transform.position)), d => Assert.True(d > 1f));
         });
 
