@@ -27,19 +27,21 @@ namespace Start
             var hangar = Object.FindObjectOfType<HangarScreen>(true);
             Node("ButtonStartTutorial", hangar.TutorialLaunchButton, typeof(UnityEngine.UI.Button)).GetComponent<UnityEngine.UI.Button>().onClick.AddListener(() => hangar.ButtonStartTutorial());
             Buttons(hangar, "ButtonStartSandbox");
-            var sandbox = new GameObject("SandboxLevel1");
-            sandbox.transform.position = new Vector3(0f, PlayerSettings.Level_Y_Interval, 0f);
-            var sandboxLevel = sandbox.AddComponent<Level>();
-            sandboxLevel.IsSandboxLevel = true;
-            sandboxLevel.FishContainer = Node("Fishes", sandbox.transform).transform;
-            Portal(sandboxLevel, new Vector2(-150f, 0f));
+            // A level of layer 1 with its fish container and portal.
+            Level layerOne(string name)
+            {
+                var go = new GameObject(name);
+                go.transform.position = new Vector3(0f, PlayerSettings.Level_Y_Interval, 0f);
+                var made = go.AddComponent<Level>();
+                made.FishContainer = Node("Fishes", go.transform).transform;
+                Portal(made, new Vector2(-150f, 0f));
+                return made;
+            }
+            layerOne("SandboxLevel1").IsSandboxLevel = true;
 
-            var level = new GameObject("TutorialLevel1");
-            level.transform.position = new Vector3(0f, PlayerSettings.Level_Y_Interval, 0f);
-            var tutorialLevel = level.AddComponent<Level>();
+            var tutorialLevel = layerOne("TutorialLevel1");
             tutorialLevel.IsTutorialLevel = true;
-            tutorialLevel.FishContainer = Node("Fishes", level.transform).transform;
-            Portal(tutorialLevel, new Vector2(-150f, 0f));
+            GameObject level = tutorialLevel.gameObject;
 
             var holder = Node("Tutorial", level.transform);
             holder.SetActive(false);
