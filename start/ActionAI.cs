@@ -40,7 +40,8 @@ namespace Start
 
         // A pirate as its prefab holds it: it finds the nearest enemy, keeps its distance and shoots
         // it with lead from a catalogue gun that its DetachableManager mounts; killed it drops money; hit by the player it turns hostile and calls a helper; low on health it dives.
-        static GameObject Pirate(string name, Transform helper, bool drone = false)
+        // move, gun and setup give another enemy its own movement graph (a tree, or a state machine), gun tree and parts.
+        static GameObject Pirate(string name, Transform helper, bool drone = false, Graph move = null, System.Func<BTNode> gun = null, System.Action<GameObject> setup = null)
         {
             var go = new GameObject(name) { tag = "Enemy" };
             go.SetActive(false);
@@ -58,10 +59,18 @@ namespace Start
             AIPlaneController plane = drone ? go.AddComponent<AIDroneController>() : go.AddComponent<AIPlaneController>();
             plane.SetConfigData(120f, 1f, 3f, 1f);
             go.AddComponent<AIBlendActionEvaluator>();
-            go.AddComponent<BehaviourTreeOwner>().behaviour = Tree(() => new Sequencer(
-                new ConditionNode(new NCFindNearest { Target = Var<Transform>("Target"), Actors = Var<List<Transform>>("Enemies") }),
-                new ActionNode(new NCKeepDistance { RotateTowards = Var<Transform>("Target"), KeepDistance = 40f, DistanceThreshold = 10f })));
-            go.AddComponent<BTDecisionMaker>();
+            if (move is NodeCanvas.StateMachines.FSM fsm)
+            {
+                go.AddComponent<NodeCanvas.StateMachines.FSMOwner>().behaviour = fsm;
+                go.AddComponent<FSMDecisionMaker>();
+            }
+            else
+            {
+                go.AddComponent<BehaviourTreeOwner>().behaviour = (BehaviourTree)move ?? Tree(() => new Sequencer(
+                    new ConditionNode(new NCFindNearest { Target = Var<Transform>("Target"), Actors = Var<List<Transform>>("Enemies") }),
+                    new ActionNode(new NCKeepDistance { RotateTowards = Var<Transform>("Target"), KeepDistance = 40f, DistanceThreshold = 10f })));
+                go.AddComponent<BTDecisionMaker>();
+            }
             go.AddComponent<ScriptDecisionMaker>();
             new GameObject("Bounds").AddComponent<BoundsDetection>().transform.SetParent(go.transform, false);
             Set(go.AddComponent<LootManagerComponent>(), "_dropItems", new[] { new Loot { lootType = Loot.LootType.MONEY, lootRarity = 100, numberDroped = 3, lootID = "" } });
@@ -87,8 +96,8 @@ namespace Start
             Set(aim, "_friends", "Friends");
             aim.SetUpConfig(360f, 4f, 10f, 50f, 50f);
             Set(weapon.AddComponent<AIBlendActionEvaluator>(), "_aiEvaluatorType", AIActionType.Fire);
-            weapon.AddComponent<BehaviourTreeOwner>().behaviour = Tree(() => new ActionNode(
-                new NCShoot { Target = Var<Transform>("Target"), PredictionStrength = 1f, SpreadAngle = 0f }));
+            weapon.AddComponent<BehaviourTreeOwner>().behaviour = Tree(gun ?? (() => new ActionNode(
+                new NCShoot { Target = Var<Transform>("Target"), PredictionStrength = 1f, SpreadAngle = 0f })));
             weapon.AddComponent<BTDecisionMaker>();
             // The weapon mount sits on the nose, its hook reaching out beyond the hull.
             new GameObject("SHORT_DM_ME").transform.SetParent(weapon.transform, false);
@@ -100,6 +109,7 @@ namespace Start
             swayer.transform.SetParent(go.transform, false);
             Set(swayer, "_shipModelSwayer", Node("ShipModelSwayer", swayer.transform).transform);
             go.AddComponent<DetachableManagerComponent>().weaponID = "WE_MachineGun";
+            setup?.Invoke(go);
             Asset(go).SetActive(true);
             return go;
         }
