@@ -13,6 +13,7 @@ using ActionAI.NCExtended.NCConditions;
 using ActionAI.NCExtended.NCConditions.Filters;
 using ActionAI.NCExtended.NCConditions.Weapon;
 using ActionAI.Sensors;
+using Actors.AI;
 using Actors.ActionAI;
 using Assets.Scripts.Actors.ActionAI.NCExtended.NCConditions;
 using Evdarel;
@@ -30,7 +31,7 @@ namespace Start
     // runs for the portal once seen. They stand in the south-east of layer 1, a wave that the player's flying in starts.
     public static partial class Scenes
     {
-        static readonly Vector3 Hideout = new Vector3(170f, 300f, -90f);
+        static readonly Vector3 Hideout = new Vector3(165f, 300f, -100f);
 
         static BBParameter<Transform> Target => Var<Transform>("Target");
         static BBParameter<List<Transform>> Seen => Var<List<Transform>>("Enemies");
@@ -55,11 +56,11 @@ namespace Start
 
         // Finds the player, predicts where it flies, closes on that point and, near, keeps behind it (dodging a gun
         // pointed at it); sees no one, it circles its hideout. Its gun fires straight ahead twice a second.
-        static GameObject Interceptor() => Pirate("EN_Interceptor", null, false, Tree(() => new Selector(
+        static GameObject Interceptor(Transform wingman) => Pirate("EN_Interceptor", wingman, false, Tree(() => new Selector(
             new Sequencer(
                 new ConditionNode(new NCFindPlayer { Target = Target, Actors = Seen }),
                 new ConditionNode(new NCIsPlayer { Target = Target }),
-                new ActionNode(new NCPredictMovement { Target = Target, Result = Var<Vector3>("Predicted") }),
+                new ActionNode(new NCPredictMovement { Target = Target, Result = Var<Vector3>("Predicted"), MaxPrediction = 1f }),
                 new Selector(
                     new Sequencer(
                         new ConditionNode(new NCDistanceHisteresis { Target = Var<Vector3>("Predicted"), DistanceToGetIn = 40f, DistanceToGetOut = 60f }),
@@ -81,7 +82,7 @@ namespace Start
         static GameObject Gunboat(Transform wingman) => Pirate("EN_Gunboat", wingman, false, Tree(() => new Selector(
             new Sequencer(
                 new ConditionNode(new NCFindStrongest { Target = Target, Actors = Seen }),
-                new ActionNode(new NCPredictMovement { Target = Target, Result = Var<Vector3>("Predicted") }),
+                new ActionNode(new NCPredictMovement { Target = Target, Result = Var<Vector3>("Predicted"), MaxPrediction = 1f }),
                 new ConditionNode(new NCDistanceBetween { Start = Var<Vector3>("Predicted"), End = Hideout, Distance = 150f, CheckType = CompareMethod.LessThan }),
                 new ActionNode(new NCFlank { Flank = Target, TargetAngle = 5f, ZoneAngle = 60f, KeepDistance = true, MinDistance = 30f, ZoneDistance = 60f })),
             new ActionNode(new NCFace { Face = Hideout, TargetAngle = 5f, ZoneAngle = 60f }))),
@@ -129,6 +130,8 @@ namespace Start
             null,
             go =>
             {
+                // A helper itself, it calls none.
+                Object.DestroyImmediate(go.GetComponent<HelpRequesterHitCount>());
                 AddVariables(go, ("Leader", typeof(Transform)), ("Health", typeof(float)), ("VisitedPoints", typeof(int)));
                 go.GetComponent<Blackboard>().SetValue("Health", 1f);
                 Set(go.transform.Find("Sensors").gameObject.AddComponent<HealthSensor>(), "_memoryHealth", "Health");
@@ -138,7 +141,7 @@ namespace Start
         // A state machine: it circles its hideout until it is on the screen, dashes off, and after a moment heads for the
         // portal (it can use it; its target is forgotten as it rises); kept in sight three seconds it gives up the portal
         // and flies off through the level, vanishing at its path's end. Shot, it dives with its cargo.
-        static GameObject Smuggler()
+        static GameObject Smuggler(Transform wingman)
         {
             var fsm = ScriptableObject.CreateInstance<FSM>();
             fsm.build = () =>
@@ -158,7 +161,7 @@ namespace Start
                 }
                 return hide;
             };
-            return Pirate("EN_Smuggler", null, false, fsm, null, go =>
+            return Pirate("EN_Smuggler", wingman, false, fsm, null, go =>
             {
                 go.GetComponent<AISkyActor>().Model.CanUsePortal = true;
                 Set(go.AddComponent<BlackboardResetter>(), "_variablesToReset", new[] { "Target" });
@@ -169,15 +172,15 @@ namespace Start
         static partial void BuildEnemyGraphs()
         {
             Transform enemies = GameObject.Find(GameModeSettings.Current.LevelPrefix + 1).transform.Find("Enemies");
-            // The game's wave trigger: the player flying into the hideout ends the waves before (its first is empty) and
+            // The game's wave trigger: the player flying in at the north-west corner ends the waves before (its first is empty) and
             // starts the next, whose spawners put the enemies there. Until then the level holds none of them.
             var waves = new GameObject("SouthEastWaves");
             waves.SetActive(false);
             waves.transform.SetParent(enemies, false);
-            waves.transform.position = new Vector3(180f, 300f, -85f);
+            waves.transform.position = new Vector3(175f, 300f, -62f);
             var trigger = waves.AddComponent<SphereCollider>();
             trigger.isTrigger = true;
-            trigger.radius = 18f;
+            trigger.radius = 10f;
             waves.AddComponent<Actors.ActionAI.Test.WaveController>();
             new GameObject("Wave0").transform.SetParent(waves.transform, false);
             var wave = new GameObject("Wave1");
@@ -185,10 +188,10 @@ namespace Start
             wave.transform.SetParent(waves.transform, false);
             GameObject wingman = Wingman();
             // Within the level's bounds (200 from its middle), which the enemies' bounds detection keeps them in.
-            Place(wave.transform, new Vector3(172f, 300f, -95f), Interceptor());
-            Place(wave.transform, new Vector3(175f, 300f, -70f), Gunboat(wingman.transform));
-            Place(wave.transform, new Vector3(180f, 300f, -65f), wingman);
-            Place(wave.transform, new Vector3(160f, 300f, -115f), Smuggler());
+            Place(wave.transform, new Vector3(170f, 300f, -90f), Interceptor(wingman.transform));
+            Place(wave.transform, new Vector3(160f, 300f, -105f), Gunboat(wingman.transform));
+            Place(wave.transform, new Vector3(165f, 300f, -85f), wingman);
+            Place(wave.transform, new Vector3(160f, 300f, -115f), Smuggler(wingman.transform));
             waves.SetActive(true);
         }
     }
