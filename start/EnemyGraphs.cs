@@ -77,10 +77,12 @@ namespace Start
                 Avoidance<ActorsCollisionAvoidance>(go);
             });
 
-        // Flanks the strongest enemy headed into its waters, broadside on, else goes back to them; fires bursts with
-        // spread from its accuracy and aims between them. Its gun's evaluator takes one action, the heaviest.
+        // Above a third of its health it flanks the strongest enemy headed into its waters, broadside on; else it goes
+        // back to them. It fires bursts with spread from its accuracy and aims between them; its gun's evaluator takes
+        // one action, the heaviest.
         static GameObject Gunboat(Transform wingman) => Pirate("EN_Gunboat", wingman, false, Tree(() => new Selector(
             new Sequencer(
+                new ConditionNode(new NCHealthPercentage { HealthPercentage = 0.3f, CheckType = CompareMethod.GreaterThan }),
                 new ConditionNode(new NCFindStrongest { Target = Target, Actors = Seen }),
                 new ActionNode(new NCPredictMovement { Target = Target, Result = Var<Vector3>("Predicted"), MaxPrediction = 1f }),
                 new ConditionNode(new NCDistanceBetween { Start = Var<Vector3>("Predicted"), End = Hideout, Distance = 150f, CheckType = CompareMethod.LessThan }),
