@@ -162,6 +162,14 @@ namespace Start
             shield.gameObject.AddComponent<AudioSource>();
             view.ShieldStation = Wire(shield);
 
+            // The stations' gauges stay level as the zeppelin turns: decoupled as the level starts, each follows its station.
+            foreach (BaseStation station in new BaseStation[] { engine, rudder, bomb })
+            {
+                var gauge = station.GetComponentInChildren<Canvas>(true).gameObject.AddComponent<DecoupleAndFollow>();
+                gauge.Owner = view;
+                gauge.AutoDecouple = true;
+            }
+
             Asset(go);
             go.SetActive(true);
             return go;

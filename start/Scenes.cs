@@ -81,6 +81,7 @@ namespace Start
             BuildCoop();
             BuildWeapons();
             BuildMenuLevelParts();
+            BuildCreatures();
         }
 
         // Each area of the game adds its part to the scenes in a file of its own.
@@ -106,6 +107,7 @@ namespace Start
         static partial void BuildCoopScreens();
         static partial void BuildCoop();
         static partial void BuildWeapons();
+        static partial void BuildCreatures();
         static partial void AddCatalogueItems(ItemManagerModel model, GameModeData mode);
         static partial void AddCraftingItems(ItemManagerModel model, GameModeData mode);
         static partial void AddWeaponItems(ItemManagerModel model, GameModeData mode);

@@ -49,6 +49,22 @@ namespace Game.Tests
             Assert.Equal(3, Object.FindObjectsOfType<Collider>().Count(c => c.name.StartsWith("WaveDrone")));
         });
         [Fact]
+        public void TheStationsGaugesFollowTheirStationsUnturnedAsTheZeppelinTurns() => Isolated.Run(() =>
+        {
+            StartTests.Run(ToZeppelin + "11 press StickY 0.3\n11.5 press Submit\n12 press StickX 2", 12f);
+            PlayerCoopView zeppelin = GameView.Instance.LevelView.PlayerCoop;
+            DecoupleAndFollow[] gauges = Object.FindObjectsOfType<DecoupleAndFollow>(true);
+            Assert.Equal(new[] { "EngineCanvas", "RudderCanvas", "SmartBombCanvas" }, gauges.Select(g => g.name).OrderBy(n => n));
+            Quaternion[] level = gauges.Select(g => g.transform.rotation).ToArray();
+            Quaternion heading = zeppelin.transform.rotation;
+            EngineHost.RunSeconds(1.5f);
+            Assert.NotEqual(heading, zeppelin.transform.rotation);
+            Assert.All(gauges, g => Assert.Null(g.transform.parent));
+            Assert.Equal(level, gauges.Select(g => g.transform.rotation));
+            Assert.True(Vector3.Distance(zeppelin.RudderStation.transform.position, gauges.Single(g => g.name == "RudderCanvas").transform.position) < 1f);
+        });
+
+        [Fact]
         public void APlayerWhoseControllerDropsOutLeavesTheCrew() => Isolated.Run(() =>
         {
             StartTests.Run(ToZeppelin, 11f);

@@ -1,0 +1,94 @@
+using System.Linq;
+using Evdarel;
+using UnityEngine;
+using Xunit;
+using Object = UnityEngine.Object;
+
+namespace Game.Tests
+{
+    // The second layer's creatures in its south-west: the old system's whale and the pirate with an oil tank.
+    public class CreatureTests
+    {
+        static PlayerView Player => GameView.Instance.LevelView.Player0;
+
+        // Into the level and up through the portal to the second layer; the plane is given health enough.
+        static void OnLayerTwo()
+        {
+            StartTests.Run(StartTests.ToLevel, 11f);
+            Place(new Vector3(-150f, 300f, -25f));
+            EngineHost.RunSeconds(8f);
+            Assert.Equal(2, GameView.Instance.LevelView.CurrentLayer);
+            Player.Model.healthSystem.MaxHealth = Player.Model.healthSystem.Health = 10000f;
+        }
+
+        static void Place(Vector3 at) => Player.GetComponent<Rigidbody>().position = Player.transform.position = at;
+
+        // Puts the plane so that the given weapon points at the target from the given distance.
+        static void Aim(Component weapon, Vector3 target, float distance) =>
+            Place(Player.transform.position + target - weapon.transform.forward * distance - weapon.transform.position);
+
+        [Fact]
+        public void TheWhaleBumpedThroughItsHullTurnsOnThePlaneWithAJumpThatStampsBackOntoTheLayer() => Isolated.Run(() =>
+        {
+            OnLayerTwo();
+            WhaleAIView whale = Assert.Single(Object.FindObjectsOfType<WhaleAIView>());
+            // Its hull, a body of its own, takes on the whale's tag and hands its hits to the whale.
+            var hull = whale.GetComponentInChildren<CollisionRelais>();
+            Assert.Same(whale, hull.MySkyActor);
+            Assert.Equal("Enemy", hull.tag);
+            Animator animator = whale.GetComponent<Animator>();
+            Assert.Equal(0, animator.GetInteger("AttackType"));
+            // The plane flies into its side and keeps off at its side.
+            Place(whale.transform.position + whale.transform.right * 9f);
+            EngineHost.RunSeconds(0.1f);
+            Assert.True(whale.CurrentHealth < whale.Model.healthSystem.MaxHealth);
+            float top = 0f;
+            for (int i = 0; i < 40; i++)
+            {
+                Place(whale.transform.position + whale.transform.right * 30f);
+                EngineHost.RunSeconds(0.1f);
+                top = Mathf.Max(top, whale.transform.position.y);
+            }
+            Assert.Equal(2, animator.GetInteger("AttackType"));
+            Assert.True(top > 605f, "top " + top);
+            Assert.Equal(600f, whale.transform.position.y, 2);
+        });
+
+        [Fact]
+        public void TheOilTankTornOffAPirateByTheHarpoonBurstsWhenShot() => Isolated.Run(() =>
+        {
+            OnLayerTwo();
+            Detachable tank = Object.FindObjectsOfType<Detachable>().Single(d => d.DetachableType == Detachable.DetachableTypes.TANK);
+            Assert.NotNull(tank.GetComponentInChildren<OilTank>());
+            Assert.Equal("EN_TankPirate(Clone)", tank.Owner.myTransform.name);
+            // The plane lines its harpoon up with the tank and shoots it.
+            var gun = (HarpoonGunView)Player.Harpoon;
+            for (int i = 0; i < 60 && gun.Hooked != tank.gameObject; i++)
+            {
+                Aim(gun, tank.transform.position, 15f);
+                Rewired.RewiredDeviceStandIn.SetAction(0, "ShootHarpoon", i == 10 ? 1f : 0f);
+                EngineHost.Frame();
+            }
+            Assert.Same(tank.gameObject, gun.Hooked);
+            // It pulls away until the tank tears off, then, after the tank's safe time, turns its gun on it.
+            Vector3 away = -gun.transform.forward * 0.5f;
+            for (int i = 0; i < 120 && !tank.IsDetached; i++)
+            {
+                Place(Player.transform.position + away);
+                EngineHost.Frame();
+            }
+            Assert.True(tank.IsDetached);
+            EngineHost.RunSeconds(0.6f);
+            Assert.NotNull(tank);
+            var weapon = (Component)Player.GetComponentsInChildren<MonoBehaviour>().OfType<IWeaponView>().First(w => !(w is HarpoonGunView));
+            Rewired.RewiredDeviceStandIn.SetAction(0, "ShootWeapon", 1f);
+            for (int i = 0; i < 120 && tank != null; i++)
+            {
+                Aim(weapon, tank.transform.position, 12f);
+                EngineHost.Frame();
+            }
+            Assert.True(tank == null);
+            Assert.Contains(Object.FindObjectsOfType<Transform>(), t => t.name.StartsWith(nameof(ParticleSpawner.ParticleType.NukeExplode)));
+        });
+    }
+}
