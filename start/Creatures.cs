@@ -1,15 +1,26 @@
+using System.Collections.Generic;
+using System.Linq;
+using ActionAI.Core.AIAgents;
+using ActionAI.Core.AIAssigners;
+using ActionAI.Core.AIControllers;
+using ActionAI.Core.AIDecisionMakers;
+using ActionAI.Core.AIEvaluators;
+using ActionAI.NCExtended.NCActions.Movement;
+using Actors.ActionAI;
 using Actors.ActionAI.Core;
 using Evdarel;
 using Evdarel.Helpers;
 using Evdarel.Items;
+using NodeCanvas.BehaviourTrees;
+using NodeCanvas.Framework;
 using UnityEngine;
 using Object = UnityEngine.Object;
 using PersonaTypes = Evdarel.AI.Personas.Persona.PersonaTypes;
 
 namespace Start
 {
-    // Creatures of the second layer's south-west (x -220..-120, z -200..-100): the old system's whale and a pirate
-    // carrying an oil tank.
+    // Creatures of the second layer's south-west (x -220..-120, z -200..-100): the old system's whale, a pirate
+    // carrying an oil tank and the snake boss.
     public static partial class Scenes
     {
         static partial void BuildCreatures()
@@ -28,6 +39,7 @@ namespace Start
             Transform enemies = GameObject.Find(GameModeSettings.Current.LevelPrefix + 2).transform.Find("Enemies");
             Place(enemies, new Vector3(-200f, 600f, -180f), Whale());
             Place(enemies, new Vector3(-140f, 600f, -120f), TankPirate());
+            Place(enemies, new Vector3(-170f, 600f, -135f), Snake());
         }
 
         // A pirate with an oil tank on its back: torn off by the harpoon, the tank falls loose and bursts on the first
@@ -69,6 +81,84 @@ namespace Start
             view.lootManager = new LootManager { dropItems = new Loot[0] };
             Asset(go).SetActive(true);
             return go;
+        }
+    
+        // The snake boss: a head that wanders its lair and a chain of segments, each following the one ahead at its
+        // distance. Each segment carries a ring of twelve drones that turns by steps and fires salvos to the side the
+        // player is on; only the tail takes hits, and a tail shot off frees two of its drones and hurts the head by its
+        // share. The head itself can be hurt once one segment is left; while it lives the layer's portal stays shut.
+        static GameObject Snake()
+        {
+            var root = new GameObject("BOSS_Snake");
+            root.SetActive(false);
+            var head = Child("SnakeHead", root.transform);
+            head.tag = "Enemy";
+            var body = head.AddComponent<Rigidbody>();
+            body.useGravity = false;
+            body.drag = 5f;
+            head.AddComponent<Utils.Behaviours.Pausable>();
+            head.AddComponent<SphereCollider>().radius = 4f;
+            head.AddComponent<AISkyActor>().Model = new AISkyActorModel { healthSystem = new HealthSystem { MaxHealth = 60f }, myType = ActorType.PirateWarmachine, speed = 8f, IsInvulnerable = true, NoHealthBar = true };
+            head.AddComponent<AIAgent>();
+            head.AddComponent<Blackboard>();
+            head.AddComponent<BaseAIActionAssigner>();
+            head.AddComponent<AIPlaneController>().SetConfigData(20f, 5f, 8f, 1f);
+            head.AddComponent<AIBlendActionEvaluator>();
+            head.AddComponent<BehaviourTreeOwner>().behaviour = Tree(() => new ActionNode(
+                new NCWander { WanderAround = new BBParameter<Vector3>(), Distance = 25f, TargetAngle = 20f, ZoneAngle = 45f, ArrivedDistance = 8f }));
+            head.AddComponent<BTDecisionMaker>();
+            Notifier(head.transform, "BOSS_Snake");
+            Child("PortalConnection", head.transform).AddComponent<LineRenderer>();
+            var snake = head.AddComponent<SnakeFollowMain>();
+            snake.MySegments = new List<SnakeFollowSegment>();
+            // Hooked onto it from behind, the player meets the sea mines it drops.
+            snake.MineShotPrefab = Object.FindObjectsOfType<ShotPoolView>().Select(p => p.Model.PoolPrefab).First(p => p.GetComponent<MineShotView>() != null);
+
+            // The ring's drones (mounted: a kinematic body, no collider, not paused), freed as the catalogue's drones.
+            GameObject drone = Pirate("EN_SnakeDrone", Pirate("EN_SnakeDroneHelper", null).transform, true);
+            var easing = AnimationCurve.Linear(0f, 0f, 1f, 1f);
+            Transform ahead = head.transform;
+            for (int s = 0; s < 3; s++)
+            {
+                var segment = Child("SnakeSegment" + s, root.transform);
+                segment.transform.localPosition = new Vector3(0f, 0f, -12f * (s + 1));
+                segment.AddComponent<Rigidbody>().isKinematic = true;
+                segment.AddComponent<SphereCollider>().radius = 4f;
+                var part = segment.AddComponent<SnakeFollowSegment>();
+                Transform holder = Child("DroneMounts", segment.transform).transform;
+                var mounts = new Transform[12];
+                for (int m = 0; m < mounts.Length; m++)
+                {
+                    // Round the segment's axis, every 30 degrees from its right, each facing out.
+                    Vector3 outward = Quaternion.Euler(0f, 0f, 30f * m) * Vector3.right;
+                    mounts[m] = Child("Mount" + m, holder).transform;
+                    mounts[m].localPosition = outward * 5f;
+                    mounts[m].localRotation = Quaternion.LookRotation(outward, Vector3.forward);
+                    var mounted = Object.Instantiate(drone, mounts[m]);
+                    mounted.transform.localPosition = Vector3.zero;
+                    mounted.transform.localRotation = Quaternion.identity;
+                    mounted.GetComponent<Rigidbody>().isKinematic = true;
+                    mounted.GetComponent<Collider>().enabled = false;
+                    mounted.GetComponent<Utils.Behaviours.Pausable>().enabled = false;
+                }
+                Set(part, "isLast", s == 2);
+                Set(part, "droneMountHolder", holder);
+                Set(part, "droneMountPoints", mounts);
+                Set(part, "droneConfiguration", new GameObject[0]);
+                Set(part, "sharkThingy", Child("SharkThingy", segment.transform));
+                var weak = Child("WeakPoint", segment.transform).AddComponent<MeshRenderer>();
+                weak.material = new Material(Shader.Find("Standard"));
+                Set(part, "weakPoint", weak);
+                Set(part, "head", snake);
+                Set(part, "followTransform", ahead);
+                Set(part, "anchorTransform", segment.transform);
+                part.MountRotateEasing = part.DroneWeaponToggleEasing = easing;
+                snake.MySegments.Add(part);
+                ahead = segment.transform;
+            }
+            Set(snake, "anchorTransform", head.transform);
+            Asset(root).SetActive(true);
+            return root;
         }
     }
 }

@@ -90,5 +90,38 @@ namespace Game.Tests
             Assert.True(tank == null);
             Assert.Contains(Object.FindObjectsOfType<Transform>(), t => t.name.StartsWith(nameof(ParticleSpawner.ParticleType.NukeExplode)));
         });
+    
+        [Fact]
+        public void TheSnakesSegmentsFollowItsHeadAndItsTailShotOffFreesTwoDronesAndHurtsTheHead() => Isolated.Run(() =>
+        {
+            OnLayerTwo();
+            SnakeFollowMain snake = Assert.Single(Object.FindObjectsOfType<SnakeFollowMain>());
+            Assert.Equal(3, snake.MySegments.Count);
+            // With the plane near, the head wanders its lair and each segment keeps its distance behind the one ahead.
+            Vector3 start = snake.transform.position;
+            for (int i = 0; i < 30; i++)
+            {
+                Place(new Vector3(-150f, 600f, -60f));
+                EngineHost.RunSeconds(0.1f);
+            }
+            Assert.True(Vector3.Distance(start, snake.transform.position) > 5f);
+            Assert.All(snake.MySegments, s => Assert.InRange(Vector3.Distance(s.transform.position, s.FollowTransform.MyTransform.position), 11.5f, 12.5f));
+            // The plane shoots the tail until it comes off: it frees two of its drones and costs the head its share.
+            SnakeFollowSegment tail = snake.MySegments.Last();
+            var head = snake.GetComponent<Actors.ActionAI.AISkyActor>();
+            int Free() => Object.FindObjectsOfType<Actors.ActionAI.AISkyActor>().Count(a => a.name == "EN_SnakeDrone(Clone)" && a.transform.parent == null);
+            Assert.Equal(0, Free());
+            var weapon = (Component)Player.GetComponentsInChildren<MonoBehaviour>().OfType<IWeaponView>().First(w => !(w is HarpoonGunView));
+            Rewired.RewiredDeviceStandIn.SetAction(0, "ShootWeapon", 1f);
+            for (int i = 0; i < 900 && tail != null; i++)
+            {
+                Aim(weapon, tail.transform.position, 15f);
+                EngineHost.Frame();
+            }
+            Assert.True(tail == null);
+            Assert.Equal(2, snake.MySegments.Count);
+            Assert.Equal(45f, head.CurrentHealth, 1);
+            Assert.Equal(2, Free());
+        });
     }
 }
