@@ -71,6 +71,7 @@ namespace Start
             BuildWorldVisuals();
             BuildRunExtras();
             BuildEnemies();
+            BuildAIParts();
             BuildAbilities();
             BuildBosses();
             BuildEconomyWorld();
@@ -93,6 +94,7 @@ namespace Start
         static partial void BuildExamples();
         static partial void BuildRunExtras();
         static partial void BuildEnemies();
+        static partial void BuildAIParts();
         static partial void BuildBosses();
         static partial void BuildEconomyWorld();
         static partial void BuildBossFights();
