@@ -93,6 +93,7 @@ namespace Evdarel
  
       if (attacker != null && attacker.ActorType == ActorType.Player)
       {
+        Model.KilledByPlayer();
         UnlockKillAchievements();
  
         // The cast assumes a Player attacker is always a PlayerView when the player style is

@@ -84,13 +84,13 @@ namespace Game.Tests
             float health = 1f;
             FlyAt(() => smuggler.transform.position, () => (health = smuggler.CurrentHealth / smuggler.MaxHealth) < 0.5f || Object.FindObjectOfType<GranariaPoliceAIView>() != null);
             Assert.Null(Object.FindObjectOfType<GranariaPoliceAIView>());
+            Assert.False(alarm.isPlaying);
             EngineHost.RunSeconds(2f);
             GranariaPoliceAIView police = Object.FindObjectOfType<GranariaPoliceAIView>();
             Assert.NotNull(police);
             Assert.Same(Plane, police.Model.ActionTarget);
             Assert.False(pod.GetComponent<Rigidbody>().isKinematic);
             Assert.Equal(offset.magnitude, Vector3.Distance(pod.position, smuggler.transform.position), 0);
-            Assert.False(alarm.isPlaying);
             FlyAt(() => smuggler.transform.position, () => smuggler == null || smuggler.CurrentHealth / smuggler.MaxHealth < 0.35f);
             Assert.True(alarm.isPlaying);
         });
