@@ -15,8 +15,9 @@ using PersonaTypes = Evdarel.AI.Personas.Persona.PersonaTypes;
 namespace Start
 {
     // The AI's parts and abilities on the enemies they are written for (Level scene), in the south-west of layer 1:
-    // an alarm tower that hides while far from the camera, a smuggler it calls for help, the police that the smuggler
-    // calls, a kamikaze, a stinging jelly, and a spawner that sends a second kamikaze after a kill.
+    // a stinging jelly, a kamikaze that it calls for help, an alarm tower put up after the player's first kill of a plane,
+    // the smuggler that the tower calls and the police that the smuggler calls. Only the jelly stands there from the start:
+    // the others come by play, so the level's other enemies go on as before until the player fights here.
     public static partial class Scenes
     {
         static partial void BuildAIParts()
@@ -35,8 +36,9 @@ namespace Start
             });
             police.AddComponent<IgnoreHook>();
 
-            // The smuggler: comes to the tower's help; below half health it calls the police, below a third its alarm sounds;
-            // it picks up what it flies through, dives when full or after a minute, and tows a cargo pod.
+            // The smuggler: the tower's helper; below half health it calls the police, below a third its alarm sounds;
+            // it picks up what it flies through, dives when full or after a minute, tows a cargo pod and carries spore pods
+            // that multiply (made further down).
             GameObject smuggler = Pirate("EN_Smuggler", police.transform);
             Object.DestroyImmediate(smuggler.GetComponent<HelpRequesterHitCount>());
             Set(smuggler.AddComponent<HelpRequesterHealth>(), "_helpers", new[] { police.transform });
@@ -57,10 +59,25 @@ namespace Start
             pod.GetComponent<Rigidbody>().useGravity = false;
             Set(pod.AddComponent<CopyMovement>(), "_parentTo", smuggler.transform);
 
-            // The alarm tower: a fixed pirate post, hidden while out of the camera's range. A foe near it sets off its light
-            // and siren and brings drones; it fires a ring of shots at a foe close by; hit twice it calls the smuggler;
-            // spore pods multiply around it; the player is told of it as they come near.
-            GameObject tower = Pirate("EN_AlarmTower", smuggler.transform);
+            // The kamikaze: a rusher that rams its foe, hurting it and dying of it; the jelly and the tower call it.
+            GameObject kamikaze = Enemy<Evdarel.RusherAI.RusherAIView, Evdarel.RusherAI.RusherAIModel>("EN_Kamikaze", PersonaTypes.KamikazePlanePersona, false, m =>
+            {
+                m.scanRange = 50f;
+                m.roamingRadius = 15f;
+            });
+            var ram = kamikaze.AddComponent<SphereCollider>();
+            ram.isTrigger = true;
+            ram.radius = 4f;
+            kamikaze.AddComponent<BumpDamage>();
+            kamikaze.AddComponent<DieOnBumpActor>();
+
+            // The alarm tower: a fixed pirate post, hidden while its agent rests (out of the camera's range). A foe near it
+            // sets off its light and siren and brings drones; it fires a ring of shots at a foe close by; hit twice it calls a
+            // kamikaze, below half health the smuggler; the player is told of it as they come near.
+            GameObject tower = Pirate("EN_AlarmTower", kamikaze.transform);
+            Set(tower.AddComponent<HelpRequesterHealth>(), "_helpers", new[] { smuggler.transform });
+            tower.GetComponent<Blackboard>().AddVariable("BumpedBy", typeof(List<Transform>));
+            Set(tower.transform.Find("Sensors").gameObject.AddComponent<HitByActorSensor>(), "_memoryBumpLast", "BumpedBy");
             tower.GetComponent<AISkyActor>().Model.healthSystem.MaxHealth = 200f;
             tower.GetComponent<Rigidbody>().isKinematic = true;
             Object.DestroyImmediate(tower.GetComponent<DiveBelowHealth>());
@@ -86,7 +103,7 @@ namespace Start
             notice.Message = "ALARM_TOWER_NEAR";
             notice.VisibilityRadius = 80f;
             notice.ShowDuration = 3f;
-            // A spore pod: now and then it splits off another, up to the spawner's limit; each new pod drifts off.
+            // The smuggler's spore pod: now and then it splits off another, up to the spawner's limit; each new pod drifts off.
             var spore = new GameObject("SporePod", typeof(Rigidbody), typeof(SphereCollider), typeof(MultiplyAbility));
             spore.SetActive(false);
             spore.GetComponent<Rigidbody>().useGravity = false;
@@ -103,40 +120,32 @@ namespace Start
             Set(limit, "_limit", 4);
             Set(limit, "_spawnerType", LimitedSpawnerType.Jellyfish);
             pods.SetActive(true);
-            var mother = Object.Instantiate(spore, tower.transform);
+            var mother = Object.Instantiate(spore, smuggler.transform);
             mother.name = "SporePod";
             Object.DestroyImmediate(mother.GetComponent<MoveOnSpawn>());
             mother.transform.localPosition = new Vector3(0f, 0f, -12f);
-            Place(enemies, new Vector3(-200f, 300f, -185f), tower);
 
-            // The kamikaze: a rusher that rams its foe, hurting it and dying of it.
-            GameObject kamikaze = Enemy<Evdarel.RusherAI.RusherAIView, Evdarel.RusherAI.RusherAIModel>("EN_Kamikaze", PersonaTypes.KamikazePlanePersona, false, m =>
-            {
-                m.scanRange = 50f;
-                m.roamingRadius = 15f;
-            });
-            var ram = kamikaze.AddComponent<SphereCollider>();
-            ram.isTrigger = true;
-            ram.radius = 4f;
-            kamikaze.AddComponent<BumpDamage>();
-            kamikaze.AddComponent<DieOnBumpActor>();
-            Place(enemies, new Vector3(-180f, 300f, -150f), kamikaze);
-            // After the player's first kill a second kamikaze comes in at a corner of the south-west out of sight.
-            var reinforcement = new GameObject("KamikazeReinforcement");
+            // After the player's first kill of a plane the alarm tower is put up in the south-west while it is out of sight.
+            var reinforcement = new GameObject("TowerSpawner");
             reinforcement.SetActive(false);
             reinforcement.transform.SetParent(enemies, false);
             reinforcement.transform.position = new Vector3(-190f, 300f, -155f);
             var conditional = reinforcement.AddComponent<ConditionalSpawner>();
-            conditional.prefab = kamikaze.transform;
+            conditional.prefab = tower.transform;
             conditional.nrOfConditionsNeeded = 1;
-            conditional.spawnPositions = new[] { new Vector3(-228f, 300f, -198f), new Vector3(-152f, 300f, -198f) };
+            conditional.spawnPositions = new[] { new Vector3(-200f, 300f, -185f), new Vector3(-215f, 300f, -165f) };
             reinforcement.SetActive(true);
 
-            // The jelly: a still turret-like body held by its hoist (gone when the body is); flown into it slows and hurts the plane
-            // while inside, its tentacles sting on touch, and a harpoon hooked into it bursts it.
+            // The jelly: a still turret-like body held by its hoist (gone when the body is); flown into, it slows and hurts the
+            // plane while inside, its tentacles sting on touch, a harpoon hooked into it bursts it; shot twice it calls a kamikaze.
             var jelly = new GameObject("EN_Jelly", typeof(HoistedSkyActor));
             jelly.SetActive(false);
-            GameObject body = Object.Instantiate(Enemy<TurretAIView, TurretAIModel>("JellyBody", PersonaTypes.TurretPersona, false), jelly.transform);
+            GameObject body = Object.Instantiate(Enemy<TurretAIView, TurretAIModel>("JellyBody", PersonaTypes.TurretPersona, false, m =>
+            {
+                m.Helpers = new[] { kamikaze.transform };
+                m.CanRequestHelp = true;
+                m.HitsToHelp = 2;
+            }), jelly.transform);
             body.name = "JellyBody";
             body.GetComponent<Rigidbody>().isKinematic = true;
             var bell = body.AddComponent<SphereCollider>();

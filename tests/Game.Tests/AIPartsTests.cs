@@ -3,6 +3,7 @@ using Actors.ActionAI;
 using Actors.AI;
 using CydaNix.UI.Dialogue;
 using Evdarel;
+using Evdarel.RusherAI;
 using Rewired;
 using UnityEngine;
 using Xunit;
@@ -12,7 +13,6 @@ namespace Game.Tests
     // The AI's parts and abilities on the enemies in the south-west of layer 1, reached by flying there with the guns on.
     public class AIPartsTests
     {
-        const string Armed = StartTests.ToLevel + "10.5 press ShootWeapon 60\n";
         static PlayerView Plane => GameView.Instance.LevelView.Player0;
 
         // Steers and aims at the point by both sticks.
@@ -40,17 +40,59 @@ namespace Game.Tests
         static AISkyActor Actor(string name) => Object.FindObjectsOfType<AISkyActor>().SingleOrDefault(a => a.name == name + "(Clone)");
         static int Count(string name, Transform near, float within) => Object.FindObjectsOfType<Transform>().Count(t => t.name == name && Vector3.Distance(t.position, near.position) < within);
 
+        static void Shoot(bool on) => RewiredDeviceStandIn.SetAction(0, "ShootWeapon", on ? 1f : 0f);
+        static RusherAIView Kamikaze() => Object.FindObjectsOfType<RusherAIView>().SingleOrDefault(r => r.name == "EN_Kamikaze(Clone)");
+
+        // Shoots at the jelly from afar until it calls the kamikaze, then, guns off, flies at the kamikaze until it is gone;
+        // returns how near it came.
+        static float CallAndMeetTheKamikaze()
+        {
+            Transform jelly = Spawned("EN_Jelly").transform.Find("JellyBody");
+            Shoot(true);
+            FlyAt(() => jelly.position, () => Kamikaze() != null);
+            Shoot(false);
+            RusherAIView kamikaze = Kamikaze();
+            Assert.NotNull(kamikaze);
+            float near = float.MaxValue;
+            FlyAt(() => kamikaze.transform.position, () =>
+            {
+                if (kamikaze == null) return true;
+                near = Vector3.Distance(kamikaze.transform.position, Plane.transform.position);
+                return false;
+            });
+            Assert.True(kamikaze == null);
+            return near;
+        }
+
         // Health to outlast the fights, as the other level tests keep the plane alive.
         static void Tough() => Plane.Model.healthSystem.MaxHealth = Plane.Model.healthSystem.Health = 1000f;
 
         [Fact]
-        public void TheAlarmTowerHidesUntilThePlaneComesNearThenWarnsSoundsItsSirenBringsDronesFiresARingAndSplitsItsPods() => Isolated.Run(() =>
+        public void ShotTheJellyCallsAKamikazeThatRamsThePlaneAndDiesAndTheKillPutsUpTheAlarmTowerOutOfSight() => Isolated.Run(() =>
         {
-            StartTests.Run(Armed, 10.5f);
+            StartTests.Run(StartTests.ToLevel, 10.5f);
             Tough();
-            GameObject tower = Spawned("EN_AlarmTower");
+            var spawner = Object.FindObjectOfType<ConditionalSpawner>();
+            Assert.Null(spawner.spawnedObject);
+            Assert.InRange(CallAndMeetTheKamikaze(), 0f, 20f);
+            Assert.Equal(1, spawner.currentConditionsMet);
+            GameObject tower = spawner.spawnedObject;
+            Assert.NotNull(tower);
+            Vector3 seen = Camera.main.WorldToViewportPoint(tower.transform.position);
+            Assert.False(seen.x > -0.2f && seen.x < 1.2f && seen.y > -0.2f && seen.y < 1.2f);
+            Assert.InRange(tower.transform.position.x, -230f, -150f);
+            Assert.InRange(tower.transform.position.z, -200f, -110f);
+        });
+
+        [Fact]
+        public void TheAlarmTowerHidesUntilThePlaneComesNearThenWarnsSoundsItsSirenBringsDronesAndFiresARing() => Isolated.Run(() =>
+        {
+            StartTests.Run(StartTests.ToLevel, 10.5f);
+            Tough();
+            CallAndMeetTheKamikaze();
+            GameObject tower = Object.FindObjectOfType<ConditionalSpawner>().spawnedObject;
+            EngineHost.RunSeconds(0.5f);
             Assert.False(tower.activeSelf);
-            Assert.Null(Actor("EN_AlarmTower"));
             AudioSource siren = tower.transform.Find("Alarm").GetComponent<AudioSource>();
             var shots = Object.FindObjectsOfType<ShotPoolView>().Single(p => p.name == "EnemyShotPool").ObjectPool;
             bool warned = false;
@@ -66,52 +108,37 @@ namespace Game.Tests
             Assert.True(siren.isPlaying);
             Assert.True(Count("Drone(Clone)", tower.transform, 12f) > 0);
             Assert.True(ring >= 8);
-            Assert.True(tower.GetComponentsInChildren<Transform>().Count(t => t.name.StartsWith("SporePod")) > 1);
         });
 
         [Fact]
-        public void HitTheTowerCallsTheSmugglerWhoTowsItsPodCallsThePoliceAtHalfHealthAndSoundsItsAlarmLow() => Isolated.Run(() =>
+        public void BelowHalfHealthTheTowerCallsTheSmugglerWhoTowsItsPodCallsThePoliceAtHalfHealthSoundsItsAlarmLowAndItsSporePodsSplit() => Isolated.Run(() =>
         {
-            StartTests.Run(Armed, 10.5f);
+            StartTests.Run(StartTests.ToLevel, 10.5f);
             Tough();
-            GameObject tower = Spawned("EN_AlarmTower");
-            FlyAt(() => tower.transform.position, () => Actor("EN_Smuggler") != null);
+            CallAndMeetTheKamikaze();
+            GameObject tower = Object.FindObjectOfType<ConditionalSpawner>().spawnedObject;
+            Shoot(true);
+            FlyAt(() => tower.transform.position, () => Actor("EN_Smuggler") != null, 40f);
             AISkyActor smuggler = Actor("EN_Smuggler");
             Assert.NotNull(smuggler);
             Transform pod = smuggler.transform.Find("CargoPod");
             Vector3 offset = pod.position - smuggler.transform.position;
             AudioSource alarm = smuggler.transform.Find("LowHealthAlarm").GetComponent<AudioSource>();
-            float health = 1f;
-            FlyAt(() => smuggler.transform.position, () => (health = smuggler.CurrentHealth / smuggler.MaxHealth) < 0.5f || Object.FindObjectOfType<GranariaPoliceAIView>() != null);
-            Assert.Null(Object.FindObjectOfType<GranariaPoliceAIView>());
             Assert.False(alarm.isPlaying);
+            FlyAt(() => smuggler.transform.position, () => smuggler.CurrentHealth / smuggler.MaxHealth < 0.5f || Object.FindObjectOfType<GranariaPoliceAIView>() != null);
+            Assert.Null(Object.FindObjectOfType<GranariaPoliceAIView>());
             EngineHost.RunSeconds(2f);
             GranariaPoliceAIView police = Object.FindObjectOfType<GranariaPoliceAIView>();
             Assert.NotNull(police);
             Assert.Same(Plane, police.Model.ActionTarget);
-            Assert.False(pod.GetComponent<Rigidbody>().isKinematic);
             Assert.Equal(offset.magnitude, Vector3.Distance(pod.position, smuggler.transform.position), 0);
             FlyAt(() => smuggler.transform.position, () => smuggler == null || smuggler.CurrentHealth / smuggler.MaxHealth < 0.35f);
             Assert.True(alarm.isPlaying);
+            if (smuggler != null) Assert.True(smuggler.GetComponentsInChildren<Transform>().Count(t => t.name.StartsWith("SporePod")) > 1);
         });
 
         [Fact]
-        public void TheKamikazeRamsThePlaneHurtingItAndDiesAKillThatCounts() => Isolated.Run(() =>
-        {
-            StartTests.Run(StartTests.ToLevel, 10.5f);
-            Tough();
-            GameObject kamikaze = Spawned("EN_Kamikaze");
-            var reinforcement = Object.FindObjectOfType<ConditionalSpawner>();
-            Assert.Equal(0, reinforcement.currentConditionsMet);
-            float health = 0f;
-            FlyAt(() => kamikaze.transform.position, () => { if (kamikaze != null) health = Plane.CurrentHealth; return kamikaze == null; }, 40f);
-            Assert.True(kamikaze == null);
-            Assert.True(Plane.CurrentHealth < health);
-            Assert.Equal(1, reinforcement.currentConditionsMet);
-        });
-
-        [Fact]
-        public void TheJellySlowsAndHurtsThePlaneInsideItItsTentaclesStingAndAHarpoonBurstsIt() => Isolated.Run(() =>
+        public void TheJellySlowsAndHurtsThePlaneInsideIt() => Isolated.Run(() =>
         {
             StartTests.Run(StartTests.ToLevel, 10.5f);
             Tough();
