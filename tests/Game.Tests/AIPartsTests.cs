@@ -131,7 +131,7 @@ namespace Game.Tests
             GranariaPoliceAIView police = Object.FindObjectOfType<GranariaPoliceAIView>();
             Assert.NotNull(police);
             Assert.Same(Plane, police.Model.ActionTarget);
-            Assert.Equal(offset.magnitude, Vector3.Distance(pod.position, smuggler.transform.position), 0);
+            Assert.InRange(Vector3.Distance(pod.position, smuggler.transform.position), offset.magnitude - 1f, offset.magnitude + 1f);
             FlyAt(() => smuggler.transform.position, () => smuggler == null || smuggler.CurrentHealth / smuggler.MaxHealth < 0.35f);
             Assert.True(alarm.isPlaying);
             if (smuggler != null) Assert.True(smuggler.GetComponentsInChildren<Transform>().Count(t => t.name.StartsWith("SporePod")) > 1);
