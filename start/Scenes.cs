@@ -72,6 +72,7 @@ namespace Start
             BuildRunExtras();
             BuildEnemies();
             BuildEnemyGraphs();
+            BuildAIParts();
             BuildAbilities();
             BuildBosses();
             BuildEconomyWorld();
@@ -96,6 +97,7 @@ namespace Start
         static partial void BuildRunExtras();
         static partial void BuildEnemies();
         static partial void BuildEnemyGraphs();
+        static partial void BuildAIParts();
         static partial void BuildBosses();
         static partial void BuildEconomyWorld();
         static partial void BuildBossFights();

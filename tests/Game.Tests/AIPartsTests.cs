@@ -1,0 +1,154 @@
+using System.Linq;
+using Actors.ActionAI;
+using Actors.AI;
+using CydaNix.UI.Dialogue;
+using Evdarel;
+using Evdarel.RusherAI;
+using Rewired;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests
+{
+    // The AI's parts and abilities on the enemies in the south-west of layer 1, reached by flying there with the guns on.
+    public class AIPartsTests
+    {
+        static PlayerView Plane => GameView.Instance.LevelView.Player0;
+
+        // Steers and aims at the point by both sticks.
+        static void FlyAndAim(Vector3 at)
+        {
+            Vector3 d = (at - Plane.transform.position).normalized;
+            foreach (string axis in new[] { "Move", "Aim" })
+            {
+                RewiredDeviceStandIn.SetAction(0, axis + "Horizontal", d.x);
+                RewiredDeviceStandIn.SetAction(0, axis + "Vertical", d.z);
+            }
+        }
+
+        // Flies at the target until the condition holds (or time runs out).
+        static void FlyAt(System.Func<Vector3> at, System.Func<bool> until, float seconds = 30f)
+        {
+            for (float t = 0f; t < seconds && !until(); t += 0.1f)
+            {
+                FlyAndAim(at());
+                EngineHost.RunSeconds(0.1f);
+            }
+        }
+
+        static GameObject Spawned(string prefab) => Object.FindObjectsOfType<PlaceHolderSpawner>().Single(s => s.prefab.name == prefab).spawnedObject;
+        static AISkyActor Actor(string name) => Object.FindObjectsOfType<AISkyActor>().SingleOrDefault(a => a.name == name + "(Clone)");
+        static int Count(string name, Transform near, float within) => Object.FindObjectsOfType<Transform>().Count(t => t.name == name && Vector3.Distance(t.position, near.position) < within);
+
+        static void Shoot(bool on) => RewiredDeviceStandIn.SetAction(0, "ShootWeapon", on ? 1f : 0f);
+        static RusherAIView Kamikaze() => Object.FindObjectsOfType<RusherAIView>().SingleOrDefault(r => r.name == "EN_Kamikaze(Clone)");
+
+        // Shoots at the jelly from afar until it calls the kamikaze, then, guns off, flies at the kamikaze until it is gone;
+        // returns how near it came.
+        static float CallAndMeetTheKamikaze()
+        {
+            Transform jelly = Spawned("EN_Jelly").transform.Find("JellyBody");
+            Shoot(true);
+            FlyAt(() => jelly.position, () => Kamikaze() != null);
+            Shoot(false);
+            RusherAIView kamikaze = Kamikaze();
+            Assert.NotNull(kamikaze);
+            float near = float.MaxValue;
+            FlyAt(() => kamikaze.transform.position, () =>
+            {
+                if (kamikaze == null) return true;
+                near = Vector3.Distance(kamikaze.transform.position, Plane.transform.position);
+                return false;
+            });
+            Assert.True(kamikaze == null);
+            return near;
+        }
+
+        // Health to outlast the fights, as the other level tests keep the plane alive.
+        static void Tough() => Plane.Model.healthSystem.MaxHealth = Plane.Model.healthSystem.Health = 1000f;
+
+        [Fact]
+        public void ShotTheJellyCallsAKamikazeThatRamsThePlaneAndDiesAndTheKillPutsUpTheAlarmTowerOutOfSight() => Isolated.Run(() =>
+        {
+            StartTests.Run(StartTests.ToLevel, 10.5f);
+            Tough();
+            var spawner = Object.FindObjectOfType<ConditionalSpawner>();
+            Assert.Null(spawner.spawnedObject);
+            Assert.InRange(CallAndMeetTheKamikaze(), 0f, 20f);
+            Assert.Equal(1, spawner.currentConditionsMet);
+            GameObject tower = spawner.spawnedObject;
+            Assert.NotNull(tower);
+            Vector3 seen = Camera.main.WorldToViewportPoint(tower.transform.position);
+            Assert.False(seen.x > -0.2f && seen.x < 1.2f && seen.y > -0.2f && seen.y < 1.2f);
+            Assert.InRange(tower.transform.position.x, -230f, -150f);
+            Assert.InRange(tower.transform.position.z, -200f, -110f);
+        });
+
+        [Fact]
+        public void TheAlarmTowerHidesUntilThePlaneComesNearThenWarnsSoundsItsSirenBringsDronesAndFiresARing() => Isolated.Run(() =>
+        {
+            StartTests.Run(StartTests.ToLevel, 10.5f);
+            Tough();
+            CallAndMeetTheKamikaze();
+            GameObject tower = Object.FindObjectOfType<ConditionalSpawner>().spawnedObject;
+            EngineHost.RunSeconds(0.5f);
+            Assert.False(tower.activeSelf);
+            AudioSource siren = tower.transform.Find("Alarm").GetComponent<AudioSource>();
+            var shots = Object.FindObjectsOfType<ShotPoolView>().Single(p => p.name == "EnemyShotPool").ObjectPool;
+            bool warned = false;
+            int ring = 0;
+            FlyAt(() => tower.transform.position, () =>
+            {
+                warned |= Announcer.Instance.FlashVisible;
+                ring = Mathf.Max(ring, shots.Count(s => s.Active));
+                return siren.isPlaying && Count("Drone(Clone)", tower.transform, 12f) > 0 && ring >= 8;
+            });
+            Assert.True(tower.activeSelf);
+            Assert.True(warned);
+            Assert.True(siren.isPlaying);
+            Assert.True(Count("Drone(Clone)", tower.transform, 12f) > 0);
+            Assert.True(ring >= 8);
+        });
+
+        [Fact]
+        public void BelowHalfHealthTheTowerCallsTheSmugglerWhoTowsItsPodCallsThePoliceAtHalfHealthSoundsItsAlarmLowAndItsSporePodsSplit() => Isolated.Run(() =>
+        {
+            StartTests.Run(StartTests.ToLevel, 10.5f);
+            Tough();
+            CallAndMeetTheKamikaze();
+            GameObject tower = Object.FindObjectOfType<ConditionalSpawner>().spawnedObject;
+            Shoot(true);
+            FlyAt(() => tower.transform.position, () => Actor("EN_PodSmuggler") != null, 40f);
+            AISkyActor smuggler = Actor("EN_PodSmuggler");
+            Assert.NotNull(smuggler);
+            Transform pod = smuggler.transform.Find("CargoPod");
+            Vector3 offset = pod.position - smuggler.transform.position;
+            AudioSource alarm = smuggler.transform.Find("LowHealthAlarm").GetComponent<AudioSource>();
+            Assert.False(alarm.isPlaying);
+            FlyAt(() => smuggler.transform.position, () => smuggler.CurrentHealth / smuggler.MaxHealth < 0.5f || Object.FindObjectOfType<GranariaPoliceAIView>() != null);
+            Assert.Null(Object.FindObjectOfType<GranariaPoliceAIView>());
+            EngineHost.RunSeconds(2f);
+            GranariaPoliceAIView police = Object.FindObjectOfType<GranariaPoliceAIView>();
+            Assert.NotNull(police);
+            Assert.Same(Plane, police.Model.ActionTarget);
+            Assert.InRange(Vector3.Distance(pod.position, smuggler.transform.position), offset.magnitude - 1f, offset.magnitude + 1f);
+            FlyAt(() => smuggler.transform.position, () => smuggler == null || smuggler.CurrentHealth / smuggler.MaxHealth < 0.35f);
+            Assert.True(alarm.isPlaying);
+            if (smuggler != null) Assert.True(smuggler.GetComponentsInChildren<Transform>().Count(t => t.name.StartsWith("SporePod")) > 1);
+        });
+
+        [Fact]
+        public void TheJellySlowsAndHurtsThePlaneInsideIt() => Isolated.Run(() =>
+        {
+            StartTests.Run(StartTests.ToLevel, 10.5f);
+            Tough();
+            GameObject jelly = Spawned("EN_Jelly");
+            Transform body = jelly.transform.Find("JellyBody");
+            float health = Plane.CurrentHealth;
+            FlyAt(() => body.position, () => Plane.GetComponent<Slowable>() != null);
+            Assert.NotNull(Plane.GetComponent<Slowable>());
+            EngineHost.RunSeconds(1f);
+            Assert.True(Plane.CurrentHealth < health);
+        });
+    }
+}
