@@ -18,24 +18,47 @@ namespace Game.Tests
         static AISkyActor[] Enemies => Object.FindObjectsOfType<AISkyActor>().Where(a => a.GetComponent<TradeInterface>() == null).ToArray();
         static Transform Target(AISkyActor a) => a.GetComponent<Blackboard>().GetValue<Transform>("Target");
 
-        // Flies into the level, where the first level's spawner has put the pirate; the plane is then held still.
+        // Flies into the level, where the first level's spawner has put the pirate.
         static AISkyActor InLevel()
         {
             StartTests.Run(ToLevel, 11f);
-            var body = Player.GetComponent<Rigidbody>();
-            body.isKinematic = true;
-            body.velocity = Vector3.zero;
             return Assert.Single(Enemies);
         }
 
-        // A shot of the player's gun, fired from beside the enemy straight at it.
+        static void Place(Vector3 at) => Player.GetComponent<Rigidbody>().position = Player.transform.position = at;
+
+        // Keeps the flying plane about the point: set back there each tenth of a second.
+        static void HoldAt(Vector3 at, float seconds)
+        {
+            for (float t = 0f; t < seconds - 0.05f; t += 0.1f)
+            {
+                Place(at);
+                EngineHost.RunSeconds(0.1f);
+            }
+        }
+
+        // Health to outlast the pirates' fire, so the run stays in the level.
+        static void Tough() => Player.Model.healthSystem.MaxHealth = Player.Model.healthSystem.Health = 1000f;
+
+        // The plane's gun fired by its button, the plane put 12 behind the enemy along the gun each frame, until the condition holds.
+        static void ShootAt(AISkyActor at, System.Func<bool> until)
+        {
+            Transform gun = Player.Weapon.Transform;
+            Rewired.RewiredDeviceStandIn.SetAction(0, "ShootWeapon", 1f);
+            for (int i = 0; i < 1500 && at != null && !until(); i++)
+            {
+                Place(Player.transform.position + at.transform.position - gun.forward * 12f - gun.position);
+                EngineHost.Frame();
+            }
+            Rewired.RewiredDeviceStandIn.SetAction(0, "ShootWeapon", 0f);
+        }
+
+        // Shoots until one of the plane's shots hits the enemy.
         static void PlayerShot(AISkyActor at)
         {
-            Transform prefab = ItemManagerView.Instance.Model.weaponPrefabs[0].GetComponent<IWeaponView>().ShotPrefab;
-            Vector3 from = at.transform.position + Vector3.left * 8f;
-            GameObject shot = GameView.Instance.GetObjectFromPool(prefab.gameObject, from, Quaternion.LookRotation(Vector3.right));
-            shot.GetComponent<StandardShotView>().SetOwner(Player);
-            EngineHost.RunSeconds(0.1f);
+            float health = at.CurrentHealth;
+            ShootAt(at, () => at.CurrentHealth < health);
+            Assert.True(at.CurrentHealth < health);
         }
 
         [Fact]
@@ -44,12 +67,13 @@ namespace Game.Tests
             AISkyActor pirate = InLevel();
             Assert.Same(Object.FindObjectOfType<PlaceHolderSpawner>().spawnedObject, pirate.gameObject);
             Assert.True(pirate.GetComponent<AIAgent>().IsReallyActive);
-            // The plane has flown up to the pirate by now: the pirate is put back 90 ahead of it, within its sensor, facing it.
-            pirate.GetComponent<Rigidbody>().position = pirate.transform.position = Player.transform.position + Player.transform.forward * 90f;
-            pirate.transform.rotation = pirate.GetComponent<ActionAI.Core.AIControllers.AIPlaneController>().Rotation = Quaternion.LookRotation(-Player.transform.forward);
+            // The plane flies on: the pirate is put 90 behind it, within its sensor, facing it (its gun leads no plane that outruns its shots, it aims straight).
+            Vector3 heading = Vector3.Scale(Player.GetComponent<Rigidbody>().velocity, new Vector3(1f, 0f, 1f)).normalized;
+            pirate.GetComponent<Rigidbody>().position = pirate.transform.position = Player.transform.position - heading * 90f;
+            pirate.transform.rotation = pirate.GetComponent<ActionAI.Core.AIControllers.AIPlaneController>().Rotation = Quaternion.LookRotation(heading);
             float far = Vector3.Distance(pirate.transform.position, Player.transform.position);
             float health = Player.CurrentHealth;
-            EngineHost.RunSeconds(2.5f);
+            HoldAt(Player.transform.position, 2.5f);
             Assert.Same(Player.transform, Target(pirate));
             Assert.True(Vector3.Distance(pirate.transform.position, Player.transform.position) < far - 10f);
             Assert.True(Player.CurrentHealth < health);
@@ -64,22 +88,26 @@ namespace Game.Tests
             Assert.True(pirate.CurrentHealth < pirate.Model.healthSystem.MaxHealth);
             Assert.True(pirate.IsHostile);
             PlayerShot(pirate);
-            EngineHost.RunSeconds(1.5f);
+            Vector3 at = Player.transform.position;
+            HoldAt(at, 1.5f);
             AISkyActor helper = Assert.Single(Enemies, e => e != pirate);
             Assert.Same(Player.transform, helper.GetComponent<Blackboard>().GetValue<Transform>("FirstPriority"));
             // A helper that flies in from above is held still but for its flight until it arrives.
-            for (int i = 0; i < 50 && Target(helper) == null; i++) EngineHost.RunSeconds(0.1f);
+            for (int i = 0; i < 50 && Target(helper) == null; i++) HoldAt(at, 0.1f);
             Assert.Same(Player.transform, Target(helper));
 
-            pirate.GotAttackedBy(Player, pirate.CurrentHealth - 5f);
-            EngineHost.RunSeconds(1.5f);
+            // Shot below a quarter of its health, it dives two seconds later.
+            ShootAt(pirate, () => pirate.CurrentHealth < pirate.Model.healthSystem.MaxHealth * 0.25f);
+            Assert.True(pirate.CurrentHealth > 0f);
+            at = Player.transform.position;
+            HoldAt(at, 1.5f);
             Assert.False(pirate.Dived);
-            EngineHost.RunSeconds(1f);
+            HoldAt(at, 1f);
             Assert.True(pirate.Dived);
             Assert.False(pirate.GetComponent<AIAgent>().IsReallyActive);
-            EngineHost.RunSeconds(3f);
+            HoldAt(at, 3f);
             Assert.True(pirate.transform.position.y < 280f);
-            EngineHost.RunSeconds(20f);
+            HoldAt(at, 20f);
             Assert.True(pirate == null);
         });
 
@@ -87,11 +115,14 @@ namespace Game.Tests
         public void J6_KilledByThePlayerItExplodesDropsItsLootAndIsGoneWithoutDiving() => Isolated.Run(() =>
         {
             AISkyActor pirate = InLevel();
+            Tough();
             bool died = false, dived = false;
-            pirate.OnActorsDeath += (s, e) => died = true;
+            Vector3 at = Vector3.zero;
+            pirate.OnActorsDeath += (s, e) => { died = true; at = pirate.transform.position; };
             pirate.OnActorDive += (s, e) => dived = true;
-            Vector3 at = pirate.transform.position;
-            pirate.GotAttackedBy(Player, 150f);
+            // Its guns kept on it, the plane kills it within the two seconds it waits to dive below a quarter of its health.
+            ShootAt(pirate, () => died);
+            Assert.True(died);
             PickupView[] loot = Object.FindObjectsOfType<PickupView>();
             Assert.Equal(3, loot.Length);
             Assert.All(loot, p => Assert.Equal(Loot.LootType.MONEY, p.Model.LootType));
@@ -111,11 +142,12 @@ namespace Game.Tests
             Assert.True(agent.IsReallyActive);
             Vector3 far = Player.transform.position + new Vector3(200f, 0f, 0f);
             pirate.GetComponent<Rigidbody>().position = pirate.transform.position = far;
-            EngineHost.RunSeconds(1f);
+            Vector3 at = Player.transform.position;
+            HoldAt(at, 1f);
             Assert.False(agent.IsReallyActive);
             Vector3 near = Player.transform.position + new Vector3(150f, 0f, 0f);
             pirate.GetComponent<Rigidbody>().position = pirate.transform.position = near;
-            EngineHost.RunSeconds(1f);
+            HoldAt(at, 1f);
             Assert.True(agent.IsReallyActive);
             Assert.True(Vector3.Distance(near, pirate.transform.position) > 5f);
         });
@@ -126,21 +158,18 @@ namespace Game.Tests
         public void Rules_SensorRadiusAttackerMemoryHelpOnceAndRestOutsideTheLevel() => Isolated.Run(() =>
         {
             AISkyActor pirate = InLevel();
-            // Health enough to outlast both pirates' fire, so the run stays in the level.
-            Player.Model.healthSystem.MaxHealth = Player.Model.healthSystem.Health = 1000f;
-            Player.transform.position = pirate.transform.position + new Vector3(150f, 0f, 0f);
-            EngineHost.RunSeconds(0.5f);
+            Tough();
+            HoldAt(pirate.transform.position + new Vector3(150f, 0f, 0f), 0.5f);
             Assert.Null(Target(pirate));
 
             PlayerShot(pirate);
-            Player.transform.position = pirate.transform.position + new Vector3(150f, 0f, 0f);
-            EngineHost.RunSeconds(2f);
+            HoldAt(pirate.transform.position + new Vector3(150f, 0f, 0f), 2f);
             Assert.Same(Player.transform, Target(pirate));
             Assert.Single(Enemies);
 
             for (int i = 0; i < 3; i++)
                 PlayerShot(pirate);
-            EngineHost.RunSeconds(4f);
+            HoldAt(Player.transform.position, 4f);
             Assert.Equal(2, Enemies.Length);
 
             GameView.Instance.SetGameState(GameModel.State.PAUSE);
@@ -161,11 +190,11 @@ namespace Game.Tests
             AISkyActor pirate = InLevel();
             float edge = GameView.Instance.LevelView.LevelBounds;
             // The plane (and the camera over it) 150 behind, beyond the sensor's reach, within the range activator's.
-            Player.transform.position = new Vector3(edge - 155f, 300f, 0f);
+            Place(new Vector3(edge - 155f, 300f, 0f));
             pirate.transform.position = new Vector3(edge - 5f, 300f, 0f);
             pirate.transform.rotation = Quaternion.LookRotation(Vector3.right);
             pirate.GetComponent<ActionAI.Core.AIControllers.AIPlaneController>().Rotation = pirate.transform.rotation;
-            EngineHost.RunSeconds(3f);
+            HoldAt(new Vector3(edge - 155f, 300f, 0f), 3f);
             Assert.Null(Target(pirate));
             Assert.True(pirate.transform.forward.x < -0.5f);
             Assert.True(pirate.transform.position.x < edge);

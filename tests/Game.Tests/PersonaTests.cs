@@ -16,27 +16,59 @@ namespace Game.Tests
     {
         const string ToLevel = StartTests.ToLevel;
 
+        static PlayerView Player => GameView.Instance.LevelView.Player0;
+
+        static void Place(Vector3 at) => Player.GetComponent<Rigidbody>().position = Player.transform.position = at;
+
+        // Keeps the flying plane about the point: set back there each tenth of a second.
+        static void HoldAt(Vector3 at, float seconds)
+        {
+            for (float t = 0f; t < seconds - 0.05f; t += 0.1f)
+            {
+                Place(at);
+                EngineHost.RunSeconds(0.1f);
+            }
+        }
+
+        // Steers the plane towards the point by the stick.
+        static void SteerAt(Vector3 at)
+        {
+            Vector3 d = (at - Player.transform.position).normalized;
+            Rewired.RewiredDeviceStandIn.SetAction(0, "MoveHorizontal", d.x);
+            Rewired.RewiredDeviceStandIn.SetAction(0, "MoveVertical", d.z);
+        }
+
         [Fact]
         public void TheLevelsSniperRoamsThenNoticesThePlayerPursuesAndFires() => Isolated.Run(() =>
         {
             StartTests.Run(ToLevel, 9.5f);
             Assert.Equal(GameModel.State.LEVEL_RISE, GameView.Instance.CurrentState);
-            GameView.Instance.LevelView.Player0.GetComponent<Rigidbody>().isKinematic = true;
             SniperAIView sniper = Object.FindObjectsOfType<SniperAIView>().Single();
             Assert.IsType<AggresivePlanePersona>(sniper.CurrentPersona);
             Assert.Equal((Persona.PersonaMoveActions.ROAMING, Persona.PersonaAttackActions.SCOUTING), (sniper.Model.nextPersonaMovement, sniper.Model.nextPersonaAction));
             Assert.Equal(Persona.PersonaMoveActions.IDLE, sniper.Model.currentPersonaMovement);
             var shots = Object.FindObjectsOfType<ShotPoolView>().Single(p => p.name == "EnemyShotPool").ObjectPool;
             Assert.DoesNotContain(shots, s => s.Active);
-            for (int i = 0; i < 300 && sniper.Model.currentPersonaMovement == Persona.PersonaMoveActions.IDLE; i++) EngineHost.Frame();
+            // Once risen, the plane is kept where it came up, steered towards the sniper (which leads only a plane that comes at it).
+            Vector3? at = null;
+            for (int i = 0; i < 300 && sniper.Model.currentPersonaMovement == Persona.PersonaMoveActions.IDLE; i++)
+            {
+                EngineHost.Frame();
+                if (GameView.Instance.CurrentState == GameModel.State.LEVEL) Place((at = at ?? Player.transform.position).Value);
+            }
+            SteerAt(sniper.transform.position);
             Assert.Equal(GameModel.State.LEVEL, GameView.Instance.CurrentState);
             Assert.Equal((Persona.PersonaMoveActions.ROAMING, Persona.PersonaAttackActions.SCOUTING), (sniper.Model.currentPersonaMovement, sniper.Model.currentPersonaAction));
             Assert.Equal((Persona.PersonaMoveActions.PURSUING, Persona.PersonaAttackActions.ATTACKING), (sniper.Model.nextPersonaMovement, sniper.Model.nextPersonaAction));
             Assert.DoesNotContain(shots, s => s.Active);
-            EngineHost.RunSeconds(1.5f);
+            HoldAt(at.Value, 1.5f);
             Assert.Equal((Persona.PersonaMoveActions.PURSUING, Persona.PersonaAttackActions.ATTACKING), (sniper.Model.currentPersonaMovement, sniper.Model.currentPersonaAction));
             Assert.Same(GameView.Instance.LevelView.Player0, sniper.Model.ActionTarget);
-            for (int i = 0; i < 50 && !shots.Any(s => s.Active); i++) EngineHost.RunSeconds(0.1f);
+            for (int i = 0; i < 50 && !shots.Any(s => s.Active); i++)
+            {
+                SteerAt(sniper.transform.position);
+                HoldAt(at.Value, 0.1f);
+            }
             Assert.Contains(shots, s => s.Active);
         });
 
@@ -107,15 +139,15 @@ namespace Game.Tests
         public void TheLevelsFortuneHunterCollectsADropAheadOfIt() => Isolated.Run(() =>
         {
             StartTests.Run(ToLevel, 11f);
-            GameView.Instance.LevelView.Player0.GetComponent<Rigidbody>().isKinematic = true;
+            Vector3 plane = Player.transform.position;
             FortuneHunterAIView hunter = Object.FindObjectsOfType<FortuneHunterAIView>().Single();
             Transform at = hunter.transform;
             var drop = Object.Instantiate(ItemManagerView.Instance.MoneyPrefab, at.position + at.forward * 25f + at.right * 8f, Quaternion.identity).GetComponent<PickupView>();
             drop.SetupLoot(Loot.LootType.MONEY, "");
             int held = hunter.Model.CollectedLoot.Count;
-            EngineHost.RunSeconds(0.3f);
+            HoldAt(plane, 0.3f);
             Assert.Equal(FortuneHunterAIModel.FortuneHunterState.COLLECT, hunter.Model.CurrState);
-            for (int i = 0; i < 30 && drop != null; i++) EngineHost.RunSeconds(0.1f);
+            for (int i = 0; i < 30 && drop != null; i++) HoldAt(plane, 0.1f);
             Assert.True(drop == null);
             Assert.Equal(held + 1, hunter.Model.CollectedLoot.Count);
             Assert.Equal(Loot.LootType.MONEY, hunter.Model.CollectedLoot.Last().LootType);
