@@ -41,9 +41,7 @@ namespace Start
             // that multiply (made further down).
             GameObject smuggler = Pirate("EN_PodSmuggler", police.transform);
             Object.DestroyImmediate(smuggler.GetComponent<HelpRequesterHitCount>());
-            Set(smuggler.AddComponent<HelpRequesterHealth>(), "_helpers", new[] { police.transform });
-            smuggler.GetComponent<Blackboard>().AddVariable("BumpedBy", typeof(List<Transform>));
-            Set(smuggler.transform.Find("Sensors").gameObject.AddComponent<HitByActorSensor>(), "_memoryBumpLast", "BumpedBy");
+            HelpBelowHalfHealth(smuggler, police.transform);
             var alarm = Node("LowHealthAlarm", smuggler.transform, typeof(AudioSource)).GetComponent<AudioSource>();
             alarm.clip = AudioClip.Create("Alarm", 44100, 1, 44100, false);
             alarm.loop = true;
@@ -75,9 +73,7 @@ namespace Start
             // sets off its light and siren and brings drones; it fires a ring of shots at a foe close by; hit twice it calls a
             // kamikaze, below half health the smuggler; the player is told of it as they come near.
             GameObject tower = Pirate("EN_AlarmTower", kamikaze.transform);
-            Set(tower.AddComponent<HelpRequesterHealth>(), "_helpers", new[] { smuggler.transform });
-            tower.GetComponent<Blackboard>().AddVariable("BumpedBy", typeof(List<Transform>));
-            Set(tower.transform.Find("Sensors").gameObject.AddComponent<HitByActorSensor>(), "_memoryBumpLast", "BumpedBy");
+            HelpBelowHalfHealth(tower, smuggler.transform);
             tower.GetComponent<AISkyActor>().Model.healthSystem.MaxHealth = 200f;
             tower.GetComponent<Rigidbody>().isKinematic = true;
             Object.DestroyImmediate(tower.GetComponent<DiveBelowHealth>());
@@ -161,6 +157,14 @@ namespace Start
             tentacles.GetComponent<SphereCollider>().radius = 4f;
             Asset(jelly).SetActive(true);
             Place(enemies, new Vector3(-165f, 300f, -125f), jelly);
+
+            // Below half health the enemy calls its helper; its sensor remembers who bumped into it as well as who shot it.
+            static void HelpBelowHalfHealth(GameObject enemy, Transform helper)
+            {
+                Set(enemy.AddComponent<HelpRequesterHealth>(), "_helpers", new[] { helper });
+                enemy.GetComponent<Blackboard>().AddVariable("BumpedBy", typeof(List<Transform>));
+                Set(enemy.transform.Find("Sensors").gameObject.AddComponent<HitByActorSensor>(), "_memoryBumpLast", "BumpedBy");
+            }
         }
     }
 }
