@@ -7,6 +7,7 @@ using Evdarel.RusherAI;
 using Rewired;
 using UnityEngine;
 using Xunit;
+using static Game.Tests.StartTests;
 
 namespace Game.Tests
 {
@@ -14,17 +15,6 @@ namespace Game.Tests
     public class AIPartsTests
     {
         static PlayerView Plane => GameView.Instance.LevelView.Player0;
-
-        // Steers and aims at the point by both sticks.
-        static void FlyAndAim(Vector3 at)
-        {
-            Vector3 d = (at - Plane.transform.position).normalized;
-            foreach (string axis in new[] { "Move", "Aim" })
-            {
-                RewiredDeviceStandIn.SetAction(0, axis + "Horizontal", d.x);
-                RewiredDeviceStandIn.SetAction(0, axis + "Vertical", d.z);
-            }
-        }
 
         // Flies at the target until the condition holds (or time runs out).
         static void FlyAt(System.Func<Vector3> at, System.Func<bool> until, float seconds = 30f)
@@ -63,9 +53,6 @@ namespace Game.Tests
             Assert.True(kamikaze == null);
             return near;
         }
-
-        // Health to outlast the fights, as the other level tests keep the plane alive.
-        static void Tough() => Plane.Model.healthSystem.MaxHealth = Plane.Model.healthSystem.Health = 1000f;
 
         [Fact]
         public void ShotTheJellyCallsAKamikazeThatRamsThePlaneAndDiesAndTheKillPutsUpTheAlarmTowerOutOfSight() => Isolated.Run(() =>

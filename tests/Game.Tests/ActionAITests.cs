@@ -6,6 +6,7 @@ using Evdarel.Items;
 using NodeCanvas.Framework;
 using UnityEngine;
 using Xunit;
+using static Game.Tests.StartTests;
 
 namespace Game.Tests
 {
@@ -24,21 +25,6 @@ namespace Game.Tests
             StartTests.Run(ToLevel, 11f);
             return Assert.Single(Enemies);
         }
-
-        static void Place(Vector3 at) => Player.GetComponent<Rigidbody>().position = Player.transform.position = at;
-
-        // Keeps the flying plane about the point: set back there each tenth of a second.
-        static void HoldAt(Vector3 at, float seconds)
-        {
-            for (float t = 0f; t < seconds - 0.05f; t += 0.1f)
-            {
-                Place(at);
-                EngineHost.RunSeconds(0.1f);
-            }
-        }
-
-        // Health to outlast the pirates' fire, so the run stays in the level.
-        static void Tough() => Player.Model.healthSystem.MaxHealth = Player.Model.healthSystem.Health = 1000f;
 
         // The plane's gun fired by its button, the plane put 12 behind the enemy along the gun each frame, until the condition holds.
         static void ShootAt(AISkyActor at, System.Func<bool> until)

@@ -9,6 +9,7 @@ using Start;
 using UnityEngine;
 using Xunit;
 using Object = UnityEngine.Object;
+using static Game.Tests.StartTests;
 
 namespace Game.Tests
 {
@@ -20,10 +21,10 @@ namespace Game.Tests
 
         // Flies into the level and up through the portal to the second layer, where the boss spawners
         // place the bosses; the plane is given health enough for the fight.
-        static GameRun OnLayerTwo()
+        internal static GameRun OnLayerTwo()
         {
             GameRun run = StartTests.Run(ToLevel, 11f);
-            Player.GetComponent<Rigidbody>().position = Player.transform.position = new Vector3(-150f, 300f, -25f);
+            Place(new Vector3(-150f, 300f, -25f));
             EngineHost.RunSeconds(8f);
             Assert.Equal(2, GameView.Instance.LevelView.CurrentLayer);
             Player.Model.healthSystem.MaxHealth = Player.Model.healthSystem.Health = 10000f;
@@ -32,7 +33,7 @@ namespace Game.Tests
 
         static void PlaceNear(Component boss, Vector3 offset)
         {
-            Player.GetComponent<Rigidbody>().position = Player.transform.position = boss.transform.position + offset;
+            Place(boss.transform.position + offset);
         }
 
         // The player shoots the zeppelin from its side, back in place each second, until it falls.

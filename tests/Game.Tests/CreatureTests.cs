@@ -3,6 +3,7 @@ using Evdarel;
 using UnityEngine;
 using Xunit;
 using Object = UnityEngine.Object;
+using static Game.Tests.StartTests;
 
 namespace Game.Tests
 {
@@ -11,18 +12,6 @@ namespace Game.Tests
     {
         static PlayerView Player => GameView.Instance.LevelView.Player0;
 
-        // Into the level and up through the portal to the second layer; the plane is given health enough.
-        static void OnLayerTwo()
-        {
-            StartTests.Run(StartTests.ToLevel, 11f);
-            Place(new Vector3(-150f, 300f, -25f));
-            EngineHost.RunSeconds(8f);
-            Assert.Equal(2, GameView.Instance.LevelView.CurrentLayer);
-            Player.Model.healthSystem.MaxHealth = Player.Model.healthSystem.Health = 10000f;
-        }
-
-        static void Place(Vector3 at) => Player.GetComponent<Rigidbody>().position = Player.transform.position = at;
-
         // Puts the plane so that the given weapon points at the target from the given distance.
         static void Aim(Component weapon, Vector3 target, float distance) =>
             Place(Player.transform.position + target - weapon.transform.forward * distance - weapon.transform.position);
@@ -30,7 +19,7 @@ namespace Game.Tests
         [Fact]
         public void TheWhaleBumpedThroughItsHullTurnsOnThePlaneWithAJumpThatStampsBackOntoTheLayer() => Isolated.Run(() =>
         {
-            OnLayerTwo();
+            BossTests.OnLayerTwo();
             WhaleAIView whale = Assert.Single(Object.FindObjectsOfType<WhaleAIView>());
             // Its hull, a body of its own, takes on the whale's tag and hands its hits to the whale.
             var hull = whale.GetComponentInChildren<CollisionRelais>();
@@ -57,7 +46,7 @@ namespace Game.Tests
         [Fact]
         public void TheOilTankTornOffAPirateByTheHarpoonBurstsWhenShot() => Isolated.Run(() =>
         {
-            OnLayerTwo();
+            BossTests.OnLayerTwo();
             Detachable tank = Object.FindObjectsOfType<Detachable>().Single(d => d.DetachableType == Detachable.DetachableTypes.TANK);
             Assert.NotNull(tank.GetComponentInChildren<OilTank>());
             Assert.Equal("EN_TankPirate(Clone)", tank.Owner.myTransform.name);
@@ -94,7 +83,7 @@ namespace Game.Tests
         [Fact]
         public void TheSnakesSegmentsFollowItsHeadAndItsTailShotOffFreesTwoDronesAndHurtsTheHead() => Isolated.Run(() =>
         {
-            OnLayerTwo();
+            BossTests.OnLayerTwo();
             SnakeFollowMain snake = Assert.Single(Object.FindObjectsOfType<SnakeFollowMain>());
             Assert.Equal(3, snake.MySegments.Count);
             // With the plane near, the head wanders its lair and each segment keeps its distance behind the one ahead.

@@ -5,6 +5,7 @@ using NodeCanvas.Framework;
 using NodeCanvas.StateMachines;
 using UnityEngine;
 using Xunit;
+using static Game.Tests.StartTests;
 
 namespace Game.Tests
 {
@@ -18,17 +19,6 @@ namespace Game.Tests
         static AISkyActor[] Named(string name) => Object.FindObjectsOfType<AISkyActor>().Where(a => a.name == name + "(Clone)").ToArray();
         static T Value<T>(AISkyActor a, string name) => a.GetComponent<Blackboard>().GetValue<T>(name);
         static string State(AISkyActor a) => a.GetComponent<FSMOwner>().behaviour.currentState?.name;
-
-        // Steers the plane and its guns at the point by both sticks.
-        static void Steer(Vector3 at)
-        {
-            Vector3 d = (at - Player.transform.position).normalized;
-            foreach (string axis in new[] { "Move", "Aim" })
-            {
-                Rewired.RewiredDeviceStandIn.SetAction(0, axis + "Horizontal", d.x);
-                Rewired.RewiredDeviceStandIn.SetAction(0, axis + "Vertical", d.z);
-            }
-        }
 
         // The interceptor goes for the player where it will be, the gunboat and the wingman take it on, and shot
         // at, the gunboat calls in a wingman that goes for the one it was called against.
@@ -46,7 +36,7 @@ namespace Game.Tests
 
             for (int i = 0; i < 20; i++)
             {
-                Steer(gunboat.transform.position);
+                FlyAndAim(gunboat.transform.position);
                 EngineHost.RunSeconds(0.1f);
             }
             Assert.True(gunboat.IsHostile);
@@ -72,7 +62,7 @@ namespace Game.Tests
             float far = Vector3.Distance(smuggler.transform.position, portal);
             for (int i = 0; i < 60 && State(smuggler) == "Portal"; i++)
             {
-                Steer(smuggler.transform.position);
+                FlyAndAim(smuggler.transform.position);
                 EngineHost.RunSeconds(0.1f);
             }
             Assert.True(Vector3.Distance(smuggler.transform.position, portal) < far - 5f);
@@ -81,7 +71,7 @@ namespace Game.Tests
             Rewired.RewiredDeviceStandIn.SetAction(0, "ShootWeapon", 1f);
             for (int i = 0; i < 50 && !smuggler.Dived; i++)
             {
-                Steer(smuggler.transform.position);
+                FlyAndAim(smuggler.transform.position);
                 EngineHost.RunSeconds(0.1f);
             }
             Assert.Equal("Dive", State(smuggler));

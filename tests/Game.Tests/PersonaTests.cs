@@ -9,6 +9,7 @@ using Start;
 using UnityEngine;
 using Xunit;
 using Object = UnityEngine.Object;
+using static Game.Tests.StartTests;
 
 namespace Game.Tests
 {
@@ -17,18 +18,6 @@ namespace Game.Tests
         const string ToLevel = StartTests.ToLevel;
 
         static PlayerView Player => GameView.Instance.LevelView.Player0;
-
-        static void Place(Vector3 at) => Player.GetComponent<Rigidbody>().position = Player.transform.position = at;
-
-        // Keeps the flying plane about the point: set back there each tenth of a second.
-        static void HoldAt(Vector3 at, float seconds)
-        {
-            for (float t = 0f; t < seconds - 0.05f; t += 0.1f)
-            {
-                Place(at);
-                EngineHost.RunSeconds(0.1f);
-            }
-        }
 
         // Steers the plane towards the point by the stick.
         static void SteerAt(Vector3 at)

@@ -22,6 +22,35 @@ namespace Game.Tests
         // launch after the tutorial shows.
         public const string NewPlayer = "", TutorialDone = "i\tingametutorial\t1\n", ReturningPlayer = TutorialDone + "i\tPPKEY_CHERRYBLOSSOM_STORY\t1\n";
 
+        static PlayerView Player => GameView.Instance.LevelView.Player0;
+
+        // Puts the flying plane at the point.
+        public static void Place(Vector3 at) => Player.GetComponent<Rigidbody>().position = Player.transform.position = at;
+
+        // Keeps the flying plane about the point: set back there each tenth of a second.
+        public static void HoldAt(Vector3 at, float seconds)
+        {
+            for (float t = 0f; t < seconds - 0.05f; t += 0.1f)
+            {
+                Place(at);
+                EngineHost.RunSeconds(0.1f);
+            }
+        }
+
+        // Health to outlast the enemies' fire, so the run stays in the level.
+        public static void Tough() => Player.Model.healthSystem.MaxHealth = Player.Model.healthSystem.Health = 1000f;
+
+        // Steers the plane and its guns at the point by both sticks.
+        public static void FlyAndAim(Vector3 at)
+        {
+            Vector3 d = (at - Player.transform.position).normalized;
+            foreach (string axis in new[] { "Move", "Aim" })
+            {
+                Rewired.RewiredDeviceStandIn.SetAction(0, axis + "Horizontal", d.x);
+                Rewired.RewiredDeviceStandIn.SetAction(0, axis + "Vertical", d.z);
+            }
+        }
+
         // Boots the start's scenes (with the given data folder, kept between starts, holding the given prefs
         // when it has none yet) and runs the input script.
         public static GameRun Run(string script, float seconds, string dataFolder = null, string prefs = ReturningPlayer)
