@@ -39,7 +39,7 @@ namespace Start
         static BBParameter<T> Var<T>(string name) => new BBParameter<T> { name = name };
 
         // A pirate as its prefab holds it: it finds the nearest enemy, keeps its distance and shoots
-        // it with lead from a catalogue gun that its DetachableManager mounts; killed it drops money; hit by the player it turns hostile and calls a helper; low on health it dives.
+        // it with lead from a catalogue gun that its DetachableManager mounts; killed it drops money; hit by the player it turns hostile and calls its helper, where it has one; low on health it dives.
         // move, gun and setup give another enemy its own movement graph (a tree, or a state machine), gun tree and parts.
         static GameObject Pirate(string name, Transform helper, bool drone = false, Graph move = null, System.Func<BTNode> gun = null, System.Action<GameObject> setup = null)
         {
@@ -75,9 +75,12 @@ namespace Start
             new GameObject("Bounds").AddComponent<BoundsDetection>().transform.SetParent(go.transform, false);
             Set(go.AddComponent<LootManagerComponent>(), "_dropItems", new[] { new Loot { lootType = Loot.LootType.MONEY, lootRarity = 100, numberDroped = 3, lootID = "" } });
             go.AddComponent<DiveBelowHealth>();
-            var requester = go.AddComponent<HelpRequesterHitCount>();
-            Set(requester, "_helpers", helper == null ? new Transform[0] : new[] { helper });
-            Set(requester, "_hitsToHelp", 2);
+            if (helper != null)
+            {
+                var requester = go.AddComponent<HelpRequesterHitCount>();
+                Set(requester, "_helpers", new[] { helper });
+                Set(requester, "_hitsToHelp", 2);
+            }
 
             var sensors = new GameObject("Sensors");
             sensors.transform.SetParent(go.transform, false);
@@ -114,8 +117,8 @@ namespace Start
             return go;
         }
 
-        // The co-op waves' drone: the pirate flown by a drone's controller, which faces apart from where it moves.
-        static GameObject Drone(string name) => Pirate(name, null, true);
+        // The run's and the co-op waves' drone: the pirate flown by a drone's controller, which faces apart from where it moves; it carries no loot.
+        static GameObject Drone(string name) => Pirate(name, null, true, setup: go => Object.DestroyImmediate(go.GetComponent<LootManagerComponent>()));
 
         // The guns' pooled shot (the pirates' guns come from the catalogue, whose guns hold none yet).
         static Transform GunShot()

@@ -101,6 +101,8 @@ namespace Start
             var body = plane.AddComponent<Rigidbody>();
             body.useGravity = false;
             body.drag = 5f;
+            // It flies level on its layer, as the sky actors' bodies are reset to; the dive frees it.
+            body.constraints = RigidbodyConstraints.FreezeRotationX | RigidbodyConstraints.FreezeRotationZ | RigidbodyConstraints.FreezePositionY;
             plane.AddComponent<SphereCollider>().radius = 5f;
             plane.AddComponent<Utils.Behaviours.Pausable>();
             plane.AddComponent<PlaneCustomizationManager>().turretPrefab = Turret();
@@ -204,7 +206,8 @@ namespace Start
             planes.SetActive(false);
             planes.transform.SetParent(GameObject.Find(GameModeSettings.Current.LevelPrefix + 1).transform, false);
             var planeSpawner = planes.AddComponent<PlaneSpawner>();
-            planeSpawner.planePrefabs = new[] { Prop("Drone").transform };
+            GameObject drone = Drone("Drone");
+            planeSpawner.planePrefabs = new[] { drone.transform };
             planeSpawner.spawnRate = 10f;
             typeof(PlaneSpawner).GetField("levelLayer", Fields).SetValue(planeSpawner, 1);
             planes.SetActive(true);
@@ -212,7 +215,7 @@ namespace Start
             var limited = new GameObject("DroneLimit");
             limited.SetActive(false);
             var limit = limited.AddComponent<LimitedSpawner>();
-            typeof(LimitedSpawner).GetField("_prefabs", Fields).SetValue(limit, new[] { Prop("Drone") });
+            typeof(LimitedSpawner).GetField("_prefabs", Fields).SetValue(limit, new[] { drone });
             typeof(LimitedSpawner).GetField("_limit", Fields).SetValue(limit, 3);
             typeof(LimitedSpawner).GetField("_spawnerType", Fields).SetValue(limit, LimitedSpawnerType.Drone);
             limited.SetActive(true);

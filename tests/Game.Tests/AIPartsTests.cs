@@ -114,11 +114,13 @@ namespace Game.Tests
             Assert.False(alarm.isPlaying);
             FlyAt(() => smuggler.transform.position, () => smuggler.CurrentHealth / smuggler.MaxHealth < 0.5f || Object.FindObjectOfType<GranariaPoliceAIView>() != null);
             Assert.Null(Object.FindObjectOfType<GranariaPoliceAIView>());
+            Shoot(false);
             EngineHost.RunSeconds(2f);
             GranariaPoliceAIView police = Object.FindObjectOfType<GranariaPoliceAIView>();
             Assert.NotNull(police);
             Assert.Same(Plane, police.Model.ActionTarget);
             Assert.InRange(Vector3.Distance(pod.position, smuggler.transform.position), offset.magnitude - 1f, offset.magnitude + 1f);
+            Shoot(true);
             FlyAt(() => smuggler.transform.position, () => smuggler == null || smuggler.CurrentHealth / smuggler.MaxHealth < 0.35f);
             Assert.True(alarm.isPlaying);
             if (smuggler != null) Assert.True(smuggler.GetComponentsInChildren<Transform>().Count(t => t.name.StartsWith("SporePod")) > 1);

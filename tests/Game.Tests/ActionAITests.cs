@@ -15,8 +15,8 @@ namespace Game.Tests
         const string ToLevel = StartTests.ToLevel;
 
         static PlayerView Player => GameView.Instance.LevelView.Player0;
-        // The level's fighting actors (its traders are actors too).
-        static AISkyActor[] Enemies => Object.FindObjectsOfType<AISkyActor>().Where(a => a.GetComponent<TradeInterface>() == null).ToArray();
+        // The level's fighting actors (its traders are actors too), but the drones that the run's spawner sends.
+        static AISkyActor[] Enemies => Object.FindObjectsOfType<AISkyActor>().Where(a => a.GetComponent<TradeInterface>() == null && a.name != "Drone(Clone)").ToArray();
         static Transform Target(AISkyActor a) => a.GetComponent<Blackboard>().GetValue<Transform>("Target");
 
         // Flies into the level, where the first level's spawner has put the pirate.

@@ -38,7 +38,7 @@ namespace Game.Tests
             Assert.Equal(Persona.PersonaMoveActions.IDLE, sniper.Model.currentPersonaMovement);
             var shots = Object.FindObjectsOfType<ShotPoolView>().Single(p => p.name == "EnemyShotPool").ObjectPool;
             Assert.DoesNotContain(shots, s => s.Active);
-            // Once risen, the plane is kept where it came up, steered towards the sniper (which leads only a plane that comes at it).
+            // Once risen, the plane is kept where it came up, steered towards the sniper, then away from it as it fires (it leads a plane flying off).
             Vector3? at = null;
             for (int i = 0; i < 300 && sniper.Model.currentPersonaMovement == Persona.PersonaMoveActions.IDLE; i++)
             {
@@ -55,7 +55,7 @@ namespace Game.Tests
             Assert.Same(GameView.Instance.LevelView.Player0, sniper.Model.ActionTarget);
             for (int i = 0; i < 50 && !shots.Any(s => s.Active); i++)
             {
-                SteerAt(sniper.transform.position);
+                SteerAt(2f * at.Value - sniper.transform.position);
                 HoldAt(at.Value, 0.1f);
             }
             Assert.Contains(shots, s => s.Active);

@@ -216,6 +216,12 @@ namespace Game.Tests
             var drone = Assert.Single(Spawned("Drone"));
             Vector3 seen = Camera.main.WorldToViewportPoint(drone.transform.position);
             Assert.False(seen.x > -0.2f && seen.x < 1.2f && seen.y > -0.2f && seen.y < 1.2f);
+            // Come near, the drone makes the plane its target and fires at it.
+            Plane.GetComponent<Rigidbody>().position = Plane.transform.position = drone.position + new Vector3(60f, 0f, 0f);
+            float health = Plane.CurrentHealth;
+            EngineHost.RunSeconds(3f);
+            Assert.Same(Plane.transform, drone.GetComponent<NodeCanvas.Framework.Blackboard>().GetValue<Transform>("Target"));
+            Assert.True(Plane.CurrentHealth < health);
 
             LimitedSpawner limit = GameView.Instance.GetSpawner(LimitedSpawnerType.Drone);
             GameObject first = limit.SpawnPrefab();
