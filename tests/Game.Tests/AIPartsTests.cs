@@ -54,6 +54,15 @@ namespace Game.Tests
             return near;
         }
 
+        // Into the level, where the kamikaze's death is the player's first kill, which puts up the alarm tower.
+        static GameObject TowerAfterTheFirstKill()
+        {
+            StartTests.Run(StartTests.ToLevel, 10.5f);
+            Tough();
+            CallAndMeetTheKamikaze();
+            return Object.FindObjectOfType<ConditionalSpawner>().spawnedObject;
+        }
+
         [Fact]
         public void ShotTheJellyCallsAKamikazeThatRamsThePlaneAndDiesAndTheKillPutsUpTheAlarmTowerOutOfSight() => Isolated.Run(() =>
         {
@@ -74,10 +83,7 @@ namespace Game.Tests
         [Fact]
         public void TheAlarmTowerHidesUntilThePlaneComesNearThenWarnsSoundsItsSirenBringsDronesAndFiresARing() => Isolated.Run(() =>
         {
-            StartTests.Run(StartTests.ToLevel, 10.5f);
-            Tough();
-            CallAndMeetTheKamikaze();
-            GameObject tower = Object.FindObjectOfType<ConditionalSpawner>().spawnedObject;
+            GameObject tower = TowerAfterTheFirstKill();
             EngineHost.RunSeconds(0.5f);
             Assert.False(tower.activeSelf);
             AudioSource siren = tower.transform.Find("Alarm").GetComponent<AudioSource>();
@@ -100,10 +106,7 @@ namespace Game.Tests
         [Fact]
         public void BelowHalfHealthTheTowerCallsTheSmugglerWhoTowsItsPodCallsThePoliceAtHalfHealthSoundsItsAlarmLowAndItsSporePodsSplit() => Isolated.Run(() =>
         {
-            StartTests.Run(StartTests.ToLevel, 10.5f);
-            Tough();
-            CallAndMeetTheKamikaze();
-            GameObject tower = Object.FindObjectOfType<ConditionalSpawner>().spawnedObject;
+            GameObject tower = TowerAfterTheFirstKill();
             Shoot(true);
             FlyAt(() => tower.transform.position, () => Actor("EN_PodSmuggler") != null, 40f);
             AISkyActor smuggler = Actor("EN_PodSmuggler");
