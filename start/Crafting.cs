@@ -67,10 +67,13 @@ namespace Start
                 m.WingsBaseObject = model.wingPrefabs[0].GetComponent<WingItemView>();
             }
             model.skinPrefabs = model.skinPrefabs.Append(red).ToArray();
-            model.enginePrefabs = model.enginePrefabs.Append(Item<EngineItemView, EngineItemModel>("EN_Fast", m => { m.AvailableSkins = m.ownedSkins = skins; m.CurrentSkin = skins[0]; m.speed = 400f; m.speedRating = 5; })).ToArray();
-            model.wingPrefabs = model.wingPrefabs.Append(Item<WingItemView, WingItemModel>("WI_Agile", m => { m.AvailableSkins = m.ownedSkins = skins; m.CurrentSkin = skins[0]; m.turnSpeed = 3f; m.turnSpeedRating = 4; m.WeaponMountType = WingItemModel.WeaponMountTypeEnum.ONE_WEAPON; }, "EN_ME")).ToArray();
+            model.enginePrefabs = model.enginePrefabs.Append(Item<EngineItemView, EngineItemModel>("EN_Fast", m => { m.AvailableSkins = m.ownedSkins = skins; m.CurrentSkin = skins[0]; m.speedRating = 5; })).ToArray();
+            model.wingPrefabs = model.wingPrefabs.Append(Item<WingItemView, WingItemModel>("WI_Agile", m => { m.AvailableSkins = m.ownedSkins = skins; m.CurrentSkin = skins[0]; m.turnSpeedRating = 4; m.WeaponMountType = WingItemModel.WeaponMountTypeEnum.ONE_WEAPON; }, "EN_ME")).ToArray();
             model.baseMaterialPrefabs = model.baseMaterialPrefabs.Concat(new[] { scrap, spring, powder, tube }).ToArray();
             model.craftablePrefabs = model.craftablePrefabs.Concat(crafted).ToArray();
+            // Each part's speed and turn speed follow the rating the hangar shows: the starter's at 0, 30 more a point.
+            foreach (EngineItemModel m in model.enginePrefabs.Select(t => t.GetComponent<EngineItemView>().Model)) m.speed = 250f + 30f * m.speedRating;
+            foreach (WingItemModel m in model.wingPrefabs.Select(t => t.GetComponent<WingItemView>().Model)) m.turnSpeed = 180f + 30f * m.turnSpeedRating;
             mode.AdditionlStartingItems.AddRange(new[] { "CR_Scrap", "CR_Spring", "CR_Powder", "CR_Tube", "EN_Fast", "WI_Agile", "SK_Red" });
             mode.ShowCraftingTutorial = true;
         }
@@ -203,6 +206,8 @@ namespace Start
             Set(bench, "hideNotOwnedItem", true);
             Set(bench, "lightUpEasing", AnimationCurve.Linear(0f, 0f, 1f, 1f));
             Wire(bench);
+            bench.CraftingSuccessPanel.gameObject.SetActive(false);
+            bench.CraftingFailPanel.gameObject.SetActive(false);
             bench.Tutorials = CraftingTutorial(bench);
             Buttons(bench, "TryToCraft", "RemoveItem", "CraftAgain", "ButtonBack", "HideDescription", "GoToInventions");
             // The inventions' tab, shown once an airplane part is invented; its fourth child marks a new one.

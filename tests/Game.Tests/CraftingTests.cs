@@ -62,6 +62,7 @@ namespace Game.Tests
             Workbench(100);
             Transform inventions = Bench.transform.Find("GoToInventions");
             Assert.False(inventions.gameObject.activeSelf);
+            Assert.False(Bench.CraftingSuccessPanel.gameObject.activeSelf || Bench.CraftingFailPanel.gameObject.activeSelf);
             Put("CR_Scrap", "CR_Spring");
             Craft();
             // The inventions' tab shows with the new weapon marked.
@@ -188,7 +189,7 @@ namespace Game.Tests
             Assert.Equal("WI_Agile", Game.GameStatusManager.CurrentWings);
             MovementView movement = Game.LevelView.Player0.Movement;
             Assert.Equal(400f, movement.Speed);
-            Assert.Equal(3f, movement.TurnSpeed);
+            Assert.Equal(300f, movement.TurnSpeed);
         });
 
         [Fact]
