@@ -99,20 +99,23 @@ namespace Game.Tests
 
         const string ToLevel = StartTests.ToLevel;
 
-        // Flies into a level with the starting gun on the plane, which is held still there.
+        // Flies into a level with the starting gun on the plane.
         static void InLevel()
         {
-            StartTests.Run(ToLevel, 12f);
+            StartTests.Run(ToLevel, 11f);
             Assert.Equal(GameModel.State.LEVEL, Game.CurrentState);
-            Game.LevelView.Player0.GetComponent<Rigidbody>().isKinematic = true;
         }
 
-        // The level's trader of that kind, come within reach of the plane.
+        // The plane steered by the stick to the level's trader of that kind, until it is in reach.
         static T TraderAtThePlayer<T>() where T : TradeInterface
         {
             T trader = Object.FindObjectsOfType<T>().Single(t => t.GetType() == typeof(T));
-            trader.transform.position = Game.LevelView.PlayerTransform.position + Vector3.right * 10f;
-            EngineHost.RunFrames(3);
+            for (int i = 0; i < 1200 && !trader.IsInRange; i++)
+            {
+                StartTests.FlyAndAim(trader.transform.position);
+                EngineHost.Frame();
+            }
+            Assert.True(trader.IsInRange);
             return trader;
         }
 

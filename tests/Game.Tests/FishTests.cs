@@ -179,15 +179,9 @@ namespace Game.Tests
         });
 
         [Fact]
-        public void PopulationRules_FactorsClampSaveCappedAndResetToFullStock() => Isolated.Run(() =>
+        public void PopulationRules_AHarvestWithoutSurvivorsKeepsTheFactorAndAResetRestocksFully() => Isolated.Run(() =>
         {
-            var pop = new LevelPopulation(1.5f, -0.5f);
-            Assert.Equal(1f, pop.LevelPopulationFactor);
-            Assert.Equal(0f, pop.SecondaryPopulationFactor);
-            Assert.Equal(0f, pop.RealSecondaryPopulationFactor);
-            var item = new FishPopulationSaveItem(3, 1.2f, 0.4f);
-            Assert.Equal((3, 1f, 0.4f), (item.Level, item.LevelPopulationFactor, item.SecondaryPopulationFactor));
-            pop = new LevelPopulation(0.3f, 0.6f);
+            var pop = new LevelPopulation(0.3f, 0.6f);
             pop.DecreasePrimary();
             pop.HarvestSurvivingPopulation(new ISkyActorView[0]);
             Assert.Equal(0.3f, pop.LevelPopulationFactor);

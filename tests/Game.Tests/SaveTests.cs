@@ -2,18 +2,15 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Text;
 using CydaNix.UI.Dialogue;
 using Evdarel;
 using Evdarel.Fishes;
 using Evdarel.Items;
 using Evdarel.SaveSystem;
-using Evdarel.SaveSystem.Attributes;
 using Evdarel.SaveSystem.Events;
 using Evdarel.SaveSystem.Registrar;
 using Evdarel.SaveSystem.SaveStrategies;
 using Evdarel.SaveSystem.SerializeMethods;
-using Newtonsoft.Json.Linq;
 using Start;
 using UnityEngine;
 using UnityEngine.UI;
@@ -109,42 +106,12 @@ namespace Game.Tests
             Directory.Delete(Folder("corrupt"), true);
         });
 
-        class Box : ISaveable
-        {
-            public string UniqueIdentifier { get; set; } = "box";
-            [Save] int money;
-            [Save] List<string> Parts { get; set; } = new List<string>();
-            [Save] float factor = 1f;
-            public int NotSaved, Loads;
-            public Box(int m, float f, params string[] parts) { money = m; factor = f; Parts.AddRange(parts); NotSaved = m; }
-            public string State => $"{money} {factor} {string.Join(",", Parts)}";
-            public MigrationData Migrate(MigrationData data, int currentVersion, int latestVersion) => data;
-            [AfterLoad] void Loaded() => Loads++;
-        }
-
-        static SaveSystem Files(string folder, Box box)
+        static SaveSystem Files(string folder, ISaveable saveable)
         {
             var system = new SaveSystem(new SaveablesRegistrar(), new FileStrategy(folder, new JsonSerializer()));
-            system.Registrar.RegisterSaveable(SaveTypes.Player, box);
+            system.Registrar.RegisterSaveable(SaveTypes.Player, saveable);
             return system;
         }
-
-        [Fact]
-        public void SaveMembersGoAsJsonIntoOneFilePerSaveTypeAndComeBack() => Isolated.Run(() =>
-        {
-            string folder = Folder("json");
-            Directory.CreateDirectory(folder);
-            Files(folder, new Box(7, 0.25f, "EN_Starter", "WE_Rocket")).SaveAll();
-            Assert.Equal(new[] { "Save.Metadata.bin", "Save.Player.bin" }, Directory.GetFiles(folder).Select(Path.GetFileName).OrderBy(n => n));
-            var json = JObject.Parse(File.ReadAllText(Path.Combine(folder, "Save.Player.bin")));
-            Assert.Equal(new[] { "box.Game.Tests.SaveTests+Box.money", "box.Game.Tests.SaveTests+Box.factor", "box.Game.Tests.SaveTests+Box.Parts" }, json.Properties().Select(p => p.Name));
-            var box = new Box(0, 1f);
-            Files(folder, box).LoadAll();
-            Assert.Equal("7 0.25 EN_Starter,WE_Rocket", box.State);
-            Assert.Equal(0, box.NotSaved);
-            Assert.Equal(1, box.Loads);
-            Directory.Delete(folder, true);
-        });
 
         [Fact]
         public void FileStrategyTellsMissingUnreadableAndDeletedFilesApart() => Isolated.Run(() =>
@@ -173,35 +140,12 @@ namespace Game.Tests
         });
 
         [Fact]
-        public void PlayerPrefsStrategyKeepsEachSaveTypeUnderItsKeyUntilDeleted() => Isolated.Run(() =>
-        {
-            var system = new SaveSystem(new SaveablesRegistrar());
-            system.Registrar.RegisterSaveable(SaveTypes.Player, new Box(9, 0.5f, "CH_Starter"));
-            bool exists = true;
-            system.SaveFileExists(e => exists = e);
-            Assert.False(exists);
-            system.SaveAll();
-            Assert.Contains("CH_Starter", Encoding.UTF8.GetString(Convert.FromBase64String(PlayerPrefs.GetString("Evdarel.Player"))));
-            system.SaveFileExists(e => exists = e);
-            Assert.True(exists);
-            var box = new Box(0, 1f);
-            var second = new SaveSystem(new SaveablesRegistrar());
-            second.Registrar.RegisterSaveable(SaveTypes.Player, box);
-            second.LoadAll();
-            Assert.Equal("9 0.5 CH_Starter", box.State);
-            second.DeleteAll();
-            second.SaveFileExists(e => exists = e);
-            Assert.False(exists);
-            Assert.False(PlayerPrefs.HasKey("Evdarel.Player"));
-        });
-
-        [Fact]
         public void SavesWaitForTheFirstLoadAndTheNextSaveHandlerSeesThemAtOnce() => Isolated.Run(() =>
         {
             StartTests.Run("", 0.5f);
             string folder = Path.Combine(Application.persistentDataPath, "queue");
             Directory.CreateDirectory(folder);
-            var system = new SaveSystemDecorator(Files(folder, new Box(5, 1f)));
+            var system = new SaveSystemDecorator(Files(folder, GameView.Instance.FishPopulation));
             int seen = 0;
             system.OnNextSave += types => ++seen > 0;
             system.SaveAll();

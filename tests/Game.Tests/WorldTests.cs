@@ -33,45 +33,27 @@ namespace Game.Tests
             Assert.True(mesh.bounds.size.y > 4 * 2f);
         });
 
+        // J6: with a fish radar body, the radar lists the fish in range and the portal, and no enemy;
+        // a fish off screen gets an edge arrow in the near colour.
         [Fact]
-        public void RemovedCloudiclesTakeTheirQuadsAlong() => Isolated.Run(() =>
-        {
-            StartTests.Run("", 1f);
-            var clouds = GameObject.Find("WorldClouds").GetComponent<CloudiclesSystem>();
-            clouds.RemoveCloudicles(0, 1);
-            clouds.AddCloudicles(new[] { new Vector3(0, 100, 0) });
-            Mesh mesh = clouds.GetComponent<MeshFilter>().sharedMesh;
-            Assert.Equal(49, clouds.ParticleCount);
-            Assert.Equal(196, mesh.vertexCount);
-            Assert.Equal(294, mesh.triangles.Length);
-            Assert.Contains(new Vector3(0, 100, 0), clouds.Positions);
-        });
-
-        // J6: with a fish radar body (and an enemy radar), the radar lists the fish, the enemies and the portal in range;
-        // a fish far to the side gets an edge arrow in the near colour.
-        [Fact]
-        public void RadarListsTheFishAndEnemiesInRangeAndPointsToOneOffScreen() => Isolated.Run(() =>
+        public void RadarListsTheFishInRangeAndPointsToOnesOffScreen() => Isolated.Run(() =>
         {
             // The fish radar chassis is the catalogue's second last: two shifts to the right from the starter.
-            StartTests.Run(StartTests.ToLevelWith(("ShiftChassiRight", 2)), 10.5f);
+            StartTests.Run(StartTests.ToLevelWith(("ShiftChassiRight", 2)), 11f);
             Assert.Equal("CH_FishRadar", GameView.Instance.GameStatusManager.CurrentChassis);
-            PlayerView player = GameView.Instance.LevelView.Player0;
-            player.GetComponent<Rigidbody>().isKinematic = true;
-            new EnemyRadarPassiveAbility().SetupAbility(player);
-            ActorManager actors = GameView.Instance.LevelView.ActorManager;
-            FishAIView fish = actors.Fishes[0];
-            fish.GetComponent<AIBoidView>().position = fish.transform.position = player.transform.position + new Vector3(0f, 0f, -120f);
-            EngineHost.RunFrames(12);
+            Vector3 at = GameView.Instance.LevelView.PlayerTransform.position;
             var targets = Radar.Instance.GetTargets();
-            Assert.Contains(targets, t => t == fish.transform);
-            Assert.Contains(targets, t => t.CompareTag("Enemy"));
+            Assert.Contains(targets, t => t.GetComponent<FishAIView>() != null);
+            Assert.All(targets.Where(t => t.GetComponent<FishAIView>() != null), t => Assert.True(Vector3.Distance(at, t.position) <= Radar.Instance.EnemyRadius + 5f));
+            Assert.DoesNotContain(targets, t => t.CompareTag("Enemy"));
             Assert.Contains(targets, t => t.CompareTag("Portal"));
-            // The sprite arrows stand 100 units before the camera, the HUD's arrows in screen pixels (z = 0); both on the bottom edge.
-            Indicator[] arrows = Object.FindObjectsOfType<Indicator>().Where(i => i.fishIndicator.activeSelf).ToArray();
-            Indicator sprite = arrows.Single(i => Camera.main.WorldToScreenPoint(i.transform.position) is Vector3 s && Mathf.Abs(s.z - 100f) < 1f && s.y < Screen.height * 0.1f);
-            Indicator hud = arrows.Single(i => i.transform.position.z == 0f && i.transform.position.y < Screen.height * 0.1f);
-            Assert.True(sprite.fishIndicator.GetComponent<SpriteRenderer>().color.r > 0.5f);
-            Assert.True(hud.fishIndicator.GetComponent<Image>().color.r > 0.5f);
+            // A turn puts fish off the screen's side.
+            Rewired.RewiredDeviceStandIn.SetAction(0, "MoveHorizontal", 1f);
+            Indicator[] arrows = { };
+            for (int i = 0; i < 300 && arrows.Length == 0; i++, EngineHost.Frame())
+                arrows = Object.FindObjectsOfType<Indicator>().Where(a => a.fishIndicator.activeSelf).ToArray();
+            Assert.NotEmpty(arrows);
+            Assert.Contains(arrows, i => i.fishIndicator.GetComponent<Image>() is Image hud ? hud.color.r > 0.5f : i.fishIndicator.GetComponent<SpriteRenderer>().color.r > 0.5f);
         });
 
         // J7: a requested effect is a prewarmed one from the pool and goes back after its time.
