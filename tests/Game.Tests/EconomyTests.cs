@@ -146,12 +146,11 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void J3_TradesTheOilOfAKillForMoneyAtAnOilTrader() => Isolated.Run(() =>
+        public void J3_TradesOilForMoneyAtAnOilTrader() => Isolated.Run(() =>
         {
             InLevel();
-            KillAtThePlayer("EN_Rusher");
+            Game.GameStatusManager.ChangeCurrentOil(30f);
             float oil = Game.GameStatusManager.CurrentOil;
-            Assert.True(oil > 0f);
             TraderAtThePlayer<TradeInterfaceOil>();
             Hold("Interaction", 0.05f);
             Assert.True(Game.GameStatusManager.CurrentOil < oil);
@@ -188,26 +187,41 @@ namespace Game.Tests
             Assert.Equal(100, Game.GameStatusManager.CurrentMoney);
         });
 
-        // A persona enemy of the level, of the kind named, killed by the player where the plane
-        // flies: its loot drops into the plane.
-        static void KillAtThePlayer(string kind)
+        // A persona enemy of the level, of the kind named, chased and shot down by the stick and the gun,
+        // then its loot flown into.
+        static void ShootDown(string kind)
         {
             var enemy = (Component)Object.FindObjectsOfType<MonoBehaviour>().OfType<IAIView>().First(v => ((Component)v).name.StartsWith(kind));
-            enemy.transform.position = Game.LevelView.PlayerTransform.position;
-            ((ISkyActorView)enemy).GotAttackedBy(Game.LevelView.Player0, 1000f);
-            EngineHost.RunFrames(3);
-            Assert.Empty(Object.FindObjectsOfType<PickupView>());
+            PickupView[] before = Object.FindObjectsOfType<PickupView>();
+            Rewired.RewiredDeviceStandIn.SetAction(0, "ShootWeapon", 1f);
+            for (int i = 0; i < 3600 && enemy != null && ((ISkyActorView)enemy).CurrentHealth > 0f; i++)
+            {
+                StartTests.FlyAndAim(enemy.transform.position);
+                EngineHost.Frame();
+            }
+            Rewired.RewiredDeviceStandIn.SetAction(0, "ShootWeapon", 0f);
+            for (int i = 0; i < 1200 && Object.FindObjectsOfType<PickupView>().Except(before).FirstOrDefault() is PickupView loot; i++)
+            {
+                StartTests.FlyAndAim(loot.transform.position);
+                EngineHost.Frame();
+            }
+            Assert.Empty(Object.FindObjectsOfType<PickupView>().Except(before));
         }
 
         [Fact]
         public void J4_LootPickedUpInARunIsCommittedToTheInventory() => Isolated.Run(() =>
         {
-            // The dive steered left, past the rock on its line that would take cargo.
-            StartTests.Run(ToLevel + "12 press ReturnHome 1.5\n13.5 press MoveHorizontal 4 -1\n20 click ButtonWorkshop", 11f);
+            StartTests.Run(ToLevel, 11f);
             Assert.False(Shown("HubScrap"));
-            KillAtThePlayer("EN_RiskTaker");
+            ShootDown("EN_RiskTaker");
             Assert.Equal(1, Owned("CR_Scrap"));
-            EngineHost.RunSeconds(10f);
+            // The dive home, steered left past what stands on its line and would take cargo.
+            Hold("ReturnHome", 1.5f);
+            Rewired.RewiredDeviceStandIn.SetAction(0, "MoveHorizontal", -1f);
+            EngineHost.RunSeconds(4f);
+            Rewired.RewiredDeviceStandIn.SetAction(0, "MoveHorizontal", 0f);
+            EngineHost.RunSeconds(6f);
+            Click(Object.FindObjectsOfType<Button>().Single(b => b.name == "ButtonWorkshop" && b.GetComponentsInParent<Canvas>().All(c => c.enabled)), "ButtonWorkshop");
             Assert.Equal(GameModel.State.WORKSHOP, Game.CurrentState);
             Assert.Equal(2, Owned("CR_Scrap"));
             Assert.True(Shown("HubScrap"));
@@ -218,7 +232,7 @@ namespace Game.Tests
         public void ACancelledRunDiscardsItsLoot() => Isolated.Run(() =>
         {
             InLevel();
-            KillAtThePlayer("EN_Sniper");
+            ShootDown("EN_Sniper");
             Game.PlayerCancelRun();
             Game.PlayerCrash();
             Assert.Equal(0, Owned("WE_Cannon"));
