@@ -205,6 +205,9 @@ namespace Game.Tests
             Click("ShiftEngineLeft");
             Click("ShiftWingsLeft");
             Assert.Equal("4", stats.agilityText.text);
+            // The ability lines in the player's language.
+            Click("ShiftChassiLeft");
+            Assert.Equal(("Protector", "None"), (stats.passiveAbilityText.GetComponent<Text>().text, stats.activeAbilityText.GetComponent<Text>().text));
             Click("ButtonStartWorkshop");
             Assert.Equal(GameModel.State.WORKSHOP, Game.CurrentState);
             Assert.Equal("EN_Starter", Game.GameStatusManager.CurrentEngine);
