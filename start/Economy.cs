@@ -86,11 +86,11 @@ namespace Start
             new GameObject("AudioUIButtons").AddComponent<AudioUIButtons>();
             ShopItemPanel prefab = ItemPanelPrefab();
 
-            var shop = Wire(Sub<ShopScreen>(Screen("ShopCanvas", GameModel.State.SHOP)));
+            var shop = Wire(Sub<ShopScreen>(BackTo(Screen("ShopCanvas", GameModel.State.SHOP), GameModel.State.WORKSHOP)));
             Category<ShopCategoryPanel>(shop.transform, prefab, "WE_Cannon", "WE_Laser");
             Buttons(shop, "ButtonBack");
 
-            var gunsmith = Wire(Node("GunsmithShopScreen", Screen("GunsmithCanvas", GameModel.State.GUNSMITH_SHOP).transform.GetChild(0).GetChild(0)).AddComponent<GunsmithShopScreen>());
+            var gunsmith = Wire(Node("GunsmithShopScreen", BackTo(Screen("GunsmithCanvas", GameModel.State.GUNSMITH_SHOP), GameModel.State.LEVEL).transform.GetChild(0).GetChild(0)).AddComponent<GunsmithShopScreen>());
             Category<TradeShopCategoryPanel>(gunsmith.transform, prefab).possibleItemIDs = new[] { "WE_Cannon" };
             Buttons(gunsmith, "ButtonBack");
 

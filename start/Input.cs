@@ -27,7 +27,6 @@ namespace Start
         static partial void BuildInputScreens()
         {
             var mode = new GameObject("InputMode");
-            mode.AddComponent<ReWiredMouseHider>();
             mode.AddComponent<AutoControlSwitcher>();
             var mapper = mode.AddComponent<VisualButtonMapper>();
             string[] pad = PadElements.Split(',');

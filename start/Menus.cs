@@ -59,6 +59,13 @@ namespace Start
             foreach (string n in names) Node(n, parent, typeof(Toggle));
         }
 
+        // A pair of toggles of which one is on, by the ToggleGroup on their parent.
+        static void Pair(Transform parent, params Toggle[] toggles)
+        {
+            var group = parent.gameObject.AddComponent<ToggleGroup>();
+            foreach (Toggle t in toggles.Length > 0 ? toggles : parent.GetComponentsInChildren<Toggle>(true)) t.group = group;
+        }
+
         // As the scene's onValueChanged calls the handler with its toggle.
         static void OnToggle(Component script, Transform toggle, string handler) => OnToggle(script, toggle.GetComponent<Toggle>(), handler);
         static void OnToggle(Component script, Toggle toggle, string handler)
@@ -91,6 +98,9 @@ namespace Start
             announcer.title.Model.LanguageKey = "LOC_ANNOUNCERTITLE";
             announcer.question = Localized("question", announcer.transform);
             Wire(announcer);
+            // The buttons are hidden until a modal shows those it has.
+            announcer.button1.gameObject.SetActive(false);
+            announcer.button2.gameObject.SetActive(false);
             Node("Text", announcer.button1.transform, typeof(Text));
             Node("Text", announcer.button2.transform, typeof(Text));
 
@@ -111,6 +121,7 @@ namespace Start
                 OnToggle(audio.SoundEnvController, audio.SoundEnvController.SoundEnvironmentToggles.GetChild(i), handler);
             var display = Wire(Node("Display", options.transform).AddComponent<OptionsDisplayScreen>());
             Toggles(display.FullScreenToggles, "fullscreenon", "fullscreenoff");
+            Pair(display.FullScreenToggles);
             foreach (string color in new[] { "WHITE", "YELLOW", "ORANGE", "RED", "PURPLE", "CYAN" })
                 Node("Button_" + color, display.ColorButtons, typeof(Button)).GetComponent<Button>().onClick.AddListener(() => display.SaveHUDColor(color));
             display.gameObject.AddComponent<Evdarel.ScreenSettings.ResolutionConstrainer>();
@@ -126,8 +137,10 @@ namespace Start
             Buttons(display, "IncreaseFPS", "DecreaseFPS");
             OnToggle(display, display.FullScreenToggles.GetChild(0), "SetFullscreenOn");
             OnToggle(display, display.FullScreenToggles.GetChild(1), "SetFullscreenOff");
-            OnToggle(display, (Toggle)typeof(OptionsDisplayScreen).GetField("vsyncToggleOn", Fields).GetValue(display), "SetVSyncOn");
-            OnToggle(display, (Toggle)typeof(OptionsDisplayScreen).GetField("vsyncToggleOff", Fields).GetValue(display), "SetVSyncOff");
+            var vsync = new[] { "vsyncToggleOn", "vsyncToggleOff" }.Select(f => (Toggle)typeof(OptionsDisplayScreen).GetField(f, Fields).GetValue(display)).ToArray();
+            OnToggle(display, vsync[0], "SetVSyncOn");
+            OnToggle(display, vsync[1], "SetVSyncOff");
+            Pair(display.transform, vsync);
             Buttons(Node("AudioScreen", options.transform).AddComponent<OptionsAudioScreen>(), "ButtonBack");
             var controllerOptions = Node("ControllerOptions", options.transform).AddComponent<ControllerOptions>();
             controllerOptions.modal = announcer;
@@ -137,11 +150,19 @@ namespace Start
             gameplay.ButtonGravity = Node("ButtonGravity", gameplay.transform, typeof(Slider)).GetComponent<Slider>();
             Node("Label", gameplay.MouseSensitivity.transform, typeof(Text));
             Node("Label", gameplay.ButtonGravity.transform, typeof(Text));
+            // The frame limit's field holds the scene's 60 until a button steps it.
+            gameplay.FPSInput = Node("FPSInput", gameplay.transform, typeof(InputField)).GetComponent<RectTransform>();
+            gameplay.FPSInput.GetComponent<InputField>().text = "60";
             Wire(gameplay);
             Toggles(gameplay.SteeringToggles, "absolute", "relative");
             Toggles(gameplay.DamageInfoToggles, "damageon", "damageoff");
+            Pair(gameplay.SteeringToggles);
+            Pair(gameplay.DamageInfoToggles);
             foreach (RectTransform pair in new[] { gameplay.ShowFPSToggle, gameplay.AutoReturnToggle, gameplay.VibrationToggle, gameplay.CameraShakeToggle, gameplay.UseControllerToggle })
+            {
                 Toggles(pair, "hideon", "hideoff");
+                Pair(pair);
+            }
             OnToggle(gameplay, gameplay.SteeringToggles.GetChild(0), "SetSteeringAbsolute");
             OnToggle(gameplay, gameplay.SteeringToggles.GetChild(1), "SetSteeringRelative");
             OnToggle(gameplay, gameplay.VibrationToggle.GetChild(0), "SetVibrationTrue");
@@ -183,7 +204,9 @@ namespace Start
             logo.defaultLocalScale = Vector3.one;
             logo.adjustedLocalScale = new Vector3(0.8f, 0.8f, 1f);
             // The updates stack is offered where the game mode shows it.
-            mainMenu.transform.Find("ShowStack").gameObject.SetActive(GameModeSettings.Current.ShowUpdatesStack);
+            GameObject stack = mainMenu.transform.Find("ShowStack").gameObject;
+            stack.SetActive(GameModeSettings.Current.ShowUpdatesStack);
+            GameModeSettings.OnGameModeChanged += () => stack.SetActive(GameModeSettings.Current.ShowUpdatesStack);
 
             // The credits, and the updates (one screen, also for the stack): a panel scrolling its list and
             // going back to the main menu at its end.

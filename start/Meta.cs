@@ -59,7 +59,7 @@ namespace Start
             achievements.AddComponent<Evdarel.Achievements.Example.AchievementUsageExample>();
             achievements.AddComponent<Evdarel.Achievements.Framework.Manager.Testing.AchievementTester>();
 
-            var ency = Sub<UISubCanvas>(Screen("EncyclopediaCanvas", GameModel.State.ENCYCLOPEDIA)).gameObject.AddComponent<EncyclopediaScreen>();
+            var ency = Sub<UISubCanvas>(BackTo(Screen("EncyclopediaCanvas", GameModel.State.ENCYCLOPEDIA), GameModel.State.WORKSHOP)).gameObject.AddComponent<EncyclopediaScreen>();
             ency.prefabEncyEntry = Asset(Node("EncyEntry", null, typeof(Image))).transform;
             Wire(ency);
             Buttons(ency, "ButtonBack");

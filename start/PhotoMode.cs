@@ -19,7 +19,7 @@ namespace Start
             Node("Label", photoButton.transform, typeof(Text));
             photoButton.AddComponent<DisallowOnDiveAndRise>().LineImage = Node("Line", photoButton.transform, typeof(Image)).GetComponent<Image>();
 
-            var canvas = Screen("PhotoModeCanvas", GameModel.State.SCREENSHOT_SCREEN);
+            var canvas = BackTo(Screen("PhotoModeCanvas", GameModel.State.SCREENSHOT_SCREEN), GameModel.State.PAUSE);
             GameObject panel = canvas.transform.GetChild(0).gameObject;
             panel.SetActive(false);
             var photo = panel.AddComponent<PhotoModeScreen>();

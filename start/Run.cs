@@ -17,7 +17,7 @@ namespace Start
             var workshop = BackTo(Screen("WorkshopCanvas", GameModel.State.WORKSHOP), GameModel.State.MAIN_MENU);
             Buttons(Wire(Sub<WorkshopScreen>(workshop)), "ButtonStartHangar", "ButtonStartWorkbench", "ButtonStartShop", "ButtonBack");
 
-            var hangarCanvas = Screen("HangarCanvas", GameModel.State.CUSTOMISATION);
+            var hangarCanvas = BackTo(Screen("HangarCanvas", GameModel.State.CUSTOMISATION), GameModel.State.WORKSHOP);
             var hangar = Node("HangarScreen", hangarCanvas.transform.GetChild(0).GetChild(0)).AddComponent<HangarScreen>();
             foreach (var f in typeof(HangarScreen).GetFields())
                 if (f.FieldType == typeof(LocalizerView)) f.SetValue(hangar, Localized(f.Name, hangar.transform));

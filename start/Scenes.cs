@@ -41,6 +41,8 @@ namespace Start
             var events = new GameObject("EventSystem");
             events.AddComponent<EventSystem>();
             events.AddComponent<Rewired.Integration.UnityUI.RewiredStandaloneInputModule>();
+            // The input mode, awake before the options restore it.
+            events.AddComponent<ReWiredMouseHider>();
 
             var items = new GameObject("ItemManager").AddComponent<ItemManagerView>();
             var mode = ScriptableObject.CreateInstance<GameModeData>();

@@ -76,9 +76,13 @@ namespace Evdarel
             Gameplay.LoadGameplayOptions();
         }
 
+        /// <summary>
+        /// With a pad plugged in, the controller question is asked first, once; its answer goes on to START.
+        /// </summary>
         public void ButtonStartGame()
         {
-            GameView.Instance.SetGameState(GameModel.State.START);
+            bool ask = ReInput.controllers.joystickCount > 0 && AbstractPlayerPrefs.SingletonPlayerPrefs.Instance.GetInt("usecontrollerasked", 0) < 1;
+            GameView.Instance.SetGameState(ask ? GameModel.State.USECONTROLLER_MODAL_SCREEN : GameModel.State.START);
         }
     }
 }

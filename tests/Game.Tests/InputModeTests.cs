@@ -74,6 +74,13 @@ namespace Game.Tests
             Assert.True(Fires("Space", RewiredConsts.Action.ShootWeapon));
             Assert.False(Fires("N", RewiredConsts.Action.ShootWeapon));
             Assert.Equal("Keyboard/Space", Icon(Bindings("KeyboardMapping").GetChild(0)).sprite.name);
+
+            // The reset button's OK resets them too.
+            Bindings("KeyboardMapping").GetChild(0).GetComponent<Button>().onClick.Invoke();
+            Press(ReInput.controllers.Keyboard, "N");
+            GameObject.Find("OnResetButton").GetComponent<Button>().onClick.Invoke();
+            CydaNix.UI.Dialogue.Announcer.Instance.button2.onClick.Invoke();
+            Assert.True(Fires("Space", RewiredConsts.Action.ShootWeapon));
         });
     
 
@@ -171,18 +178,15 @@ namespace Game.Tests
         });
 
         // The controller question's answer is saved ("usecontrollerasked", "usingcontroller") and the
-        // next start comes up in that mode (a pad is plugged in from the first frame).
+        // next start comes up in that mode (a pad plugged in from its first frame).
         [Fact]
         public void TheControllerAnswerIsSavedAndRestoredAtTheNextStart()
         {
             if (Directory.Exists(Prefs)) Directory.Delete(Prefs, true);
             Isolated.Run(() =>
             {
-                var run = new GameRun(InputScript.Parse("4 click YesUseController"));
-                EngineHost.PersistentDataPath = Prefs;
-                EngineHost.BeforeFrame += () => { if (ReInput.controllers.joystickCount == 0) RewiredDeviceStandIn.ConnectJoystick(); if (Time.unscaledTime > 3.5f && GameView.Instance.CurrentState == GameModel.State.SPLASH_SCREEN) GameView.Instance.SetGameState(GameModel.State.USECONTROLLER_MODAL_SCREEN); };
-                run.Run(5f);
-                Assert.Equal(GameModel.State.START, GameView.Instance.CurrentState);
+                var run = StartTests.Run("1 pad connect Xbox_One\n3 key Space\n4 click YesUseController", 5f, Prefs);
+                Assert.Equal(new[] { GameModel.State.SPLASH_SCREEN, GameModel.State.USECONTROLLER_MODAL_SCREEN, GameModel.State.START }, run.States);
                 Assert.Equal((1, 1, false), (SingletonPlayerPrefs.Instance.GetInt("usecontrollerasked", 0), SingletonPlayerPrefs.Instance.GetInt("usingcontroller", 0), Cursor.visible));
             });
             Isolated.Run(() =>

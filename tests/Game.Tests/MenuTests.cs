@@ -19,9 +19,10 @@ namespace Game.Tests
         {
             GameRun run = StartTests.Run(StartTests.ToMainMenu + "5 click ButtonShowCredits\n6 press UICancel\n7 click ButtonShowUpdates\n8 click ButtonBack\n"
                 + "9 click ShowStack\n10 press UICancel\n11 click ButtonSignUp\n12 press UICancel\n13 click ButtonShowCinematicsOverview\n14 press UICancel\n"
-                + "15 click ButtonStartLevel\n16 press UICancel", 17f);
+                + "15 click ButtonStartLevel\n15.5 click ButtonStartShop\n16 press UICancel\n16.5 click ButtonStartEncyclopedia\n17 key Escape\n17.5 click ButtonStartHangar\n18 press UICancel\n19 press UICancel", 20f);
             Assert.Equal(new[] { State.SPLASH_SCREEN, State.START, State.MAIN_MENU, State.CREDITS_SCREEN, State.MAIN_MENU, State.UPDATES_SCREEN, State.MAIN_MENU,
-                State.UPDATES_STACK, State.MAIN_MENU, State.SIGNUP_SCREEN, State.MAIN_MENU, State.CINEMATICS_SCREEN, State.MAIN_MENU, State.WORKSHOP, State.MAIN_MENU }, run.States);
+                State.UPDATES_STACK, State.MAIN_MENU, State.SIGNUP_SCREEN, State.MAIN_MENU, State.CINEMATICS_SCREEN, State.MAIN_MENU,
+                State.WORKSHOP, State.SHOP, State.WORKSHOP, State.ENCYCLOPEDIA, State.WORKSHOP, State.CUSTOMISATION, State.WORKSHOP, State.MAIN_MENU }, run.States);
         });
 
         [Fact]
@@ -45,8 +46,12 @@ namespace Game.Tests
         {
             string data = Path.Combine(Path.GetTempPath(), "game-tests-quit");
             if (Directory.Exists(data)) Directory.Delete(data, true);
-            Isolated.Run(() => StartTests.Run(StartTests.ToMainMenu + "5 click ButtonStartNewGame\n8 press UISubmit\n9 press UISubmit\n10 press UISubmit\n"
-                + "12 click ButtonBack\n13 click ButtonQuit\n14 click button2", 15f, Path.Combine(Path.GetTempPath(), "game-tests-quit")));
+            Isolated.Run(() =>
+            {
+                StartTests.Run(StartTests.ToMainMenu + "5 click ButtonStartNewGame\n8 press UISubmit\n9 press UISubmit\n10 press UISubmit\n"
+                    + "12 click ButtonBack\n13 click ButtonQuit\n14 click button2", 30f, Path.Combine(Path.GetTempPath(), "game-tests-quit"));
+                Assert.True(Time.unscaledTime < 15f);
+            });
             Isolated.Run(() =>
             {
                 StartTests.Run("", 1f, Path.Combine(Path.GetTempPath(), "game-tests-quit"));
@@ -57,8 +62,12 @@ namespace Game.Tests
         [Fact]
         public void GameplayTogglesAndTheButtonGravityWriteTheirPrefs() => Isolated.Run(() =>
         {
-            StartTests.Run(StartTests.ToMainMenu + "5 click ButtonShowOptions\n6 click damageoff\n6.2 click CameraShakeToggle/hideoff\n6.3 click ShowFPSToggle/hideon\n6.5 type ButtonGravity 0.9", 7f);
+            StartTests.Run(StartTests.ToMainMenu + "5 click ButtonShowOptions\n6 click damageoff\n6.2 click CameraShakeToggle/hideoff\n6.3 click ShowFPSToggle/hideon\n6.4 click ShowFPSToggle/hideon\n6.5 type ButtonGravity 0.9\n6.6 click Gameplay/DecreaseFPS", 7f);
             Assert.Equal(("off", "off", "on"), (SingletonPlayerPrefs.Instance.GetString("damageinfo", "on"), SingletonPlayerPrefs.Instance.GetString("camerashake", "on"), SingletonPlayerPrefs.Instance.GetString("showfps", "off")));
+            // Each pair keeps one toggle on, the one clicked last.
+            var gameplay = Object.FindObjectOfType<OptionsGameplayScreen>();
+            Assert.Equal(new[] { false, true, true, false }, new[] { gameplay.DamageInfoToggles, gameplay.ShowFPSToggle }.SelectMany(pair => new[] { pair.GetChild(0), pair.GetChild(1) }).Select(t => t.GetComponent<Toggle>().isOn));
+            Assert.Equal(55, SingletonPlayerPrefs.Instance.GetInt("fpslimit", 0));
             Assert.Equal(0.9f, SingletonPlayerPrefs.Instance.GetFloat("buttongravity", 0f), 3);
             Assert.Equal(9000f, Rewired.ReInput.mapping.GetInputBehavior(0, 0).digitalAxisGravity, 1);
         });
@@ -95,6 +104,7 @@ namespace Game.Tests
             Assert.True(GameView.Instance.MasterCheat);
             Assert.True(GameView.Instance.GameStatusManager.CurrentMoney >= 50000);
             Assert.Equal("ExhibitionMode", GameModeSettings.Current.name);
+            Assert.False(Object.FindObjectOfType<MainMenuScreen>(true).transform.Find("ShowStack").gameObject.activeSelf);
             Assert.Equal(State.LEVEL, GameView.Instance.CurrentState);
             Assert.True(Object.FindObjectOfType<GameScreen>().TimeLimitGame.gameObject.activeSelf);
         });

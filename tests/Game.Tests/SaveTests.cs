@@ -102,6 +102,7 @@ namespace Game.Tests
             GameRun run = Boot(Folder("corrupt"), "2.6 click button2\n3 key Space", 2.5f);
             Assert.True(Announcer.Instance.ModalVisible);
             Assert.Equal("The save file is damaged.", Announcer.Instance.question.GetComponent<Text>().text);
+            Assert.False(Announcer.Instance.button1.gameObject.activeSelf);
             Assert.False(File.Exists(Path.Combine(Folder("corrupt"), "Save.Player.bin")));
             EngineHost.RunSeconds(1f);
             Assert.False(Announcer.Instance.ModalVisible);

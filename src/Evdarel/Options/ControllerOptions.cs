@@ -35,7 +35,8 @@ namespace Evdarel.Options
 
 		private void OnResetBindingsExec()
 		{
-			
+			foreach (ControllerMappingController mapping in FindObjectsOfType<ControllerMappingController>())
+				mapping.ResetScreen();
 		}
 	}
 }

@@ -42,7 +42,8 @@ namespace UnityEngine
         public static void SetLayerName(int layer, string name) => LayerMask.LayerNames[layer] = name;
 
         public static void RunFrames(int frames) { for (int i = 0; i < frames; i++) Frame(); }
-        public static void RunSeconds(float seconds) { for (float t = 0f; t < seconds; t += FrameTime) Frame(); }
+        // The loop ends once the application quits.
+        public static void RunSeconds(float seconds) { for (float t = 0f; t < seconds && !Application.isQuitting; t += FrameTime) Frame(); }
 
         static partial void StepPhysics();
 
