@@ -30,7 +30,9 @@ namespace Start
             photo.ToolSliderSensitivity = 1f;
             photo.ToolsScrollView = Scroll("Tools", panel.transform, "Loc_DepthOfField");
             photo.FiltersScrollView = Scroll("Filters", panel.transform, "Loc_FilterNone");
-            Wire(photo, "CinemachineCamera");
+            // The run's camera, which the photo mode switches back on.
+            photo.CinemachineCamera = Object.FindObjectOfType<GameScreen>(true).GetComponentInParent<UICanvas>(true).CameraBackground.GetComponentInChildren<Cinemachine.CinemachineVirtualCamera>(true);
+            Wire(photo);
             Buttons(photo, "ButtonBack");
         }
 

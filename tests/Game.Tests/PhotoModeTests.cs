@@ -41,9 +41,9 @@ namespace Game.Tests
         });
 
         [Fact]
-        public void TheLookTurnsThePhotoCameraAndLeavingGivesTheRunItsFieldOfViewBack() => Isolated.Run(() =>
+        public void TheLookTurnsThePhotoCameraAndLeavingGivesTheRunItsViewBack() => Isolated.Run(() =>
         {
-            StartTests.Run(ToLevel + "11 press Pause\n12 click ButtonScreenshotMode\n13 press NextPage 0.5\n14 press MouseLookX 0.5\n15 click ButtonBack", 13.9f);
+            StartTests.Run(ToLevel + "11 press Pause\n12 click ButtonScreenshotMode\n13 press NextPage 0.5\n14 press MouseLookX 0.5\n15 click ButtonBack\n16 press Pause", 13.9f);
             float fov = Camera.main.fieldOfView, yaw = Camera.main.transform.eulerAngles.y;
             EngineHost.RunSeconds(0.8f);
             Assert.Equal(90f, fov, 1.5f);
@@ -51,6 +51,9 @@ namespace Game.Tests
             EngineHost.RunSeconds(0.5f);
             Assert.Equal(GameModel.State.PAUSE, GameView.Instance.CurrentState);
             Assert.Equal(60f, Camera.main.fieldOfView);
+            EngineHost.RunSeconds(1f);
+            Assert.Equal(GameModel.State.LEVEL, GameView.Instance.CurrentState);
+            Assert.True(Quaternion.Angle(Quaternion.Euler(90f, 0f, 0f), Camera.main.transform.rotation) < 1f, Camera.main.transform.eulerAngles.ToString());
         });
 
         [Fact]
