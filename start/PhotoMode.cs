@@ -19,7 +19,7 @@ namespace Start
             Node("Label", photoButton.transform, typeof(Text));
             photoButton.AddComponent<DisallowOnDiveAndRise>().LineImage = Node("Line", photoButton.transform, typeof(Image)).GetComponent<Image>();
 
-            var canvas = Screen("PhotoModeCanvas", GameModel.State.SCREENSHOT_SCREEN);
+            var canvas = BackTo(Screen("PhotoModeCanvas", GameModel.State.SCREENSHOT_SCREEN), GameModel.State.PAUSE);
             GameObject panel = canvas.transform.GetChild(0).gameObject;
             panel.SetActive(false);
             var photo = panel.AddComponent<PhotoModeScreen>();
@@ -30,7 +30,9 @@ namespace Start
             photo.ToolSliderSensitivity = 1f;
             photo.ToolsScrollView = Scroll("Tools", panel.transform, "Loc_DepthOfField");
             photo.FiltersScrollView = Scroll("Filters", panel.transform, "Loc_FilterNone");
-            Wire(photo, "CinemachineCamera");
+            // The run's camera, which the photo mode switches back on.
+            photo.CinemachineCamera = Object.FindObjectOfType<GameScreen>(true).GetComponentInParent<UICanvas>(true).CameraBackground.GetComponentInChildren<Cinemachine.CinemachineVirtualCamera>(true);
+            Wire(photo);
             Buttons(photo, "ButtonBack");
         }
 
