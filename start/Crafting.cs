@@ -67,8 +67,13 @@ namespace Start
                 m.WingsBaseObject = model.wingPrefabs[0].GetComponent<WingItemView>();
             }
             model.skinPrefabs = model.skinPrefabs.Append(red).ToArray();
-            model.enginePrefabs = model.enginePrefabs.Append(Item<EngineItemView, EngineItemModel>("EN_Fast", m => { m.AvailableSkins = m.ownedSkins = skins; m.CurrentSkin = skins[0]; m.speedRating = 5; })).ToArray();
-            model.wingPrefabs = model.wingPrefabs.Append(Item<WingItemView, WingItemModel>("WI_Agile", m => { m.AvailableSkins = m.ownedSkins = skins; m.CurrentSkin = skins[0]; m.turnSpeedRating = 4; m.WeaponMountType = WingItemModel.WeaponMountTypeEnum.ONE_WEAPON; }, "EN_ME")).ToArray();
+            model.enginePrefabs = model.enginePrefabs.Append(Item<EngineItemView, EngineItemModel>("EN_Fast", m => m.speedRating = 5)).ToArray();
+            model.wingPrefabs = model.wingPrefabs.Append(Item<WingItemView, WingItemModel>("WI_Agile", m => { m.turnSpeedRating = 4; m.WeaponMountType = WingItemModel.WeaponMountTypeEnum.ONE_WEAPON; }, "EN_ME")).ToArray();
+            // Each other part holds its own copies of the skins (a part finds its skin by ID), based on it in its slot.
+            List<SkinItemView> Own(Component part) => skins.Select(s => Item<SkinItemView, SkinItemModel>(s.ID, m => { m.AverageSkinColor = s.AverageSkinColor; m.ChassiBaseObject = part as BodyItemView ?? s.ChassiBaseObject; m.EngineBaseObject = part as EngineItemView ?? s.EngineBaseObject; m.WingsBaseObject = part as WingItemView ?? s.WingsBaseObject; }).GetComponent<SkinItemView>()).ToList();
+            foreach (BodyItemView v in model.chassisPrefabs.Skip(1).Select(t => t.GetComponent<BodyItemView>())) { v.Model.AvailableSkins = v.Model.ownedSkins = Own(v); v.Model.CurrentSkin = v.Model.AvailableSkins[0]; }
+            foreach (EngineItemView v in model.enginePrefabs.Skip(1).Select(t => t.GetComponent<EngineItemView>())) { v.Model.AvailableSkins = v.Model.ownedSkins = Own(v); v.Model.CurrentSkin = v.Model.AvailableSkins[0]; }
+            foreach (WingItemView v in model.wingPrefabs.Skip(1).Select(t => t.GetComponent<WingItemView>())) { v.Model.AvailableSkins = v.Model.ownedSkins = Own(v); v.Model.CurrentSkin = v.Model.AvailableSkins[0]; }
             model.baseMaterialPrefabs = model.baseMaterialPrefabs.Concat(new[] { scrap, spring, powder, tube }).ToArray();
             model.craftablePrefabs = model.craftablePrefabs.Concat(crafted).ToArray();
             // Each part's speed and turn speed follow the rating the hangar shows: the starter's at 0, 30 more a point.

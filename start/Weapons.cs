@@ -1,5 +1,4 @@
 using System;
-using System.Collections.Generic;
 using System.Linq;
 using Assets.Scripts.Weapons.GunEffects;
 using Evdarel;
@@ -18,11 +17,10 @@ namespace Start
 
         static partial void AddWeaponItems(ItemManagerModel model, GameModeData mode)
         {
-            List<SkinItemView> skins = model.enginePrefabs[0].GetComponent<EngineItemView>().Model.AvailableSkins;
             var engines = Enum.GetValues(typeof(EngineItemModel.SpecialAbility)).Cast<EngineItemModel.SpecialAbility>().Skip(1)
-                .Select(a => Item<EngineItemView, EngineItemModel>("EN_" + Title(a), m => { m.AvailableSkins = m.ownedSkins = skins; m.CurrentSkin = skins[0]; m.specialAbility = a; m.speedRating = 2; })).ToArray();
+                .Select(a => Item<EngineItemView, EngineItemModel>("EN_" + Title(a), m => { m.specialAbility = a; m.speedRating = 2; })).ToArray();
             var chassis = Enum.GetValues(typeof(BodyItemModel.PassiveAbility)).Cast<BodyItemModel.PassiveAbility>().Skip(1)
-                .Select(a => Item<BodyItemView, BodyItemModel>("CH_" + Title(a), m => { m.AvailableSkins = m.ownedSkins = skins; m.CurrentSkin = skins[0]; m.passiveAbility = a; m.hitpointRating = 2; }, "WI_ME", "WM_ME")).ToArray();
+                .Select(a => Item<BodyItemView, BodyItemModel>("CH_" + Title(a), m => { m.passiveAbility = a; m.hitpointRating = 2; }, "WI_ME", "WM_ME")).ToArray();
             model.enginePrefabs = model.enginePrefabs.Concat(engines).ToArray();
             model.chassisPrefabs = model.chassisPrefabs.Concat(chassis).ToArray();
             Transform[] guns =

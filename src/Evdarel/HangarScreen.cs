@@ -166,14 +166,14 @@ namespace Evdarel
             // show it
             ShiftAllToCurrent();
 
+            // Update RotationDirector with new Plane information
+            UpdateSkinsEvent();
+
             // Refresh all the skin Lists
             updateSkinSelectors();
 
             // Update weapon slots
             updateWeaponSlots();
-
-            // Update RotationDirector with new Plane information
-            UpdateSkinsEvent();
 
             // Moving to the next skin and straight back runs the SkinChanged callbacks for the
             // current skin of each part, so listeners are synced without the shown skin changing.

@@ -250,6 +250,13 @@ namespace Game.Tests
                 StartTests.Run(ToHangar, 6.5f, Folder);
                 Assert.Equal("SK_Red", MountSkin);
                 Assert.Equal("SK_Red", Game.GameStatusManager.CurrentSkin);
+                // Another chassis, given the same skin, flies in it.
+                Click("ShiftChassiLeft");
+                Click("NextChassisSkin");
+                Click("ButtonStartLevel");
+                EngineHost.RunSeconds(4f);
+                BodyItemView body = Game.LevelView.Player0.GetComponentInChildren<BodyItemView>();
+                Assert.Equal(("CH_Protector", "SK_Red"), (body.Model.ID, body.CurrentSkin.ID));
             });
             System.IO.Directory.Delete(Folder, true);
         }
