@@ -332,7 +332,8 @@ namespace Evdarel
             switch (e.Value)
             {
                 // The hunter is destroyed whenever the game leaves active play for any of these
-                // states.
+                // states, START included: the exhibition's idle wipe resets the level and goes there.
+                case GameModel.State.START:
                 case GameModel.State.WORKSHOP:
                 case GameModel.State.MAIN_MENU:
                 case GameModel.State.CUSTOMISATION:
