@@ -119,8 +119,8 @@ namespace Start
         static void JellyParts(GameObject jelly)
         {
             var tentacleRoot = Node("Tentacles", jelly.transform, typeof(LineRenderer));
-            // They hang from the bell's rim, clear of the touch that pushes it.
-            tentacleRoot.transform.localPosition = Vector3.back * 3f;
+            // They trail behind the bell, clear of the touch that pushes it, whichever way it swims.
+            tentacleRoot.transform.localPosition = Vector3.back * 5f;
             var joint = new GameObject("TentacleJoint");
             joint.AddComponent<Rigidbody>().useGravity = false;
             joint.AddComponent<ConfigurableJoint>();
