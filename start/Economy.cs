@@ -18,6 +18,8 @@ namespace Start
         {
             model.weaponPrefabs = model.weaponPrefabs.Concat(new[] { ShopGun("WE_Cannon", 300, 150), ShopGun("WE_Laser", 5000, 2500, Weapon<LaserGunView, LaserGunModel>("WE_Laser", 4, 5, null, m => { m.laserDamage = 0.5f; m.shotCooldown = 0f; })) }).ToArray();
             model.moneyPrefab = Pickup("Money");
+            // Its second child: the oil that a crashing plane loses.
+            new GameObject("Oil", typeof(MeshRenderer)).transform.SetParent(model.moneyPrefab, false);
             model.healthPrefab = Pickup("Health");
             model.genericItemPrefab = Pickup("GenericItem");
             model.weaponChestPrefab = Pickup("WeaponChest");

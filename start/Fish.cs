@@ -55,7 +55,7 @@ namespace Start
         {
             FishAIView fish = SmallFish();
             FishAIView jelly = SmallFish("FI_Jelly", 2, JellyParts);
-            ItemManagerView.Instance.Model.fishPrefabs = new[] { fish };
+            ItemManagerView.Instance.Model.fishPrefabs = new[] { fish, jelly };
             Object.FindObjectOfType<SecondarySpeciesLayers>().SecondarySpecies[0].Species.Add(jelly.transform);
             for (int layer = 1; layer <= 3; layer++)
             {

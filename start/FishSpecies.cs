@@ -1,8 +1,10 @@
 using System;
+using System.Linq;
 using Evdarel;
 using Evdarel.Boid.Behaviors;
 using Evdarel.Boid.Behaviors.SecondaryFishes;
 using Evdarel.Fishes;
+using Evdarel.Items;
 using UnityEngine;
 
 namespace Start
@@ -112,6 +114,8 @@ namespace Start
             School(rammer, new Vector3(40f, 600f, -120f), 2, 40f);
             School(spitter, new Vector3(-40f, 600f, -140f), 2, 40f);
             School(salp, new Vector3(-60f, 600f, -100f), 3);
+            // Each species' prefab, found by its name where a crashing plane loses a fish.
+            ItemManagerView.Instance.Model.fishPrefabs = ItemManagerView.Instance.Model.fishPrefabs.Concat(new[] { fire, whale, shy, puffer, turtle, rammer, spitter, salp }.Select(f => f.GetComponent<FishAIView>())).ToArray();
         }
 
         // The secondary jelly trails tentacles of jointed segments, is pushed off what touches it, and

@@ -5,6 +5,7 @@ using Assets.Scripts.AmplifyEvdarel;
 using Evdarel;
 using Evdarel.Boid.Behaviors;
 using Evdarel.Fishes;
+using Evdarel.Items;
 using Start;
 using UnityEngine;
 using Xunit;
@@ -52,7 +53,6 @@ namespace Game.Tests
             Vector3[] before = Fishes.Select(f => f.transform.position).ToArray();
             Vector3 onto = Fishes[7].transform.position - Vector3.forward * 20f;
             Rigidbody plane = GameView.Instance.LevelView.Player0.GetComponent<Rigidbody>();
-            plane.isKinematic = true;
             plane.position = GameView.Instance.LevelView.PlayerTransform.position = onto;
             EngineHost.RunSeconds(0.5f);
             Assert.NotNull(fleeing);
@@ -129,12 +129,8 @@ namespace Game.Tests
         [Fact]
         public void J2_TheSecondLayersSpeciesActByTheirKinds() => Isolated.Run(() =>
         {
-            StartTests.Run(Level, 11f);
+            BossTests.OnLayerTwo();
             PlayerView player = GameView.Instance.LevelView.Player0;
-            player.GetComponent<Rigidbody>().position = player.transform.position = new Vector3(-150f, 300f, -25f);
-            EngineHost.RunSeconds(8f);
-            Assert.Equal(2, GameView.Instance.LevelView.CurrentLayer);
-            player.Model.healthSystem.MaxHealth = player.Model.healthSystem.Health = 10000f;
 
             // The salps have linked into a chain.
             Assert.All(Kind("FI_Salp"), s => Assert.NotNull(s.GetComponent<Evdarel.Boid.Behaviors.SecondaryFishes.SalpChain>()));
@@ -176,6 +172,35 @@ namespace Game.Tests
             float health = player.Model.healthSystem.Health;
             HoldPlaneBy(rammer, rammer.transform.forward * 40f, 4f);
             Assert.True(player.Model.healthSystem.Health < health);
+        });
+
+        // Shot down on the second layer, the plane loses a fish of its catch and its oil at each tick of the fall.
+        [Fact]
+        public void J3_ACrashDiveOnTheSecondLayerLosesTheCaughtFishAndTheOil() => Isolated.Run(() =>
+        {
+            BossTests.OnLayerTwo();
+            PlayerView player = GameView.Instance.LevelView.Player0;
+            foreach (FishAIView fish in new[] { Kind("FI_FireFish")[0], Kind("FI_ShyFish")[0] })
+                for (int i = 0; i < 30 && fish != null; i++)
+                {
+                    player.GetComponent<Rigidbody>().position = player.transform.position = fish.transform.position;
+                    EngineHost.RunFrames(1);
+                }
+            // Two drops of oil: the fall's first tick loses the last pickup as cargo, and the oil before it as oil.
+            for (int i = 0; i < 2; i++)
+            {
+                var oil = Object.Instantiate(ItemManagerView.Instance.Model.moneyPrefab).GetComponent<PickupView>();
+                oil.SetupLoot(Loot.LootType.MONEY, "");
+                player.PickupPickup(oil);
+            }
+            var run = Evdarel.Data.Encyclopedia.Instance.CurrentRun;
+            int caught = run.OfType<Evdarel.Data.IEncyclopediaFishEntry>().Count();
+            Assert.True(caught >= 2);
+            player.GotAttackedBy(player, player.Model.healthSystem.MaxHealth * 2, true);
+            EngineHost.RunSeconds(4.5f);
+            Assert.Equal(1, LostCargoTracker.LostOil);
+            Assert.True(LostCargoTracker.LostFishes.Count >= 2);
+            Assert.Equal(caught - LostCargoTracker.LostFishes.Count, run.OfType<Evdarel.Data.IEncyclopediaFishEntry>().Count());
         });
 
         [Fact]
