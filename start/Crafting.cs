@@ -35,7 +35,7 @@ namespace Start
                 Set(cc, "isFinalItem", true);
                 cc.FinalItemGroup = CraftedCraftable.FinalItemGroupEnum.WEAPON;
             }
-            else Set(c, "pickupItem", Pickup(id).gameObject);
+            else Set(c, "pickupItem", Asset(new GameObject(id + " (pickup)", typeof(MeshRenderer))));
             return Asset(go).GetComponent<BaseCraftable>();
         }
 

@@ -55,8 +55,6 @@ namespace Start
                 new TutorialCraftableSettings { craftableID = "CR_Scrap", placeholder = at("Scrap1", 60f, 60f) },
                 new TutorialCraftableSettings { craftableID = "CR_Scrap", placeholder = at("Scrap2", -60f, 60f) },
             };
-            // The scrap's pickup visual, which the spawned pickup shows.
-            Set(ItemManagerView.Instance.GetCraftable("CR_Scrap"), "pickupItem", Asset(new GameObject("CR_Scrap (pickup)", typeof(MeshRenderer))));
             s.goldenLeaves = new Material(Shader.Find("Standard"));
             s.trees = new List<TutorialGoldenTreeSettings> { Tree(at("Tree1", 120f, 0f)), Tree(at("Tree2", -120f, 0f)) };
             s.gates = new List<GameObject> { at("Gate1", 0f, 150f).gameObject, at("Gate2", 0f, -150f).gameObject };
