@@ -15,7 +15,7 @@ namespace Start
         static partial void BuildAbilities()
         {
             GameObject[] effects = Object.FindObjectOfType<ParticleSpawner>().allParticles;
-            foreach (var type in new[] { ParticleSpawner.ParticleType.AbilityOverdriveBegin, ParticleSpawner.ParticleType.AbilityReflectBegin, ParticleSpawner.ParticleType.AbilityStandStill })
+            foreach (var type in new[] { ParticleSpawner.ParticleType.AbilityOverdriveBegin, ParticleSpawner.ParticleType.AbilityReflectBegin, ParticleSpawner.ParticleType.AbilityStandStill, ParticleSpawner.ParticleType.DaredevilRage })
                 if (!effects[(int)type].GetComponent<DestroyBridge>()) effects[(int)type].AddComponent<DestroyBridge>();
             effects[(int)ParticleSpawner.ParticleType.SlowDownGas] = SlowdownGas();
             // The harpoon's deflect effect: a harpoon knocked away from what it can't stick to, which falls until its effect hides.

@@ -112,7 +112,7 @@ namespace Start
             movement.shipModelSwayer = Node("ShipModelSwayer", movement.shipModelTurner.transform);
             Node("GRA-CON", movement.shipModelSwayer.transform);
             var view = plane.AddComponent<PlayerView>();
-            view.Model = new PlayerModel { healthSystem = new HealthSystem(), speed = 30f, CanUsePortal = true, myType = ActorType.Player };
+            view.Model = new PlayerModel { healthSystem = new HealthSystem(), speed = 250f, CanUsePortal = true, myType = ActorType.Player };
             view.shipModel = movement.shipModelTurner.transform;
             view.Model.TutorialInfoSprite = Node("TutorialInfo", plane.transform, typeof(SpriteRenderer)).GetComponent<SpriteRenderer>();
             Asset(plane);

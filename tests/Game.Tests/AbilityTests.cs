@@ -11,14 +11,13 @@ namespace Game.Tests
         const string ToLevel = StartTests.ToLevel;
 
         // Boots to the level with the catalogue's engine of the ability fitted in the hangar (the engines follow the starter in
-        // the abilities' order), the plane held still and hardy enough to outlast the enemies' fire.
-        static PlayerView Level(string script, float seconds, EngineItemModel.SpecialAbility ability)
+        // the abilities' order); held still where the harpoon's shot must meet what is held in its line of fire.
+        static PlayerView Level(string script, float seconds, EngineItemModel.SpecialAbility ability, bool still = false)
         {
             StartTests.Run(StartTests.ToLevelWith(("ShiftEngineLeft", (int)ability)) + script, seconds);
-            Assert.Equal(ability, GameView.Instance.LevelView.Player0.GetComponentInChildren<EngineItemView>().Model.specialAbility);
             PlayerView player = GameView.Instance.LevelView.Player0;
-            player.GetComponent<Rigidbody>().isKinematic = true;
-            player.Model.healthSystem.MaxHealth = player.Model.healthSystem.Health = 1000f;
+            Assert.Equal(ability, player.GetComponentInChildren<EngineItemView>().Model.specialAbility);
+            player.GetComponent<Rigidbody>().isKinematic = still;
             return player;
         }
 
@@ -32,6 +31,30 @@ namespace Game.Tests
             Assert.Equal(new[] { 2f }, Amplifiers(player).Distinct());
             EngineHost.RunSeconds(8.5f);
             Assert.Equal(new[] { 1f }, Amplifiers(player).Distinct());
+        });
+
+        // Rage runs out after ten seconds, its effect with it, and after its cooldown it serves again.
+        [Fact]
+        public void ARageEngineAmplifiesTheShotsWhileItLastsAndAgainAfterItsCooldown() => Isolated.Run(() =>
+        {
+            PlayerView player = Level("11 press SpecialAbility 0.2\n12 press ShootWeapon 0.1\n23.5 press SpecialAbility 0.2\n24 press ShootWeapon 0.1", 12.2f, EngineItemModel.SpecialAbility.RAGE);
+            Assert.Equal(new[] { 1.5f }, Amplifiers(player).Distinct());
+            EngineHost.RunSeconds(10f);
+            Assert.DoesNotContain(Object.FindObjectsOfType<DestroyBridge>(), b => b.name.StartsWith("DaredevilRage"));
+            EngineHost.RunSeconds(2f);
+            Assert.Equal(new[] { 1.5f }, Amplifiers(player).Distinct());
+        });
+
+        // The boost ramps the engine's speed up, then gives the plane back its engine's speed.
+        [Fact]
+        public void ABoostEngineSpeedsThePlaneUpForAWhile() => Isolated.Run(() =>
+        {
+            PlayerView player = Level("11 press SpecialAbility 0.2", 11.8f, EngineItemModel.SpecialAbility.BOOST);
+            float speed = player.GetComponentInChildren<EngineItemView>().Model.speed;
+            Assert.True(player.GetSpeed() > speed);
+            EngineHost.RunSeconds(3f);
+            Assert.Equal(speed, player.GetSpeed());
+            Assert.InRange(player.GetComponent<Rigidbody>().velocity.magnitude, 45f, 55f);
         });
 
         [Fact]
@@ -68,12 +91,13 @@ namespace Game.Tests
         [Fact]
         public void ASlowdownGasEngineLeavesACloudThatSlowsWhatItTouchesUntilItIsGone() => Isolated.Run(() =>
         {
-            PlayerView player = Level("11 press SpecialAbility 0.2", 11.5f, EngineItemModel.SpecialAbility.SLOWDOWNGAS);
+            Level("11 press SpecialAbility 0.2", 11.5f, EngineItemModel.SpecialAbility.SLOWDOWNGAS);
+            Vector3 cloud = Object.FindObjectOfType<SlowdownGasParticleCollider>().transform.position;
             var body = new GameObject("Crate", typeof(SphereCollider)).AddComponent<Rigidbody>();
             body.useGravity = false;
             float SpeedAfterAStep()
             {
-                body.position = body.transform.position = player.transform.position + Vector3.right * 8f;
+                body.position = body.transform.position = cloud + Vector3.right * 8f;
                 body.velocity = Vector3.up * 10f;
                 EngineHost.RunSeconds(0.05f);
                 return body.velocity.magnitude;
@@ -88,7 +112,6 @@ namespace Game.Tests
         {
             StartTests.Run(StartTests.ToLevelWith(("ShiftChassiLeft", 1)), 11f);
             PlayerView player = GameView.Instance.LevelView.Player0;
-            player.GetComponent<Rigidbody>().isKinematic = true;
             Assert.Equal("CH_Protector", GameView.Instance.GameStatusManager.CurrentChassis);
             Assert.False(player.Model.takesBumpDamage);
             // The other chassis are fitted as the hangar's apply fits a part, through the game status.
@@ -131,7 +154,7 @@ namespace Game.Tests
         [Fact]
         public void TheHarpoonHooksAFishAndReelsItIn() => Isolated.Run(() =>
         {
-            PlayerView player = Level("12 press ShootHarpoon 0.1\n13 press ReelIn 3", 11.9f, EngineItemModel.SpecialAbility.NONE);
+            PlayerView player = Level("12 press ShootHarpoon 0.1\n13 press ReelIn 3", 11.9f, EngineItemModel.SpecialAbility.NONE, true);
             var gun = (HarpoonGunView)player.Harpoon;
             // The level's fisher hunts the school too: the fish farthest from it is taken.
             Vector3 fisher = Object.FindObjectOfType<FisherAIView>().transform.position;
@@ -149,7 +172,7 @@ namespace Game.Tests
         [Fact]
         public void TheHarpoonBouncesOffTheWreckAndIsGone() => Isolated.Run(() =>
         {
-            PlayerView player = Level("12 press ShootHarpoon 0.1", 11.9f, EngineItemModel.SpecialAbility.NONE);
+            PlayerView player = Level("12 press ShootHarpoon 0.1", 11.9f, EngineItemModel.SpecialAbility.NONE, true);
             var gun = (HarpoonGunView)player.Harpoon;
             Transform wreck = GameObject.Find("Wreck(Clone)").transform;
             bool Flying() => Object.FindObjectsOfType<HarpoonShotView>().Any(s => s.MyWeapon == (IWeaponView)gun);
@@ -166,7 +189,7 @@ namespace Game.Tests
         [Fact]
         public void TheHarpoonTearsTheWeaponMountOffAPirate() => Isolated.Run(() =>
         {
-            PlayerView player = Level("13 press ShootHarpoon 0.1\n16 press ShootHarpoon 0.1", 11.9f, EngineItemModel.SpecialAbility.NONE);
+            PlayerView player = Level("13 press ShootHarpoon 0.1\n16 press ShootHarpoon 0.1", 11.9f, EngineItemModel.SpecialAbility.NONE, true);
             var gun = (HarpoonGunView)player.Harpoon;
             Detachable mount = Object.FindObjectsOfType<Detachable>().First(d => d.Owner != null);
             var pirate = mount.Owner;
