@@ -22,7 +22,7 @@ namespace Start
             var engines = Enum.GetValues(typeof(EngineItemModel.SpecialAbility)).Cast<EngineItemModel.SpecialAbility>().Skip(1)
                 .Select(a => Item<EngineItemView, EngineItemModel>("EN_" + Title(a), m => { m.AvailableSkins = m.ownedSkins = skins; m.CurrentSkin = skins[0]; m.specialAbility = a; m.speedRating = 2; })).ToArray();
             var chassis = Enum.GetValues(typeof(BodyItemModel.PassiveAbility)).Cast<BodyItemModel.PassiveAbility>().Skip(1)
-                .Select(a => Item<BodyItemView, BodyItemModel>("CH_" + Title(a), m => { m.AvailableSkins = m.ownedSkins = skins; m.CurrentSkin = skins[0]; m.passiveAbility = a; m.hitpointRating = 2; }, "WI_ME", "WM_ME")).ToArray();
+                .Select(a => Item<BodyItemView, BodyItemModel>("CH_" + Title(a), m => { m.AvailableSkins = m.ownedSkins = skins; m.CurrentSkin = skins[0]; m.passiveAbility = a; m.health = 150f; m.hitpointRating = 2; }, "WI_ME", "WM_ME")).ToArray();
             model.enginePrefabs = model.enginePrefabs.Concat(engines).ToArray();
             model.chassisPrefabs = model.chassisPrefabs.Concat(chassis).ToArray();
             Transform[] guns =
