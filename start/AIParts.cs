@@ -144,7 +144,8 @@ namespace Start
             }), jelly.transform);
             body.name = "JellyBody";
             body.GetComponent<Rigidbody>().isKinematic = true;
-            var bell = body.AddComponent<SphereCollider>();
+            // Its bell is its one collider, soft: what meets the jelly meets it once.
+            var bell = body.GetComponent<SphereCollider>();
             bell.isTrigger = true;
             bell.radius = 8f;
             body.AddComponent<SlowDownBumpAbility>();
