@@ -19,17 +19,18 @@ namespace Game.Tests
             EngineHost.RunFrames(1);
         }
 
-        // Fires the selected gun for a second with the pirate held 12 units before it: the damage dealt, and the most shots of the gun's own kind in flight.
-        static (float damage, int shots) Fire(PlayerView player)
+        // Fires the selected gun for a second with a pirate held 12 units before it (the level's spawner sends another when none
+        // is left): the damage dealt, and the most shots of the gun's own kind in flight.
+        static (float damage, int shots) Fire(PlayerView player, IWeaponView gun)
         {
-            ISkyActorView pirate = Object.FindObjectsOfType<MonoBehaviour>().OfType<ISkyActorView>().First(a => a.ActorType == ActorType.Pirate);
-            IWeaponView gun = player.Model.UsingAlternateWeapon ? player.WeaponAlternate : player.Weapon;
+            ISkyActorView pirate = Object.FindObjectsOfType<MonoBehaviour>().OfType<ISkyActorView>().FirstOrDefault(a => a.ActorType == ActorType.Pirate && a.CurrentHealth > 0f)
+                ?? Object.FindObjectsOfType<PlaceHolderSpawner>().Single(s => s.prefab.name == "EN_Pirate").Spawn().GetComponent<ISkyActorView>();
             float health = pirate.CurrentHealth;
             int shots = 0;
             RewiredDeviceStandIn.SetAction(0, "ShootWeapon", 1f);
             for (int i = 0; i < 150; i++)
             {
-                pirate.myRigidbody.position = pirate.myTransform.position = gun.Transform.position + gun.Transform.forward * 12f;
+                if (pirate.myRigidbody != null) pirate.myRigidbody.position = pirate.myTransform.position = gun.Transform.position + gun.Transform.forward * 12f;
                 if (i == 60) RewiredDeviceStandIn.SetAction(0, "ShootWeapon", 0f);
                 EngineHost.Frame();
                 shots = System.Math.Max(shots, Object.FindObjectsOfType<MonoBehaviour>().OfType<IShotView>().Count(s => s.Owner == player && ((MonoBehaviour)s).name.StartsWith(gun.ShotPrefab.name)));
@@ -37,95 +38,53 @@ namespace Game.Tests
             return (health - pirate.CurrentHealth, shots);
         }
 
-        // Fits both guns in the hangar by its shift buttons, launches, and fires the primary, then the alternate.
-        static ((float damage, int shots) primary, (float damage, int shots) alternate) FitAndFire(string primary, string alternate)
+        // Each gun of the catalogue, as primary and alternate weapon in pairs, fitted by the hangar's shift buttons for a run that is
+        // quit for the next pair; each hurts the pirate before it, or sends its shots (the spinning drones circle the plane until it
+        // lets go of the trigger), or both.
+        [Fact]
+        public void EachGunOfTheCatalogueFiredAtAPirateHurtsItOrSendsItsShots() => Isolated.Run(() =>
         {
-            StartTests.Run(StartTests.ToWorkshop + "6 click ButtonStartHangar", 6.5f);
-            var hangar = Object.FindObjectOfType<HangarScreen>();
-            for (int i = 0; i < 40 && hangar.CurrentWeaponID != primary; i++) Click("ShiftPrimaryWeaponLeft");
-            for (int i = 0; i < 40 && hangar.CurrentAlternateWeaponID != alternate; i++) Click("ShiftAlternateWeaponLeft");
-            Click("ButtonStartLevel");
-            EngineHost.RunSeconds(4.5f);
-            Assert.Equal(GameModel.State.LEVEL, GameView.Instance.CurrentState);
-            PlayerView player = GameView.Instance.LevelView.Player0;
-            Assert.Equal(primary, player.Weapon.WeaponID);
-            Assert.Equal(alternate, player.WeaponAlternate.WeaponID);
-            player.GetComponent<Rigidbody>().isKinematic = true;
-            player.Model.healthSystem.MaxHealth = player.Model.healthSystem.Health = 1000f;
-            // The pirates hardy enough to take both guns' fire.
-            foreach (var pirate in Object.FindObjectsOfType<Actors.ActionAI.AISkyActor>())
-                pirate.Model.healthSystem.MaxHealth = pirate.Model.healthSystem.Health = 1000f;
-            var first = Fire(player);
-            RewiredDeviceStandIn.SetAction(0, "SwitchWeapon", 1f);
+            var guns = new (string id, bool hurts, bool flies)[]
+            {
+                ("WE_Charge", true, false), ("WE_CloseRange", true, false), ("WE_Flamethrower", true, false), ("WE_Ram", true, false),
+                ("WE_WingBreaker", true, true), ("WE_Lock", true, true), ("WE_SpinDrone", false, true), ("WE_Thrower", true, true),
+                ("WE_Seeker", true, true), ("WE_Sway", false, true), ("WE_Knife", true, true), ("WE_Accelerator", true, true),
+                ("WE_Attractor", false, true), ("WE_Burst", false, true), ("WE_Piercer", true, true), ("WE_Blob", true, true),
+            };
+            StartTests.Run(StartTests.ToWorkshop, 5.5f);
+            for (int i = 0; i < guns.Length; i += 2)
+            {
+                Click("ButtonStartHangar");
+                var hangar = Object.FindObjectOfType<HangarScreen>();
+                for (int k = 0; k < 40 && hangar.CurrentWeaponID != guns[i].id; k++) Click("ShiftPrimaryWeaponLeft");
+                for (int k = 0; k < 40 && hangar.CurrentAlternateWeaponID != guns[i + 1].id; k++) Click("ShiftAlternateWeaponLeft");
+                Click("ButtonStartLevel");
+                EngineHost.RunSeconds(4.5f);
+                Assert.Equal(GameModel.State.LEVEL, GameView.Instance.CurrentState);
+                PlayerView player = GameView.Instance.LevelView.Player0;
+                Assert.Equal((guns[i].id, guns[i + 1].id), (player.Weapon.WeaponID, player.WeaponAlternate.WeaponID));
+                foreach (IWeaponView gun in new[] { player.Weapon, player.WeaponAlternate })
+                {
+                    if (gun == player.WeaponAlternate) Press("SwitchWeapon");
+                    var (damage, shots) = Fire(player, gun);
+                    var (id, hurts, flies) = guns.Single(g => g.id == gun.WeaponID);
+                    Assert.True((!hurts || damage > 0f) && (!flies || shots > 0), id);
+                }
+                Press("Pause");
+                Click("ButtonStartMainMenu");
+                Click("button2");
+                EngineHost.RunSeconds(1f);
+                Click("ButtonStartLevel");
+            }
+        });
+
+        static void Press(string action)
+        {
+            RewiredDeviceStandIn.SetAction(0, action, 1f);
             EngineHost.Frame();
-            RewiredDeviceStandIn.SetAction(0, "SwitchWeapon", 0f);
-            return (first, Fire(player));
+            RewiredDeviceStandIn.SetAction(0, action, 0f);
+            EngineHost.Frame();
         }
-
-        [Fact]
-        public void TheChargeGunsBeamAndTheCloseRangeGunHurtWhatTheyAimAt() => Isolated.Run(() =>
-        {
-            var (charge, close) = FitAndFire("WE_Charge", "WE_CloseRange");
-            Assert.True(charge.damage > 0f);
-            Assert.True(close.damage > 0f);
-        });
-
-        [Fact]
-        public void TheFlamethrowerAndTheRamHurtWhatTheyAimAt() => Isolated.Run(() =>
-        {
-            var (flame, ram) = FitAndFire("WE_Flamethrower", "WE_Ram");
-            Assert.True(flame.damage > 0f);
-            Assert.True(ram.damage > 0f);
-        });
-
-        [Fact]
-        public void TheCrossbowsWingBreakerAndTheLockGunsShotsHit() => Isolated.Run(() =>
-        {
-            var (crossbow, locking) = FitAndFire("WE_WingBreaker", "WE_Lock");
-            Assert.True(crossbow.shots > 0 && crossbow.damage > 0f);
-            Assert.True(locking.shots > 0 && locking.damage > 0f);
-        });
-
-        [Fact]
-        public void TheSpinDroneCirclesItsDronesAndTheThrowersShotHits() => Isolated.Run(() =>
-        {
-            var (drones, thrower) = FitAndFire("WE_SpinDrone", "WE_Thrower");
-            // The drones circle the plane until it lets go of the trigger.
-            Assert.True(drones.shots > 0);
-            Assert.True(thrower.shots > 0 && thrower.damage > 0f);
-        });
-
-        [Fact]
-        public void TheSeekingShotHitsAndTheSwayingShotFlies() => Isolated.Run(() =>
-        {
-            var (seeker, sway) = FitAndFire("WE_Seeker", "WE_Sway");
-            Assert.True(seeker.shots > 0 && seeker.damage > 0f);
-            Assert.True(sway.shots > 0);
-        });
-
-        [Fact]
-        public void TheThrowingKnifeAndTheAcceleratingShotHit() => Isolated.Run(() =>
-        {
-            var (knife, accelerator) = FitAndFire("WE_Knife", "WE_Accelerator");
-            Assert.True(knife.shots > 0 && knife.damage > 0f);
-            Assert.True(accelerator.shots > 0 && accelerator.damage > 0f);
-        });
-
-        [Fact]
-        public void TheAttractorAndTheBurstingShotFly() => Isolated.Run(() =>
-        {
-            var (attractor, burst) = FitAndFire("WE_Attractor", "WE_Burst");
-            Assert.True(attractor.shots > 0);
-            Assert.True(burst.shots > 0);
-        });
-
-        [Fact]
-        public void ThePiercingAndTheGrowingShotHit() => Isolated.Run(() =>
-        {
-            var (piercer, blob) = FitAndFire("WE_Piercer", "WE_Blob");
-            Assert.True(piercer.shots > 0 && piercer.damage > 0f);
-            Assert.True(blob.shots > 0 && blob.damage > 0f);
-        });
 
         // The level's props: the wreck pushes off a plane that bumps into it, and the bonus tree's crown shakes its leaves as the plane flies through.
         [Fact]

@@ -5,6 +5,7 @@ using Rewired;
 using Start;
 using UnityEngine;
 using Xunit;
+using static Game.Tests.StartTests;
 
 namespace Game.Tests
 {
@@ -43,17 +44,6 @@ namespace Game.Tests
         static GameObject Bullet => ItemManagerView.Instance.Model.weaponPrefabs[0].GetComponent<IWeaponView>().ShotPrefab.gameObject;
         static int Flying() => Object.FindObjectsOfType<ShotPoolView>().Single(p => p.PoolPrefab == Bullet).ObjectPool.Count(s => s.Active);
 
-        // Steers and aims at the point by both sticks.
-        static void FlyAndAim(Vector3 at, bool fly = true)
-        {
-            Vector3 d = (at - Plane.transform.position).normalized;
-            foreach (string axis in fly ? new[] { "Move", "Aim" } : new[] { "Aim" })
-            {
-                RewiredDeviceStandIn.SetAction(0, axis + "Horizontal", d.x);
-                RewiredDeviceStandIn.SetAction(0, axis + "Vertical", d.z);
-            }
-        }
-
         // An enemy bullet fired from behind the plane along its heading.
         static void ShotFromBehind(float damage)
         {
@@ -76,19 +66,12 @@ namespace Game.Tests
             Assert.Equal(Plane.Model.TurretRotation, Plane.Weapon.Transform.rotation);
         });
 
-        // Held in place with health to outlast the pirates' fire.
         // The level's other actors and spawners removed, so that nothing else hits the plane.
         internal static void OnlyThePlaneAnd(Transform keep)
         {
             foreach (var actor in Object.FindObjectsOfType<MonoBehaviour>().OfType<ISkyActorView>())
                 if (!actor.myTransform.IsChildOf(Plane.transform) && (keep == null || !actor.myTransform.IsChildOf(keep))) Object.Destroy(actor.myTransform.gameObject);
             Object.Destroy(Object.FindObjectOfType<PlaneSpawner>().gameObject);
-        }
-
-        static void Hold()
-        {
-            Plane.GetComponent<Rigidbody>().isKinematic = true;
-            Plane.Model.healthSystem.MaxHealth = Plane.Model.healthSystem.Health = 1000f;
         }
 
         static int MoneyTaken => Evdarel.Data.Encyclopedia.Instance.CurrentRun.OfType<Evdarel.Data.IEncyclopediaPickupEntry>().Count(e => e.GetLootType() == Loot.LootType.MONEY);
@@ -123,7 +106,6 @@ namespace Game.Tests
         public void J4_BumpingIntoThePirateCostsBothTheOthersCollisionDamage() => Isolated.Run(() =>
         {
             StartTests.Run(ToHangar, 11f);
-            Hold();
             var pirate = Pirate();
             pirate.GetComponentInChildren<ActionAI.Core.AIControllers.AIWeaponController>().Deactivate();
             OnlyThePlaneAnd(pirate.transform);
@@ -209,7 +191,7 @@ namespace Game.Tests
             Assert.Equal("DemoLevel1", wreck.parent.parent.name);
             Assert.Empty(Spawned("Drone"));
             // The plane, and with it the camera, held far off the level, so that where the spawner's draw puts a drone is off screen.
-            Hold();
+            Plane.GetComponent<Rigidbody>().isKinematic = true;
             Plane.GetComponent<Rigidbody>().position = Plane.transform.position = new Vector3(0f, 300f, 3000f);
             while (Spawned("Drone").Length == 0 && Time.time < 60f) EngineHost.Frame();
             Assert.InRange(Time.time, 16.5f, 60f);
