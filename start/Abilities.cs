@@ -62,7 +62,7 @@ namespace Start
             shot.AddComponent<HarpoonShotView>().Model = new HarpoonShotModel { speed = 2f, lifeTime = 1.5f, sticksToFish = true, sticksToObstacles = true, sticksToEnemies = true, sticksToWeapons = true };
             Asset(shot);
             var pool = new GameObject("HarpoonShotPool").AddComponent<ShotPoolView>();
-            pool.Model = new ObjectPoolModel { InitalPoolSize = 2, PoolPrefab = shot };
+            pool.Model = new ObjectPoolModel { InitalPoolSize = 2, AllowPoolExpanding = true, PoolPrefab = shot };
             pool.transform.SetParent(new GameObject("HarpoonShots").AddComponent<ShotGameStateBroadcaster>().transform);
             return shot.transform;
         }

@@ -59,7 +59,7 @@ namespace Start
         // A part the plane flies into: a trigger box with its relay.
         static void Trigger<T>(string name, Transform mission, Vector3 at, Vector3 size) where T : Component
         {
-            var go = new GameObject(name, typeof(BoxCollider), typeof(T));
+            var go = new GameObject(name, typeof(BoxCollider), typeof(T), typeof(Actors.AI.IgnoreHook));
             go.transform.SetParent(mission, false);
             go.transform.localPosition = at;
             go.GetComponent<BoxCollider>().isTrigger = true;
