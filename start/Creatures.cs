@@ -39,7 +39,10 @@ namespace Start
             Transform enemies = GameObject.Find(GameModeSettings.Current.LevelPrefix + 2).transform.Find("Enemies");
             Place(enemies, new Vector3(-200f, 600f, -180f), Whale());
             Place(enemies, new Vector3(-140f, 600f, -120f), TankPirate());
-            Place(enemies, new Vector3(-170f, 600f, -135f), Snake());
+            // The snake boss is a part of its layer, as the level holds it: shown with the layer, and stopped with it when the run ends.
+            GameObject snake = Snake();
+            snake.SetActive(false);
+            Object.Instantiate(snake, new Vector3(-170f, 600f, -135f), Quaternion.identity, enemies.parent).name = snake.name;
         }
 
         // A pirate with an oil tank on its back: torn off by the harpoon, the tank falls loose and bursts on the first

@@ -63,6 +63,8 @@ namespace Game.Tests
             Assert.Contains("EN_Escort2", escorts);
             Assert.Equal(GameModel.State.GAME_WON, run.States.Last());
             Assert.Contains(Scenes.ZeppelinBoss, GameView.Instance.GameStatusManager.DefeatedBosses);
+            // The layer's other boss, the snake, stops with its level.
+            Assert.Empty(Object.FindObjectsOfType<SnakeFollowMain>());
         });
 
         [Fact]
