@@ -204,6 +204,8 @@ namespace Game.Tests
             Assert.False(Shown("HubScrap"));
             KillAtThePlayer("EN_RiskTaker");
             Assert.Equal(1, Owned("CR_Scrap"));
+            // The material's visual brings no pickup entry of its own.
+            Assert.DoesNotContain(Evdarel.Data.Encyclopedia.Instance.CurrentRun.OfType<Evdarel.Data.IEncyclopediaPickupEntry>(), e => e.GetLootType() == Loot.LootType.NONE);
             EngineHost.RunSeconds(10f);
             Assert.Equal(GameModel.State.WORKSHOP, Game.CurrentState);
             Assert.Equal(2, Owned("CR_Scrap"));
