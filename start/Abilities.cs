@@ -15,7 +15,7 @@ namespace Start
         static partial void BuildAbilities()
         {
             GameObject[] effects = Object.FindObjectOfType<ParticleSpawner>().allParticles;
-            foreach (var type in new[] { ParticleSpawner.ParticleType.AbilityOverdriveBegin, ParticleSpawner.ParticleType.AbilityReflectBegin, ParticleSpawner.ParticleType.AbilityStandStill })
+            foreach (var type in new[] { ParticleSpawner.ParticleType.AbilityOverdriveBegin, ParticleSpawner.ParticleType.AbilityReflectBegin, ParticleSpawner.ParticleType.AbilityStandStill, ParticleSpawner.ParticleType.DaredevilRage })
                 if (!effects[(int)type].GetComponent<DestroyBridge>()) effects[(int)type].AddComponent<DestroyBridge>();
             effects[(int)ParticleSpawner.ParticleType.SlowDownGas] = SlowdownGas();
             // The harpoon's deflect effect: a harpoon knocked away from what it can't stick to, which falls until its effect hides.
@@ -62,7 +62,7 @@ namespace Start
             shot.AddComponent<HarpoonShotView>().Model = new HarpoonShotModel { speed = 2f, lifeTime = 1.5f, sticksToFish = true, sticksToObstacles = true, sticksToEnemies = true, sticksToWeapons = true };
             Asset(shot);
             var pool = new GameObject("HarpoonShotPool").AddComponent<ShotPoolView>();
-            pool.Model = new ObjectPoolModel { InitalPoolSize = 2, PoolPrefab = shot };
+            pool.Model = new ObjectPoolModel { InitalPoolSize = 2, AllowPoolExpanding = true, PoolPrefab = shot };
             pool.transform.SetParent(new GameObject("HarpoonShots").AddComponent<ShotGameStateBroadcaster>().transform);
             return shot.transform;
         }

@@ -215,6 +215,8 @@ namespace Game.Tests
             Assert.False(Shown("HubScrap"));
             ShootDown("EN_RiskTaker");
             Assert.Equal(1, Owned("CR_Scrap"));
+            // The material's visual brings no pickup entry of its own.
+            Assert.DoesNotContain(Evdarel.Data.Encyclopedia.Instance.CurrentRun.OfType<Evdarel.Data.IEncyclopediaPickupEntry>(), e => e.GetLootType() == Loot.LootType.NONE);
             // The dive home, steered left past what stands on its line and would take cargo.
             Hold("ReturnHome", 1.5f);
             Rewired.RewiredDeviceStandIn.SetAction(0, "MoveHorizontal", -1f);
