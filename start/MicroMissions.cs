@@ -52,6 +52,8 @@ namespace Start
             Set(mission, "missionDescriptionKey", "LOC_MM_" + key + "_DESCRIPTION");
             Set(mission, "rewardPrefab", reward);
             mission.AudioSrcObject = go.AddComponent<AudioSource>();
+            // A race's clock holds still in PAUSE, as the world does.
+            go.AddComponent<Utils.Behaviours.Pausable>();
             go.SetActive(true);
             return mission;
         }

@@ -605,9 +605,9 @@ namespace Evdarel
                 {
                     GameView.Instance.LastPauseToggled = Time.time;
                     if (GameView.Instance.CurrentState == GameModel.State.LEVEL || GameView.Instance.CurrentState == GameModel.State.LEVEL_RISE ||
-                        GameView.Instance.CurrentState == GameModel.State.DIVE)
+                        GameView.Instance.CurrentState == GameModel.State.DIVE || GameView.Instance.CurrentState == GameModel.State.MICROMISSIONS_SCREEN)
                     {
-                        // Only LEVEL, LEVEL_RISE and DIVE can be paused. From any other state
+                        // Only LEVEL, LEVEL_RISE, DIVE and a micro mission can be paused. From any other state
                         // (normally PAUSE), this press restores the state saved when the game was
                         // paused.
                         GameView.Instance.StateBeforePause = GameView.Instance.CurrentState;
