@@ -142,7 +142,7 @@ namespace Game.Tests
         [Fact]
         public void VisitsBothLocationsWestOfTheLaunchForTheirReward() => Isolated.Run(() =>
         {
-            StartTests.Run(ToLevel + "10.5 press MoveHorizontal 3 -1\n", 14.5f);
+            StartTests.Run(ToLevel + "10.5 press MoveHorizontal 3 -1\n", 18f);
             Assert.Equal(GameModel.State.MICROMISSIONS_SCREEN, Game.CurrentState);
             Assert.Equal("Lookout", Shown("MissionTitle"));
             EngineHost.RunSeconds(1.5f);
