@@ -20,7 +20,7 @@ namespace Start
             {
                 for (int i = 0; i < 3; i++) Trigger<MMGateRelais>("Gate" + i, race, new Vector3(i * 50f, 0f, 0f), new Vector3(2f, 60f, 80f));
             });
-            Mission<VisitLocationMission>("VisitLocations", level, reward, new Vector3(-250f, 0f, 40f), "VISITLOCATIONS", visit =>
+            Mission<VisitLocationMission>("VisitLocations", level, reward, new Vector3(-250f, 0f, 35f), "VISITLOCATIONS", visit =>
             {
                 for (int i = 0; i < 2; i++) Trigger<MMLocationRelais>("Location" + i, visit, new Vector3(-i * 80f, 0f, 0f), new Vector3(50f, 60f, 80f));
             });

@@ -140,15 +140,17 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void VisitsBothLocationsWestOfTheLaunchForTheirReward() => Isolated.Run(() =>
+        public void VisitsBothLocationsWestOfTheLaunchAndTheirRewardIsMoney() => Isolated.Run(() =>
         {
             StartTests.Run(ToLevel + "10.5 press MoveHorizontal 3 -1\n", 18f);
             Assert.Equal(GameModel.State.MICROMISSIONS_SCREEN, Game.CurrentState);
             Assert.Equal("Lookout", Shown("MissionTitle"));
+            float oil = Game.GameStatusManager.CurrentOil;
             EngineHost.RunSeconds(1.5f);
             Assert.Equal(GameModel.State.LEVEL, Game.CurrentState);
             Assert.True(Object.FindObjectOfType<VisitLocationMission>().MissionFinished);
-            Assert.Equal(1, Rewards());
+            // The reward appears at the last place, where the plane flies into it.
+            Assert.Equal(oil + PlayerSettings.Money_Pickup_Worth, Game.GameStatusManager.CurrentOil);
         });
 
         [Fact]

@@ -34,6 +34,8 @@ namespace Evdarel.Items
             get; set;
         }
 
+        // Kept with the prefab, so a pickup spawned as it is (a mission's reward) keeps its loot.
+        [field: SerializeField]
         public Loot.LootType LootType
         {
             get;
