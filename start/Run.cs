@@ -35,7 +35,7 @@ namespace Start
             preview.VisualsOnly = true;
             mount.SetActive(true);
 
-            var game = Screen("GameCanvas", GameModel.State.LEVEL, GameModel.State.LEVEL_RISE, GameModel.State.DIVE);
+            var game = Screen("GameCanvas", GameModel.State.LEVEL, GameModel.State.LEVEL_RISE, GameModel.State.DIVE, GameModel.State.MICROMISSIONS_SCREEN);
             var gameScreen = Sub<GameScreen>(game);
             // The HUD: money texts on the panels that ShowMoney/HideMoney toggle, the weapon icon under its slot.
             gameScreen.moneyText = Node("moneyText", Node("MoneyPanel", gameScreen.transform).transform, typeof(Text)).GetComponent<Text>();

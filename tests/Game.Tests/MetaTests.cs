@@ -145,6 +145,7 @@ namespace Game.Tests
             StartTests.Run(ToLevel + "10.5 press MoveHorizontal 3 -1\n", 18f);
             Assert.Equal(GameModel.State.MICROMISSIONS_SCREEN, Game.CurrentState);
             Assert.Equal("Lookout", Shown("MissionTitle"));
+            Assert.NotNull(Object.FindObjectOfType<GameScreen>());
             float oil = Game.GameStatusManager.CurrentOil;
             EngineHost.RunSeconds(1.5f);
             Assert.Equal(GameModel.State.LEVEL, Game.CurrentState);
