@@ -125,6 +125,8 @@ namespace Start
         static GameObject TrainerTurret()
         {
             var turret = Goal("TrainerTurret", false);
+            // Its body sits inside the shield, which the harpoon meets first.
+            turret.GetComponent<SphereCollider>().radius = 2f;
             turret.SetActive(false);
             turret.AddComponent<Actors.ActionAI.AISkyActor>().Model = new Actors.ActionAI.AISkyActorModel { healthSystem = new HealthSystem { MaxHealth = 100f }, myType = ActorType.Pirate };
             new GameObject("DM_ME_SH").transform.SetParent(turret.transform, false);

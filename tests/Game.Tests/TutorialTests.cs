@@ -119,16 +119,24 @@ namespace Game.Tests
         });
 
         [Fact]
-        public void AShieldPulledOffTheTrainerTurretCompletesTheHarpoonMission() => Isolated.Run(() =>
+        public void TheHarpoonPullsTheShieldOffTheTrainerTurretAndCompletesItsMission() => Isolated.Run(() =>
         {
             ToHangar(StartTests.ToLevel + "12 press UISubmit\n");
             EngineHost.RunSeconds(7f);
-            GameView.Instance.LevelView.Player0.GetComponent<Rigidbody>().isKinematic = true;
             TutorialController tutorial = TutorialController.Instance;
+            // The missions before it are flown as in the first test; this one starts where they end.
             tutorial.TutorialState = TutorialController.TutorialStateEnum.HARPOON_SHIELDS;
             Press("UIConfirm");
-            Object.FindObjectOfType<DetachableTrainerController>().GetComponentInChildren<Detachable>().InstantDetach();
-            EngineHost.RunSeconds(0.2f);
+            // South-east past the turret: the harpoon aimed at it hooks its shield, and the flight pulls it off.
+            RewiredDeviceStandIn.SetAction(0, "MoveHorizontal", 0.707f);
+            RewiredDeviceStandIn.SetAction(0, "MoveVertical", -0.707f);
+            EngineHost.RunSeconds(3f);
+            RewiredDeviceStandIn.SetAction(0, "AimHorizontal", 0.417f);
+            RewiredDeviceStandIn.SetAction(0, "AimVertical", -0.909f);
+            RewiredDeviceStandIn.SetAction(0, "ShootHarpoon", 1f);
+            EngineHost.RunSeconds(0.25f);
+            RewiredDeviceStandIn.SetAction(0, "ShootHarpoon", 0f);
+            EngineHost.RunSeconds(1.5f);
             Assert.Equal(TutorialController.TutorialStateEnum.DIVE, tutorial.TutorialState);
             Assert.Equal("You are ready to fly!", TutorialScreen.Instance.TipsPanel.examinerText.text);
         });
