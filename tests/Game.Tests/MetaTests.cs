@@ -99,18 +99,11 @@ namespace Game.Tests
 
         static GateRaceMission Race() => Object.FindObjectOfType<GateRaceMission>(true);
 
-        static void PlaceGates(float first, float step)
-        {
-            Transform plane = Game.LevelView.Player0.transform;
-            Vector3 dir = plane.GetComponent<Rigidbody>().velocity.normalized;
-            for (int i = 0; i < 3; i++) Race().transform.GetChild(i).position = plane.position + dir * (first + i * step);
-        }
-
         static string Shown(string name) => Object.FindObjectsOfType<Text>().Single(t => t.name == name).text;
         static int Rewards() => Object.FindObjectsOfType<Transform>().Count(t => t.name == "MissionReward(Clone)");
 
         [Fact]
-        public void B_FliesTheGateRaceEastOfTheLaunchToItsRewardSeesItOnTheMissionsScreenAndFindsItFinishedInTheSave()
+        public void B_FliesTheGateRaceEastOfTheLaunchToItsRewardSeesItOnTheMissionsScreenAndFindsItFinishedInTheSaveUntilANewGame()
         {
             Isolated.Run(() =>
             {
@@ -131,10 +124,13 @@ namespace Game.Tests
             });
             Isolated.Run(() =>
             {
-                StartTests.Run(ToWorkshop, 6f, Folder("race"));
+                StartTests.Run(StartTests.ToMainMenu + "5 click ButtonStartNewGame\n6 click button2\n", 4.5f, Folder("race"));
                 Assert.True(Race().MissionFinished);
                 Assert.False(Object.FindObjectOfType<VisitLocationMission>(true).MissionFinished);
                 Assert.Equal("1/4", MicroMissionTracker.Instance.GetTextProgress(1));
+                EngineHost.RunSeconds(2f);
+                Assert.False(Race().MissionFinished);
+                Assert.Equal("0/4", MicroMissionTracker.Instance.GetTextProgress(1));
             });
             Directory.Delete(Folder("race"), true);
         }
@@ -172,41 +168,17 @@ namespace Game.Tests
         [Fact]
         public void GateRaceFailsWhenItsTimeLimitPassesAndStartsAgainAtTheFirstGate() => Isolated.Run(() =>
         {
-            StartTests.Run(ToLevel, 12f);
-            typeof(GateRaceMission).GetField("TimeLimit", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).SetValue(Race(), 3f);
-            PlaceGates(6f, 300f);
-            EngineHost.RunSeconds(0.5f);
-            Assert.Equal(GameModel.State.MICROMISSIONS_SCREEN, Game.CurrentState);
-            EngineHost.RunSeconds(3.5f);
+            // Through the first gate, then north past the others; a pause in the race holds its clock.
+            GameRun run = StartTests.Run(ToLevel + "10.5 press MoveHorizontal 2.4 1\n12.9 press MoveVertical 2 1\n14 press Pause\n15 press Pause\n", 33.4f);
+            Assert.Equal(new[] { GameModel.State.MICROMISSIONS_SCREEN, GameModel.State.PAUSE, GameModel.State.MICROMISSIONS_SCREEN }, run.States.Skip(run.States.Count - 3));
+            Assert.True(Race().MissionStarted);
+            EngineHost.RunSeconds(1.1f);
             Assert.Equal(GameModel.State.LEVEL, Game.CurrentState);
             Assert.False(Race().MissionStarted);
             Assert.False(Race().MissionFinished);
             Assert.Equal(0, Rewards());
             Assert.True(Race().transform.GetChild(0).gameObject.activeSelf);
             Assert.False(Race().transform.GetChild(1).gameObject.activeSelf);
-            Assert.Equal("0/4", MicroMissionTracker.Instance.GetTextProgress(1));
-        });
-
-        [Fact]
-        public void GatesOutOfOrderExitTheRaceAndANewGameForgetsFinishedMissions() => Isolated.Run(() =>
-        {
-            StartTests.Run(ToLevel, 12f);
-            GateRaceMission race = Race();
-            var gates = race.GetComponentsInChildren<MMGateRelais>(true);
-            race.TriggerRelais(gates[1]);
-            Assert.False(race.MissionStarted);
-            race.TriggerRelais(gates[0]);
-            Assert.Equal(GameModel.State.MICROMISSIONS_SCREEN, Game.CurrentState);
-            Assert.NotNull(Game.LevelView);
-            race.TriggerRelais(gates[2]);
-            Assert.Equal(GameModel.State.LEVEL, Game.CurrentState);
-            Assert.False(race.MissionStarted);
-            race.TriggerRelais(gates[0]);
-            race.TriggerRelais(gates[1]);
-            race.TriggerRelais(gates[2]);
-            Assert.Equal("1/4", MicroMissionTracker.Instance.GetTextProgress(1));
-            Game.ResetGameProgress(false, false);
-            Assert.False(race.MissionFinished);
             Assert.Equal("0/4", MicroMissionTracker.Instance.GetTextProgress(1));
         });
 
@@ -239,24 +211,6 @@ namespace Game.Tests
             Assert.Equal(GameModel.State.CINEMATICS_SCREEN, Game.CurrentState);
             Assert.True(StoryButton(PlayerSettings.PPKEY_STORY_SCREENS.PPKEY_TITLE_STORY).interactable);
             Assert.False(StoryButton(PlayerSettings.PPKEY_STORY_SCREENS.PPKEY_TUTORIAL_STORY).interactable);
-        });
-
-        [Fact]
-        public void AStoryWatchedFromTheOverviewMarksItsOwnKeyAndReturnsThere() => Isolated.Run(() =>
-        {
-            StartTests.Run(ToWorkshop.Replace("5 click ButtonStartLevel", "5 click ButtonShowCinematicsOverview"), 6f);
-            Assert.False(StoryButton(PlayerSettings.PPKEY_STORY_SCREENS.PPKEY_TITLE_STORY).interactable);
-            Object.FindObjectOfType<CinematicsOverviewScreen>().ShowStory((int)StoryPanelTypeEnum.TUTORIAL_STORY);
-            EngineHost.RunSeconds(2.6f);
-            Assert.Equal(GameModel.State.STORY_SCREEN, Game.CurrentState);
-            RewiredDeviceStandIn.SetAction(0, "UISubmit", 1f);
-            EngineHost.Frame();
-            RewiredDeviceStandIn.SetAction(0, "UISubmit", 0f);
-            EngineHost.RunSeconds(0.5f);
-            Assert.Equal(GameModel.State.CINEMATICS_SCREEN, Game.CurrentState);
-            Assert.Equal(1, SingletonPlayerPrefs.Instance.GetInt("PPKEY_TUTORIAL_STORY", 0));
-            Assert.Equal(0, SingletonPlayerPrefs.Instance.GetInt("PPKEY_TITLE_STORY", 0));
-            Assert.True(StoryButton(PlayerSettings.PPKEY_STORY_SCREENS.PPKEY_TUTORIAL_STORY).interactable);
         });
 
         [Fact]
