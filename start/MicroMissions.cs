@@ -22,7 +22,7 @@ namespace Start
             });
             Mission<VisitLocationMission>("VisitLocations", level, reward, new Vector3(-250f, 0f, 35f), "VISITLOCATIONS", visit =>
             {
-                for (int i = 0; i < 2; i++) Trigger<MMLocationRelais>("Location" + i, visit, new Vector3(-i * 80f, 0f, 0f), new Vector3(50f, 60f, 80f));
+                for (int i = 0; i < 2; i++) Trigger<MMLocationRelais>("Location" + i, visit, new Vector3(-i * 80f, 0f, 0f), new Vector3(50f, 20f, 80f));
             });
             var hidden = Mission<HiddenEntranceMicroMission>("HiddenEntrance", level, reward, new Vector3(150f, 0f, 170f), "HIDDENENTRANCE", entrance =>
             {
