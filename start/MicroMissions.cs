@@ -20,9 +20,9 @@ namespace Start
             {
                 for (int i = 0; i < 3; i++) Trigger<MMGateRelais>("Gate" + i, race, new Vector3(i * 50f, 0f, 0f), new Vector3(2f, 60f, 80f));
             });
-            Mission<VisitLocationMission>("VisitLocations", level, reward, new Vector3(-100f, 0f, 60f), "VISITLOCATIONS", visit =>
+            Mission<VisitLocationMission>("VisitLocations", level, reward, new Vector3(-250f, 0f, 35f), "VISITLOCATIONS", visit =>
             {
-                for (int i = 0; i < 2; i++) Trigger<MMLocationRelais>("Location" + i, visit, new Vector3(-i * 80f, 0f, 0f), new Vector3(50f, 60f, 80f));
+                for (int i = 0; i < 2; i++) Trigger<MMLocationRelais>("Location" + i, visit, new Vector3(-i * 80f, 0f, 0f), new Vector3(50f, 20f, 80f));
             });
             var hidden = Mission<HiddenEntranceMicroMission>("HiddenEntrance", level, reward, new Vector3(150f, 0f, 170f), "HIDDENENTRANCE", entrance =>
             {
@@ -52,6 +52,8 @@ namespace Start
             Set(mission, "missionDescriptionKey", "LOC_MM_" + key + "_DESCRIPTION");
             Set(mission, "rewardPrefab", reward);
             mission.AudioSrcObject = go.AddComponent<AudioSource>();
+            // A race's clock holds still in PAUSE, as the world does.
+            go.AddComponent<Utils.Behaviours.Pausable>();
             go.SetActive(true);
             return mission;
         }
