@@ -112,7 +112,8 @@ namespace Start
             movement.shipModelSwayer = Node("ShipModelSwayer", movement.shipModelTurner.transform);
             Node("GRA-CON", movement.shipModelSwayer.transform);
             var view = plane.AddComponent<PlayerView>();
-            view.Model = new PlayerModel { healthSystem = new HealthSystem(), speed = 250f, CanUsePortal = true, myType = ActorType.Player };
+            // The speed the boost winds back to (cached before the engine sets its own): the ability engines' 310.
+            view.Model = new PlayerModel { healthSystem = new HealthSystem(), speed = 310f, CanUsePortal = true, myType = ActorType.Player };
             view.shipModel = movement.shipModelTurner.transform;
             view.Model.TutorialInfoSprite = Node("TutorialInfo", plane.transform, typeof(SpriteRenderer)).GetComponent<SpriteRenderer>();
             Asset(plane);
