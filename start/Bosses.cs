@@ -80,7 +80,7 @@ namespace Start
             view.Model = new ZeppelinAIModel
             {
                 healthSystem = new HealthSystem { MaxHealth = 300f, Health = 300f }, myType = ActorType.Pirate, personaType = PersonaTypes.ZeppelinPersona,
-                scanRange = 80f, roamingRadius = 10f, aggroRadius = 150f, NoHealthBar = true, nrOfStages = 3, isGameOverModel = true,
+                scanRange = 80f, roamingRadius = 10f, aggroRadius = 150f, NoHealthBar = true, nrOfStages = 3, isGameOverModel = true, AdditionalActorInfo = SkyActorModel.AdditionalActorInformation.BOSSFINAL,
                 weaponStagesFront = new[] { "WE_Shotgun", "WE_Rocket", "WE_Rocket" },
                 weaponStagesBack = new[] { "WE_MachineGun", "WE_Shotgun", "WE_Rocket" },
                 weaponStagesLeft = new[] { "WE_MachineGun", "WE_Shotgun", "WE_Rocket" },
@@ -121,7 +121,7 @@ namespace Start
             view.Model = new GenericPlaneAIModel
             {
                 healthSystem = new HealthSystem { MaxHealth = 400f, Health = 400f }, myType = ActorType.Pirate, personaType = PersonaTypes.TurretPersona,
-                scanRange = 60f, roamingRadius = 10f, aggroRadius = 100f, NoHealthBar = true, PreventGameObjectDestruction = true,
+                scanRange = 60f, roamingRadius = 10f, aggroRadius = 100f, NoHealthBar = true, PreventGameObjectDestruction = true, AdditionalActorInfo = SkyActorModel.AdditionalActorInformation.BOSS1,
             };
             view.detachableManager = new DetachableManager();
             view.lootManager = new LootManager { dropItems = new Loot[0] };
@@ -198,7 +198,7 @@ namespace Start
             body.drag = 5f;
             go.AddComponent<Utils.Behaviours.Pausable>();
             go.AddComponent<SphereCollider>().radius = 6f;
-            go.AddComponent<AISkyActor>().Model = new AISkyActorModel { healthSystem = new HealthSystem { MaxHealth = 200f }, myType = ActorType.LargeFish, speed = 8f, NoHealthBar = true };
+            go.AddComponent<AISkyActor>().Model = new AISkyActorModel { healthSystem = new HealthSystem { MaxHealth = 200f }, myType = ActorType.LargeFish, speed = 8f, NoHealthBar = true, AdditionalActorInfo = SkyActorModel.AdditionalActorInformation.BOSS3 };
             go.AddComponent<AIAgent>();
             var bb = go.AddComponent<Blackboard>();
             foreach (string list in new[] { "AttackedBy", "BumpedBy" }) bb.AddVariable(list, typeof(List<Transform>));
@@ -214,7 +214,7 @@ namespace Start
                 new ActionNode(new NCWander { WanderAround = new BBParameter<Vector3>(), Distance = 60f, TargetAngle = 20f, ZoneAngle = 45f, ArrivedDistance = 10f })));
             go.AddComponent<BTDecisionMaker>();
             go.AddComponent<Animator>();
-            go.AddComponent<NotHookable>();
+            go.AddComponent<NotHookable>().enabled = false;
             var sensors = Child("Sensors", go.transform);
             Set(sensors.AddComponent<AttackedBySensor>(), "_memoryHitLast", "AttackedBy");
             Set(sensors.AddComponent<HitByActorSensor>(), "_memoryBumpLast", "BumpedBy");

@@ -195,7 +195,13 @@ namespace Start
         {
             var turret = Station<TurretStation>(name, deck, at);
             turret.WeaponID = "WE_MachineGun";
-            turret.Levels = new[] { new TurretLevel { WeaponID = "WE_MachineGun", AmountOfStarsForNextLevel = 1 } };
+            // Its levels, each reached by the stars its turret's shots pick up.
+            turret.Levels = new[]
+            {
+                new TurretLevel { WeaponID = "WE_MachineGun", AmountOfStarsForNextLevel = 1 },
+                new TurretLevel { WeaponID = "WE_Shotgun", AmountOfStarsForNextLevel = 2 },
+                new TurretLevel { WeaponID = "WE_Rocket", AmountOfStarsForNextLevel = 3 },
+            };
             var star = new GameObject("Star");
             Node("Empty", star.transform);
             Node("Found", star.transform);
@@ -223,7 +229,11 @@ namespace Start
 
         static GameObject ShieldPrefab()
         {
-            var go = new GameObject("CoopShield", typeof(BoxCollider));
+            // A wall on its slot's side that takes the shots coming at the zeppelin.
+            var go = new GameObject("CoopShield", typeof(BoxCollider)) { tag = Evdarel.Tooling.Tags.CoopShield };
+            var wall = go.GetComponent<BoxCollider>();
+            wall.isTrigger = true;
+            wall.size = new Vector3(2f, 20f, 30f);
             var shield = go.AddComponent<CoopShield>();
             shield.ShieldLevels = new[] { Node("Level1", go.transform), Node("Level2", go.transform), Node("Level3", go.transform) };
             return Asset(go);

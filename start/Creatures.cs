@@ -42,12 +42,12 @@ namespace Start
             Place(enemies, new Vector3(-170f, 600f, -135f), Snake());
         }
 
-        // A pirate with an oil tank on its back: torn off by the harpoon, the tank falls loose and bursts on the first
+        // A pirate with an oil tank on its side, where a harpoon shot past its hull reaches it: torn off by the harpoon, the tank falls loose and bursts on the first
         // thing it meets (a shot, a plane), throwing and hurting what is near.
         static GameObject TankPirate()
         {
             GameObject go = Pirate("EN_TankPirate", Pirate("EN_TankPirateHelper", null).transform);
-            Child("DM_ME_TA", go.transform).transform.localPosition = new Vector3(0f, 0f, -8f);
+            Child("DM_ME_TA", go.transform).transform.localPosition = new Vector3(7f, 0f, 0f);
             return go;
         }
 
@@ -98,7 +98,7 @@ namespace Start
             body.drag = 5f;
             head.AddComponent<Utils.Behaviours.Pausable>();
             head.AddComponent<SphereCollider>().radius = 4f;
-            head.AddComponent<AISkyActor>().Model = new AISkyActorModel { healthSystem = new HealthSystem { MaxHealth = 60f }, myType = ActorType.PirateWarmachine, speed = 8f, IsInvulnerable = true, NoHealthBar = true };
+            head.AddComponent<AISkyActor>().Model = new AISkyActorModel { healthSystem = new HealthSystem { MaxHealth = 60f }, myType = ActorType.PirateWarmachine, speed = 8f, IsInvulnerable = true, NoHealthBar = true, AdditionalActorInfo = SkyActorModel.AdditionalActorInformation.BOSS2 };
             head.AddComponent<AIAgent>();
             head.AddComponent<Blackboard>();
             head.AddComponent<BaseAIActionAssigner>();

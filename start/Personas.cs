@@ -13,7 +13,11 @@ namespace Start
     {
         static partial void BuildBosses()
         {
-            if (AceManager.instance == null) new GameObject("AceManager").AddComponent<AceManager>().SpawnOnLayers = new();
+            if (AceManager.instance == null) new GameObject("AceManager").AddComponent<AceManager>().SpawnOnLayers = new()
+            {
+                new AceSpawnSettings { Layer = 1, RedSpawnProbability = 10, MaxRedAces = 1, BlackSpawnProbability = 20, MaxBlackAces = 1 },
+                new AceSpawnSettings { Layer = 2, RedSpawnProbability = 20, MaxRedAces = 1, BlackSpawnProbability = 30, MaxBlackAces = 2 },
+            };
             var spawner = UnityEngine.Object.FindObjectOfType<ParticleSpawner>();
             if (spawner.allParticles == null || spawner.allParticles.Length == 0)
                 spawner.allParticles = Array.ConvertAll(Enum.GetNames(typeof(ParticleSpawner.ParticleType)), n => Asset(new GameObject(n)));
@@ -141,6 +145,8 @@ namespace Start
             body.useGravity = false;
             // The pathfinder pushes with the speed each physics step: the drag holds the body at that speed.
             body.drag = 1f;
+            // It flies level on its layer, as the sky actors' bodies are reset to, after any fly-in from above or below.
+            body.constraints = RigidbodyConstraints.FreezeRotationX | RigidbodyConstraints.FreezeRotationZ | RigidbodyConstraints.FreezePositionY;
             go.AddComponent<Utils.Behaviours.Pausable>();
             go.AddComponent<SphereCollider>().radius = 3f;
             go.AddComponent<AIRaycastPathfindingView>().Model = new AIRaycastPathfindingModel();
@@ -150,6 +156,12 @@ namespace Start
                 scanRange = 80f, roamingRadius = 40f, aggroRadius = 150f, NoHealthBar = true,
             };
             set?.Invoke(model);
+            // An armed plane's aces, which the spawners roll on their layer: a red and a black one, told apart by their colour.
+            if (armed && model is PlaneAIModel plane && model.AdditionalActorInfo == SkyActorModel.AdditionalActorInformation.NONE)
+            {
+                plane.RedAce = Enemy<TView, TModel>(id + "_RedAce", persona, true, m => { set?.Invoke(m); m.AdditionalActorInfo = SkyActorModel.AdditionalActorInformation.RED; });
+                plane.BlackAce = Enemy<TView, TModel>(id + "_BlackAce", persona, true, m => { set?.Invoke(m); m.AdditionalActorInfo = SkyActorModel.AdditionalActorInformation.BLACK; });
+            }
             var view = go.AddComponent<TView>();
             typeof(TView).GetField("Model").SetValue(view, model);
             typeof(TView).GetField("detachableManager")?.SetValue(view, new DetachableManager());

@@ -44,6 +44,8 @@ namespace Start
             Node("Icon", gameScreen.weaponObjects[0].transform, typeof(Image));
             gameScreen.weaponAlternateObjects = gameScreen.harpoonObjects = new GameObject[0];
             Wire(gameScreen);
+            // The boss bar's stage marker, which the bar copies for each stage.
+            foreach (RectTransform panel in new[] { gameScreen.BossHealthStagesPanel, gameScreen.BossHealthStagesPanelCoop }) Node("StageMarker", panel);
             Node("AUTOGEN_HingeCam", game.CameraBackground.transform, typeof(Cinemachine.CinemachineVirtualCamera));
             Node("AUTOGEN_FixedCam", game.CameraBackground.transform, typeof(Cinemachine.CinemachineVirtualCamera));
             gameScreen.gameObject.SetActive(false);

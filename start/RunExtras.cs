@@ -130,15 +130,15 @@ namespace Start
             Wire(crash);
             Stats<CrashLostPartsStatsPanel>(crash.transform).gameObject.AddComponent<AudioSource>();
             Buttons(crash, "ButtonWorkshop", "ButtonStartMainMenu");
-            var over = EndScreen<GameOverScreen>("GameOverCanvas", GameModel.State.GAME_OVER);
+            var over = EndScreen<GameOverScreen>("GameOverCanvas", GameModel.State.GAME_OVER, GameModel.State.ZEPPELIN_GAME_OVER);
             Buttons(over, "ButtonStartHangar", "ButtonStartMainMenu");
             var won = EndScreen<GameWonScreen>("GameWonCanvas", GameModel.State.GAME_WON);
             Buttons(won, "ButtonStartMainMenu");
         }
 
-        static T EndScreen<T>(string name, GameModel.State state) where T : Component
+        static T EndScreen<T>(string name, params GameModel.State[] states) where T : Component
         {
-            var canvas = Screen(name, state);
+            var canvas = Screen(name, states);
             Transform panel = canvas.transform.GetChild(0);
             panel.gameObject.SetActive(false);
             return Node(typeof(T).Name, panel.GetChild(0)).AddComponent<T>();

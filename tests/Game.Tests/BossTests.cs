@@ -83,7 +83,7 @@ namespace Game.Tests
         });
 
         [Fact]
-        public void TheMinkWhaleSwimsTurnsOnWhoeverBumpsItAndAHarpoonSlowsIt() => Isolated.Run(() =>
+        public void TheMinkWhaleSwimsTurnsOnWhoeverBumpsItAndTheHarpoonHooksIt() => Isolated.Run(() =>
         {
             OnLayerTwo();
             MinkWhaleController whale = Assert.Single(Object.FindObjectsOfType<MinkWhaleController>());
@@ -105,11 +105,18 @@ namespace Game.Tests
             Assert.Same(Player.transform, board.GetValue<Transform>("Target"));
             Assert.InRange(animator.GetInteger("AttackType"), 1, 3);
 
-            var fly = whale.GetComponent<AIPlaneController>();
-            float max = fly.MaxSpeed;
-            ((HarpoonGunView)Player.Model.Harpoon).AttachRope(1f, whale.GetComponent<Collider>(), whale.transform.position);
-            Assert.Equal(1, whale.FishModel.stuckHarpoons);
-            Assert.True(fly.MaxSpeed < max, max + " " + fly.MaxSpeed);
+            // The player's harpoon, shot at it from its side, hooks it.
+            var harpoon = (HarpoonGunView)Player.Model.Harpoon;
+            for (int i = 0; i < 20 && harpoon.Hooked == null; i++)
+            {
+                PlaceNear(whale, Player.transform.position - harpoon.transform.position - harpoon.transform.forward * 15f);
+                RewiredDeviceStandIn.SetAction(0, "ShootHarpoon", 1f);
+                EngineHost.Frame();
+                RewiredDeviceStandIn.SetAction(0, "ShootHarpoon", 0f);
+                EngineHost.RunSeconds(0.5f);
+            }
+            Assert.Same(whale.gameObject, harpoon.Hooked);
+            Assert.True(whale.GetComponent<AISkyActor>().IsHooked);
         });
 
         // The player shoots the W.H.A.L.E. from in front of it, back in place each second, until it falls.

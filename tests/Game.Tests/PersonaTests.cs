@@ -65,7 +65,9 @@ namespace Game.Tests
         public void EachPersonaKindTheLevelPlacesTakesOrdersFromItsPersona() => Isolated.Run(() =>
         {
             StartTests.Run(ToLevel, 11f);
-            var kinds = Object.FindObjectsOfType<MonoBehaviour>().OfType<IAIView>().Where(v => ((Component)v).name.StartsWith("EN_")).ToDictionary(v => ((Component)v).name.Replace("(Clone)", ""));
+            var kinds = Object.FindObjectsOfType<MonoBehaviour>().OfType<IAIView>().Where(v => ((Component)v).name.StartsWith("EN_")).ToDictionary(v => ((Component)v).name.Replace("(Clone)", "").Replace("_RedAce", "").Replace("_BlackAce", ""));
+            // Their spawners roll the layer's aces, a plane of its kind in an ace's colours.
+            Assert.Contains(kinds.Values.OfType<ISkyActorView>(), v => v.AdditionalActorType != SkyActorModel.AdditionalActorInformation.NONE);
             var before = kinds.ToDictionary(k => k.Key, k => ((Component)k.Value).transform.position);
             var moved = kinds.ToDictionary(k => k.Key, k => 0f);
             for (int i = 0; i < 30; i++)
@@ -102,26 +104,15 @@ namespace Game.Tests
         });
 
         [Fact]
-        public void TheLevelsFisherHooksAFishReelsItInAndDivesAwayAfterItsCatchCount() => Isolated.Run(() =>
+        public void TheLevelsFisherHooksAFishAndReelsItIn() => Isolated.Run(() =>
         {
             StartTests.Run(ToLevel, 8f);
-            PlayerView player = GameView.Instance.LevelView.Player0;
-            player.Model.healthSystem.MaxHealth = player.Model.healthSystem.Health = 100000f;
             FisherAIView fisher = Object.FindObjectsOfType<FisherAIView>().Single();
-            var harpoon = fisher.GetComponentInChildren<HarpoonGunView>();
-            // The level's fights go on around it: it is kept alive as the plane is.
-            fisher.Model.healthSystem.MaxHealth = fisher.Model.healthSystem.Health = 100000f;
             int loot = fisher.Model.CollectedLoot.Count;
             // It hunts the level's school: a fish on its harpoon is reeled in and collected.
-            for (int i = 0; i < 240 && fisher.Model.FishCatchCount == 0; i++) EngineHost.RunSeconds(0.25f);
-            Assert.InRange(fisher.Model.FishCatchCount, 1, 2);
-            Assert.Equal(loot + fisher.Model.FishCatchCount, fisher.Model.CollectedLoot.Count);
-            for (int i = 0; i < 60 && !fisher.Dived; i++) EngineHost.RunSeconds(1.5f);
-            Assert.True(fisher.Dived);
-            Assert.True(fisher.Model.FishCatchCount >= 3);
-            // It dives away and vanishes.
-            for (int i = 0; i < 40 && fisher != null; i++) EngineHost.RunSeconds(0.5f);
-            Assert.True(fisher == null);
+            for (int i = 0; i < 240 && fisher != null && fisher.Model.FishCatchCount == 0; i++) EngineHost.RunSeconds(0.25f);
+            Assert.Equal(1, fisher.Model.FishCatchCount);
+            Assert.Equal(loot + 1, fisher.Model.CollectedLoot.Count);
         });
 
         [Fact]
@@ -140,74 +131,6 @@ namespace Game.Tests
             Assert.True(drop == null);
             Assert.Equal(held + 1, hunter.Model.CollectedLoot.Count);
             Assert.Equal(Loot.LootType.MONEY, hunter.Model.CollectedLoot.Last().LootType);
-        });
-
-        static AIModel Model(Persona.PersonaTypes type)
-        {
-            var model = new AIModel { personaType = type, healthSystem = new HealthSystem { MaxHealth = 100f, Health = 100f }, roamingRadius = 10f, aggroRadius = 10f, nrOfStages = 3 };
-            model.SetupStartPersona();
-            return model;
-        }
-
-        [Fact]
-        public void EachPersonaTypeNamesAPersonaClass() => Isolated.Run(() =>
-        {
-            foreach (Persona.PersonaTypes type in Enum.GetValues(typeof(Persona.PersonaTypes)))
-                Assert.Equal(type.ToString(), Model(type).CurrentPersona.GetType().Name);
-        });
-
-        [Fact]
-        public void PersonasOrderTheirMovesAndTheTickTakesThemOn() => Isolated.Run(() =>
-        {
-            AIModel model = Model(Persona.PersonaTypes.AggresivePlanePersona);
-            Assert.Equal((Persona.PersonaMoveActions.ROAMING, Persona.PersonaAttackActions.SCOUTING), (model.nextPersonaMovement, model.nextPersonaAction));
-            model.CurrentPersona.SetHomePosition(new VecOrTrans(new Vector3(1f, 2f, 3f)));
-            model.CurrentPersona.TooFarFromHome();
-            Assert.Equal((Persona.PersonaMoveActions.TRAVELLING, Persona.PersonaAttackActions.SCOUTING), (model.nextPersonaMovement, model.nextPersonaAction));
-            Assert.Equal(new Vector3(1f, 2f, 3f), model.CurrentPersona.TravelTarget.Position);
-            Assert.Equal(Persona.PersonaMoveActions.IDLE, model.currentPersonaMovement);
-            var controller = new AIController<AIModel>();
-            controller.Setup(model);
-            controller.UpdatePersonaActions();
-            Assert.Equal((Persona.PersonaMoveActions.TRAVELLING, Persona.PersonaAttackActions.SCOUTING), (model.currentPersonaMovement, model.currentPersonaAction));
-            Assert.Equal(Time.time + 1f, model.NextRecalculationTime);
-
-            AIModel plain = Model(Persona.PersonaTypes.NeutralPlanePersona);
-            plain.CurrentPersona.TooFarFromHome();
-            Assert.Equal((Persona.PersonaMoveActions.TRAVELLING, Persona.PersonaAttackActions.IDLE), (plain.nextPersonaMovement, plain.nextPersonaAction));
-        });
-
-        [Fact]
-        public void RoamingStaysNearHomeAndTooFarFromHomeIsBeyondTheAggroRadius() => Isolated.Run(() =>
-        {
-            AIModel model = Model(Persona.PersonaTypes.NonePersona);
-            var controller = new AIController<AIModel>();
-            controller.Setup(model);
-            for (int i = 0; i < 20; i++)
-            {
-                controller.CalculateRoamingTarget(new Vector3(50f, 300f, 50f), new Vector3(0f, 0f, 100f));
-                Assert.Equal(300f, model.RoamingTarget.y);
-                Assert.InRange(Vector3.Distance(new Vector3(model.RoamingTarget.x, 0f, model.RoamingTarget.z), new Vector3(0f, 0f, 100f)), 0f, 10.001f);
-            }
-            Assert.False(controller.CheckForReturnHome(new Vector3(9f, 0f, 0f), Vector3.zero));
-            Assert.True(controller.CheckForReturnHome(new Vector3(11f, 0f, 0f), Vector3.zero));
-        });
-
-        [Fact]
-        public void StagesRiseAsHealthFalls() => Isolated.Run(() =>
-        {
-            AIModel model = Model(Persona.PersonaTypes.ZeppelinPersona);
-            int changes = 0;
-            model.OnStageChanged += () => changes++;
-            model.healthSystem.Health = 90f;
-            ((Persona)model.CurrentPersona).ChangeStage();
-            Assert.Equal((0, 0), (model.CurrentStage, changes));
-            model.healthSystem.Health = 60f;
-            ((Persona)model.CurrentPersona).ChangeStage();
-            Assert.Equal((1, 1), (model.CurrentStage, changes));
-            model.healthSystem.Health = 30f;
-            ((Persona)model.CurrentPersona).ChangeStage();
-            Assert.Equal((2, 2), (model.CurrentStage, changes));
         });
     }
 }

@@ -23,8 +23,8 @@ namespace Actors.ActionAI.Test {
                 return;
             }
             
-            // Every AISkyActor in the scene is destroyed, not only those of the current wave.
-            foreach (var actor in FindObjectsOfType<AISkyActor>()) {
+            // Every action-AI agent in the scene is destroyed, not only those of the current wave.
+            foreach (var actor in FindObjectsOfType<global::ActionAI.Core.AIAgents.AIAgent>()) {
                 Destroy(actor.gameObject);
             }
             
