@@ -79,7 +79,7 @@ namespace Start
             var view = go.AddComponent<ZeppelinAIView>();
             view.Model = new ZeppelinAIModel
             {
-                healthSystem = new HealthSystem { MaxHealth = 300f, Health = 300f }, myType = ActorType.Pirate, personaType = PersonaTypes.ZeppelinPersona,
+                healthSystem = new HealthSystem { MaxHealth = 150f, Health = 150f }, myType = ActorType.Pirate, personaType = PersonaTypes.ZeppelinPersona,
                 scanRange = 80f, roamingRadius = 10f, aggroRadius = 150f, NoHealthBar = true, nrOfStages = 3, isGameOverModel = true, AdditionalActorInfo = SkyActorModel.AdditionalActorInformation.BOSSFINAL,
                 weaponStagesFront = new[] { "WE_Shotgun", "WE_Rocket", "WE_Rocket" },
                 weaponStagesBack = new[] { "WE_MachineGun", "WE_Shotgun", "WE_Rocket" },
@@ -120,7 +120,7 @@ namespace Start
             var view = go.AddComponent<GenericPlaneAIView>();
             view.Model = new GenericPlaneAIModel
             {
-                healthSystem = new HealthSystem { MaxHealth = 400f, Health = 400f }, myType = ActorType.Pirate, personaType = PersonaTypes.TurretPersona,
+                healthSystem = new HealthSystem { MaxHealth = 200f, Health = 200f }, myType = ActorType.Pirate, personaType = PersonaTypes.TurretPersona,
                 scanRange = 60f, roamingRadius = 10f, aggroRadius = 100f, NoHealthBar = true, PreventGameObjectDestruction = true, AdditionalActorInfo = SkyActorModel.AdditionalActorInformation.BOSS1,
             };
             view.detachableManager = new DetachableManager();
@@ -131,7 +131,7 @@ namespace Start
             var laserHolder = new GameObject("Laser");
             laserHolder.transform.SetParent(go.transform, false);
             var laser = laserHolder.AddComponent<BossSSWhaleLaser>();
-            laser.DamagePerTick = 1f;
+            laser.DamagePerTick = 0.1f;
             Set(laser, "particleShowers", new[] { Child("Shower0", laserHolder.transform), Child("Shower1", laserHolder.transform) });
             Set(laser, "pivotParticles", new[] { Child("Pivot", laserHolder.transform) });
             Set(laser, "laserLineMaterial", new Material(Shader.Find("Standard")));
@@ -198,7 +198,7 @@ namespace Start
             body.drag = 5f;
             go.AddComponent<Utils.Behaviours.Pausable>();
             go.AddComponent<SphereCollider>().radius = 6f;
-            go.AddComponent<AISkyActor>().Model = new AISkyActorModel { healthSystem = new HealthSystem { MaxHealth = 200f }, myType = ActorType.LargeFish, speed = 8f, NoHealthBar = true, AdditionalActorInfo = SkyActorModel.AdditionalActorInformation.BOSS3 };
+            go.AddComponent<AISkyActor>().Model = new AISkyActorModel { healthSystem = new HealthSystem { MaxHealth = 100f }, myType = ActorType.LargeFish, speed = 8f, NoHealthBar = true, AdditionalActorInfo = SkyActorModel.AdditionalActorInformation.BOSS3 };
             go.AddComponent<AIAgent>();
             var bb = go.AddComponent<Blackboard>();
             foreach (string list in new[] { "AttackedBy", "BumpedBy" }) bb.AddVariable(list, typeof(List<Transform>));

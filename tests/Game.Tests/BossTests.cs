@@ -20,14 +20,13 @@ namespace Game.Tests
         static PlayerView Player => GameView.Instance.LevelView.Player0;
 
         // Flies into the level and up through the portal to the second layer, where the boss spawners
-        // place the bosses; the plane is given health enough for the fight.
+        // place the bosses.
         internal static GameRun OnLayerTwo()
         {
             GameRun run = StartTests.Run(ToLevel, 11f);
             Place(new Vector3(-150f, 300f, -25f));
             EngineHost.RunSeconds(8f);
             Assert.Equal(2, GameView.Instance.LevelView.CurrentLayer);
-            Player.Model.healthSystem.MaxHealth = Player.Model.healthSystem.Health = 10000f;
             return run;
         }
 
@@ -63,6 +62,7 @@ namespace Game.Tests
             Assert.Contains("EN_Escort2", escorts);
             Assert.Equal(GameModel.State.GAME_WON, run.States.Last());
             Assert.Contains(Scenes.ZeppelinBoss, GameView.Instance.GameStatusManager.DefeatedBosses);
+            Assert.False(GameView.Instance.AchievementManager.GetAchievement("DEFEAT_BOSS_FINAL").IsLocked);
         });
 
         [Fact]
