@@ -7,6 +7,7 @@ using NodeCanvas.Framework;
 using Rewired;
 using Start;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using Xunit;
 using Object = UnityEngine.Object;
 using static Game.Tests.StartTests;
@@ -63,6 +64,10 @@ namespace Game.Tests
             Assert.Equal(GameModel.State.GAME_WON, run.States.Last());
             Assert.Contains(Scenes.ZeppelinBoss, GameView.Instance.GameStatusManager.DefeatedBosses);
             Assert.False(GameView.Instance.AchievementManager.GetAchievement("DEFEAT_BOSS_FINAL").IsLocked);
+            // The game-won screen's button goes back to the main menu.
+            ExecuteEvents.Execute(Object.FindObjectOfType<GameWonScreen>().transform.Find("ButtonStartMainMenu").gameObject, new PointerEventData(EventSystem.current), ExecuteEvents.pointerClickHandler);
+            EngineHost.RunSeconds(1f);
+            Assert.Equal(GameModel.State.MAIN_MENU, run.States.Last());
         });
 
         [Fact]

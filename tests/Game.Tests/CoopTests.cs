@@ -2,6 +2,7 @@ using System.Linq;
 using Evdarel;
 using Start;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using Xunit;
 
 namespace Game.Tests
@@ -37,7 +38,6 @@ namespace Game.Tests
             // Player 0 points up to the rudder and gets in, player 1 right to the left turret; then 0 steers and 1 fires.
             StartTests.Run(ToZeppelin + "11 press StickY 0.3\n11.5 press Submit\n11 press 1 StickX 0.3\n11.5 press 1 Submit\n13 press StickX 1\n13 press 1 Interact 1", 12.9f);
             PlayerCoopView zeppelin = GameView.Instance.LevelView.PlayerCoop;
-            zeppelin.Model.healthSystem.MaxHealth = zeppelin.Model.healthSystem.Health = 10000f;
             Assert.Equal(1, zeppelin.LeftTurretStation.CurrentPlayer.PlayerID);
             Assert.Equal(0, zeppelin.RudderStation.CurrentPlayer.PlayerID);
             Quaternion heading = zeppelin.transform.rotation;
@@ -90,6 +90,10 @@ namespace Game.Tests
             for (int i = 0; i < 180 && GameView.Instance.CurrentState == GameModel.State.LEVEL; i++) EngineHost.RunSeconds(1f);
             Assert.True(zeppelin == null || zeppelin.CurrentHealth <= 0f);
             Assert.Equal(new[] { GameModel.State.LEVEL, GameModel.State.ZEPPELIN_GAME_OVER }, From(run, GameModel.State.LEVEL));
+            // The game-over screen shows, and its button leads back to the main menu.
+            ExecuteEvents.Execute(Object.FindObjectOfType<GameOverScreen>().transform.Find("ButtonStartMainMenu").gameObject, new PointerEventData(EventSystem.current), ExecuteEvents.pointerClickHandler);
+            EngineHost.RunSeconds(0.5f);
+            Assert.Equal(GameModel.State.MAIN_MENU, run.States.Last());
             Assert.Null(GameView.Instance.LevelView);
             Assert.False(GameObject.Find(GameModeSettings.Current.LevelPrefix + 1).transform.Find("WaveCoopSpawner").gameObject.activeSelf);
         });
@@ -117,7 +121,6 @@ namespace Game.Tests
             GameRun run = StartTests.Run(ToZeppelin, 11f);
             LevelView level = GameView.Instance.LevelView;
             PlayerCoopView zeppelin = level.PlayerCoop;
-            zeppelin.Model.healthSystem.MaxHealth = zeppelin.Model.healthSystem.Health = 10000f;
             zeppelin.GetComponent<Rigidbody>().position = zeppelin.transform.position = new Vector3(-150f, 300f, -25f);
             EngineHost.RunSeconds(8f);
             Assert.Equal(new[] { GameModel.State.LEVEL, GameModel.State.ZEPPELIN_LEVEL_RISE, GameModel.State.LEVEL }, From(run, GameModel.State.LEVEL));
@@ -131,7 +134,6 @@ namespace Game.Tests
             // Player 0 points up-right to the shield station and gets in, points up at its slot and starts a build.
             StartTests.Run(ToZeppelin + "11 press StickX 0.5\n11 press StickY 0.5\n11.2 press Submit\n12 press StickY 0.2\n12.5 press Submit", 12.6f);
             PlayerCoopView zeppelin = GameView.Instance.LevelView.PlayerCoop;
-            zeppelin.Model.healthSystem.MaxHealth = zeppelin.Model.healthSystem.Health = 10000f;
             Assert.Equal(0, zeppelin.ShieldStation.CurrentPlayer.PlayerID);
             var sequence = (System.Collections.IList)typeof(ShieldStation).GetField("currentSequence", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(zeppelin.ShieldStation);
             Assert.Equal(2, sequence.Count);

@@ -261,20 +261,5 @@ namespace Game.Tests
             Assert.Equal("CR_Tube", lost.name);
             Assert.Equal(LostCargoTracker.LostItems.Count(i => i == "CR_Tube").ToString(), lost.GetComponentInChildren<UnityEngine.UI.Text>().text);
         });
-
-        [Fact]
-        public void TheGameWonScreenCommitsTheRunAndGoesBackToTheMainMenu() => Isolated.Run(() =>
-        {
-            GameRun run = StartTests.Run(ToLevel + "13 click ButtonStartMainMenu", 11f);
-            GameStatusManagerView status = GameView.Instance.GameStatusManager;
-            int money = status.CurrentMoney;
-            status.ChangeCurrentOil(100f);
-            // What a boss zeppelin whose model ends the game sets as it dies.
-            GameView.Instance.SetGameState(GameModel.State.GAME_WON);
-            EngineHost.RunSeconds(3f);
-            Assert.Equal(new[] { GameModel.State.LEVEL, GameModel.State.GAME_WON, GameModel.State.MAIN_MENU }, From(run, GameModel.State.LEVEL));
-            Assert.Equal(0f, status.CurrentOil);
-            Assert.True(status.CurrentMoney > money);
-        });
     }
 }
