@@ -101,7 +101,6 @@ namespace Game.Tests
         public void J6_KilledByThePlayerItExplodesDropsItsLootAndIsGoneWithoutDiving() => Isolated.Run(() =>
         {
             AISkyActor pirate = InLevel();
-            Tough();
             bool died = false, dived = false;
             Vector3 at = Vector3.zero;
             pirate.OnActorsDeath += (s, e) => { died = true; at = pirate.transform.position; };
@@ -144,7 +143,6 @@ namespace Game.Tests
         public void Rules_SensorRadiusAttackerMemoryHelpOnceAndRestOutsideTheLevel() => Isolated.Run(() =>
         {
             AISkyActor pirate = InLevel();
-            Tough();
             HoldAt(pirate.transform.position + new Vector3(150f, 0f, 0f), 0.5f);
             Assert.Null(Target(pirate));
 

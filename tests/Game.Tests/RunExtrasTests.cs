@@ -118,9 +118,6 @@ namespace Game.Tests
         {
             StartTests.Run(StartTests.ToLevelWith(("ShiftEngineLeft", (int)EngineItemModel.SpecialAbility.BOOST)) + "11 press SpecialAbility 0.2", 10.5f);
             PlayerView player = GameView.Instance.LevelView.Player0;
-            player.GetComponent<Rigidbody>().isKinematic = true;
-            // Health enough to outlast the level's enemies' fire, so the run stays in the level.
-            player.Model.healthSystem.MaxHealth = player.Model.healthSystem.Health = 1000f;
             float damage = player.DealingCollisionDamage;
             EngineHost.RunSeconds(1f);
             Assert.Equal(damage * 5f, player.DealingCollisionDamage);
