@@ -133,7 +133,6 @@ namespace Game.Tests
         public void TheJellySlowsAndHurtsThePlaneInsideIt() => Isolated.Run(() =>
         {
             StartTests.Run(StartTests.ToLevel, 10.5f);
-            Tough();
             GameObject jelly = Spawned("EN_Jelly");
             Transform body = jelly.transform.Find("JellyBody");
             float health = Plane.CurrentHealth;
