@@ -13,11 +13,7 @@ namespace Start
     {
         static partial void BuildBosses()
         {
-            if (AceManager.instance == null) new GameObject("AceManager").AddComponent<AceManager>().SpawnOnLayers = new()
-            {
-                new AceSpawnSettings { Layer = 1, RedSpawnProbability = 10, MaxRedAces = 1, BlackSpawnProbability = 20, MaxBlackAces = 1 },
-                new AceSpawnSettings { Layer = 2, RedSpawnProbability = 20, MaxRedAces = 1, BlackSpawnProbability = 30, MaxBlackAces = 2 },
-            };
+            if (AceManager.instance == null) new GameObject("AceManager").AddComponent<AceManager>().SpawnOnLayers = new();
             var spawner = UnityEngine.Object.FindObjectOfType<ParticleSpawner>();
             if (spawner.allParticles == null || spawner.allParticles.Length == 0)
                 spawner.allParticles = Array.ConvertAll(Enum.GetNames(typeof(ParticleSpawner.ParticleType)), n => Asset(new GameObject(n)));
@@ -156,12 +152,6 @@ namespace Start
                 scanRange = 80f, roamingRadius = 40f, aggroRadius = 150f, NoHealthBar = true,
             };
             set?.Invoke(model);
-            // An armed plane's aces, which the spawners roll on their layer: a red and a black one, told apart by their colour.
-            if (armed && model is PlaneAIModel plane && model.AdditionalActorInfo == SkyActorModel.AdditionalActorInformation.NONE)
-            {
-                plane.RedAce = Enemy<TView, TModel>(id + "_RedAce", persona, true, m => { set?.Invoke(m); m.AdditionalActorInfo = SkyActorModel.AdditionalActorInformation.RED; });
-                plane.BlackAce = Enemy<TView, TModel>(id + "_BlackAce", persona, true, m => { set?.Invoke(m); m.AdditionalActorInfo = SkyActorModel.AdditionalActorInformation.BLACK; });
-            }
             var view = go.AddComponent<TView>();
             typeof(TView).GetField("Model").SetValue(view, model);
             typeof(TView).GetField("detachableManager")?.SetValue(view, new DetachableManager());

@@ -12,8 +12,8 @@ namespace Game.Tests
     // The action-AI enemies of the south-east of layer 1, each acting by its own graphs, reached by flying there.
     public class EnemyGraphTests
     {
-        // Straight from the launch to the wave trigger at the south-east's north-west corner (there at about 15.2 s).
-        const string ToSouthEast = StartTests.ToLevel + "10.5 press MoveHorizontal 5 0.915\n10.5 press MoveVertical 5 -0.57\n";
+        // Straight from the launch to the wave trigger at the south-east's north-west corner (there at about 16.8 s).
+        const string ToSouthEast = StartTests.ToLevel + "10.5 press MoveHorizontal 5 0.915\n10.5 press MoveVertical 5 -0.403\n";
 
         static PlayerView Player => GameView.Instance.LevelView.Player0;
         static AISkyActor[] Named(string name) => Object.FindObjectsOfType<AISkyActor>().Where(a => a.name == name + "(Clone)").ToArray();
@@ -25,7 +25,7 @@ namespace Game.Tests
         [Fact]
         public void TheWaveComesAsThePlayerFliesInItsFightersTakeThePlayerOnAndTheShotGunboatCallsAWingman() => Isolated.Run(() =>
         {
-            StartTests.Run(ToSouthEast + "16.9 press ShootWeapon 6\n", 14.5f);
+            StartTests.Run(ToSouthEast + "16 press ShootWeapon 6\n", 15f);
             Assert.All(new[] { "EN_Interceptor", "EN_Gunboat", "EN_Wingman", "EN_Smuggler" }, n => Assert.Empty(Named(n)));
             float health = Player.CurrentHealth;
             EngineHost.RunSeconds(2.5f);
@@ -53,7 +53,7 @@ namespace Game.Tests
         [Fact]
         public void TheSmugglerRunsForThePortalOnceSeenFliesOffWhenFollowedAndDivesWhenShot() => Isolated.Run(() =>
         {
-            StartTests.Run(ToSouthEast, 15.8f);
+            StartTests.Run(ToSouthEast, 17.5f);
             AISkyActor smuggler = Assert.Single(Named("EN_Smuggler"));
             Assert.Equal("Dash", State(smuggler));
             Vector3 portal = GameView.Instance.LevelView.CurrentActivePortalTransform.position;

@@ -65,9 +65,7 @@ namespace Game.Tests
         public void EachPersonaKindTheLevelPlacesTakesOrdersFromItsPersona() => Isolated.Run(() =>
         {
             StartTests.Run(ToLevel, 11f);
-            var kinds = Object.FindObjectsOfType<MonoBehaviour>().OfType<IAIView>().Where(v => ((Component)v).name.StartsWith("EN_")).ToDictionary(v => ((Component)v).name.Replace("(Clone)", "").Replace("_RedAce", "").Replace("_BlackAce", ""));
-            // Their spawners roll the layer's aces, a plane of its kind in an ace's colours.
-            Assert.Contains(kinds.Values.OfType<ISkyActorView>(), v => v.AdditionalActorType != SkyActorModel.AdditionalActorInformation.NONE);
+            var kinds = Object.FindObjectsOfType<MonoBehaviour>().OfType<IAIView>().Where(v => ((Component)v).name.StartsWith("EN_")).ToDictionary(v => ((Component)v).name.Replace("(Clone)", ""));
             var before = kinds.ToDictionary(k => k.Key, k => ((Component)k.Value).transform.position);
             var moved = kinds.ToDictionary(k => k.Key, k => 0f);
             for (int i = 0; i < 30; i++)
