@@ -141,6 +141,8 @@ namespace Start
             body.useGravity = false;
             // The pathfinder pushes with the speed each physics step: the drag holds the body at that speed.
             body.drag = 1f;
+            // It flies level on its layer, as the sky actors' bodies are reset to, after any fly-in from above or below.
+            body.constraints = RigidbodyConstraints.FreezeRotationX | RigidbodyConstraints.FreezeRotationZ | RigidbodyConstraints.FreezePositionY;
             go.AddComponent<Utils.Behaviours.Pausable>();
             go.AddComponent<SphereCollider>().radius = 3f;
             go.AddComponent<AIRaycastPathfindingView>().Model = new AIRaycastPathfindingModel();

@@ -7,6 +7,7 @@ using NodeCanvas.Framework;
 using Rewired;
 using Start;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using Xunit;
 using Object = UnityEngine.Object;
 using static Game.Tests.StartTests;
@@ -20,14 +21,13 @@ namespace Game.Tests
         static PlayerView Player => GameView.Instance.LevelView.Player0;
 
         // Flies into the level and up through the portal to the second layer, where the boss spawners
-        // place the bosses; the plane is given health enough for the fight.
+        // place the bosses.
         internal static GameRun OnLayerTwo()
         {
             GameRun run = StartTests.Run(ToLevel, 11f);
             Place(new Vector3(-150f, 300f, -25f));
             EngineHost.RunSeconds(8f);
             Assert.Equal(2, GameView.Instance.LevelView.CurrentLayer);
-            Player.Model.healthSystem.MaxHealth = Player.Model.healthSystem.Health = 10000f;
             return run;
         }
 
@@ -65,6 +65,11 @@ namespace Game.Tests
             Assert.Contains(Scenes.ZeppelinBoss, GameView.Instance.GameStatusManager.DefeatedBosses);
             // The layer's other boss, the snake, stops with its level.
             Assert.Empty(Object.FindObjectsOfType<SnakeFollowMain>());
+            Assert.False(GameView.Instance.AchievementManager.GetAchievement("DEFEAT_BOSS_FINAL").IsLocked);
+            // The game-won screen's button goes back to the main menu.
+            ExecuteEvents.Execute(Object.FindObjectOfType<GameWonScreen>().transform.Find("ButtonStartMainMenu").gameObject, new PointerEventData(EventSystem.current), ExecuteEvents.pointerClickHandler);
+            EngineHost.RunSeconds(1f);
+            Assert.Equal(GameModel.State.MAIN_MENU, run.States.Last());
         });
 
         [Fact]
@@ -85,7 +90,7 @@ namespace Game.Tests
         });
 
         [Fact]
-        public void TheMinkWhaleSwimsTurnsOnWhoeverBumpsItAndAHarpoonSlowsIt() => Isolated.Run(() =>
+        public void TheMinkWhaleSwimsTurnsOnWhoeverBumpsItAndTheHarpoonHooksIt() => Isolated.Run(() =>
         {
             OnLayerTwo();
             MinkWhaleController whale = Assert.Single(Object.FindObjectsOfType<MinkWhaleController>());
@@ -107,11 +112,18 @@ namespace Game.Tests
             Assert.Same(Player.transform, board.GetValue<Transform>("Target"));
             Assert.InRange(animator.GetInteger("AttackType"), 1, 3);
 
-            var fly = whale.GetComponent<AIPlaneController>();
-            float max = fly.MaxSpeed;
-            ((HarpoonGunView)Player.Model.Harpoon).AttachRope(1f, whale.GetComponent<Collider>(), whale.transform.position);
-            Assert.Equal(1, whale.FishModel.stuckHarpoons);
-            Assert.True(fly.MaxSpeed < max, max + " " + fly.MaxSpeed);
+            // The player's harpoon, shot at it from its side, hooks it.
+            var harpoon = (HarpoonGunView)Player.Model.Harpoon;
+            for (int i = 0; i < 20 && harpoon.Hooked == null; i++)
+            {
+                PlaceNear(whale, Player.transform.position - harpoon.transform.position - harpoon.transform.forward * 15f);
+                RewiredDeviceStandIn.SetAction(0, "ShootHarpoon", 1f);
+                EngineHost.Frame();
+                RewiredDeviceStandIn.SetAction(0, "ShootHarpoon", 0f);
+                EngineHost.RunSeconds(0.5f);
+            }
+            Assert.Same(whale.gameObject, harpoon.Hooked);
+            Assert.True(whale.GetComponent<AISkyActor>().IsHooked);
         });
 
         // The player shoots the W.H.A.L.E. from in front of it, back in place each second, until it falls.

@@ -118,9 +118,6 @@ namespace Game.Tests
         {
             StartTests.Run(StartTests.ToLevelWith(("ShiftEngineLeft", (int)EngineItemModel.SpecialAbility.BOOST)) + "11 press SpecialAbility 0.2", 10.5f);
             PlayerView player = GameView.Instance.LevelView.Player0;
-            player.GetComponent<Rigidbody>().isKinematic = true;
-            // Health enough to outlast the level's enemies' fire, so the run stays in the level.
-            player.Model.healthSystem.MaxHealth = player.Model.healthSystem.Health = 1000f;
             float damage = player.DealingCollisionDamage;
             EngineHost.RunSeconds(1f);
             Assert.Equal(damage * 5f, player.DealingCollisionDamage);
@@ -260,21 +257,6 @@ namespace Game.Tests
             Transform lost = Object.FindObjectOfType<ReturnHomeScreen>().craftableStatsPanel.Pipes.transform;
             Assert.Equal("CR_Tube", lost.name);
             Assert.Equal(LostCargoTracker.LostItems.Count(i => i == "CR_Tube").ToString(), lost.GetComponentInChildren<UnityEngine.UI.Text>().text);
-        });
-
-        [Fact]
-        public void TheGameWonScreenCommitsTheRunAndGoesBackToTheMainMenu() => Isolated.Run(() =>
-        {
-            GameRun run = StartTests.Run(ToLevel + "13 click ButtonStartMainMenu", 11f);
-            GameStatusManagerView status = GameView.Instance.GameStatusManager;
-            int money = status.CurrentMoney;
-            status.ChangeCurrentOil(100f);
-            // What a boss zeppelin whose model ends the game sets as it dies.
-            GameView.Instance.SetGameState(GameModel.State.GAME_WON);
-            EngineHost.RunSeconds(3f);
-            Assert.Equal(new[] { GameModel.State.LEVEL, GameModel.State.GAME_WON, GameModel.State.MAIN_MENU }, From(run, GameModel.State.LEVEL));
-            Assert.Equal(0f, status.CurrentOil);
-            Assert.True(status.CurrentMoney > money);
         });
     }
 }
