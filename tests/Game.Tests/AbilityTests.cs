@@ -49,12 +49,13 @@ namespace Game.Tests
         [Fact]
         public void ABoostEngineSpeedsThePlaneUpForAWhile() => Isolated.Run(() =>
         {
-            PlayerView player = Level("11 press SpecialAbility 0.2", 11.8f, EngineItemModel.SpecialAbility.BOOST);
+            // The plane turns, clear of the level's edge; it flies a fifth of its speed in units a second.
+            PlayerView player = Level("11 press SpecialAbility 0.2\n12 press MoveHorizontal 3 1", 11.8f, EngineItemModel.SpecialAbility.BOOST);
             float speed = player.GetComponentInChildren<EngineItemView>().Model.speed;
             Assert.True(player.GetSpeed() > speed);
             EngineHost.RunSeconds(3f);
             Assert.Equal(speed, player.GetSpeed());
-            Assert.InRange(player.GetComponent<Rigidbody>().velocity.magnitude, 45f, 55f);
+            Assert.InRange(player.GetComponent<Rigidbody>().velocity.magnitude, speed / 5f - 5f, speed / 5f + 5f);
         });
 
         [Fact]
