@@ -134,8 +134,8 @@ namespace Start
         {
             HubDisplays();
             Transform enemies = GameObject.Find(GameModeSettings.Current.LevelPrefix + 1).transform.Find("Enemies");
-            Place(enemies, new Vector3(15f, 300f, 60f), Trader<TradeInterface>("Gunsmith"));
-            Place(enemies, new Vector3(-15f, 300f, 180f), Trader<TradeInterfaceOil>("OilTrader"));
+            Place(enemies, new Vector3(15f, 300f, 60f), Trader<TradeInterface>("Gunsmith"), false);
+            Place(enemies, new Vector3(-15f, 300f, 180f), Trader<TradeInterfaceOil>("OilTrader"), false);
             GameObject gunmetal = Trader<TradeInterfaceGunmetal>("GunmetalTrader");
             gunmetal.GetComponent<TradeInterfaceGunmetal>().CurrencyType = TradeInterfaceGunmetal.CurrencyTypeEnum.OIL;
             var spawner = new GameObject("GunmetalSpawner");

@@ -63,7 +63,7 @@ namespace Start
             for (int i = 0; i < kinds.Length; i++)
                 Place(enemies, Quaternion.Euler(0f, 45f * i + 20f, 0f) * Vector3.forward * 120f + Vector3.up * 300f, kinds[i]);
             GameObject flocker = Flocker(enemies);
-            for (int i = 0; i < 5; i++) Place(enemies, new Vector3(-100f + 6f * i, 300f, 6f * (i % 2)), flocker);
+            for (int i = 0; i < 5; i++) Place(enemies, new Vector3(-100f + 6f * i, 300f, 6f * (i % 2)), flocker, false);
         }
 
         // Who may attack whom: the player and the hostile kinds fight each other, fishers hunt fish.
@@ -96,15 +96,19 @@ namespace Start
             return go;
         }
 
-        static void Place(Transform parent, Vector3 at, GameObject prefab) => Place<PlaceHolderSpawner>(parent, at, prefab);
+        // A spawner not kept spawns once: each enabling of the level spawns anew, and what no layer
+        // change removes (a flock, a trader) would pile up over the runs.
+        static void Place(Transform parent, Vector3 at, GameObject prefab, bool keep = true) => Place<PlaceHolderSpawner>(parent, at, prefab, keep);
 
-        static void Place<T>(Transform parent, Vector3 at, GameObject prefab) where T : PlaceHolderSpawner
+        static void Place<T>(Transform parent, Vector3 at, GameObject prefab, bool keep = true) where T : PlaceHolderSpawner
         {
             var spawner = new GameObject(typeof(T).Name + "_" + prefab.name);
             spawner.SetActive(false);
             spawner.transform.SetParent(parent, false);
             spawner.transform.position = at;
-            spawner.AddComponent<T>().prefab = prefab.transform;
+            T spawn = spawner.AddComponent<T>();
+            spawn.prefab = prefab.transform;
+            spawn.KeepSpawner = keep;
             spawner.SetActive(true);
         }
 
