@@ -121,7 +121,8 @@ namespace Start
             Object.DestroyImmediate(mother.GetComponent<MoveOnSpawn>());
             mother.transform.localPosition = new Vector3(0f, 0f, -12f);
 
-            // After the player's first kill of a plane the alarm tower is put up in the south-west while it is out of sight.
+            // After the player's first kill of a plane the alarm tower is put up in the south-west while it is out of sight: its two
+            // places lie further apart north to south than the camera sees (about 240 with the spawner's margin), so one is unseen.
             var reinforcement = new GameObject("TowerSpawner");
             reinforcement.SetActive(false);
             reinforcement.transform.SetParent(enemies, false);
@@ -129,7 +130,7 @@ namespace Start
             var conditional = reinforcement.AddComponent<ConditionalSpawner>();
             conditional.prefab = tower.transform;
             conditional.nrOfConditionsNeeded = 1;
-            conditional.spawnPositions = new[] { new Vector3(-200f, 300f, -185f), new Vector3(-215f, 300f, -165f) };
+            conditional.spawnPositions = new[] { new Vector3(-150f, 300f, -20f), new Vector3(-45f, 300f, -265f) };
             reinforcement.SetActive(true);
 
             // The jelly: a still turret-like body held by its hoist (gone when the body is); flown into, it slows and hurts the

@@ -67,7 +67,6 @@ namespace Game.Tests
         public void ShotTheJellyCallsAKamikazeThatRamsThePlaneAndDiesAndTheKillPutsUpTheAlarmTowerOutOfSight() => Isolated.Run(() =>
         {
             StartTests.Run(StartTests.ToLevel, 10.5f);
-            Tough();
             var spawner = Object.FindObjectOfType<ConditionalSpawner>();
             Assert.Null(spawner.spawnedObject);
             Assert.InRange(CallAndMeetTheKamikaze(), 0f, 20f);
@@ -76,8 +75,8 @@ namespace Game.Tests
             Assert.NotNull(tower);
             Vector3 seen = Camera.main.WorldToViewportPoint(tower.transform.position);
             Assert.False(seen.x > -0.2f && seen.x < 1.2f && seen.y > -0.2f && seen.y < 1.2f);
-            Assert.InRange(tower.transform.position.x, -230f, -150f);
-            Assert.InRange(tower.transform.position.z, -200f, -110f);
+            Assert.InRange(tower.transform.position.x, -230f, 0f);
+            Assert.InRange(tower.transform.position.z, -280f, 0f);
         });
 
         [Fact]
