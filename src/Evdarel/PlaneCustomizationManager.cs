@@ -318,8 +318,8 @@ namespace Evdarel
                 for (int i = currentEngine.Count - 1; i >= 0; --i)
                 {
                     var engine = currentEngine[i];
-                    Destroy(engine.Value.gameObject);
-                    Destroy(currentEngine[i].Key.gameObject);
+                    DestroyImmediate(engine.Value.gameObject);
+                    DestroyImmediate(currentEngine[i].Key.gameObject);
                     currentEngine.RemoveAt(i);
                 }
 

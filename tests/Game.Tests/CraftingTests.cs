@@ -239,7 +239,7 @@ namespace Game.Tests
         {
             Isolated.Run(() =>
             {
-                StartTests.Run(ToHangar + "\n6.5 click NextChassisSkin\n7 click ButtonStartWorkshop\n7.5 click ButtonStartHangar", 8f, Folder);
+                StartTests.Run(ToHangar + "\n6.5 click ShiftEngineRight\n6.6 click NextEngineSkin\n6.7 click NextChassisSkin\n7 click ButtonStartWorkshop\n7.5 click ButtonStartHangar", 8f, Folder);
                 Assert.Equal(GameModel.State.CUSTOMISATION, Game.CurrentState);
                 Assert.Equal("SK_Red", MountSkin);
                 Assert.Equal("SK_Red", Game.GameStatusManager.CurrentSkin);
@@ -250,6 +250,9 @@ namespace Game.Tests
                 StartTests.Run(ToHangar, 6.5f, Folder);
                 Assert.Equal("SK_Red", MountSkin);
                 Assert.Equal("SK_Red", Game.GameStatusManager.CurrentSkin);
+                // The other engine keeps its skin too.
+                EngineItemView engine = GameObject.Find("PlaneMount_Base").GetComponentInChildren<EngineItemView>();
+                Assert.Equal(("EN_Fast", "SK_Red"), (engine.Model.ID, engine.CurrentSkin.ID));
                 // Another chassis, given the same skin, flies in it.
                 Click("ShiftChassiLeft");
                 Click("NextChassisSkin");
