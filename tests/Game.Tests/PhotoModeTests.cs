@@ -18,7 +18,7 @@ namespace Game.Tests
         public void PausesZoomsTakesAShotAndGoesBackToTheRun() => Isolated.Run(() =>
         {
             string[] before = ShotFiles();
-            GameRun run = StartTests.Run(ToLevel + "11 press Pause\n12 click ButtonScreenshotMode\n13 press NextPage 0.5\n14 press UISubmit\n15 press UICancel\n16 press Pause", 13.6f);
+            GameRun run = StartTests.Run(ToLevel + "11 press Pause\n12 click ButtonScreenshotMode\n13 press NextPage 0.5\n14 press UISubmit\n15 key Escape\n16 press Pause", 13.6f);
             Assert.True(Camera.main.fieldOfView > 61f);
             EngineHost.RunSeconds(1f);
             string[] shots = ShotFiles().Except(before).ToArray();

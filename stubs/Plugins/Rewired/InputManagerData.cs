@@ -39,7 +39,7 @@ namespace Rewired
         // makes it push the action's axis negative.
         internal static readonly Dictionary<(ControllerType, int), string> DefaultMaps = new Dictionary<(ControllerType, int), string>
         {
-            { (ControllerType.Keyboard, 0), "32=D;32=-A;31=W;31=-S;10=Right Arrow;10=-Left Arrow;11=Up Arrow;11=-Down Arrow;14=Space;15=F;16=Q;17=E;18=Left Shift;19=R;20=C;33=Escape" },
+            { (ControllerType.Keyboard, 0), "32=D;32=-A;31=W;31=-S;10=Right Arrow;10=-Left Arrow;11=Up Arrow;11=-Down Arrow;14=Space;15=F;16=Q;17=E;18=Left Shift;19=R;20=C;33=P" },
             { (ControllerType.Keyboard, 2), "0=Return;1=Escape;2=E;3=Q;6=Page Up;6=-Page Down;21=C;22=R;23=X;24=Z;29=Right Arrow;29=-Left Arrow;30=Up Arrow;30=-Down Arrow;34=Space" },
             { (ControllerType.Keyboard, 5), "55=D;55=-A;56=W;56=-S;57=E;58=Return;59=Escape;60=P" },
             { (ControllerType.Mouse, 0), "14=Left Mouse Button;15=Right Mouse Button" },
