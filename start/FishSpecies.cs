@@ -122,6 +122,8 @@ namespace Start
         // its glow lingers where it died.
         static void JellyParts(GameObject jelly)
         {
+            // It swims by its course, not its body: the water's drag stills a push from what touches it.
+            jelly.GetComponent<Rigidbody>().drag = 20f;
             var tentacleRoot = Node("Tentacles", jelly.transform, typeof(LineRenderer));
             // They trail behind the bell, clear of the touch that pushes it, whichever way it swims.
             tentacleRoot.transform.localPosition = Vector3.back * 5f;
