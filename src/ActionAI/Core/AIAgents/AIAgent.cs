@@ -191,7 +191,9 @@ namespace ActionAI.Core.AIAgents
         [UsedImplicitly]
         private void OnEnable()
         {
-            if (IsReallyActive && _init && !_manualEnableDisable)
+            // As on Start and on a state change, the agent thinks only in the level: a pause's
+            // resume must not wake an agent that the dive left asleep.
+            if (_init && !_manualEnableDisable && GameView.Instance.CurrentState == GameModel.State.LEVEL && IsReallyActive)
                 Activate();
         }
 
