@@ -62,6 +62,8 @@ namespace Start
             {
                 m.scanRange = 50f;
                 m.roamingRadius = 15f;
+                // It dares all the way in: a rusher's distance to keep would hold it off the plane it is to ram.
+                m.DareDistance = m.MinDareDistance = m.ScareMultiplier = 0f;
             });
             var ram = kamikaze.AddComponent<SphereCollider>();
             ram.isTrigger = true;
@@ -74,7 +76,7 @@ namespace Start
             // kamikaze, below half health the smuggler; the player is told of it as they come near.
             GameObject tower = Pirate("EN_AlarmTower", kamikaze.transform);
             HelpBelowHalfHealth(tower, smuggler.transform);
-            tower.GetComponent<AISkyActor>().Model.healthSystem.MaxHealth = 200f;
+            tower.GetComponent<AISkyActor>().Model.healthSystem.MaxHealth = 80f;
             tower.GetComponent<Rigidbody>().isKinematic = true;
             Object.DestroyImmediate(tower.GetComponent<DiveBelowHealth>());
             tower.AddComponent<AIGameObjectActivator>();

@@ -58,7 +58,6 @@ namespace Game.Tests
         static GameObject TowerAfterTheFirstKill()
         {
             StartTests.Run(StartTests.ToLevel, 10.5f);
-            Tough();
             CallAndMeetTheKamikaze();
             return Object.FindObjectOfType<ConditionalSpawner>().spawnedObject;
         }
@@ -108,14 +107,17 @@ namespace Game.Tests
             GameObject tower = TowerAfterTheFirstKill();
             Shoot(true);
             FlyAt(() => tower.transform.position, () => Actor("EN_PodSmuggler") != null, 40f);
+            // The chase after the smuggler outlasts the start's plane under the layer's fire.
+            Tough();
             AISkyActor smuggler = Actor("EN_PodSmuggler");
             Assert.NotNull(smuggler);
             Transform pod = smuggler.transform.Find("CargoPod");
-            Vector3 offset = pod.position - smuggler.transform.position;
             AudioSource alarm = smuggler.transform.Find("LowHealthAlarm").GetComponent<AudioSource>();
             Assert.False(alarm.isPlaying);
             FlyAt(() => smuggler.transform.position, () => smuggler.CurrentHealth / smuggler.MaxHealth < 0.5f || Object.FindObjectOfType<GranariaPoliceAIView>() != null);
             Assert.Null(Object.FindObjectOfType<GranariaPoliceAIView>());
+            // The pod's distance once the smuggler flies on its own (in its fly-in from above or below the pod lags behind).
+            Vector3 offset = pod.position - smuggler.transform.position;
             Shoot(false);
             EngineHost.RunSeconds(2f);
             GranariaPoliceAIView police = Object.FindObjectOfType<GranariaPoliceAIView>();
