@@ -19,8 +19,8 @@ using PersonaTypes = Evdarel.AI.Personas.Persona.PersonaTypes;
 
 namespace Start
 {
-    // Creatures of the second layer's south-west (x -220..-120, z -200..-100): the old system's whale, a pirate
-    // carrying an oil tank and the snake boss.
+    // Creatures of the second layer's south-west (x -220..-120, z -200..-100): the old system's whale and a pirate
+    // carrying an oil tank; the snake boss's lair lies apart from them, further east (-60, -220).
     public static partial class Scenes
     {
         static partial void BuildCreatures()
@@ -40,9 +40,10 @@ namespace Start
             Place(enemies, new Vector3(-200f, 600f, -180f), Whale());
             Place(enemies, new Vector3(-140f, 600f, -120f), TankPirate());
             // The snake boss is a part of its layer, as the level holds it: shown with the layer, and stopped with it when the run ends.
+            // Its lair is clear of the whale and the pirate, whose fire and rams would meet a plane circling its tail.
             GameObject snake = Snake();
             snake.SetActive(false);
-            Object.Instantiate(snake, new Vector3(-170f, 600f, -135f), Quaternion.identity, enemies.parent).name = snake.name;
+            Object.Instantiate(snake, new Vector3(-60f, 600f, -220f), Quaternion.identity, enemies.parent).name = snake.name;
         }
 
         // A pirate with an oil tank on its side, where a harpoon shot past its hull reaches it: torn off by the harpoon, the tank falls loose and bursts on the first

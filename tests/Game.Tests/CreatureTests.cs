@@ -90,7 +90,7 @@ namespace Game.Tests
             Vector3 start = snake.transform.position;
             for (int i = 0; i < 30; i++)
             {
-                Place(new Vector3(-150f, 600f, -60f));
+                Place(new Vector3(-60f, 600f, -150f));
                 EngineHost.RunSeconds(0.1f);
             }
             Assert.True(Vector3.Distance(start, snake.transform.position) > 5f);
