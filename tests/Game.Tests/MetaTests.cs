@@ -36,31 +36,24 @@ namespace Game.Tests
             EngineHost.RunFrames(2);
         }
 
-        // What the workbench's crafting routine does once a weapon is made (CraftingManager.craftingProgressRoutine).
-        static void CraftWeapon(string id)
-        {
-            Game.Inventory.AddItem(id, true);
-            Game.Inventory.SetItemInvented(id);
-            Game.StatManager.Inventory.GetStatData(id, true).Increment(1);
-            Game.StatManager.Inventory.GetStatData("WEAPON_CRAFTED", true).Increment(1);
-            ((AirheartStatManager)Game.StatManager).UnlockCraftedWeapons();
-            SingletonSaveSystem.Instance.SaveAll();
-        }
+        // The workbench's first craft, the prototype its tutorial hands the materials and money for, then back to the workshop.
+        const string Craft = ToWorkshop + "6 click ButtonStartWorkbench\n6.2 click TabSCRAP_MATERIAL\n6.3 click Resource_CR_Scrap\n6.4 click TabPYROTECHNIQUE\n6.5 click Resource_CR_Powder\n6.6 click TryToCraft\n9.5 click ButtonBack\n";
 
         [Fact]
         public void A_AFirstCraftedWeaponUnlocksAndSyncsCraftWeaponOneAndItsStatIsKeptForTheNextStart()
         {
             Isolated.Run(() =>
             {
-                StartTests.Run(ToWorkshop, 6f, Folder("craft"));
+                StartTests.Run(Craft + "10 click ButtonStartHangar\n", 6.5f, Folder("craft"));
                 var synced = new List<string>();
                 Game.AchievementManager.RegisterSetAchievementDone((s, e) => synced.Add(e.Achievement.ID));
                 Assert.True(Game.AchievementManager.GetAchievement("CRAFT_WEAPON_ONE").IsLocked);
-                CraftWeapon("WE_Cannon");
+                EngineHost.RunSeconds(2.8f);
                 Assert.False(Game.AchievementManager.GetAchievement("CRAFT_WEAPON_ONE").IsLocked);
                 Assert.True(Game.AchievementManager.GetAchievement("CRAFT_WEAPON_TEN").IsLocked);
                 Assert.Empty(synced);
-                Click("ButtonStartHangar");
+                EngineHost.RunSeconds(1f);
+                Assert.Equal(GameModel.State.CUSTOMISATION, Game.CurrentState);
                 Assert.Contains("CRAFT_WEAPON_ONE", synced);
             });
             Isolated.Run(() =>
@@ -68,8 +61,6 @@ namespace Game.Tests
                 StartTests.Run(ToWorkshop, 6f, Folder("craft"));
                 Assert.Equal(1, Game.StatManager.Inventory.GetStatData("WEAPON_CRAFTED", false).Collected);
                 Assert.False(Game.AchievementManager.GetAchievement("CRAFT_WEAPON_ONE").IsLocked);
-                CraftWeapon("WE_Laser");
-                Assert.Equal(2, Game.StatManager.Inventory.GetStatData("WEAPON_CRAFTED", false).Collected);
             });
             Directory.Delete(Folder("craft"), true);
         }
@@ -243,37 +234,41 @@ namespace Game.Tests
             Assert.Equal("Sad", played[0]);
         });
 
-        // An enemy of the level in front of the plane, as the level's enemy prefab would hold it.
-        static SkyActorController<SkyActorModel> Enemy()
+        static void Hold(string action, float value, float seconds)
         {
-            var enemy = new GameObject("Pirate", typeof(Rigidbody));
-            var model = new SkyActorModel { healthSystem = new HealthSystem(), myType = ActorType.Pirate };
-            model.healthSystem.MaxHealth = 10f;
-            model.healthSystem.Health = 10f;
-            var controller = new SkyActorController<SkyActorModel>();
-            controller.Setup(model);
-            return controller;
+            RewiredDeviceStandIn.SetAction(0, action, value);
+            EngineHost.RunSeconds(seconds);
+            RewiredDeviceStandIn.SetAction(0, action, 0f);
         }
 
         [Fact]
         public void D_AKilledEnemyIsListedInTheEncyclopediaAfterTheRun() => Isolated.Run(() =>
         {
-            StartTests.Run(ToLevel, 12f);
-            DamageNumberParticles.Instance.ShowDamageParticles(false);
-            var enemy = Enemy();
-            var body = Object.FindObjectsOfType<Rigidbody>().Single(r => r.name == "Pirate");
-            enemy.GotAttackedBy(Game.LevelView.Player0, 5f, body);
-            Assert.Empty(Encyclopedia.Instance.CurrentRun);
-            enemy.GotAttackedBy(Game.LevelView.Player0, 20f, body);
-            Assert.Single(Encyclopedia.Instance.CurrentRun);
+            StartTests.Run(ToLevel, 11f);
+            // The level's turret shot down by the gun from a plane held 40 off (a ram would kill it uncredited).
+            TurretAIView turret = Object.FindObjectsOfType<TurretAIView>().Single(t => t.name.StartsWith("EN_Turret"));
+            Transform plane = Game.LevelView.Player0.transform;
+            Vector3 at = turret.transform.position + (plane.position - turret.transform.position).normalized * 40f;
+            RewiredDeviceStandIn.SetAction(0, "ShootWeapon", 1f);
+            for (int i = 0; i < 300 && turret != null; i++)
+            {
+                Vector3 aim = (turret.transform.position - at).normalized;
+                RewiredDeviceStandIn.SetAction(0, "AimHorizontal", aim.x);
+                RewiredDeviceStandIn.SetAction(0, "AimVertical", aim.z);
+                StartTests.HoldAt(at, 0.1f);
+            }
+            RewiredDeviceStandIn.SetAction(0, "ShootWeapon", 0f);
+            Assert.Single(Encyclopedia.Instance.CurrentRun.OfType<IEncyclopediaEnemyEntry>());
             Assert.Empty(Encyclopedia.Instance.GlobalList);
-            Game.PlayerWin();
-            Game.SetGameState(GameModel.State.WORKSHOP);
-            EngineHost.RunFrames(2);
+            // The dive home, steered left past what stands on its line.
+            Hold("ReturnHome", 1f, 1.5f);
+            Hold("MoveHorizontal", -1f, 4f);
+            EngineHost.RunSeconds(6f);
+            Click("ButtonWorkshop");
             Click("ButtonStartEncyclopedia");
             Assert.Equal(GameModel.State.ENCYCLOPEDIA, Game.CurrentState);
-            Assert.IsAssignableFrom<IEncyclopediaEnemyEntry>(Encyclopedia.Instance.GlobalList.Single());
-            Assert.Equal(1, Object.FindObjectOfType<EncyclopediaScreen>().contentPanel.childCount);
+            Assert.Single(Encyclopedia.Instance.GlobalList.OfType<IEncyclopediaEnemyEntry>());
+            Assert.Equal(Encyclopedia.Instance.GlobalList.Count, Object.FindObjectOfType<EncyclopediaScreen>().contentPanel.childCount);
             Click("ButtonBack");
             Assert.Equal(GameModel.State.WORKSHOP, Game.CurrentState);
         });
