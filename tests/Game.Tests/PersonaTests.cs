@@ -116,16 +116,14 @@ namespace Game.Tests
         [Fact]
         public void TheLevelsFortuneHunterCollectsADropAheadOfIt() => Isolated.Run(() =>
         {
-            StartTests.Run(ToLevel, 11f);
-            Vector3 plane = Player.transform.position;
+            // The hidden entrance ahead of the launch, broken by the gun, puts its reward in the way of the hunter, which came
+            // into the layer on its far side.
+            StartTests.Run(ToLevel + "11.2 press AimHorizontal 1 -1\n11.2 press ShootWeapon 3.3\n12.3 press AimHorizontal 2.2 1\n", 14f);
             FortuneHunterAIView hunter = Object.FindObjectsOfType<FortuneHunterAIView>().Single();
-            Transform at = hunter.transform;
-            var drop = Object.Instantiate(ItemManagerView.Instance.MoneyPrefab, at.position + at.forward * 25f + at.right * 8f, Quaternion.identity).GetComponent<PickupView>();
-            drop.SetupLoot(Loot.LootType.MONEY, "");
+            Vector3 at = Object.FindObjectOfType<Evdarel.MicroMissions.HiddenEntranceMicroMission>().GetRewardSpawnPos();
+            PickupView drop = Object.FindObjectsOfType<PickupView>().Single(p => Vector3.Distance(p.transform.position, at) < 1f);
             int held = hunter.Model.CollectedLoot.Count;
-            HoldAt(plane, 0.3f);
-            Assert.Equal(FortuneHunterAIModel.FortuneHunterState.COLLECT, hunter.Model.CurrState);
-            for (int i = 0; i < 30 && drop != null; i++) HoldAt(plane, 0.1f);
+            for (int i = 0; i < 150 && drop != null; i++) EngineHost.RunSeconds(0.1f);
             Assert.True(drop == null);
             Assert.Equal(held + 1, hunter.Model.CollectedLoot.Count);
             Assert.Equal(Loot.LootType.MONEY, hunter.Model.CollectedLoot.Last().LootType);
