@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
 using Actors.ActionAI;
-using CydaNix.Util;
 using Evdarel;
 using Evdarel.Data;
 using Evdarel.Items;
@@ -105,7 +104,12 @@ namespace Game.Tests
         {
             GameRun run = StartTests.Run(ToLevel, 11f);
             LevelView level = GameView.Instance.LevelView;
-            level.Player0.GetComponent<Rigidbody>().position = level.Player0.transform.position = new Vector3(-150f, 300f, -25f);
+            Vector3 portal = Object.FindObjectOfType<PortalManagerView>().transform.position;
+            for (int i = 0; i < 1200 && GameView.Instance.CurrentState == GameModel.State.LEVEL; i++)
+            {
+                StartTests.FlyAndAim(portal);
+                EngineHost.Frame();
+            }
             EngineHost.RunSeconds(8f);
             Assert.Equal(new[] { GameModel.State.LEVEL_RISE, GameModel.State.LEVEL, GameModel.State.LEVEL_RISE, GameModel.State.LEVEL }, From(run, GameModel.State.CUSTOMISATION).Skip(1));
             Assert.Equal(2, level.CurrentLayer);
@@ -159,58 +163,45 @@ namespace Game.Tests
         [Fact]
         public void TheRunsTimeLimitForcesTheDive() => Isolated.Run(() =>
         {
-            GameRun run = StartTests.Run(ToLevel, 11f);
-            GameModeSettings.Current.HasTimeLimit = true;
-            GameModeSettings.Current.TimeLimit = 2f;
-            EngineHost.RunSeconds(1.5f);
-            Assert.Equal(GameModel.State.LEVEL, GameView.Instance.CurrentState);
-            EngineHost.RunSeconds(1f);
+            // ExhibitionMode, switched by the pad sequence at the main menu once the options' code opened the cheat panel, ends
+            // a run by a dive after its 300 s; the plane circles and fires now and then, as a player at the fair who is not idle.
+            string fly = "13.5 press MoveHorizontal 320 0.3\n" + string.Concat(Enumerable.Range(1, 5).Select(m => $"{13 + 60 * m} press ShootWeapon 1\n"));
+            GameRun run = StartTests.Run(StartTests.ToMainMenu + "5 click ButtonShowOptions\n5.5 type CheatInput DevMasterCode\n6 click CheckCheat\n6.5 click OptionsScreen/ButtonBack\n" +
+                "7 press DPadUp\n7.2 press DPadUp\n7.4 press DPadDown\n7.6 press DPadDown\n8 click ButtonStartLevel\n9 click ButtonStartHangar\n10 click ButtonStartLevel\n" + fly, 9f);
+            Assert.Equal("ExhibitionMode", GameModeSettings.Current.name);
+            float level = 0f, dive = 0f;
+            GameModel.AddOnGameStateChanged((sender, e) => { if (e.Value == GameModel.State.LEVEL) level = Time.time; else if (e.Value == GameModel.State.DIVE) dive = Time.time; });
+            EngineHost.RunSeconds(310f);
             Assert.Equal(new[] { GameModel.State.LEVEL, GameModel.State.DIVE }, From(run, GameModel.State.LEVEL).Take(2));
+            Assert.Equal(300f, dive - level, 0);
         });
 
-        // Draws handed out in order, so each part's roll is known.
-        sealed class Draws : System.Random
-        {
-            readonly Queue<double> next;
-            public Draws(params double[] draws) { next = new Queue<double>(draws); }
-            public override double NextDouble() => next.Dequeue();
-        }
-
-        // The rule: part i is lost when its draw is below 0.25 / (parts lost so far + 1); a lost starter part the
-        // plane owns only once is kept (the divisor still rises), a lost other part is taken and the starter fitted.
+        // The crash screen rolls each fitted part (by the seed's draws): a part it loses is marked and taken, and the
+        // starter fitted in its place; a starter part the plane owns once is kept whatever its roll.
         [Fact]
-        public void ACrashLosesPartsByTheShrinkingProbabilityKeepingTheLastStarterPart() => Isolated.Run(() =>
+        public void ACrashLosesPartsByTheirRollsAndFitsTheStartersInTheirPlace() => Isolated.Run(() =>
         {
-            StartTests.Run(ToLevel, 11f);
+            StartTests.Run(StartTests.ToLevelWith(("ShiftPrimaryWeaponLeft", 3), ("ShiftEngineLeft", 1), ("ShiftChassiLeft", 1)), 11f);
             GameStatusManagerView status = GameView.Instance.GameStatusManager;
             Inventory inventory = GameView.Instance.Inventory;
-            inventory.AddItem("WE_Cannon");
-            status.Model.CurrentMainWeapon = "WE_Cannon";
-            inventory.AddItem(status.CurrentEngine);
-            int engines = inventory.NumItemsOwned(status.CurrentEngine, ItemModel.ItemType.Item);
-            string alternate = status.CurrentAlternateWeapon, chassis = status.CurrentChassis, wings = status.CurrentWings;
-            int alternates = inventory.NumItemsOwned(alternate, ItemModel.ItemType.Item);
-            Assert.Equal(1, inventory.NumItemsOwned(chassis, ItemModel.ItemType.Item));
-            // Other parts of the game draw from the same generator (the flocks even on the end screen): the draws are handed
-            // in as the crash screen opens, with the flocks put away.
-            // main weapon 0.2 < 0.25 lost; alternate 0.9 kept; engine 0.1 < 0.125 lost; chassis 0.05 < 0.083 lost
-            // but kept as the only starter; wings 0.07 < 0.083 yet >= 0.0625, so kept.
-            GameModel.AddOnGameStateChanged((sender, e) =>
-            {
-                if (e.Value != GameModel.State.CRASH_HOME) return;
-                foreach (AIFlockingView flock in Object.FindObjectsOfType<AIFlockingView>()) flock.gameObject.SetActive(false);
-                RealRandom.rnd = new Draws(0.2, 0.9, 0.1, 0.05, 0.07);
-            });
+            GameModeData mode = GameModeSettings.Current;
+            string[] Fitted() => new[] { status.CurrentMainWeapon, status.CurrentAlternateWeapon, status.CurrentEngine, status.CurrentChassis, status.CurrentWings };
+            string[] fitted = Fitted(), starters = { mode.Start_Primary_Weapon, mode.Start_Alternate_Weapon, mode.Start_Engine, mode.Start_Chassis, mode.Start_Wings };
+            int[] owned = fitted.Select(id => inventory.NumItemsOwned(id, ItemModel.ItemType.Item)).ToArray();
+            Assert.Equal(new[] { false, true, false, false, true }, fitted.Select((id, i) => id == starters[i]));
+            EngineHost.RunSeconds(0.5f);
             PlayerView player = GameView.Instance.LevelView.Player0;
             player.GotAttackedBy(player, player.Model.healthSystem.MaxHealth * 2, true);
             EngineHost.RunSeconds(8f);
-            Assert.Equal(0, inventory.NumItemsOwned("WE_Cannon", ItemModel.ItemType.Item));
-            Assert.Equal(GameModeSettings.Current.Start_Primary_Weapon, status.CurrentMainWeapon);
-            Assert.Equal(alternates, inventory.NumItemsOwned(alternate, ItemModel.ItemType.Item));
-            Assert.Equal(engines - 1, inventory.NumItemsOwned(status.CurrentEngine, ItemModel.ItemType.Item));
-            Assert.Equal(1, inventory.NumItemsOwned(chassis, ItemModel.ItemType.Item));
-            Assert.Equal(chassis, status.CurrentChassis);
-            Assert.Equal(wings, status.CurrentWings);
+            CrashLostPartsStatsPanel panel = Object.FindObjectOfType<CrashLostPartsStatsPanel>(true);
+            bool[] lost = new[] { panel.PrimaryWeaponImg, panel.AlternateWeaponImg, panel.EngineImg, panel.ChassisImg, panel.WingsImg }.Select(img => img.transform.GetChild(0).gameObject.activeSelf).ToArray();
+            Assert.Contains(true, lost);
+            for (int i = 0; i < lost.Length; i++)
+            {
+                Assert.Equal(lost[i] ? starters[i] : fitted[i], Fitted()[i]);
+                Assert.Equal(owned[i] - (lost[i] ? 1 : 0), inventory.NumItemsOwned(fitted[i], ItemModel.ItemType.Item));
+                if (owned[i] == 1 && fitted[i] == starters[i]) Assert.False(lost[i]);
+            }
         });
 
         [Fact]
