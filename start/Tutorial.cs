@@ -74,6 +74,8 @@ namespace Start
             s.fishToCatchNumber = 1;
             var target = Node("Target1", holder.transform, typeof(BoxCollider)).AddComponent<TutorialTargetController>();
             target.transform.position = new Vector3(-80f, PlayerSettings.Level_Y_Interval, -80f);
+            // A board as wide as the drones, deeper than a bullet's step (4 a frame), so a shot through it is not stepped over.
+            target.GetComponent<BoxCollider>().size = new Vector3(10f, 10f, 10f);
             s.targets = new List<TutorialTargetController> { target };
             s.dronePrefab = Goal("TutorialDrone", true);
             s.dronePrefab.AddComponent<TutorialDroneController>();

@@ -118,14 +118,42 @@ namespace Game.Tests
             Assert.Null(TutorialController.Instance);
         });
 
+        // The gun turned along (x, z), then a burst from (atX, atZ).
+        static void Shoot(float x, float z, float atX, float atZ)
+        {
+            RewiredDeviceStandIn.SetAction(0, "AimHorizontal", x);
+            RewiredDeviceStandIn.SetAction(0, "AimVertical", z);
+            EngineHost.RunSeconds(1f);
+            FlyTo(atX, atZ);
+            RewiredDeviceStandIn.SetAction(0, "ShootWeapon", 1f);
+            EngineHost.RunSeconds(0.25f);
+            RewiredDeviceStandIn.SetAction(0, "ShootWeapon", 0f);
+            EngineHost.RunSeconds(0.5f);
+        }
+
         [Fact]
         public void TheHarpoonPullsTheShieldOffTheTrainerTurretAndCompletesItsMission() => Isolated.Run(() =>
         {
-            ToHangar(StartTests.ToLevel + "12 press UISubmit\n");
+            GameRun run = ToHangar(StartTests.ToLevel + "12 press UISubmit\n");
             EngineHost.RunSeconds(7f);
             TutorialController tutorial = TutorialController.Instance;
-            // The missions before it are flown as in the first test; this one starts where they end.
-            tutorial.TutorialState = TutorialController.TutorialStateEnum.HARPOON_SHIELDS;
+            // The missions before it flown as in the first test; the target and the two drones shot from 20 units off.
+            Press("UIConfirm");
+            FlyTo(60f, 60f); FlyTo(-60f, 60f);
+            Press("UIConfirm");
+            FlyTo(120f, 0f); FlyTo(-120f, 0f);
+            Press("UIConfirm");
+            FlyTo(0f, 150f); FlyTo(0f, 100f); FlyTo(0f, -150f); FlyTo(0f, -100f);
+            Press("UIConfirm");
+            FlyTo(80f, -80f);
+            Press("UIConfirm");
+            Shoot(0f, -1f, -80f, -60f);
+            Press("UIConfirm");
+            Shoot(0f, 1f, 100f, 80f);
+            Press("UIConfirm");
+            Shoot(0f, 1f, -100f, 80f);
+            Assert.Equal(TutorialController.TutorialStateEnum.HARPOON_SHIELDS, tutorial.TutorialState);
+            FlyTo(0f, 0f);
             Press("UIConfirm");
             // South-east past the turret: the harpoon aimed at it hooks its shield, and the flight pulls it off.
             RewiredDeviceStandIn.SetAction(0, "MoveHorizontal", 0.707f);
@@ -139,6 +167,12 @@ namespace Game.Tests
             EngineHost.RunSeconds(1.5f);
             Assert.Equal(TutorialController.TutorialStateEnum.DIVE, tutorial.TutorialState);
             Assert.Equal("You are ready to fly!", TutorialScreen.Instance.TipsPanel.examinerText.text);
+            // The last mission: the dive, held over a second, finishes the tutorial.
+            Press("UIConfirm");
+            RewiredDeviceStandIn.SetAction(0, "ReturnHome", 1f);
+            EngineHost.RunSeconds(1.5f);
+            Assert.Equal(GameModel.State.DIVE, run.States.Last());
+            Assert.Equal(1, SingletonPlayerPrefs.Instance.GetInt("ingametutorial", 0));
         });
 
         [Fact]
