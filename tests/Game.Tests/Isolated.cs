@@ -3,6 +3,7 @@ using System.IO;
 using System.Reflection;
 using System.Runtime.ExceptionServices;
 using System.Runtime.Loader;
+using System.Threading;
 
 namespace Game.Tests
 {
@@ -22,8 +23,19 @@ namespace Game.Tests
             }
         }
 
-        // Runs a lambda that captures nothing in a fresh context.
+        // Runs a lambda that captures nothing in a fresh context, on a thread of its own that ends with
+        // it: a pooled thread that outlives an unloaded context kept its thread statics, and a later
+        // context's read of them crashed the runtime (AccessViolationException in GetGCThreadStaticBase).
         public static void Run(Action body)
+        {
+            ExceptionDispatchInfo error = null;
+            var thread = new Thread(() => { try { RunHere(body); } catch (Exception e) { error = ExceptionDispatchInfo.Capture(e); } });
+            thread.Start();
+            thread.Join();
+            error?.Throw();
+        }
+
+        static void RunHere(Action body)
         {
             var context = new Context();
             string data = Directory.CreateTempSubdirectory("game-test-").FullName;
