@@ -175,7 +175,7 @@ namespace Start
             enemies.gameObject.SetActive(false);
             spawner.transform.SetParent(enemies, false);
             spawner.transform.position = new Vector3(-70f, 300f, 60f);
-            spawner.AddComponent<PlaceHolderSpawner>().prefab = Pirate("EN_Pirate", helper).transform;
+            spawner.AddComponent<PlaceHolderSpawner>().prefab = Aces(Pirate("EN_Pirate", helper)).transform;
             spawner.SetActive(true);
         }
     }

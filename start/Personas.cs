@@ -13,14 +13,19 @@ namespace Start
     {
         static partial void BuildBosses()
         {
-            if (AceManager.instance == null) new GameObject("AceManager").AddComponent<AceManager>().SpawnOnLayers = new();
+            // Aces roll on layer 1, where the enemies with ace variants stand (layer 2's bosses and whale have none, and a roll
+            // there would only spend the cap): a red ace rarely and once, a black one twice as often and twice at most.
+            if (AceManager.instance == null) new GameObject("AceManager").AddComponent<AceManager>().SpawnOnLayers = new()
+            {
+                new AceSpawnSettings { Layer = 1, RedSpawnProbability = 5, MaxRedAces = 1, BlackSpawnProbability = 10, MaxBlackAces = 2 },
+            };
             var spawner = UnityEngine.Object.FindObjectOfType<ParticleSpawner>();
             if (spawner.allParticles == null || spawner.allParticles.Length == 0)
                 spawner.allParticles = Array.ConvertAll(Enum.GetNames(typeof(ParticleSpawner.ParticleType)), n => Asset(new GameObject(n)));
             Factions(UnityEngine.Object.FindObjectOfType<Actors.AI.FractionMatrix>());
             Transform enemies = GameObject.Find(GameModeSettings.Current.LevelPrefix + 1).transform.Find("Enemies");
             enemies.gameObject.SetActive(false);
-            Place(enemies, new Vector3(0f, 300f, -150f), Enemy<SniperAIView, SniperAIModel>("EN_Sniper", PersonaTypes.AggresivePlanePersona, true, m => m.scanRange = 200f));
+            Place(enemies, new Vector3(0f, 300f, -150f), Aces(Enemy<SniperAIView, SniperAIModel>("EN_Sniper", PersonaTypes.AggresivePlanePersona, true, m => m.scanRange = 200f)));
             GameObject fisher = Enemy<FisherAIView, FisherAIModel>("EN_Fisher", PersonaTypes.FisherPlanePersona, false, m =>
             {
                 m.myType = ActorType.Fisher;
@@ -33,9 +38,9 @@ namespace Start
             // Its rope reels a catch in nearer than the plane's, to within the fisher's collect distance.
             harpoon.harpoonManagerPrefab = Asset(UnityEngine.Object.Instantiate(harpoon.harpoonManagerPrefab.gameObject)).transform;
             harpoon.harpoonManagerPrefab.GetComponent<ConstrainedRope>().MinJointLength = 2f;
-            Place(enemies, new Vector3(-10f, 300f, 40f), fisher);
+            Place(enemies, new Vector3(-10f, 300f, 40f), Aces(fisher));
             // A fortune hunter after drops alone, with room for three.
-            Place(enemies, new Vector3(-60f, 300f, 150f), Enemy<FortuneHunterAIView, FortuneHunterAIModel>("EN_FortuneHunter", PersonaTypes.NeutralPlanePersona, false, m =>
+            Place(enemies, new Vector3(-60f, 300f, 150f), Aces(Enemy<FortuneHunterAIView, FortuneHunterAIModel>("EN_FortuneHunter", PersonaTypes.NeutralPlanePersona, false, m =>
             {
                 m.myType = ActorType.FortuneHunter;
                 m.CollectLoot = new[] { Loot.LootType.MONEY, Loot.LootType.HEALTH };
@@ -45,7 +50,7 @@ namespace Start
                 m.DropCarriedLoot = true;
                 m.DiveTransitionDuration = 1f;
                 m.DeleteAfterDive = true;
-            }));
+            })));
             var kinds = new[]
             {
                 Enemy<Evdarel.RusherAI.RusherAIView, Evdarel.RusherAI.RusherAIModel>("EN_Rusher", PersonaTypes.KamikazePlanePersona, false),
@@ -61,7 +66,7 @@ namespace Start
             regenerate.transform.SetParent(kinds[6].transform, false);
             kinds[6].GetComponent<ScoutTowerAIView>().Model.RegenerateParticleSystem = regenerate.GetComponent<ParticleSystem>();
             for (int i = 0; i < kinds.Length; i++)
-                Place(enemies, Quaternion.Euler(0f, 45f * i + 20f, 0f) * Vector3.forward * 120f + Vector3.up * 300f, kinds[i]);
+                Place(enemies, Quaternion.Euler(0f, 45f * i + 20f, 0f) * Vector3.forward * 120f + Vector3.up * 300f, Aces(kinds[i]));
             GameObject flocker = Flocker(enemies);
             for (int i = 0; i < 5; i++) Place(enemies, new Vector3(-100f + 6f * i, 300f, 6f * (i % 2)), flocker, false);
         }
@@ -94,6 +99,28 @@ namespace Start
             Asset(go);
             go.SetActive(true);
             return go;
+        }
+
+        // The red and black aces that a spawner may put in the prefab's place, each a copy of it decorated as an ace:
+        // a plane's model names them, any other enemy an AceReferences.
+        static GameObject Aces(GameObject prefab)
+        {
+            GameObject red = Ace(prefab, "RedAce"), black = Ace(prefab, "BlackAce");
+            object holder = prefab.GetComponent<IPlaneAIView>() is Component view ? view.GetType().GetField("Model").GetValue(view) : prefab.AddComponent<Actors.AI.AceReferences>();
+            Set(holder, holder is PlaneAIModel ? "RedAce" : "_redAce", red);
+            Set(holder, holder is PlaneAIModel ? "BlackAce" : "_blackAce", black);
+            return prefab;
+        }
+
+        static GameObject Ace(GameObject prefab, string suit)
+        {
+            prefab.SetActive(false);
+            GameObject ace = UnityEngine.Object.Instantiate(prefab);
+            prefab.SetActive(true);
+            ace.name = prefab.name + "_" + suit;
+            new GameObject(suit + "Decor").transform.SetParent(ace.transform, false);
+            Asset(ace).SetActive(true);
+            return ace;
         }
 
         // A spawner not kept spawns once: each enabling of the level spawns anew, and what no layer

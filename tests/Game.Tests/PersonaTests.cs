@@ -61,11 +61,26 @@ namespace Game.Tests
             Assert.Contains(shots, s => s.Active);
         });
 
+        // The level's spawners roll the layer's aces (the start's AceManager settings): a red or black ace, a copy of the
+        // spawner's prefab, stands in its place, no more of each suit than the layer's cap.
+        [Fact]
+        public void TheLevelsSpawnersPutAcesInTheirPrefabsPlaceWithinTheLayersCaps() => Isolated.Run(() =>
+        {
+            StartTests.Run(ToLevel, 11f);
+            AceSpawnSettings layer = AceManager.instance.SpawnOnLayers.Single(s => s.Layer == GameView.Instance.LevelView.CurrentLayer);
+            PlaceHolderSpawner[] aces = Object.FindObjectsOfType<PlaceHolderSpawner>().Where(s => s.spawnedObject != null && s.spawnedObject.name.Contains("Ace(")).ToArray();
+            Assert.NotEmpty(aces);
+            Assert.All(aces, s => Assert.StartsWith(s.prefab.name + "_", s.spawnedObject.name));
+            Assert.InRange(aces.Count(s => s.spawnedObject.name.Contains("_RedAce")), 0, layer.MaxRedAces);
+            Assert.InRange(aces.Count(s => s.spawnedObject.name.Contains("_BlackAce")), 0, layer.MaxBlackAces);
+        });
+
         [Fact]
         public void EachPersonaKindTheLevelPlacesTakesOrdersFromItsPersona() => Isolated.Run(() =>
         {
             StartTests.Run(ToLevel, 11f);
-            var kinds = Object.FindObjectsOfType<MonoBehaviour>().OfType<IAIView>().Where(v => ((Component)v).name.StartsWith("EN_")).ToDictionary(v => ((Component)v).name.Replace("(Clone)", ""));
+            // An ace counts as its kind.
+            var kinds = Object.FindObjectsOfType<MonoBehaviour>().OfType<IAIView>().Where(v => ((Component)v).name.StartsWith("EN_")).ToDictionary(v => ((Component)v).name.Replace("(Clone)", "").Replace("_RedAce", "").Replace("_BlackAce", ""));
             var before = kinds.ToDictionary(k => k.Key, k => ((Component)k.Value).transform.position);
             var moved = kinds.ToDictionary(k => k.Key, k => 0f);
             for (int i = 0; i < 30; i++)
