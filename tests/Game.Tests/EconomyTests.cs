@@ -106,13 +106,18 @@ namespace Game.Tests
             Assert.Equal(GameModel.State.LEVEL, Game.CurrentState);
         }
 
-        // The plane steered by the stick to the level's trader of that kind, until it is in reach.
+        // The plane steered by the stick to the level's trader of that kind, until it is in reach; the layer's portal,
+        // which would lift the plane to the next layer, is passed by its side.
         static T TraderAtThePlayer<T>() where T : TradeInterface
         {
             T trader = Object.FindObjectsOfType<T>().Single(t => t.GetType() == typeof(T));
+            Transform plane = Game.LevelView.Player0.transform;
+            Vector3 portal = Object.FindObjectsOfType<PortalManagerView>().Select(p => p.transform.position).OrderBy(p => Vector3.Distance(p, plane.position)).First();
             for (int i = 0; i < 1200 && !trader.IsInRange; i++)
             {
-                StartTests.FlyAndAim(trader.transform.position);
+                Vector3 at = trader.transform.position;
+                bool portalAhead = Vector3.Distance(plane.position, portal) < Vector3.Distance(plane.position, at) && Vector3.Angle(portal - plane.position, at - plane.position) < 15f;
+                StartTests.FlyAndAim(portalAhead ? portal + Vector3.Cross(at - plane.position, Vector3.up).normalized * 40f : at);
                 EngineHost.Frame();
             }
             Assert.True(trader.IsInRange);
