@@ -156,13 +156,22 @@ namespace Game.Tests
             HoldAt(Player.transform.position, 4f);
             Assert.Equal(2, Enemies.Length);
 
-            GameView.Instance.SetGameState(GameModel.State.PAUSE);
-            EngineHost.Frame();
+            // The player pauses the run by its key, and resumes it.
+            void Pause()
+            {
+                Rewired.RewiredDeviceStandIn.SetAction(0, "Pause", 1f);
+                EngineHost.Frame();
+                Rewired.RewiredDeviceStandIn.SetAction(0, "Pause", 0f);
+                EngineHost.Frame();
+            }
+            Pause();
+            Assert.Equal(GameModel.State.PAUSE, GameView.Instance.CurrentState);
             Vector3 at = pirate.transform.position;
             EngineHost.RunSeconds(1f);
             Assert.False(pirate.GetComponent<AIAgent>().IsReallyActive && pirate.GetComponent<ActionAI.Core.AIControllers.AIPlaneController>().CanMove);
             Assert.Equal(at, pirate.transform.position);
-            GameView.Instance.SetGameState(GameModel.State.LEVEL);
+            Pause();
+            Assert.Equal(GameModel.State.LEVEL, GameView.Instance.CurrentState);
             EngineHost.RunSeconds(0.5f);
             Assert.NotEqual(at, pirate.transform.position);
         });
