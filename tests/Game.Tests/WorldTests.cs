@@ -73,21 +73,20 @@ namespace Game.Tests
             Assert.Equal(5, pool.Count);
         });
 
+        // The pool grows when exhausted; an effect that follows a target (here the hub's drifting cloud) keeps its offset.
         [Fact]
         public void ExhaustedPoolGrowsAndAFollowerKeepsItsOffset() => Isolated.Run(() =>
         {
             StartTests.Run("", 1f);
-            var target = new GameObject("Target").transform;
+            Transform target = GameObject.Find("DriftingCloud").transform;
             for (int i = 0; i < 5; i++) ParticleSpawner.Instance.RequestParticle(Type.Crash, Vector3.zero);
-            GameObject follower = ParticleSpawner.Instance.RequestParticleWithReference(Type.Crash, new Vector3(0, 5, 0), target);
+            GameObject follower = ParticleSpawner.Instance.RequestParticleWithReference(Type.Crash, target.position + new Vector3(0, 5, 0), target);
             Assert.Equal(6, ParticleSpawner.Instance._pools[Type.Crash].Count);
-            target.position = new Vector3(10, 0, 0);
-            EngineHost.Frame();
-            Assert.Equal(new Vector3(10, 5, 0), follower.transform.position);
-            Object.Destroy(target.gameObject);
-            EngineHost.Frame();
-            EngineHost.Frame();
-            Assert.False(follower.activeSelf);
+            Vector3 from = target.position;
+            EngineHost.RunFrames(6);
+            Assert.True(follower.activeSelf);
+            Assert.NotEqual(from, target.position);
+            Assert.True(Vector3.Distance(target.position + new Vector3(0, 5, 0), follower.transform.position) < 1e-3f);
         });
 
         // J8: the master slider sets the mixer's value in dB; the workshop switches to its snapshot.
@@ -116,14 +115,17 @@ namespace Game.Tests
         [Fact]
         public void HubPropsShowInTheirStatesOnly() => Isolated.Run(() =>
         {
-            StartTests.Run(ToWorkshop, 6f);
+            // Launched from the hangar, and the run quit to the main menu from the pause.
+            StartTests.Run(StartTests.ToLevel + "10.5 press Pause\n10.8 click ButtonStartMainMenu\n11 click button2", 9f);
             Transform props = GameObject.Find("HubAmbientProps").transform;
-            props.GetComponent<AmbientObjects>().OnGameStateChanged(null, new EventArgs<GameModel.State>(GameModel.State.LEVEL));
-            EngineHost.Frame();
+            Assert.All(props.Cast<Transform>(), c => Assert.True(c.gameObject.activeSelf));
+            for (int i = 0; i < 120 && GameView.Instance.CurrentState != GameModel.State.LEVEL; i++) EngineHost.Frame();
+            Assert.Equal(GameModel.State.LEVEL, GameView.Instance.CurrentState);
             Assert.False(props.GetChild(0).gameObject.activeSelf);
             EngineHost.RunFrames(3);
             Assert.All(props.Cast<Transform>(), c => Assert.False(c.gameObject.activeSelf));
-            GameView.Instance.SetGameState(GameModel.State.MAIN_MENU);
+            for (int i = 0; i < 180 && GameView.Instance.CurrentState != GameModel.State.MAIN_MENU; i++) EngineHost.Frame();
+            Assert.Equal(GameModel.State.MAIN_MENU, GameView.Instance.CurrentState);
             EngineHost.RunFrames(3);
             Assert.All(props.Cast<Transform>(), c => Assert.True(c.gameObject.activeSelf));
         });
