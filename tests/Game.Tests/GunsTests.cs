@@ -126,15 +126,21 @@ namespace Game.Tests
         {
             StartTests.Run(StartTests.ToMainMenu + "5 click ButtonStarCoOp\n6 press Submit\n6.5 press 1 Submit\n7 press PauseGame\n11 press 1 StickX 0.3\n11.5 press 1 Submit\n12.5 press 1 Interact 2", 12.4f);
             PlayerCoopView zeppelin = GameView.Instance.LevelView.PlayerCoop;
-            zeppelin.Model.healthSystem.MaxHealth = zeppelin.Model.healthSystem.Health = 10000f;
             var turret = (TurretStation)zeppelin.LeftTurretStation;
-            TurretStarPickUp star = Object.FindObjectsOfType<TurretStarPickUp>().First();
+            // Player 1 turns the turret at the nearest of the level's stars by the stick (its angle less 90 degrees is the
+            // turret's heading) while it fires.
+            Transform gun = turret.WeaponView.Transform;
+            TurretStarPickUp star = Object.FindObjectsOfType<TurretStarPickUp>().OrderBy(s => Vector3.Distance(s.transform.position, gun.position)).First();
             Collider collider = star.GetComponent<Collider>();
             for (int i = 0; i < 120 && collider.enabled; i++)
             {
-                star.transform.position = turret.WeaponView.Transform.position + turret.WeaponView.Transform.forward * 15f;
+                Vector3 d = Vector3.Scale(star.transform.position - gun.position, new Vector3(1f, 0f, 1f)).normalized;
+                RewiredDeviceStandIn.SetAction(1, "StickX", d.z);
+                RewiredDeviceStandIn.SetAction(1, "StickY", -d.x);
                 EngineHost.Frame();
             }
+            RewiredDeviceStandIn.SetAction(1, "StickX", 0f);
+            RewiredDeviceStandIn.SetAction(1, "StickY", 0f);
             Assert.False(collider.enabled);
             EngineHost.RunSeconds(1.2f);
             Assert.False(star.gameObject.activeSelf);
