@@ -107,7 +107,8 @@ namespace Game.Tests
             GameObject tower = TowerAfterTheFirstKill();
             Shoot(true);
             FlyAt(() => tower.transform.position, () => Actor("EN_PodSmuggler") != null, 40f);
-            // The chase after the smuggler outlasts the start's plane under the layer's fire.
+            // The chase after the smuggler outlasts the start's plane under the layer's fire: flown straight through the layer,
+            // the starter's 100 HP are down to about 20 when the smuggler comes, and it is shot down early in the chase.
             Tough();
             AISkyActor smuggler = Actor("EN_PodSmuggler");
             Assert.NotNull(smuggler);

@@ -92,20 +92,24 @@ namespace Game.Tests
         [Fact]
         public void ASlowdownGasEngineLeavesACloudThatSlowsWhatItTouchesUntilItIsGone() => Isolated.Run(() =>
         {
-            Level("11 press SpecialAbility 0.2", 11.5f, EngineItemModel.SpecialAbility.SLOWDOWNGAS);
-            Vector3 cloud = Object.FindObjectOfType<SlowdownGasParticleCollider>().transform.position;
-            var body = new GameObject("Crate", typeof(SphereCollider)).AddComponent<Rigidbody>();
-            body.useGravity = false;
-            float SpeedAfterAStep()
+            PlayerView player = Level("", 10.5f, EngineItemModel.SpecialAbility.SLOWDOWNGAS);
+            // The plane flies at the level's pirate and lets the gas out when it is near.
+            Rigidbody pirate = Object.FindObjectsOfType<MonoBehaviour>().OfType<ISkyActorView>().First(a => a.ActorType == ActorType.Pirate).myRigidbody;
+            for (float t = 0f; t < 10f && Vector3.Distance(pirate.position, player.transform.position) > 10f; t += EngineHost.FrameTime)
             {
-                body.position = body.transform.position = cloud + Vector3.right * 8f;
-                body.velocity = Vector3.up * 10f;
-                EngineHost.RunSeconds(0.05f);
-                return body.velocity.magnitude;
+                StartTests.FlyAndAim(pirate.position);
+                EngineHost.Frame();
             }
-            Assert.True(SpeedAfterAStep() < 7f);
+            float speed = pirate.velocity.magnitude;
+            Assert.True(speed > 1f);
+            Rewired.RewiredDeviceStandIn.SetAction(0, "SpecialAbility", 1f);
+            EngineHost.Frame();
+            Rewired.RewiredDeviceStandIn.SetAction(0, "SpecialAbility", 0f);
+            EngineHost.RunFrames(3);
+            Assert.True(pirate.velocity.magnitude < speed * 0.5f);
+            // The cloud is gone after its time (its emission and its particles' life).
             EngineHost.RunSeconds(14f);
-            Assert.Equal(10f, SpeedAfterAStep(), 3);
+            Assert.Empty(Object.FindObjectsOfType<SlowdownGasParticleCollider>());
         });
 
         [Fact]
@@ -136,11 +140,23 @@ namespace Game.Tests
             Give(BodyItemModel.PassiveAbility.LASER_SIGHT);
             LineRenderer laser = player.GetComponent<PlaneCustomizationManager>().MyTurret.GetComponentInChildren<LineRenderer>();
             Assert.True(Vector3.Distance(player.AimDir.normalized, (laser.GetPosition(1) - laser.GetPosition(0)).normalized) < 1e-3f);
-            var pickup = new GameObject("Pickup", typeof(BoxCollider)) { tag = "Pickup" }.AddComponent<PickupView>();
-            pickup.Model = new PickupModel();
-            pickup.transform.position = player.transform.position + Vector3.right * 30f;
+            // The plane flies round to the north of the level's bonus tree and south through it (clear of the gate race to its
+            // east, whose screen holds the magnet off); the tree throws a health pack beside it, which the plane circles until
+            // the magnet draws it in.
+            Transform tree = Object.FindObjectOfType<HealthPackTrigger>().transform;
             Give(BodyItemModel.PassiveAbility.PICKUP_MAGNET);
-            Assert.True(pickup.Model.Attracting);
+            PickupView pack = null;
+            bool north = false, attracted = false;
+            for (float t = 0f; t < 15f && !attracted; t += EngineHost.FrameTime)
+            {
+                north |= player.transform.position.z > tree.position.z + 60f;
+                pack = pack ?? Object.FindObjectsOfType<PickupView>().FirstOrDefault(p => p.Model.LootType == Loot.LootType.HEALTH);
+                StartTests.FlyAndAim(pack != null ? new Vector3(Mathf.Min(pack.transform.position.x, tree.position.x - 10f), 300f, pack.transform.position.z)
+                    : north ? tree.position : tree.position + new Vector3(-20f, 0f, 80f));
+                EngineHost.Frame();
+                attracted = pack != null && pack.Model.Attracting;
+            }
+            Assert.True(attracted);
         });
 
         static void Hold(HarpoonGunView gun, System.Action place, float seconds = 1f)
