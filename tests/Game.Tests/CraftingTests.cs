@@ -19,12 +19,11 @@ namespace Game.Tests
         static CraftingManager Bench => Object.FindObjectOfType<CraftingManager>();
         static int Filled => Bench.CraftingSlots.Count(s => s != null);
 
-        // Boots to the workshop, hands the player money and opens the workbench, as a player who
-        // has done its tutorial unless asked for it.
-        static void Workbench(int money, bool tutorial = false)
+        // Boots to the workshop (with the options' cheat money unless poor: one craft costs a run's
+        // loot) and opens the workbench, as a player who has done its tutorial unless asked for it.
+        static void Workbench(bool poor = false, bool tutorial = false)
         {
-            StartTests.Run(ToWorkshop, 6f);
-            Game.GameStatusManager.ChangeCurrentMoney(money);
+            StartTests.Run(poor ? ToWorkshop : EconomyTests.RichToWorkshop, 7f);
             if (!tutorial) TutorialDone();
             Click("ButtonStartWorkbench");
             Assert.Equal(GameModel.State.WORKBENCH, Game.CurrentState);
@@ -59,7 +58,7 @@ namespace Game.Tests
         [Fact]
         public void J5_CraftsAWeaponFromTwoOwnedResources() => Isolated.Run(() =>
         {
-            Workbench(100);
+            Workbench();
             Transform inventions = Bench.transform.Find("GoToInventions");
             Assert.False(inventions.gameObject.activeSelf);
             Assert.False(Bench.CraftingSuccessPanel.gameObject.activeSelf || Bench.CraftingFailPanel.gameObject.activeSelf);
@@ -71,7 +70,7 @@ namespace Game.Tests
             Assert.Equal(0, Owned("CR_Scrap"));
             Assert.Equal(0, Owned("CR_Spring"));
             Assert.Equal(1, Owned("WE_Flak"));
-            Assert.Equal(70, Money);
+            Assert.Equal(49970, Money);
             // Counted once as owned and once as crafted.
             Assert.Equal(2, Game.StatManager.Inventory.GetStatData("WE_Flak", false).Collected);
             Assert.Equal(1, Game.StatManager.Inventory.GetStatData("WEAPON_CRAFTED", false).Collected);
@@ -90,7 +89,7 @@ namespace Game.Tests
         [Fact]
         public void J5_SellsACraftedWeaponFromTheDescriptionPanel() => Isolated.Run(() =>
         {
-            Workbench(100);
+            Workbench();
             Put("CR_Scrap", "CR_Spring");
             Craft();
             Click("GoToInventions");
@@ -98,16 +97,16 @@ namespace Game.Tests
             Assert.True(Bench.DescriptionBottom.gameObject.activeInHierarchy);
             Click("ButtonSell");
             Assert.Equal(0, Owned("WE_Flak"));
-            Assert.Equal(120, Money);
-            // Gains only: the 100 given and the 50 of the sale, not the craft's charge.
-            Assert.Equal(150, Game.StatManager.Inventory.GetStatData("MONEY", false).Collected);
+            Assert.Equal(50020, Money);
+            // Gains only: the cheat's 50000 and the 50 of the sale, not the craft's charge.
+            Assert.Equal(50050, Game.StatManager.Inventory.GetStatData("MONEY", false).Collected);
         });
 
         [Fact]
         public void J5_TutorialStepsFollowTheCraftOfThePrototype() => Isolated.Run(() =>
         {
             // A new game's player, without money, is given what the prototype's craft costs.
-            Workbench(0, tutorial: true);
+            Workbench(poor: true, tutorial: true);
             Assert.True(Bench.Tutorials[0].gameObject.activeInHierarchy);
             Put("CR_Spring");
             Assert.Equal(0, Filled);
@@ -125,10 +124,10 @@ namespace Game.Tests
         [Fact]
         public void ANonMatchingPairLosesTheMoneyAndKeepsTheMaterials() => Isolated.Run(() =>
         {
-            Workbench(100);
+            Workbench();
             Put("CR_Scrap", "CR_Powder");
             Craft();
-            Assert.Equal(70, Money);
+            Assert.Equal(49970, Money);
             Assert.Equal(1, Owned("CR_Scrap"));
             Assert.Equal(1, Owned("CR_Powder"));
             Assert.Equal(1, Owned("WE_MachineGun"));
@@ -138,13 +137,13 @@ namespace Game.Tests
         [Fact]
         public void CraftIsRefusedWithOneSlotOrTooLittleMoney() => Isolated.Run(() =>
         {
-            Workbench(20);
+            Workbench(poor: true);
             Put("CR_Scrap");
             Craft();
-            Assert.Equal(20, Money);
+            Assert.Equal(0, Money);
             Put("CR_Spring");
             Craft();
-            Assert.Equal(20, Money);
+            Assert.Equal(0, Money);
             Assert.Equal(0, Owned("WE_Flak"));
             Assert.Equal(1, Owned("CR_Scrap"));
         });
@@ -152,30 +151,37 @@ namespace Game.Tests
         [Fact]
         public void TheRecipeThatExactlyMatchesTheWholeBenchWins() => Isolated.Run(() =>
         {
-            Workbench(100);
+            Workbench();
             Put("CR_Scrap", "CR_Spring", "CR_Tube");
             Craft();
             Assert.Equal(1, Owned("WE_Mortar"));
             Assert.Equal(0, Owned("WE_Flak"));
-            Assert.Equal(55, Money);
+            Assert.Equal(49955, Money);
         });
 
         [Fact]
         public void BenchTakesAnItemOnlyAsOftenAsOwnedAtMostFiveAndGivesTheLastBack() => Isolated.Run(() =>
         {
-            StartTests.Run(ToWorkshop, 6f);
-            for (int i = 0; i < 5; i++) Game.Inventory.AddItem("CR_Scrap", false);
+            // The spring of a new game's five materials, owned once; then back to the main menu, where the
+            // options' cheat panel gives ten of each material (the level drops one scrap a run).
+            StartTests.Run(ToWorkshop + "6 click CraftingManager/ButtonBack\n6.3 click WorkshopScreen/ButtonBack\n"
+                + "6.5 click ButtonShowOptions\n6.7 type CheatInput DevMasterCode\n6.9 click CheckCheat\n7.1 click ALLRESOURCES\n7.5 click OptionsScreen/ButtonBack\n8 click ButtonStartLevel\n", 5.5f);
             TutorialDone();
             Click("ButtonStartWorkbench");
             Put("CR_Spring", "CR_Spring");
             Assert.Equal(1, Filled);
+            EngineHost.RunSeconds(6.4f - Time.unscaledTime);
+            Assert.Equal(GameModel.State.MAIN_MENU, Game.CurrentState);
+            EngineHost.RunSeconds(8.5f - Time.unscaledTime);
+            Click("ButtonStartWorkbench");
+            Assert.Equal(11, Owned("CR_Scrap"));
             Click("TabSCRAP_MATERIAL");
             for (int i = 0; i < 6; i++) Click("Resource_CR_Scrap");
             Assert.Equal(5, Filled);
-            Assert.Equal("2", GameObject.Find("Resource_CR_Scrap").transform.GetChild(2).GetComponent<Text>().text);
+            Assert.Equal("6", GameObject.Find("Resource_CR_Scrap").transform.GetChild(2).GetComponent<Text>().text);
             Click("RemoveItem");
             Assert.Equal(4, Filled);
-            Assert.Equal("3", GameObject.Find("Resource_CR_Scrap").transform.GetChild(2).GetComponent<Text>().text);
+            Assert.Equal("7", GameObject.Find("Resource_CR_Scrap").transform.GetChild(2).GetComponent<Text>().text);
         });
 
         const string ToHangar = ToWorkshop + "\n6 click ButtonStartHangar";

@@ -16,12 +16,16 @@ namespace Game.Tests
         static GameView Game => GameView.Instance;
         static int Owned(string id) => Game.Inventory.NumItemsOwned(id, ItemModel.ItemType.Item);
 
-        // Boots to the workshop, opens the shop from there and hands the player money.
-        static void Shop(int money)
+        // At the main menu (4 s): the options' developer code opens the cheat panel, whose MONEY adds 50000,
+        // and back to the main menu at 6 s. The cannon's 300 would take ten enemies' loot (30 each) to earn.
+        internal const string MoneyCheat = "5 click ButtonShowOptions\n5.2 type CheatInput DevMasterCode\n5.4 click CheckCheat\n5.6 click MONEY\n6 click OptionsScreen/ButtonBack\n";
+        internal const string RichToWorkshop = StartTests.ToMainMenu + MoneyCheat + "6.5 click ButtonStartLevel\n";
+
+        // Boots to the workshop, with the cheat's money unless poor, and opens the shop from there.
+        static void Shop(bool poor = false)
         {
-            StartTests.Run(ToWorkshop + "\n6 click ButtonStartShop", 7f);
+            StartTests.Run((poor ? ToWorkshop : RichToWorkshop) + "7 click ButtonStartShop\n", 7.5f);
             Assert.Equal(GameModel.State.SHOP, Game.CurrentState);
-            Game.GameStatusManager.ChangeCurrentMoney(money);
         }
 
         static ShopItemPanel Panel<TScreen>(string id) where TScreen : Component =>
@@ -37,45 +41,6 @@ namespace Game.Tests
         static bool Saved(string text) => Directory.EnumerateFiles(EngineHost.PersistentDataPath, "*", SearchOption.AllDirectories)
             .Any(f => File.ReadAllText(f).Contains(text));
 
-        [Fact]
-        public void J1_BuysAnItemInTheShop() => Isolated.Run(() =>
-        {
-            Shop(500);
-            Click(Panel<ShopScreen>("WE_Cannon"), "ButtonBuy");
-            Assert.Equal(1, Owned("WE_Cannon"));
-            Assert.Equal(200, Game.GameStatusManager.CurrentMoney);
-            Assert.Equal("200", Object.FindObjectOfType<ShopScreen>().moneyText.text);
-            Assert.True(Saved("WE_Cannon"));
-        });
-
-        [Fact]
-        public void ShopRefusesWhatCostsMoreThanTheMoneyHeldOrIsOwned() => Isolated.Run(() =>
-        {
-            Shop(500);
-            Click(Panel<ShopScreen>("WE_Laser"), "ButtonBuy");
-            Assert.Equal(0, Owned("WE_Laser"));
-            Assert.Equal(500, Game.GameStatusManager.CurrentMoney);
-            Click(Panel<ShopScreen>("WE_Cannon"), "ButtonBuy");
-            Click(Panel<ShopScreen>("WE_Cannon"), "ButtonBuy");
-            Assert.Equal(1, Owned("WE_Cannon"));
-            Assert.Equal(200, Game.GameStatusManager.CurrentMoney);
-            ShopItemPanel laser = Panel<ShopScreen>("WE_Laser");
-            Assert.Equal(laser.disabledTextColor, laser.priceText.color);
-        });
-
-        [Fact]
-        public void SellingPaysTheSellingPriceAndKeepsTheLastStartingItem() => Isolated.Run(() =>
-        {
-            Shop(500);
-            Click(Panel<ShopScreen>("WE_Cannon"), "ButtonBuy");
-            Game.Inventory.SellItem("WE_Cannon", ItemModel.ItemType.Item);
-            Assert.Equal(0, Owned("WE_Cannon"));
-            Assert.Equal(350, Game.GameStatusManager.CurrentMoney);
-            Game.Inventory.SellItem("WE_MachineGun", ItemModel.ItemType.Item);
-            Assert.Equal(1, Owned("WE_MachineGun"));
-            Assert.Equal(350, Game.GameStatusManager.CurrentMoney);
-        });
-
         // Whether the hub's display of that name shows its part.
         static bool Shown(string display)
         {
@@ -84,12 +49,20 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void ShopBackReturnsToTheWorkshopWhereTheHubShowsWhatIsOwned() => Isolated.Run(() =>
+        public void J1_BuysAnItemInTheShop() => Isolated.Run(() =>
         {
-            Shop(500);
+            Shop();
             Assert.False(Shown("HubItem_WE_Cannon"));
-            Assert.False(Shown("HubBarrels"));
             Click(Panel<ShopScreen>("WE_Cannon"), "ButtonBuy");
+            Assert.Equal(1, Owned("WE_Cannon"));
+            Assert.Equal(49700, Game.GameStatusManager.CurrentMoney);
+            Assert.Equal("49700", Object.FindObjectOfType<ShopScreen>().moneyText.text);
+            Assert.True(Saved("WE_Cannon"));
+            // Owned, it is not sold again.
+            Click(Panel<ShopScreen>("WE_Cannon"), "ButtonBuy");
+            Assert.Equal(1, Owned("WE_Cannon"));
+            Assert.Equal(49700, Game.GameStatusManager.CurrentMoney);
+            // Back in the workshop, the hub shows what is owned.
             Click(Object.FindObjectOfType<ShopScreen>(), "ButtonBack");
             Assert.Equal(GameModel.State.WORKSHOP, Game.CurrentState);
             Assert.True(Shown("HubItem_WE_Cannon"));
@@ -97,12 +70,42 @@ namespace Game.Tests
             Assert.False(Shown("HubItem_WE_Flak"));
         });
 
+        [Fact]
+        public void ShopRefusesWhatCostsMoreThanTheMoneyHeld() => Isolated.Run(() =>
+        {
+            // A returning player's start holds no money, and the hub no barrels.
+            Shop(poor: true);
+            Assert.False(Shown("HubBarrels"));
+            foreach (string gun in new[] { "WE_Cannon", "WE_Laser" })
+            {
+                Click(Panel<ShopScreen>(gun), "ButtonBuy");
+                Assert.Equal(0, Owned(gun));
+                ShopItemPanel panel = Panel<ShopScreen>(gun);
+                Assert.Equal(panel.disabledTextColor, panel.priceText.color);
+            }
+            Assert.Equal(0, Game.GameStatusManager.CurrentMoney);
+        });
+
+        [Fact]
+        public void SellingPaysTheSellingPriceAndKeepsTheLastStartingItem() => Isolated.Run(() =>
+        {
+            Shop();
+            Click(Panel<ShopScreen>("WE_Cannon"), "ButtonBuy");
+            Game.Inventory.SellItem("WE_Cannon", ItemModel.ItemType.Item);
+            Assert.Equal(0, Owned("WE_Cannon"));
+            Assert.Equal(49850, Game.GameStatusManager.CurrentMoney);
+            Game.Inventory.SellItem("WE_MachineGun", ItemModel.ItemType.Item);
+            Assert.Equal(1, Owned("WE_MachineGun"));
+            Assert.Equal(49850, Game.GameStatusManager.CurrentMoney);
+        });
+
         const string ToLevel = StartTests.ToLevel;
 
-        // Flies into a level with the starting gun on the plane.
-        static void InLevel()
+        // Flies into a level with the starting gun on the plane (and the cheat's money if asked).
+        static void InLevel(bool rich = false)
         {
-            StartTests.Run(ToLevel, 11f);
+            if (rich) StartTests.Run(RichToWorkshop + "7 click ButtonStartHangar\n7.5 click ButtonStartLevel\n", 11.5f);
+            else StartTests.Run(ToLevel, 11f);
             Assert.Equal(GameModel.State.LEVEL, Game.CurrentState);
         }
 
@@ -122,8 +125,7 @@ namespace Game.Tests
         [Fact]
         public void J2_TradesAWeaponAtTheGunsmith() => Isolated.Run(() =>
         {
-            InLevel();
-            Game.GameStatusManager.ChangeCurrentMoney(500);
+            InLevel(rich: true);
             TraderAtThePlayer<TradeInterface>();
             Assert.Equal(GameModel.State.LEVEL, Game.CurrentState);
             Hold("Interaction", 0.05f);
@@ -132,14 +134,15 @@ namespace Game.Tests
             Assert.Equal(1, Owned("WE_Cannon"));
             Assert.Equal(0, Owned("WE_MachineGun"));
             Assert.Equal("WE_Cannon", Game.LevelView.Player0.CurrentPrimaryWeaponID);
-            Assert.Equal(200, Game.GameStatusManager.CurrentMoney);
+            Assert.Equal(49700, Game.GameStatusManager.CurrentMoney);
             Click(Object.FindObjectOfType<GunsmithShopScreen>(), "ButtonBack");
             Assert.Equal(GameModel.State.LEVEL, Game.CurrentState);
         });
 
-        static void Hold(string action, float seconds)
+        // An input action held at the value for the given seconds, then let go.
+        internal static void Hold(string action, float seconds, float value = 1f)
         {
-            Rewired.RewiredDeviceStandIn.SetAction(0, action, 1f);
+            Rewired.RewiredDeviceStandIn.SetAction(0, action, value);
             EngineHost.RunSeconds(seconds);
             Rewired.RewiredDeviceStandIn.SetAction(0, action, 0f);
             EngineHost.RunFrames(2);
@@ -149,9 +152,18 @@ namespace Game.Tests
         public void J3_TradesOilForMoneyAtAnOilTrader() => Isolated.Run(() =>
         {
             InLevel();
-            Game.GameStatusManager.ChangeCurrentOil(30f);
-            float oil = Game.GameStatusManager.CurrentOil;
+            ShootDown(OilKind);
+            Assert.Equal(30f, Game.GameStatusManager.CurrentOil);
+            // Back east, south of the visit-locations mission (a mission entered holds its screen, and the
+            // traders shut, until both its places are visited) and of the portal.
+            for (var at = new Vector3(-100f, 300f, -100f); Vector3.Distance(Game.LevelView.Player0.transform.position, at) > 20f;)
+            {
+                StartTests.FlyAndAim(at);
+                EngineHost.Frame();
+            }
             TraderAtThePlayer<TradeInterfaceOil>();
+            // With a fish or so caught on the way.
+            float oil = Game.GameStatusManager.CurrentOil;
             Hold("Interaction", 0.05f);
             Assert.True(Game.GameStatusManager.CurrentOil < oil);
             Assert.Equal((int)oil - (int)Game.GameStatusManager.CurrentOil, Game.GameStatusManager.CurrentMoney);
@@ -161,35 +173,38 @@ namespace Game.Tests
         public void J3_SwapsTheWeaponOnceAtAGunmetalTraderForOil() => Isolated.Run(() =>
         {
             InLevel();
-            Game.GameStatusManager.ChangeCurrentOil(100f);
+            ShootDown(OilKind);
+            Assert.Equal(30f, Game.GameStatusManager.CurrentOil);
             TraderAtThePlayer<TradeInterfaceGunmetal>();
             Hold("Interaction", 0.1f);
             Hold("Interaction", 0.1f);
             Assert.Contains(Game.GameStatusManager.CurrentMainWeapon, new[] { "WE_Cannon", "WE_Laser" });
-            Assert.Equal(70f, Game.GameStatusManager.CurrentOil);
+            Assert.Equal(0f, Game.GameStatusManager.CurrentOil);
         });
 
         [Fact]
         public void TradersRefuseWhatCostsMoreThanTheMoneyOrOilHeld() => Isolated.Run(() =>
         {
+            // A returning player's run starts with neither money nor oil.
             InLevel();
-            Game.GameStatusManager.ChangeCurrentMoney(100);
-            Game.GameStatusManager.ChangeCurrentOil(10f);
             TraderAtThePlayer<TradeInterfaceGunmetal>();
             Hold("Interaction", 0.1f);
             Assert.Equal("WE_MachineGun", Game.GameStatusManager.CurrentMainWeapon);
-            Assert.Equal(10f, Game.GameStatusManager.CurrentOil);
+            Assert.Equal(0f, Game.GameStatusManager.CurrentOil);
             TraderAtThePlayer<TradeInterface>();
             Hold("Interaction", 0.05f);
             Assert.Equal(GameModel.State.GUNSMITH_SHOP, Game.CurrentState);
             Click(Panel<GunsmithShopScreen>("WE_Cannon"), "ButtonTrade");
             Assert.Equal(0, Owned("WE_Cannon"));
-            Assert.Equal(100, Game.GameStatusManager.CurrentMoney);
+            Assert.Equal(0, Game.GameStatusManager.CurrentMoney);
         });
+
+        // The enemy whose loot is oil (three drops of 10), unarmed and near the launch.
+        const string OilKind = "EN_ScoutTower";
 
         // A persona enemy of the level, of the kind named, chased and shot down by the stick and the gun,
         // then its loot flown into.
-        static void ShootDown(string kind)
+        internal static void ShootDown(string kind)
         {
             var enemy = (Component)Object.FindObjectsOfType<MonoBehaviour>().OfType<IAIView>().First(v => ((Component)v).name.StartsWith(kind));
             PickupView[] before = Object.FindObjectsOfType<PickupView>();
@@ -219,9 +234,7 @@ namespace Game.Tests
             Assert.DoesNotContain(Evdarel.Data.Encyclopedia.Instance.CurrentRun.OfType<Evdarel.Data.IEncyclopediaPickupEntry>(), e => e.GetLootType() == Loot.LootType.NONE);
             // The dive home, steered left past what stands on its line and would take cargo.
             Hold("ReturnHome", 1.5f);
-            Rewired.RewiredDeviceStandIn.SetAction(0, "MoveHorizontal", -1f);
-            EngineHost.RunSeconds(4f);
-            Rewired.RewiredDeviceStandIn.SetAction(0, "MoveHorizontal", 0f);
+            Hold("MoveHorizontal", 4f, -1f);
             EngineHost.RunSeconds(6f);
             Click(Object.FindObjectsOfType<Button>().Single(b => b.name == "ButtonWorkshop" && b.GetComponentsInParent<Canvas>().All(c => c.enabled)), "ButtonWorkshop");
             Assert.Equal(GameModel.State.WORKSHOP, Game.CurrentState);

@@ -234,13 +234,6 @@ namespace Game.Tests
             Assert.Equal("Sad", played[0]);
         });
 
-        static void Hold(string action, float value, float seconds)
-        {
-            RewiredDeviceStandIn.SetAction(0, action, value);
-            EngineHost.RunSeconds(seconds);
-            RewiredDeviceStandIn.SetAction(0, action, 0f);
-        }
-
         [Fact]
         public void D_AKilledEnemyIsListedInTheEncyclopediaAfterTheRun() => Isolated.Run(() =>
         {
@@ -261,8 +254,8 @@ namespace Game.Tests
             Assert.Single(Encyclopedia.Instance.CurrentRun.OfType<IEncyclopediaEnemyEntry>());
             Assert.Empty(Encyclopedia.Instance.GlobalList);
             // The dive home, steered left past what stands on its line.
-            Hold("ReturnHome", 1f, 1.5f);
-            Hold("MoveHorizontal", -1f, 4f);
+            EconomyTests.Hold("ReturnHome", 1.5f);
+            EconomyTests.Hold("MoveHorizontal", 4f, -1f);
             EngineHost.RunSeconds(6f);
             Click("ButtonWorkshop");
             Click("ButtonStartEncyclopedia");

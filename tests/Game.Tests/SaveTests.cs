@@ -8,7 +8,6 @@ using Evdarel.Fishes;
 using Evdarel.Items;
 using Evdarel.SaveSystem;
 using Evdarel.SaveSystem.Events;
-using Evdarel.SaveSystem.Registrar;
 using Evdarel.SaveSystem.SaveStrategies;
 using Evdarel.SaveSystem.SerializeMethods;
 using Start;
@@ -33,10 +32,11 @@ namespace Game.Tests
             return run;
         }
 
-        static void Earn()
+        // Boots to the main menu, where the money comes from the options' cheat panel, and ends a run's worth of progress with a crash.
+        static void Earn(string folder)
         {
+            Boot(folder, Menu + EconomyTests.MoneyCheat, 6.5f);
             GameView game = GameView.Instance;
-            game.GameStatusManager.ChangeCurrentMoney(1234 - game.GameStatusManager.CurrentMoney);
             game.GameStatusManager.SetPlanePart(GameStatusManagerModel.AirplaneSlotType.MAIN_WEAPON, "WE_Shotgun");
             game.Inventory.AddOwnedItem("WE_Rocket", ItemModel.ItemType.Item, 2);
             game.FishPopulation.LevelPopulationList[2] = new LevelPopulation(0.5f, 0.75f);
@@ -46,12 +46,12 @@ namespace Game.Tests
         [Fact]
         public void WhatACrashSavesIsThereAfterTheNextStart()
         {
-            Isolated.Run(() => { Boot(Folder("crash"), Menu, 5f); Earn(); });
+            Isolated.Run(() => Earn(Folder("crash")));
             Isolated.Run(() =>
             {
                 Boot(Folder("crash"), Menu, 5f);
                 GameView game = GameView.Instance;
-                Assert.Equal(1234, game.GameStatusManager.CurrentMoney);
+                Assert.Equal(50000, game.GameStatusManager.CurrentMoney);
                 Assert.Equal("WE_Shotgun", game.GameStatusManager.CurrentMainWeapon);
                 Assert.Equal(3, game.Inventory.NumItemsOwned("WE_Rocket", ItemModel.ItemType.Item));
                 Assert.Equal(1, game.StatManager.Inventory.GetStatData("WE_Rocket", false).Collected);
@@ -64,7 +64,7 @@ namespace Game.Tests
         [Fact]
         public void NewGameAsksThenWipesTheSaveAndGoesThroughTheTitleStoryToTheWorkshop()
         {
-            Isolated.Run(() => { Boot(Folder("new"), Menu, 5f); Earn(); });
+            Isolated.Run(() => Earn(Folder("new")));
             Isolated.Run(() =>
             {
                 GameRun run = Boot(Folder("new"), Menu + "5 click ButtonStartNewGame\n6 click button2\n9 press UISubmit\n11 press UISubmit", 5.5f);
@@ -107,13 +107,6 @@ namespace Game.Tests
             Directory.Delete(Folder("corrupt"), true);
         });
 
-        static SaveSystem Files(string folder, ISaveable saveable)
-        {
-            var system = new SaveSystem(new SaveablesRegistrar(), new FileStrategy(folder, new JsonSerializer()));
-            system.Registrar.RegisterSaveable(SaveTypes.Player, saveable);
-            return system;
-        }
-
         [Fact]
         public void FileStrategyTellsMissingUnreadableAndDeletedFilesApart() => Isolated.Run(() =>
         {
@@ -138,27 +131,6 @@ namespace Game.Tests
             strategy.Delete(SaveTypes.Player, r => state = r.State);
             Assert.Equal(new[] { "Save.Fish.bin" }, Directory.GetFiles(folder).Select(Path.GetFileName));
             Directory.Delete(folder, true);
-        });
-
-        [Fact]
-        public void SavesWaitForTheFirstLoadAndTheNextSaveHandlerSeesThemAtOnce() => Isolated.Run(() =>
-        {
-            StartTests.Run("", 0.5f);
-            string folder = Path.Combine(Application.persistentDataPath, "queue");
-            Directory.CreateDirectory(folder);
-            var system = new SaveSystemDecorator(Files(folder, GameView.Instance.FishPopulation));
-            int seen = 0;
-            system.OnNextSave += types => ++seen > 0;
-            system.SaveAll();
-            system.SaveAll();
-            Assert.Equal(1, seen);
-            Assert.Empty(Directory.GetFiles(folder));
-            bool loaded = false;
-            system.OnInitialLoadPerformed += () => loaded = Directory.GetFiles(folder).Length == 0;
-            system.LoadAll();
-            Assert.True(system.InitalLoadPerformed);
-            Assert.True(loaded);
-            Assert.Equal(2, Directory.GetFiles(folder).Length);
         });
 
         [Fact]

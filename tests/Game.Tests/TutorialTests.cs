@@ -31,6 +31,25 @@ namespace Game.Tests
             EngineHost.RunSeconds(0.2f);
         }
 
+        // The first three missions (scrap, golden trees, arches): each tip read by a press, then its two
+        // points flown through; check sees each mission after its tip (half 0) and after each point (1, 2).
+        static void FlyFirstMissions(System.Action<int, int> check = null)
+        {
+            var points = new[] { new[] { (60f, 60f), (-60f, 60f) }, new[] { (120f, 0f), (-120f, 0f) }, new[] { (0f, 150f), (0f, 100f), (0f, -150f), (0f, -100f) } };
+            for (int mission = 0; mission < points.Length; mission++)
+            {
+                Press("UIConfirm");
+                check?.Invoke(mission, 0);
+                // The arches are passed from outside in: two places a point.
+                int step = points[mission].Length / 2;
+                for (int half = 1; half <= 2; half++)
+                {
+                    foreach (var (x, z) in points[mission].Skip((half - 1) * step).Take(step)) FlyTo(x, z);
+                    check?.Invoke(mission, half);
+                }
+            }
+        }
+
         [Fact]
         public void ANewPlayersFirstLaunchIsTheTutorialWhoseSkipLeavesLaterLaunchesNormal()
         {
@@ -46,32 +65,19 @@ namespace Game.Tests
                 Assert.Equal(new[] { GameModel.State.LEVEL_RISE, GameModel.State.STORY_SCREEN, GameModel.State.LEVEL_RISE, GameModel.State.LEVEL }, run.States.SkipWhile(s => s != GameModel.State.LEVEL_RISE));
                 Assert.Equal("Welcome aboard! Let's see what this plane can do.", tips.examinerText.text);
 
-                Press("UIConfirm");
-                Assert.Equal("Fly into the scrap to collect it.", tips.gameMechanicsText.text);
-                Assert.Equal("Scrap collected: 0/2", tips.progressText.text);
-                FlyTo(60f, 60f);
-                Assert.Equal("Scrap collected: 1/2", tips.progressText.text);
-                FlyTo(-60f, 60f);
-                Assert.Equal(TutorialController.TutorialStateEnum.FLY_THROUGH_TREES, tutorial.TutorialState);
-                Assert.Equal("Well done. Now the golden trees.", tips.examinerText.text);
-
-                Press("UIConfirm");
-                Assert.Equal("Golden trees: 0/2", tips.progressText.text);
-                FlyTo(120f, 0f);
-                Assert.Equal("Golden trees: 1/2", tips.progressText.text);
-                FlyTo(-120f, 0f);
-                Assert.Equal(TutorialController.TutorialStateEnum.FLY_BELOW_ARCHES, tutorial.TutorialState);
-                Assert.Equal("Nice flying! Try the arches next.", tips.examinerText.text);
-
-                Press("UIConfirm");
-                Assert.Equal("Arches passed: 0/2", tips.progressText.text);
-                FlyTo(0f, 150f);
-                FlyTo(0f, 100f);
-                Assert.Equal("Arches passed: 1/2", tips.progressText.text);
-                FlyTo(0f, -150f);
-                FlyTo(0f, -100f);
-                Assert.Equal(TutorialController.TutorialStateEnum.CATCH_FISH, tutorial.TutorialState);
-                Assert.Equal("Fish swim in the sky here.", tips.examinerText.text);
+                string[] counted = { "Scrap collected", "Golden trees", "Arches passed" };
+                var next = new[]
+                {
+                    (TutorialController.TutorialStateEnum.FLY_THROUGH_TREES, "Well done. Now the golden trees."),
+                    (TutorialController.TutorialStateEnum.FLY_BELOW_ARCHES, "Nice flying! Try the arches next."),
+                    (TutorialController.TutorialStateEnum.CATCH_FISH, "Fish swim in the sky here."),
+                };
+                FlyFirstMissions((mission, half) =>
+                {
+                    if (mission == 0 && half == 0) Assert.Equal("Fly into the scrap to collect it.", tips.gameMechanicsText.text);
+                    if (half < 2) Assert.Equal($"{counted[mission]}: {half}/2", tips.progressText.text);
+                    else Assert.Equal(next[mission], (tutorial.TutorialState, tips.examinerText.text));
+                });
 
                 // Holding the skip (action 22) ends the tutorial with a dive.
                 RewiredDeviceStandIn.SetAction(0, "Reset", 1f);
@@ -138,12 +144,7 @@ namespace Game.Tests
             EngineHost.RunSeconds(7f);
             TutorialController tutorial = TutorialController.Instance;
             // The missions before it flown as in the first test; the target and the two drones shot from 20 units off.
-            Press("UIConfirm");
-            FlyTo(60f, 60f); FlyTo(-60f, 60f);
-            Press("UIConfirm");
-            FlyTo(120f, 0f); FlyTo(-120f, 0f);
-            Press("UIConfirm");
-            FlyTo(0f, 150f); FlyTo(0f, 100f); FlyTo(0f, -150f); FlyTo(0f, -100f);
+            FlyFirstMissions();
             Press("UIConfirm");
             FlyTo(80f, -80f);
             Press("UIConfirm");
