@@ -174,7 +174,7 @@ namespace Game.Tests
             Assert.True(player.Model.healthSystem.Health < health);
         });
 
-        // Shot down on the second layer, the plane loses a fish of its catch and its oil at each tick of the fall.
+        // Shot down on the second layer, the plane loses a fish of its catch, and its worth in oil, at each tick of the fall.
         [Fact]
         public void J3_ACrashDiveOnTheSecondLayerLosesTheCaughtFishAndTheOil() => Isolated.Run(() =>
         {
@@ -186,21 +186,16 @@ namespace Game.Tests
                     player.GetComponent<Rigidbody>().position = player.transform.position = fish.transform.position;
                     EngineHost.RunFrames(1);
                 }
-            // Two drops of oil: the fall's first tick loses the last pickup as cargo, and the oil before it as oil.
-            for (int i = 0; i < 2; i++)
-            {
-                var oil = Object.Instantiate(ItemManagerView.Instance.Model.moneyPrefab).GetComponent<PickupView>();
-                oil.SetupLoot(Loot.LootType.MONEY, "");
-                player.PickupPickup(oil);
-            }
             var run = Evdarel.Data.Encyclopedia.Instance.CurrentRun;
-            int caught = run.OfType<Evdarel.Data.IEncyclopediaFishEntry>().Count();
-            Assert.True(caught >= 2);
-            player.GotAttackedBy(player, player.Model.healthSystem.MaxHealth * 2, true);
+            Assert.True(run.OfType<Evdarel.Data.IEncyclopediaFishEntry>().Count() >= 2);
+            StartTests.ShotDown();
+            Assert.Equal(GameModel.State.DIVE, GameView.Instance.CurrentState);
+            int caught = run.OfType<Evdarel.Data.IEncyclopediaFishEntry>().Count() + LostCargoTracker.LostFishes.Count;
+            float oil = GameView.Instance.GameStatusManager.CurrentOil;
             EngineHost.RunSeconds(4.5f);
-            Assert.Equal(1, LostCargoTracker.LostOil);
             Assert.True(LostCargoTracker.LostFishes.Count >= 2);
             Assert.Equal(caught - LostCargoTracker.LostFishes.Count, run.OfType<Evdarel.Data.IEncyclopediaFishEntry>().Count());
+            Assert.True(GameView.Instance.GameStatusManager.CurrentOil < oil);
         });
 
         [Fact]

@@ -223,10 +223,11 @@ namespace Game.Tests
         [Fact]
         public void AmeliaLooksSadInTheWorkshopAfterTheRunCrashed() => Isolated.Run(() =>
         {
-            GameRun run = StartTests.Run(ToLevel + "18 click ButtonWorkshop\n", 11f);
-            PlayerView player = GameView.Instance.LevelView.Player0;
-            player.GotAttackedBy(player, player.Model.healthSystem.MaxHealth * 2, true);
-            EngineHost.RunSeconds(8f);
+            GameRun run = StartTests.Run(ToLevel, 10.5f);
+            StartTests.ShotDown();
+            for (float end = Time.time + 10f; Game.CurrentState == GameModel.State.DIVE && Time.time < end; ) EngineHost.Frame();
+            EngineHost.RunSeconds(1f);
+            StartTests.Click("ButtonWorkshop");
             Assert.Equal(new[] { GameModel.State.LEVEL, GameModel.State.DIVE, GameModel.State.CRASH_HOME, GameModel.State.WORKSHOP }, run.States.Skip(run.States.Count - 4));
             Animator amelia = Object.FindObjectOfType<LaunchAnimationManager>(true).Amelia.GetComponent<Animator>();
             // The state the animator was last told to play (the stand-in keeps it, as the engine's state machine would).

@@ -80,11 +80,11 @@ namespace Game.Tests
         [Fact]
         public void TheTrackerHoldsAScreenHitForEachStateAndTheEventsOfACrash() => Isolated.Run(() =>
         {
-            GameRun run = StartTests.Run(ToLevel + "18 click ButtonWorkshop", 11f);
-            PlayerView player = GameView.Instance.LevelView.Player0;
-            ISkyActorView enemy = Object.FindObjectsOfType<MonoBehaviour>().OfType<ISkyActorView>().First(a => a.ActorType != ActorType.Player);
-            player.GotAttackedBy(enemy, player.Model.healthSystem.MaxHealth * 2, true);
-            EngineHost.RunSeconds(8f);
+            GameRun run = StartTests.Run(ToLevel, 10.5f);
+            StartTests.ShotDown();
+            for (float end = Time.time + 10f; GameView.Instance.CurrentState == GameModel.State.DIVE && Time.time < end; ) EngineHost.Frame();
+            EngineHost.RunSeconds(1f);
+            StartTests.Click("ButtonWorkshop");
             var hits = Object.FindObjectOfType<GoogleAnalyticsV4>().Hits;
             Assert.Equal("session", hits[0]);
             var screens = hits.Where(h => h.StartsWith("screen ")).Select(h => h.Substring(7)).ToList();

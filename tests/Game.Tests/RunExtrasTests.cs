@@ -24,15 +24,32 @@ namespace Game.Tests
             return thrown;
         }
 
+        // Flies the plane by the stick through the nearest fish until one is caught (its worth in oil), then lets go of the stick.
+        static void CatchAFish()
+        {
+            Transform plane = GameView.Instance.LevelView.Player0.transform;
+            for (float end = Time.time + 10f; GameView.Instance.GameStatusManager.CurrentOil == 0f && Time.time < end; EngineHost.Frame())
+                StartTests.FlyAndAim(Object.FindObjectsOfType<FishAIView>().Select(f => f.transform.position).OrderBy(at => (at - plane.position).sqrMagnitude).First());
+            StartTests.FlyAndAim(plane.position);
+            Assert.True(GameView.Instance.GameStatusManager.CurrentOil > 0f);
+        }
+
+        // Runs frames until the run is in the state, for at most the seconds.
+        static void Until(GameModel.State state, float seconds)
+        {
+            for (float end = Time.time + seconds; GameView.Instance.CurrentState != state && Time.time < end; ) EngineHost.Frame();
+        }
+
         [Fact]
         public void HoldingReturnHomeDivesHomeAndCommitsTheRunsOil() => Isolated.Run(() =>
         {
             List<string> thrown = Thrown();
-            GameRun run = StartTests.Run(ToLevel + "11 press ReturnHome 1.5\n20 click ButtonWorkshop", 10.5f);
+            GameRun run = StartTests.Run(ToLevel + "14 press ReturnHome 1.5\n23 click ButtonWorkshop", 10.5f);
             GameStatusManagerView status = GameView.Instance.GameStatusManager;
             int money = status.CurrentMoney;
-            status.ChangeCurrentOil(100f);
-            EngineHost.RunSeconds(10f);
+            CatchAFish();
+            Assert.True(Time.time < 14f);
+            EngineHost.RunSeconds(23.5f - Time.time);
             Assert.Equal(new[] { GameModel.State.LEVEL, GameModel.State.DIVE, GameModel.State.RETURN_HOME, GameModel.State.WORKSHOP }, From(run, GameModel.State.LEVEL));
             Assert.Equal(0f, status.CurrentOil);
             Assert.True(status.CurrentMoney > money);
@@ -72,14 +89,15 @@ namespace Game.Tests
         {
             var errors = new List<string>();
             Application.logMessageReceived += (message, stack, type) => { if (type != LogType.Log && type != LogType.Warning) errors.Add(message); };
-            GameRun run = StartTests.Run(ToLevel + "18 click ButtonWorkshop", 11f);
-            PlayerView player = GameView.Instance.LevelView.Player0;
-            player.GotAttackedBy(player, player.Model.healthSystem.MaxHealth * 2, true);
+            GameRun run = StartTests.Run(ToLevel, 10.5f);
+            StartTests.ShotDown();
             // The HUD stays up through the fall.
             EngineHost.RunSeconds(1f);
             Assert.Equal(GameModel.State.DIVE, GameView.Instance.CurrentState);
             Assert.True(Object.FindObjectOfType<GameScreen>().gameObject.activeInHierarchy);
-            EngineHost.RunSeconds(7f);
+            Until(GameModel.State.CRASH_HOME, 10f);
+            EngineHost.RunSeconds(1f);
+            StartTests.Click("ButtonWorkshop");
             Assert.DoesNotContain(errors, e => e.Contains("Coroutine") || e.Contains("Exception"));
             Assert.Equal(new[] { GameModel.State.LEVEL, GameModel.State.DIVE, GameModel.State.CRASH_HOME, GameModel.State.WORKSHOP }, From(run, GameModel.State.LEVEL));
         });
@@ -88,11 +106,12 @@ namespace Game.Tests
         public void QuittingFromThePauseScreenThrowsTheRunAway() => Isolated.Run(() =>
         {
             List<string> thrown = Thrown();
-            GameRun run = StartTests.Run(ToLevel + "11 press Pause\n12 click ButtonStartMainMenu\n13 click button2\n14 click ButtonShowOptions\n15 press UICancel", 10.5f);
+            GameRun run = StartTests.Run(ToLevel + "14 press Pause\n15 click ButtonStartMainMenu\n16 click button2\n17 click ButtonShowOptions\n18 press UICancel", 10.5f);
             GameStatusManagerView status = GameView.Instance.GameStatusManager;
             int money = status.CurrentMoney;
-            status.ChangeCurrentOil(100f);
-            EngineHost.RunSeconds(5f);
+            CatchAFish();
+            Assert.True(Time.unscaledTime < 14f);
+            EngineHost.RunSeconds(18.5f - Time.unscaledTime);
             Assert.Equal(new[] { GameModel.State.LEVEL, GameModel.State.PAUSE, GameModel.State.MAIN_MENU, GameModel.State.OPTIONS, GameModel.State.MAIN_MENU }, From(run, GameModel.State.LEVEL));
             Assert.Equal(0f, status.CurrentOil);
             Assert.Equal(money, status.CurrentMoney);
@@ -203,14 +222,18 @@ namespace Game.Tests
         [Fact]
         public void MissingTheIslandInACrashIsGameOverAndTheHangarStartsAfresh() => Isolated.Run(() =>
         {
-            // Shot down over the home island, the plane is steered aside all the way down.
-            GameRun run = StartTests.Run(ToLevel + "11 press MoveHorizontal 20\n35 click ButtonStartHangar", 11f);
-            GameView.Instance.Inventory.AddItem("WE_Cannon");
-            PlayerView player = GameView.Instance.LevelView.Player0;
-            player.GotAttackedBy(player, player.Model.healthSystem.MaxHealth * 2, true);
-            EngineHost.RunSeconds(25f);
+            // A gun fitted in the hangar; shot down over the home island, the plane is steered aside all the way down.
+            GameRun run = StartTests.Run(StartTests.ToLevelWith(("ShiftPrimaryWeaponLeft", 3)), 10.5f);
+            GameStatusManagerView status = GameView.Instance.GameStatusManager;
+            Assert.NotEqual(GameModeSettings.Current.Start_Primary_Weapon, status.CurrentMainWeapon);
+            StartTests.ShotDown();
+            Rewired.RewiredDeviceStandIn.SetAction(0, "MoveHorizontal", 1f);
+            Until(GameModel.State.GAME_OVER, 25f);
+            Rewired.RewiredDeviceStandIn.SetAction(0, "MoveHorizontal", 0f);
+            EngineHost.RunSeconds(1f);
+            StartTests.Click("ButtonStartHangar");
             Assert.Equal(new[] { GameModel.State.LEVEL, GameModel.State.DIVE, GameModel.State.GAME_OVER, GameModel.State.CUSTOMISATION }, From(run, GameModel.State.LEVEL));
-            Assert.Equal(0, GameView.Instance.Inventory.NumItemsOwned("WE_Cannon", ItemModel.ItemType.Item));
+            Assert.Equal(GameModeSettings.Current.Start_Primary_Weapon, status.CurrentMainWeapon);
         });
 
         [Fact]

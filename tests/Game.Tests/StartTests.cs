@@ -51,6 +51,29 @@ namespace Game.Tests
             }
         }
 
+        // Flies the plane by both sticks at the nearest pirate, and on at the next, until the run leaves LEVEL (the plane shot down
+        // by their fire and rams) or the seconds pass.
+        public static void ShotDown(float seconds = 40f)
+        {
+            Vector3 at = Player.transform.position;
+            for (float end = Time.time + seconds; GameView.Instance.CurrentState == GameModel.State.LEVEL && Time.time < end; EngineHost.Frame())
+            {
+                if (Time.frameCount % 10 == 0)
+                    at = Object.FindObjectsOfType<MonoBehaviour>().OfType<ISkyActorView>().Where(a => a.ActorType == ActorType.Pirate)
+                        .Select(a => a.myTransform.position).OrderBy(p => (p - Player.transform.position).sqrMagnitude).First();
+                FlyAndAim(at);
+            }
+            FlyAndAim(Player.transform.position);
+        }
+
+        // A click on the shown button of that name, as the script's click.
+        public static void Click(string name)
+        {
+            GameObject target = Object.FindObjectsOfType<UnityEngine.UI.Selectable>().Single(s => s.name == name && s.gameObject.activeInHierarchy).gameObject;
+            UnityEngine.EventSystems.ExecuteEvents.Execute(target, new UnityEngine.EventSystems.PointerEventData(UnityEngine.EventSystems.EventSystem.current), UnityEngine.EventSystems.ExecuteEvents.pointerClickHandler);
+            EngineHost.RunFrames(2);
+        }
+
         // Boots the start's scenes (with the given data folder, kept between starts, holding the given prefs
         // when it has none yet) and runs the input script.
         public static GameRun Run(string script, float seconds, string dataFolder = null, string prefs = ReturningPlayer)
