@@ -161,21 +161,36 @@ namespace Game.Tests
         [Fact]
         public void ThePortalClosesWhileAHostileIsNearAndOpensWhenTheAreaIsClear() => Isolated.Run(() =>
         {
-            StartTests.Run(ToLevel, 11f);
-            PlayerView player = GameView.Instance.LevelView.Player0;
-            player.GetComponent<Rigidbody>().isKinematic = true;
-            player.Model.healthSystem.MaxHealth = player.Model.healthSystem.Health = 1000f;
+            // The pirate, shot at, turns on the plane and follows it: led past the portal it closes it; led away the area clears and the portal opens.
+            StartTests.Run(ToLevel, 10.5f);
             PortalManagerView portal = Object.FindObjectOfType<PortalManagerView>();
-            AISkyActor pirate = Object.FindObjectOfType<AISkyActor>();
+            AISkyActor pirate = Object.FindObjectsOfType<AISkyActor>().Single(a => a.name.StartsWith("EN_Pirate"));
             Assert.True(portal.PortalCollider.enabled);
-            pirate.IsHostile = true;
-            pirate.GetComponent<Rigidbody>().position = pirate.transform.position = portal.transform.position + Vector3.right * 20f;
-            EngineHost.Frame();
-            portal.CheckForSafety();
+            Rewired.RewiredDeviceStandIn.SetAction(0, "ShootWeapon", 1f);
+            for (int i = 0; i < 600 && !pirate.IsHostile; i++)
+            {
+                StartTests.FlyAndAim(pirate.transform.position);
+                EngineHost.Frame();
+            }
+            Rewired.RewiredDeviceStandIn.SetAction(0, "ShootWeapon", 0f);
+            Assert.True(pirate.IsHostile);
+            // By a point north-west of the portal to round a point west of it, both out of its reach: the pirate, following at its
+            // distance, comes near the portal.
+            Transform plane = GameView.Instance.LevelView.Player0.transform;
+            foreach ((Vector3 at, float near) in new[] { (new Vector3(-190f, 300f, 30f), 20f), (new Vector3(-185f, 300f, -55f), 0f) })
+                for (int i = 0; i < 900 && portal.PortalCollider.enabled && Vector3.Distance(plane.position, at) > near; i++)
+                {
+                    StartTests.FlyAndAim(at);
+                    EngineHost.Frame();
+                }
             Assert.False(portal.PortalCollider.enabled);
-            pirate.GotAttackedBy(player, 150f);
-            EngineHost.RunSeconds(3f);
-            Assert.True(pirate == null);
+            // Away north, clear of the layer's gunners.
+            for (int i = 0; i < 900 && !portal.PortalCollider.enabled; i++)
+            {
+                StartTests.FlyAndAim(new Vector3(-60f, 300f, 160f));
+                EngineHost.Frame();
+            }
+            Assert.Equal(GameModel.State.LEVEL, GameView.Instance.CurrentState);
             Assert.True(portal.PortalCollider.enabled);
         });
 
