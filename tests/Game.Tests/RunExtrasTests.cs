@@ -24,15 +24,32 @@ namespace Game.Tests
             return thrown;
         }
 
+        // Flies the plane by the stick through the nearest fish until one is caught (its worth in oil), then lets go of the stick.
+        static void CatchAFish()
+        {
+            Transform plane = GameView.Instance.LevelView.Player0.transform;
+            for (float end = Time.time + 10f; GameView.Instance.GameStatusManager.CurrentOil == 0f && Time.time < end; EngineHost.Frame())
+                StartTests.FlyAndAim(Object.FindObjectsOfType<FishAIView>().Select(f => f.transform.position).OrderBy(at => (at - plane.position).sqrMagnitude).First());
+            StartTests.FlyAndAim(plane.position);
+            Assert.True(GameView.Instance.GameStatusManager.CurrentOil > 0f);
+        }
+
+        // Runs frames until the run is in the state, for at most the seconds.
+        static void Until(GameModel.State state, float seconds)
+        {
+            for (float end = Time.time + seconds; GameView.Instance.CurrentState != state && Time.time < end; ) EngineHost.Frame();
+        }
+
         [Fact]
         public void HoldingReturnHomeDivesHomeAndCommitsTheRunsOil() => Isolated.Run(() =>
         {
             List<string> thrown = Thrown();
-            GameRun run = StartTests.Run(ToLevel + "11 press ReturnHome 1.5\n20 click ButtonWorkshop", 10.5f);
+            GameRun run = StartTests.Run(ToLevel + "14 press ReturnHome 1.5\n23 click ButtonWorkshop", 10.5f);
             GameStatusManagerView status = GameView.Instance.GameStatusManager;
             int money = status.CurrentMoney;
-            status.ChangeCurrentOil(100f);
-            EngineHost.RunSeconds(10f);
+            CatchAFish();
+            Assert.True(Time.time < 14f);
+            EngineHost.RunSeconds(23.5f - Time.time);
             Assert.Equal(new[] { GameModel.State.LEVEL, GameModel.State.DIVE, GameModel.State.RETURN_HOME, GameModel.State.WORKSHOP }, From(run, GameModel.State.LEVEL));
             Assert.Equal(0f, status.CurrentOil);
             Assert.True(status.CurrentMoney > money);
@@ -72,14 +89,15 @@ namespace Game.Tests
         {
             var errors = new List<string>();
             Application.logMessageReceived += (message, stack, type) => { if (type != LogType.Log && type != LogType.Warning) errors.Add(message); };
-            GameRun run = StartTests.Run(ToLevel + "18 click ButtonWorkshop", 11f);
-            PlayerView player = GameView.Instance.LevelView.Player0;
-            player.GotAttackedBy(player, player.Model.healthSystem.MaxHealth * 2, true);
+            GameRun run = StartTests.Run(ToLevel, 10.5f);
+            StartTests.ShotDown();
             // The HUD stays up through the fall.
             EngineHost.RunSeconds(1f);
             Assert.Equal(GameModel.State.DIVE, GameView.Instance.CurrentState);
             Assert.True(Object.FindObjectOfType<GameScreen>().gameObject.activeInHierarchy);
-            EngineHost.RunSeconds(7f);
+            Until(GameModel.State.CRASH_HOME, 10f);
+            EngineHost.RunSeconds(1f);
+            StartTests.Click("ButtonWorkshop");
             Assert.DoesNotContain(errors, e => e.Contains("Coroutine") || e.Contains("Exception"));
             Assert.Equal(new[] { GameModel.State.LEVEL, GameModel.State.DIVE, GameModel.State.CRASH_HOME, GameModel.State.WORKSHOP }, From(run, GameModel.State.LEVEL));
         });
@@ -88,11 +106,12 @@ namespace Game.Tests
         public void QuittingFromThePauseScreenThrowsTheRunAway() => Isolated.Run(() =>
         {
             List<string> thrown = Thrown();
-            GameRun run = StartTests.Run(ToLevel + "11 press Pause\n12 click ButtonStartMainMenu\n13 click button2\n14 click ButtonShowOptions\n15 press UICancel", 10.5f);
+            GameRun run = StartTests.Run(ToLevel + "14 press Pause\n15 click ButtonStartMainMenu\n16 click button2\n17 click ButtonShowOptions\n18 press UICancel", 10.5f);
             GameStatusManagerView status = GameView.Instance.GameStatusManager;
             int money = status.CurrentMoney;
-            status.ChangeCurrentOil(100f);
-            EngineHost.RunSeconds(5f);
+            CatchAFish();
+            Assert.True(Time.unscaledTime < 14f);
+            EngineHost.RunSeconds(18.5f - Time.unscaledTime);
             Assert.Equal(new[] { GameModel.State.LEVEL, GameModel.State.PAUSE, GameModel.State.MAIN_MENU, GameModel.State.OPTIONS, GameModel.State.MAIN_MENU }, From(run, GameModel.State.LEVEL));
             Assert.Equal(0f, status.CurrentOil);
             Assert.Equal(money, status.CurrentMoney);
@@ -142,21 +161,36 @@ namespace Game.Tests
         [Fact]
         public void ThePortalClosesWhileAHostileIsNearAndOpensWhenTheAreaIsClear() => Isolated.Run(() =>
         {
-            StartTests.Run(ToLevel, 11f);
-            PlayerView player = GameView.Instance.LevelView.Player0;
-            player.GetComponent<Rigidbody>().isKinematic = true;
-            player.Model.healthSystem.MaxHealth = player.Model.healthSystem.Health = 1000f;
+            // The pirate, shot at, turns on the plane and follows it: led past the portal it closes it; led away the area clears and the portal opens.
+            StartTests.Run(ToLevel, 10.5f);
             PortalManagerView portal = Object.FindObjectOfType<PortalManagerView>();
-            AISkyActor pirate = Object.FindObjectOfType<AISkyActor>();
+            AISkyActor pirate = Object.FindObjectsOfType<AISkyActor>().Single(a => a.name.StartsWith("EN_Pirate"));
             Assert.True(portal.PortalCollider.enabled);
-            pirate.IsHostile = true;
-            pirate.GetComponent<Rigidbody>().position = pirate.transform.position = portal.transform.position + Vector3.right * 20f;
-            EngineHost.Frame();
-            portal.CheckForSafety();
+            Rewired.RewiredDeviceStandIn.SetAction(0, "ShootWeapon", 1f);
+            for (int i = 0; i < 600 && !pirate.IsHostile; i++)
+            {
+                StartTests.FlyAndAim(pirate.transform.position);
+                EngineHost.Frame();
+            }
+            Rewired.RewiredDeviceStandIn.SetAction(0, "ShootWeapon", 0f);
+            Assert.True(pirate.IsHostile);
+            // By a point north-west of the portal to round a point west of it, both out of its reach: the pirate, following at its
+            // distance, comes near the portal.
+            Transform plane = GameView.Instance.LevelView.Player0.transform;
+            foreach ((Vector3 at, float near) in new[] { (new Vector3(-190f, 300f, 30f), 20f), (new Vector3(-185f, 300f, -55f), 0f) })
+                for (int i = 0; i < 900 && portal.PortalCollider.enabled && Vector3.Distance(plane.position, at) > near; i++)
+                {
+                    StartTests.FlyAndAim(at);
+                    EngineHost.Frame();
+                }
             Assert.False(portal.PortalCollider.enabled);
-            pirate.GotAttackedBy(player, 150f);
-            EngineHost.RunSeconds(3f);
-            Assert.True(pirate == null);
+            // Away north, clear of the layer's gunners.
+            for (int i = 0; i < 900 && !portal.PortalCollider.enabled; i++)
+            {
+                StartTests.FlyAndAim(new Vector3(-60f, 300f, 160f));
+                EngineHost.Frame();
+            }
+            Assert.Equal(GameModel.State.LEVEL, GameView.Instance.CurrentState);
             Assert.True(portal.PortalCollider.enabled);
         });
 
@@ -203,14 +237,18 @@ namespace Game.Tests
         [Fact]
         public void MissingTheIslandInACrashIsGameOverAndTheHangarStartsAfresh() => Isolated.Run(() =>
         {
-            // Shot down over the home island, the plane is steered aside all the way down.
-            GameRun run = StartTests.Run(ToLevel + "11 press MoveHorizontal 20\n35 click ButtonStartHangar", 11f);
-            GameView.Instance.Inventory.AddItem("WE_Cannon");
-            PlayerView player = GameView.Instance.LevelView.Player0;
-            player.GotAttackedBy(player, player.Model.healthSystem.MaxHealth * 2, true);
-            EngineHost.RunSeconds(25f);
+            // A gun fitted in the hangar; shot down over the home island, the plane is steered aside all the way down.
+            GameRun run = StartTests.Run(StartTests.ToLevelWith(("ShiftPrimaryWeaponLeft", 3)), 10.5f);
+            GameStatusManagerView status = GameView.Instance.GameStatusManager;
+            Assert.NotEqual(GameModeSettings.Current.Start_Primary_Weapon, status.CurrentMainWeapon);
+            StartTests.ShotDown();
+            Rewired.RewiredDeviceStandIn.SetAction(0, "MoveHorizontal", 1f);
+            Until(GameModel.State.GAME_OVER, 25f);
+            Rewired.RewiredDeviceStandIn.SetAction(0, "MoveHorizontal", 0f);
+            EngineHost.RunSeconds(1f);
+            StartTests.Click("ButtonStartHangar");
             Assert.Equal(new[] { GameModel.State.LEVEL, GameModel.State.DIVE, GameModel.State.GAME_OVER, GameModel.State.CUSTOMISATION }, From(run, GameModel.State.LEVEL));
-            Assert.Equal(0, GameView.Instance.Inventory.NumItemsOwned("WE_Cannon", ItemModel.ItemType.Item));
+            Assert.Equal(GameModeSettings.Current.Start_Primary_Weapon, status.CurrentMainWeapon);
         });
 
         [Fact]
