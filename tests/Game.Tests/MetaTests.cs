@@ -223,23 +223,17 @@ namespace Game.Tests
         [Fact]
         public void AmeliaLooksSadInTheWorkshopAfterTheRunCrashed() => Isolated.Run(() =>
         {
-            GameRun run = StartTests.Run(ToLevel + "18 click ButtonWorkshop\n", 11f);
-            PlayerView player = GameView.Instance.LevelView.Player0;
-            player.GotAttackedBy(player, player.Model.healthSystem.MaxHealth * 2, true);
-            EngineHost.RunSeconds(8f);
+            GameRun run = StartTests.Run(ToLevel, 10.5f);
+            StartTests.ShotDown();
+            for (float end = Time.time + 10f; Game.CurrentState == GameModel.State.DIVE && Time.time < end; ) EngineHost.Frame();
+            EngineHost.RunSeconds(1f);
+            StartTests.Click("ButtonWorkshop");
             Assert.Equal(new[] { GameModel.State.LEVEL, GameModel.State.DIVE, GameModel.State.CRASH_HOME, GameModel.State.WORKSHOP }, run.States.Skip(run.States.Count - 4));
             Animator amelia = Object.FindObjectOfType<LaunchAnimationManager>(true).Amelia.GetComponent<Animator>();
             // The state the animator was last told to play (the stand-in keeps it, as the engine's state machine would).
             var played = (Dictionary<int, string>)typeof(Animator).GetField("m_State", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(amelia);
             Assert.Equal("Sad", played[0]);
         });
-
-        static void Hold(string action, float value, float seconds)
-        {
-            RewiredDeviceStandIn.SetAction(0, action, value);
-            EngineHost.RunSeconds(seconds);
-            RewiredDeviceStandIn.SetAction(0, action, 0f);
-        }
 
         [Fact]
         public void D_AKilledEnemyIsListedInTheEncyclopediaAfterTheRun() => Isolated.Run(() =>
@@ -261,8 +255,8 @@ namespace Game.Tests
             Assert.Single(Encyclopedia.Instance.CurrentRun.OfType<IEncyclopediaEnemyEntry>());
             Assert.Empty(Encyclopedia.Instance.GlobalList);
             // The dive home, steered left past what stands on its line.
-            Hold("ReturnHome", 1f, 1.5f);
-            Hold("MoveHorizontal", -1f, 4f);
+            EconomyTests.Hold("ReturnHome", 1.5f);
+            EconomyTests.Hold("MoveHorizontal", 4f, -1f);
             EngineHost.RunSeconds(6f);
             Click("ButtonWorkshop");
             Click("ButtonStartEncyclopedia");
