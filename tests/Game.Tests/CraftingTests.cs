@@ -32,12 +32,7 @@ namespace Game.Tests
         static void TutorialDone() => Evdarel.AbstractPlayerPrefs.SingletonPlayerPrefs.Instance.SetInt("craftingtutorial", 1);
 
         // A click on the shown control of that name, as the start's input script makes it.
-        static void Click(string name)
-        {
-            GameObject target = Object.FindObjectsOfType<Selectable>().Single(s => s.name == name && s.gameObject.activeInHierarchy).gameObject;
-            ExecuteEvents.Execute(target, new PointerEventData(EventSystem.current), ExecuteEvents.pointerClickHandler);
-            EngineHost.RunFrames(2);
-        }
+        static void Click(string name) => StartTests.Click(name);
 
         // Puts each material in a slot from its tab.
         static void Put(params string[] ids)
