@@ -23,13 +23,13 @@ namespace Game.Tests
         // loot) and opens the workbench, as a player who has done its tutorial unless asked for it.
         static void Workbench(bool poor = false, bool tutorial = false)
         {
-            StartTests.Run(poor ? ToWorkshop : EconomyTests.RichToWorkshop, 7f);
-            if (!tutorial) TutorialDone();
+            StartTests.Run(poor ? ToWorkshop : EconomyTests.RichToWorkshop, 7f, prefs: tutorial ? StartTests.ReturningPlayer : TutorialDone);
             Click("ButtonStartWorkbench");
             Assert.Equal(GameModel.State.WORKBENCH, Game.CurrentState);
         }
 
-        static void TutorialDone() => Evdarel.AbstractPlayerPrefs.SingletonPlayerPrefs.Instance.SetInt("craftingtutorial", 1);
+        // The prefs of a returning player who has also done the workbench's tutorial, as its craft leaves them.
+        const string TutorialDone = StartTests.ReturningPlayer + "i\tcraftingtutorial\t1\n";
 
         // A click on the shown control of that name, as the start's input script makes it.
         static void Click(string name) => StartTests.Click(name);
@@ -160,8 +160,7 @@ namespace Game.Tests
             // The spring of a new game's five materials, owned once; then back to the main menu, where the
             // options' cheat panel gives ten of each material (the level drops one scrap a run).
             StartTests.Run(ToWorkshop + "6 click CraftingManager/ButtonBack\n6.3 click WorkshopScreen/ButtonBack\n"
-                + "6.5 click ButtonShowOptions\n6.7 type CheatInput DevMasterCode\n6.9 click CheckCheat\n7.1 click ALLRESOURCES\n7.5 click OptionsScreen/ButtonBack\n8 click ButtonStartLevel\n", 5.5f);
-            TutorialDone();
+                + "6.5 click ButtonShowOptions\n6.7 type CheatInput DevMasterCode\n6.9 click CheckCheat\n7.1 click ALLRESOURCES\n7.5 click OptionsScreen/ButtonBack\n8 click ButtonStartLevel\n", 5.5f, prefs: TutorialDone);
             Click("ButtonStartWorkbench");
             Put("CR_Spring", "CR_Spring");
             Assert.Equal(1, Filled);

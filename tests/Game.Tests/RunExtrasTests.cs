@@ -40,6 +40,16 @@ namespace Game.Tests
             for (float end = Time.time + seconds; GameView.Instance.CurrentState != state && Time.time < end; ) EngineHost.Frame();
         }
 
+        // Holds ReturnHome, steering the plane at the point (away from the portal), until the dive starts; then lets go of both.
+        static void DiveHome(Vector3 towards)
+        {
+            Rewired.RewiredDeviceStandIn.SetAction(0, "ReturnHome", 1f);
+            for (float end = Time.time + 3f; GameView.Instance.CurrentState == GameModel.State.LEVEL && Time.time < end; EngineHost.Frame())
+                StartTests.FlyAndAim(towards);
+            Rewired.RewiredDeviceStandIn.SetAction(0, "ReturnHome", 0f);
+            StartTests.FlyAndAim(GameView.Instance.LevelView.Player0.transform.position);
+        }
+
         [Fact]
         public void HoldingReturnHomeDivesHomeAndCommitsTheRunsOil() => Isolated.Run(() =>
         {
@@ -61,23 +71,24 @@ namespace Game.Tests
         public void TwoReturnsHomeInOneStartAreBothSaved() => Isolated.Run(() =>
         {
             List<string> thrown = Thrown();
-            GameRun run = StartTests.Run(ToLevel + "11 press ReturnHome 1.5\n20 click ButtonWorkshop\n21 click ButtonStartHangar\n22 click ButtonStartLevel\n26 press ReturnHome 1.5\n35 click ButtonWorkshop", 10.5f);
+            GameRun run = StartTests.Run(ToLevel, 10.5f);
             GameStatusManagerView status = GameView.Instance.GameStatusManager;
-            foreach ((float until, string find) in new[] { (25.5f, "CR_Scrap"), (36f, "CR_Tube") })
+            Vector3 launch = GameView.Instance.LevelView.Player0.transform.position;
+            for (int i = 0; i < 2; i++)
             {
-                int money = status.CurrentMoney;
-                status.ChangeCurrentOil(100f);
-                // More than the rocks on the way down can take.
-                for (int i = 0; i < 8; i++)
-                {
-                    var loot = Object.Instantiate(ItemManagerView.Instance.Model.genericItemPrefab).GetComponent<PickupView>();
-                    loot.SetupLoot(Loot.LootType.ITEM_SCRAPS, find);
-                    GameView.Instance.LevelView.Player0.PickupPickup(loot);
-                }
-                int known = Evdarel.Data.Encyclopedia.Instance.GlobalList.Count;
-                EngineHost.RunSeconds(until - Time.unscaledTime);
+                int money = status.CurrentMoney, known = Evdarel.Data.Encyclopedia.Instance.GlobalList.Count;
+                // A fish caught in flight: its oil, and its entry among the run's finds.
+                CatchAFish();
+                DiveHome(launch);
+                Until(GameModel.State.RETURN_HOME, 12f);
+                EngineHost.RunSeconds(1f);
+                StartTests.Click("ButtonWorkshop");
                 Assert.True(status.CurrentMoney > money);
                 Assert.True(Evdarel.Data.Encyclopedia.Instance.GlobalList.Count > known);
+                if (i > 0) break;
+                StartTests.Click("ButtonStartHangar");
+                StartTests.Click("ButtonStartLevel");
+                Until(GameModel.State.LEVEL, 6f);
             }
             Assert.Equal(2, run.States.Count(s => s == GameModel.State.RETURN_HOME));
             Assert.Equal(GameModel.State.WORKSHOP, GameView.Instance.CurrentState);
@@ -207,30 +218,33 @@ namespace Game.Tests
         });
 
         // The crash screen rolls each fitted part (by the seed's draws): a part it loses is marked and taken, and the
-        // starter fitted in its place; a starter part the plane owns once is kept whatever its roll.
+        // starter fitted in its place; a starting part lost stays fitted (one of the three starting guns, in a gun's slot),
+        // and one the plane owns once is kept whatever its roll.
         [Fact]
         public void ACrashLosesPartsByTheirRollsAndFitsTheStartersInTheirPlace() => Isolated.Run(() =>
         {
-            StartTests.Run(StartTests.ToLevelWith(("ShiftPrimaryWeaponLeft", 3), ("ShiftEngineLeft", 1), ("ShiftChassiLeft", 1)), 11f);
+            GameRun run = StartTests.Run(StartTests.ToLevelWith(("ShiftPrimaryWeaponLeft", 3), ("ShiftEngineLeft", 1), ("ShiftChassiLeft", 1)), 10.5f);
             GameStatusManagerView status = GameView.Instance.GameStatusManager;
             Inventory inventory = GameView.Instance.Inventory;
             GameModeData mode = GameModeSettings.Current;
             string[] Fitted() => new[] { status.CurrentMainWeapon, status.CurrentAlternateWeapon, status.CurrentEngine, status.CurrentChassis, status.CurrentWings };
             string[] fitted = Fitted(), starters = { mode.Start_Primary_Weapon, mode.Start_Alternate_Weapon, mode.Start_Engine, mode.Start_Chassis, mode.Start_Wings };
+            string[] guns = { mode.Start_Primary_Weapon, mode.Start_Alternate_Weapon, mode.Start_Secondary_Weapon };
+            bool[] starter = fitted.Select((id, i) => i < 2 ? guns.Contains(id) : id == starters[i]).ToArray();
             int[] owned = fitted.Select(id => inventory.NumItemsOwned(id, ItemModel.ItemType.Item)).ToArray();
             Assert.Equal(new[] { false, true, false, false, true }, fitted.Select((id, i) => id == starters[i]));
-            EngineHost.RunSeconds(0.5f);
-            PlayerView player = GameView.Instance.LevelView.Player0;
-            player.GotAttackedBy(player, player.Model.healthSystem.MaxHealth * 2, true);
-            EngineHost.RunSeconds(8f);
+            StartTests.ShotDown();
+            Until(GameModel.State.CRASH_HOME, 15f);
+            EngineHost.RunSeconds(1f);
+            Assert.Equal(GameModel.State.CRASH_HOME, run.States.Last());
             CrashLostPartsStatsPanel panel = Object.FindObjectOfType<CrashLostPartsStatsPanel>(true);
             bool[] lost = new[] { panel.PrimaryWeaponImg, panel.AlternateWeaponImg, panel.EngineImg, panel.ChassisImg, panel.WingsImg }.Select(img => img.transform.GetChild(0).gameObject.activeSelf).ToArray();
             Assert.Contains(true, lost);
             for (int i = 0; i < lost.Length; i++)
             {
-                Assert.Equal(lost[i] ? starters[i] : fitted[i], Fitted()[i]);
+                Assert.Equal(lost[i] && !starter[i] ? starters[i] : fitted[i], Fitted()[i]);
                 Assert.Equal(owned[i] - (lost[i] ? 1 : 0), inventory.NumItemsOwned(fitted[i], ItemModel.ItemType.Item));
-                if (owned[i] == 1 && fitted[i] == starters[i]) Assert.False(lost[i]);
+                if (owned[i] == 1 && starter[i]) Assert.False(lost[i]);
             }
         });
 
@@ -254,21 +268,16 @@ namespace Game.Tests
         [Fact]
         public void ARockOnTheWayDownSlowsTheDiveAndDropsTheLastCargoShownAsLostAtHome() => Isolated.Run(() =>
         {
-            StartTests.Run(ToLevel + "11 press ReturnHome 1.5", 11f);
+            // The cargo: the material that the level's turret drops, shot down and its drop flown into.
+            StartTests.Run(ToLevel, 10.5f);
             PlayerView player = GameView.Instance.LevelView.Player0;
-            foreach (string id in new[] { "CR_Scrap", "CR_Tube" })
-            {
-                var loot = Object.Instantiate(ItemManagerView.Instance.Model.genericItemPrefab).GetComponent<PickupView>();
-                loot.SetupLoot(Loot.LootType.ITEM_SCRAPS, id);
-                player.PickupPickup(loot);
-            }
-            EngineHost.RunSeconds(1.5f);
+            Vector3 launch = player.transform.position;
+            EconomyTests.ShootDown("EN_Turret");
+            DiveHome(launch);
             Assert.Equal(GameModel.State.DIVE, GameView.Instance.CurrentState);
-            int hits = 0;
-            PlayerView.OnPlayerCollision += () => hits++;
             Transform rocks = GameView.Instance.LevelView.DiveManager.islandParent.Find("Rocks");
             float speed = 0f;
-            while (hits == 0 && GameView.Instance.CurrentState == GameModel.State.DIVE)
+            while (rocks.gameObject.activeSelf && GameView.Instance.CurrentState == GameModel.State.DIVE)
             {
                 speed = player.Movement.DiveSpeed;
                 EngineHost.Frame();

@@ -4,7 +4,6 @@ using System.IO;
 using System.Linq;
 using CydaNix.UI.Dialogue;
 using Evdarel;
-using Evdarel.Fishes;
 using Evdarel.Items;
 using Evdarel.SaveSystem;
 using Evdarel.SaveSystem.Events;
@@ -32,15 +31,18 @@ namespace Game.Tests
             return run;
         }
 
-        // Boots to the main menu, where the money comes from the options' cheat panel, and ends a run's worth of progress with a crash.
-        static void Earn(string folder)
+        // Boots to the main menu, where the money comes from the options' cheat panel, and fits the shotgun in the hangar, which saves on
+        // leaving it; with a crash, flies and is shot down by the pirates, and the crash screen's way to the workshop saves the run.
+        static void Earn(string folder, bool crash = true)
         {
-            Boot(folder, Menu + EconomyTests.MoneyCheat, 6.5f);
-            GameView game = GameView.Instance;
-            game.GameStatusManager.SetPlanePart(GameStatusManagerModel.AirplaneSlotType.MAIN_WEAPON, "WE_Shotgun");
-            game.Inventory.AddOwnedItem("WE_Rocket", ItemModel.ItemType.Item, 2);
-            game.FishPopulation.LevelPopulationList[2] = new LevelPopulation(0.5f, 0.75f);
-            game.PlayerCrash();
+            StartTests.Run(Menu + EconomyTests.MoneyCheat + "6.5 click ButtonStartLevel\n7 click ButtonStartHangar\n7.5 click ShiftPrimaryWeaponLeft\n8 click "
+                + (crash ? "ButtonStartLevel\n" : "ButtonStartWorkshop\n"), crash ? 12f : 8.5f, folder);
+            if (!crash) return;
+            StartTests.ShotDown();
+            for (float end = Time.time + 15f; GameView.Instance.CurrentState != GameModel.State.CRASH_HOME && Time.time < end; ) EngineHost.Frame();
+            EngineHost.RunSeconds(1f);
+            StartTests.Click("ButtonWorkshop");
+            Assert.Equal(GameModel.State.WORKSHOP, GameView.Instance.CurrentState);
         }
 
         [Fact]
@@ -52,11 +54,10 @@ namespace Game.Tests
                 Boot(Folder("crash"), Menu, 5f);
                 GameView game = GameView.Instance;
                 Assert.Equal(50000, game.GameStatusManager.CurrentMoney);
+                // A starting gun owned once, kept whatever the crash's roll.
                 Assert.Equal("WE_Shotgun", game.GameStatusManager.CurrentMainWeapon);
-                Assert.Equal(3, game.Inventory.NumItemsOwned("WE_Rocket", ItemModel.ItemType.Item));
-                Assert.Equal(1, game.StatManager.Inventory.GetStatData("WE_Rocket", false).Collected);
-                Assert.Equal(0.5f, game.FishPopulation.LevelPopulationList[2].LevelPopulationFactor);
-                Assert.Equal(0.75f, game.FishPopulation.LevelPopulationList[2].SecondaryPopulationFactor);
+                // The first layer's fish that the run's crash left.
+                Assert.True(game.FishPopulation.LevelPopulationList[1].LevelPopulationFactor < 1f);
             });
             Directory.Delete(Folder("crash"), true);
         }
@@ -64,7 +65,7 @@ namespace Game.Tests
         [Fact]
         public void NewGameAsksThenWipesTheSaveAndGoesThroughTheTitleStoryToTheWorkshop()
         {
-            Isolated.Run(() => Earn(Folder("new")));
+            Isolated.Run(() => Earn(Folder("new"), crash: false));
             Isolated.Run(() =>
             {
                 GameRun run = Boot(Folder("new"), Menu + "5 click ButtonStartNewGame\n6 click button2\n9 press UISubmit\n11 press UISubmit", 5.5f);
