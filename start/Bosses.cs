@@ -100,6 +100,7 @@ namespace Start
             escorts.transform.SetParent(go.transform, false);
             escorts.planePrefabs = new[] { view.planeStagePrefabs[0] };
             escorts.spawnRate = view.Model.spawnRatesForStages[0];
+            escorts.outOfCamera = escorts.SpawnRandomPosition = false;
             view.planeSpawner = escorts;
             Asset(go).SetActive(true);
             return go;
@@ -198,7 +199,7 @@ namespace Start
             body.drag = 5f;
             go.AddComponent<Utils.Behaviours.Pausable>();
             go.AddComponent<SphereCollider>().radius = 6f;
-            go.AddComponent<AISkyActor>().Model = new AISkyActorModel { healthSystem = new HealthSystem { MaxHealth = 100f }, myType = ActorType.LargeFish, speed = 8f, NoHealthBar = true, AdditionalActorInfo = SkyActorModel.AdditionalActorInformation.BOSS3 };
+            go.AddComponent<AISkyActor>().Model = new AISkyActorModel { healthSystem = new HealthSystem { MaxHealth = 400f }, myType = ActorType.LargeFish, speed = 8f, NoHealthBar = true, AdditionalActorInfo = SkyActorModel.AdditionalActorInformation.BOSS3 };
             go.AddComponent<AIAgent>();
             var bb = go.AddComponent<Blackboard>();
             foreach (string list in new[] { "AttackedBy", "BumpedBy" }) bb.AddVariable(list, typeof(List<Transform>));

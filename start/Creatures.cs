@@ -130,12 +130,14 @@ namespace Start
                 segment.AddComponent<SphereCollider>().radius = 4f;
                 var part = segment.AddComponent<SnakeFollowSegment>();
                 Transform holder = Child("DroneMounts", segment.transform).transform;
+                // Two rings of mounts (the holder's first and third children, torn off when the segment becomes the tail) round its hub.
+                Transform[] rings = { Child("DroneRing0", holder).transform, Child("Hub", holder).transform, Child("DroneRing1", holder).transform };
                 var mounts = new Transform[12];
                 for (int m = 0; m < mounts.Length; m++)
                 {
                     // Round the segment's axis, every 30 degrees from its right, each facing out.
                     Vector3 outward = Quaternion.Euler(0f, 0f, 30f * m) * Vector3.right;
-                    mounts[m] = Child("Mount" + m, holder).transform;
+                    mounts[m] = Child("Mount" + m, rings[m % 2 * 2]).transform;
                     mounts[m].localPosition = outward * 5f;
                     mounts[m].localRotation = Quaternion.LookRotation(outward, Vector3.forward);
                     var mounted = Object.Instantiate(drone, mounts[m]);
