@@ -19,16 +19,25 @@ namespace Game.Tests
 
         static FishAIView[] Fishes => GameView.Instance.LevelView.ActorManager.Fishes.Where(f => f != null).ToArray();
 
-        // Flies the plane into the school until at least the given number of fish are gone; returns the number left.
+        // Flies the plane by the stick at the nearest fish of the school, and on, until at least the given number of fish are
+        // gone (under 20 s); returns the number left.
         static int Collect(int count)
         {
-            PlayerView player = GameView.Instance.LevelView.Player0;
-            while (Fishes.Length > 8 - count)
+            Transform plane = GameView.Instance.LevelView.PlayerTransform;
+            for (int i = 0; i < 200 && Fishes.Length > 8 - count; i++)
             {
-                player.GetComponent<Rigidbody>().position = player.transform.position = Fishes[0].transform.position;
-                EngineHost.RunFrames(3);
+                StartTests.FlyAndAim(Fishes.OrderBy(f => (f.transform.position - plane.position).sqrMagnitude).First().transform.position);
+                EngineHost.RunSeconds(0.1f);
             }
             return Fishes.Length;
+        }
+
+        // A press of a button of the pad for one frame, as the script's press.
+        static void Press(string action)
+        {
+            Rewired.RewiredDeviceStandIn.SetAction(0, action, 1f);
+            EngineHost.RunFrames(1);
+            Rewired.RewiredDeviceStandIn.SetAction(0, action, 0f);
         }
 
         [Fact]
@@ -51,11 +60,16 @@ namespace Game.Tests
                 fish.GetComponent<BoidFleeView>().RegisterOnFlee(() => { if (fleeing == null) { fleeing = fish.GetComponent<AIBoidView>(); from = fleeing.position; } });
             Assert.Contains(Fishes, f => f.GetComponent<AIBoidView>().AllFlockers.Count == 8);
             Vector3[] before = Fishes.Select(f => f.transform.position).ToArray();
-            Vector3 onto = Fishes[7].transform.position - Vector3.forward * 20f;
-            Rigidbody plane = GameView.Instance.LevelView.Player0.GetComponent<Rigidbody>();
-            plane.position = GameView.Instance.LevelView.PlayerTransform.position = onto;
-            EngineHost.RunSeconds(0.5f);
+            // The plane flown at the school by the stick, until a fish flees it (under 10 s).
+            Transform plane = GameView.Instance.LevelView.PlayerTransform;
+            for (int i = 0; i < 100 && fleeing == null; i++)
+            {
+                StartTests.FlyAndAim(Fishes[7].transform.position);
+                EngineHost.RunSeconds(0.1f);
+            }
             Assert.NotNull(fleeing);
+            Vector3 onto = plane.position;
+            EngineHost.RunSeconds(0.4f);
             Assert.True(fleeing.Speed > fleeing.Model.DefaultSpeed.y);
             EngineHost.RunSeconds(1f);
             Assert.True(Vector3.Distance(fleeing.position, onto) > Vector3.Distance(from, onto));
@@ -66,9 +80,10 @@ namespace Game.Tests
         [Fact]
         public void J3_ThePlaneCollectsFishAndThePopulationFalls() => Isolated.Run(() =>
         {
-            StartTests.Run(Level + "12 press Pause", 10.5f);
+            StartTests.Run(Level, 10.5f);
             LevelPopulation pop = GameView.Instance.FishPopulation.LevelPopulationList[1];
             int left = Collect(1);
+            Press("Pause");
             Assert.Equal(left / 8f, pop.CurrentPrimaryFactor);
             Assert.Equal(8 - left, GameView.Instance.StatManager.Inventory.GetStatData("SMALLFISH_COLLECTED", false).Collected);
             EngineHost.RunSeconds(2f);
@@ -83,11 +98,16 @@ namespace Game.Tests
         {
             Isolated.Run(() =>
             {
-                // The dive home from the layer's edge, slowed by the rock on its way.
-                StartTests.Run(Level + "12 press ReturnHome 1.5\n23 click ButtonWorkshop", 10.5f, Folder);
+                // Half the school caught, the dive home held there, the stick let go.
+                StartTests.Run(Level, 10.5f, Folder);
                 Collect(4);
-                GameView.Instance.LevelView.Player0.GetComponent<Rigidbody>().position = GameView.Instance.LevelView.PlayerTransform.position = new Vector3(200f, 300f, 0f);
-                EngineHost.RunSeconds(13f);
+                StartTests.FlyAndAim(GameView.Instance.LevelView.PlayerTransform.position);
+                Rewired.RewiredDeviceStandIn.SetAction(0, "ReturnHome", 1f);
+                EngineHost.RunSeconds(1.5f);
+                Rewired.RewiredDeviceStandIn.SetAction(0, "ReturnHome", 0f);
+                for (int i = 0; i < 150 && GameView.Instance.CurrentState != GameModel.State.RETURN_HOME; i++) EngineHost.RunSeconds(0.1f);
+                StartTests.Click("ButtonWorkshop");
+                EngineHost.RunSeconds(1f);
                 int collected = GameView.Instance.StatManager.Inventory.GetStatData("SMALLFISH_COLLECTED", false).Collected;
                 Assert.Equal((8 - collected) / 8f, GameView.Instance.FishPopulation.LevelPopulationList[1].LevelPopulationFactor);
                 Assert.Empty(UnityEngine.Object.FindObjectsOfType<FishAIView>());
@@ -179,12 +199,12 @@ namespace Game.Tests
         public void J3_ACrashDiveOnTheSecondLayerLosesTheCaughtFishAndTheOil() => Isolated.Run(() =>
         {
             BossTests.OnLayerTwo();
-            PlayerView player = GameView.Instance.LevelView.Player0;
+            // Each caught by flying at it by the stick (under 10 s each).
             foreach (FishAIView fish in new[] { Kind("FI_FireFish")[0], Kind("FI_ShyFish")[0] })
-                for (int i = 0; i < 30 && fish != null; i++)
+                for (int i = 0; i < 100 && fish != null; i++)
                 {
-                    player.GetComponent<Rigidbody>().position = player.transform.position = fish.transform.position;
-                    EngineHost.RunFrames(1);
+                    StartTests.FlyAndAim(fish.transform.position);
+                    EngineHost.RunSeconds(0.1f);
                 }
             var run = Evdarel.Data.Encyclopedia.Instance.CurrentRun;
             Assert.True(run.OfType<Evdarel.Data.IEncyclopediaFishEntry>().Count() >= 2);
