@@ -30,6 +30,25 @@ namespace Game.Tests
         static AISkyActor Actor(string name) => Object.FindObjectsOfType<AISkyActor>().SingleOrDefault(a => a.name == name + "(Clone)");
         static int Count(string name, Transform near, float within) => Object.FindObjectsOfType<Transform>().Count(t => t.name == name && Vector3.Distance(t.position, near.position) < within);
 
+        // Flies at the smuggler, across it within 20 (a plane on it hurts it), the guns aimed at it and firing within 30, until
+        // the condition holds (or 30 s pass).
+        static void ChaseOff(AISkyActor smuggler, System.Func<bool> until)
+        {
+            for (float t = 0f; t < 30f && !until(); t += Time.deltaTime)
+            {
+                Vector3 to = smuggler.transform.position - Plane.transform.position;
+                to.y = 0f;
+                Vector3 move = to.magnitude > 20f ? to.normalized : -to.normalized;
+                RewiredDeviceStandIn.SetAction(0, "MoveHorizontal", move.x);
+                RewiredDeviceStandIn.SetAction(0, "MoveVertical", move.z);
+                RewiredDeviceStandIn.SetAction(0, "AimHorizontal", to.normalized.x);
+                RewiredDeviceStandIn.SetAction(0, "AimVertical", to.normalized.z);
+                Shoot(to.magnitude < 30f);
+                EngineHost.Frame();
+            }
+            Shoot(false);
+        }
+
         static void Shoot(bool on) => RewiredDeviceStandIn.SetAction(0, "ShootWeapon", on ? 1f : 0f);
         static RusherAIView Kamikaze() => Object.FindObjectsOfType<RusherAIView>().SingleOrDefault(r => r.name == "EN_Kamikaze(Clone)");
 
@@ -107,24 +126,35 @@ namespace Game.Tests
             GameObject tower = TowerAfterTheFirstKill();
             Shoot(true);
             FlyAt(() => tower.transform.position, () => Actor("EN_PodSmuggler") != null, 40f);
-            // The chase after the smuggler outlasts the start's plane under the layer's fire: flown straight through the layer,
-            // the starter's 100 HP are down to about 20 when the smuggler comes, and it is shot down early in the chase.
+            // The chase after the smuggler outlasts the start's plane under the layer's fire (the pirate and its helper, the run's drone
+            // every 10 s, the sniper, the tower's ring): the job takes some 17 s in the layer, and the starter's 100 HP are down to
+            // 35-40 when the smuggler comes and gone about 4 s into the chase, whether the plane flies straight at each foe, keeps
+            // off the tower's ring at 50 shooting across, or first shoots down the pirate that follows it (9 HP left then).
             Tough();
             AISkyActor smuggler = Actor("EN_PodSmuggler");
             Assert.NotNull(smuggler);
             Transform pod = smuggler.transform.Find("CargoPod");
             AudioSource alarm = smuggler.transform.Find("LowHealthAlarm").GetComponent<AudioSource>();
             Assert.False(alarm.isPlaying);
-            FlyAt(() => smuggler.transform.position, () => smuggler.CurrentHealth / smuggler.MaxHealth < 0.5f || Object.FindObjectOfType<GranariaPoliceAIView>() != null);
+            // Chased, kept off (a plane on it takes it below a quarter, where it dives off with its pod) and shot near, until it is at
+            // half health; then led away while the police come.
+            ChaseOff(smuggler, () => smuggler.CurrentHealth / smuggler.MaxHealth < 0.5f || Object.FindObjectOfType<GranariaPoliceAIView>() != null);
             Assert.Null(Object.FindObjectOfType<GranariaPoliceAIView>());
-            // The pod's distance once the smuggler flies on its own (in its fly-in from above or below the pod lags behind).
+            // The pod keeps its distance once the smuggler flies on its own (in its fly-in from above or below the pod lags behind),
+            // while it lives: the kamikazes that the tower called may ram it.
             Vector3 offset = pod.position - smuggler.transform.position;
-            Shoot(false);
-            EngineHost.RunSeconds(2f);
-            GranariaPoliceAIView police = Object.FindObjectOfType<GranariaPoliceAIView>();
+            float drift = 0f;
+            GranariaPoliceAIView police = null;
+            for (int i = 0; i < 30 && (i < 20 || police == null); i++)
+            {
+                FlyAndAim(2f * Plane.transform.position - smuggler.transform.position);
+                EngineHost.RunSeconds(0.1f);
+                if (smuggler != null && smuggler.CurrentHealth > 0f) drift = Mathf.Max(drift, Mathf.Abs(Vector3.Distance(pod.position, smuggler.transform.position) - offset.magnitude));
+                police = Object.FindObjectOfType<GranariaPoliceAIView>();
+            }
             Assert.NotNull(police);
             Assert.Same(Plane, police.Model.ActionTarget);
-            Assert.InRange(Vector3.Distance(pod.position, smuggler.transform.position), offset.magnitude - 1f, offset.magnitude + 1f);
+            Assert.InRange(drift, 0f, 1f);
             Shoot(true);
             FlyAt(() => smuggler.transform.position, () => smuggler == null || smuggler.CurrentHealth / smuggler.MaxHealth < 0.35f);
             Assert.True(alarm.isPlaying);
