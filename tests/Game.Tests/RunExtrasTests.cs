@@ -25,10 +25,11 @@ namespace Game.Tests
         }
 
         // Flies the plane by the stick through the nearest fish until one is caught (its worth in oil), then lets go of the stick.
+        // The fish flee the plane, each roll of the level its own way: the chase takes from two seconds to several.
         static void CatchAFish()
         {
             Transform plane = GameView.Instance.LevelView.Player0.transform;
-            for (float end = Time.time + 10f; GameView.Instance.GameStatusManager.CurrentOil == 0f && Time.time < end; EngineHost.Frame())
+            for (float end = Time.time + 12f; GameView.Instance.GameStatusManager.CurrentOil == 0f && Time.time < end; EngineHost.Frame())
                 StartTests.FlyAndAim(Object.FindObjectsOfType<FishAIView>().Select(f => f.transform.position).OrderBy(at => (at - plane.position).sqrMagnitude).First());
             StartTests.FlyAndAim(plane.position);
             Assert.True(GameView.Instance.GameStatusManager.CurrentOil > 0f);
@@ -44,12 +45,17 @@ namespace Game.Tests
         public void HoldingReturnHomeDivesHomeAndCommitsTheRunsOil() => Isolated.Run(() =>
         {
             List<string> thrown = Thrown();
-            GameRun run = StartTests.Run(ToLevel + "14 press ReturnHome 1.5\n23 click ButtonWorkshop", 10.5f);
+            GameRun run = StartTests.Run(ToLevel, 10.5f);
             GameStatusManagerView status = GameView.Instance.GameStatusManager;
             int money = status.CurrentMoney;
             CatchAFish();
-            Assert.True(Time.time < 14f);
-            EngineHost.RunSeconds(23.5f - Time.time);
+            // Held over a second while the plane flies on, towards the level's middle, away from the portal beside the fish.
+            StartTests.FlyAndAim(new Vector3(0f, 300f, 0f));
+            EconomyTests.Hold("ReturnHome", 1.5f);
+            StartTests.FlyAndAim(GameView.Instance.LevelView.Player0.transform.position);
+            Until(GameModel.State.RETURN_HOME, 15f);
+            EngineHost.RunSeconds(1f);
+            StartTests.Click("ButtonWorkshop");
             Assert.Equal(new[] { GameModel.State.LEVEL, GameModel.State.DIVE, GameModel.State.RETURN_HOME, GameModel.State.WORKSHOP }, From(run, GameModel.State.LEVEL));
             Assert.Equal(0f, status.CurrentOil);
             Assert.True(status.CurrentMoney > money);
@@ -106,12 +112,13 @@ namespace Game.Tests
         public void QuittingFromThePauseScreenThrowsTheRunAway() => Isolated.Run(() =>
         {
             List<string> thrown = Thrown();
-            GameRun run = StartTests.Run(ToLevel + "14 press Pause\n15 click ButtonStartMainMenu\n16 click button2\n17 click ButtonShowOptions\n18 press UICancel", 10.5f);
+            // Paused once a fish is caught; the script's clicks end the run in the frame's UI phase, as a player's.
+            GameRun run = StartTests.Run(ToLevel + "23 click ButtonStartMainMenu\n24 click button2\n25 click ButtonShowOptions\n26 press UICancel", 10.5f);
             GameStatusManagerView status = GameView.Instance.GameStatusManager;
             int money = status.CurrentMoney;
             CatchAFish();
-            Assert.True(Time.unscaledTime < 14f);
-            EngineHost.RunSeconds(18.5f - Time.unscaledTime);
+            EconomyTests.Hold("Pause", 0.01f);
+            EngineHost.RunSeconds(26.5f - Time.unscaledTime);
             Assert.Equal(new[] { GameModel.State.LEVEL, GameModel.State.PAUSE, GameModel.State.MAIN_MENU, GameModel.State.OPTIONS, GameModel.State.MAIN_MENU }, From(run, GameModel.State.LEVEL));
             Assert.Equal(0f, status.CurrentOil);
             Assert.Equal(money, status.CurrentMoney);
