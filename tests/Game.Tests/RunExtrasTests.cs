@@ -158,17 +158,30 @@ namespace Game.Tests
         [Fact]
         public void ARageEngineMakesThePlaneTakeHalfAgainTheDamageWhileItLasts() => Isolated.Run(() =>
         {
-            StartTests.Run(StartTests.ToLevelWith(("ShiftEngineLeft", (int)EngineItemModel.SpecialAbility.RAGE)) + "11 press SpecialAbility 0.2", 11.5f);
+            StartTests.Run(StartTests.ToLevelWith(("ShiftEngineLeft", (int)EngineItemModel.SpecialAbility.RAGE)), 10.5f);
             PlayerView player = GameView.Instance.LevelView.Player0;
-            float health = player.Health;
-            player.GotAttackedBy(player, 2f, true);
-            Assert.Equal(health - 3f, player.Health, 3);
+            // The pirate by the launch fires at the plane: a shot of its before the rage, and one while it lasts.
+            ISkyActorView pirate = Object.FindObjectsOfType<AISkyActor>().Single(a => a.name.StartsWith("EN_Pirate"));
+            float ShotByThePirate()
+            {
+                for (float health = player.Health, end = Time.time + 5f; Time.time < end; health = player.Health)
+                {
+                    EngineHost.Frame();
+                    if (player.Health < health && player.GetLastAttacker() == pirate) return health - player.Health;
+                }
+                return 0f;
+            }
+            float shot = ShotByThePirate();
+            Assert.True(shot > 0f);
+            EconomyTests.Hold("SpecialAbility", 0.2f);
+            Assert.Equal(shot * 1.5f, ShotByThePirate(), 3);
         });
 
         [Fact]
         public void ThePortalClosesWhileAHostileIsNearAndOpensWhenTheAreaIsClear() => Isolated.Run(() =>
         {
-            // The pirate, shot at, turns on the plane and follows it: led past the portal it closes it; led away the area clears and the portal opens.
+            // The pirate, shot at, turns on the plane and follows it: drawn near the portal it closes it; shot at again it goes, the
+            // area clears and the portal opens.
             StartTests.Run(ToLevel, 10.5f);
             PortalManagerView portal = Object.FindObjectOfType<PortalManagerView>();
             AISkyActor pirate = Object.FindObjectsOfType<AISkyActor>().Single(a => a.name.StartsWith("EN_Pirate"));
@@ -181,22 +194,23 @@ namespace Game.Tests
             }
             Rewired.RewiredDeviceStandIn.SetAction(0, "ShootWeapon", 0f);
             Assert.True(pirate.IsHostile);
-            // By a point north-west of the portal to round a point west of it, both out of its reach: the pirate, following at its
-            // distance, comes near the portal.
-            Transform plane = GameView.Instance.LevelView.Player0.transform;
-            foreach ((Vector3 at, float near) in new[] { (new Vector3(-190f, 300f, 30f), 20f), (new Vector3(-185f, 300f, -55f), 0f) })
-                for (int i = 0; i < 900 && portal.PortalCollider.enabled && Vector3.Distance(plane.position, at) > near; i++)
-                {
-                    StartTests.FlyAndAim(at);
-                    EngineHost.Frame();
-                }
-            Assert.False(portal.PortalCollider.enabled);
-            // Away north, clear of the layer's gunners.
-            for (int i = 0; i < 900 && !portal.PortalCollider.enabled; i++)
+            // The plane circles a point off the portal (out of its reach), kept 60 degrees round from the pirate's side: the pirate,
+            // following the plane at its distance and in its sight, closes in on the portal.
+            Vector3 gate = portal.transform.position;
+            for (int i = 0; i < 900 && portal.PortalCollider.enabled; i++)
             {
-                StartTests.FlyAndAim(new Vector3(-60f, 300f, 160f));
+                StartTests.FlyAndAim(gate + Quaternion.Euler(0f, 60f, 0f) * (pirate.transform.position - gate).normalized * 50f);
                 EngineHost.Frame();
             }
+            Assert.False(portal.PortalCollider.enabled);
+            // Shot at again, the pirate falls or dives away (low on health), and the area clears.
+            Rewired.RewiredDeviceStandIn.SetAction(0, "ShootWeapon", 1f);
+            for (int i = 0; i < 900 && !portal.PortalCollider.enabled; i++)
+            {
+                StartTests.FlyAndAim(pirate.transform.position);
+                EngineHost.Frame();
+            }
+            Rewired.RewiredDeviceStandIn.SetAction(0, "ShootWeapon", 0f);
             Assert.Equal(GameModel.State.LEVEL, GameView.Instance.CurrentState);
             Assert.True(portal.PortalCollider.enabled);
         });
