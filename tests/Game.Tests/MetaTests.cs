@@ -129,26 +129,54 @@ namespace Game.Tests
         [Fact]
         public void VisitsBothLocationsWestOfTheLaunchAndTheirRewardIsMoney() => Isolated.Run(() =>
         {
-            StartTests.Run(ToLevel + "10.5 press MoveHorizontal 3 -1\n", 18f);
-            Assert.Equal(GameModel.State.MICROMISSIONS_SCREEN, Game.CurrentState);
-            Assert.Equal("Lookout", Shown("MissionTitle"));
-            Assert.NotNull(Object.FindObjectOfType<GameScreen>());
-            float oil = Game.GameStatusManager.CurrentOil;
-            EngineHost.RunSeconds(1.5f);
-            Assert.Equal(GameModel.State.LEVEL, Game.CurrentState);
-            Assert.True(Object.FindObjectOfType<VisitLocationMission>().MissionFinished);
+            // West of the launch, the plane steered by the stick through each place in turn (an enemy or a fish met on the
+            // way may knock it off its line).
+            StartTests.Run(ToLevel, 10.5f);
+            var mission = Object.FindObjectOfType<VisitLocationMission>();
+            MMLocationRelais[] places = Object.FindObjectsOfType<MMLocationRelais>().OrderByDescending(p => p.transform.position.x).ToArray();
+            foreach (MMLocationRelais place in places)
+            {
+                for (float end = Time.time + 12f; !place.LocationVisited && Time.time < end; EngineHost.Frame())
+                    StartTests.FlyAndAim(place.transform.position);
+                Assert.True(place.LocationVisited);
+                if (place != places[0]) continue;
+                // The first place entered starts the mission, whose screen holds until the last is visited.
+                Assert.Equal(GameModel.State.MICROMISSIONS_SCREEN, Game.CurrentState);
+                Assert.Equal("Lookout", Shown("MissionTitle"));
+                Assert.NotNull(Object.FindObjectOfType<GameScreen>());
+                Assert.False(mission.MissionFinished);
+            }
+            Assert.True(mission.MissionFinished);
             // The reward appears at the last place, where the plane flies into it.
+            float oil = Game.GameStatusManager.CurrentOil;
+            for (float end = Time.time + 3f; Object.FindObjectsOfType<Evdarel.Items.PickupView>().FirstOrDefault(p => p.name == "MissionReward(Clone)") is Evdarel.Items.PickupView reward && Time.time < end; EngineHost.Frame())
+                StartTests.FlyAndAim(reward.transform.position);
             Assert.Equal(oil + PlayerSettings.Money_Pickup_Worth, Game.GameStatusManager.CurrentOil);
+            for (float end = Time.time + 3f; Game.CurrentState != GameModel.State.LEVEL && Time.time < end; ) EngineHost.Frame();
+            Assert.Equal(GameModel.State.LEVEL, Game.CurrentState);
         });
+
+        // Aims the guns by the stick at the point, the plane flying on.
+        static void AimAt(Vector3 at)
+        {
+            Vector3 d = (at - Game.LevelView.Player0.transform.position).normalized;
+            RewiredDeviceStandIn.SetAction(0, "AimHorizontal", d.x);
+            RewiredDeviceStandIn.SetAction(0, "AimVertical", d.z);
+        }
 
         [Fact]
         public void OneShotHitsTheGoodieTargetAndMoreBreakTheHiddenEntrance() => Isolated.Run(() =>
         {
-            StartTests.Run(ToLevel + "11.2 press AimHorizontal 1 -1\n11.2 press ShootWeapon 3.3\n12.3 press AimHorizontal 2.2 1\n", 13.3f);
+            // The plane flies on north from the launch, firing at the target west of its path, then at the entrance east of it.
+            StartTests.Run(ToLevel, 11f);
+            var goodie = Object.FindObjectOfType<ShootForGoodieMission>();
             HiddenEntranceMicroMission entrance = Object.FindObjectOfType<HiddenEntranceMicroMission>();
-            Assert.True(Object.FindObjectOfType<ShootForGoodieMission>().MissionFinished);
+            RewiredDeviceStandIn.SetAction(0, "ShootWeapon", 1f);
+            for (float end = Time.time + 3f; !goodie.MissionFinished && Time.time < end; EngineHost.Frame()) AimAt(goodie.transform.position);
+            Assert.True(goodie.MissionFinished);
             Assert.False(entrance.MissionFinished);
-            EngineHost.RunSeconds(1.2f);
+            for (float end = Time.time + 3f; !entrance.MissionFinished && Time.time < end; EngineHost.Frame()) AimAt(entrance.transform.position);
+            RewiredDeviceStandIn.SetAction(0, "ShootWeapon", 0f);
             Assert.True(entrance.MissionFinished);
             Assert.False(entrance.GetComponent<Collider>().enabled);
             Assert.Equal(2, Rewards());
