@@ -157,6 +157,9 @@ namespace Game.Tests
         public void J3_TradesOilForMoneyAtAnOilTrader() => Isolated.Run(() =>
         {
             InLevel();
+            // The tower flees as it is shot at, and the chase and the flight on to the trader may take longer than the
+            // plane's 100 HP last under the pirates' fire (some 7 HP a second near the launch): the trade is the job here.
+            StartTests.Tough();
             ShootDown(OilKind);
             Assert.Equal(30f, Game.GameStatusManager.CurrentOil);
             // Back east, south of the visit-locations mission (a mission entered holds its screen, and the
@@ -178,6 +181,8 @@ namespace Game.Tests
         public void J3_SwapsTheWeaponOnceAtAGunmetalTraderForOil() => Isolated.Run(() =>
         {
             InLevel();
+            // As above: the plane is to outlast the chase and the flight to the trader.
+            StartTests.Tough();
             ShootDown(OilKind);
             Assert.Equal(30f, Game.GameStatusManager.CurrentOil);
             TraderAtThePlayer<TradeInterfaceGunmetal>();
@@ -207,25 +212,28 @@ namespace Game.Tests
         // The enemy whose loot is oil (three drops of 10), unarmed and near the launch.
         const string OilKind = "EN_ScoutTower";
 
-        // A persona enemy of the level, of the kind named, chased and shot down by the stick and the gun,
-        // then its loot flown into.
+        // A persona enemy of the level, of the kind named (or its ace), chased and shot down by the stick and the gun, then its
+        // loot, dropped where it fell, flown into (a stray shot of the chase may have hit a mission's target, whose reward is
+        // no loot of the enemy's).
         internal static void ShootDown(string kind)
         {
             var enemy = (Component)Object.FindObjectsOfType<MonoBehaviour>().OfType<IAIView>().First(v => ((Component)v).name.StartsWith(kind));
             PickupView[] before = Object.FindObjectsOfType<PickupView>();
+            Vector3 fell = enemy.transform.position;
             Rewired.RewiredDeviceStandIn.SetAction(0, "ShootWeapon", 1f);
             for (int i = 0; i < 3600 && enemy != null && ((ISkyActorView)enemy).CurrentHealth > 0f; i++)
             {
-                StartTests.FlyAndAim(enemy.transform.position);
+                StartTests.FlyAndAim(fell = enemy.transform.position);
                 EngineHost.Frame();
             }
             Rewired.RewiredDeviceStandIn.SetAction(0, "ShootWeapon", 0f);
-            for (int i = 0; i < 1200 && Object.FindObjectsOfType<PickupView>().Except(before).FirstOrDefault() is PickupView loot; i++)
+            PickupView Loot() => Object.FindObjectsOfType<PickupView>().Except(before).FirstOrDefault(p => Vector3.Distance(p.transform.position, fell) < 20f);
+            for (int i = 0; i < 1200 && Loot() is PickupView loot; i++)
             {
                 StartTests.FlyAndAim(loot.transform.position);
                 EngineHost.Frame();
             }
-            Assert.Empty(Object.FindObjectsOfType<PickupView>().Except(before));
+            Assert.Null(Loot());
         }
 
         [Fact]
@@ -251,11 +259,27 @@ namespace Game.Tests
         [Fact]
         public void ACancelledRunDiscardsItsLoot() => Isolated.Run(() =>
         {
+            // The risk taker's scrap picked up (a returning player's start holds one), then the run quit from the pause screen
+            // to the main menu, and the next run launched and shot down: its crash home commits what that run holds, and the
+            // quit one's scrap is not among it.
             InLevel();
-            ShootDown("EN_Sniper");
-            Game.PlayerCancelRun();
-            Game.PlayerCrash();
-            Assert.Equal(0, Owned("WE_Cannon"));
+            ShootDown("EN_RiskTaker");
+            Assert.Contains(Evdarel.Data.Encyclopedia.Instance.CurrentRun.OfType<Evdarel.Data.IEncyclopediaPickupEntry>(), e => e.GetID() == "CR_Scrap");
+            Hold("Pause", 0.05f);
+            StartTests.Click("ButtonStartMainMenu");
+            StartTests.Click("button2");
+            EngineHost.RunSeconds(1f);
+            Assert.Equal(GameModel.State.MAIN_MENU, Game.CurrentState);
+            StartTests.Click("ButtonStartLevel");
+            StartTests.Click("ButtonStartHangar");
+            StartTests.Click("ButtonStartLevel");
+            for (float end = Time.time + 6f; Game.CurrentState != GameModel.State.LEVEL && Time.time < end; ) EngineHost.Frame();
+            StartTests.ShotDown();
+            for (float end = Time.time + 10f; Game.CurrentState == GameModel.State.DIVE && Time.time < end; ) EngineHost.Frame();
+            EngineHost.RunSeconds(1f);
+            StartTests.Click("ButtonWorkshop");
+            Assert.Equal(GameModel.State.WORKSHOP, Game.CurrentState);
+            Assert.Equal(1, Owned("CR_Scrap"));
         });
     }
 }

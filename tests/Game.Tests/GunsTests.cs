@@ -20,10 +20,12 @@ namespace Game.Tests
         }
 
         // Fires the selected gun for a second with a pirate held 12 units before it (the level's spawner sends another when none
-        // is left): the damage dealt, and the most shots of the gun's own kind in flight.
+        // is left): the damage dealt, and the most shots of the gun's own kind in flight. The pirate is one that the run's level
+        // knows on its layer, as the seeking shots look for their targets there (a pirate helper left from an earlier run is not).
         static (float damage, int shots) Fire(PlayerView player, IWeaponView gun)
         {
-            ISkyActorView pirate = Object.FindObjectsOfType<MonoBehaviour>().OfType<ISkyActorView>().FirstOrDefault(a => a.ActorType == ActorType.Pirate && a.CurrentHealth > 0f)
+            LevelView level = GameView.Instance.LevelView;
+            ISkyActorView pirate = level.ActorManager.Planes.FirstOrDefault(a => a.ActorType == ActorType.Pirate && a.CurrentHealth > 0f && !a.IsDestroyed() && a.CurrentLayer == level.CurrentLayer)
                 ?? Object.FindObjectsOfType<PlaceHolderSpawner>().Single(s => s.prefab.name == "EN_Pirate").Spawn().GetComponent<ISkyActorView>();
             float health = pirate.CurrentHealth;
             int shots = 0;
