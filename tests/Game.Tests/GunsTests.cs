@@ -12,12 +12,7 @@ namespace Game.Tests
     // The catalogue's guns, each fitted in the hangar (as primary and alternate weapon) and fired at a pirate held before it.
     public class GunsTests
     {
-        static void Click(string name)
-        {
-            GameObject target = Object.FindObjectsOfType<Selectable>().Single(s => s.name == name && s.gameObject.activeInHierarchy).gameObject;
-            ExecuteEvents.Execute(target, new PointerEventData(EventSystem.current), ExecuteEvents.pointerClickHandler);
-            EngineHost.RunFrames(1);
-        }
+        static void Click(string name) => StartTests.Click(name);
 
         // Fires the selected gun for a second with a pirate held 12 units before it (the level's spawner sends another when none
         // is left): the damage dealt, and the most shots of the gun's own kind in flight. The pirate is one that the run's level

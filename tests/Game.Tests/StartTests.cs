@@ -70,8 +70,12 @@ namespace Game.Tests
         public static void Click(string name)
         {
             GameObject target = Object.FindObjectsOfType<UnityEngine.UI.Selectable>().Single(s => s.name == name && s.gameObject.activeInHierarchy).gameObject;
-            UnityEngine.EventSystems.ExecuteEvents.Execute(target, new UnityEngine.EventSystems.PointerEventData(UnityEngine.EventSystems.EventSystem.current), UnityEngine.EventSystems.ExecuteEvents.pointerClickHandler);
-            EngineHost.RunFrames(2);
+            // Sent in the frame's UI phase, after its starts and physics steps, as the EventSystem sends a player's click.
+            System.Action click = () => UnityEngine.EventSystems.ExecuteEvents.Execute(target, new UnityEngine.EventSystems.PointerEventData(UnityEngine.EventSystems.EventSystem.current), UnityEngine.EventSystems.ExecuteEvents.pointerClickHandler);
+            EngineHost.BeforeUpdate += click;
+            EngineHost.Frame();
+            EngineHost.BeforeUpdate -= click;
+            EngineHost.Frame();
         }
 
         // Boots the start's scenes (with the given data folder, kept between starts, holding the given prefs
