@@ -32,14 +32,6 @@ namespace Game.Tests
             return Fishes.Length;
         }
 
-        // A press of a button of the pad for one frame, as the script's press.
-        static void Press(string action)
-        {
-            Rewired.RewiredDeviceStandIn.SetAction(0, action, 1f);
-            EngineHost.RunFrames(1);
-            Rewired.RewiredDeviceStandIn.SetAction(0, action, 0f);
-        }
-
         [Fact]
         public void J1_TheLayersFishSpawnAsItsPopulationSays() => Isolated.Run(() =>
         {
@@ -83,7 +75,7 @@ namespace Game.Tests
             StartTests.Run(Level, 10.5f);
             LevelPopulation pop = GameView.Instance.FishPopulation.LevelPopulationList[1];
             int left = Collect(1);
-            Press("Pause");
+            EconomyTests.Hold("Pause", EngineHost.FrameTime);
             Assert.Equal(left / 8f, pop.CurrentPrimaryFactor);
             Assert.Equal(8 - left, GameView.Instance.StatManager.Inventory.GetStatData("SMALLFISH_COLLECTED", false).Collected);
             EngineHost.RunSeconds(2f);
@@ -102,10 +94,8 @@ namespace Game.Tests
                 StartTests.Run(Level, 10.5f, Folder);
                 Collect(4);
                 StartTests.FlyAndAim(GameView.Instance.LevelView.PlayerTransform.position);
-                Rewired.RewiredDeviceStandIn.SetAction(0, "ReturnHome", 1f);
-                EngineHost.RunSeconds(1.5f);
-                Rewired.RewiredDeviceStandIn.SetAction(0, "ReturnHome", 0f);
-                for (int i = 0; i < 150 && GameView.Instance.CurrentState != GameModel.State.RETURN_HOME; i++) EngineHost.RunSeconds(0.1f);
+                EconomyTests.Hold("ReturnHome", 1.5f);
+                RunExtrasTests.Until(GameModel.State.RETURN_HOME, 15f);
                 StartTests.Click("ButtonWorkshop");
                 EngineHost.RunSeconds(1f);
                 int collected = GameView.Instance.StatManager.Inventory.GetStatData("SMALLFISH_COLLECTED", false).Collected;

@@ -36,7 +36,7 @@ namespace Game.Tests
         }
 
         // Runs frames until the run is in the state, for at most the seconds.
-        static void Until(GameModel.State state, float seconds)
+        internal static void Until(GameModel.State state, float seconds)
         {
             for (float end = Time.time + seconds; GameView.Instance.CurrentState != state && Time.time < end; ) EngineHost.Frame();
         }
