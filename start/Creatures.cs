@@ -102,7 +102,7 @@ namespace Start
             body.drag = 5f;
             head.AddComponent<Utils.Behaviours.Pausable>();
             head.AddComponent<SphereCollider>().radius = 4f;
-            head.AddComponent<AISkyActor>().Model = new AISkyActorModel { healthSystem = new HealthSystem { MaxHealth = 60f }, myType = ActorType.PirateWarmachine, speed = 8f, IsInvulnerable = true, NoHealthBar = true, AdditionalActorInfo = SkyActorModel.AdditionalActorInformation.BOSS2 };
+            head.AddComponent<AISkyActor>().Model = new AISkyActorModel { healthSystem = new HealthSystem { MaxHealth = 4800f }, myType = ActorType.PirateWarmachine, speed = 8f, IsInvulnerable = true, NoHealthBar = true, AdditionalActorInfo = SkyActorModel.AdditionalActorInformation.BOSS2 };
             head.AddComponent<AIAgent>();
             head.AddComponent<Blackboard>();
             head.AddComponent<BaseAIActionAssigner>();

@@ -83,7 +83,7 @@ namespace Game.Tests
         [Fact]
         public void TheSnakesSegmentsFollowItsHeadAndItsTailShotOffFreesTwoDronesAndHurtsTheHead() => Isolated.Run(() =>
         {
-            BossTests.OnLayerTwo();
+            OnLayerTwoWithTheChargeGun();
             SnakeFollowMain snake = Assert.Single(Object.FindObjectsOfType<SnakeFollowMain>());
             Assert.Equal(3, snake.MySegments.Count);
             // With the plane near, the head wanders its lair and each segment keeps its distance behind the one ahead.
@@ -101,16 +101,61 @@ namespace Game.Tests
             int Free() => Object.FindObjectsOfType<Actors.ActionAI.AISkyActor>().Count(a => a.name == "EN_SnakeDrone(Clone)" && a.transform.parent == null);
             Assert.Equal(0, Free());
             var weapon = (Component)Player.GetComponentsInChildren<MonoBehaviour>().OfType<IWeaponView>().First(w => !(w is HarpoonGunView));
-            Rewired.RewiredDeviceStandIn.SetAction(0, "ShootWeapon", 1f);
-            for (int i = 0; i < 900 && tail != null; i++)
+            for (int i = 0; i < 1200 && tail != null; i++)
             {
                 Aim(weapon, tail.transform.position, 15f);
+                Charge(i);
                 EngineHost.Frame();
             }
             Assert.True(tail == null);
             Assert.Equal(2, snake.MySegments.Count);
-            Assert.Equal(45f, head.CurrentHealth, 1);
+            Assert.Equal(head.MaxHealth * 3f / 4f, head.CurrentHealth, 1);
             Assert.Equal(2, Free());
+        });
+
+        // To the second layer as BossTests.OnLayerTwo goes, with the charge gun (the catalogue's fourth gun) fitted in the hangar.
+        static void OnLayerTwoWithTheChargeGun()
+        {
+            Run(ToLevelWith(("ShiftPrimaryWeaponLeft", 3)), 11f);
+            Place(new Vector3(-150f, 300f, -25f));
+            EngineHost.RunSeconds(8f);
+        }
+
+        // The charge gun's trigger, for the frame of the given number: held (it charges), and let go one frame in 62 (it fires).
+        static void Charge(int frame) => Rewired.RewiredDeviceStandIn.SetAction(0, "ShootWeapon", frame % 62 == 61 ? 0f : 1f);
+
+        // The player circles the snake with the charge gun, shooting the foes that come within 60 (the oil tank pirate, the freed
+        // drones) and else the snake's tail, and its head once no segment is left, until the snake falls: its defeat is kept and
+        // unlocks the second boss achievement, in a fight of one to two minutes that the 100 HP plane outlives.
+        [Fact]
+        public void TheSnakeFoughtByAPlayerWithTheChargeGunFallsToItsDefeat() => Isolated.Run(() =>
+        {
+            OnLayerTwoWithTheChargeGun();
+            SnakeFollowMain snake = Assert.Single(Object.FindObjectsOfType<SnakeFollowMain>());
+            string name = snake.GetComponentInChildren<EnemyNotifier>().DisplayName;
+            var defeated = GameView.Instance.GameStatusManager.DefeatedBosses;
+            float start = Time.time;
+            for (int i = 0; !defeated.Contains(name) && GameView.Instance.CurrentState == GameModel.State.LEVEL && Time.time < start + 150f; i++)
+            {
+                Vector3 plane = Player.transform.position, head = snake.transform.position, off = plane - head;
+                off.y = 0f;
+                // The stick along the circle of 40 round the head, steering in or out to keep on it.
+                Vector3 move = (new Vector3(-off.z, 0f, off.x).normalized + off.normalized * (40f - off.magnitude) / 20f).normalized;
+                Rewired.RewiredDeviceStandIn.SetAction(0, "MoveHorizontal", move.x);
+                Rewired.RewiredDeviceStandIn.SetAction(0, "MoveVertical", move.z);
+                Vector3 at = Object.FindObjectsOfType<Actors.ActionAI.AISkyActor>().Where(a => a.transform.parent == null && a.CurrentHealth > 0f)
+                    .Select(a => a.transform.position).Where(p => (p - plane).magnitude < 60f).OrderBy(p => (p - plane).sqrMagnitude)
+                    .DefaultIfEmpty(snake.MySegments.Count > 0 ? snake.MySegments.Last().transform.position : head).First();
+                Vector3 aim = (at - plane).normalized;
+                Rewired.RewiredDeviceStandIn.SetAction(0, "AimHorizontal", aim.x);
+                Rewired.RewiredDeviceStandIn.SetAction(0, "AimVertical", aim.z);
+                Charge(i);
+                EngineHost.Frame();
+            }
+            Assert.Contains(name, defeated);
+            Assert.Equal(GameModel.State.LEVEL, GameView.Instance.CurrentState);
+            Assert.InRange(Time.time - start, 60f, 120f);
+            Assert.False(GameView.Instance.AchievementManager.GetAchievement("DEFEAT_BOSS_2").IsLocked);
         });
     }
 }
