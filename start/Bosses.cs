@@ -255,7 +255,7 @@ namespace Start
         // The hub's trophy shelf: a display for each boss, shown once the boss is defeated.
         static void Trophies()
         {
-            foreach (string bossId in new[] { ZeppelinBoss, WhaleBossName })
+            foreach (string bossId in new[] { ZeppelinBoss, WhaleBossName, "BOSS_Snake" })
             {
                 var go = new GameObject("HubTrophy_" + bossId);
                 go.SetActive(false);

@@ -156,6 +156,10 @@ namespace Game.Tests
             Assert.Equal(GameModel.State.LEVEL, GameView.Instance.CurrentState);
             Assert.InRange(Time.time - start, 60f, 120f);
             Assert.False(GameView.Instance.AchievementManager.GetAchievement("DEFEAT_BOSS_2").IsLocked);
+            // Dived home, the hub's shelf shows the snake's trophy.
+            EconomyTests.Hold("ReturnHome", 1.5f);
+            RunExtrasTests.Until(GameModel.State.RETURN_HOME, 10f);
+            Assert.True(GameObject.Find("HubTrophy_" + name).transform.GetChild(0).gameObject.activeSelf);
         });
     }
 }
