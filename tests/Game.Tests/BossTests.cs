@@ -36,7 +36,8 @@ namespace Game.Tests
             Place(boss.transform.position + offset);
         }
 
-        // The player shoots the zeppelin from its side, back in place each second, until it falls.
+        // The player flies at the zeppelin and circles it by the left stick, 60 units out, aiming at it by the right stick and
+        // firing the starter gun, until it falls.
         [Fact]
         public void TheZeppelinBossChangesStageAsItsHealthFallsAndItsFallWinsTheGame() => Isolated.Run(() =>
         {
@@ -45,18 +46,25 @@ namespace Game.Tests
             BossSpawner spawner = Object.FindObjectsOfType<BossSpawner>().Single(s => s.prefab.name == Scenes.ZeppelinBoss);
             Assert.Same(spawner.spawnedObject, zeppelin.gameObject);
             Assert.Null(spawner.Spawn());
-            RewiredDeviceStandIn.SetAction(0, "AimHorizontal", 1f);
             RewiredDeviceStandIn.SetAction(0, "ShootWeapon", 1f);
             var guns = new Dictionary<int, System.Type>();
             var escorts = new HashSet<string>();
-            for (int i = 0; i < 300 && GameView.Instance.CurrentState == GameModel.State.LEVEL; i++)
+            float start = Time.time;
+            for (float end = start + 120f; zeppelin != null && GameView.Instance.CurrentState == GameModel.State.LEVEL && Time.time < end; EngineHost.Frame())
             {
-                PlaceNear(zeppelin, new Vector3(-40f, 0f, 0f));
-                EngineHost.RunSeconds(1f);
-                if (zeppelin == null) break;
+                Vector3 off = Player.transform.position - zeppelin.transform.position;
+                off.y = 0f;
+                FlyAndAim(zeppelin.transform.position + Quaternion.Euler(0f, 30f, 0f) * off.normalized * 60f);
+                Vector3 aim = (zeppelin.transform.position - Player.transform.position).normalized;
+                RewiredDeviceStandIn.SetAction(0, "AimHorizontal", aim.x);
+                RewiredDeviceStandIn.SetAction(0, "AimVertical", aim.z);
+                if (Time.frameCount % 60 != 0) continue;
                 guns[zeppelin.Model.CurrentStage] = zeppelin.FrontWeapons.Single().GetType();
                 foreach (IAIView escort in Object.FindObjectsOfType<MonoBehaviour>().OfType<IAIView>()) escorts.Add(((Component)escort).name.Replace("(Clone)", ""));
             }
+            // The fight lasts one to two minutes.
+            Assert.InRange(Time.time - start, 60f, 120f);
+            EngineHost.RunSeconds(1f);
             // Each stage swaps the front gun for the stage's catalogue gun and sends the stage's escorts.
             Assert.Equal(new[] { typeof(MachineGunView), typeof(ShotGunView), typeof(StandardGunView) }, new[] { guns[0], guns[1], guns[2] });
             Assert.Contains("EN_Escort1", escorts);
