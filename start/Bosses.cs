@@ -79,7 +79,7 @@ namespace Start
             var view = go.AddComponent<ZeppelinAIView>();
             view.Model = new ZeppelinAIModel
             {
-                healthSystem = new HealthSystem { MaxHealth = 800f, Health = 800f }, myType = ActorType.Pirate, personaType = PersonaTypes.ZeppelinPersona,
+                healthSystem = new HealthSystem { MaxHealth = 700f, Health = 700f }, myType = ActorType.Pirate, personaType = PersonaTypes.ZeppelinPersona,
                 scanRange = 80f, roamingRadius = 10f, aggroRadius = 150f, NoHealthBar = true, nrOfStages = 3, isGameOverModel = true, AdditionalActorInfo = SkyActorModel.AdditionalActorInformation.BOSSFINAL,
                 weaponStagesFront = new[] { "WE_Shotgun", "WE_Rocket", "WE_Rocket" },
                 weaponStagesBack = new[] { "WE_MachineGun", "WE_Shotgun", "WE_Rocket" },
