@@ -152,7 +152,7 @@ namespace Game.Tests
             for (float end = Time.time + 3f; Object.FindObjectsOfType<Evdarel.Items.PickupView>().FirstOrDefault(p => p.name == "MissionReward(Clone)") is Evdarel.Items.PickupView reward && Time.time < end; EngineHost.Frame())
                 StartTests.FlyAndAim(reward.transform.position);
             Assert.Equal(oil + PlayerSettings.Money_Pickup_Worth, Game.GameStatusManager.CurrentOil);
-            for (float end = Time.time + 3f; Game.CurrentState != GameModel.State.LEVEL && Time.time < end; ) EngineHost.Frame();
+            RunExtrasTests.Until(GameModel.State.LEVEL, 3f);
             Assert.Equal(GameModel.State.LEVEL, Game.CurrentState);
         });
 

@@ -39,7 +39,7 @@ namespace Game.Tests
                 + (crash ? "ButtonStartLevel\n" : "ButtonStartWorkshop\n"), crash ? 12f : 8.5f, folder);
             if (!crash) return;
             StartTests.ShotDown();
-            for (float end = Time.time + 15f; GameView.Instance.CurrentState != GameModel.State.CRASH_HOME && Time.time < end; ) EngineHost.Frame();
+            RunExtrasTests.Until(GameModel.State.CRASH_HOME, 15f);
             EngineHost.RunSeconds(1f);
             StartTests.Click("ButtonWorkshop");
             Assert.Equal(GameModel.State.WORKSHOP, GameView.Instance.CurrentState);
