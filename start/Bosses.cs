@@ -121,7 +121,7 @@ namespace Start
             var view = go.AddComponent<GenericPlaneAIView>();
             view.Model = new GenericPlaneAIModel
             {
-                healthSystem = new HealthSystem { MaxHealth = 200f, Health = 200f }, myType = ActorType.Pirate, personaType = PersonaTypes.TurretPersona,
+                healthSystem = new HealthSystem { MaxHealth = 400f, Health = 400f }, myType = ActorType.Pirate, personaType = PersonaTypes.TurretPersona,
                 scanRange = 60f, roamingRadius = 10f, aggroRadius = 100f, NoHealthBar = true, PreventGameObjectDestruction = true, AdditionalActorInfo = SkyActorModel.AdditionalActorInformation.BOSS1,
             };
             view.detachableManager = new DetachableManager();

@@ -126,7 +126,8 @@ namespace Game.Tests
             Assert.True(whale.GetComponent<AISkyActor>().IsHooked);
         });
 
-        // The player shoots the W.H.A.L.E. from in front of it, back in place each second, until it falls.
+        // The player circles the W.H.A.L.E. by the sticks, aiming at it and firing, and keeps beyond its laser's reach while
+        // the laser sweeps, until it falls.
         [Fact]
         public void TheWhaleBossShotDownPassesItsStagesAndShowsAmongTheHubsTrophiesBackHome() => Isolated.Run(() =>
         {
@@ -138,13 +139,20 @@ namespace Game.Tests
             BossSSWhaleStateController whale = Assert.Single(Object.FindObjectsOfType<BossSSWhaleStateController>());
             GameObject whaleTrophy = GameObject.Find("HubTrophy_" + Scenes.WhaleBossName), zeppelinTrophy = GameObject.Find("HubTrophy_" + Scenes.ZeppelinBoss);
             Assert.False(whaleTrophy.transform.GetChild(0).gameObject.activeSelf);
-            RewiredDeviceStandIn.SetAction(0, "AimVertical", 1f);
             RewiredDeviceStandIn.SetAction(0, "ShootWeapon", 1f);
             var cores = new List<int>();
-            for (int i = 0; i < 200 && GameView.Instance.CurrentState == GameModel.State.LEVEL; i++)
+            for (float end = Time.time + 150f; GameView.Instance.CurrentState == GameModel.State.LEVEL && Time.time < end; EngineHost.Frame())
             {
-                PlaceNear(whale, new Vector3(0f, 0f, -30f));
-                EngineHost.RunSeconds(1f);
+                // The left stick steers a little way round the whale, 30 units out, or 70 while the laser sweeps (it reaches 60);
+                // the right stick aims at the whale.
+                Vector3 from = Player.transform.position - whale.transform.position;
+                from.y = 0f;
+                Vector3 to = (whale.transform.position + Quaternion.Euler(0f, 30f, 0f) * from.normalized * (states.Last() == AnimationStateEnum.LASER ? 70f : 30f) - Player.transform.position).normalized;
+                Vector3 aim = (whale.transform.position - Player.transform.position).normalized;
+                RewiredDeviceStandIn.SetAction(0, "MoveHorizontal", to.x);
+                RewiredDeviceStandIn.SetAction(0, "MoveVertical", to.z);
+                RewiredDeviceStandIn.SetAction(0, "AimHorizontal", aim.x);
+                RewiredDeviceStandIn.SetAction(0, "AimVertical", aim.z);
                 // Each core falls with its share of the life, through the stages at 100 %, 60 % and 30 %.
                 int alive = whale.GetComponentsInChildren<BossWhaleEnergyCore>().Length;
                 if (whale.MyAI.CurrentHealth > 0f) Assert.Equal(Mathf.CeilToInt(whale.MyAI.CurrentHealth / (whale.MyAI.MaxHealth / 4f)), alive);
