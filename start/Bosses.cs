@@ -121,7 +121,7 @@ namespace Start
             var view = go.AddComponent<GenericPlaneAIView>();
             view.Model = new GenericPlaneAIModel
             {
-                healthSystem = new HealthSystem { MaxHealth = 400f, Health = 400f }, myType = ActorType.Pirate, personaType = PersonaTypes.TurretPersona,
+                healthSystem = new HealthSystem { MaxHealth = 800f, Health = 800f }, myType = ActorType.Pirate, personaType = PersonaTypes.TurretPersona,
                 scanRange = 60f, roamingRadius = 10f, aggroRadius = 100f, NoHealthBar = true, PreventGameObjectDestruction = true, AdditionalActorInfo = SkyActorModel.AdditionalActorInformation.BOSS1,
             };
             view.detachableManager = new DetachableManager();
@@ -139,7 +139,7 @@ namespace Start
             Set(laser, "laserStartEasing", AnimationCurve.Linear(0f, 0f, 1f, 1f));
             Set(laser, "laserShutdownEasing", AnimationCurve.Linear(0f, 0f, 1f, 1f));
             Set(laser, "laserDistance", 60f);
-            Set(laser, "LaserHitMask", (LayerMask)~0);
+            Set(laser, "LaserHitMask", (LayerMask)~(1 << 13));
 
             GameObject shockwave = Child("Shockwave", go.transform);
             var catcher = Child("BulletCatcher", go.transform).AddComponent<SphereCollider>();
@@ -154,7 +154,7 @@ namespace Start
             for (int i = 0; i < pods.Length; i++)
             {
                 pods[i] = Child("Pod" + i, go.transform).transform;
-                pods[i].localPosition = Quaternion.Euler(0f, 90f * i, 0f) * Vector3.forward * 6f + Vector3.up * 6f;
+                pods[i].localPosition = Quaternion.Euler(0f, 90f * i, 0f) * Vector3.forward * 6f;
                 Transform mount = Child("DM_ME_ENERGY_CORE", Child("Socket", pods[i]).transform).transform;
                 var core = Child("EnergyCore", mount);
                 core.AddComponent<Rigidbody>().isKinematic = true;
