@@ -20,11 +20,11 @@ namespace Game.Tests
 
         static PlayerView Player => GameView.Instance.LevelView.Player0;
 
-        // Flies into the level and up through the portal to the second layer, where the boss spawners
+        // Flies into the level (by the given script) and up through the portal to the second layer, where the boss spawners
         // place the bosses.
-        internal static GameRun OnLayerTwo()
+        internal static GameRun OnLayerTwo(string script = ToLevel)
         {
-            GameRun run = StartTests.Run(ToLevel, 11f);
+            GameRun run = StartTests.Run(script, 11f);
             Place(new Vector3(-150f, 300f, -25f));
             EngineHost.RunSeconds(8f);
             Assert.Equal(2, GameView.Instance.LevelView.CurrentLayer);
@@ -55,9 +55,7 @@ namespace Game.Tests
                 Vector3 off = Player.transform.position - zeppelin.transform.position;
                 off.y = 0f;
                 FlyAndAim(zeppelin.transform.position + Quaternion.Euler(0f, 30f, 0f) * off.normalized * 60f);
-                Vector3 aim = (zeppelin.transform.position - Player.transform.position).normalized;
-                RewiredDeviceStandIn.SetAction(0, "AimHorizontal", aim.x);
-                RewiredDeviceStandIn.SetAction(0, "AimVertical", aim.z);
+                MetaTests.AimAt(zeppelin.transform.position);
                 if (Time.frameCount % 60 != 0) continue;
                 guns[zeppelin.Model.CurrentStage] = zeppelin.FrontWeapons.Single().GetType();
                 foreach (IAIView escort in Object.FindObjectsOfType<MonoBehaviour>().OfType<IAIView>()) escorts.Add(((Component)escort).name.Replace("(Clone)", ""));
@@ -155,12 +153,8 @@ namespace Game.Tests
                 // the right stick aims at the whale.
                 Vector3 from = Player.transform.position - whale.transform.position;
                 from.y = 0f;
-                Vector3 to = (whale.transform.position + Quaternion.Euler(0f, 30f, 0f) * from.normalized * (states.Last() == AnimationStateEnum.LASER ? 70f : 30f) - Player.transform.position).normalized;
-                Vector3 aim = (whale.transform.position - Player.transform.position).normalized;
-                RewiredDeviceStandIn.SetAction(0, "MoveHorizontal", to.x);
-                RewiredDeviceStandIn.SetAction(0, "MoveVertical", to.z);
-                RewiredDeviceStandIn.SetAction(0, "AimHorizontal", aim.x);
-                RewiredDeviceStandIn.SetAction(0, "AimVertical", aim.z);
+                FlyAndAim(whale.transform.position + Quaternion.Euler(0f, 30f, 0f) * from.normalized * (states.Last() == AnimationStateEnum.LASER ? 70f : 30f));
+                MetaTests.AimAt(whale.transform.position);
                 // Each core falls with its share of the life, through the stages at 100 %, 60 % and 30 %.
                 int alive = whale.GetComponentsInChildren<BossWhaleEnergyCore>().Length;
                 if (whale.MyAI.CurrentHealth > 0f) Assert.Equal(Mathf.CeilToInt(whale.MyAI.CurrentHealth / (whale.MyAI.MaxHealth / 4f)), alive);

@@ -83,7 +83,7 @@ namespace Game.Tests
         [Fact]
         public void TheSnakesSegmentsFollowItsHeadAndItsTailShotOffFreesTwoDronesAndHurtsTheHead() => Isolated.Run(() =>
         {
-            OnLayerTwoWithTheChargeGun();
+            BossTests.OnLayerTwo(ToLevelWithTheChargeGun);
             SnakeFollowMain snake = Assert.Single(Object.FindObjectsOfType<SnakeFollowMain>());
             Assert.Equal(3, snake.MySegments.Count);
             // With the plane near, the head wanders its lair and each segment keeps its distance behind the one ahead.
@@ -113,13 +113,8 @@ namespace Game.Tests
             Assert.Equal(2, Free());
         });
 
-        // To the second layer as BossTests.OnLayerTwo goes, with the charge gun (the catalogue's fourth gun) fitted in the hangar.
-        static void OnLayerTwoWithTheChargeGun()
-        {
-            Run(ToLevelWith(("ShiftPrimaryWeaponLeft", 3)), 11f);
-            Place(new Vector3(-150f, 300f, -25f));
-            EngineHost.RunSeconds(8f);
-        }
+        // To a launched run with the charge gun (the catalogue's fourth gun) fitted in the hangar.
+        static readonly string ToLevelWithTheChargeGun = ToLevelWith(("ShiftPrimaryWeaponLeft", 3));
 
         // The charge gun's trigger, for the frame of the given number: held (it charges), and let go one frame in 62 (it fires).
         static void Charge(int frame) => Rewired.RewiredDeviceStandIn.SetAction(0, "ShootWeapon", frame % 62 == 61 ? 0f : 1f);
@@ -130,7 +125,7 @@ namespace Game.Tests
         [Fact]
         public void TheSnakeFoughtByAPlayerWithTheChargeGunFallsToItsDefeat() => Isolated.Run(() =>
         {
-            OnLayerTwoWithTheChargeGun();
+            BossTests.OnLayerTwo(ToLevelWithTheChargeGun);
             SnakeFollowMain snake = Assert.Single(Object.FindObjectsOfType<SnakeFollowMain>());
             string name = snake.GetComponentInChildren<EnemyNotifier>().DisplayName;
             var defeated = GameView.Instance.GameStatusManager.DefeatedBosses;
@@ -146,9 +141,7 @@ namespace Game.Tests
                 Vector3 at = Object.FindObjectsOfType<Actors.ActionAI.AISkyActor>().Where(a => a.transform.parent == null && a.CurrentHealth > 0f)
                     .Select(a => a.transform.position).Where(p => (p - plane).magnitude < 60f).OrderBy(p => (p - plane).sqrMagnitude)
                     .DefaultIfEmpty(snake.MySegments.Count > 0 ? snake.MySegments.Last().transform.position : head).First();
-                Vector3 aim = (at - plane).normalized;
-                Rewired.RewiredDeviceStandIn.SetAction(0, "AimHorizontal", aim.x);
-                Rewired.RewiredDeviceStandIn.SetAction(0, "AimVertical", aim.z);
+                MetaTests.AimAt(at);
                 Charge(i);
                 EngineHost.Frame();
             }

@@ -157,7 +157,7 @@ namespace Game.Tests
         });
 
         // Aims the guns by the stick at the point, the plane flying on.
-        static void AimAt(Vector3 at)
+        internal static void AimAt(Vector3 at)
         {
             Vector3 d = (at - Game.LevelView.Player0.transform.position).normalized;
             RewiredDeviceStandIn.SetAction(0, "AimHorizontal", d.x);
