@@ -11,6 +11,8 @@ namespace UnityEngine
     {
         static readonly List<GameObject> s_Objects = new List<GameObject>();
         static readonly List<MonoBehaviour> s_Behaviours = new List<MonoBehaviour>();
+        // Every collider made, kept so the physics queries don't search all objects.
+        internal static readonly List<Collider> s_Colliders = new List<Collider>();
         static readonly List<Object> s_DestroyQueue = new List<Object>();
         static readonly List<(Object obj, float time)> s_DelayedDestroys = new List<(Object, float)>();
         static readonly Dictionary<string, Object> s_Resources = new Dictionary<string, Object>(StringComparer.OrdinalIgnoreCase);
@@ -177,6 +179,7 @@ namespace UnityEngine
 
         internal static void ComponentAdded(Component c)
         {
+            if (c is Collider collider) s_Colliders.Add(collider);
             if (!(c is Behaviour b)) return;
             if (b is MonoBehaviour mb) s_Behaviours.Add(mb);
             if (s_Deferred != null) s_Deferred.Add(b);
@@ -247,6 +250,7 @@ namespace UnityEngine
             }
             s_Objects.RemoveAll(g => g.m_Destroyed);
             s_Behaviours.RemoveAll(b => b.m_Destroyed);
+            s_Colliders.RemoveAll(c => c.m_Destroyed);
         }
 
         internal static void DestroyNow(Object obj)

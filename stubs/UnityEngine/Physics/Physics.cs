@@ -25,8 +25,8 @@ namespace UnityEngine
         {
             bool triggers = q == QueryTriggerInteraction.Collide || q == QueryTriggerInteraction.UseGlobal;
             var list = new List<Collider>();
-            foreach (Collider c in Object.FindObjectsOfType<Collider>())
-                if (c.enabled && (mask & (1 << c.gameObject.layer)) != 0 && (triggers || !c.isTrigger)) list.Add(c);
+            foreach (Collider c in EngineHost.s_Colliders)
+                if (!c.m_Destroyed && c.enabled && (mask & (1 << c.gameObject.layer)) != 0 && (triggers || !c.isTrigger) && c.gameObject.activeInHierarchy) list.Add(c);
             return list;
         }
 
