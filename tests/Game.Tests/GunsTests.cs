@@ -12,8 +12,6 @@ namespace Game.Tests
     // The catalogue's guns, each fitted in the hangar (as primary and alternate weapon) and fired at a pirate held before it.
     public class GunsTests
     {
-        static void Click(string name) => StartTests.Click(name);
-
         // Fires the selected gun for a second with a pirate held 12 units before it (the level's spawner sends another when none
         // is left): the damage dealt, and the most shots of the gun's own kind in flight. The pirate is one that the run's level
         // knows on its layer, as the seeking shots look for their targets there (a pirate helper left from an earlier run is not).
@@ -51,11 +49,11 @@ namespace Game.Tests
             StartTests.Run(StartTests.ToWorkshop, 5.5f);
             for (int i = 0; i < guns.Length; i += 2)
             {
-                Click("ButtonStartHangar");
+                StartTests.Click("ButtonStartHangar");
                 var hangar = Object.FindObjectOfType<HangarScreen>();
-                for (int k = 0; k < 40 && hangar.CurrentWeaponID != guns[i].id; k++) Click("ShiftPrimaryWeaponLeft");
-                for (int k = 0; k < 40 && hangar.CurrentAlternateWeaponID != guns[i + 1].id; k++) Click("ShiftAlternateWeaponLeft");
-                Click("ButtonStartLevel");
+                for (int k = 0; k < 40 && hangar.CurrentWeaponID != guns[i].id; k++) StartTests.Click("ShiftPrimaryWeaponLeft");
+                for (int k = 0; k < 40 && hangar.CurrentAlternateWeaponID != guns[i + 1].id; k++) StartTests.Click("ShiftAlternateWeaponLeft");
+                StartTests.Click("ButtonStartLevel");
                 EngineHost.RunSeconds(4.5f);
                 Assert.Equal(GameModel.State.LEVEL, GameView.Instance.CurrentState);
                 PlayerView player = GameView.Instance.LevelView.Player0;
@@ -68,10 +66,10 @@ namespace Game.Tests
                     Assert.True((!hurts || damage > 0f) && (!flies || shots > 0), id);
                 }
                 Press("Pause");
-                Click("ButtonStartMainMenu");
-                Click("button2");
+                StartTests.Click("ButtonStartMainMenu");
+                StartTests.Click("button2");
                 EngineHost.RunSeconds(1f);
-                Click("ButtonStartLevel");
+                StartTests.Click("ButtonStartLevel");
             }
         });
 
