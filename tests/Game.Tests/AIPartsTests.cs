@@ -130,6 +130,10 @@ namespace Game.Tests
             // every 10 s, the sniper, the tower's ring): the job takes some 17 s in the layer, and the starter's 100 HP are down to
             // 35-40 when the smuggler comes and gone about 4 s into the chase, whether the plane flies straight at each foe, keeps
             // off the tower's ring at 50 shooting across, or first shoots down the pirate that follows it (9 HP left then).
+            // Measured by foe: the pirate and its helper take 57 HP to shoot down; the sniper (scan range 200 from (0, -150), which
+            // covers the jelly and the tower's south place) 5 HP a second all the way (35-69 HP); the tower's drones 20. The 150 HP
+            // chassis runs out too. With the help station's 4 s the plane is shot down at the tower before the smuggler comes (the
+            // kamikaze comes later, under the same fire), so Tough() here raises a falling plane and the chase runs in DIVE.
             Tough();
             AISkyActor smuggler = Actor("EN_PodSmuggler");
             Assert.NotNull(smuggler);
