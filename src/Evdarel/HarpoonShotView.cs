@@ -131,8 +131,9 @@ namespace Evdarel
         public override void DestroyMe()
         {
             base.DestroyMe();
-            HarpoonGunView gunView = MyWeapon as HarpoonGunView;
-            if (gunView != null)
+            // A type test, not Unity's null: a gun destroyed with its owner still drops the hit
+            // handler, or the pooled shot would call it when it next hits.
+            if (MyWeapon is HarpoonGunView gunView)
             {
                 gunView.UnregisterShot(this);
             }

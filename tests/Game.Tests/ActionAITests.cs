@@ -176,6 +176,27 @@ namespace Game.Tests
             Assert.NotEqual(at, pirate.transform.position);
         });
 
+        // Rules: a quit from the pause menu takes the level's enemies away, with a helper still flying in from above (not yet
+        // registered with the level, which the quit's clean-up goes by): none is left to wake in the menu.
+        [Fact]
+        public void Rules_AQuitTakesAwayAHelperStillFlyingIn() => Isolated.Run(() =>
+        {
+            AISkyActor pirate = InLevel();
+            PlayerShot(pirate);
+            PlayerShot(pirate);
+            for (int i = 0; i < 90 && Enemies.Length < 2; i++) EngineHost.Frame();
+            AISkyActor helper = Assert.Single(Enemies, e => e != pirate);
+            Assert.True(helper.GetComponent<AboveSpawnAnimation>().enabled);
+            Rewired.RewiredDeviceStandIn.SetAction(0, "Pause", 1f);
+            EngineHost.Frame();
+            Rewired.RewiredDeviceStandIn.SetAction(0, "Pause", 0f);
+            Click("ButtonStartMainMenu");
+            Click("button2");
+            EngineHost.RunSeconds(3f);
+            Assert.Equal(GameModel.State.MAIN_MENU, GameView.Instance.CurrentState);
+            Assert.True(helper == null);
+        });
+
         // J4: alone at the level's edge, heading out, the pirate's bounds detection turns it back.
         [Fact]
         public void J4_NearTheLevelsEdgeItTurnsBackInside() => Isolated.Run(() =>

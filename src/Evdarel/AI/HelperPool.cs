@@ -89,6 +89,13 @@ namespace Evdarel.AI
                     // spawned are not destroyed here.
                     Model.Helpers.PurgeHelpers();
                     break;
+                case GameModel.State.MAIN_MENU:
+                case GameModel.State.ZEPPELIN_GAME_OVER:
+                    // The quit takes the level's agents away by their registration
+                    // (AIRangeActivator); a helper still in its spawn flight has none yet, so the
+                    // station takes away those it sent.
+                    Model.Helpers.DestroyHelpers();
+                    break;
             }
         }
 
@@ -239,6 +246,15 @@ namespace Evdarel.AI
         {
             helpQueue = new Queue<HelpRequest>();
             helpRequests = new List<HelpRequest>();
+        }
+
+        public void DestroyHelpers()
+        {
+            DeleteRemovedHelpers();
+            foreach (HelpRequest hr in helpRequests)
+            {
+                UnityEngine.Object.Destroy(hr.Helper.gameObject);
+            }
         }
 
         /// <summary>
