@@ -229,13 +229,19 @@ namespace Game.Tests
         [Fact]
         public void TheRunsTimeLimitForcesTheDive() => Isolated.Run(() =>
         {
-            GameRun run = StartTests.Run(ToLevel, 11f);
-            GameModeSettings.Current.HasTimeLimit = true;
-            GameModeSettings.Current.TimeLimit = 2f;
-            EngineHost.RunSeconds(1.5f);
-            Assert.Equal(GameModel.State.LEVEL, GameView.Instance.CurrentState);
-            EngineHost.RunSeconds(1f);
+            // ExhibitionMode, switched by the pad sequence at the main menu once the options' code opened the cheat panel, ends
+            // a run by a dive after its 300 s; the plane circles and fires now and then, as a player at the fair who is not idle.
+            string fly = "13.5 press MoveHorizontal 320 0.3\n" + string.Concat(Enumerable.Range(1, 5).Select(m => $"{13 + 60 * m} press ShootWeapon 1\n"));
+            GameRun run = StartTests.Run(StartTests.ToMainMenu + "5 click ButtonShowOptions\n5.5 type CheatInput DevMasterCode\n6 click CheckCheat\n6.5 click OptionsScreen/ButtonBack\n" +
+                "7 press DPadUp\n7.2 press DPadUp\n7.4 press DPadDown\n7.6 press DPadDown\n8 click ButtonStartLevel\n9 click ButtonStartHangar\n10 click ButtonStartLevel\n" + fly, 9f);
+            Assert.Equal("ExhibitionMode", GameModeSettings.Current.name);
+            // The circle crosses the gate race's start: the clock starts over as the mission's screen gives way to the level.
+            float level = 0f, dive = 0f;
+            GameModel.AddOnGameStateChanged((sender, e) => { if (e.Value == GameModel.State.LEVEL) level = Time.time; else if (e.Value == GameModel.State.DIVE) dive = Time.time; });
+            Until(GameModel.State.DIVE, 320f);
+            EngineHost.Frame();
             Assert.Equal(new[] { GameModel.State.LEVEL, GameModel.State.DIVE }, From(run, GameModel.State.LEVEL).Take(2));
+            Assert.Equal(300f, dive - level, 0);
         });
 
         // The crash screen rolls each fitted part (by the seed's draws): a part it loses is marked and taken, and the

@@ -156,12 +156,11 @@ namespace UnityEngine
 
         internal static IEnumerable<Object> FindObjects(Type type, bool includeInactive)
         {
-            foreach (GameObject g in LiveObjects().ToArray())
+            foreach (GameObject g in LiveObjects())
             {
-                if (!includeInactive && !g.activeInHierarchy) continue;
-                if (type.IsInstanceOfType(g)) yield return g;
-                foreach (Component c in g.m_Components.ToArray())
-                    if (!c.m_Destroyed && type.IsInstanceOfType(c)) yield return c;
+                if (type.IsInstanceOfType(g) && (includeInactive || g.activeInHierarchy)) yield return g;
+                foreach (Component c in g.m_Components)
+                    if (!c.m_Destroyed && type.IsInstanceOfType(c) && (includeInactive || g.activeInHierarchy)) yield return c;
             }
             foreach (ScriptableObject so in ScriptableObject.s_Instances)
                 if (!so.m_Destroyed && type.IsInstanceOfType(so)) yield return so;

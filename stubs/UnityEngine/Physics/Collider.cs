@@ -27,9 +27,10 @@ namespace UnityEngine
         internal Bounds WorldBox(Vector3 size)
         {
             Vector3 e = size * 0.5f;
+            Matrix4x4 m = transform.localToWorldMatrix;
             var b = new Bounds(transform.position, Vector3.zero);
             for (int i = 0; i < 8; i++)
-                b.Encapsulate(transform.TransformPoint(new Vector3((i & 1) == 0 ? -e.x : e.x, (i & 2) == 0 ? -e.y : e.y, (i & 4) == 0 ? -e.z : e.z)));
+                b.Encapsulate(m.MultiplyPoint3x4(new Vector3((i & 1) == 0 ? -e.x : e.x, (i & 2) == 0 ? -e.y : e.y, (i & 4) == 0 ? -e.z : e.z)));
             return b;
         }
     }
