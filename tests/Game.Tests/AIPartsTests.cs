@@ -127,8 +127,8 @@ namespace Game.Tests
             // The flight to the tower and the chase after the smuggler outlast the start's 100 HP plane under the layer's fire, by
             // whatever route (straight at each foe, off the tower's ring, the launch pirate shot down first, the hangar's 150 HP
             // chassis): the pirate and its helper take 57 HP to shoot down; the sniper (scan range 200 from (0, -150), which covers
-            // the jelly and the tower's south place) 5 HP a second all the way (35-69 HP); the tower's drones 20. The plane is shot
-            // down at the tower before the smuggler comes.
+            // the jelly and the tower's south place) 5 HP a second all the way (35-69 HP); the tower's drones 20. The plane comes to
+            // the tower with some 20 HP and is shot down as the smuggler comes.
             Tough();
             AISkyActor post = tower.GetComponent<AISkyActor>();
             Shoot(true);
