@@ -146,7 +146,7 @@ namespace Start
             Set(new GameObject("AISettings").AddComponent<AISettings>(), "_detachablePerfab", mount);
             var station = new GameObject("HelpStation");
             station.SetActive(false);
-            station.AddComponent<HelpStationView>().Model = new HelpStationModel { MaxActorsPerType = new HelpStationModel.ActorTypeCount[0], SpawnInterval = 4f };
+            station.AddComponent<HelpStationView>().Model = new HelpStationModel { MaxActorsPerType = new HelpStationModel.ActorTypeCount[0], SpawnInterval = 1f };
             station.SetActive(true);
             new GameObject("AIRangeActivator").AddComponent<AIRangeActivator>();
             var matrix = Object.FindObjectOfType<FractionMatrix>();

@@ -75,8 +75,7 @@ namespace Game.Tests
             Assert.True(pirate.IsHostile);
             PlayerShot(pirate);
             Vector3 at = Player.transform.position;
-            // The help station sends a helper on its next pass, up to 4 s on.
-            for (int i = 0; i < 50 && (i < 15 || !Enemies.Any(e => e != pirate)); i++) HoldAt(at, 0.1f);
+            HoldAt(at, 1.5f);
             AISkyActor helper = Assert.Single(Enemies, e => e != pirate);
             Assert.Same(Player.transform, helper.GetComponent<Blackboard>().GetValue<Transform>("FirstPriority"));
             // A helper that flies in from above is held still but for its flight until it arrives.

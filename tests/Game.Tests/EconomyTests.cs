@@ -157,11 +157,11 @@ namespace Game.Tests
         public void J3_TradesOilForMoneyAtAnOilTrader() => Isolated.Run(() =>
         {
             InLevel();
-            // The pirate beside the launch shoots at once: shot down first, and its helper, before the tower's chase.
-            FightOff();
+            // The tower flees as it is shot at, and the chase and the flight on to the trader may take longer than the
+            // plane's 100 HP last under the pirates' fire (some 7 HP a second near the launch): the trade is the job here.
+            StartTests.Tough();
             ShootDown(OilKind);
-            // The tower's three drops of 10, and the fish caught in the fight.
-            Assert.True(Game.GameStatusManager.CurrentOil >= 30f);
+            Assert.Equal(30f, Game.GameStatusManager.CurrentOil);
             // Back east, south of the visit-locations mission (a mission entered holds its screen, and the
             // traders shut, until both its places are visited) and of the portal.
             for (var at = new Vector3(-100f, 300f, -100f); Vector3.Distance(Game.LevelView.Player0.transform.position, at) > 20f;)
@@ -181,16 +181,15 @@ namespace Game.Tests
         public void J3_SwapsTheWeaponOnceAtAGunmetalTraderForOil() => Isolated.Run(() =>
         {
             InLevel();
-            FightOff();
+            // As above: the plane is to outlast the chase and the flight to the trader.
+            StartTests.Tough();
             ShootDown(OilKind);
-            Assert.True(Game.GameStatusManager.CurrentOil >= 30f);
+            Assert.Equal(30f, Game.GameStatusManager.CurrentOil);
             TraderAtThePlayer<TradeInterfaceGunmetal>();
-            // With a fish or so caught on the way: the swap takes its price of 30, once.
-            float oil = Game.GameStatusManager.CurrentOil;
             Hold("Interaction", 0.1f);
             Hold("Interaction", 0.1f);
             Assert.Contains(Game.GameStatusManager.CurrentMainWeapon, new[] { "WE_Cannon", "WE_Laser" });
-            Assert.Equal(oil - 30f, Game.GameStatusManager.CurrentOil);
+            Assert.Equal(0f, Game.GameStatusManager.CurrentOil);
         });
 
         [Fact]
@@ -209,23 +208,6 @@ namespace Game.Tests
             Assert.Equal(0, Owned("WE_Cannon"));
             Assert.Equal(0, Game.GameStatusManager.CurrentMoney);
         });
-
-        // Whoever hit the plane lately and is still near, the nearest first, chased and shot at by the stick and the gun until
-        // none is left for a second and a half (a helper called in comes from afar and must hit first).
-        internal static void FightOff(float seconds = 30f)
-        {
-            PlayerView plane = Game.LevelView.Player0;
-            Component Foe() => plane.GetLastAttackers().OfType<Component>().Where(a => a != null && ((ISkyActorView)a).CurrentHealth > 0f && Vector3.Distance(a.transform.position, plane.transform.position) < 80f)
-                .OrderBy(a => Vector3.Distance(a.transform.position, plane.transform.position)).FirstOrDefault();
-            Rewired.RewiredDeviceStandIn.SetAction(0, "ShootWeapon", 1f);
-            for (float end = Time.time + seconds, calm = Time.time + 1.5f; Time.time < end && Time.time < calm; EngineHost.Frame())
-                if (Foe() is Component foe)
-                {
-                    StartTests.FlyAndAim(foe.transform.position);
-                    calm = Time.time + 1.5f;
-                }
-            Rewired.RewiredDeviceStandIn.SetAction(0, "ShootWeapon", 0f);
-        }
 
         // The enemy whose loot is oil (three drops of 10), unarmed and near the launch.
         const string OilKind = "EN_ScoutTower";

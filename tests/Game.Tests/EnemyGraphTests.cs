@@ -46,8 +46,7 @@ namespace Game.Tests
             Vector3 ahead = Value<Vector3>(interceptor, "Predicted") - Player.transform.position;
             Assert.True(Vector3.Dot(ahead, Player.GetComponent<Rigidbody>().velocity) > 0f);
 
-            // The help station sends the wingman on its next pass, up to 4 s on.
-            for (int i = 0; i < 60 && (i < 20 || Named("EN_Wingman").Length < 2); i++)
+            for (int i = 0; i < 20; i++)
             {
                 FlyAndAim(gunboat.transform.position);
                 EngineHost.RunSeconds(0.1f);
