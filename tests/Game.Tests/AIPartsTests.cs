@@ -124,18 +124,13 @@ namespace Game.Tests
         public void BelowHalfHealthTheTowerCallsTheSmugglerWhoTowsItsPodCallsThePoliceAtHalfHealthSoundsItsAlarmLowAndItsSporePodsSplit() => Isolated.Run(() =>
         {
             GameObject tower = TowerAfterTheFirstKill();
-            // The flight to the tower and the chase after the smuggler outlast the start's 100 HP plane under the layer's fire, by
-            // whatever route (straight at each foe, off the tower's ring, the launch pirate shot down first, the hangar's 150 HP
-            // chassis): the pirate and its helper take 57 HP to shoot down; the sniper (scan range 200 from (0, -150), which covers
-            // the jelly and the tower's south place) 5 HP a second all the way (35-69 HP); the tower's drones 20. The plane comes to
-            // the tower with some 20 HP and is shot down as the smuggler comes.
-            Tough();
-            AISkyActor post = tower.GetComponent<AISkyActor>();
             Shoot(true);
-            FlyAt(() => tower.transform.position, () => post.CurrentHealth / post.MaxHealth < 0.5f);
-            // Its call waits its turn at the help station (one each 4 s), behind the jelly's: the plane leaves the tower alive till then.
-            Shoot(false);
-            FlyAt(() => 2f * Plane.transform.position - tower.transform.position, () => Actor("EN_PodSmuggler") != null);
+            FlyAt(() => tower.transform.position, () => Actor("EN_PodSmuggler") != null, 40f);
+            // The chase after the smuggler outlasts the start's plane under the layer's fire (the pirate and its helper, the run's drone
+            // every 10 s, the sniper, the tower's ring): the job takes some 17 s in the layer, and the starter's 100 HP are down to
+            // 35-40 when the smuggler comes and gone about 4 s into the chase, whether the plane flies straight at each foe, keeps
+            // off the tower's ring at 50 shooting across, or first shoots down the pirate that follows it (9 HP left then).
+            Tough();
             AISkyActor smuggler = Actor("EN_PodSmuggler");
             Assert.NotNull(smuggler);
             Transform pod = smuggler.transform.Find("CargoPod");
@@ -150,7 +145,7 @@ namespace Game.Tests
             Vector3 offset = pod.position - smuggler.transform.position;
             float drift = 0f;
             GranariaPoliceAIView police = null;
-            for (int i = 0; i < 60 && (i < 20 || police == null); i++)
+            for (int i = 0; i < 30 && (i < 20 || police == null); i++)
             {
                 FlyAndAim(2f * Plane.transform.position - smuggler.transform.position);
                 EngineHost.RunSeconds(0.1f);
