@@ -157,20 +157,13 @@ namespace Game.Tests
             Assert.Equal(2, Enemies.Length);
 
             // The player pauses the run by its key, and resumes it.
-            void Pause()
-            {
-                Rewired.RewiredDeviceStandIn.SetAction(0, "Pause", 1f);
-                EngineHost.Frame();
-                Rewired.RewiredDeviceStandIn.SetAction(0, "Pause", 0f);
-                EngineHost.Frame();
-            }
-            Pause();
+            GunsTests.Press("Pause");
             Assert.Equal(GameModel.State.PAUSE, GameView.Instance.CurrentState);
             Vector3 at = pirate.transform.position;
             EngineHost.RunSeconds(1f);
             Assert.False(pirate.GetComponent<AIAgent>().IsReallyActive && pirate.GetComponent<ActionAI.Core.AIControllers.AIPlaneController>().CanMove);
             Assert.Equal(at, pirate.transform.position);
-            Pause();
+            GunsTests.Press("Pause");
             Assert.Equal(GameModel.State.LEVEL, GameView.Instance.CurrentState);
             EngineHost.RunSeconds(0.5f);
             Assert.NotEqual(at, pirate.transform.position);
@@ -187,9 +180,7 @@ namespace Game.Tests
             for (int i = 0; i < 90 && Enemies.Length < 2; i++) EngineHost.Frame();
             AISkyActor helper = Assert.Single(Enemies, e => e != pirate);
             Assert.True(helper.GetComponent<AboveSpawnAnimation>().enabled);
-            Rewired.RewiredDeviceStandIn.SetAction(0, "Pause", 1f);
-            EngineHost.Frame();
-            Rewired.RewiredDeviceStandIn.SetAction(0, "Pause", 0f);
+            GunsTests.Press("Pause");
             Click("ButtonStartMainMenu");
             Click("button2");
             EngineHost.RunSeconds(3f);

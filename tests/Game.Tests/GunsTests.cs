@@ -73,7 +73,7 @@ namespace Game.Tests
             }
         });
 
-        static void Press(string action)
+        internal static void Press(string action)
         {
             RewiredDeviceStandIn.SetAction(0, action, 1f);
             EngineHost.Frame();
