@@ -51,7 +51,9 @@ namespace Start
             var skins = new List<SkinItemView> { skin.GetComponent<SkinItemView>() };
             items.Model = new ItemManagerModel
             {
-                chassisPrefabs = new[] { Item<BodyItemView, BodyItemModel>("CH_Starter", m => { m.health = 100f; m.AvailableSkins = m.ownedSkins = skins; m.CurrentSkin = skins[0]; }, "WI_ME", "WM_ME") },
+                // The starter's health lasts some 30 s under the first layer's fire (the launch pirate and its helper lead every
+                // shot): time to fight them off, chase the oil tower and trade.
+                chassisPrefabs = new[] { Item<BodyItemView, BodyItemModel>("CH_Starter", m => { m.health = 200f; m.AvailableSkins = m.ownedSkins = skins; m.CurrentSkin = skins[0]; }, "WI_ME", "WM_ME") },
                 enginePrefabs = new[] { Item<EngineItemView, EngineItemModel>("EN_Starter", m => { m.AvailableSkins = m.ownedSkins = skins; m.CurrentSkin = skins[0]; }) },
                 wingPrefabs = new[] { Item<WingItemView, WingItemModel>("WI_Starter", m => { m.WeaponMountType = WingItemModel.WeaponMountTypeEnum.TWO_WEAPONS; m.turnSpeed = 180f; m.AvailableSkins = m.ownedSkins = skins; m.CurrentSkin = skins[0]; }, "EN_ME") },
                 weaponPrefabs = new[]

@@ -126,11 +126,6 @@ namespace Game.Tests
             GameObject tower = TowerAfterTheFirstKill();
             Shoot(true);
             FlyAt(() => tower.transform.position, () => Actor("EN_PodSmuggler") != null, 40f);
-            // The chase after the smuggler outlasts the start's plane under the layer's fire (the pirate and its helper, the run's drone
-            // every 10 s, the sniper, the tower's ring): the job takes some 17 s in the layer, and the starter's 100 HP are down to
-            // 35-40 when the smuggler comes and gone about 4 s into the chase, whether the plane flies straight at each foe, keeps
-            // off the tower's ring at 50 shooting across, or first shoots down the pirate that follows it (9 HP left then).
-            Tough();
             AISkyActor smuggler = Actor("EN_PodSmuggler");
             Assert.NotNull(smuggler);
             Transform pod = smuggler.transform.Find("CargoPod");

@@ -121,7 +121,7 @@ namespace Game.Tests
 
         // The player circles the snake with the charge gun, shooting the foes that come within 60 (the oil tank pirate, the freed
         // drones) and else the snake's tail, and its head once no segment is left, until the snake falls: its defeat is kept and
-        // unlocks the second boss achievement, in a fight of one to two minutes that the 100 HP plane outlives.
+        // unlocks the second boss achievement, in a fight of one to two minutes that the starter plane outlives.
         [Fact]
         public void TheSnakeFoughtByAPlayerWithTheChargeGunFallsToItsDefeat() => Isolated.Run(() =>
         {

@@ -157,9 +157,6 @@ namespace Game.Tests
         public void J3_TradesOilForMoneyAtAnOilTrader() => Isolated.Run(() =>
         {
             InLevel();
-            // The tower flees as it is shot at, and the chase and the flight on to the trader may take longer than the
-            // plane's 100 HP last under the pirates' fire (some 7 HP a second near the launch): the trade is the job here.
-            StartTests.Tough();
             ShootDown(OilKind);
             Assert.Equal(30f, Game.GameStatusManager.CurrentOil);
             // Back east, south of the visit-locations mission (a mission entered holds its screen, and the
@@ -181,8 +178,6 @@ namespace Game.Tests
         public void J3_SwapsTheWeaponOnceAtAGunmetalTraderForOil() => Isolated.Run(() =>
         {
             InLevel();
-            // As above: the plane is to outlast the chase and the flight to the trader.
-            StartTests.Tough();
             ShootDown(OilKind);
             Assert.Equal(30f, Game.GameStatusManager.CurrentOil);
             TraderAtThePlayer<TradeInterfaceGunmetal>();

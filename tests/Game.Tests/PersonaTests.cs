@@ -138,7 +138,12 @@ namespace Game.Tests
             Vector3 at = Object.FindObjectOfType<Evdarel.MicroMissions.HiddenEntranceMicroMission>().GetRewardSpawnPos();
             PickupView drop = Object.FindObjectsOfType<PickupView>().Single(p => Vector3.Distance(p.transform.position, at) < 1f);
             int held = hunter.Model.CollectedLoot.Count;
-            for (int i = 0; i < 150 && drop != null; i++) EngineHost.RunSeconds(0.1f);
+            // The plane, left to fly on, would come round through the drop before the hunter: it is steered off north-west.
+            for (int i = 0; i < 150 && drop != null; i++)
+            {
+                SteerAt(new Vector3(-60f, 300f, 250f));
+                EngineHost.RunSeconds(0.1f);
+            }
             Assert.True(drop == null);
             Assert.Equal(held + 1, hunter.Model.CollectedLoot.Count);
             Assert.Equal(Loot.LootType.MONEY, hunter.Model.CollectedLoot.Last().LootType);

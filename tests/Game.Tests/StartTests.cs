@@ -37,9 +37,6 @@ namespace Game.Tests
             }
         }
 
-        // Health to outlast the enemies' fire, so the run stays in the level.
-        public static void Tough() => Player.Model.healthSystem.MaxHealth = Player.Model.healthSystem.Health = 1000f;
-
         // Steers the plane and its guns at the point by both sticks.
         public static void FlyAndAim(Vector3 at)
         {
@@ -53,10 +50,10 @@ namespace Game.Tests
 
         // Flies the plane by both sticks at the nearest pirate, and on at the next, until the run leaves LEVEL (the plane shot down
         // by their fire and rams) or the seconds pass.
-        public static void ShotDown(float seconds = 40f)
+        public static void ShotDown(float seconds = 80f)
         {
             Vector3 at = Player.transform.position;
-            for (float end = Time.time + seconds; GameView.Instance.CurrentState == GameModel.State.LEVEL && Time.time < end; EngineHost.Frame())
+            for (float end = Time.time + seconds; GameView.Instance.CurrentState is GameModel.State.LEVEL or GameModel.State.MICROMISSIONS_SCREEN && Time.time < end; EngineHost.Frame())
             {
                 if (Time.frameCount % 10 == 0)
                     at = Object.FindObjectsOfType<MonoBehaviour>().OfType<ISkyActorView>().Where(a => a.ActorType == ActorType.Pirate)
