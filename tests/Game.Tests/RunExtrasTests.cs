@@ -278,14 +278,14 @@ namespace Game.Tests
         [Fact]
         public void MissingTheIslandInACrashIsGameOverAndTheHangarStartsAfresh() => Isolated.Run(() =>
         {
-            // A gun fitted in the hangar; flown at the pirates until low, then off the home island, so that it is shot down
-            // heading away from it and falls beside it.
+            // A gun fitted in the hangar; flown at the pirates until low, then round the layer's centre, so that it is shot
+            // down heading along the round and falls beside the home island.
             GameRun run = StartTests.Run(StartTests.ToLevelWith(("ShiftPrimaryWeaponLeft", 3)), 10.5f);
             GameStatusManagerView status = GameView.Instance.GameStatusManager;
             Assert.NotEqual(GameModeSettings.Current.Start_Primary_Weapon, status.CurrentMainWeapon);
             PlayerView player = GameView.Instance.LevelView.Player0;
             while (GameView.Instance.CurrentState == GameModel.State.LEVEL && player.CurrentHealth > 0.3f * player.MaxHealth) StartTests.ShotDown(0.2f);
-            // The island lies below the layer's centre: the plane circles it.
+            // The island lies below the layer's centre.
             for (float end = Time.time + 60f; GameView.Instance.CurrentState == GameModel.State.LEVEL && Time.time < end; EngineHost.Frame())
                 StartTests.FlyAndAim(player.transform.position + Vector3.Cross(player.transform.position, Vector3.up));
             Until(GameModel.State.GAME_OVER, 25f);

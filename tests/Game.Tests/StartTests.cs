@@ -48,8 +48,8 @@ namespace Game.Tests
             }
         }
 
-        // Flies the plane by both sticks at the nearest pirate, and on at the next, until the run leaves LEVEL (the plane shot down
-        // by their fire and rams) or the seconds pass.
+        // Flies the plane by both sticks at the nearest pirate, and on at the next, until the run leaves the level (the plane shot
+        // down by their fire and rams; a micro mission's screen keeps it flying) or the seconds pass.
         public static void ShotDown(float seconds = 80f)
         {
             Vector3 at = Player.transform.position;
