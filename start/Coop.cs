@@ -117,7 +117,8 @@ namespace Start
             view.EmptyStationP1 = seats[0]; view.EmptyStationP2 = seats[1]; view.EmptyStationP3 = seats[2]; view.EmptyStationP4 = seats[3];
 
             var engine = Station<EngineStation>("EngineStation", deck, new Vector3(15f, 0f, 0f));
-            engine.EngineFill = Node("Fill", Node("EngineCanvas", engine.transform, typeof(Canvas)).transform, typeof(Image)).GetComponent<Image>();
+            // Its gauge (the fill's canvas, shown while the station is manned) sits in the canvas that follows the station.
+            engine.EngineFill = Node("Fill", Node("Gauge", Node("EngineCanvas", engine.transform, typeof(Canvas)).transform, typeof(Canvas)).transform, typeof(Image)).GetComponent<Image>();
             engine.EngineCurve = engine.BoostTransitionEasing = AnimationCurve.Linear(0f, 0f, 1f, 1f);
             engine.Propeller = new Transform[0];
             engine.EnginePfx = engine.BoostPfx = new ParticleSystem[0];

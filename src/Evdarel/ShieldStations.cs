@@ -601,9 +601,8 @@ namespace Evdarel
                 return;
             }
 
-            // Slots are matched by collider, so a shield's Col must be the slot collider it was
-            // built on.
-            ShieldSlot ss = shieldSlots.ToList().FirstOrDefault(s => s.Col == cs.Col);
+            // The slot is the one that built this shield.
+            ShieldSlot ss = shieldSlots.ToList().FirstOrDefault(s => s.ShieldLogic == cs);
             if (ss != null)
             {
                 ss.RemoveShield();

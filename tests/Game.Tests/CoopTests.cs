@@ -129,10 +129,13 @@ namespace Game.Tests
             Assert.Null(zeppelin.transform.parent);
         });
         [Fact]
-        public void AtTheShieldStationAPlayerBuildsAShieldByPressingItsSequence() => Isolated.Run(() =>
+        public void AtTheShieldStationAPlayerBuildsAShieldThatStopsTheEnemysShotsButNotTheCrews() => Isolated.Run(() =>
         {
-            // Player 0 points up-right to the shield station and gets in, points up at its slot and starts a build.
-            StartTests.Run(ToZeppelin + "11 press StickX 0.5\n11 press StickY 0.5\n11.2 press Submit\n12 press StickY 0.2\n12.5 press Submit", 12.6f);
+            // Player 0 points up-right to the shield station and gets in, points up at its slot and starts a build; player 1
+            // gets in at the left turret.
+            int thrown = 0;
+            Application.logMessageReceived += (message, stack, type) => thrown += type == LogType.Exception ? 1 : 0;
+            StartTests.Run(ToZeppelin + "11 press 1 StickX 0.3\n11.5 press 1 Submit\n11 press StickX 0.5\n11 press StickY 0.5\n11.2 press Submit\n12 press StickY 0.2\n12.5 press Submit", 12.6f);
             PlayerCoopView zeppelin = GameView.Instance.LevelView.PlayerCoop;
             Assert.Equal(0, zeppelin.ShieldStation.CurrentPlayer.PlayerID);
             var sequence = (System.Collections.IList)typeof(ShieldStation).GetField("currentSequence", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(zeppelin.ShieldStation);
@@ -148,6 +151,18 @@ namespace Game.Tests
             CoopShield shield = zeppelin.GetComponentInChildren<CoopShield>();
             Assert.Equal(0, shield.CurrentShieldLevel);
             Assert.Equal(new[] { true, false, false }, shield.ShieldLevels.Select(l => l.activeSelf));
+            // The crew's own shots pass through it: player 1 turns the left turret up at it and fires.
+            Rewired.RewiredDeviceStandIn.SetAction(1, "StickY", 1f);
+            Rewired.RewiredDeviceStandIn.SetAction(1, "Interact", 1f);
+            EngineHost.RunSeconds(1.5f);
+            Rewired.RewiredDeviceStandIn.SetAction(1, "Interact", 0f);
+            Assert.True(shield != null && shield.CurrentShieldLevel == 0);
+            Assert.Equal(0, thrown);
+            // The waves' shots on it at level 0 remove it, while the zeppelin flies on.
+            for (int i = 0; i < 60 && shield != null; i++) EngineHost.RunSeconds(1f);
+            Assert.True(shield == null);
+            Assert.Equal(GameModel.State.LEVEL, GameView.Instance.CurrentState);
+            Assert.Equal(0, thrown);
         });
         [Fact]
         public void InTheHangarCancelLeavesAndWithNobodyJoinedGoesBackToTheMainMenu() => Isolated.Run(() =>

@@ -56,14 +56,15 @@ namespace UnityEngine
                     go.AttachComponent(copy);
                     map[c] = copy;
                 }
+            // The clone's scripts wake in the order its objects are made: an object's before its children's.
+            foreach (Component c in go.m_Components.ToArray())
+                if (!(c is Transform)) EngineHost.ComponentAdded(c);
             foreach (Transform child in source.transform.m_Children)
             {
                 GameObject cg = CreateHierarchy(child.gameObject, map);
                 cg.transform.m_Parent = go.transform;
                 go.transform.m_Children.Add(cg.transform);
             }
-            foreach (Component c in go.m_Components.ToArray())
-                if (!(c is Transform)) EngineHost.ComponentAdded(c);
             return go;
         }
 
