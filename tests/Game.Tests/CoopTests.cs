@@ -131,21 +131,23 @@ namespace Game.Tests
         [Fact]
         public void AtTheShieldStationAPlayerBuildsAShieldThatStopsTheEnemysShotsButNotTheCrews() => Isolated.Run(() =>
         {
-            // Player 0 points up-right to the shield station and gets in, points up at its slot and starts a build; player 1
-            // gets in at the left turret.
+            // A third player, player 2, points up-right to the shield station and gets in, points up at its slot and starts a
+            // build, the prompts showing its keys; player 1 gets in at the left turret.
             int thrown = 0;
             Application.logMessageReceived += (message, stack, type) => thrown += type == LogType.Exception ? 1 : 0;
-            StartTests.Run(ToZeppelin + "11 press 1 StickX 0.3\n11.5 press 1 Submit\n11 press StickX 0.5\n11 press StickY 0.5\n11.2 press Submit\n12 press StickY 0.2\n12.5 press Submit", 12.6f);
+            StartTests.Run(ToHangar + "6 press Submit\n6.5 press 1 Submit\n6.7 press 2 Submit\n7 press PauseGame\n11 press 1 StickX 0.3\n11.5 press 1 Submit\n11 press 2 StickX 0.5\n11 press 2 StickY 0.5\n11.2 press 2 Submit\n12 press 2 StickY 0.2\n12.5 press 2 Submit", 12.6f);
             PlayerCoopView zeppelin = GameView.Instance.LevelView.PlayerCoop;
-            Assert.Equal(0, zeppelin.ShieldStation.CurrentPlayer.PlayerID);
+            Assert.Equal(2, zeppelin.ShieldStation.CurrentPlayer.PlayerID);
             var sequence = (System.Collections.IList)typeof(ShieldStation).GetField("currentSequence", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(zeppelin.ShieldStation);
             Assert.Equal(2, sequence.Count);
+            // Its prompts show player 2's keys for Submit (U) and Interact (O).
+            Assert.Equal(sequence.Cast<object>().Select(i => i.ToString() == "SUBMIT" ? "Keyboard/U" : "Keyboard/O"), ((ShieldStation)zeppelin.ShieldStation).SequenceHolder.GetComponentsInChildren<UnityEngine.UI.Image>().Select(i => i.sprite?.name));
             foreach (object input in sequence)
             {
                 string action = input.ToString() == "SUBMIT" ? "Submit" : "Interact";
-                Rewired.RewiredDeviceStandIn.SetAction(0, action, 1f);
+                Rewired.RewiredDeviceStandIn.SetAction(2, action, 1f);
                 EngineHost.RunSeconds(0.1f);
-                Rewired.RewiredDeviceStandIn.SetAction(0, action, 0f);
+                Rewired.RewiredDeviceStandIn.SetAction(2, action, 0f);
                 EngineHost.RunSeconds(0.1f);
             }
             CoopShield shield = zeppelin.GetComponentInChildren<CoopShield>();

@@ -49,5 +49,13 @@ namespace Rewired
             { (ControllerType.Joystick, 3), "35=D-Pad Up;36=D-Pad Right;37=D-Pad Down;38=D-Pad Left;39=A;40=X;41=Y;42=B;43=Left Shoulder;44=Right Shoulder;45=Left Trigger;46=Right Trigger;47=Back;48=Start;49=Left Stick Button;50=Right Stick Button;53=Left Stick X;54=Right Stick X" },
             { (ControllerType.Joystick, 5), "55=Left Stick X;56=Left Stick Y;57=X;58=A;59=B;60=Start" },
         };
+
+        // The co-op's players 1 to 3 share the keyboard, each with a co-op map on keys of its own.
+        internal static readonly string[] CoopKeyboardMaps =
+        {
+            "55=Right Arrow;55=-Left Arrow;56=Up Arrow;56=-Down Arrow;57=Right Shift;58=Right Control;59=Backspace;60=Delete",
+            "55=L;55=-J;56=I;56=-K;57=O;58=U;59=Y;60=H",
+            "55=6;55=-4;56=8;56=-5;57=9;58=7;59=0;60=Minus",
+        };
     }
 }

@@ -52,6 +52,8 @@ namespace Rewired
             var player0 = playerHelper.GetPlayer(0);
             Assign(player0, controllers.Keyboard);
             Assign(player0, controllers.mouse);
+            for (int id = 1; id <= InputManagerData.CoopKeyboardMaps.Length; id++)
+                Assign(playerHelper.GetPlayer(id), controllers.Keyboard, new Dictionary<(ControllerType, int), string> { { (ControllerType.Keyboard, RewiredConsts.Category.GameCoop), InputManagerData.CoopKeyboardMaps[id - 1] } });
         }
 
         internal static void EnsurePump()
@@ -64,13 +66,14 @@ namespace Rewired
 
         internal static IEnumerable<Player> AllPlayers => playerHelper.all.Append(playerHelper.SystemPlayer);
 
-        internal static void Assign(Player player, Controller controller)
+        internal static void Assign(Player player, Controller controller, Dictionary<(ControllerType, int), string> maps = null)
         {
+            maps ??= InputManagerData.DefaultMaps;
             player.controllers.assigned.Add(controller);
-            foreach (var key in InputManagerData.DefaultMaps.Keys.Where(k => k.Item1 == controller.type))
+            foreach (var key in maps.Keys.Where(k => k.Item1 == controller.type))
             {
                 var map = ControllerMap.Create(player, controller, key.Item2);
-                map.Load(InputManagerData.DefaultMaps[key]);
+                map.Load(maps[key]);
                 UserDataStore.Load(map);
                 player.controllers.maps.all.Add(map);
             }
