@@ -35,8 +35,8 @@ namespace Game.Tests
         [Fact]
         public void OneSteersAtTheRudderWhileTheOtherFiresTheTurretAtAWave() => Isolated.Run(() =>
         {
-            // Player 0 points up to the rudder and gets in, player 1 right to the left turret; then 0 steers and 1 fires.
-            StartTests.Run(ToZeppelin + "11 press StickY 0.3\n11.5 press Submit\n11 press 1 StickX 0.3\n11.5 press 1 Submit\n13 press StickX 1\n13 press 1 Interact 1", 12.9f);
+            // Player 0 points up to the rudder and gets in, player 1 right to the left turret; then 0 steers and 1 aims and fires.
+            StartTests.Run(ToZeppelin + "11 press StickY 0.3\n11.5 press Submit\n11 press 1 StickX 0.3\n11.5 press 1 Submit\n13 press StickX 1\n13 press 1 Interact 1\n13 press 1 StickX 1 0.906\n13 press 1 StickY 1 -0.42", 12.9f);
             PlayerCoopView zeppelin = GameView.Instance.LevelView.PlayerCoop;
             Assert.Equal(1, zeppelin.LeftTurretStation.CurrentPlayer.PlayerID);
             Assert.Equal(0, zeppelin.RudderStation.CurrentPlayer.PlayerID);
@@ -45,6 +45,8 @@ namespace Game.Tests
             EngineHost.RunSeconds(1f);
             Assert.NotEqual(heading, zeppelin.transform.rotation);
             Assert.True(Object.FindObjectsOfType<StandardShotView>().Length > shots);
+            // Player 1's stick, held right and a little down, keeps the turret aimed along it: +z and a little +x.
+            Assert.True(Vector3.Angle(new Vector3(0.42f, 0f, 0.906f), ((TurretStation)zeppelin.LeftTurretStation).WeaponView.Transform.forward) < 1f);
             EngineHost.RunSeconds(3f);
             Assert.Equal(3, Object.FindObjectsOfType<Collider>().Count(c => c.name.StartsWith("WaveDrone")));
         });
