@@ -278,7 +278,7 @@ namespace Game.Tests
         [Fact]
         public void MissingTheIslandInACrashIsGameOverAndTheHangarStartsAfresh() => Isolated.Run(() =>
         {
-            // A gun fitted in the hangar; flown at the pirates until low, then round the layer's centre, so that it is shot
+            // A gun fitted in the hangar; circled over the home island until low, then round the layer's centre, so that it is shot
             // down heading along the round and falls beside the home island.
             GameRun run = StartTests.Run(StartTests.ToLevelWith(("ShiftPrimaryWeaponLeft", 3)), 10.5f);
             GameStatusManagerView status = GameView.Instance.GameStatusManager;

@@ -48,17 +48,15 @@ namespace Game.Tests
             }
         }
 
-        // Flies the plane by both sticks at the nearest pirate, and on at the next, until the run leaves the level (the plane shot
-        // down by their fire and rams; a micro mission's screen keeps it flying) or the seconds pass.
-        public static void ShotDown(float seconds = 80f)
+        // Circles the plane by both sticks 60 units about the layer's middle, over the home island (a plane shot down there
+        // crashes home), until the run leaves the level (the plane shot down by the pirates' fire and rams; a micro mission's
+        // screen keeps it flying) or the seconds pass.
+        public static void ShotDown(float seconds = 120f)
         {
-            Vector3 at = Player.transform.position;
             for (float end = Time.time + seconds; GameView.Instance.CurrentState is GameModel.State.LEVEL or GameModel.State.MICROMISSIONS_SCREEN && Time.time < end; EngineHost.Frame())
             {
-                if (Time.frameCount % 10 == 0)
-                    at = Object.FindObjectsOfType<MonoBehaviour>().OfType<ISkyActorView>().Where(a => a.ActorType == ActorType.Pirate)
-                        .Select(a => a.myTransform.position).OrderBy(p => (p - Player.transform.position).sqrMagnitude).First();
-                FlyAndAim(at);
+                Vector3 p = Vector3.ProjectOnPlane(Player.transform.position, Vector3.up);
+                FlyAndAim(Player.transform.position + Vector3.Cross(p, Vector3.up).normalized * 60f + p.normalized * (60f - p.magnitude));
             }
             FlyAndAim(Player.transform.position);
         }
