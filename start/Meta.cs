@@ -20,7 +20,7 @@ namespace Start
             launch.InfoText = Node("InfoText", Node("MicroMissions", launch.transform).transform, typeof(Text)).GetComponent<Text>();
             Wire(launch).gameObject.SetActive(false);
 
-            var cinematics = Node("CinematicsOverviewScreen", BackTo(Screen("CinematicsCanvas", GameModel.State.CINEMATICS_SCREEN), GameModel.State.MAIN_MENU).transform).AddComponent<CinematicsOverviewScreen>();
+            var cinematics = Node("CinematicsOverviewScreen", Content(BackTo(Screen("CinematicsCanvas", GameModel.State.CINEMATICS_SCREEN), GameModel.State.MAIN_MENU))).AddComponent<CinematicsOverviewScreen>();
             Buttons(cinematics, "ButtonBack", "ShowEndCredits");
             foreach (PlayerSettings.PPKEY_STORY_SCREENS key in System.Enum.GetValues(typeof(PlayerSettings.PPKEY_STORY_SCREENS)))
             {

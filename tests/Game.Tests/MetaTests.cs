@@ -244,7 +244,8 @@ namespace Game.Tests
             RewiredDeviceStandIn.SetAction(0, "UISubmit", 1f);
             EngineHost.Frame();
             RewiredDeviceStandIn.SetAction(0, "UISubmit", 0f);
-            EngineHost.RunSeconds(0.5f);
+            // The overview stays: the press that ends the story does not replay it from its button.
+            EngineHost.RunSeconds(3f);
             Assert.Equal(GameModel.State.CINEMATICS_SCREEN, Game.CurrentState);
         });
 
