@@ -156,12 +156,15 @@ namespace UnityEngine
             foreach (var pair in now)
             {
                 bool stay = before.TryGetValue(pair.Key, out Pair old) && old.trigger == pair.Value.trigger;
+                if (stay && Asleep(pair.Value.a) && Asleep(pair.Value.b)) continue;
                 Tell(pair.Value, stay ? "Stay" : "Enter");
             }
             foreach (var pair in before)
                 if (!now.ContainsKey(pair.Key) && live.Contains(pair.Value.a) && live.Contains(pair.Value.b)) Tell(pair.Value, "Exit");
             ParticleSystem.Collide();
         }
+
+        static bool Asleep(Collider c) => c.attachedRigidbody == null || c.attachedRigidbody.sleeping;
 
         static void Tell(Pair t, string phase)
         {
