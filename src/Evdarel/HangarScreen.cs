@@ -614,6 +614,8 @@ namespace Evdarel
         // Start Again
         public void ButtonApply()
         {
+            // Every part takes the skin chosen last, so a part that is made anew does not bring back its own.
+            updateSkinSelectors();
 
             // Set the game state and then the current plane before going into the scene
 
@@ -1314,19 +1316,14 @@ namespace Evdarel
             {
                 case GameStatusManagerModel.AirplaneSlotType.CHASSIS:
                     ShiftList(chassisCluster, toTheRight);
-                    // After a body, engine or wing shift, the skin selector is refreshed from the
-                    // newly mounted part's current skin. Weapon shifts have no skin panel.
-                    updateChassisSelector();
                     break;
 
                 case GameStatusManagerModel.AirplaneSlotType.ENGINE:
                     ShiftList(engineCluster, toTheRight);
-                    updateEngineSelector();
                     break;
 
                 case GameStatusManagerModel.AirplaneSlotType.WINGS:
                     ShiftList(wingCluster, toTheRight);
-                    updateWingSelector();
                     break;
 
                 case GameStatusManagerModel.AirplaneSlotType.MAIN_WEAPON:
@@ -1343,6 +1340,9 @@ namespace Evdarel
 
             // Update RotationDirector with new Plane information
             UpdateSkinsEvent();
+
+            // The newly mounted parts take the plane's saved skin.
+            updateSkinSelectors();
 
             // Update weapon slots
             updateWeaponSlots();

@@ -239,7 +239,8 @@ namespace Game.Tests
         {
             Isolated.Run(() =>
             {
-                StartTests.Run(ToHangar + "\n6.5 click ShiftEngineRight\n6.6 click NextEngineSkin\n6.7 click NextChassisSkin\n7 click ButtonStartWorkshop\n7.5 click ButtonStartHangar", 8f, Folder);
+                // Another engine and chassis fitted, the skin chosen for the chassis.
+                StartTests.Run(ToHangar + "\n6.5 click ShiftEngineRight\n6.6 click ShiftChassiLeft\n6.7 click NextChassisSkin\n7 click ButtonStartWorkshop\n7.5 click ButtonStartHangar", 8f, Folder);
                 Assert.Equal(GameModel.State.CUSTOMISATION, Game.CurrentState);
                 Assert.Equal("SK_Red", MountSkin);
                 Assert.Equal("SK_Red", Game.GameStatusManager.CurrentSkin);
@@ -253,13 +254,13 @@ namespace Game.Tests
                 // The other engine keeps its skin too.
                 EngineItemView engine = GameObject.Find("PlaneMount_Base").GetComponentInChildren<EngineItemView>();
                 Assert.Equal(("EN_Fast", "SK_Red"), (engine.Model.ID, engine.CurrentSkin.ID));
-                // Another chassis, given the same skin, flies in it.
+                // Another chassis takes the plane's skin and flies in it.
                 Click("ShiftChassiLeft");
-                Click("NextChassisSkin");
                 Click("ButtonStartLevel");
                 EngineHost.RunSeconds(4f);
                 BodyItemView body = Game.LevelView.Player0.GetComponentInChildren<BodyItemView>();
-                Assert.Equal(("CH_Protector", "SK_Red"), (body.Model.ID, body.CurrentSkin.ID));
+                Assert.Equal(("CH_SafetyNet", "SK_Red"), (body.Model.ID, body.CurrentSkin.ID));
+                Assert.Equal("SK_Red", Game.GameStatusManager.CurrentSkin);
             });
             System.IO.Directory.Delete(Folder, true);
         }
