@@ -125,7 +125,7 @@ namespace UnityEngine
 
         internal static void Step(float dt)
         {
-            foreach (Rigidbody rb in Object.FindObjectsOfType<Rigidbody>()) rb.Step(dt);
+            foreach (Rigidbody rb in Object.FindObjectsOfType<Rigidbody>()) { rb.Step(dt); rb.Settle(); }
             foreach (ConfigurableJoint j in Object.FindObjectsOfType<ConfigurableJoint>()) j.Hold();
             List<Collider> cols = Live(AllLayers, QueryTriggerInteraction.Collide);
             var boxes = new Bounds[cols.Count];

@@ -33,9 +33,17 @@ namespace UnityEngine
         Quaternion m_LastRotation;
         int m_StillSteps;
 
-        // As the engine puts a body to sleep, whose pairs then send no Stay messages: a kinematic body
-        // settles three steps after its last move, any other once it has kept still for the wake counter's 0.4 s.
-        internal bool sleeping => m_StillSteps >= (isKinematic ? 3 : 20);
+        // As the engine puts a body to sleep, whose pairs then send no Stay messages: a kinematic body (as one made
+        // kinematic) at a step that leaves it where it was, any other once it has kept still for the wake counter's 0.4 s.
+        internal bool sleeping => m_StillSteps >= (isKinematic ? 1 : 20);
+
+        internal void Settle()
+        {
+            bool still = transform.position == m_LastPosition && transform.rotation == m_LastRotation && (isKinematic || velocity == Vector3.zero && angularVelocity == Vector3.zero);
+            m_StillSteps = still ? m_StillSteps + 1 : 0;
+            m_LastPosition = transform.position;
+            m_LastRotation = transform.rotation;
+        }
 
         public float mass { get => m_Mass; set => m_Mass = Mathf.Max(value, 1e-7f); }
         public Vector3 position { get => transform.position; set => transform.position = value; }
@@ -69,9 +77,6 @@ namespace UnityEngine
 
         internal void Step(float dt)
         {
-            m_StillSteps = transform.position == m_LastPosition && transform.rotation == m_LastRotation ? m_StillSteps + 1 : 0;
-            m_LastPosition = transform.position;
-            m_LastRotation = transform.rotation;
             if (m_MoveTo.HasValue) { transform.position = m_MoveTo.Value; m_MoveTo = null; }
             if (m_TurnTo.HasValue) { transform.rotation = m_TurnTo.Value; m_TurnTo = null; }
             if (isKinematic) { m_Push = m_Spin = Vector3.zero; return; }
