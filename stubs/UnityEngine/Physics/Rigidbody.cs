@@ -29,6 +29,21 @@ namespace UnityEngine
         Vector3 m_Push, m_Spin;
         Vector3? m_MoveTo;
         Quaternion? m_TurnTo;
+        Vector3 m_LastPosition;
+        Quaternion m_LastRotation;
+        int m_StillSteps;
+
+        // As the engine puts a body to sleep, whose pairs then send no Stay messages: a kinematic body (as one made
+        // kinematic) at a step that leaves it where it was, any other once it has kept still for the wake counter's 0.4 s.
+        internal bool sleeping => m_StillSteps >= (isKinematic ? 1 : 20);
+
+        internal void Settle()
+        {
+            bool still = transform.position == m_LastPosition && transform.rotation == m_LastRotation && (isKinematic || velocity == Vector3.zero && angularVelocity == Vector3.zero);
+            m_StillSteps = still ? m_StillSteps + 1 : 0;
+            m_LastPosition = transform.position;
+            m_LastRotation = transform.rotation;
+        }
 
         public float mass { get => m_Mass; set => m_Mass = Mathf.Max(value, 1e-7f); }
         public Vector3 position { get => transform.position; set => transform.position = value; }
