@@ -175,7 +175,7 @@ namespace Start
             Set(boss, "weapons", new[] { "WE_MachineGun" });
             Set(boss, "sphereLocators", pods);
             Set(boss, "stateVisualizingMaterial", new Material(Shader.Find("Standard")));
-            boss.StoryExitState = GameModel.State.MAIN_MENU;
+            boss.StoryExitState = GameModel.State.ENDCREDITS_SCREEN;
             boss.DelayToShowStry = 2f;
             boss.FadeToBlackDuration = 1f;
             boss.Stages = new[]

@@ -133,10 +133,23 @@ namespace Game.Tests
         });
 
         // The player circles the W.H.A.L.E. by the sticks, aiming at it and firing, and keeps beyond its laser's reach while
-        // the laser sweeps, until it falls.
+        // the laser sweeps, until it falls; the game's end saves its defeat, and the next start shows its trophy.
         [Fact]
-        public void TheWhaleBossShotDownPassesItsStagesAndShowsAmongTheHubsTrophiesBackHome() => Isolated.Run(() =>
+        public void TheWhaleBossShotDownPassesItsStagesAndShowsAmongTheHubsTrophiesBackHome()
         {
+            Isolated.Run(() => TheWhaleBossShotDown(SaveTests.Folder("whale")));
+            Isolated.Run(() =>
+            {
+                StartTests.Run(StartTests.ToMainMenu, 5f, SaveTests.Folder("whale"));
+                Assert.Contains(Scenes.WhaleBossName, GameView.Instance.GameStatusManager.DefeatedBosses);
+                Assert.True(GameObject.Find("HubTrophy_" + Scenes.WhaleBossName).transform.GetChild(0).gameObject.activeSelf);
+            });
+            System.IO.Directory.Delete(SaveTests.Folder("whale"), true);
+        }
+
+        static void TheWhaleBossShotDown(string folder)
+        {
+            EngineHost.PersistentDataPath = folder;
             var entered = new List<BossSSWhaleStage>();
             BossSSWhaleStateController.OnStageChanged += entered.Add;
             var states = new List<AnimationStateEnum>();
@@ -165,16 +178,20 @@ namespace Game.Tests
             Assert.Equal(whale.Stages, entered);
             Assert.Contains(AnimationStateEnum.WEAPONPODS, states);
             Assert.Contains(Scenes.WhaleBossName, GameView.Instance.GameStatusManager.DefeatedBosses);
-            // With its last energy core shot away the W.H.A.L.E. falls, and the game-end story plays.
+            // With its last energy core shot away the W.H.A.L.E. falls, and the game-end story plays; the end credits follow,
+            // then the game-won screen, whose button goes back to the main menu.
             EngineHost.RunSeconds(3f);
             Assert.Equal(GameModel.State.STORY_SCREEN, GameView.Instance.CurrentState);
             RewiredDeviceStandIn.SetAction(0, "UISubmit", 1f);
             EngineHost.Frame();
             RewiredDeviceStandIn.SetAction(0, "UISubmit", 0f);
             EngineHost.RunSeconds(1f);
+            Assert.Equal(GameModel.State.ENDCREDITS_SCREEN, run.States.Last());
+            RunExtrasTests.Until(GameModel.State.GAME_WON, 15f);
+            StartTests.Click("ButtonStartMainMenu");
             Assert.Equal(GameModel.State.MAIN_MENU, run.States.Last());
             Assert.True(whaleTrophy.transform.GetChild(0).gameObject.activeSelf);
             Assert.False(zeppelinTrophy.transform.GetChild(0).gameObject.activeSelf);
-        });
+        }
     }
 }

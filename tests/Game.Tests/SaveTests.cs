@@ -21,7 +21,7 @@ namespace Game.Tests
         const string Menu = StartTests.ToMainMenu;
 
         // A data folder per test, the same in every load context of this test process.
-        static string Folder(string test) => Path.Combine(Path.GetTempPath(), $"save-tests-{Environment.ProcessId}-{test}");
+        internal static string Folder(string test) => Path.Combine(Path.GetTempPath(), $"save-tests-{Environment.ProcessId}-{test}");
 
         static GameRun Boot(string folder, string script, float seconds)
         {
