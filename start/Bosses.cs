@@ -31,8 +31,10 @@ namespace Start
         {
             Transform enemies = GameObject.Find(GameModeSettings.Current.LevelPrefix + 2).transform.Find("Enemies");
             enemies.gameObject.SetActive(false);
-            Place<BossSpawner>(enemies, new Vector3(150f, 600f, 100f), Zeppelin());
-            Place<BossSpawner>(enemies, new Vector3(0f, 600f, 220f), WhaleBoss());
+            // The zeppelin boss to the east and the W.H.A.L.E. to the north-west, beyond the reach of each other's and the snake's fire
+            // (shots fly 400 units): only the player's hits fell the zeppelin.
+            Place<BossSpawner>(enemies, new Vector3(300f, 600f, 120f), Zeppelin());
+            Place<BossSpawner>(enemies, new Vector3(-150f, 600f, 250f), WhaleBoss());
             MinkWhales();
             Trophies();
             // The shockwave's charge is a particle system; the whale's sonar one whose trigger pushes and hurts.

@@ -46,6 +46,9 @@ namespace Game.Tests
             BossSpawner spawner = Object.FindObjectsOfType<BossSpawner>().Single(s => s.prefab.name == Scenes.ZeppelinBoss);
             Assert.Same(spawner.spawnedObject, zeppelin.gameObject);
             Assert.Null(spawner.Spawn());
+            // Nothing but the player's fire hurts it (another's last hit would cost the player its achievement).
+            var friendlyFire = new List<string>();
+            zeppelin.OnFriendlyFire += (sender, e) => friendlyFire.Add(((Component)e.Value).name);
             RewiredDeviceStandIn.SetAction(0, "ShootWeapon", 1f);
             var guns = new Dictionary<int, System.Type>();
             var escorts = new HashSet<string>();
@@ -62,6 +65,7 @@ namespace Game.Tests
             }
             // The fight lasts one to two minutes.
             Assert.InRange(Time.time - start, 60f, 120f);
+            Assert.Empty(friendlyFire);
             EngineHost.RunSeconds(1f);
             // Each stage swaps the front gun for the stage's catalogue gun and sends the stage's escorts.
             Assert.Equal(new[] { typeof(MachineGunView), typeof(ShotGunView), typeof(StandardGunView) }, new[] { guns[0], guns[1], guns[2] });
