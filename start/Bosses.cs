@@ -50,12 +50,13 @@ namespace Start
             particles.allParticles[(int)ParticleSpawner.ParticleType.WhaleSonarAttack] = sonar;
         }
 
-        // The boss's name plate, by which the game counts it defeated.
-        static void Notifier(Transform boss, string name)
+        // The boss's name plate, by which the game counts it defeated; a plane within its trigger sees the boss's bar.
+        static EnemyNotifier Notifier(Transform boss, string name)
         {
             var notifier = new GameObject("EnemyNotifier").AddComponent<EnemyNotifier>();
             notifier.transform.SetParent(boss, false);
             notifier.DisplayName = name;
+            return notifier;
         }
 
         // The game-over zeppelin: a gun on each side, swapped for catalogue guns and escorts per stage.
@@ -69,7 +70,8 @@ namespace Start
             go.AddComponent<Utils.Behaviours.Pausable>();
             go.AddComponent<SphereCollider>().radius = 12f;
             go.AddComponent<AIRaycastPathfindingView>().Model = new AIRaycastPathfindingModel();
-            Notifier(go.transform, ZeppelinBoss);
+            // Its bar shows once the plane comes within its scan range, beyond the hull that stops the plane.
+            Notifier(go.transform, ZeppelinBoss).VisibilityRadius = 80f;
             foreach (Vector3 side in new[] { Vector3.forward, Vector3.back, Vector3.left, Vector3.right })
             {
                 var mount = new GameObject("WM_ME_" + side);

@@ -49,6 +49,8 @@ namespace Game.Tests
             // Nothing but the player's fire hurts it (another's last hit would cost the player its achievement).
             var friendlyFire = new List<string>();
             zeppelin.OnFriendlyFire += (sender, e) => friendlyFire.Add(((Component)e.Value).name);
+            GameScreen screen = Object.FindObjectOfType<GameScreen>();
+            int near = 0;
             RewiredDeviceStandIn.SetAction(0, "ShootWeapon", 1f);
             var guns = new Dictionary<int, System.Type>();
             var escorts = new HashSet<string>();
@@ -61,10 +63,19 @@ namespace Game.Tests
                 MetaTests.AimAt(zeppelin.transform.position);
                 if (Time.frameCount % 60 != 0) continue;
                 guns[zeppelin.Model.CurrentStage] = zeppelin.FrontWeapons.Single().GetType();
+                // Near it, the plane sees its bar: its life, and a marker for each of its stages.
+                if (Vector3.Distance(Player.transform.position, zeppelin.transform.position) < 70f)
+                {
+                    near++;
+                    Assert.True(screen.BossHealthPanel.gameObject.activeSelf);
+                    Assert.Equal(3, screen.BossHealthStagesPanel.childCount);
+                    Assert.Equal(zeppelin.CurrentHealth / zeppelin.MaxHealth, screen.BossHealthFill.fillAmount, 3);
+                }
                 foreach (IAIView escort in Object.FindObjectsOfType<MonoBehaviour>().OfType<IAIView>()) escorts.Add(((Component)escort).name.Replace("(Clone)", ""));
             }
             // The fight lasts one to two minutes.
             Assert.InRange(Time.time - start, 60f, 120f);
+            Assert.InRange(near, 30, 120);
             Assert.Empty(friendlyFire);
             EngineHost.RunSeconds(1f);
             // Each stage swaps the front gun for the stage's catalogue gun and sends the stage's escorts.
