@@ -211,12 +211,12 @@ namespace Start
             go.AddComponent<BaseAIActionAssigner>();
             go.AddComponent<AIPlaneController>().SetConfigData(60f, 7f, 8f, 1f);
             go.AddComponent<AIBlendActionEvaluator>();
-            // It wanders its part of the sky, and circles whoever it has turned on.
+            // It wanders round the layer's middle, where it swims in to from its spawn point, and circles whoever it has turned on.
             go.AddComponent<BehaviourTreeOwner>().behaviour = Tree(() => new Selector(
                 new Sequencer(
                     new ConditionNode(new NCValidTarget { Target = Var<Transform>("Target") }),
                     new ActionNode(new NCStrafeAround { RotateTowards = Var<Transform>("Target"), StrafeRight = true, KeepDistance = 40f })),
-                new ActionNode(new NCWander { WanderAround = new BBParameter<Vector3>(), Distance = 60f, TargetAngle = 20f, ZoneAngle = 45f, ArrivedDistance = 10f })));
+                new ActionNode(new NCWander { WanderAround = new Vector3(0f, 600f, 0f), StartsAtHome = false, Distance = 60f, TargetAngle = 20f, ZoneAngle = 45f, ArrivedDistance = 10f })));
             go.AddComponent<BTDecisionMaker>();
             go.AddComponent<Animator>();
             go.AddComponent<NotHookable>().enabled = false;

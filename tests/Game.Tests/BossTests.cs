@@ -110,38 +110,36 @@ namespace Game.Tests
             Assert.True(Player.CurrentHealth < health);
         });
 
+        // The player flies at the mink whale by the sticks, fires at it and shoots the harpoon at it.
         [Fact]
-        public void TheMinkWhaleSwimsTurnsOnWhoeverBumpsItAndTheHarpoonHooksIt() => Isolated.Run(() =>
+        public void TheMinkWhaleSwimsInTurnsOnWhoeverHitsItAndTheHarpoonHooksIt() => Isolated.Run(() =>
         {
             OnLayerTwo();
             MinkWhaleController whale = Assert.Single(Object.FindObjectsOfType<MinkWhaleController>());
             Animator animator = whale.GetComponent<Animator>();
             Assert.Equal(0, animator.GetInteger("AttackType"));
-            // It swims about by its tree, near the camera.
-            PlaceNear(whale, new Vector3(0f, 0f, -80f));
-            EngineHost.RunSeconds(0.5f);
-            Vector3 start = whale.transform.position;
-            EngineHost.RunSeconds(2f);
-            Assert.True(Vector3.Distance(start, whale.transform.position) > 5f);
-            // The plane flies into its side: the whale turns on it.
+            // It swims in from beyond the layer's edge to where the plane, flying at it, meets it.
+            Vector3 spawn = whale.transform.position, middle = new Vector3(0f, 600f, 0f);
+            for (float end = Time.time + 30f; Vector3.Distance(Player.transform.position, whale.transform.position) > 60f && Time.time < end; EngineHost.Frame())
+                FlyAndAim(whale.transform.position);
+            Assert.True(Vector3.Distance(Player.transform.position, whale.transform.position) <= 60f);
+            Assert.True(Vector3.Distance(whale.transform.position, middle) < Vector3.Distance(spawn, middle) - 20f);
+            // The plane fires at it, leading it (it swims faster than the plane's 50 units a second): the whale turns on it.
             Blackboard board = whale.GetComponent<Blackboard>();
-            for (int i = 0; i < 50 && board.GetValue<Transform>("Target") != Player.transform; i++)
-            {
-                PlaceNear(whale, whale.transform.right * 9f);
-                EngineHost.RunSeconds(0.1f);
-            }
+            Rigidbody body = whale.GetComponent<Rigidbody>();
+            RewiredDeviceStandIn.SetAction(0, "ShootWeapon", 1f);
+            for (float end = Time.time + 10f; board.GetValue<Transform>("Target") != Player.transform && Time.time < end; EngineHost.Frame())
+                FlyAndAim(whale.transform.position + body.velocity * (Vector3.Distance(Player.transform.position, whale.transform.position) / 50f));
+            RewiredDeviceStandIn.SetAction(0, "ShootWeapon", 0f);
             Assert.Same(Player.transform, board.GetValue<Transform>("Target"));
             Assert.InRange(animator.GetInteger("AttackType"), 1, 3);
 
-            // The player's harpoon, shot at it from its side, hooks it.
+            // The player's harpoon, shot at it as it comes at the plane, hooks it.
             var harpoon = (HarpoonGunView)Player.Model.Harpoon;
-            for (int i = 0; i < 20 && harpoon.Hooked == null; i++)
+            for (float end = Time.time + 20f; harpoon.Hooked == null && Time.time < end; EngineHost.Frame())
             {
-                PlaceNear(whale, Player.transform.position - harpoon.transform.position - harpoon.transform.forward * 15f);
-                RewiredDeviceStandIn.SetAction(0, "ShootHarpoon", 1f);
-                EngineHost.Frame();
-                RewiredDeviceStandIn.SetAction(0, "ShootHarpoon", 0f);
-                EngineHost.RunSeconds(0.5f);
+                FlyAndAim(whale.transform.position);
+                RewiredDeviceStandIn.SetAction(0, "ShootHarpoon", Time.frameCount % 30 == 0 ? 1f : 0f);
             }
             Assert.Same(whale.gameObject, harpoon.Hooked);
             Assert.True(whale.GetComponent<AISkyActor>().IsHooked);
