@@ -179,7 +179,7 @@ namespace Start
             Set(boss, "weapons", new[] { "WE_MachineGun" });
             Set(boss, "sphereLocators", pods);
             Set(boss, "stateVisualizingMaterial", new Material(Shader.Find("Standard")));
-            boss.StoryExitState = GameModel.State.ENDCREDITS_SCREEN;
+            boss.StoryExitState = GameModel.State.GAME_WON;
             boss.DelayToShowStry = 2f;
             boss.FadeToBlackDuration = 1f;
             boss.Stages = new[]

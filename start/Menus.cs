@@ -219,12 +219,12 @@ namespace Start
             }
             Credits(Screen("CreditsCanvas", GameModel.State.CREDITS_SCREEN));
             Credits(Screen("UpdatesCanvas", GameModel.State.UPDATES_SCREEN, GameModel.State.UPDATES_STACK));
-            // The end credits, after the game's end story (then the game-won screen, which saves the run) or from the
-            // cinematics overview (back there): the song plays while they scroll, the camera shows the end plane, and a held Reset skips them.
+            // The end credits, from the cinematics overview: the song plays while they scroll, the camera
+            // shows the end plane, and a held Reset skips them.
             var endCredits = Node("EndCreditsPanel", Content(Screen("EndCreditsCanvas", GameModel.State.ENDCREDITS_SCREEN)));
             endCredits.SetActive(false);
             var endPanel = Wire(endCredits.AddComponent<EndCreditsPanel>());
-            Set(endPanel, "exitState", GameModel.State.GAME_WON);
+            Set(endPanel, "exitState", GameModel.State.MAIN_MENU);
             endPanel.SkyWhaleSongAudioSource.clip = AudioClip.Create("SkyWhaleSong", 44100 * 5, 1, 44100, false);
             endPanel.SkipRing.transform.SetParent(Node("Skip", endPanel.transform).transform, false);
             endPanel.EndCameraGameObject = Asset(new GameObject("EndCamera", typeof(Camera)));

@@ -191,16 +191,15 @@ namespace Game.Tests
             Assert.Equal(whale.Stages, entered);
             Assert.Contains(AnimationStateEnum.WEAPONPODS, states);
             Assert.Contains(Scenes.WhaleBossName, GameView.Instance.GameStatusManager.DefeatedBosses);
-            // With its last energy core shot away the W.H.A.L.E. falls, and the game-end story plays; the end credits follow,
-            // then the game-won screen, whose button goes back to the main menu.
+            // With its last energy core shot away the W.H.A.L.E. falls, and the game-end story plays; then the game-won screen,
+            // whose button goes back to the main menu.
             EngineHost.RunSeconds(3f);
             Assert.Equal(GameModel.State.STORY_SCREEN, GameView.Instance.CurrentState);
             RewiredDeviceStandIn.SetAction(0, "UISubmit", 1f);
             EngineHost.Frame();
             RewiredDeviceStandIn.SetAction(0, "UISubmit", 0f);
             EngineHost.RunSeconds(1f);
-            Assert.Equal(GameModel.State.ENDCREDITS_SCREEN, run.States.Last());
-            RunExtrasTests.Until(GameModel.State.GAME_WON, 15f);
+            Assert.Equal(GameModel.State.GAME_WON, run.States.Last());
             StartTests.Click("ButtonStartMainMenu");
             Assert.Equal(GameModel.State.MAIN_MENU, run.States.Last());
             Assert.True(whaleTrophy.transform.GetChild(0).gameObject.activeSelf);
