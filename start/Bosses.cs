@@ -31,8 +31,10 @@ namespace Start
         {
             Transform enemies = GameObject.Find(GameModeSettings.Current.LevelPrefix + 2).transform.Find("Enemies");
             enemies.gameObject.SetActive(false);
-            Place<BossSpawner>(enemies, new Vector3(150f, 600f, 100f), Zeppelin());
-            Place<BossSpawner>(enemies, new Vector3(0f, 600f, 220f), WhaleBoss());
+            // The zeppelin boss to the east and the W.H.A.L.E. to the north-west, beyond the reach of each other's and the snake's fire
+            // (shots fly 400 units): only the player's hits fell the zeppelin.
+            Place<BossSpawner>(enemies, new Vector3(300f, 600f, 120f), Zeppelin());
+            Place<BossSpawner>(enemies, new Vector3(-150f, 600f, 250f), WhaleBoss());
             MinkWhales();
             Trophies();
             // The shockwave's charge is a particle system; the whale's sonar one whose trigger pushes and hurts.
@@ -48,12 +50,13 @@ namespace Start
             particles.allParticles[(int)ParticleSpawner.ParticleType.WhaleSonarAttack] = sonar;
         }
 
-        // The boss's name plate, by which the game counts it defeated.
-        static void Notifier(Transform boss, string name)
+        // The boss's name plate, by which the game counts it defeated; a plane within its trigger sees the boss's bar.
+        static EnemyNotifier Notifier(Transform boss, string name)
         {
             var notifier = new GameObject("EnemyNotifier").AddComponent<EnemyNotifier>();
             notifier.transform.SetParent(boss, false);
             notifier.DisplayName = name;
+            return notifier;
         }
 
         // The game-over zeppelin: a gun on each side, swapped for catalogue guns and escorts per stage.
@@ -67,7 +70,8 @@ namespace Start
             go.AddComponent<Utils.Behaviours.Pausable>();
             go.AddComponent<SphereCollider>().radius = 12f;
             go.AddComponent<AIRaycastPathfindingView>().Model = new AIRaycastPathfindingModel();
-            Notifier(go.transform, ZeppelinBoss);
+            // Its bar shows once the plane comes within its scan range, beyond the hull that stops the plane.
+            Notifier(go.transform, ZeppelinBoss).VisibilityRadius = 80f;
             foreach (Vector3 side in new[] { Vector3.forward, Vector3.back, Vector3.left, Vector3.right })
             {
                 var mount = new GameObject("WM_ME_" + side);
@@ -175,7 +179,7 @@ namespace Start
             Set(boss, "weapons", new[] { "WE_MachineGun" });
             Set(boss, "sphereLocators", pods);
             Set(boss, "stateVisualizingMaterial", new Material(Shader.Find("Standard")));
-            boss.StoryExitState = GameModel.State.MAIN_MENU;
+            boss.StoryExitState = GameModel.State.GAME_WON;
             boss.DelayToShowStry = 2f;
             boss.FadeToBlackDuration = 1f;
             boss.Stages = new[]
@@ -207,12 +211,12 @@ namespace Start
             go.AddComponent<BaseAIActionAssigner>();
             go.AddComponent<AIPlaneController>().SetConfigData(60f, 7f, 8f, 1f);
             go.AddComponent<AIBlendActionEvaluator>();
-            // It wanders its part of the sky, and circles whoever it has turned on.
+            // It wanders round the layer's middle, where it swims in to from its spawn point, and circles whoever it has turned on.
             go.AddComponent<BehaviourTreeOwner>().behaviour = Tree(() => new Selector(
                 new Sequencer(
                     new ConditionNode(new NCValidTarget { Target = Var<Transform>("Target") }),
                     new ActionNode(new NCStrafeAround { RotateTowards = Var<Transform>("Target"), StrafeRight = true, KeepDistance = 40f })),
-                new ActionNode(new NCWander { WanderAround = new BBParameter<Vector3>(), Distance = 60f, TargetAngle = 20f, ZoneAngle = 45f, ArrivedDistance = 10f })));
+                new ActionNode(new NCWander { WanderAround = new Vector3(0f, 600f, 0f), StartsAtHome = false, Distance = 60f, TargetAngle = 20f, ZoneAngle = 45f, ArrivedDistance = 10f })));
             go.AddComponent<BTDecisionMaker>();
             go.AddComponent<Animator>();
             go.AddComponent<NotHookable>().enabled = false;

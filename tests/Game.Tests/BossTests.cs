@@ -46,6 +46,11 @@ namespace Game.Tests
             BossSpawner spawner = Object.FindObjectsOfType<BossSpawner>().Single(s => s.prefab.name == Scenes.ZeppelinBoss);
             Assert.Same(spawner.spawnedObject, zeppelin.gameObject);
             Assert.Null(spawner.Spawn());
+            // Nothing but the player's fire hurts it (another's last hit would cost the player its achievement).
+            var friendlyFire = new List<string>();
+            zeppelin.OnFriendlyFire += (sender, e) => friendlyFire.Add(((Component)e.Value).name);
+            GameScreen screen = Object.FindObjectOfType<GameScreen>();
+            int near = 0;
             RewiredDeviceStandIn.SetAction(0, "ShootWeapon", 1f);
             var guns = new Dictionary<int, System.Type>();
             var escorts = new HashSet<string>();
@@ -58,10 +63,20 @@ namespace Game.Tests
                 MetaTests.AimAt(zeppelin.transform.position);
                 if (Time.frameCount % 60 != 0) continue;
                 guns[zeppelin.Model.CurrentStage] = zeppelin.FrontWeapons.Single().GetType();
+                // Near it, the plane sees its bar: its life, and a marker for each of its stages.
+                if (Vector3.Distance(Player.transform.position, zeppelin.transform.position) < 70f)
+                {
+                    near++;
+                    Assert.True(screen.BossHealthPanel.gameObject.activeSelf);
+                    Assert.Equal(3, screen.BossHealthStagesPanel.childCount);
+                    Assert.Equal(zeppelin.CurrentHealth / zeppelin.MaxHealth, screen.BossHealthFill.fillAmount, 3);
+                }
                 foreach (IAIView escort in Object.FindObjectsOfType<MonoBehaviour>().OfType<IAIView>()) escorts.Add(((Component)escort).name.Replace("(Clone)", ""));
             }
             // The fight lasts one to two minutes.
             Assert.InRange(Time.time - start, 60f, 120f);
+            Assert.InRange(near, 30, 120);
+            Assert.Empty(friendlyFire);
             EngineHost.RunSeconds(1f);
             // Each stage swaps the front gun for the stage's catalogue gun and sends the stage's escorts.
             Assert.Equal(new[] { typeof(MachineGunView), typeof(ShotGunView), typeof(StandardGunView) }, new[] { guns[0], guns[1], guns[2] });
@@ -95,48 +110,59 @@ namespace Game.Tests
             Assert.True(Player.CurrentHealth < health);
         });
 
+        // The player flies at the mink whale by the sticks, fires at it and shoots the harpoon at it.
         [Fact]
-        public void TheMinkWhaleSwimsTurnsOnWhoeverBumpsItAndTheHarpoonHooksIt() => Isolated.Run(() =>
+        public void TheMinkWhaleSwimsInTurnsOnWhoeverHitsItAndTheHarpoonHooksIt() => Isolated.Run(() =>
         {
             OnLayerTwo();
             MinkWhaleController whale = Assert.Single(Object.FindObjectsOfType<MinkWhaleController>());
             Animator animator = whale.GetComponent<Animator>();
             Assert.Equal(0, animator.GetInteger("AttackType"));
-            // It swims about by its tree, near the camera.
-            PlaceNear(whale, new Vector3(0f, 0f, -80f));
-            EngineHost.RunSeconds(0.5f);
-            Vector3 start = whale.transform.position;
-            EngineHost.RunSeconds(2f);
-            Assert.True(Vector3.Distance(start, whale.transform.position) > 5f);
-            // The plane flies into its side: the whale turns on it.
+            // It swims in from beyond the layer's edge to where the plane, flying at it, meets it.
+            Vector3 spawn = whale.transform.position, middle = new Vector3(0f, 600f, 0f);
+            for (float end = Time.time + 30f; Vector3.Distance(Player.transform.position, whale.transform.position) > 60f && Time.time < end; EngineHost.Frame())
+                FlyAndAim(whale.transform.position);
+            Assert.True(Vector3.Distance(Player.transform.position, whale.transform.position) <= 60f);
+            Assert.True(Vector3.Distance(whale.transform.position, middle) < Vector3.Distance(spawn, middle) - 20f);
+            // The plane fires at it, leading it (it swims faster than the plane's 50 units a second): the whale turns on it.
             Blackboard board = whale.GetComponent<Blackboard>();
-            for (int i = 0; i < 50 && board.GetValue<Transform>("Target") != Player.transform; i++)
-            {
-                PlaceNear(whale, whale.transform.right * 9f);
-                EngineHost.RunSeconds(0.1f);
-            }
+            Rigidbody body = whale.GetComponent<Rigidbody>();
+            RewiredDeviceStandIn.SetAction(0, "ShootWeapon", 1f);
+            for (float end = Time.time + 10f; board.GetValue<Transform>("Target") != Player.transform && Time.time < end; EngineHost.Frame())
+                FlyAndAim(whale.transform.position + body.velocity * (Vector3.Distance(Player.transform.position, whale.transform.position) / 50f));
+            RewiredDeviceStandIn.SetAction(0, "ShootWeapon", 0f);
             Assert.Same(Player.transform, board.GetValue<Transform>("Target"));
             Assert.InRange(animator.GetInteger("AttackType"), 1, 3);
 
-            // The player's harpoon, shot at it from its side, hooks it.
+            // The player's harpoon, shot at it as it comes at the plane, hooks it.
             var harpoon = (HarpoonGunView)Player.Model.Harpoon;
-            for (int i = 0; i < 20 && harpoon.Hooked == null; i++)
+            for (float end = Time.time + 20f; harpoon.Hooked == null && Time.time < end; EngineHost.Frame())
             {
-                PlaceNear(whale, Player.transform.position - harpoon.transform.position - harpoon.transform.forward * 15f);
-                RewiredDeviceStandIn.SetAction(0, "ShootHarpoon", 1f);
-                EngineHost.Frame();
-                RewiredDeviceStandIn.SetAction(0, "ShootHarpoon", 0f);
-                EngineHost.RunSeconds(0.5f);
+                FlyAndAim(whale.transform.position);
+                RewiredDeviceStandIn.SetAction(0, "ShootHarpoon", Time.frameCount % 30 == 0 ? 1f : 0f);
             }
             Assert.Same(whale.gameObject, harpoon.Hooked);
             Assert.True(whale.GetComponent<AISkyActor>().IsHooked);
         });
 
         // The player circles the W.H.A.L.E. by the sticks, aiming at it and firing, and keeps beyond its laser's reach while
-        // the laser sweeps, until it falls.
+        // the laser sweeps, until it falls; the game's end saves its defeat, and the next start shows its trophy.
         [Fact]
-        public void TheWhaleBossShotDownPassesItsStagesAndShowsAmongTheHubsTrophiesBackHome() => Isolated.Run(() =>
+        public void TheWhaleBossShotDownPassesItsStagesAndShowsAmongTheHubsTrophiesBackHome()
         {
+            Isolated.Run(() => TheWhaleBossShotDown(SaveTests.Folder("whale")));
+            Isolated.Run(() =>
+            {
+                StartTests.Run(StartTests.ToMainMenu, 5f, SaveTests.Folder("whale"));
+                Assert.Contains(Scenes.WhaleBossName, GameView.Instance.GameStatusManager.DefeatedBosses);
+                Assert.True(GameObject.Find("HubTrophy_" + Scenes.WhaleBossName).transform.GetChild(0).gameObject.activeSelf);
+            });
+            System.IO.Directory.Delete(SaveTests.Folder("whale"), true);
+        }
+
+        static void TheWhaleBossShotDown(string folder)
+        {
+            EngineHost.PersistentDataPath = folder;
             var entered = new List<BossSSWhaleStage>();
             BossSSWhaleStateController.OnStageChanged += entered.Add;
             var states = new List<AnimationStateEnum>();
@@ -165,16 +191,19 @@ namespace Game.Tests
             Assert.Equal(whale.Stages, entered);
             Assert.Contains(AnimationStateEnum.WEAPONPODS, states);
             Assert.Contains(Scenes.WhaleBossName, GameView.Instance.GameStatusManager.DefeatedBosses);
-            // With its last energy core shot away the W.H.A.L.E. falls, and the game-end story plays.
+            // With its last energy core shot away the W.H.A.L.E. falls, and the game-end story plays; then the game-won screen,
+            // whose button goes back to the main menu.
             EngineHost.RunSeconds(3f);
             Assert.Equal(GameModel.State.STORY_SCREEN, GameView.Instance.CurrentState);
             RewiredDeviceStandIn.SetAction(0, "UISubmit", 1f);
             EngineHost.Frame();
             RewiredDeviceStandIn.SetAction(0, "UISubmit", 0f);
             EngineHost.RunSeconds(1f);
+            Assert.Equal(GameModel.State.GAME_WON, run.States.Last());
+            StartTests.Click("ButtonStartMainMenu");
             Assert.Equal(GameModel.State.MAIN_MENU, run.States.Last());
             Assert.True(whaleTrophy.transform.GetChild(0).gameObject.activeSelf);
             Assert.False(zeppelinTrophy.transform.GetChild(0).gameObject.activeSelf);
-        });
+        }
     }
 }
