@@ -63,11 +63,12 @@ namespace Game.Tests
                 MetaTests.AimAt(zeppelin.transform.position);
                 if (Time.frameCount % 60 != 0) continue;
                 guns[zeppelin.Model.CurrentStage] = zeppelin.FrontWeapons.Single().GetType();
-                // Near it, the plane sees its bar: its life, and a marker for each of its stages.
+                // Near it, the plane sees its bar: its name, its life, and a marker for each of its stages.
                 if (Vector3.Distance(Player.transform.position, zeppelin.transform.position) < 70f)
                 {
                     near++;
                     Assert.True(screen.BossHealthPanel.gameObject.activeSelf);
+                    Assert.Equal("Zeppelin", screen.BossName.text);
                     Assert.Equal(3, screen.BossHealthStagesPanel.childCount);
                     Assert.Equal(zeppelin.CurrentHealth / zeppelin.MaxHealth, screen.BossHealthFill.fillAmount, 3);
                 }
