@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Linq;
 using Evdarel;
 using Start;
@@ -19,10 +20,9 @@ namespace Game.Tests
         public void TwoPlayersJoinInTheHangarAndLaunchTheZeppelin() => Isolated.Run(() =>
         {
             // The radar that the HUD brings up with the zeppelin finds its hyper fuels without a fault.
-            int thrown = 0;
-            Application.logMessageReceived += (message, stack, type) => thrown += type == LogType.Exception ? 1 : 0;
+            List<string> thrown = RunExtrasTests.Thrown();
             GameRun run = StartTests.Run(ToZeppelin, 12f);
-            Assert.Equal(0, thrown);
+            Assert.Empty(thrown);
             Assert.Equal(new[] { GameModel.State.ZEPPELIN_HANGAR, GameModel.State.ZEPPELIN_LEVEL_RISE, GameModel.State.LEVEL }, From(run, GameModel.State.ZEPPELIN_HANGAR));
             var crew = ZeppelinCoopPlayerManager.Instance.ZeppelinPlayers;
             Assert.Equal(new[] { true, true, false, false }, crew.Select(p => p.HasJoined));
@@ -135,8 +135,7 @@ namespace Game.Tests
         {
             // A third player, player 2, points up-right to the shield station and gets in, points up at its slot and starts a
             // build, the prompts showing its keys; player 1 gets in at the left turret.
-            int thrown = 0;
-            Application.logMessageReceived += (message, stack, type) => thrown += type == LogType.Exception ? 1 : 0;
+            List<string> thrown = RunExtrasTests.Thrown();
             StartTests.Run(ToHangar + "6 press Submit\n6.5 press 1 Submit\n6.7 press 2 Submit\n7 press PauseGame\n11 press 1 StickX 0.3\n11.5 press 1 Submit\n11 press 2 StickX 0.5\n11 press 2 StickY 0.5\n11.2 press 2 Submit\n12 press 2 StickY 0.2\n12.5 press 2 Submit", 12.6f);
             PlayerCoopView zeppelin = GameView.Instance.LevelView.PlayerCoop;
             Assert.Equal(2, zeppelin.ShieldStation.CurrentPlayer.PlayerID);
@@ -161,12 +160,12 @@ namespace Game.Tests
             EngineHost.RunSeconds(1.5f);
             Rewired.RewiredDeviceStandIn.SetAction(1, "Interact", 0f);
             Assert.True(shield != null && shield.CurrentShieldLevel == 0);
-            Assert.Equal(0, thrown);
+            Assert.Empty(thrown);
             // The waves' shots on it at level 0 remove it, while the zeppelin flies on.
             for (int i = 0; i < 60 && shield != null; i++) EngineHost.RunSeconds(1f);
             Assert.True(shield == null);
             Assert.Equal(GameModel.State.LEVEL, GameView.Instance.CurrentState);
-            Assert.Equal(0, thrown);
+            Assert.Empty(thrown);
         });
         [Fact]
         public void InTheHangarCancelLeavesAndWithNobodyJoinedGoesBackToTheMainMenu() => Isolated.Run(() =>

@@ -17,7 +17,7 @@ namespace Game.Tests
         static GameModel.State[] From(GameRun run, GameModel.State first) => run.States.Skip(run.States.LastIndexOf(first)).ToArray();
 
         // The exceptions that the game logs from here on.
-        static List<string> Thrown()
+        internal static List<string> Thrown()
         {
             var thrown = new List<string>();
             Application.logMessageReceived += (message, stack, type) => { if (type == LogType.Exception) thrown.Add(message + "\n" + stack); };
