@@ -38,10 +38,10 @@ namespace ActionAI.Actions.Movement
             var zoneRadius = ZoneRadius * DesiredRange;
             if (dist < zoneRadius)
             {
-                // This divides by the unscaled ZoneRadius, so with DesiredRange above 1 speed can
-                // exceed 1 just inside the zone; for example, zone 10, range 2 and dist 15 gives
-                // 1.5.
-                speed = dist / ZoneRadius;
+                // This divides by the scaled zoneRadius, so speed stays below 1 inside the zone;
+                // for example, zone 10, range 2 and dist 15 gives
+                // 0.75.
+                speed = dist / zoneRadius;
             }
 
             decision.MoveDirection = dif.normalized;
