@@ -338,7 +338,7 @@ namespace ActionAI.Core.AIAgents
             // Destroyed components compare equal to null in Unity and are pruned here.
             for (int i = Activables.Count-1; i >= 0; i--)
             {
-                if (Activables[i] == null)
+                if (Activables[i] == null || (Activables[i] is UnityEngine.Object && (UnityEngine.Object) Activables[i] == null))
                 {
                     Activables.RemoveAt(i);
                     continue;
@@ -353,7 +353,7 @@ namespace ActionAI.Core.AIAgents
             UnregisterUpdate();
             for (int i = Activables.Count-1; i >= 0; i--)
             {
-                if (Activables[i] == null)
+                if (Activables[i] == null || (Activables[i] is UnityEngine.Object && (UnityEngine.Object) Activables[i] == null))
                 {
                     Activables.RemoveAt(i);
                     continue;
