@@ -52,8 +52,8 @@ namespace ActionAI.Core.AIEvaluators
 			// themselves.
 			SumWeight -= threshold;
 
-			// Ascending sort, so index 0 holds the lowest remaining weight.
-			_actions.Sort((a, b) => Math.Sign(a.Weight - b.Weight));
+			// Descending sort, so index 0 holds the highest remaining weight.
+			_actions.Sort((a, b) => Math.Sign(b.Weight - a.Weight));
 
 			_actions[0].Weight /= SumWeight;
 			Plan = _actions[0].Run(Plan);
