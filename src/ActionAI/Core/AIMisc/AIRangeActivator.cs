@@ -134,7 +134,8 @@ namespace ActionAI.Core.AIMisc
 			for (int i = _agents.Count - 1; i >= 0; i--)
 			{
 				var agent = _agents[i];
-				Destroy(agent.gameObject);
+				if (agent != null)
+					Destroy(agent.gameObject);
 			}
 
 			_agents.Clear();
@@ -145,7 +146,8 @@ namespace ActionAI.Core.AIMisc
 		{
 			for (int i = _agents.Count - 1; i >= 0; i--)
 			{
-				Destroy(_agents[i].gameObject);
+				if (_agents[i] != null)
+					Destroy(_agents[i].gameObject);
 			}
 
 			_agents.Clear();
