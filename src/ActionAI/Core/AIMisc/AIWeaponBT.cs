@@ -86,9 +86,10 @@ namespace ActionAI.Core.AIMisc
 					variable = btOwner.blackboard.GetVariable(WEAPON_TREE_VARIABLE, typeof(BehaviourTree))
 					?? btOwner.blackboard.AddVariable(WEAPON_TREE_VARIABLE, typeof(BehaviourTree));
 
-					if (variable.value != null)
-						variable.value = _behaviourTree;
-						
+					// The assigned tree replaces whatever the blackboard holds, such as the default
+					// weapon tree the controller puts there.
+					variable.value = _behaviourTree;
+
 					_btVariable = variable as Variable<BehaviourTree>;
 				}
 
