@@ -35,8 +35,13 @@ namespace ActionAI.NCExtended.NCActions.AIActions
 				return;
 			}
 
-			// The target must have a Rigidbody; it is not checked here.
+			// The target must have a Rigidbody; the task fails without one.
 			var rigidbody = Target.value.GetComponent<Rigidbody>();
+			if (rigidbody == null)
+			{
+				EndAction(false);
+				return;
+			}
 			Result.value = AIPrediction.PredictMove(_transform.position, Target.value.position, rigidbody.velocity, MaxPrediction);
 
 			EndAction(true);
