@@ -308,9 +308,9 @@ namespace ActionAI.NCExtended.NCActions.Movement
 			dirToCenter.y = 0f;
 
 			_path[0] = Actor.position + RMath.RandomRotation(RandomAngle) * Actor.forward * averageDistance;
-			// Subtracting dirToCenter amounts to adding the actor's horizontal position to the
-			// first waypoint.
-			Vector3 dir = (_path[0] - dirToCenter).normalized;
+			// The following waypoints head from the actor's horizontal position toward the level
+			// centre.
+			Vector3 dir = dirToCenter.normalized;
 
 			for (int i = 1; i < PathLength - 1; i++)
 			{
