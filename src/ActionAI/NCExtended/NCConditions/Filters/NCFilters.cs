@@ -48,8 +48,8 @@ namespace ActionAI.NCExtended.NCConditions.Filters
 
         public static Transform FindPlayer(List<Transform> actors)
         {
-            // Unlike the other searches, a null entry here is not skipped.
-            return actors is { Count: > 0 } ? actors.Find(a => a.CompareTag("Player")) : null;
+            // Like the other searches, a null entry here is skipped.
+            return actors is { Count: > 0 } ? actors.Find(a => a != null && a.CompareTag("Player")) : null;
         }
 
         public static Transform FindStrongest(List<Transform> actors)
