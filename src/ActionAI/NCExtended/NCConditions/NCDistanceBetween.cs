@@ -23,11 +23,13 @@ namespace ActionAI.NCExtended.NCConditions
         protected override bool OnCheck()
         {
             var s = Start.value;
-            // Only the start point loses its height; the end keeps its height, so that still
+            var e = End.value;
+            // Both points lose their height, so only the flat distance
             // counts.
             s.y = 0;
+            e.y = 0;
             // The allowed error applies to the squared values, not to the distance itself.
-            return OperationTools.Compare((s - End.value).sqrMagnitude, Distance.value * Distance.value, CheckType,
+            return OperationTools.Compare((s - e).sqrMagnitude, Distance.value * Distance.value, CheckType,
                 MaxError);
         }
     }
