@@ -40,6 +40,10 @@ namespace ActionAI.Sensors {
 					return;
 				}
 
+				if (_requestorActor != null) {
+					_requestorActor.OnActorDive -= DeleteRequestor;
+				}
+
 				_requestorActor = value.GetComponent<AISkyActor>();
 				if (_requestorActor != null) {
 					// The requestor is dropped when it dives, and this handler unsubscribes itself
