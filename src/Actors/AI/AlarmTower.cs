@@ -99,6 +99,8 @@ namespace Actors.AI
                 // needed before the next spawn is scheduled.
                 _spawnTimer = 0;
                 _timer = 0;
+                _spawn = false;
+                _spawnFX.SetActive(false);
                 _spawning = false;
                 return;
             }
