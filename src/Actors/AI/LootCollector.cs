@@ -100,6 +100,8 @@ namespace Actors.AI
                         {
                             ItemManagerView.Instance.WeaponChestPrefab.GetComponent<WeaponChest>().TempWeaponID =
                                 loot.ID;
+                            ItemManagerView.Instance.WeaponChestPrefab.GetComponent<WeaponChest>().ForceRandomWeapons =
+                                false;
                         }
                         else
                         {
