@@ -40,6 +40,13 @@ namespace Actors.ActionAI.Core.AIMisc
 			_actor.Model.healthSystem.OnHealthChangedNormalized += HealthChanged;
 		}
 
+		[UsedImplicitly]
+		private void OnDestroy()
+		{
+			if (_actor != null)
+				_actor.Model.healthSystem.OnHealthChangedNormalized -= HealthChanged;
+		}
+
 		private void HealthChanged(object sender, EventArgs<float> e)
 		{
 			// The transform check skips events that arrive after this object has been destroyed.
