@@ -25,6 +25,6 @@ public class AddRepulsiveForceOnCollision : MonoBehaviour
         Vector3 forceDir = this.transform.position - go.transform.position;
         // Unit vector away from this object, so the push ignores distance.
         forceDir = forceDir.normalized * -1;
-        targetRb.AddForce(forceDir * targetRb.mass * PushForce, ForceMode.VelocityChange);
+        targetRb.AddForce(forceDir * PushForce, ForceMode.VelocityChange);
     }
 }
