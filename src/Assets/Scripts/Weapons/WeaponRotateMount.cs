@@ -18,7 +18,7 @@ namespace Assets.Scripts.Weapons
         public void Rotate(Quaternion rotation, float maxAngel)
         {
             Vector3 euler = rotation.eulerAngles;
-            euler.y = Mathf.Clamp(euler.y, -maxAngel, maxAngel);
+            euler.y = Mathf.Clamp(Mathf.DeltaAngle(0f, euler.y), -maxAngel, maxAngel);
 
 
             var resultRot = Quaternion.Euler(euler);
