@@ -40,6 +40,7 @@ public class BossSSWhaleLaser : MonoBehaviour
     public float DamagePerTick = 0.1f;
 
     private bool laserOnline;
+    private bool laserShrinking;
 
     /// <summary>
     /// Both the damage source passed to hit targets and the actor whose destruction shuts the beams
@@ -131,8 +132,10 @@ public class BossSSWhaleLaser : MonoBehaviour
     private void enableLaser()
     {
         // Guards against restarting the grow coroutines when the LASER state is reported again.
-        if (!laserOnline)
+        if (!laserOnline || laserShrinking)
         {
+            StopAllCoroutines();
+            laserShrinking = false;
             for (int index = 0; index < myLineRenderers.Length; index++)
                 StartCoroutine(laserEnableRoutine(index));
             for (int index = 0; index < pivotParticles.Length; index++)
@@ -150,6 +153,7 @@ public class BossSSWhaleLaser : MonoBehaviour
         // during shrinking runs no new coroutines.
         if (laserOnline)
         {
+            laserShrinking = true;
             for (int index = 0; index < myLineRenderers.Length; index++)
                 StartCoroutine(laseDisableRoutine(index));
             for (int index = 0; index < pivotParticles.Length; index++)
@@ -217,6 +221,7 @@ public class BossSSWhaleLaser : MonoBehaviour
         lr.SetPosition(1, Vector3.zero);
         // Cleared only after shrinking, so raycasts and damage continue until the beam is gone.
         laserOnline = false;
+        laserShrinking = false;
     }
     #endregion
 
