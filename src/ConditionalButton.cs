@@ -19,6 +19,7 @@ public class ConditionalButton:MonoBehaviour {
 	/// </summary>
 	private bool inDive = true;
 	public bool DisableOnDive = false;
+	private readonly List<GameObject> deactivatedChildren = new List<GameObject>();
 
 	/// <summary>
 	/// Subscribed in Awake and removed in OnDestroy, so inactive buttons still follow state
@@ -52,6 +53,13 @@ public class ConditionalButton:MonoBehaviour {
 		}
 
 		resetColors( Color.white );
+
+		foreach(GameObject child in deactivatedChildren) {
+			if(child != null) {
+				child.SetActive( true );
+			}
+		}
+		deactivatedChildren.Clear();
 	}
 
 	private void disableButton() {
@@ -63,12 +71,13 @@ public class ConditionalButton:MonoBehaviour {
 
 		grayOut();
 
-		// Children stay inactive even after enableButton, which never reactivates them.
+		// Deactivated children are remembered so enableButton can reactivate them.
 		if(CompletelyDeactivate) {
 			Transform[] transforms = GetComponentsInChildren<Transform>();
 
 			foreach(Transform t in transforms) {
 				if(t != transform) {
+					deactivatedChildren.Add( t.gameObject );
 					t.gameObject.SetActive( false );
 				}
 			}
