@@ -121,8 +121,8 @@ public class ContinousScrollItemScaler : MonoBehaviour
 
     private void Ini()
     {
-        // Returns early before input is ready, which leaves player and cells null, and OnEnable
-        // then dereferences player right after.
+        // Returns early before input is ready, which leaves player and cells null; OnEnable then
+        // waits for input to be ready and runs again.
         if (!ReInput.isReady) return;
         player = ReInput.players.GetPlayer(PlayerID);
         content = transform.GetChild(0).GetChild(0).transform;
@@ -161,6 +161,11 @@ public class ContinousScrollItemScaler : MonoBehaviour
     void OnEnable()
     {
         Ini();
+        if (player == null)
+        {
+            StartCoroutine(enableWhenReadyRoutine());
+            return;
+        }
         // The trailing integers are Rewired action ids; each must match the id in the matching
         // RemoveInputEventDelegate call in OnDisable.
         player.AddInputEventDelegate(OnPreviousTab, UpdateLoopType.Update, 3);
@@ -178,8 +183,17 @@ public class ContinousScrollItemScaler : MonoBehaviour
 
     
 
+    private IEnumerator enableWhenReadyRoutine()
+    {
+        while (!ReInput.isReady)
+            yield return null;
+        OnEnable();
+    }
+
     void OnDisable()
     {
+        if (player == null)
+            return;
         player.RemoveInputEventDelegate(OnPreviousTab, UpdateLoopType.Update, 3);
         player.RemoveInputEventDelegate(OnNextTab, UpdateLoopType.Update, 2);
         player.RemoveInputEventDelegate(OnCancel, UpdateLoopType.Update, 1);
@@ -360,7 +374,7 @@ public class ContinousScrollItemScaler : MonoBehaviour
         // up to the current one carries one.
         ScrollRect rect = scrolls[currentPanel - 1];
 
-        int y = cells.Length;
+        int y = rect.content.childCount;
         float val = Mathf.InverseLerp(0, y, itemIndex);
         rect.verticalScrollbar.value = val;
     }
