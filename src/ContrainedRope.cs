@@ -280,7 +280,7 @@ public class ConstrainedRope : MonoBehaviour
     public void PositionTarget(Vector3 hitpoint)
     {
         Vector3 targetPosOnHitPoint = target.transform.InverseTransformPoint(hitpoint);
-        target.transform.localPosition = -1f * targetPosOnHitPoint;
+        target.transform.localPosition = -1f * (target.transform.localRotation * Vector3.Scale(target.transform.localScale, targetPosOnHitPoint));
     }
 
     /// <summary>
@@ -754,18 +754,25 @@ public class ConstrainedRope : MonoBehaviour
 
     /// <summary>
     /// Destroys the body held by the last joint unless its Detachable says to keep it, then all
-    /// joints. It assumes a non-empty list whose last joint has a connected body.
+    /// joints. Destroyed joints and an empty or missing list are skipped.
     /// </summary>
     public void DeleteRope()
     {  
         ropeOnline = false;
 
-        Detachable dropdown = joints.Last().GetComponent<ConfigurableJoint>().connectedBody.gameObject.GetComponent<Detachable>();
-        if (dropdown == null || dropdown.destroyOnUnhookDetached) Destroy(joints.Last().GetComponent<ConfigurableJoint>().connectedBody.gameObject);
-
-        for (int i = 0; i < joints.Count; i++)
+        Rigidbody dropBody = joints != null && joints.Count > 0 && joints.Last() != null ? joints.Last().GetComponent<ConfigurableJoint>().connectedBody : null;
+        if (dropBody != null)
         {
-            Destroy(joints[i].gameObject);
+            Detachable dropdown = dropBody.gameObject.GetComponent<Detachable>();
+            if (dropdown == null || dropdown.destroyOnUnhookDetached) Destroy(dropBody.gameObject);
+        }
+
+        for (int i = 0; joints != null && i < joints.Count; i++)
+        {
+            if (joints[i] != null)
+            {
+                Destroy(joints[i].gameObject);
+            }
         }
 
         if (joints != null)
