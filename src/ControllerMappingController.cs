@@ -65,12 +65,12 @@ public class ControllerMappingController : MonoBehaviour, IResetableScreen
     ControllerMap GetControllerMap()
     {
         int id = 0;
-        if (HardwareControllerType == ControllerType.Joystick && ReInput.controllers.joystickCount > 0)
+        if (HardwareControllerType == ControllerType.Joystick && player.controllers.joystickCount > 0)
         {
             var tempController = player.controllers.GetLastActiveController(ControllerType.Joystick);
             if (tempController == null)
                 tempController = player.controllers.Joysticks.FirstOrDefault();
-            // Only reached when ReInput reports at least one joystick, so a joystick is expected
+            // Only reached when the player has at least one joystick, so a joystick is expected
             // to exist here.
             id = tempController.id;
 
@@ -430,11 +430,11 @@ public class ControllerMappingController : MonoBehaviour, IResetableScreen
             actionElementMapToReplace = action
         };
 
-        // If the capture fails to start, only the cancel block is released; the other locks set
-        // above stay in place.
+        // If the capture fails to start, the locks set above are released and the icon restored.
         if(inputMapper.Start(context) == false)
         {
             myUICanvas.SetCancelBlock(false);
+            resetUI(true);
         }
     }
 
@@ -445,13 +445,14 @@ public class ControllerMappingController : MonoBehaviour, IResetableScreen
     }
 
     /// <summary>
-    /// Unlike the other end handlers, this one does not call resetUI, so the EventSystem and button
-    /// stay locked.
+    /// Like the other end handlers, this one calls resetUI, so the EventSystem and button are
+    /// unlocked.
     /// </summary>
     void OnInputError(InputMapper.ErrorEventData data)
     {
         reselectButton(currentlyMapping.gameObject);
         myUICanvas.SetCancelBlock(false);
+        resetUI(true);
         Debug.LogError("[MappingError]" + data.message);
     }
 
@@ -560,6 +561,11 @@ public class ControllerMappingController : MonoBehaviour, IResetableScreen
     IEnumerator delayedUIReset()
     {
         yield return new WaitForEndOfFrame();
+
+        // A failed start also raises the error event, so two resets can wait on the same frame;
+        // the first one does the work.
+        if (currentlyMapping == null)
+            yield break;
 
         currentEventSystem.enabled = true;
         currentlyMapping.interactable = true;
