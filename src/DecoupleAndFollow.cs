@@ -24,7 +24,7 @@ public class DecoupleAndFollow : MonoBehaviour
         }
 
         follow = transform.parent;
-        offset = transform.localPosition;
+        offset = follow != null ? follow.position - transform.position : transform.localPosition;
 
         if (ParentOverride != null)
         {
