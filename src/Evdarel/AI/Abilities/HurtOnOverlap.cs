@@ -42,8 +42,8 @@ namespace Evdarel.AI.Abilities
             var actor = other.GetComponent<ISkyActorView>();
             if (actor != null)
             {
-                // Add throws if the same collider enters again without an exit in between.
-                _overlaps.Add(other, new OverlappingActor(actor));
+                // If the same collider enters again without an exit in between, its old entry is replaced.
+                _overlaps[other] = new OverlappingActor(actor);
             }
         }
 
