@@ -323,8 +323,8 @@ namespace Evdarel.AI
         }
 
         /// <summary>
-        /// Precondition: the helper prefab has an ISkyActorView, and attackee and requestor are
-        /// still reachable, since their ActorType is read.
+        /// Precondition: the helper prefab has an ISkyActorView. A request whose attackee or
+        /// requestor has been collected is rejected, since their ActorType is read.
         /// </summary>
         private bool EvaluateRequestor(HelpRequest hr)
         {
@@ -343,6 +343,10 @@ namespace Evdarel.AI
             var helperInterface = hr.HelperPrefab.GetComponent<ISkyActorView>();
             var attacker = (ISkyActorView)hr.Attackee.Target;
             var requestor = (ISkyActorView)hr.Requestor.Target;
+            if (ReferenceEquals(attacker, null) || ReferenceEquals(requestor, null))
+            {
+                return false;
+            }
             // No help is sent against a friend of the helper type or of the requestor.
             if (Actors.AI.FractionMatrix.Instance.CheckForFriend(helperInterface.ActorType, attacker.ActorType)
                 || Actors.AI.FractionMatrix.Instance.CheckForFriend(requestor.ActorType, attacker.ActorType))
