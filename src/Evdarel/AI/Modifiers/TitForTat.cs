@@ -137,8 +137,8 @@ namespace Evdarel.AI.Modifiers
                 return 0;
             for (int i = 0; i < rounds; i++)
             {
-                // The count sums the first `rounds` entries in the queue's enumeration order.
-                result += _history.ElementAt(i);
+                // The count sums the last `rounds` entries in the queue's enumeration order.
+                result += _history.ElementAt(_history.Count - rounds + i);
             }
             return result;
         }
