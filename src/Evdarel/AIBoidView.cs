@@ -127,6 +127,7 @@ namespace Evdarel
             Pausable.OnPause  -= onPause;
             Pausable.OnResume -= onResume;
             UnregisterFixedUpdate();
+            onPause();
         }
 
         /// <summary>
@@ -235,7 +236,10 @@ namespace Evdarel
             // Speed 6 with DefaultSpeed.x 3 gives 2, which is then clamped to
             // InitAnimSpeed..MaxAnimSpeed.
             float animSpeed = Speed / Model.DefaultSpeed.x;
-            _fishAnimator.speed = Mathf.Clamp(animSpeed, Model.InitAnimSpeed, Model.MaxAnimSpeed);
+            if(_fishAnimator != null)
+            {
+                _fishAnimator.speed = Mathf.Clamp(animSpeed, Model.InitAnimSpeed, Model.MaxAnimSpeed);
+            }
             if(Model.Direction.sqrMagnitude > 0.01f && Model.DoesChangeDir) //look towards dir
             {
                 _transform.rotation = Quaternion.Lerp(_transform.rotation, Quaternion.LookRotation(Model.Direction, Vector3.up), Model.CurrRotSpeed * Time.fixedDeltaTime);
