@@ -76,7 +76,7 @@ namespace Evdarel
                 }
 
                 // make sure flee dir is on same plane
-                combFleeDir.y = GameView.Instance.LevelView.CurrentLayer * PlayerSettings.Level_Y_Interval;
+                combFleeDir.y = 0f;
                 
                 // The flee point lies 100 units from the current position along the combined
                 // direction.
