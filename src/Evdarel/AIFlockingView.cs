@@ -313,9 +313,9 @@ namespace Evdarel
 
         public IEnumerator AvoidObstacles()
         {
-            // Ray directions are fixed once, from the facing at start, in a fan starting at
+            // Ray directions are set from the current facing, in a fan starting at
             // startRotDeg and stepping by 2·|startRotDeg|/rayCount. Example: startRotDeg -30 and 6
-            // rays give -30, -20, ..., 20. The origins are never updated.
+            // rays give -30, -20, ..., 20. Origins and directions are refreshed every tick.
             rays = new Ray[Model.rayCount];
             float rot = Model.startRotDeg;
             for (int i = 0; i < rays.Length; i++)
@@ -329,6 +329,12 @@ namespace Evdarel
             {
                 left = 0;
                 right = 0;
+                rot = Model.startRotDeg;
+                for (int i = 0; i < rays.Length; i++)
+                {
+                    rays[i] = new Ray(transform.position, Quaternion.AngleAxis(rot, Vector3.up) * transform.forward);
+                    rot += Mathf.Abs(2f * Model.startRotDeg) / rays.Length;
+                }
                 // The first half of the fan counts as left and the second half as right; with an
                 // odd count the middle ray counts as right.
                 for (var i = 0; i < rays.Length / 2; i++)
