@@ -57,7 +57,7 @@ namespace Evdarel
             timer += Time.deltaTime;
             l = Mathf.InverseLerp(0,FlyInDuration, timer);
             e = Utils.Ease.GetEase(Utils.Ease.EaseFunctions.ExponentialEaseInOut, l, 0f, 1f );
-            newPos = Vector3.Lerp(initalPos, targetPos, l);
+            newPos = Vector3.Lerp(initalPos, targetPos, e);
             // Resumes the other behaviours in the last tenth of the flight so they take over
             // smoothly; Resume repeats every step after that.
             if(l > 0.9) {
