@@ -123,6 +123,7 @@ namespace Evdarel
 			Model.speed = _initialSpeed;
 
 			_isShooting = false;
+			_isMerged = false;
 
 			// Stops a pending spawn push from a previous use of this pooled object.
 			if (_waitForOwnerCoroutine != null)
