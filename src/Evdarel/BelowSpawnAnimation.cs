@@ -53,7 +53,7 @@ namespace Evdarel
             timer += Time.deltaTime;
             l = Mathf.InverseLerp(0,FlyInDuration, timer);
             e = Utils.Ease.GetEase(Utils.Ease.EaseFunctions.ExponentialEaseInOut, l, 0f, 1f );
-            newPos = Vector3.Lerp(initalPos, targetPos, l);
+            newPos = Vector3.Lerp(initalPos, targetPos, e);
             // Hands control back before arrival; calling Resume again each step has no extra cost
             // here.
             if(l > 0.9) {
