@@ -82,6 +82,10 @@ namespace Evdarel.Boid.Behaviors
             {
                 boidFlee.RegisterOnFlee(() =>
                 {
+                    if(isAttacking)
+                    {
+                        boidCtrl.ResetRotationSpeed();
+                    }
                     isAttacking = false;
                     Model.active = false;
                 });
