@@ -311,13 +311,11 @@ namespace Evdarel.Boid.Behaviors
             // Repeated calls during a flee or its cooldown are ignored.
             if (isFleeing) return;
 
-            // Listeners are notified even when the low-health check below then cancels the flee.
-            _onFlee?.Invoke();
-
             if(actAsStateMachine)
             {
                 // In state-machine mode only the flag is set; speed and direction are left to the
                 // subclass.
+                _onFlee?.Invoke();
                 isFleeing = true;
                 return;
             }
@@ -331,6 +329,9 @@ namespace Evdarel.Boid.Behaviors
                     return;
                 }
             }
+
+            // Listeners are notified only once the flee goes ahead.
+            _onFlee?.Invoke();
 
             // Abs makes any negative speed change positive.
             boidCtrl.Model.SpeedChange = Mathf.Abs(boidCtrl.Model.SpeedChange); //faster as well
