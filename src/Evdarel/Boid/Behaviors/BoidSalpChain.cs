@@ -127,7 +127,7 @@ namespace Evdarel.Boid.Behaviors {
         /// 360.
         /// </summary>
         void HeadUpdate() {
-            var layer = gameObject.layer;
+            var layer = 1 << gameObject.layer;
             var angle = Model.AvoidAngle;
             var oldDir = boidCtrl.direction;
             while (Physics.Raycast(_transform.position,
