@@ -6,6 +6,8 @@ namespace Evdarel.Boid.Behaviors
     public class BoidSpitView : BoidShooterView<BoidSpitModel, BoidSpitController>
     {
         private Ray ray = new Ray();
+        private float savedAlignmentF;
+        private bool alignmentSaved;
 
         protected virtual void OnDrawGizmos()
         {
@@ -75,6 +77,11 @@ namespace Evdarel.Boid.Behaviors
 
             if (boidBehavior != null)
             {
+                if (!alignmentSaved)
+                {
+                    savedAlignmentF = ((BoidSwimView) boidBehavior).Model.alignmentF;
+                    alignmentSaved = true;
+                }
                 ((BoidSwimView) boidBehavior).Model.alignmentF = Model.alignment;
             }
         }
@@ -83,6 +90,13 @@ namespace Evdarel.Boid.Behaviors
         {
             // The ray is reset so the gizmo stops drawing after disengaging.
             ray = new Ray();
+
+            IBoidBehavior boidBehavior = boidCtrl.getBehavior(typeof(BoidSwimView));
+            if (boidBehavior != null && alignmentSaved)
+            {
+                ((BoidSwimView) boidBehavior).Model.alignmentF = savedAlignmentF;
+                alignmentSaved = false;
+            }
         }
     }
 }
