@@ -72,7 +72,14 @@ namespace Evdarel.Boid.Behaviors.SecondaryFishes
             {
                 for (var i = 0; i < _joints.Count; i++)
                 {
-                    Destroy(_joints[i].gameObject);
+                    if (Application.isPlaying)
+                    {
+                        Destroy(_joints[i].gameObject);
+                    }
+                    else
+                    {
+                        DestroyImmediate(_joints[i].gameObject);
+                    }
                 }
 
                 _joints.Clear();
