@@ -121,10 +121,10 @@ namespace Evdarel.Cloudicles.CloudLayouts
         public override void GenerateCloud(bool clear)
         {
             MeshData.ParticleMaxSize = CloudData.ParticleSizeMax;
-            // Min and Max throw on an empty list; if all heights are equal, d is zero and the
-            // height ratio becomes NaN.
-            float min = MeshData.Vertices.Min(v => v.y);
-            float max = MeshData.Vertices.Max(v => v.y);
+            // An empty list gives min and max of zero; if all heights are equal, d is zero and
+            // every particle takes the lowest height factor.
+            float min = MeshData.Vertices.Select(v => v.y).DefaultIfEmpty().Min();
+            float max = MeshData.Vertices.Select(v => v.y).DefaultIfEmpty().Max();
             float d   = max - min;
 
             // When not clearing, only particles past the existing Data are initialised, so earlier
@@ -156,7 +156,7 @@ namespace Evdarel.Cloudicles.CloudLayouts
                 // The height factor is 1 at the lowest particle and 0 at the highest, e.g. y=2
                 // with min 0 and max 8 gives 0.75.
                 var color = (1 - CloudData.LUTInfluence) * CloudData.ParticleLUT.GetRandomColor() +
-                            CloudData.LUTInfluence * CloudData.VerticalLUT.GetInterpolatedColor(1 - (MeshData.Vertices[i].y - min) / d);
+                            CloudData.LUTInfluence * CloudData.VerticalLUT.GetInterpolatedColor(1 - (d > 0 ? (MeshData.Vertices[i].y - min) / d : 0));
 
                 // Shifts each channel uniformly within ±RandomColor, e.g. x=0.1 moves red by
                 // between -0.1 and +0.1 before clamping.
