@@ -71,13 +71,16 @@ namespace Evdarel.Cloudicles.CloudLayouts
 
                 // The highest index entry is dropped each time, so the index list stays 0..n-1
                 // after the removals.
-                MeshData.Indices.RemoveAt(verticesCount - i - 1);
+                MeshData.Indices.RemoveAt(MeshData.Indices.Count - 1);
                 MeshData.Vertices.RemoveAt(index);
                 MeshData.Colors.RemoveAt(index);
                 MeshData.Data.RemoveAt(index);
             }
 
-            GenerateCloud(false);
+            if (MeshData.Vertices.Count > 0)
+            {
+                GenerateCloud(false);
+            }
             MeshData.Apply();
             Dirty = true;
         }
@@ -85,7 +88,8 @@ namespace Evdarel.Cloudicles.CloudLayouts
         public override void GenerateCloud(bool clear)
         {
             MeshData.ParticleMaxSize = CloudData.ParticleSizeMax;
-            // An empty vertex list makes Min throw; equal heights make d zero.
+            // An empty vertex list makes Min throw; equal heights make d zero, and every particle
+            // then takes the lowest height factor.
             float min = MeshData.Vertices.Min(v => v.y);
             float max = MeshData.Vertices.Max(v => v.y);
             float d   = max - min;
@@ -110,7 +114,7 @@ namespace Evdarel.Cloudicles.CloudLayouts
                 MeshData.Data.Add(data);
 
                 var color = (1 - CloudData.LUTInfluence) * CloudData.ParticleLUT.GetRandomColor() +
-                            CloudData.LUTInfluence * CloudData.VerticalLUT.GetInterpolatedColor(1 - (MeshData.Vertices[i].y - min) / d);
+                            CloudData.LUTInfluence * CloudData.VerticalLUT.GetInterpolatedColor(1 - (d > 0 ? (MeshData.Vertices[i].y - min) / d : 0));
 
                 color.r = Mathf.Clamp01(color.r + 2 * randomColor.x * UnityEngine.Random.value - randomColor.x);
                 color.g = Mathf.Clamp01(color.g + 2 * randomColor.y * UnityEngine.Random.value - randomColor.y);
