@@ -175,12 +175,12 @@ namespace Evdarel.Cloudicles.CloudLayouts
             }
 
             // Sorts the first vertex of each particle by descending dot product with forward, so
-            // the farthest particle comes first. Sign reduces the comparison to -1, 0 or 1.
+            // the farthest particle comes first. CompareTo reduces the comparison to -1, 0 or 1.
             _indices.Sort((x, y) =>
             {
                 float dYDotFwd = Vector3.Dot(_threadVertices[y], forward);
                 float dXDotFwd = Vector3.Dot(_threadVertices[x], forward);
-                return Mathf.RoundToInt(Mathf.Sign(dYDotFwd - dXDotFwd));
+                return dYDotFwd.CompareTo(dXDotFwd);
             });
 
             SwapArrays(_indices, _threadVertices, _threadData, _threadColors);
