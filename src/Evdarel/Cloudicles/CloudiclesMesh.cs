@@ -97,15 +97,17 @@ namespace Evdarel.Cloudicles
             if (_mesh.vertexCount != _vertices.Count)
             {
                 _mesh.Clear();
+                _indicesCount = -1;
             }
 
             _mesh.SetVertices(_vertices);
             _mesh.SetColors(_colors);
             _mesh.SetUVs(0, _data);
-            // Indices are only rewritten when their count changes, so a sort that keeps the count
-            // relies on vertex order alone.
+            // Indices are only rewritten when their count changes or the mesh was cleared, so a sort
+            // that keeps the count relies on vertex order alone.
             if (_indices.Count != _indicesCount)
             {
+                _indicesCount = _indices.Count;
                 if (_topology != MeshTopology.Triangles)
                 {
                     _mesh.SetIndices(_indices.ToArray(), _topology, 0, false);
