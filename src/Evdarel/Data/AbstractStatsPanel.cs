@@ -48,8 +48,8 @@ namespace Evdarel.Data
             }
         }
         /// <summary>
-        /// Adds one prefab instance per entry with its count. The loop stops completely at the
-        /// first item without a shopPrefab, and that item's instance is already parented.
+        /// Adds one prefab instance per entry with its count. An item without a shopPrefab is
+        /// skipped and its instance is destroyed.
         /// </summary>
         protected void SetupScrapIcons(Transform prefab, Transform parent, Dictionary<string, int> pickedScraps, ItemModel.ItemType type, bool crossout = false)
         {
@@ -59,10 +59,11 @@ namespace Evdarel.Data
                 Transform transform = UnityEngine.Object.Instantiate<Transform>(prefab);
                 transform.SetParent(parent);
                 transform.localScale = Vector3.one;
-                // This return exits the whole method, so the entries after it get no icon at all.
+                // Skip this entry and remove its instance; the remaining entries still get icons.
                 if (itemByID.model.shopPrefab == null)
                 {
-                    return;
+                    UnityEngine.Object.Destroy(transform.gameObject);
+                    continue;
                 }
                 Sprite iconToUse = itemByID.model.shopPrefab;
                 // Scrap and Blueprint replace the shop icon with a variant chosen by notUsable;
@@ -99,8 +100,7 @@ namespace Evdarel.Data
         }
 
         /// <summary>
-        /// Sorts a copy ordered by rarity, but the method returns the dictionary it was given, so
-        /// its order stays the same.
+        /// Sorts a copy ordered by rarity and returns a new dictionary built in that order.
         /// </summary>
         private Dictionary<string, int> sortItems(Dictionary<string, int> items)
         {
@@ -117,7 +117,7 @@ namespace Evdarel.Data
                 return rarity1.CompareTo(rarity2);
             });
 
-            return items;
+            return sortedList.ToDictionary(pair => pair.Key, pair => pair.Value);
         }
         /// <summary>
         /// Returns -1 when no craftable matches the ID, which places unknown items before any item
