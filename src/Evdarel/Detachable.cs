@@ -147,7 +147,8 @@ namespace Evdarel
 
 		private void ColorizeHighlight(Color col)
 		{
-			_highlight.ChangeHighlightColor (col);
+			if (_highlight != null)
+				_highlight.ChangeHighlightColor (col);
 		}
 
 		/// <summary>
@@ -304,7 +305,8 @@ namespace Evdarel
 					// reconnected to it, so the rope drags the free part and not the enemy.
 					gameObject.transform.SetParent(null,true);
 					
-					CurrentHarpoon.HarpoonRope.ReConnect(true, gameObject.transform);
+					if (CurrentHarpoon != null)
+						CurrentHarpoon.HarpoonRope.ReConnect(true, gameObject.transform);
 					if (GetComponent<Collider>() != null)
 						GetComponent<Collider>().enabled = false;
 
@@ -429,8 +431,8 @@ namespace Evdarel
 
 			CurrentHarpoon = harpoon;
 
-			// The highlight is looked up lazily on first attach. ColorizeHighlight has no null
-			// check, so pulling a part that has no BlindHighlight child fails.
+			// The highlight is looked up lazily on first attach. ColorizeHighlight skips the
+			// colour change when a part has no BlindHighlight child.
 			if (_highlight == null)
 				_highlight = GetComponentInChildren<BlindHighlighter.BlindHighlight>();
 			highlightDetachable();
