@@ -344,17 +344,18 @@ namespace Evdarel
 
                                             List<BaseCraftable> resourcesFound = new List<BaseCraftable>();
                                             int rIndex = 0;
-                                            for (int i = 0; i < amountResources; i++)
+                                            for (int i = 0; i < amountResources && recipeNotSplit.Count > 0; i++)
                                             {
                                                 // Each pick is removed, so no resource is chosen
-                                                // twice and amountResources never exceeds the list
-                                                // size.
+                                                // twice; the loop ends early once the list is
+                                                // empty.
                                                 rIndex = CydaNix.Util.RealRandom.Next(0, recipeNotSplit.Count);
 
                                                 if (recipeNotSplit[rIndex] == null)
                                                 {
-                                                    // A null entry is retried without consuming one of
+                                                    // A null entry is dropped without consuming one of
                                                     // the picks.
+                                                    recipeNotSplit.RemoveAt(rIndex);
                                                     i--;
                                                     continue;
                                                 }
