@@ -47,6 +47,7 @@ namespace Evdarel
                         if (pu.ID != string.Empty)
                         {
                             ItemManagerView.Instance.WeaponChestPrefab.GetComponent<WeaponChest>().TempWeaponID = pu.ID;
+                            ItemManagerView.Instance.WeaponChestPrefab.GetComponent<WeaponChest>().ForceRandomWeapons = false;
                         }
                         else
                         {
