@@ -57,6 +57,7 @@ namespace UnityEngine
         public void SetFloat(string name, float value) => SetFloat(Shader.PropertyToID(name), value);
         public void SetColor(string name, Color value) => m_Values[Shader.PropertyToID(name)] = value;
         public Color GetColor(int nameID) => Get<Color>(nameID);
+        public bool HasProperty(int nameID) => m_Values.ContainsKey(nameID);
         public void SetVector(int nameID, Vector4 value) => m_Values[nameID] = value;
         public void SetTexture(int nameID, Texture value) => m_Values[nameID] = value;
         public void SetTexture(string name, Texture value) => SetTexture(Shader.PropertyToID(name), value);

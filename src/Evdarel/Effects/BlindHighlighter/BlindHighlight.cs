@@ -11,6 +11,7 @@ namespace Evdarel.Effects.BlindHighlighter {
 
     private Texture[] _emissionTextures;
     private Color[] _emissionColors;
+    private Color[] _baseColors;
 
     private Renderer[] _renderers;
 
@@ -31,6 +32,7 @@ namespace Evdarel.Effects.BlindHighlighter {
          .ToArray();
       _emissionTextures = new Texture[_renderers.Length];
       _emissionColors   = new Color[_renderers.Length];
+      _baseColors       = new Color[_renderers.Length];
     }
 
     public void EnableHighlights() {
@@ -50,6 +52,7 @@ namespace Evdarel.Effects.BlindHighlighter {
         // so DisableHighlights can put back the material's own values.
         _emissionTextures[i] = _renderers[i].sharedMaterial.GetTexture(EmissionMapHash);
         _emissionColors[i]   = _renderers[i].sharedMaterial.GetColor(EmissionColorHash);
+        _baseColors[i]       = _renderers[i].sharedMaterial.HasProperty(ColorHash) ? _renderers[i].sharedMaterial.GetColor(ColorHash) : Color.white;
         _renderers[i].GetPropertyBlock(_propertyBlock);
         _propertyBlock.SetColor(ColorHash, new Color(1, 0.92f, 0.016f, _alpha));
         //only use emission map when having one
@@ -72,7 +75,7 @@ namespace Evdarel.Effects.BlindHighlighter {
         }
 
         _renderers[i].GetPropertyBlock(_propertyBlock);
-        _propertyBlock.SetColor(ColorHash, Color.white);
+        _propertyBlock.SetColor(ColorHash, _baseColors[i]);
         //only use emission map when having one
         if (_emissionTextures[i] != null) {
           _propertyBlock.SetTexture(EmissionMapHash, _emissionTextures[i]);
