@@ -266,6 +266,8 @@ namespace Evdarel {
         // Empty stations are never selected, and the previous target is already unpointed by this
         // point.
         if (st is EmptyStation) {
+          selectedStation = null;
+          stationSelected = false;
           return;
         }
 
