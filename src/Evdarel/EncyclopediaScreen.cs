@@ -26,7 +26,7 @@ namespace Evdarel
 			{
 				Transform p = Instantiate(prefabEncyEntry);
 				p.SetParent(contentPanel, false);
-				p.position = new Vector2(counter++ * 300, 0);
+				p.localPosition = new Vector2(counter++ * 300, 0);
 			}
 		}
 
