@@ -109,7 +109,7 @@ namespace Evdarel
             // Remove rope if hooked something wrong
             if (harpoon != null && harpoon.HasARope && harpoon.Hooked != null)
             {
-                if (harpoon.Hooked.GetComponent<ISkyActorView>() == null)
+                if (harpoon.Hooked.GetComponentInParent<ISkyActorView>() == null)
                 {
                     harpoon.DetachRope();
                 }
