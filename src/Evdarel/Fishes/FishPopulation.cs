@@ -171,6 +171,7 @@ namespace Evdarel.Fishes
                 levelPopulation.ResetPopulation();
             }
             _levelPopulationList.Clear();
+            _countedLevels.Clear();
         }
 
         protected void CheckAchievements()
@@ -180,8 +181,10 @@ namespace Evdarel.Fishes
                 // Counts each level whose stock was at least 30% at its last spawn and is below
                 // 30% now.
                 if (_levelPopulationList[level].LevelPopulationFactor < 0.3
-                    && _levelPopulationList[level].LastLevelPopulationFactor >= 0.3)
+                    && _levelPopulationList[level].LastLevelPopulationFactor >= 0.3
+                    && !_countedLevels.Contains(level))
                 {
+                    _countedLevels.Add(level);
                     GameView.Instance.StatManager.Inventory.GetStatData("LEVELPOPULATION_UNDER_3_", true).Increment(1);
                 }
             }
@@ -208,6 +211,7 @@ namespace Evdarel.Fishes
                     _levelPopulationList[level] = new LevelPopulation();
                 }
                 _levelPopulationList[level].SpawnPopulation(spawners);
+                _countedLevels.Remove(level);
                 if (OnPopulationSpawned != null)
                 {
                     OnPopulationSpawned(this, _levelPopulationList[level]);
@@ -261,6 +265,7 @@ namespace Evdarel.Fishes
         private int _alreadyHarvested = -1;
         private int _alreadySpawned = -1;
         private Dictionary<int, LevelPopulation> _levelPopulationList = new Dictionary<int, LevelPopulation>();
+        private readonly HashSet<int> _countedLevels = new HashSet<int>();
         private bool _isDisposed;
 
         public Dictionary<int, LevelPopulation> LevelPopulationList
