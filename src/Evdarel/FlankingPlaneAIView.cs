@@ -65,7 +65,7 @@ namespace Evdarel
         /// </summary>
         public override void StartPursuit()
         {
-            if(!Model.ActionTarget.Equals(null))
+            if(!object.ReferenceEquals(Model.ActionTarget, null) && !Model.ActionTarget.Equals(null))
             {
                 if (!Model.ActionTarget.myTransform.Equals(null))
                 {
