@@ -65,6 +65,10 @@ namespace Evdarel
             {
                 ((IAIView)Model.ActionTarget).UnregisterOnLootDrop(OnActionTargetLootDrop);
             }
+            if (lastActionTarget is IAIView && !object.ReferenceEquals(lastActionTarget, Model.ActionTarget))
+            {
+                ((IAIView)lastActionTarget).UnregisterOnLootDrop(OnActionTargetLootDrop);
+            }
             GameModel.RemoveOnGameStateChanged(OnGameStateChanged);
             base.OnDestroy();
         }
@@ -97,7 +101,7 @@ namespace Evdarel
                     Model.BecomeHostile();
                 }
             }
-            else if (!(Model.CurrState == FortuneHunterAIModel.FortuneHunterState.COLLECTDROP))
+            else if (!(Model.CurrState == FortuneHunterAIModel.FortuneHunterState.COLLECTDROP) && Model.IsHostile)
             {
                 // A hostile hunter turns neutral again whenever the hit condition stops holding,
                 // except while collecting dropped loot.
@@ -116,10 +120,14 @@ namespace Evdarel
             {
                 if (!object.ReferenceEquals(Model.ActionTarget, null))
                 {
-                    // It subscribes only when the target changes. The old target's handler stays
-                    // subscribed, and OnDestroy only removes the current one.
+                    // It subscribes only when the target changes. The old target's handler is
+                    // removed before the new one is added.
                     if (lastActionTarget == null || !object.ReferenceEquals(lastActionTarget, Model.ActionTarget))
                     {
+                        if (lastActionTarget is IAIView)
+                        {
+                            ((IAIView)lastActionTarget).UnregisterOnLootDrop(OnActionTargetLootDrop);
+                        }
                         lastActionTarget = Model.ActionTarget;
                         if (Model.ActionTarget is IAIView)
                         {
