@@ -157,7 +157,7 @@ namespace Evdarel
             {
                 _currentElement.Value(this, newState);
 
-                _currentElement = _currentElement.Next;
+                _currentElement = _currentElement == null ? OnBeforeGameStateChange.First : _currentElement.Next;
             }
 
             LastState = GameState;
@@ -174,7 +174,7 @@ namespace Evdarel
             {
                 _currentElement.Value(this, GameState);
 
-                _currentElement = _currentElement.Next;
+                _currentElement = _currentElement == null ? OnGameStateChanged.First : _currentElement.Next;
             }
 
             // The enum name is the reported screen name, so renaming a State member changes the
