@@ -52,7 +52,7 @@ namespace Evdarel
                 return;
             }
 
-            AudioListener.pause = !isPaused;
+            AudioListener.pause = isPaused;
 
             GameModel.State state = GameView.Instance.CurrentState;
             if (isPaused == true)
