@@ -188,6 +188,8 @@ namespace Evdarel
             GameStatusManagerModel.OnMoneyChanged -= OnMoneyChanged;
             LevelView.OnLevelBuilt -= SetPlayer;
             GameModeSettings.OnGameModeChanged -= onGameModeChanged;
+            EnemyNotifier.OnBossInBound -= OnBossInBound;
+            EnemyNotifier.OnBossOutBound -= OnBossOutBound;
         }
 
         private void onTradable(object sender, EventArgs<bool, bool> e)
@@ -1192,6 +1194,7 @@ namespace Evdarel
             Wrapper.anchoredPosition = from;
             returnHomeBackground.color = fromColor;
             ReturnHomeContainer.SetActive(false);
+            returnHomeBackground.color = originalBackgroundColor;
             returnWarningCacheRoutine = null;
         }
     }
