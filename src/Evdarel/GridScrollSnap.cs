@@ -98,12 +98,11 @@ namespace Evdarel{
 			if (rows > 0) {
                 
 				horizontalPositions.Clear ();
-				// With one column this divides by zero and the normalized position is set to NaN;
-				// with three columns it stores 1, 0.5, 0.
+				// With one column this stores 1; with three columns it stores 1, 0.5, 0.
 				for (int i = columns - 1; i >= 0; i--) {
 					// Reads the value back after setting it, so the list holds whatever the
 					// ScrollRect clamps it to.
-					scrollRect.horizontalNormalizedPosition = i / (float) (columns - 1);
+					scrollRect.horizontalNormalizedPosition = columns > 1 ? i / (float) (columns - 1) : 1f;
 					horizontalPositions.Add (scrollRect.horizontalNormalizedPosition);
 				}
 			}
@@ -112,7 +111,7 @@ namespace Evdarel{
 				// Stored top row first, so verticalPositions[0] is normalized 1 and matches row
 				// index 0.
 				for (int i = rows - 1; i >= 0; i--) {
-					scrollRect.verticalNormalizedPosition = i / (float) (rows - 1);
+					scrollRect.verticalNormalizedPosition = rows > 1 ? i / (float) (rows - 1) : 1f;
 					verticalPositions.Add (scrollRect.verticalNormalizedPosition);
 				}
 			}
