@@ -244,10 +244,13 @@ namespace Evdarel
             // These removals must match the AddInputEventDelegate calls in OnEnable one for one,
             // in action id and update loop, or the handlers stay registered on the Rewired player
             // after the screen is disabled.
-            player.RemoveInputEventDelegate(OnLeftAxisX, UpdateLoopType.Update, HangarScrollHorizontalAction);
-            player.RemoveInputEventDelegate(onStart, UpdateLoopType.Update, MenuStartAction);
-            player.RemoveInputEventDelegate(OnDPadLeft, UpdateLoopType.Update, HangarDPadLeftAction);
-            player.RemoveInputEventDelegate(OnDPadRight, UpdateLoopType.Update, HangarDPadRightAction);
+            if (player != null)
+            {
+                player.RemoveInputEventDelegate(OnLeftAxisX, UpdateLoopType.Update, HangarScrollHorizontalAction);
+                player.RemoveInputEventDelegate(onStart, UpdateLoopType.Update, MenuStartAction);
+                player.RemoveInputEventDelegate(OnDPadLeft, UpdateLoopType.Update, HangarDPadLeftAction);
+                player.RemoveInputEventDelegate(OnDPadRight, UpdateLoopType.Update, HangarDPadRightAction);
+            }
             GameModel.RemoveOnBeforeGameStateChange(onBeforeGameStateChanged);
         }
 
