@@ -399,6 +399,8 @@ namespace Evdarel {
                     //unflagg fish
                     if(Hooked.GetComponent<FishAIView>() !=null && Hooked.GetComponent<FishAIView>().CollectWithHarpoon) Hooked.GetComponent<Collider>().isTrigger = false;
 
+                    Items.PickupView pickup = Hooked.GetComponentInParent<Items.PickupView>();
+                    if (pickup != null) pickup.OnBeingDestroyed -= onBeingDestroyedPickUp;
                     //unregister detachables and release joint if applicable
                     Detachable det = Hooked.GetComponent<Detachable>();
                     // Hooked is cleared before det.DetachRope, so a callback from it that reaches
