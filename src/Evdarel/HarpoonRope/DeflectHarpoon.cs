@@ -13,6 +13,7 @@ namespace Evdarel.HarpoonRope
 		
 		private Rigidbody 		 _rigidbody;
 		private Vector3	 		 _startPos;
+		private Quaternion	 	 _startRot;
 
 		private float _currentFall;
 
@@ -28,6 +29,7 @@ namespace Evdarel.HarpoonRope
 		{
 			_rigidbody 		 = GetComponent<Rigidbody>();
 			_startPos		 = transform.localPosition;
+			_startRot		 = transform.localRotation;
 		}
 
 		public void Init(Vector3 hitDirection)
@@ -49,11 +51,10 @@ namespace Evdarel.HarpoonRope
 			{
 				UnregisterUpdate();
 
-				transform.rotation			 = Quaternion.identity;
+				transform.localRotation		 = _startRot;
 
-				// _startPos is a local position captured in Awake, added back to the parent's
-				// current position.
-				transform.position			 = _topParent.transform.position + _startPos;
+				// _startPos is a local position captured in Awake, restored as the local position.
+				transform.localPosition		 = _startPos;
 				
 				_rigidbody.velocity	     	 = Vector3.zero;
 				
