@@ -45,11 +45,14 @@ namespace Evdarel
                 timer -= Time.deltaTime;  
                 if (timer <= 0)
                 {
-                    // Once ready the flag is never cleared again here, so after the first delay
-                    // the shot can hit on every stay callback.
+                    // Ready lasts for one physics step, so the shot can hit once per ticspeed interval.
                     ready = true;
                     inEnemy = false;
-                    timer = 0;
+                    timer = Model.ticspeed;
+                }
+                else
+                {
+                    ready = false;
                 }
             }
 
