@@ -328,15 +328,15 @@ namespace Evdarel.InventorySystem
             // Unlock Crafted Weapon Achievements:
             UnlockCraftedWeapons();
 
-            // The && chain stops at the first set not fully owned, so later sets are not checked
-            // or unlocked in that pass.
+            // Every set is checked and unlocked on its own in each pass; the airplane achievement
+            // needs all of them.
             if (
                 UnlockIfAllPiecesOf("03", "OWN_EVERY_PIECE_HUNTER")
-                && UnlockIfAllPiecesOf("05", "OWN_EVERY_PIECE_RAMMER")
-                && UnlockIfAllPiecesOf("04", "OWN_EVERY_PIECE_TURRET")
-                && UnlockIfAllPiecesOf("06", "OWN_EVERY_PIECE_WEALTHY")
-                && UnlockIfAllPiecesOf("02", "OWN_EVERY_PIECE_FISHER")
-                && UnlockIfAllPiecesOf("07", "OWN_EVERY_PIECE_DAREDEVIL")
+                & UnlockIfAllPiecesOf("05", "OWN_EVERY_PIECE_RAMMER")
+                & UnlockIfAllPiecesOf("04", "OWN_EVERY_PIECE_TURRET")
+                & UnlockIfAllPiecesOf("06", "OWN_EVERY_PIECE_WEALTHY")
+                & UnlockIfAllPiecesOf("02", "OWN_EVERY_PIECE_FISHER")
+                & UnlockIfAllPiecesOf("07", "OWN_EVERY_PIECE_DAREDEVIL")
             )
             {
                 GameView.Instance.AchievementManager.UnlockAchievementIfExists("OWN_EVERY_PIECE_AIRPLANE");
