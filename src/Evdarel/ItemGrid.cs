@@ -136,9 +136,12 @@ namespace Evdarel
                 // only show what we own
                 if (show)
                 {
-                    // Final gate: a cell is shown only when its own type is owned, so an item cell
-                    // with zero owned stays hidden even in the shop.
-                    show = IsOwnedByType(gridItem, gridItem.ItemType);
+                    // Final gate: a cell is shown only when its own type is owned; in the shop an
+                    // item cell with an owned blueprint is shown too.
+                    show = IsOwnedByType(gridItem, gridItem.ItemType)
+                        || (GameView.Instance.CurrentState == GameModel.State.SHOP
+                            && gridItem.ItemType == ItemModel.ItemType.Item
+                            && gridItem.HasBlueprintsOwned);
                 }
 
                 gridItem.gameObject.SetActive(show);
