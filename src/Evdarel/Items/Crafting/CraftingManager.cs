@@ -673,6 +673,11 @@ namespace Evdarel.Items.Crafting
                     break;
                 }
             }
+            if (startIndex == -1)
+            {
+                firstActiveResource = null;
+                return;
+            }
             firstActiveResource = t.transform.GetChild(startIndex).gameObject.GetComponent<Selectable>();
 
             Button[] buttons = ResourceButtonsContainer.GetComponentsInChildren<Button>();
@@ -1792,6 +1797,7 @@ namespace Evdarel.Items.Crafting
                 usedDescriptionPanel.ButtonCraft.interactable = true;
                 usedDescriptionPanel.ButtonCraft.onClick.AddListener(() =>
                 {
+                    resetWorkbench();
                     foreach (BaseCraftable item in cc.Receipe)
                     {
                         GameObject go = getResourceUIButton(item.ItemID, item.Category);
