@@ -84,6 +84,10 @@ namespace Evdarel.Items
 		public SkinItemView NextSkin()
 		{
 			Model.ownedSkins = getOwnedSkins();
+			if (Model.ownedSkins.Count == 0)
+			{
+				return Model.CurrentSkin;
+			}
 			// A current skin missing from the owned list gives -1, so next moves to index 0 and
 			// previous moves to the last entry.
 			int index = Model.ownedSkins.IndexOf(Model.CurrentSkin);
@@ -101,6 +105,10 @@ namespace Evdarel.Items
 		public SkinItemView PreviousSkin()
 		{
 			Model.ownedSkins = getOwnedSkins();
+			if (Model.ownedSkins.Count == 0)
+			{
+				return Model.CurrentSkin;
+			}
 			int index = Model.ownedSkins.IndexOf(Model.CurrentSkin);
 			index--;
 			if (index < 0)
