@@ -252,6 +252,7 @@ namespace Evdarel.Items
                         // Writes onto the shared prefab asset, not a spawned copy, so the setting
                         // carries over to every later chest from it.
                         ItemManagerView.Instance.WeaponChestPrefab.GetComponent<WeaponChest>().TempWeaponID = loot.lootID;
+                        ItemManagerView.Instance.WeaponChestPrefab.GetComponent<WeaponChest>().ForceRandomWeapons = false;
                     }
                     else
                     {
@@ -261,10 +262,9 @@ namespace Evdarel.Items
                     break;
                 case Loot.LootType.ITEM_SCRAPS:
                     {
-                        // data is dereferenced without a null check here, unlike the full-item
-                        // branch.
+                        // data is checked for null here, like in the full-item branch.
                         var data = GameView.Instance.Inventory.GetItemByID(loot.lootID);
-                        if (data.model != null && data.model.gameScrapPrefab != null)
+                        if (data != null && data.model != null && data.model.gameScrapPrefab != null)
                         {
                             listAsReference.Add(data.model.gameScrapPrefab);
                         }
