@@ -83,6 +83,7 @@ namespace Evdarel.Items
                     if (loot.lootID != string.Empty)
                     {
                         ItemManagerView.Instance.WeaponChestPrefab.GetComponent<WeaponChest>().TempWeaponID = loot.lootID;
+                        ItemManagerView.Instance.WeaponChestPrefab.GetComponent<WeaponChest>().ForceRandomWeapons = false;
                     }
                     else
                     {
