@@ -234,6 +234,7 @@ namespace Evdarel
             Model.lineR.enabled = false;
 
             Model.particleShower.gameObject.SetActive(false);
+            drawingParticle = false;
         }
 
         public void StopLaser()
