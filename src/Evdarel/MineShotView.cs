@@ -29,6 +29,12 @@ namespace Evdarel
             base.Activate(poolObject);
             // Looks up the body again on each reuse, this time also searching parents.
             myRigid = GetComponentInParent<Rigidbody>();
+            if (!myRigid.isKinematic)
+            {
+                myRigid.velocity = Vector3.zero;
+                myRigid.angularVelocity = Vector3.zero;
+                myRigid.isKinematic = true;
+            }
             Model.isSharp = false;
             slowEnemyApproach = false;
             flying = true;
