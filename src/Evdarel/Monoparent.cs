@@ -109,8 +109,8 @@ namespace Evdarel
             {
                 var tmp = _currentElement.Previous;
                 _onUpdate.Remove(_currentElement);
-                // If the removed node was first, Previous is null and the loop stops for this
-                // frame, so the listeners after it skip one pass.
+                // If the removed node was first, Previous is null and the loop continues from the
+                // list's new First node.
                 _currentElement = tmp;
             }
             else
@@ -172,7 +172,7 @@ namespace Evdarel
             while (_currentElement != null)
             {
                 _currentElement.Value();
-                _currentElement = _currentElement.Next;
+                _currentElement = _currentElement != null ? _currentElement.Next : _onUpdate.First;
             }
 
             _currentLoop = UpdateLoop.None;
@@ -186,7 +186,7 @@ namespace Evdarel
             while (_currentElement != null)
             {
                 _currentElement.Value();
-                _currentElement = _currentElement.Next;
+                _currentElement = _currentElement != null ? _currentElement.Next : _onFixedUpdate.First;
             }
             _currentLoop = UpdateLoop.None;
         }
@@ -199,7 +199,7 @@ namespace Evdarel
             while (_currentElement != null)
             {
                 _currentElement.Value();
-                _currentElement = _currentElement.Next;
+                _currentElement = _currentElement != null ? _currentElement.Next : _onLateUpdate.First;
             }
             // SuperLateUpdate listeners run in the same Unity LateUpdate, after every LateUpdate
             // listener has finished.
@@ -208,7 +208,7 @@ namespace Evdarel
             while (_currentElement != null)
             {
                 _currentElement.Value();
-                _currentElement = _currentElement.Next;
+                _currentElement = _currentElement != null ? _currentElement.Next : _onSuperLateUpdate.First;
             }
             _currentLoop = UpdateLoop.None;
         }
