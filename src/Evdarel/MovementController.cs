@@ -15,7 +15,7 @@ namespace Evdarel
             this.Model.DiveDistToCenter = distToCenter;
             Vector3 dist = endPos - currentPos;
             this.Model.DivingDirection = dist.normalized;
-            this.Model.DiveCurrentRot = Quaternion.LookRotation(currentPos, currentPos);
+            this.Model.DiveCurrentRot = Quaternion.LookRotation(this.Model.DivingDirection);
             this.Model.DiveTargetPos = Vector3.zero;
             this.Model.CanMove = true;
         }
