@@ -258,7 +258,10 @@ namespace Evdarel
                 else if (this.Model.MyMovementType == MovementModel.MovementType.DIVE)
                 {
                     this.shipModelSwayer.transform.localRotation = Quaternion.identity;
-                    this.shipModelTurner.transform.localRotation = Quaternion.identity;
+                    if (this.shipModelTurner != null)
+                    {
+                        this.shipModelTurner.transform.localRotation = Quaternion.identity;
+                    }
                     if (this.Model.DivingMode == DiveManagerModel.DiveMode.CRASH)
                     {
                         this._crashTime += Time.deltaTime;
