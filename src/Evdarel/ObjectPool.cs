@@ -130,7 +130,11 @@ namespace Evdarel
                 GameObject o = Instantiate(Model.PoolPrefab, new Vector3(0f, -200f, 0f),
                     Model.PoolPrefab.transform.rotation);
 
-                PoolGameObject poolGo = o.GetComponent<PoolGameObject>() ?? o.AddComponent<PoolGameObject>();
+                PoolGameObject poolGo = o.GetComponent<PoolGameObject>();
+                if (poolGo == null)
+                {
+                    poolGo = o.AddComponent<PoolGameObject>();
+                }
 
                 // Deactivate runs before the handler is subscribed, so this initial deactivation
                 // does not decrement _activeObjects.
@@ -186,7 +190,7 @@ namespace Evdarel
                 PoolGameObject go = ObjectPool[i];
 
                 // A slot is free only when it is both marked inactive and not active in the scene.
-                if (go.Active || go.isActiveAndEnabled)
+                if (go == null || go.Active || go.isActiveAndEnabled)
                 {
                     continue;
                 }
