@@ -158,8 +158,8 @@ namespace Evdarel
 
         private void ChangeVSync(bool enabled)
         {
-            // Sets vSyncCount to 2 rather than 1, which waits for every second vertical blank.
-            UnityEngine.QualitySettings.vSyncCount = enabled == false ? 0 : 2;
+            // Sets vSyncCount to 1, which waits for every vertical blank.
+            UnityEngine.QualitySettings.vSyncCount = enabled == false ? 0 : 1;
         }
 
         public void SetFullscreenOn(Toggle toggle)
