@@ -113,6 +113,11 @@ namespace Evdarel
             for (int j = particlePool.Count - 1; j >= 0; j--)
             {
                 ParticlePoolObject poolObj = particlePool[j];
+                if (poolObj == null)
+                {
+                    particlePool.RemoveAt(j);
+                    continue;
+                }
                 if (!poolObj.isActiveAndEnabled)
                     obj = poolObj;
             }
