@@ -96,8 +96,9 @@ namespace Evdarel.Particles
 
         public void Deactivate()
         {
-            // _deactivating is not cleared here, so a reused object that once went through
-            // StopEmitDeactivate keeps waiting for its particles to die.
+            // _deactivating is cleared here, so a reused object that once went through
+            // StopEmitDeactivate does not keep waiting for its particles to die.
+            _deactivating = false;
             gameObject.SetActive(false);
             UnregisterLateUpdate();
             OnDeactivate?.Invoke();
