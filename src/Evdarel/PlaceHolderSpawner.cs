@@ -46,9 +46,8 @@ namespace Evdarel
 		[UsedImplicitly]
 		protected virtual void OnEnable()
 		{
-			// This declares a local that hides the isPortal field, so the field keeps its initial
-			// value.
-			bool isPortal = prefab.GetComponent<PortalManagerView>() != null;
+			// This sets the isPortal field, which Spawn also reads.
+			isPortal = prefab.GetComponent<PortalManagerView>() != null;
 			if (isPortal)
 				KeepSpawner = isPortal;
 
