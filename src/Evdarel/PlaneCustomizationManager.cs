@@ -157,9 +157,10 @@ namespace Evdarel
             StripAllfunctionallity();
 
             // After game over, win or credits the alternate weapon is rebuilt like the rest, so it
-            // is hidden again here. This assumes an alternate weapon exists; with "NONE" its Key
-            // is null.
-            if (GameView.Instance.CurrentState == GameModel.State.GAME_OVER || GameView.Instance.CurrentState == GameModel.State.GAME_WON || GameView.Instance.CurrentState == GameModel.State.ENDCREDITS_SCREEN)
+            // is hidden again here. With "NONE" there is no alternate weapon, so nothing is
+            // hidden.
+            if ((GameView.Instance.CurrentState == GameModel.State.GAME_OVER || GameView.Instance.CurrentState == GameModel.State.GAME_WON || GameView.Instance.CurrentState == GameModel.State.ENDCREDITS_SCREEN)
+                && CurrentAlternateWeapon.Key != null && CurrentAlternateWeapon.Value != null)
             {
                 //HidingWeapons after Dieing
                 var alternateWeapon = CurrentAlternateWeapon;
@@ -273,6 +274,7 @@ namespace Evdarel
             // are destroyed. Engines are only rebuilt if there were any, so a first wing build
             // does not create engines early.
             bool hadEngine = ResetEngine();
+            bool hadSecondary = currentSecondary.Count > 0;
             ResetSecondary();
 
             if (currentWings.Key != null)
@@ -288,6 +290,9 @@ namespace Evdarel
 
             if (hadEngine)
                 InstantiateEngine();
+
+            if (hadSecondary)
+                InstantiateSecondary();
 
             // Trails on the new wing and engine objects start enabled, so the current game state
             // is applied to them again.
