@@ -36,6 +36,7 @@ namespace Evdarel
         public List<ShakeSet> ShakeSets;
         Vector3 shakeOffset = Vector3.zero;
         Vector3 shakeOffsetRot = Vector3.zero;
+        Vector3 appliedShakeOffsetRot = Vector3.zero;
         bool shakeEnabled = true; 
         Coroutine shakeRoutine;
 
@@ -96,14 +97,15 @@ namespace Evdarel
             List<bool> levelMulti = new List<bool>();
             if (GameView.Instance.CurrentState == GameModel.State.LEVEL || GameView.Instance.CurrentState == GameModel.State.LEVEL_RISE || GameView.Instance.CurrentState == GameModel.State.ZEPPELIN_LEVEL_RISE)
             {
+                multiRadarNeeded = new List<bool>();
                 if ((GameView.Instance.Style.CurrentPlayerStyle == PlayerStyleEnum.SINGLEPLAYER_DEFAULT || GameView.Instance.Style.CurrentPlayerStyle == PlayerStyleEnum.ARCADE_COOP))
                 {
                     foreach (PlayerView player in GameView.Instance.LevelView.Players)
                     {
                         multiTTs.Add(player.transform);
                         levelMulti.Add(true);
-                        // multiRadarNeeded is appended to rather than replaced, unlike
-                        // multiCanMove. Its length therefore grows with each rebuild.
+                        // multiRadarNeeded is rebuilt together with multiCanMove, so both
+                        // keep the same length as the targets.
                         multiRadarNeeded.Add(false);
                     }
 
@@ -150,9 +152,10 @@ namespace Evdarel
                 if (canCameraFollow)
                 {
                     transform.position = new Vector3(pos.x, pos.y + verticalDistance, pos.z) + shakeOffset;
-                    // The rotation offset is added to the current rotation every frame and is
-                    // never removed. Any nonzero shake rotation therefore accumulates.
-                    transform.rotation = Quaternion.Euler(transform.rotation.eulerAngles + shakeOffsetRot);
+                    // The previous frame's rotation offset is removed before the current one is
+                    // added, so shake rotation does not accumulate.
+                    transform.rotation = Quaternion.Euler(transform.rotation.eulerAngles - appliedShakeOffsetRot + shakeOffsetRot);
+                    appliedShakeOffsetRot = shakeOffsetRot;
                 }
                 else
                 {
@@ -160,7 +163,8 @@ namespace Evdarel
                     // at the radius limit. The height still follows the players.
                     Vector3 newPos = pos - (pos.normalized * excess);
                     transform.position = new Vector3(newPos.x, pos.y + verticalDistance, newPos.z) + shakeOffset;
-                    transform.rotation = Quaternion.Euler(transform.rotation.eulerAngles + shakeOffsetRot);
+                    transform.rotation = Quaternion.Euler(transform.rotation.eulerAngles - appliedShakeOffsetRot + shakeOffsetRot);
+                    appliedShakeOffsetRot = shakeOffsetRot;
                 }
             }
         }
@@ -296,10 +300,10 @@ namespace Evdarel
                     if (negativeToCenter != Vector3.zero)
                     {
                         // An off-screen player heading roughly toward the world centre still
-                        // counts as visible. The check compares only yaw and does not wrap at 360
+                        // counts as visible. The check compares only yaw and wraps at 360
                         // degrees.
                         Vector3 negativeQuaterniongotoCenter = Quaternion.LookRotation(negativeToCenter).eulerAngles;
-                        float degreeDiff =  Mathf.Abs(negativeQuaterniongotoCenter.y - multiTargetObject[i].rotation.eulerAngles.y);
+                        float degreeDiff =  Mathf.Abs(Mathf.DeltaAngle(negativeQuaterniongotoCenter.y, multiTargetObject[i].rotation.eulerAngles.y));
                         if(degreeDiff < PlayerSettings.Level_Radius_Rotation)
                         {
                             visibleState = true;
