@@ -60,6 +60,7 @@ namespace Evdarel
         private bool _wasKinematic;
         private IEnumerator rumbleChassisCacheRoutine;
         private IEnumerator rumbleWeaponCacheRoutine;
+        private List<IEnumerator> crewRumbleRoutines = new List<IEnumerator>();
 
         public static event Action OnPlayerCollision;
 
@@ -928,10 +929,24 @@ namespace Evdarel
             }
             else
             {
+                Rewired.Player first = null;
+                GameModel.State state = GameView.Instance.CurrentState;
                 foreach (CoopPlayer zeppelinPlayer in ZeppelinCoopPlayerManager.Instance.ZeppelinPlayers)
                 {
                     if (zeppelinPlayer.IsAtStation && zeppelinPlayer.Controller != null)
-                        this.Vibrate(leftMotor, rightMotor, EaseFunctions.None, duration, rumbleType, zeppelinPlayer.Controller);
+                    {
+                        if (first == null)
+                        {
+                            first = zeppelinPlayer.Controller;
+                            this.Vibrate(leftMotor, rightMotor, EaseFunctions.None, duration, rumbleType, first);
+                        }
+                        else if (this.allowRumble && (state == GameModel.State.LEVEL || state == GameModel.State.LEVEL_RISE || state == GameModel.State.DIVE))
+                        {
+                            IEnumerator routine = this.VibrateRoutine(leftMotor, rightMotor, EaseFunctions.None, zeppelinPlayer.Controller, duration);
+                            this.crewRumbleRoutines.Add(routine);
+                            ((MonoBehaviour)this).StartCoroutine(routine);
+                        }
+                    }
                 }
             }
         }
@@ -942,6 +957,9 @@ namespace Evdarel
                 ((MonoBehaviour)this).StopCoroutine(this.rumbleChassisCacheRoutine);
             if (this.rumbleWeaponCacheRoutine != null)
                 ((MonoBehaviour)this).StopCoroutine(this.rumbleWeaponCacheRoutine);
+            foreach (IEnumerator routine in this.crewRumbleRoutines)
+                ((MonoBehaviour)this).StopCoroutine(routine);
+            this.crewRumbleRoutines.Clear();
             foreach (CoopPlayer zeppelinPlayer in ZeppelinCoopPlayerManager.Instance.ZeppelinPlayers)
             {
                 if (zeppelinPlayer.Controller != null)
