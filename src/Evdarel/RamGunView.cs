@@ -1,4 +1,5 @@
 using System.Collections;
+using System.Collections.Generic;
 using UnityEngine;
 
 namespace Evdarel
@@ -90,6 +91,7 @@ namespace Evdarel
                                                             Model.raycastRange);
             if (newTargets.Length > 0)
             {
+                HashSet<ISkyActorView> damagedActors = new HashSet<ISkyActorView>();
                 for (int i = 0; i < newTargets.Length; i++)
                 {
                     // Player is not among these tags, so the ram does not damage players.
@@ -99,10 +101,10 @@ namespace Evdarel
                     {
                         ISkyActorView controller = newTargets[i].collider.GetComponentInParent<ISkyActorView>() ?? 
 				   newTargets[i].collider.GetComponentInChildren<ISkyActorView>();
-                        if (controller != null && controller != owner)
+                        if (controller != null && controller != owner && damagedActors.Add(controller))
                         {
-                            // Flat damage each time a collider is hit; an actor hit through
-                            // several colliders takes damage once for each.
+                            // Flat damage once per actor, even when several of its colliders
+                            // are hit.
                             controller.GotAttackedBy(owner, Model.attackDamage * damageAmplifier);
                         }
                     }
