@@ -43,12 +43,12 @@ namespace Evdarel
         private void OnScroll(InputActionEventData data)
         {
             var axis = data.GetAxis();
-            // The 0.1 dead zone keeps resting stick noise from moving the list. The raw axis is
-            // added straight to a 0–1 scrollbar value, so a full deflection moves it by up to a
-            // whole list length each frame.
+            // The 0.1 dead zone keeps resting stick noise from moving the list. The axis is
+            // scaled by frame time before it is added to a 0–1 scrollbar value, so a full
+            // deflection moves it by up to a whole list length each second.
             if (Mathf.Abs(axis) > 0.1f)
             {
-                FishScroll.verticalScrollbar.value += axis;
+                FishScroll.verticalScrollbar.value += axis * Time.unscaledDeltaTime;
             }
         }
 
