@@ -29,11 +29,11 @@ namespace Evdarel.SaveSystem.Registrar
         }
 
         public void RegisterSaveable(SType.SaveType saveType, ISaveable saveable) {
-            // The duplicate check searches every save type but only runs when this save type
-            // already has an entry. A saveable registered under a different type can therefore be
+            // The duplicate check searches only this save type and only runs when it already has
+            // an entry. A saveable registered under a different type can therefore be
             // registered again.
             if (_saveableMapping.ContainsKey(saveType)) {
-                var alreadyRegistered = _saveableMapping.Values.SelectMany(x => x)
+                var alreadyRegistered = _saveableMapping[saveType]
                     .FirstOrDefault(x => ReferenceEquals(x.Saveable, saveable));
                 if (alreadyRegistered != null) {
                     Debug.Log("Saveable already registered in registrar, discarding call.");
