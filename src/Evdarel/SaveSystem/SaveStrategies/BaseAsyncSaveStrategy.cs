@@ -17,6 +17,7 @@ namespace Evdarel.SaveSystem.SaveStrategies
         private readonly IList<ThreadContext> _contexts;
 
         private object _contextsLock;
+        private readonly object _actionLock = new object();
 
         protected class AsyncReturnValue<T>  
         {
@@ -51,10 +52,13 @@ namespace Evdarel.SaveSystem.SaveStrategies
                 _contexts.Add(context);
 
                 var thread = new Thread(() => {
-                    // The worker holds the shared lock for the whole action. Other jobs, and the
-                    // main-thread poll, wait until it finishes.
-                    lock (_contextsLock) {
-                        context.ReturnValue = action();
+                    // The worker holds a separate lock for the whole action, so other jobs wait until
+                    // it finishes. The shared lock is only held to store the result.
+                    lock (_actionLock) {
+                        var result = action();
+                        lock (_contextsLock) {
+                            context.ReturnValue = result;
+                        }
                     }
                 });
 
@@ -74,8 +78,8 @@ namespace Evdarel.SaveSystem.SaveStrategies
                 context.Thread = thread;
                 context.Callback = internalCallback;
 
-                // The thread starts while the lock is still held. The worker blocks until RunAsync
-                // returns, and the context is already in the list by then.
+                // The thread starts while the lock is still held. The context is already in the
+                // list before the worker starts.
                 thread.Start();
             }
         }
