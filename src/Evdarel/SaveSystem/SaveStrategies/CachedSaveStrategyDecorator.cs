@@ -265,15 +265,15 @@ namespace Evdarel.SaveSystem.SaveStrategies
         }
 
         /// <summary>
-        /// Callbacks run before the queue is cleared and the type freed; a callback that starts a
-        /// new request of the same kind during this loop is queued but does not start a call, since
-        /// the type is still busy.
+        /// The queue is cleared and the type freed before callbacks run; a callback that starts a
+        /// new request of the same kind during this loop starts a new call of its own.
         /// </summary>
         private void OnGenericEvent<T>(SaveType saveType, OperationMap<T> map, CallbackData<T> data)
         {
-            map.GetCallbacks(saveType).ForEach((callback) => callback(data));
+            var callbacks = map.GetCallbacks(saveType).ToList();
             map.ClearCallbacks(saveType);
             map.SetSaveTypeBusy(saveType, false);
+            callbacks.ForEach((callback) => callback(data));
         }
     }
 }
