@@ -73,7 +73,8 @@ namespace Evdarel.SaveSystem.SaveStrategies {
     /// <param name="callback"></param>
     public void SaveFileExists(Action<CallbackData<bool>> callback) {
       // Until the first answer arrives, callers are queued so only one request reaches the wrapped
-      // strategy; any later call is answered from PlayerPrefHelper without touching storage.
+      // strategy; any later call is answered from PlayerPrefHelper without touching storage until
+      // a save or delete completes, which makes the next call ask the wrapped strategy again.
       if (_firstRequest) {
         _firstRequestCallbacks.Add(callback);
         if (!_isDoingFirstRequest) {
@@ -100,7 +101,10 @@ namespace Evdarel.SaveSystem.SaveStrategies {
     }
 
     public void Save(SaveType saveType, IDictionary<string, object> map, Action<CallbackData<object>> callback) {
-      _strategy.Save(saveType, map, callback);
+      _strategy.Save(saveType, map, data => {
+        _firstRequest = true;
+        callback(data);
+      });
     }
 
     public void Load(SaveType saveType, IDictionary<string, Type> typeMap, Action<CallbackData<IDictionary<string, object>>> callback) {
@@ -108,10 +112,12 @@ namespace Evdarel.SaveSystem.SaveStrategies {
     }
 
     public void Delete(SaveType saveType, Action<CallbackData<object>> callback) {
-      // The flag is cleared before the delete is issued, so it stays false even if the delete
-      // fails.
-      PlayerPrefHelper.HasSaveGame = false;
-      _strategy.Delete(saveType, callback);
+      // After the delete completes, the next existence check asks the wrapped strategy again,
+      // because save files of other types may remain.
+      _strategy.Delete(saveType, data => {
+        _firstRequest = true;
+        callback(data);
+      });
     }
   }
 }
