@@ -40,7 +40,7 @@ namespace Evdarel.SaveSystem.SaveStrategies {
       var specialSaveTypes = SpecialSaveTypesArray;
       // A key matches when it contains a special type's name anywhere, ignoring case, so a key
       // such as "OptionsBackup" also matches.
-      return specialSaveTypes.Select(type => type.ToString()).Any(type => saveType.IndexOf(type, StringComparison.OrdinalIgnoreCase) != -1);
+      return !specialSaveTypes.Select(type => type.ToString()).Any(type => saveType.IndexOf(type, StringComparison.OrdinalIgnoreCase) != -1);
     }
   }
 }
