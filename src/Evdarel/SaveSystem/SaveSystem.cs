@@ -419,6 +419,7 @@ namespace Evdarel.SaveSystem
             beforeLoadMethods.ForEach(x => x.Second.Invoke(x.First, new object[] { }));
 
             // populate objects with data
+            var storedVersion = _saveMetaData.GetVersionOfSaveType(saveType);
             foreach (var key in memberMap.Keys)
             {
                 var memberInfo = memberMap[key].MemberInfo;
@@ -430,7 +431,7 @@ namespace Evdarel.SaveSystem
                 if (value == null) continue;
 
                 // Migrate if necessary
-                if (_saveMetaData.GetVersionOfSaveType(saveType) != _saveMetaData.LatestSaveVersion)
+                if (storedVersion != _saveMetaData.LatestSaveVersion)
                 {
                     var migrate = memberMap[key].MigrateMethodInfo;
                     if (migrate != null)
@@ -442,7 +443,7 @@ namespace Evdarel.SaveSystem
                         var migrationData = migrate.Invoke(memberMap[key].Saveable, new object[]
                                 {
                                     new MigrationData(memberMap[key].MemberInfo, value),
-                                    _saveMetaData.GetVersionOfSaveType(saveType),
+                                    storedVersion,
                                     _saveMetaData.LatestSaveVersion
                                 }) as
                             MigrationData;
