@@ -272,6 +272,7 @@ namespace Evdarel.SaveSystem
             message.button2Details = okButton;
 
             Announcer.Instance.ShowModal(message);
+            yield return null;
             _announcerCoroutine = null;
         }
 
@@ -305,7 +306,7 @@ namespace Evdarel.SaveSystem
 
             // At most one check runs at a time; a result that arrives while one is pending is not
             // announced.
-            if (_announcerCoroutine == null)
+            if (_announcerCoroutine == null && args.State == ResultState.Corrupt)
             {
                 _announcerCoroutine = MonoParent.Instance.StartCoroutine(CheckErrorAndAnnounce(args));
             }
@@ -318,7 +319,7 @@ namespace Evdarel.SaveSystem
                 SaveLoadIndicator.Instance.StopLoadingIndicator();
             }
 
-            if (_announcerCoroutine == null)
+            if (_announcerCoroutine == null && args.State == ResultState.Corrupt)
             {
                 _announcerCoroutine = MonoParent.Instance.StartCoroutine(CheckErrorAndAnnounce(args));
             }
