@@ -10,6 +10,17 @@ namespace Evdarel.SaveSystem.Serializables.Decorators
 			Value = gameObject.GetComponent<T>();
 		}
 
-		protected T Value { get; private set; }
+		private T _value;
+
+		protected T Value
+		{
+			get
+			{
+				if (_value == null)
+					_value = gameObject.GetComponent<T>();
+				return _value;
+			}
+			private set { _value = value; }
+		}
 	}
 }
