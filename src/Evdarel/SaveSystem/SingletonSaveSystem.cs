@@ -98,7 +98,7 @@ namespace Evdarel.SaveSystem
         public static void Disable()
         {
             // Does nothing if Instance has never been read.
-            if (_instance == null)
+            if (_instance == null || _instanceCopy != null)
             {
                 return;
             }
@@ -122,6 +122,7 @@ namespace Evdarel.SaveSystem
 
             _instance = null;
             _instance = _instanceCopy;
+            _instanceCopy = null;
         }
 
         #endregion Platform Dependency
