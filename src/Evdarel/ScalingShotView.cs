@@ -12,8 +12,7 @@ namespace Evdarel
 
         public override void Awake()
         {
-            // Set in Awake only, so pooled reuse carries on with the gravity speed reached
-            // earlier.
+            // Set in Awake, and again when a new flight starts with a zero life timer.
             fakeGravity = Model.fakeGravityStart;
             base.Awake();
         }
@@ -22,6 +21,9 @@ namespace Evdarel
         {
             if (GameView.Instance.Paused || !enabled)
                 return;
+
+            if (Model.LifeTimer <= 0f)
+                fakeGravity = Model.fakeGravityStart;
 
 
             Model.LifeTimer += Time.fixedDeltaTime;
