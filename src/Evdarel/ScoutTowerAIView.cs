@@ -66,7 +66,7 @@ namespace Evdarel {
                         StopPathfinding();
                         isHealing = true;
                     }
-                    else
+                    else if (!isNearStation)
                     {
                         isHealing = false;
                         StartPathfinding(new VecOrTrans(healthStation.AirplaneDock.position), Model.standardRepathRate);
