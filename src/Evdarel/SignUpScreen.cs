@@ -139,6 +139,7 @@ namespace Evdarel
                 // extra columns to the line.
                 var person = FirstName.text + "," + LastName.text + "," + EMail.text + "," + genderString;
                 WriteToFile(person);
+                Reset();
                 GameView.Instance.SetGameState(GameModel.State.MAIN_MENU);
             }
         }
