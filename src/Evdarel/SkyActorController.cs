@@ -111,8 +111,9 @@ namespace Evdarel
       }
       else if (Model.myType == ActorType.Player)
       {
-        AnalyticsCommon.GUAEventHit(AnalyticsCommon.EvCategory.PlayerDeathInteraction,
-                                    AnalyticsCommon.EvAction.GoldenShotActorType, System.Enum.GetName(typeof(ActorType), attacker.ActorType));
+        if (attacker != null)
+          AnalyticsCommon.GUAEventHit(AnalyticsCommon.EvCategory.PlayerDeathInteraction,
+                                      AnalyticsCommon.EvAction.GoldenShotActorType, System.Enum.GetName(typeof(ActorType), attacker.ActorType));
         AnalyticsCommon.GUAEventHit(AnalyticsCommon.EvCategory.PlayerDeathInteraction,
                                     AnalyticsCommon.EvAction.GoldenShotStats, AnalyticsCommon.EvLabel.Damage,
                                     System.Convert.ToInt64(damage));
