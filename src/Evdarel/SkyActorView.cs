@@ -56,6 +56,7 @@ namespace Evdarel
         private float durationToReach;
         private float boostFactor;
         private float boostLerp;
+        private Coroutine diveRoutine;
 
         [SerializeField]
         private bool _isDraggable = true;
@@ -244,7 +245,7 @@ namespace Evdarel
             myRigidbody.isKinematic = false;
             myRigidbody.useGravity = true;
 
-            StartCoroutine(GoDiveRoutine(duration, destroy));
+            diveRoutine = StartCoroutine(GoDiveRoutine(duration, destroy));
         }
 
         public void SetColliders(bool active)
@@ -329,9 +330,9 @@ namespace Evdarel
 
         public void StopDive()
         {
-            // StopCoroutine by name only stops coroutines that were started by name. GoDive starts
-            // the routine through the IEnumerator overload.
-            StopCoroutine("GoDiveRoutine");
+            // Stops the routine that GoDive started, if there is one.
+            if (diveRoutine != null)
+                StopCoroutine(diveRoutine);
         }
 
         private IEnumerator GoDiveRoutine(float duration, bool destroy = true)
@@ -472,10 +473,12 @@ namespace Evdarel
                 Model.NoHealthBar)
                 return;
 
-            // Destroy here gets the component, not its GameObject, so the old circle object stays
-            // in the scene.
+            // The old circle is unsubscribed and its GameObject removed from the scene.
             if (UIHealthCircle != null)
-                Destroy(UIHealthCircle);
+            {
+                Model.healthSystem.OnHealthChanged -= UIHealthCircle.OnHealthChanged;
+                Destroy(UIHealthCircle.gameObject);
+            }
 
             GameObject go = Instantiate(ItemManagerView.Instance.Model.UIHealthCircle.gameObject,
                                         transform.position,
@@ -693,7 +696,7 @@ namespace Evdarel
                 // InverseLerp clamps to 0..1, so the speed never passes originalSpeed *
                 // boostFactor. A durationToReach of 0 makes the lerp jump straight to the end
                 // value.
-                boostLerp = Mathf.InverseLerp(0, durationToReach, boostTime);
+                boostLerp = durationToReach > 0 ? Mathf.InverseLerp(0, durationToReach, boostTime) : 1f;
 
                 var lerpSpeed = Mathf.Lerp(originalSpeed, originalSpeed * boostFactor, boostLerp);
 
@@ -935,14 +938,14 @@ namespace Evdarel
 
             var arr = new List<ISkyActorView>();
 
-            // This branch walks from Last backwards, so it returns the oldest len attackers,
-            // oldest first, not the newest. With len 2 and history [C, B, A] (newest first) the
-            // result is [A, B].
-            LinkedListNode<ISkyActorView> n = lastHitStack.Last;
+            // This branch walks from First forwards, so it returns the newest len attackers,
+            // newest first. With len 2 and history [C, B, A] (newest first) the
+            // result is [C, B].
+            LinkedListNode<ISkyActorView> n = lastHitStack.First;
             foreach (int i in Enumerable.Range(0, len))
             {
                 arr.Add(n.Value);
-                n = n.Previous;
+                n = n.Next;
             }
 
             return arr.ToArray();
@@ -979,16 +982,13 @@ namespace Evdarel
                 }
                 else
                 {
-                    if (OnFriendlyFire != null)
-                    {
-                        // When friendly fire is not counted, the hit is dropped, but only when
-                        // someone subscribes to OnFriendlyFire. With no listeners, friendly damage
-                        // still goes through.
-                        if (Model.DontCountFriendlyFire)
-                            return;
+                    // When friendly fire is not counted, the hit is dropped, whether or not
+                    // someone subscribes to OnFriendlyFire.
+                    if (Model.DontCountFriendlyFire)
+                        return;
 
+                    if (OnFriendlyFire != null)
                         OnFriendlyFire(this, new EventArgs<ISkyActorView>(attacker));
-                    }
                 }
             }
 
