@@ -88,9 +88,8 @@ namespace Evdarel {
 
 
     /// <summary>
-    /// Expects each button to have the highlight Image at child(0).child(0). Children still pending
-    /// Destroy are counted here, so an index can point past SmartBombs if the container holds more
-    /// children than bombs.
+    /// Expects each button to have the highlight Image at child(0).child(0). An index can point
+    /// past SmartBombs if the container holds more children than bombs.
     /// </summary>
     private void updateSelection() {
       for (int i = 0; i < ButtonContainer.childCount; i++) {
@@ -109,8 +108,8 @@ namespace Evdarel {
     }
 
     /// <summary>
-    /// Destroy is deferred until the end of the frame, so old buttons are still children while the
-    /// new ones are added, and the container briefly holds both sets.
+    /// Old buttons are detached from the container before their deferred Destroy, so only the
+    /// new set remains as children.
     /// </summary>
     private void spawnPossibleSmartBombs() {
       clearButtons();
@@ -137,8 +136,10 @@ namespace Evdarel {
 
     private void clearButtons() {
       int childs = ButtonContainer.childCount;
-      for (int i = 0; i < childs; i++) {
-        GameObject.Destroy(ButtonContainer.GetChild(i).gameObject);
+      for (int i = childs - 1; i >= 0; i--) {
+        Transform child = ButtonContainer.GetChild(i);
+        child.SetParent(null);
+        GameObject.Destroy(child.gameObject);
       }
     }
 
