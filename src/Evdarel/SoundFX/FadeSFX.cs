@@ -49,8 +49,8 @@ namespace Evdarel.SoundFX {
 
             var relative = _timer - _delay;
             // Outside the fade window the volume stays at its last value.
-            if (_timer > _delay && relative < _fadeTime) {
-                var t = relative / _fadeTime;
+            if (_timer > _delay && relative - Time.deltaTime < _fadeTime) {
+                var t = Mathf.Min(relative / _fadeTime, 1f);
                 AudioSFX.volume = _fadeCurve.Evaluate(_fadeIn ? t : 1f - t);
             }
         }
