@@ -56,6 +56,10 @@ namespace Evdarel
 
         private IEnumerator SpawnFishesRoutine(IPlaceHolderSpawner[] spawners, int numFishesToSpawn)
         {
+            if (spawners.Length == 0)
+            {
+                yield break;
+            }
             do
             {
                 // The array is shuffled in place, which reorders the caller's array.
@@ -80,7 +84,7 @@ namespace Evdarel
                     // One spawn per frame spreads the work out.
                     yield return null;
                 }
-                // An empty spawner array subtracts zero, so a positive count would loop forever.
+                // An empty spawner array would subtract zero, so it ends the routine before the loop.
                 numFishesToSpawn -= spawners.Length;
             } while (numFishesToSpawn > 0);
             yield break;
