@@ -41,6 +41,7 @@ namespace Evdarel
                 case GameModel.State.CRASH_HOME:
                 case GameModel.State.CUSTOMISATION:
                     hideDrones();
+                    running = false;
                     break;
 
                 case GameModel.State.PAUSE:
@@ -183,7 +184,7 @@ namespace Evdarel
             {
                 if (Model.isSingleBullet)
                 {
-                    for (int i = 0; i > spawnedDrones.Count; i++)
+                    for (int i = spawnedDrones.Count - 1; i >= 0; i--)
                     {
                         LaunchADrone(i);
                     }
