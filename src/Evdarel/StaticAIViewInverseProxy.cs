@@ -17,6 +17,7 @@ public class StaticAIViewInverseProxy<M, C> : PlaneAIView<M, C> where M : PlaneA
 		/// Any level change removes the object.
 		/// </summary>
 		void LevelChanged(object sender, EventArgs<int> args) { 
+			LevelModel.OnLevelChanged -= this.LevelChanged;
 			Controller.LayerChanged(args.Value);
 			gameObject.SetActive(Model.IsReallyActive);
 			UnityEngine.Object.Destroy(gameObject);
