@@ -55,7 +55,7 @@ namespace Evdarel
                         GameView.Instance.SetGameState(GameModel.State.START);
                     }
                 }
-                else if(idleTimer > GameModeSettings.Current.IdleTime )
+                else if((idleTimer += Time.deltaTime) > GameModeSettings.Current.IdleTime )
                 {
 
                     idleTimer = 0f;
@@ -83,6 +83,9 @@ namespace Evdarel
             // Without Rewired ready there is no player, and no start button is selected.
             if(ReInput.isReady == false) { return; }
             player = ReInput.players.GetPlayer(PlayerID);
+            checkForIdle = true;
+            player.AddInputEventDelegate(OnAnyInput, UpdateLoopType.Update);
+            RegisterUpdate();
             StartCoroutine(SetSelectedGO());
         }
         public virtual void OnDisable()
