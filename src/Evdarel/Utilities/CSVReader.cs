@@ -62,6 +62,9 @@ namespace Evdarel.Utilities {
                         line = string.Empty;
                     }
                 } else {
+                    if (line.IndexOf(delimeter) == -1 && line.Length > 0) {
+                        break;
+                    }
                     list.Add(line.Substring(0, System.Math.Max(line.IndexOf(delimeter), 0)).Replace("\"\"", "\""));
                     line = line.Substring(line.IndexOf(delimeter) + 1);
                 }
