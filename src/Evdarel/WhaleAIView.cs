@@ -286,6 +286,8 @@ namespace Evdarel
             // here against squared velocity.
             while (Model.R.velocity.sqrMagnitude > Model.speed)
             {
+                if (enemy == null)
+                    break;
                 Vector3 dirToEnemy = enemy.position - transform.position;
                 Model.R.AddForce(dirToEnemy * Model.R.mass * Model.RamForce, ForceMode.Force);
                 yield return null;
