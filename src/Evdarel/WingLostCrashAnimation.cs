@@ -56,7 +56,7 @@ namespace Evdarel
             Vector3 currentPos = transform.position;
             if(currentPos.y > targetPos.y) {
 
-                rigid.AddForce(transform.forward * 5f * rigid.mass, ForceMode.Acceleration);
+                rigid.AddForce(transform.forward * 5f, ForceMode.Acceleration);
 
                 // Progress is measured by height, so l goes 0 to 1 as the plane falls from its
                 // start to the hinge's height.
