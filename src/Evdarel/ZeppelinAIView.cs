@@ -287,15 +287,15 @@ namespace Evdarel
 		private void InitiateStage(int stagenumber)
 		{
 			RepositoryItem wpn1 = GameView.Instance.Inventory.GetItemByID(Model.weaponStagesFront[stagenumber]);
-			// The backing fields are passed directly, not the properties, so the groups must
-			// already be built when a stage changes.
-			ReplaceWeapons(_frontWeapons, wpn1.prefab, wpn1.model.gamePrefab);
+			// The group properties are passed, so the groups are built on demand if a stage
+			// changes before any getter has run.
+			ReplaceWeapons(FrontWeapons, wpn1.prefab, wpn1.model.gamePrefab);
 			RepositoryItem wpn2 = GameView.Instance.Inventory.GetItemByID(Model.weaponStagesBack[stagenumber]);
-			ReplaceWeapons(_backWeapons, wpn2.prefab, wpn2.model.gamePrefab);
+			ReplaceWeapons(BackWeapons, wpn2.prefab, wpn2.model.gamePrefab);
 			RepositoryItem wpn3 = GameView.Instance.Inventory.GetItemByID(Model.weaponStagesLeft[stagenumber]);
-			ReplaceWeapons(_leftWeapons, wpn3.prefab, wpn3.model.gamePrefab);
+			ReplaceWeapons(LeftWeapons, wpn3.prefab, wpn3.model.gamePrefab);
 			RepositoryItem wpn4 = GameView.Instance.Inventory.GetItemByID(Model.weaponStagesRight[stagenumber]);
-			ReplaceWeapons(_rightWeapons, wpn4.prefab, wpn4.model.gamePrefab);
+			ReplaceWeapons(RightWeapons, wpn4.prefab, wpn4.model.gamePrefab);
 
             InitiateStageEnemies(stagenumber);
         }
