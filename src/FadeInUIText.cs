@@ -70,6 +70,7 @@ public class FadeInUIText : MonoBehaviour {
 				}
 				else {
 					EndThis();
+					return;
 				}
 			}
 
