@@ -225,7 +225,8 @@ public class LayerBasedSpawner : MonoBehaviour
         int currentLayer = GameView.Instance.LevelView.CurrentLayer;
 
         // get settings for this
-        SpawnSettings mySpawnSettings = SpawnOnLayers.Find(s => s.Layer.Equals(currentLayer));
+        SpawnSettings mySpawnSettings = SpawnOnLayers.Find(s => s.Layer.Equals(currentLayer)) ??
+                                        SpawnOnLayers.Find(s => s.Layer.Equals(actorWillSpawnOnLevel));
 
         Vector3 randomPos = Vector3.zero;
 
@@ -273,7 +274,7 @@ public class LayerBasedSpawner : MonoBehaviour
         
         //Gunmetal Setup
         TradeInterfaceGunmetal tradeInterfaceGunmetal = spawn.GetComponent<TradeInterfaceGunmetal>();
-        if (tradeInterfaceGunmetal != null)
+        if (tradeInterfaceGunmetal != null && mySpawnSettings != null)
         {
             tradeInterfaceGunmetal.SetWeaponIDs(mySpawnSettings.WeaponIDs);
             tradeInterfaceGunmetal.SetSwapPrice(mySpawnSettings.PriceToSwap);
