@@ -291,6 +291,7 @@ public class Level : MonoBehaviour
 	private void OnDestroy()
 	{
 		GameModel.RemoveOnGameStateChanged(OnGameStateChanged);
+		SingletonSaveSystem.Instance.OnFinishLoad.Unsubscribe(OnSaveGameLoaded);
 	}
 
 	private void OnGameStateChanged(object sender, EventArgs<GameModel.State> e)
