@@ -327,7 +327,7 @@ public class MinkWhaleController : MonoListener
 		base.transform.position = heightLerp;
 		// The force is applied until the squared velocity falls to FishModel.speed, which is
 		// compared as if it were a squared speed.
-		while (FishModel.R.velocity.sqrMagnitude > FishModel.speed)
+		while (enemy != null && FishModel.R.velocity.sqrMagnitude > FishModel.speed)
 		{
 			Vector3 dirToEnemy = enemy.position - base.transform.position;
 			FishModel.R.AddForce(dirToEnemy * FishModel.R.mass * FishModel.RamForce, ForceMode.Force);
