@@ -120,7 +120,7 @@ public class ReWiredButtonRecognizer : MonoBehaviour {
 		var last = player.controllers.GetLastActiveController(ControllerType.Joystick);
 
 		// Rebuilt on every input event, one "id: name" line per element of the joystick.
-		List<ControllerElementIdentifier> layouts = last.ElementIdentifiers.ToList();
+		List<ControllerElementIdentifier> layouts = last != null ? last.ElementIdentifiers.ToList() : new List<ControllerElementIdentifier>();
 		foreach (var l in layouts)
 		{   
 			layout += l.id + ": " + l.name + "\n";
