@@ -123,7 +123,7 @@ public class SkinsSwitchPanel : MonoBehaviour
 
     /// <summary>
     /// After a skin changes, rebuilds the other slot panels that share the same base object, then
-    /// this slot's own panel. The partType passed to them is the changed slot, not their own.
+    /// this slot's own panel. Each panel is rebuilt with its own slot and its own current skin.
     /// </summary>
     void skinChangeTo(Evdarel.Items.SkinItemView siv, Evdarel.GameStatusManagerModel.AirplaneSlotType partType)
     {
@@ -132,33 +132,33 @@ public class SkinsSwitchPanel : MonoBehaviour
             case Evdarel.GameStatusManagerModel.AirplaneSlotType.CHASSIS:
                 if (HangarScreen.CurrentEngineSkin != null && HangarScreen.CurrentEngineSkin.Model.ChassiBaseObject == siv.Model.ChassiBaseObject)
                 {
-                    HangarScreen.EngineSkins.populatePanelWithSelection(siv, partType);
+                    HangarScreen.EngineSkins.populatePanelWithSelection(HangarScreen.CurrentEngineSkin.Model.EngineBaseObject.Model.CurrentSkin, Evdarel.GameStatusManagerModel.AirplaneSlotType.ENGINE);
                 }
                 if (HangarScreen.CurrentWingSkin != null && HangarScreen.CurrentWingSkin.Model.ChassiBaseObject == siv.Model.ChassiBaseObject)
                 {
-                    HangarScreen.WingsSkins.populatePanelWithSelection(siv, partType);
+                    HangarScreen.WingsSkins.populatePanelWithSelection(HangarScreen.CurrentWingSkin.Model.WingsBaseObject.Model.CurrentSkin, Evdarel.GameStatusManagerModel.AirplaneSlotType.WINGS);
                 }
                 HangarScreen.ChassiSkins.populatePanelWithSelection(siv, partType);
                 break;
             case Evdarel.GameStatusManagerModel.AirplaneSlotType.ENGINE:
                 if (HangarScreen.CurrentChassiSkin != null && HangarScreen.CurrentChassiSkin.Model.EngineBaseObject == siv.Model.EngineBaseObject)
                 {
-                    HangarScreen.ChassiSkins.populatePanelWithSelection(siv, partType);
+                    HangarScreen.ChassiSkins.populatePanelWithSelection(HangarScreen.CurrentChassiSkin.Model.ChassiBaseObject.Model.CurrentSkin, Evdarel.GameStatusManagerModel.AirplaneSlotType.CHASSIS);
                 }
                 if (HangarScreen.CurrentWingSkin != null && HangarScreen.CurrentWingSkin.Model.EngineBaseObject == siv.Model.EngineBaseObject)
                 {
-                    HangarScreen.WingsSkins.populatePanelWithSelection(siv, partType);
+                    HangarScreen.WingsSkins.populatePanelWithSelection(HangarScreen.CurrentWingSkin.Model.WingsBaseObject.Model.CurrentSkin, Evdarel.GameStatusManagerModel.AirplaneSlotType.WINGS);
                 }
                 HangarScreen.EngineSkins.populatePanelWithSelection(siv, partType);
                 break;
             case Evdarel.GameStatusManagerModel.AirplaneSlotType.WINGS:
                 if (HangarScreen.CurrentEngineSkin != null && HangarScreen.CurrentEngineSkin.Model.WingsBaseObject == siv.Model.WingsBaseObject)
                 {
-                    HangarScreen.EngineSkins.populatePanelWithSelection(siv, partType);
+                    HangarScreen.EngineSkins.populatePanelWithSelection(HangarScreen.CurrentEngineSkin.Model.EngineBaseObject.Model.CurrentSkin, Evdarel.GameStatusManagerModel.AirplaneSlotType.ENGINE);
                 }
                 if (HangarScreen.CurrentChassiSkin != null && HangarScreen.CurrentChassiSkin.Model.WingsBaseObject == siv.Model.WingsBaseObject)
                 {
-                    HangarScreen.ChassiSkins.populatePanelWithSelection(siv, partType);
+                    HangarScreen.ChassiSkins.populatePanelWithSelection(HangarScreen.CurrentChassiSkin.Model.ChassiBaseObject.Model.CurrentSkin, Evdarel.GameStatusManagerModel.AirplaneSlotType.CHASSIS);
                 }
                 HangarScreen.WingsSkins.populatePanelWithSelection(siv, partType);
                 break;
