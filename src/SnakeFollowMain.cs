@@ -439,6 +439,7 @@ public class SnakeFollowMain : MonoBehaviour, IFollowTransform
             // behind it; they spawn at the last segment's position.
             if (GameView.Instance.LevelView.Player0.Hooked != null &&
                 GameView.Instance.LevelView.Player0.Hooked.transform.IsChildOf(transform.parent) &&
+                MySegments.LastOrDefault() != null &&
                 relativePlayerPositionZ == RelativePlayerPositionEnum.BACK)
             {
                 Transform mine = GameView.Instance.GetObjectFromPool(MineShotPrefab.gameObject,
@@ -449,6 +450,7 @@ public class SnakeFollowMain : MonoBehaviour, IFollowTransform
         {
             if (GameView.Instance.LevelView.PlayerCoop.Hooked != null &&
                 GameView.Instance.LevelView.PlayerCoop.Hooked.transform.IsChildOf(transform.parent) &&
+                MySegments.LastOrDefault() != null &&
                 relativePlayerPositionZ == RelativePlayerPositionEnum.BACK)
             {
                 Transform mine = GameView.Instance.GetObjectFromPool(MineShotPrefab.gameObject,
