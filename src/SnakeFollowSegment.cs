@@ -172,6 +172,12 @@ public class SnakeFollowSegment : MonoBehaviour, IFollowTransform
         if (droneRotCoroutine!=null)
         {
             StopCoroutine(droneRotCoroutine);
+            if (droneTurnPending)
+            {
+                droneMountHolder.localRotation = pendingDroneRot;
+                CycleActiveDrones(pendingDroneDir);
+                droneTurnPending = false;
+            }
         }
 
         droneRotCoroutine = rotateDronesRoutine(dir);        
@@ -292,6 +298,9 @@ public class SnakeFollowSegment : MonoBehaviour, IFollowTransform
     }
 
     IEnumerator droneRotCoroutine;
+    private bool droneTurnPending;
+    private Quaternion pendingDroneRot;
+    private int pendingDroneDir;
     /// <summary>
     /// Full turn sequence: tilt the shark part out, turn the drone holder, shift the active
     /// indices, then tilt the shark part back. The tail skips both tilts.
@@ -302,6 +311,9 @@ public class SnakeFollowSegment : MonoBehaviour, IFollowTransform
         // further droneMountTurnAngel * dir degrees.
         Vector3 currentDroneRot = droneMountHolder.localRotation.eulerAngles;
         Vector3 targetDroneRot = currentDroneRot + new Vector3(0, 0, droneMountTurnAngel * dir);
+        pendingDroneRot = Quaternion.Euler(targetDroneRot);
+        pendingDroneDir = dir;
+        droneTurnPending = true;
         Vector3 sharkThingBefore = new Vector3(0f, 0f, 0f);
         Vector3 sharkThingTarget = new Vector3(-35, 0, 0);
 
@@ -334,6 +346,7 @@ public class SnakeFollowSegment : MonoBehaviour, IFollowTransform
         // Indices change only after the turn, so the drones activated are the ones that turned
         // into place.
         CycleActiveDrones(dir);
+        droneTurnPending = false;
         activateDrones(activeDrones);
 
         if (!isLast)
