@@ -145,7 +145,7 @@ public class SoundEnvironmentController : MonoBehaviour {
         ac.speakerMode = AudioSpeakerMode.Stereo;
         ac.dspBufferSize = 1024;
         // Same values in every mode, so a mode change changes only the speaker mode.
-        ac.sampleRate = 48;
+        ac.sampleRate = 48000;
         ac.numRealVoices = 32;
         ac.numVirtualVoices = 512;
         resetAudioSettings(ac, 0);
@@ -159,7 +159,7 @@ public class SoundEnvironmentController : MonoBehaviour {
             return;
         ac.speakerMode = AudioSpeakerMode.Mode5point1;
         ac.dspBufferSize = 1024;
-        ac.sampleRate = 48;
+        ac.sampleRate = 48000;
         ac.numRealVoices = 32;
         ac.numVirtualVoices = 512;
         resetAudioSettings(ac,1);
@@ -175,7 +175,7 @@ public class SoundEnvironmentController : MonoBehaviour {
             return;
         ac.speakerMode = AudioSpeakerMode.Mode7point1;
         ac.dspBufferSize = 1024;
-        ac.sampleRate = 48;
+        ac.sampleRate = 48000;
         ac.numRealVoices = 32;
         ac.numVirtualVoices = 512;
         resetAudioSettings(ac,2);
@@ -187,14 +187,14 @@ public class SoundEnvironmentController : MonoBehaviour {
         SingletonPlayerPrefs.Instance.SetInt("soundenvironment", 3);
 
         AudioConfiguration ac = AudioSettings.GetConfiguration();
-        ac.speakerMode = AudioSpeakerMode.Prologic;
-        ac.dspBufferSize = 1024;
-        ac.sampleRate = 48;
-        ac.numRealVoices = 32;
-        ac.numVirtualVoices = 512;
-        // Always true after the line above, so this method never resets the audio.
+        // Skipped when Prologic is already active.
         if (ac.speakerMode == AudioSpeakerMode.Prologic)
             return;
+        ac.speakerMode = AudioSpeakerMode.Prologic;
+        ac.dspBufferSize = 1024;
+        ac.sampleRate = 48000;
+        ac.numRealVoices = 32;
+        ac.numVirtualVoices = 512;
         resetAudioSettings(ac, 3);
     }
 }
