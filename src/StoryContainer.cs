@@ -45,6 +45,11 @@ public class StoryContainer : UnityEngine.MonoBehaviour
 		// cut short leaves nothing visible.
 		if (e.Value != GameModel.State.STORY_SCREEN)
 		{
+			if (this.currentPanel >= 0)
+			{
+				this.currentPanel = -1;
+				StoryScreenPanel.Instance.HideStory();
+			}
 			for (int i = 0; i < this.panels.Count; i++)
 			{
 				this.panels[i].gameObject.SetActive(false);
