@@ -125,7 +125,10 @@ public class TradeInterfaceGunmetal : TradeInterface
 
 	public override void FadeToOutrange()
 	{
-		this.hideWeaponToTrade();
+		if (TradeInterfaceGunmetal.weaponToTradeOwner == this)
+		{
+			this.hideWeaponToTrade();
+		}
 		base.FadeToOutrange();
 	}
 
@@ -154,11 +157,13 @@ public class TradeInterfaceGunmetal : TradeInterface
 		GameScreen.Instance.WeaponObjectToTrade.transform.GetChild(0).gameObject.GetComponent<Image>().sprite = this.weaponToTradeSprite;
 		GameScreen.Instance.WeaponObjectToTradePrice.text = this.swapPrice.ToString();
 		GameScreen.Instance.WeaponObjectToTrade.SetActive(true);
+		TradeInterfaceGunmetal.weaponToTradeOwner = this;
 	}
 
 	private void hideWeaponToTrade()
 	{
 		GameScreen.Instance.WeaponObjectToTrade.SetActive(false);
+		TradeInterfaceGunmetal.weaponToTradeOwner = null;
 	}
 
 	private string[] possibleWeaponTrades;
@@ -170,6 +175,8 @@ public class TradeInterfaceGunmetal : TradeInterface
 	private Sprite weaponToTradeSprite;
 
 	private bool swapped;
+
+	private static TradeInterfaceGunmetal weaponToTradeOwner;
 
 	public TradeInterfaceGunmetal.CurrencyTypeEnum CurrencyType;
 
