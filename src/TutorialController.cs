@@ -655,7 +655,7 @@ public class TutorialController : MonoBehaviour
             }
             else
             {
-                ShowTip(currentText, false);
+                ShowTip(Math.Min(currentText, currentMissionSettings.tips.Length - 1), false);
                 allTipsShown = true;
                 setupNewMission = true;
                 foreach (var buttonPrefab in currentMissionSettings.buttonPrefabs)
