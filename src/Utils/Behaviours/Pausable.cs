@@ -80,9 +80,18 @@ namespace Utils.Behaviours
 		#region public
 		public static void TogglePauseAll()
 		{
-			// Destroyed entries are not pruned here, unlike PauseAll and ResumeAll.
-			foreach(Pausable p in Pausables)
+			// Destroyed entries are pruned here, as in PauseAll and ResumeAll.
+			for (int i = Pausables.Count - 1; i >= 0; --i)
 			{
+				var p = Pausables[i];
+
+				if (p == null)
+				{
+					HashedPausables.Remove(Pausables[i]);
+					Pausables.RemoveAt(i);
+					continue;
+				}
+
 				p.TogglePause();
 			}
 		}
