@@ -230,10 +230,10 @@ namespace Utils.Data {
         }
 
         private bool IsNotEmpty( bool row, int index ) {
-            for ( int i = 0; ( !row ) ? i < Columns : i < Rows; i++ ) {
+            for ( int i = 0; ( row ) ? i < Columns : i < Rows; i++ ) {
                 // Only null counts as empty, so for value types T every cell is non-empty and Trim
                 // removes nothing.
-                if ( cells[ ( !row ) ? i : index, ( !row ) ? index : i ] != null )
+                if ( cells[ ( row ) ? i : index, ( row ) ? index : i ] != null )
                     return true;
             }
             return false;
