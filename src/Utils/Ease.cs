@@ -158,7 +158,7 @@ namespace Utils
         {
             // Same cycle parity rule as the curve-based ping-pong: even whole parts of t run from
             // "to" back to "from".
-            return (Mathf.Floor(t) % 2 > 0.0f) ? (GetEase(function, t - Mathf.Floor(t), from, to)) : (GetEase(function, t - Mathf.Floor(t), to, from));
+            return (Mathf.Floor(t) % 2 > 0.0f) ? (GetEase(function, t - Mathf.Floor(t), from, to)) : (GetEase(function, 0.0f, from, to) + GetEase(function, 1.0f, from, to) - GetEase(function, t - Mathf.Floor(t), from, to));
         }
         
         public static Vector2 GetPingPong(EaseFunctions function, float t, Vector2 from, Vector2 to)
@@ -249,7 +249,7 @@ namespace Utils
         /// -cos + 1 starts at 0 and reaches 1 at t = 1; the "+ to" term supplies the 1.
         /// </summary>
         public static float SineEaseIn(float t, float from = 0.0f, float to = 1.0f) { t = Mathf.Clamp(t, 0.0f, 1.0f); return (-to * Mathf.Cos(t * (Mathf.PI / 2.0f)) + to + from); }
-        public static float SineEaseInOut(float t, float from = 0.0f, float to = 1.0f) { t = Mathf.Clamp(t, 0.0f, 1.0f); if((t = t / 0.5f) < 1.0f) return (to / 2.0f * Mathf.Sin(Mathf.PI * t / 2.0f) + from); return (-to / 2.0f * (Mathf.Cos(Mathf.PI * (t = t - 1.0f) / 2.0f) - 2.0f) + from); }
+        public static float SineEaseInOut(float t, float from = 0.0f, float to = 1.0f) { t = Mathf.Clamp(t, 0.0f, 1.0f); if((t = t / 0.5f) < 1.0f) return (-to / 2.0f * (Mathf.Cos(Mathf.PI * t / 2.0f) - 1.0f) + from); return (to / 2.0f * (Mathf.Sin(Mathf.PI * (t = t - 1.0f) / 2.0f) + 1.0f) + from); }
         public static float SineEaseOutIn(float t, float from = 0.0f, float to = 1.0f) { t = Mathf.Clamp(t, 0.0f, 1.0f); return (t < 0.5f) ? (SineEaseOut(t * 2.0f, from, to / 2.0f)) : (SineEaseIn(t * 2.0f - 1.0f, from + to / 2.0f, to / 2.0f)); }
 
         /// <summary>
