@@ -140,8 +140,8 @@ namespace Utils.Helpers
             angle = Mathf.Atan(cartesian.y / cartesian.x);
             if (cartesian.x < 0)
                 angle += Mathf.PI;
-            if (cartesian.y < 0)
-                angle += Mathf.PI;
+            if (cartesian.y < 0 && cartesian.x >= 0)
+                angle += 2 * Mathf.PI;
         }
 
         /// <summary>
@@ -164,8 +164,8 @@ namespace Utils.Helpers
             Vector2 iso = Vector2.zero;
             // With the default tile size this reverses IsometricToPlanar: planar (-1, 0.5) gives
             // iso (1,0) again.
-            iso.x = ((2 * planar.y) - planar.x) / tileWidth;
-            iso.y = ((2 * planar.y) + planar.x) / (tileHeight * 2);
+            iso.x = (planar.y / tileHeight) - (planar.x / tileWidth);
+            iso.y = (planar.y / tileHeight) + (planar.x / tileWidth);
             return iso;
         }
 
