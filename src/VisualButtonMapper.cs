@@ -58,8 +58,8 @@ public class VisualButtonMapper : MonoBehaviour
 
 
     /// <summary>
-    /// When any joystick is connected, the joystick map is used even if this player last used the
-    /// keyboard; the keyboard map is reached only with no joysticks at all.
+    /// When any joystick is connected and this player has one, the joystick map is used even if this
+    /// player last used the keyboard; otherwise the keyboard map is used.
     /// </summary>
     private ControllerMap GetControllerMap(int categoryId, int playerID = 0)
     {
@@ -68,11 +68,14 @@ public class VisualButtonMapper : MonoBehaviour
         if (ReInput.controllers.joystickCount > 0) //Default Joystick
         {
             // Falls back to the player's first assigned joystick when none has been active yet.
-            int joystickId = p.controllers.GetLastActiveController(ControllerType.Joystick)?.id
-                ?? p.controllers.Joysticks.FirstOrDefault().id;
+            int? joystickId = p.controllers.GetLastActiveController(ControllerType.Joystick)?.id
+                ?? p.controllers.Joysticks.FirstOrDefault()?.id;
 
-            // The trailing 0 is the layout ID passed to Rewired.
-            return p.controllers.maps.GetMap<JoystickMap>(joystickId, categoryId, 0);
+            if (joystickId.HasValue)
+            {
+                // The trailing 0 is the layout ID passed to Rewired.
+                return p.controllers.maps.GetMap<JoystickMap>(joystickId.Value, categoryId, 0);
+            }
         }
 
         if (p == null)
@@ -235,6 +238,11 @@ public class VisualButtonMapper : MonoBehaviour
     string getKeyNameByActionID(int actionID, int categoryID, int playerID = 0)
     {
         ControllerMap map = GetKeyboardMap(categoryID, playerID);
+
+        if (map == null)
+        {
+            return string.Empty;
+        }
 
         var ls = map.GetElementMaps().ToList().Find(a => (int)a.actionId == actionID);
         if (ls != null)
