@@ -48,19 +48,22 @@ public class WingSideMeshModifier : MonoBehaviour{
     void removeRightWing ()
     {
 
-        List<Vector3> vertices = new List<Vector3>();
+        List<Vector3> vertices = new List<Vector3>(mesh.vertices);
         List<int> triangles = new List<int>();
 
-        for (int i = 0; i < mesh.triangles.Length; i++)
+        for (int i = 0; i < mesh.triangles.Length; i += 3)
         {
             var t = mesh.triangles[i];
+            var t1 = mesh.triangles[i + 1];
+            var t2 = mesh.triangles[i + 2];
 
-            // Drops indices whose vertex lies at positive local x; vertices at exactly x == 0 are
+            // Drops triangles with a vertex at positive local x; vertices at exactly x == 0 are
             // kept by both sides.
-            if (mesh.vertices[t].x > 0.0f) continue;
+            if (mesh.vertices[t].x > 0.0f || mesh.vertices[t1].x > 0.0f || mesh.vertices[t2].x > 0.0f) continue;
 
             triangles.Add(t);
-            vertices.Add(mesh.vertices[t]);
+            triangles.Add(t1);
+            triangles.Add(t2);
         }
 
         mesh.triangles = triangles.ToArray();
@@ -71,18 +74,21 @@ public class WingSideMeshModifier : MonoBehaviour{
 
     void removeLeftWing ()
     {
-        List<Vector3> vertices = new List<Vector3>();
+        List<Vector3> vertices = new List<Vector3>(mesh.vertices);
         List<int> triangles = new List<int>();
 
-        for (int i = 0; i < mesh.triangles.Length; i++)
+        for (int i = 0; i < mesh.triangles.Length; i += 3)
         {
             var t = mesh.triangles[i];
+            var t1 = mesh.triangles[i + 1];
+            var t2 = mesh.triangles[i + 2];
 
-            // Drops indices whose vertex lies at negative local x.
-            if (mesh.vertices[t].x < 0.0f) continue;
+            // Drops triangles with a vertex at negative local x.
+            if (mesh.vertices[t].x < 0.0f || mesh.vertices[t1].x < 0.0f || mesh.vertices[t2].x < 0.0f) continue;
 
             triangles.Add(t);
-            vertices.Add(mesh.vertices[t]);
+            triangles.Add(t1);
+            triangles.Add(t2);
         }
 
         mesh.triangles = triangles.ToArray();
