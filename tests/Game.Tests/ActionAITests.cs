@@ -169,10 +169,8 @@ namespace Game.Tests
             Assert.NotEqual(at, pirate.transform.position);
         });
 
-        // Rules: a quit from the pause menu takes the level's enemies away, with a helper still flying in from above (not yet
-        // registered with the level, which the quit's clean-up goes by): none is left to wake in the menu.
-        [Fact]
-        public void Rules_AQuitTakesAwayAHelperStillFlyingIn() => Isolated.Run(() =>
+        // The level's pirate, shot twice, and the helper that it calls in, flying in from above.
+        static AISkyActor HelperFlyingIn()
         {
             AISkyActor pirate = InLevel();
             PlayerShot(pirate);
@@ -180,12 +178,31 @@ namespace Game.Tests
             for (int i = 0; i < 90 && Enemies.Length < 2; i++) EngineHost.Frame();
             AISkyActor helper = Assert.Single(Enemies, e => e != pirate);
             Assert.True(helper.GetComponent<AboveSpawnAnimation>().enabled);
+            return helper;
+        }
+
+        // Rules: a quit from the pause menu takes the level's enemies away, with a helper still flying in from above (not yet
+        // registered with the level, which the quit's clean-up goes by): none is left to wake in the menu.
+        [Fact]
+        public void Rules_AQuitTakesAwayAHelperStillFlyingIn() => Isolated.Run(() =>
+        {
+            AISkyActor helper = HelperFlyingIn();
             GunsTests.Press("Pause");
             Click("ButtonStartMainMenu");
             Click("button2");
             EngineHost.RunSeconds(3f);
             Assert.Equal(GameModel.State.MAIN_MENU, GameView.Instance.CurrentState);
             Assert.True(helper == null);
+        });
+
+        // Rules: a helper flying in from above faces along its path, from the first frames of its fly-in.
+        [Fact]
+        public void Rules_AHelperFlyingInFacesAlongItsPath() => Isolated.Run(() =>
+        {
+            AISkyActor helper = HelperFlyingIn();
+            Vector3 from = helper.transform.position;
+            EngineHost.RunSeconds(0.2f);
+            Assert.True(Vector3.Dot(helper.transform.forward, helper.transform.position - from) > 0f);
         });
 
         // J4: alone at the level's edge, heading out, the pirate's bounds detection turns it back.
