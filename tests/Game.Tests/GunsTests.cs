@@ -73,6 +73,36 @@ namespace Game.Tests
             }
         });
 
+        // The attractor fired on: its balls merge, the swallowed ones going back to the pool, and a swallowed ball out again
+        // for a new shot swallows the balls it meets in turn, growing by them.
+        [Fact]
+        public void TheAttractorsSwallowedBallsOutAgainFromThePoolSwallowTheirLike() => Isolated.Run(() =>
+        {
+            StartTests.Run(StartTests.ToWorkshop, 5.5f);
+            StartTests.Click("ButtonStartHangar");
+            var hangar = Object.FindObjectOfType<HangarScreen>();
+            for (int k = 0; k < 40 && hangar.CurrentWeaponID != "WE_Attractor"; k++) StartTests.Click("ShiftPrimaryWeaponLeft");
+            StartTests.Click("ButtonStartLevel");
+            EngineHost.RunSeconds(4.5f);
+            Assert.Equal(GameModel.State.LEVEL, GameView.Instance.CurrentState);
+            var pooled = new System.Collections.Generic.HashSet<AttractorShotView>();
+            var scales = new System.Collections.Generic.Dictionary<AttractorShotView, float>();
+            int grownAgain = 0;
+            RewiredDeviceStandIn.SetAction(0, "ShootWeapon", 1f);
+            for (int i = 0; i < 600; i++)
+            {
+                EngineHost.Frame();
+                foreach (AttractorShotView ball in Object.FindObjectsOfType<AttractorShotView>(true))
+                {
+                    if (!ball.isActiveAndEnabled && ball.IsMerged) pooled.Add(ball);
+                    else if (ball.isActiveAndEnabled && pooled.Contains(ball) && scales.TryGetValue(ball, out float was) && ball.Scale > was) grownAgain++;
+                    scales[ball] = ball.isActiveAndEnabled ? ball.Scale : float.MaxValue;
+                }
+            }
+            RewiredDeviceStandIn.SetAction(0, "ShootWeapon", 0f);
+            Assert.True(grownAgain > 0);
+        });
+
         internal static void Press(string action)
         {
             RewiredDeviceStandIn.SetAction(0, action, 1f);
