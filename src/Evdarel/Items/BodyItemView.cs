@@ -106,6 +106,9 @@ namespace Evdarel.Items
 
         public SkinItemView NextSkin(){
             Model.ownedSkins = getOwnedSkins();
+            if (Model.ownedSkins.Count == 0){
+                return Model.CurrentSkin;
+            }
             // IndexOf gives -1 when the current skin is not owned, so the step below lands on 0.
             // Example: with 3 owned and current at 2, next wraps to 0.
             int index = Model.ownedSkins.IndexOf(Model.CurrentSkin);
@@ -121,6 +124,9 @@ namespace Evdarel.Items
 
         public SkinItemView PreviousSkin(){
             Model.ownedSkins = getOwnedSkins();
+            if (Model.ownedSkins.Count == 0){
+                return Model.CurrentSkin;
+            }
             int index = Model.ownedSkins.IndexOf(Model.CurrentSkin);
             // From -1 (current skin not owned) this becomes -2 and wraps to the last owned skin.
             index--;
