@@ -81,6 +81,10 @@ namespace Evdarel.Items
 		public SkinItemView NextSkin()
 		{
 			Model.ownedSkins = getOwnedSkins();
+			if (Model.ownedSkins.Count == 0)
+			{
+				return Model.CurrentSkin;
+			}
 			// A current skin that is not owned gives -1, so next picks index 0 and previous wraps
 			// to the last entry.
 			int index = Model.ownedSkins.IndexOf(Model.CurrentSkin);
@@ -98,6 +102,10 @@ namespace Evdarel.Items
 		public SkinItemView PreviousSkin()
 		{
 			Model.ownedSkins = getOwnedSkins();
+			if (Model.ownedSkins.Count == 0)
+			{
+				return Model.CurrentSkin;
+			}
 			int index = Model.ownedSkins.IndexOf(Model.CurrentSkin);
 			index--;
 			if (index < 0)
