@@ -94,7 +94,7 @@ namespace Evdarel.Items
                 case Loot.LootType.ITEM_SCRAPS:
                     {
                         var data = GameView.Instance.Inventory.GetItemByID(loot.lootID);
-                        if (data.model != null && data.model.gameScrapPrefab != null)
+                        if (data != null && data.model != null && data.model.gameScrapPrefab != null)
                         {
                             listAsReference.Add(data.model.gameScrapPrefab);
                         }
