@@ -128,7 +128,11 @@ namespace Evdarel
             {
                 GameObject particle = Instantiate(allParticles[(int) createParticle]);
 
-                obj = particle.GetComponent<ParticlePoolObject>() ?? particle.AddComponent<ParticlePoolObject>();
+                obj = particle.GetComponent<ParticlePoolObject>();
+                if (obj == null)
+                {
+                    obj = particle.AddComponent<ParticlePoolObject>();
+                }
                 _pools[createParticle].Add(obj);
                 _allSpawnedParticles.Add(obj);
                 _allSpawnedParticlesName.Add(obj.gameObject.name);
