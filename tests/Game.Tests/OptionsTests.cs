@@ -61,6 +61,15 @@ namespace Game.Tests
             Assert.Equal("15", display.FPSInput.text);
         });
 
+        // The vsync toggle syncs to every vertical blank, not every second one.
+        [Fact]
+        public void TheVSyncToggleWaitsForEveryVerticalBlank() => Isolated.Run(() =>
+        {
+            StartTests.Run(ToOptions + "6 click vsyncToggleOn", 7f);
+            Assert.Equal(1, SingletonPlayerPrefs.Instance.GetInt("vsync", 0));
+            Assert.Equal(1, QualitySettings.vSyncCount);
+        });
+
         [Fact]
         public void SignUpAppendsThePersonAndRefusesAnEmptyField() => Isolated.Run(() =>
         {
