@@ -24,6 +24,18 @@ namespace Game.Tests
             Assert.Equal(GameModel.State.LEVEL, GameView.Instance.StateBeforePause);
         });
 
+        // The app suspended by the system holds its sound, and plays it again once resumed.
+        [Fact]
+        public void SuspendingTheAppHoldsTheSoundUntilItResumes() => Isolated.Run(() =>
+        {
+            StartTests.Run(StartTests.ToMainMenu, 5f);
+            EngineHost.SendToAll("OnApplicationPause", true);
+            Assert.True(AudioListener.pause);
+            EngineHost.SendToAll("OnApplicationPause", false);
+            EngineHost.RunSeconds(0.5f);
+            Assert.False(AudioListener.pause);
+        });
+
         [Fact]
         public void TheLaunchEndsWhenItsAnimationHasPlayedAndPutsThePlaneOnLayerOne() => Isolated.Run(() =>
         {
