@@ -84,6 +84,17 @@ namespace Game.Tests
         });
 
         [Fact]
+        public void TheSignUpOpenedAgainAfterASignUpShowsAnEmptyForm() => Isolated.Run(() =>
+        {
+            StartTests.Run(StartTests.ToMainMenu + "5 click ButtonSignUp\n6 type FirstName Ada\n6 type LastName Lovelace\n6 type EMail ada@example.org\n6.5 click female\n7 click SavePerson\n8.5 click ButtonSignUp", 9f);
+            Assert.Equal(GameModel.State.SIGNUP_SCREEN, GameView.Instance.CurrentState);
+            string file = Path.Combine(Application.persistentDataPath, "GDC17_People.txt");
+            Assert.Equal(new[] { "Ada,Lovelace,ada@example.org,female" }, File.ReadAllLines(file));
+            SignUpScreen signUp = Object.FindObjectOfType<SignUpScreen>();
+            Assert.Equal(new[] { "", "", "" }, new[] { signUp.FirstName.text, signUp.LastName.text, signUp.EMail.text });
+        });
+
+        [Fact]
         public void QuitAsksFirstAndCancelClosesTheModal() => Isolated.Run(() =>
         {
             StartTests.Run(StartTests.ToMainMenu + "5 click ButtonQuit\n6 press UICancel", 7f);
