@@ -30,6 +30,15 @@ namespace Game.Tests
             Assert.Equal(1, SingletonPlayerPrefs.Instance.GetInt("soundenvironment", 0));
         });
 
+        // A speaker mode toggle changes the speaker mode only: the sample rate stays at 48 kHz.
+        [Fact]
+        public void TheSoundEnvironmentToggleKeepsTheSampleRate() => Isolated.Run(() =>
+        {
+            StartTests.Run(ToOptions + "6 click soundenv_2", 7f);
+            Assert.Equal(AudioSpeakerMode.Mode7point1, AudioSettings.GetConfiguration().speakerMode);
+            Assert.Equal(48000, AudioSettings.GetConfiguration().sampleRate);
+        });
+
         [Fact]
         public void ChangedOptionsAreReadBackAtTheNextStart()
         {
