@@ -120,6 +120,27 @@ namespace Game.Tests
             Assert.True(ring >= 8);
         });
 
+        // The plane leaving the tower's reach while a drone is on its way: the alarm goes off, and the spawn's effect with it.
+        [Fact]
+        public void ThePlaneLeavingTheAlarmTowerBeforeItsDroneComesPutsOutTheSpawnsEffectWithTheAlarm() => Isolated.Run(() =>
+        {
+            GameObject tower = TowerAfterTheFirstKill();
+            Transform alarm = tower.transform.Find("Alarm");
+            GameObject effect = alarm.Find("SpawnFX").gameObject;
+            FlyAt(() => tower.transform.position, () => effect.activeSelf);
+            Assert.True(effect.activeSelf);
+            // 100 units off towards the layer's middle: beyond the alarm's reach (30 + 30), within the camera's range where the
+            // tower still acts.
+            Vector3 off = -tower.transform.position;
+            off.y = 0f;
+            Vector3 at = tower.transform.position + off.normalized * 100f;
+            at.y = Plane.transform.position.y;
+            FlyAndAim(at);
+            HoldAt(at, 1.5f);
+            Assert.False(alarm.GetComponent<AudioSource>().isPlaying);
+            Assert.False(effect.activeSelf);
+        });
+
         [Fact]
         public void BelowHalfHealthTheTowerCallsTheSmugglerWhoTowsItsPodCallsThePoliceAtHalfHealthSoundsItsAlarmLowAndItsSporePodsSplit() => Isolated.Run(() =>
         {
