@@ -133,7 +133,7 @@ namespace Game.Tests
         {
             // The hidden entrance ahead of the launch, broken by the gun, puts its reward in the way of the hunter, which came
             // into the layer on its far side.
-            StartTests.Run(ToLevel + "11.2 press AimHorizontal 1 -1\n11.2 press ShootWeapon 3.3\n12.3 press AimHorizontal 2.2 1\n", 14f);
+            StartTests.Run(ToLevel + "11.2 press AimHorizontal 1 -1\n11.2 press ShootWeapon 3.3\n12.3 press AimHorizontal 2.2 1\n", 14.1f);
             FortuneHunterAIView hunter = Object.FindObjectsOfType<FortuneHunterAIView>().Single();
             Vector3 at = Object.FindObjectOfType<Evdarel.MicroMissions.HiddenEntranceMicroMission>().GetRewardSpawnPos();
             PickupView drop = Object.FindObjectsOfType<PickupView>().Single(p => Vector3.Distance(p.transform.position, at) < 1f);
