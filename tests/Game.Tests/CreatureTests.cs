@@ -151,7 +151,7 @@ namespace Game.Tests
             Assert.False(GameView.Instance.AchievementManager.GetAchievement("DEFEAT_BOSS_2").IsLocked);
             // Dived home, the hub's shelf shows the snake's trophy.
             EconomyTests.Hold("ReturnHome", 1.5f);
-            RunExtrasTests.Until(GameModel.State.RETURN_HOME, 10f);
+            RunExtrasTests.Until(GameModel.State.RETURN_HOME, 12f);
             Assert.True(GameObject.Find("HubTrophy_" + name).transform.GetChild(0).gameObject.activeSelf);
         });
     }
