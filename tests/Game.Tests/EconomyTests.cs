@@ -157,9 +157,12 @@ namespace Game.Tests
         public void J3_TradesOilForMoneyAtAnOilTrader() => Isolated.Run(() =>
         {
             InLevel();
+            // Two seconds at the launch before the chase: set off at once, it drove the scout tower west through the
+            // visit-locations mission and past the layer's edge that the plane can fly to, where its oil fell.
+            EngineHost.RunSeconds(2f);
             ShootDown(OilKind);
             Assert.Equal(30f, Game.GameStatusManager.CurrentOil);
-            // Back east, south of the visit-locations mission (a mission entered holds its screen, and the
+            // Then west, south of the visit-locations mission (a mission entered holds its screen, and the
             // traders shut, until both its places are visited) and of the portal.
             for (var at = new Vector3(-100f, 300f, -100f); Vector3.Distance(Game.LevelView.Player0.transform.position, at) > 20f;)
             {
@@ -167,7 +170,7 @@ namespace Game.Tests
                 EngineHost.Frame();
             }
             TraderAtThePlayer<TradeInterfaceOil>();
-            // With a fish or so caught on the way.
+            // With any fish caught on the way.
             float oil = Game.GameStatusManager.CurrentOil;
             Hold("Interaction", 0.05f);
             Assert.True(Game.GameStatusManager.CurrentOil < oil);
