@@ -181,6 +181,9 @@ namespace Game.Tests
         public void J3_SwapsTheWeaponOnceAtAGunmetalTraderForOil() => Isolated.Run(() =>
         {
             InLevel();
+            // Two seconds at the launch before the chase, as in the oil trade: set off at once, the scout tower's oil fell
+            // past the layer's edge that the plane can fly to.
+            EngineHost.RunSeconds(2f);
             ShootDown(OilKind);
             Assert.Equal(30f, Game.GameStatusManager.CurrentOil);
             TraderAtThePlayer<TradeInterfaceGunmetal>();
