@@ -90,11 +90,14 @@ namespace Game.Tests
         {
             Isolated.Run(() =>
             {
-                // Half the school caught, the dive home held there, the stick let go.
+                // Half the school caught, the dive home held there while the plane is steered away from the layer's portal (the chase
+                // may end heading for it), then the stick let go.
                 StartTests.Run(Level, 10.5f, Folder);
                 Collect(4);
-                StartTests.FlyAndAim(GameView.Instance.LevelView.PlayerTransform.position);
+                Vector3 plane = GameView.Instance.LevelView.PlayerTransform.position;
+                StartTests.FlyAndAim(2f * plane - GameView.Instance.LevelView.CurrentActivePortalTransform.position);
                 EconomyTests.Hold("ReturnHome", 1.5f);
+                StartTests.FlyAndAim(GameView.Instance.LevelView.PlayerTransform.position);
                 RunExtrasTests.Until(GameModel.State.RETURN_HOME, 15f);
                 StartTests.Click("ButtonWorkshop");
                 EngineHost.RunSeconds(1f);
