@@ -284,7 +284,7 @@ namespace Game.Tests
             GameStatusManagerView status = GameView.Instance.GameStatusManager;
             Assert.NotEqual(GameModeSettings.Current.Start_Primary_Weapon, status.CurrentMainWeapon);
             PlayerView player = GameView.Instance.LevelView.Player0;
-            while (GameView.Instance.CurrentState == GameModel.State.LEVEL && player.CurrentHealth > 0.3f * player.MaxHealth) StartTests.ShotDown(0.2f);
+            while (GameView.Instance.CurrentState == GameModel.State.LEVEL && player.CurrentHealth > 0.2f * player.MaxHealth) StartTests.ShotDown(0.2f);
             // The island lies below the layer's centre.
             for (float end = Time.time + 60f; GameView.Instance.CurrentState == GameModel.State.LEVEL && Time.time < end; EngineHost.Frame())
                 StartTests.FlyAndAim(player.transform.position + Vector3.Cross(player.transform.position, Vector3.up));
