@@ -246,11 +246,12 @@ namespace Game.Tests
 
         // The crash screen rolls each fitted part (by the seed's draws): a part it loses is marked and taken, and the
         // starter fitted in its place; a starting part lost stays fitted (one of the three starting guns, in a gun's slot),
-        // and one the plane owns once is kept whatever its roll.
+        // and one the plane owns once is kept whatever its roll. Launched, the plane flies on to 10.6 s before it circles: shot
+        // down then, its crash's rolls lose a part.
         [Fact]
         public void ACrashLosesPartsByTheirRollsAndFitsTheStartersInTheirPlace() => Isolated.Run(() =>
         {
-            GameRun run = StartTests.Run(StartTests.ToLevelWith(("ShiftPrimaryWeaponLeft", 3), ("ShiftEngineLeft", 1), ("ShiftChassiLeft", 1)), 10.5f);
+            GameRun run = StartTests.Run(StartTests.ToLevelWith(("ShiftPrimaryWeaponLeft", 3), ("ShiftEngineLeft", 1), ("ShiftChassiLeft", 1)), 10.6f);
             GameStatusManagerView status = GameView.Instance.GameStatusManager;
             Inventory inventory = GameView.Instance.Inventory;
             GameModeData mode = GameModeSettings.Current;
