@@ -118,7 +118,7 @@ namespace Game.Tests
             Assert.True(pirate == null);
         });
 
-        // J5: far from the camera the range activator puts the pirate to rest, near again it flies on.
+        // Far from the camera the range activator puts the pirate to rest, near again it flies on.
         [Fact]
         public void J5_FarFromThePlayerItIsCulledAndNearAgainItWakes() => Isolated.Run(() =>
         {
@@ -205,7 +205,7 @@ namespace Game.Tests
             Assert.True(Vector3.Dot(helper.transform.forward, helper.transform.position - from) > 0f);
         });
 
-        // J4: alone at the level's edge, heading out, the pirate's bounds detection turns it back.
+        // Alone at the level's edge, heading out, the pirate's bounds detection turns it back.
         [Fact]
         public void J4_NearTheLevelsEdgeItTurnsBackInside() => Isolated.Run(() =>
         {

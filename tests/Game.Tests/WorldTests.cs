@@ -20,7 +20,7 @@ namespace Game.Tests
         static AudioMixerSnapshot Current(AudioMixer mixer) =>
             (AudioMixerSnapshot)typeof(AudioMixer).GetField("m_Current", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(mixer);
 
-        // J5: the level scene's cloud is scattered from its two shapes into quads (CPU layout: no geometry shaders here).
+        // The level scene's cloud is scattered from its two shapes into quads (CPU layout: no geometry shaders here).
         [Fact]
         public void CloudIsGeneratedFromItsShapes() => Isolated.Run(() =>
         {
@@ -33,7 +33,7 @@ namespace Game.Tests
             Assert.True(mesh.bounds.size.y > 4 * 2f);
         });
 
-        // J6: with a fish radar body, the radar lists the fish in range and the portal, and no enemy;
+        // With a fish radar body, the radar lists the fish in range and the portal, and no enemy;
         // a fish off screen gets an edge arrow in the near colour.
         [Fact]
         public void RadarListsTheFishInRangeAndPointsToOnesOffScreen() => Isolated.Run(() =>
@@ -56,7 +56,7 @@ namespace Game.Tests
             Assert.Contains(arrows, i => i.fishIndicator.GetComponent<Image>() is Image hud ? hud.color.r > 0.5f : i.fishIndicator.GetComponent<SpriteRenderer>().color.r > 0.5f);
         });
 
-        // J7: a requested effect is a prewarmed one from the pool and goes back after its time.
+        // A requested effect is a prewarmed one from the pool and goes back after its time.
         [Fact]
         public void RequestedParticleComesFromThePoolAndGoesBack() => Isolated.Run(() =>
         {
@@ -89,7 +89,7 @@ namespace Game.Tests
             Assert.True(Vector3.Distance(target.position + new Vector3(0, 5, 0), follower.transform.position) < 1e-3f);
         });
 
-        // J8: the master slider sets the mixer's value in dB; the workshop switches to its snapshot.
+        // The master slider sets the mixer's value in dB; the workshop switches to its snapshot.
         [Fact]
         public void MixerFollowsTheAudioOptionsAndTheStateSwitchesTheSnapshot() => Isolated.Run(() =>
         {
@@ -111,7 +111,7 @@ namespace Game.Tests
             Assert.Same(AudioManager.Instance.menuSnap, Current(AudioManager.Instance.MasterMixer));
         });
 
-        // J10: the hub's ambient props go off one a frame in a level and come back in the menu.
+        // The hub's ambient props go off one a frame in a level and come back in the menu.
         [Fact]
         public void HubPropsShowInTheirStatesOnly() => Isolated.Run(() =>
         {
@@ -130,7 +130,7 @@ namespace Game.Tests
             Assert.All(props.Cast<Transform>(), c => Assert.True(c.gameObject.activeSelf));
         });
 
-        // J12: the windmill turns at its speed in degrees a second.
+        // The windmill turns at its speed in degrees a second.
         [Fact]
         public void WindmillTurnsOverFrames() => Isolated.Run(() =>
         {
@@ -141,7 +141,7 @@ namespace Game.Tests
             Assert.Equal(30f, Mathf.DeltaAngle(before, mill.eulerAngles.y), 0);
         });
 
-        // J11, J12, J8: the camera's effects, the hub's moving props, the guns' shot sound and the plane's
+        // The camera's effects, the hub's moving props, the guns' shot sound and the plane's
         // damage smoke and layer ring, each acting on the world as the run goes.
         [Fact]
         public void TheWorldsSmallEffectsActInPlay() => Isolated.Run(() =>
@@ -172,7 +172,7 @@ namespace Game.Tests
             Assert.Contains(true, new[] { 1, 2, 3 }.Select(i => player.transform.Find("DamageSmoke" + i).gameObject.activeSelf));
         });
 
-        // J12: the splash's fades end at their colours; in the hangar the launch arrow blinks and sways and
+        // The splash's fades end at their colours; in the hangar the launch arrow blinks and sways and
         // the propeller icon turns; the hangar's fan turns at full speed in the hub and slower in the run.
         [Fact]
         public void TheScreensMovingPartsActWhileTheirScreenShows() => Isolated.Run(() =>
