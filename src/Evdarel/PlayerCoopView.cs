@@ -87,7 +87,7 @@ namespace Evdarel
         {
             get
             {
-                return this._isDestroyed ? (Transform)null : this._transform;
+                return this._isDestroyed ? null : this._transform;
             }
         }
 
@@ -101,17 +101,17 @@ namespace Evdarel
         private IEnumerator ascendRoutine(float duration)
         {
             GameView.Instance.SetGameState(GameModel.State.ZEPPELIN_LEVEL_RISE);
-            ((Behaviour)this.movement).enabled = false;
+            this.movement.enabled = false;
             this.myRigidbody.isKinematic = true;
-            Vector3 dir = ((Component)this).transform.forward;
-            Vector3 originPos = ((Component)this).transform.position;
+            Vector3 dir = this.transform.forward;
+            Vector3 originPos = this.transform.position;
             Vector3 newPos = originPos;
             // The target is worked out before the loop from the starting position. The final snap
             // lands there whatever the curves reached.
             Vector3 targetPos = this.findPositionInNextLevel();
-            Quaternion halfTargetRot = ((Component)this).transform.rotation * Quaternion.Euler(-110f, 0.0f, 0.0f);
-            Quaternion targetRot = ((Component)this).transform.rotation * Quaternion.Euler(0.0f, 180f, 0.0f);
-            Quaternion originRot = ((Component)this).transform.rotation;
+            Quaternion halfTargetRot = this.transform.rotation * Quaternion.Euler(-110f, 0.0f, 0.0f);
+            Quaternion targetRot = this.transform.rotation * Quaternion.Euler(0.0f, 180f, 0.0f);
+            Quaternion originRot = this.transform.rotation;
             float l = 0.0f;
             float rise = 0.0f;
             float runwayOffset = 0.0f;
@@ -126,16 +126,16 @@ namespace Evdarel
                 rise = this.AscendRiseEasing.Evaluate(l) * PlayerSettings.Level_Y_Interval;
                 newPos = originPos + dir * runwayOffset;
                 newPos.y = originPos.y + rise;
-                ((Component)this).transform.position = newPos;
+                this.transform.position = newPos;
                 if (f < duration / 1.7f)
-                    ((Component)this).transform.rotation = Quaternion.Lerp(originRot, halfTargetRot, halfL);
+                    this.transform.rotation = Quaternion.Lerp(originRot, halfTargetRot, halfL);
                 else
-                    ((Component)this).transform.rotation = Quaternion.Lerp(halfTargetRot, targetRot, halfL2);
-                yield return (object)null;
+                    this.transform.rotation = Quaternion.Lerp(halfTargetRot, targetRot, halfL2);
+                yield return null;
             }
-            ((Component)this).transform.position = targetPos;
-            ((Component)this).transform.rotation = targetRot;
-            ((Behaviour)this.movement).enabled = true;
+            this.transform.position = targetPos;
+            this.transform.rotation = targetRot;
+            this.movement.enabled = true;
             this.myRigidbody.isKinematic = false;
             GameView.Instance.SetGameState(GameModel.State.LEVEL);
         }
@@ -198,9 +198,9 @@ namespace Evdarel
         private void updateHyperFuelBar()
         {
             if (this.hyperfuelBarCache != null)
-                ((MonoBehaviour)this).StopCoroutine(this.hyperfuelBarCache);
+                this.StopCoroutine(this.hyperfuelBarCache);
             this.hyperfuelBarCache = this.hyperFuelUpdateRoutine();
-            ((MonoBehaviour)this).StartCoroutine(this.hyperfuelBarCache);
+            this.StartCoroutine(this.hyperfuelBarCache);
         }
 
         /// <summary>
@@ -212,19 +212,19 @@ namespace Evdarel
         {
             int num = this.FuelPerLevel[GameView.Instance.LevelView.CurrentLayer];
             float fillAmount = GameScreen.Instance.hyperFuelFill.fillAmount;
-            float targ = Mathf.InverseLerp(0.0f, (float)num, (float)this.CurrentHyperFuels);
-            for (float f = 0.0f; (double)f < (double)this.BarUpdateDuration; f += Time.deltaTime)
+            float targ = Mathf.InverseLerp(0.0f, num, this.CurrentHyperFuels);
+            for (float f = 0.0f; (double)f < this.BarUpdateDuration; f += Time.deltaTime)
             {
                 float l = Mathf.InverseLerp(0.0f, this.BarUpdateDuration, f);
                 float e = this.FillEasing.Evaluate(l);
                 GameScreen.Instance.hyperFuelFill.fillAmount = Mathf.Lerp(fillAmount, targ, e);
-                ((Graphic)GameScreen.Instance.hyperFuelFill).color = this.HyperFuelColorLerp.Evaluate(fillAmount / (float)num * e);
-                yield return (object)null;
+                GameScreen.Instance.hyperFuelFill.color = this.HyperFuelColorLerp.Evaluate(fillAmount / num * e);
+                yield return null;
             }
             GameScreen.Instance.hyperFuelFill.fillAmount = targ;
-            ((Graphic)GameScreen.Instance.hyperFuelFill).color = this.HyperFuelColorLerp.Evaluate(fillAmount / (float)num);
+            GameScreen.Instance.hyperFuelFill.color = this.HyperFuelColorLerp.Evaluate(fillAmount / num);
             // Clearing the cache tells updateHyperFuelBar that no animation is running.
-            this.hyperfuelBarCache = (IEnumerator)null;
+            this.hyperfuelBarCache = null;
         }
 
         /// <summary>
@@ -233,17 +233,17 @@ namespace Evdarel
         /// </summary>
         private void registerStations()
         {
-            this.EmptyStationP1.RegisterStation((PlayerCoopView)this);
-            this.EmptyStationP2.RegisterStation((PlayerCoopView)this);
-            this.EmptyStationP3.RegisterStation((PlayerCoopView)this);
-            this.EmptyStationP4.RegisterStation((PlayerCoopView)this);
-            ((BaseStation)this.HarpoonStation).RegisterStation((PlayerCoopView)this);
-            ((BaseStation)this.RudderStation).RegisterStation((PlayerCoopView)this);
-            ((BaseStation)this.EngineStation).RegisterStation((PlayerCoopView)this);
-            this.LeftTurretStation.RegisterStation((PlayerCoopView)this);
-            this.RightTurretStation.RegisterStation((PlayerCoopView)this);
-            ((BaseStation)this.SmartBombStation).RegisterStation((PlayerCoopView)this);
-            ((BaseStation)this.ShieldStation).RegisterStation((PlayerCoopView)this);
+            this.EmptyStationP1.RegisterStation(this);
+            this.EmptyStationP2.RegisterStation(this);
+            this.EmptyStationP3.RegisterStation(this);
+            this.EmptyStationP4.RegisterStation(this);
+            this.HarpoonStation.RegisterStation(this);
+            this.RudderStation.RegisterStation(this);
+            this.EngineStation.RegisterStation(this);
+            this.LeftTurretStation.RegisterStation(this);
+            this.RightTurretStation.RegisterStation(this);
+            this.SmartBombStation.RegisterStation(this);
+            this.ShieldStation.RegisterStation(this);
         }
 
         public void RegisterToEmptyStation(CoopPlayer player)
@@ -253,7 +253,7 @@ namespace Evdarel
 
         public void ToggleVisibility(bool visible)
         {
-            ((Component)this.shipModel).gameObject.SetActive(visible);
+            this.shipModel.gameObject.SetActive(visible);
         }
 
         /// <summary>
@@ -288,7 +288,7 @@ namespace Evdarel
         /// </summary>
         public Collider GetLargestCollider()
         {
-            return Enumerable.FirstOrDefault<Collider>((IEnumerable<Collider>)this.MyColliders);
+            return Enumerable.FirstOrDefault<Collider>(this.MyColliders);
         }
 
         /// <summary>
@@ -299,12 +299,12 @@ namespace Evdarel
         public void GotAttackedBy(ISkyActorView attacker, float damage, bool overrideInvulnerability = false)
         {
             damage *= this.ownDamageMultiplier;
-            if ((object)GameView.Instance != (object)null && GameView.Instance.Paused || this.Model.IsInvulnerable)
+            if (GameView.Instance != null && GameView.Instance.Paused || this.Model.IsInvulnerable)
                 return;
             if (this.Model.DontCountFriendlyFire && attacker.ActorType == this.ActorType)
                 return;
             this.AddAttacker(attacker);
-            DamageNumberParticles.Instance.Spawn(damage, ((Component)this).transform.position, this.myRigidbody.velocity);
+            DamageNumberParticles.Instance.Spawn(damage, this.transform.position, this.myRigidbody.velocity);
             this.Controller.GotAttackedBy(attacker, damage, this.myRigidbody, overrideInvulnerability);
             if ((double)Mathf.Abs(damage) < 5.0)
                 PlayerCameraComponent.Instance.ShakeSetShake("SmallHit");
@@ -399,7 +399,7 @@ namespace Evdarel
 
         public ISkyActorView GetLastAttacker()
         {
-            return (ISkyActorView)this;
+            return this;
         }
 
         public void AddAttacker(ISkyActorView sav)
@@ -521,7 +521,7 @@ namespace Evdarel
         public override void Awake()
         {
             this.setCanvasCameras();
-            this._transform = ((Component)this).transform;
+            this._transform = this.transform;
             base.Awake();
             this.originalSpeed = this.Model.Speed;
             this._actorType = global::ActorType.Player;
@@ -530,13 +530,13 @@ namespace Evdarel
             this.Model.OnDeath += new Action(this.OnDeath);
             this.RegisterGameState();
             this.RegisterUpdate();
-            this.myRigidbody = ((Component)this).GetComponent<Rigidbody>();
-            this.myColliders = Enumerable.ToList<Collider>((IEnumerable<Collider>)((Component)this.myTransform).gameObject.GetComponentsInChildren<Collider>());
-            if ((Object)this.myRigidbody != (Object)null)
+            this.myRigidbody = this.GetComponent<Rigidbody>();
+            this.myColliders = Enumerable.ToList<Collider>(this.myTransform.gameObject.GetComponentsInChildren<Collider>());
+            if (this.myRigidbody != null)
                 this._wasKinematic = this.myRigidbody.isKinematic;
             this.currentRunLoot = new List<PickupModel>();
-            ((Component)this).gameObject.tag = "Player";
-            this.movement = ((Component)this).GetComponent<MovementView>();
+            this.gameObject.tag = "Player";
+            this.movement = this.GetComponent<MovementView>();
             this.movement.SetOwner(this);
             this.SetSpeed(this.Model.Speed);
             this.SetTurnSpeed(this.Model.TurnSpeed);
@@ -549,9 +549,9 @@ namespace Evdarel
         {
             this._currentLayer = 1;
             // The layer is reset to 1 even when there is no level to register with.
-            if ((object)GameView.Instance == (object)null || (object)GameView.Instance.LevelView == (object)null)
+            if (GameView.Instance == null || GameView.Instance.LevelView == null)
                 return;
-            GameView.Instance.LevelView.ActorManager.Register((ISkyActorView)this);
+            GameView.Instance.LevelView.ActorManager.Register(this);
         }
 
         public override void OnUpdate()
@@ -565,8 +565,8 @@ namespace Evdarel
         /// </summary>
         private Vector3 findPositionInNextLevel()
         {
-            Vector3 vector3 = ((Component)this).transform.position + new Vector3(0.0f, PlayerSettings.Level_Y_Interval, 0.0f);
-            if (NavMesh.FindClosestEdge(((Component)this).transform.position + new Vector3(0.0f, PlayerSettings.Level_Y_Interval, 0.0f), out this.hit, -1))
+            Vector3 vector3 = this.transform.position + new Vector3(0.0f, PlayerSettings.Level_Y_Interval, 0.0f);
+            if (NavMesh.FindClosestEdge(this.transform.position + new Vector3(0.0f, PlayerSettings.Level_Y_Interval, 0.0f), out this.hit, -1))
                 vector3 = this.hit.position;
             return vector3;
         }
@@ -580,19 +580,19 @@ namespace Evdarel
             GameScreen.Instance.hyperFuelFill.fillAmount = 0.0f;
             this.Model.PortalEnter();
             GameView.Instance.SetGameState(GameModel.State.ZEPPELIN_LEVEL_RISE);
-            ((Behaviour)this.movement).enabled = false;
+            this.movement.enabled = false;
             this.myRigidbody.isKinematic = true;
             // The ship is parented to the helper's first child and snapped to its origin. The
             // helper's Animator then carries it through the rise. Movement is off and the body
             // kinematic so neither input nor physics pulls it away from the animated anchor.
-            GameObject gameObject = UnityEngine.Object.Instantiate<GameObject>(this.AscendHelperPrefab, ((Component)this).transform.position, ((Component)this).transform.rotation);
-            Transform transform = ((Component)gameObject.transform.GetChild(0)).transform;
-            ((Behaviour)this.movement).enabled = false;
-            ((Component)this).transform.SetParent(transform, true);
-            ((Component)this).transform.localPosition = Vector3.zero;
-            ((Component)this).transform.localRotation = Quaternion.identity;
+            GameObject gameObject = UnityEngine.Object.Instantiate<GameObject>(this.AscendHelperPrefab, this.transform.position, this.transform.rotation);
+            Transform transform = gameObject.transform.GetChild(0).transform;
+            this.movement.enabled = false;
+            this.transform.SetParent(transform, true);
+            this.transform.localPosition = Vector3.zero;
+            this.transform.localRotation = Quaternion.identity;
             this.myRigidbody.isKinematic = true;
-            ((Behaviour)gameObject.GetComponent<Animator>()).enabled = true;
+            gameObject.GetComponent<Animator>().enabled = true;
             // The layer is recorded from the level at the moment of ascending, not after the rise
             // ends.
             this._currentLayer = GameView.Instance.LevelView.CurrentLayer;
@@ -610,7 +610,7 @@ namespace Evdarel
             this.Model.OnDeath -= new Action(this.OnDeath);
             if (this.OnBeingDestroyed == null)
                 return;
-            this.OnBeingDestroyed((object)this, new EventArgs<ISkyActorView>((ISkyActorView)null));
+            this.OnBeingDestroyed(this, new EventArgs<ISkyActorView>(null));
         }
 
         /// <summary>
@@ -709,17 +709,17 @@ namespace Evdarel
         /// </summary>
         public void SetUpSinglePlane()
         {
-            GameObject gameObject1 = (GameObject)null;
-            if ((Object)UnityEngine.Object.FindObjectOfType<RadarReciever>() != (Object)null)
+            GameObject gameObject1 = null;
+            if (UnityEngine.Object.FindObjectOfType<RadarReciever>() != null)
             {
-                gameObject1 = ((Component)UnityEngine.Object.FindObjectOfType<RadarReciever>()).gameObject;
+                gameObject1 = UnityEngine.Object.FindObjectOfType<RadarReciever>().gameObject;
                 gameObject1.SetActive(false);
             }
             GameObject coOpPlayer = ItemManagerView.Instance.Model.CoOpPlayer;
-            GameObject gameObject2 = UnityEngine.Object.Instantiate<GameObject>(coOpPlayer, ((Component)this).transform.position, ((Component)this).transform.rotation);
-            ((UnityEngine.Object)gameObject2).name = "Player COOP";
+            GameObject gameObject2 = UnityEngine.Object.Instantiate<GameObject>(coOpPlayer, this.transform.position, this.transform.rotation);
+            gameObject2.name = "Player COOP";
             PlayerCoopView component = gameObject2.GetComponent<PlayerCoopView>();
-            DecoupleAndFollow[] componentsInChildren = ((Component)component).GetComponentsInChildren<DecoupleAndFollow>();
+            DecoupleAndFollow[] componentsInChildren = component.GetComponentsInChildren<DecoupleAndFollow>();
             int index = 0;
             while (index < componentsInChildren.Length)
             {
@@ -727,7 +727,7 @@ namespace Evdarel
                 checked { ++index; }
             }
             GameView.Instance.LevelView.SetNewCoopPlayer(component);
-            if ((Object)gameObject1 != (Object)null)
+            if (gameObject1 != null)
                 gameObject1.SetActive(true);
             this.DestroyMe(0.0f);
         }
@@ -743,16 +743,16 @@ namespace Evdarel
         public void UpdateParticleSystems()
         {
             if (this.OnHealthChanged != null)
-                this.OnHealthChanged((object)this, new EventArgs<float>(this.CurrentHealth));
-            if (!((UnityEngine.Object)((Component)this).GetComponent<ParticleLifeShower>() != (UnityEngine.Object)null))
+                this.OnHealthChanged(this, new EventArgs<float>(this.CurrentHealth));
+            if (!(this.GetComponent<ParticleLifeShower>() != null))
                 return;
             float num = 100f - 100f * this.Model.healthSystem.Percentage;
-            ((Component)this).GetComponent<ParticleLifeShower>().UpdateParticleSystems(num);
+            this.GetComponent<ParticleLifeShower>().UpdateParticleSystems(num);
         }
 
         public void DestroyMe(float delay = 0)
         {
-            UnityEngine.Object.Destroy((UnityEngine.Object)((Component)((Component)this).transform).gameObject);
+            UnityEngine.Object.Destroy(this.transform.gameObject);
         }
 
         public void SetRandomStations()
@@ -767,23 +767,23 @@ namespace Evdarel
         private void baseOnCollision(Collision collision)
         {
             // Collisions are ignored while the game is paused.
-            if (GameView.Instance.Paused || (UnityEngine.Object)((Component)this).transform == (UnityEngine.Object)null)
+            if (GameView.Instance.Paused || this.transform == null)
                 return;
             if (this.OnBeingHit != null)
-                this.OnBeingHit((object)this, (EventArgs<Collision>)collision);
+                this.OnBeingHit(this, (EventArgs<Collision>)collision);
             ParticleSpawner.Instance.RequestParticle(ParticleSpawner.ParticleType.BumpAirplane, collision.contacts[0].point, null);
-            if (((Component)collision.transform).CompareTag("Rock") || (UnityEngine.Object)collision.rigidbody == (UnityEngine.Object)null || collision.rigidbody.isKinematic)
+            if (collision.transform.CompareTag("Rock") || collision.rigidbody == null || collision.rigidbody.isKinematic)
             {
                 ParticleSpawner.Instance.RequestParticle(ParticleSpawner.ParticleType.BumpRock, collision.contacts[0].point, null);
                 Vector3 vector3;
-                Vector3 vector2_1 = ((Component)this).transform.position - collision.contacts[0].point;
+                Vector3 vector2_1 = this.transform.position - collision.contacts[0].point;
                 vector3 = vector2_1.normalized;
                 this.myRigidbody.AddForce(vector3 * 4000f);
             }
-            else if (collision.contacts.Length > 0 && (((Component)collision.transform).CompareTag("Enemy") || ((Component)collision.transform).CompareTag("Player") || (((Component)collision.transform).CompareTag("Detachable") || ((Component)collision.transform).CompareTag("FortuneHunter")) || ((Component)collision.transform).CompareTag("Fisher")))
+            else if (collision.contacts.Length > 0 && (collision.transform.CompareTag("Enemy") || collision.transform.CompareTag("Player") || (collision.transform.CompareTag("Detachable") || collision.transform.CompareTag("FortuneHunter")) || collision.transform.CompareTag("Fisher")))
             {
                 Rigidbody myRigidbody = this.myRigidbody;
-                Vector3 vector2_1 = ((Component)this).transform.position - collision.contacts[0].point;
+                Vector3 vector2_1 = this.transform.position - collision.contacts[0].point;
                 myRigidbody.AddForce(vector2_1.normalized * 3000f);
             }
             ISkyActorView componentInChildren = collision.gameObject.GetComponentInChildren<ISkyActorView>();
@@ -807,7 +807,7 @@ namespace Evdarel
                 Vector3 velocity = this.myRigidbody.velocity;
                 velocity.y = 0.0f;
                 this.myRigidbody.velocity = velocity;
-                ParticleSpawner.Instance.RequestParticle(ParticleSpawner.ParticleType.BumpIsland, ((Component)collision.transform).transform.position, null);
+                ParticleSpawner.Instance.RequestParticle(ParticleSpawner.ParticleType.BumpIsland, collision.transform.transform.position, null);
                 if (this.Model.takesBumpDamage)
                     this.Controller.DealDamage(this.Model.DiveCollisionDamage, this.myRigidbody);
             }
@@ -817,7 +817,7 @@ namespace Evdarel
             if (PlayerCoopView.OnPlayerCollision != null)
                 PlayerCoopView.OnPlayerCollision();
             if (this.OnPlayerCollided != null)
-                this.OnPlayerCollided((object)this, new EventArgs<Collider>(collision.collider));
+                this.OnPlayerCollided(this, new EventArgs<Collider>(collision.collider));
             // No rumble during a dive, though the camera shake and events above still fire.
             if (GameView.Instance.CurrentState == GameModel.State.DIVE)
                 return;
@@ -836,36 +836,36 @@ namespace Evdarel
         {
             if (GameView.Instance.Paused)
                 return;
-            if (((Component)other).gameObject.tag == "Portal")
+            if (other.gameObject.tag == "Portal")
             {
-                this.UsePortal(((Component)other).gameObject);
+                this.UsePortal(other.gameObject);
             }
             else
             {
-                if ((Object)(this.HarpoonStation as HarpoonStation).Harpoon.Hooked != (Object)((Component)other).gameObject)
+                if ((this.HarpoonStation as HarpoonStation).Harpoon.Hooked != other.gameObject)
                     return;
                 // A hooked fish that carries ICannotCollect is left alone.
-                if (((Component)other).gameObject.CompareTag("SmallFish") && !((Component)this).gameObject.CompareTag("SmallFish"))
+                if (other.gameObject.CompareTag("SmallFish") && !this.gameObject.CompareTag("SmallFish"))
                 {
-                    FishAIView component1 = ((Component)other).gameObject.GetComponent<FishAIView>();
-                    ICannotCollect component2 = ((Component)other).gameObject.GetComponent<ICannotCollect>();
-                    if ((UnityEngine.Object)component1 != (UnityEngine.Object)null)
+                    FishAIView component1 = other.gameObject.GetComponent<FishAIView>();
+                    ICannotCollect component2 = other.gameObject.GetComponent<ICannotCollect>();
+                    if (component1 != null)
                     {
                         if (component2 != null)
                             return;
                         this.Controller.FishCollected(component1, false);
-                        component1.CollisionWithActor((ISkyActorView)this);
+                        component1.CollisionWithActor(this);
                     }
                     else
-                        Debug.LogError((object)("Flew into a Fish, but can't get FishAIView on: " + ((Component)other).gameObject));
+                        Debug.LogError("Flew into a Fish, but can't get FishAIView on: " + other.gameObject);
                 }
-                else if (((Component)other).gameObject.tag == "Pickup")
+                else if (other.gameObject.tag == "Pickup")
                 {
-                    PickupView component = ((Component)other).gameObject.GetComponent<PickupView>();
-                    if ((UnityEngine.Object)component != (UnityEngine.Object)null)
+                    PickupView component = other.gameObject.GetComponent<PickupView>();
+                    if (component != null)
                         this.PickupPickup(component);
                     else
-                        Debug.LogError((object)("Tried to pick up Pickup '" + ((Component)other).gameObject.ToString() + "' but it has no PickUpView!"));
+                        Debug.LogError("Tried to pick up Pickup '" + other.gameObject.ToString() + "' but it has no PickUpView!");
                 }
                 this.baseOnTriggerEnter(other);
             }
@@ -885,7 +885,7 @@ namespace Evdarel
             Encyclopedia.Instance.AddEntry(puv.EncyclopediaPickup, false);
             if (puv.EncyclopediaPickup.GetLootType() == Evdarel.Items.Loot.LootType.ITEM_FULLITEM && this.OnScrapCollected != null)
                 this.OnScrapCollected();
-            puv.PickMeUp((ISkyActorView)this);
+            puv.PickMeUp(this);
         }
 
         public void UsePortal(GameObject portal)
@@ -944,7 +944,7 @@ namespace Evdarel
                         {
                             IEnumerator routine = this.VibrateRoutine(leftMotor, rightMotor, EaseFunctions.None, zeppelinPlayer.Controller, duration);
                             this.crewRumbleRoutines.Add(routine);
-                            ((MonoBehaviour)this).StartCoroutine(routine);
+                            this.StartCoroutine(routine);
                         }
                     }
                 }
@@ -954,11 +954,11 @@ namespace Evdarel
         public void StopVibration()
         {
             if (this.rumbleChassisCacheRoutine != null)
-                ((MonoBehaviour)this).StopCoroutine(this.rumbleChassisCacheRoutine);
+                this.StopCoroutine(this.rumbleChassisCacheRoutine);
             if (this.rumbleWeaponCacheRoutine != null)
-                ((MonoBehaviour)this).StopCoroutine(this.rumbleWeaponCacheRoutine);
+                this.StopCoroutine(this.rumbleWeaponCacheRoutine);
             foreach (IEnumerator routine in this.crewRumbleRoutines)
-                ((MonoBehaviour)this).StopCoroutine(routine);
+                this.StopCoroutine(routine);
             this.crewRumbleRoutines.Clear();
             foreach (CoopPlayer zeppelinPlayer in ZeppelinCoopPlayerManager.Instance.ZeppelinPlayers)
             {
@@ -1000,36 +1000,36 @@ namespace Evdarel
                             case RumbleTypeEnum.CHASSI:
                                 if (this.rumbleChassisCacheRoutine != null)
                                 {
-                                    ((MonoBehaviour)this).StopCoroutine(this.rumbleChassisCacheRoutine);
+                                    this.StopCoroutine(this.rumbleChassisCacheRoutine);
                                     this.StopVibration();
                                 }
                                 this.rumbleChassisCacheRoutine = this.VibrateRoutine(leftMotor, rightMotor, easing, p, duration);
-                                ((MonoBehaviour)this).StartCoroutine(this.rumbleChassisCacheRoutine);
+                                this.StartCoroutine(this.rumbleChassisCacheRoutine);
                                 break;
                             case RumbleTypeEnum.WEAPON:
                                 if (this.rumbleWeaponCacheRoutine != null)
                                 {
-                                    ((MonoBehaviour)this).StopCoroutine(this.rumbleWeaponCacheRoutine);
+                                    this.StopCoroutine(this.rumbleWeaponCacheRoutine);
                                     this.StopVibration();
                                 }
                                 this.rumbleWeaponCacheRoutine = this.VibrateRoutine(leftMotor, rightMotor, easing, p, duration);
-                                ((MonoBehaviour)this).StartCoroutine(this.rumbleWeaponCacheRoutine);
+                                this.StartCoroutine(this.rumbleWeaponCacheRoutine);
                                 break;
                             default:
                                 if (this.rumbleWeaponCacheRoutine != null)
                                 {
-                                    ((MonoBehaviour)this).StopCoroutine(this.rumbleWeaponCacheRoutine);
+                                    this.StopCoroutine(this.rumbleWeaponCacheRoutine);
                                     this.StopVibration();
                                 }
                                 if (this.rumbleChassisCacheRoutine != null)
                                 {
-                                    ((MonoBehaviour)this).StopCoroutine(this.rumbleChassisCacheRoutine);
+                                    this.StopCoroutine(this.rumbleChassisCacheRoutine);
                                     this.StopVibration();
                                 }
                                 this.rumbleChassisCacheRoutine = this.VibrateRoutine(leftMotor, rightMotor, easing, p, duration);
                                 this.rumbleWeaponCacheRoutine = this.VibrateRoutine(leftMotor, rightMotor, easing, p, duration);
-                                ((MonoBehaviour)this).StartCoroutine(this.rumbleChassisCacheRoutine);
-                                ((MonoBehaviour)this).StartCoroutine(this.rumbleWeaponCacheRoutine);
+                                this.StartCoroutine(this.rumbleChassisCacheRoutine);
+                                this.StartCoroutine(this.rumbleWeaponCacheRoutine);
                                 break;
                         }
                         break;
@@ -1058,12 +1058,12 @@ namespace Evdarel
                 rightMot = Mathf.Lerp(0.0f, rightMotor, ease);
                 rewiredPlayer.SetVibration(0, leftMot);
                 rewiredPlayer.SetVibration(1, rightMot);
-                yield return (object)null;
+                yield return null;
             }
             rewiredPlayer.SetVibration(0, 0.0f);
             rewiredPlayer.SetVibration(1, 0.0f);
             rewiredPlayer.StopVibration();
-            yield return (object)null;
+            yield return null;
             rewiredPlayer.StopVibration();
         }
 
