@@ -243,7 +243,7 @@ public class BossSSWhaleStateController : MonoBehaviour
 
         stateVisualizingMaterial.SetColor("_EmissionColor", shockwaveColor);
 
-        shockwaveParticle = Evdarel.ParticleSpawner.Instance.RequestParticleWithReference(Evdarel.ParticleSpawner.ParticleType.BossShockwave, transform.position, (Transform)this.transform );
+        shockwaveParticle = Evdarel.ParticleSpawner.Instance.RequestParticleWithReference(Evdarel.ParticleSpawner.ParticleType.BossShockwave, transform.position, this.transform );
         stateChangeRoutineCache = growShockwaveRoutine(stage, shockwaveParticle);
         StartCoroutine(stateChangeRoutineCache);
     }
@@ -586,7 +586,7 @@ public class BossSSWhaleStateController : MonoBehaviour
             //add gameprefab to spawner
             Transform gameModel = AddPrefab(weaponItem.model.gamePrefab, weaponSpawner);
 
-            Evdarel.IWeaponView weaponView = weaponSpawner.gameObject.GetComponent<Evdarel.IWeaponView>() as Evdarel.IWeaponView;
+            Evdarel.IWeaponView weaponView = weaponSpawner.gameObject.GetComponent<Evdarel.IWeaponView>();
             weaponView.RotationFrozen = true;
             weaponView.ContinuousShooting = true;
             spawnedWeapons.Add(weaponView);

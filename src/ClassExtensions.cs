@@ -87,6 +87,6 @@ public static class ClassExtensions
 	public static T AddComponent<T>(this GameObject go, T toAdd) where T : Component
 	{
 		// Adds a new component of type T, then copies toAdd's state onto it.
-		return go.AddComponent<T>().GetCopyOf(toAdd) as T;
+		return go.AddComponent<T>().GetCopyOf(toAdd);
 	}
 }

@@ -74,12 +74,12 @@ public class ControllerMappingController : MonoBehaviour, IResetableScreen
             // to exist here.
             id = tempController.id;
 
-            return player.controllers.maps.GetMap<JoystickMap>(id, (int)0, 0);
+            return player.controllers.maps.GetMap<JoystickMap>(id, 0, 0);
         }
         else
         {
             id = player.controllers.Keyboard.id;
-            return player.controllers.maps.GetMap<KeyboardMap>(id, (int)0, 0);
+            return player.controllers.maps.GetMap<KeyboardMap>(id, 0, 0);
         }
     }
     /// <summary>
@@ -607,7 +607,7 @@ public class ControllerMappingController : MonoBehaviour, IResetableScreen
         EventTrigger trigger = go.gameObject.AddComponent<EventTrigger>();
         EventTrigger.Entry entry = new EventTrigger.Entry();
         entry.eventID = EventTriggerType.Select;
-        entry.callback.AddListener((data) => { OnItemSelect((BaseEventData)data, index); });
+        entry.callback.AddListener((data) => { OnItemSelect(data, index); });
         trigger.triggers.Add(entry);
 
         if (selected == true)

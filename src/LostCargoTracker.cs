@@ -46,17 +46,17 @@ public class LostCargoTracker : MonoBehaviour
 		GameModel.AddOnGameStateChanged(onGameStateChanged);
 		LostItems = new List<string>();
 		LostFishes = new List<IEncyclopediaFishEntry>();
-		PlayerView.OnCargoLost += (Action<Transform, string>)onCargoLost;
-		PlayerView.OnFishLost += (Action<Transform, IEncyclopediaFishEntry>)onFishLost;
-		PlayerView.OnOilLost += (Action<Transform>)onOilLost;
+		PlayerView.OnCargoLost += onCargoLost;
+		PlayerView.OnFishLost += onFishLost;
+		PlayerView.OnOilLost += onOilLost;
 	}
 
 	private void OnDestroy()
 	{
 		GameModel.RemoveOnGameStateChanged(onGameStateChanged);
-		PlayerView.OnCargoLost -= (Action<Transform, string>)onCargoLost;
-		PlayerView.OnFishLost -= (Action<Transform, IEncyclopediaFishEntry>)onFishLost;
-		PlayerView.OnOilLost -= (Action<Transform>)onOilLost;
+		PlayerView.OnCargoLost -= onCargoLost;
+		PlayerView.OnFishLost -= onFishLost;
+		PlayerView.OnOilLost -= onOilLost;
 	}
 
 	private void onGameStateChanged(object sender, EventArgs<GameModel.State> e)

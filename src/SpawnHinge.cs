@@ -116,7 +116,7 @@ public class SpawnHinge : MonoBehaviour {
     /// </summary>
     private void SpawnADrone()
     {
-        GameObject newSpawn = Instantiate(spawnObject, transform.position, spawnObject.transform.rotation) as GameObject;
+        GameObject newSpawn = Instantiate(spawnObject, transform.position, spawnObject.transform.rotation);
         newSpawn.transform.SetParent(transform.parent);
         droneCount++;
         for (int i = 0; i < myDrones.Length; i++)

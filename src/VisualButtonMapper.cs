@@ -244,7 +244,7 @@ public class VisualButtonMapper : MonoBehaviour
             return string.Empty;
         }
 
-        var ls = map.GetElementMaps().ToList().Find(a => (int)a.actionId == actionID);
+        var ls = map.GetElementMaps().ToList().Find(a => a.actionId == actionID);
         if (ls != null)
         {
             return ls.elementIdentifierName;

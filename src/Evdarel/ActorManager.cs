@@ -72,7 +72,7 @@ namespace Evdarel
             if (actor is FishAIView)
                 fishes.Remove(actor as FishAIView);
             else if (actor is IPlaneAIView)
-                planes.Remove((ISkyActorView)(actor as IPlaneAIView));
+                planes.Remove(actor as IPlaneAIView);
             else if (actor is ZeppelinAIView)
                 zeppelins.Remove(actor as ZeppelinAIView);
             else if (actor is PlayerView)

@@ -99,7 +99,7 @@ namespace Evdarel
 
             base.ProcessPersonaAction();
 
-            switch ((Persona.PersonaMoveActions) Model.currentPersonaMovement)
+            switch (Model.currentPersonaMovement)
             {
                 // Turret mode freezes the drone in place. Every other movement restores the speed
                 // captured at Awake.

@@ -273,12 +273,12 @@ namespace Evdarel
             {
                 // The cast picks the IMovementView overload; without it this call would recurse
                 // into this delayed overload.
-                StartCoroutine(CoroutineUtils.ExecuteDelayed(() => { StartAnimation((IMovementView)playerMovement, isPlayer); }, delay));
+                StartCoroutine(CoroutineUtils.ExecuteDelayed(() => { StartAnimation(playerMovement, isPlayer); }, delay));
             }
             else
             {
 
-                StartAnimation((IMovementView)playerMovement, isPlayer);
+                StartAnimation(playerMovement, isPlayer);
             }
         }
 

@@ -128,7 +128,7 @@ namespace Evdarel
             var pl = GameView.Instance.LevelView.Player0 as ISkyActorView;
             if (GameView.Instance.Style.CurrentPlayerStyle == PlayerStyleEnum.ZEPPELIN_COOP)
             {
-                pl = GameView.Instance.LevelView.PlayerCoop as ISkyActorView;
+                pl = GameView.Instance.LevelView.PlayerCoop;
             }
             // Nearby planes are queried only when the BOSSES flag is set, and the player actor is
             // handed to the query.

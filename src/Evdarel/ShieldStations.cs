@@ -579,10 +579,10 @@ namespace Evdarel
             switch (ci)
             {
                 case CraftingInput.SUBMIT:
-                    gameObject = Instantiate(SubmitButtonPrefab, transform.position, Quaternion.identity) as GameObject;
+                    gameObject = Instantiate(SubmitButtonPrefab, transform.position, Quaternion.identity);
                     break;
                 case CraftingInput.INTERACT:
-                    gameObject = Instantiate(InteractButtonPrefab, transform.position, Quaternion.identity) as GameObject;
+                    gameObject = Instantiate(InteractButtonPrefab, transform.position, Quaternion.identity);
                     break;
                 default:
                     return;

@@ -136,7 +136,7 @@ namespace Game.Tests
             Assert.InRange(animator.GetInteger("AttackType"), 1, 3);
 
             // The player's harpoon, shot at it as it comes at the plane, hooks it.
-            var harpoon = (HarpoonGunView)Player.Model.Harpoon;
+            var harpoon = Player.Model.Harpoon;
             for (float end = Time.time + 20f; harpoon.Hooked == null && Time.time < end; EngineHost.Frame())
             {
                 FlyAndAim(whale.transform.position);

@@ -14,7 +14,7 @@ namespace Evdarel.Items
         /// Exposes the generic model as the base ItemModel so Inventory can read it without the
         /// type parameters.
         /// </summary>
-        [UsedImplicitly] public ItemModel InsecureModelAccess => this.Model as ItemModel;
+        [UsedImplicitly] public ItemModel InsecureModelAccess => this.Model;
         
         /// <summary>
         /// Throws if gamePrefab is not assigned.

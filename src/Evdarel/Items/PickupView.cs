@@ -192,13 +192,13 @@ namespace Evdarel.Items
         /// </summary>
         public void OverrideGenericVisual(GameObject newVisual)
         {
-            GameObject go = (GameObject)Instantiate(newVisual, myRenderer.gameObject.transform.position, myRenderer.gameObject.transform.rotation);
+            GameObject go = Instantiate(newVisual, myRenderer.gameObject.transform.position, myRenderer.gameObject.transform.rotation);
             go.transform.SetParent(transform);
             go.transform.localPosition = myRenderer.gameObject.transform.localPosition;
             Destroy(myRenderer.gameObject);
 
             MeshRenderer newMesh = go.GetComponentInChildren<MeshRenderer>();
-            myRenderer = (Renderer)newMesh;
+            myRenderer = newMesh;
         }
 
         public void PickMeUp(ISkyActorView skyActor)

@@ -113,7 +113,7 @@ namespace ActionAI.Core.AIControllers
 			//Use components to identify different UAV controller needs
 			var bt = GetComponentInChildren<AIWeaponBT>();
 			// The Object cast uses Unity's null check, which also catches destroyed components.
-			if ((Object) bt == null)
+			if (bt == null)
 			{
 				Variable spreadAngle = _blackboard.GetVariable<float>("Spread Angle") ?? _blackboard.AddVariable("Spread Angle", typeof(float));
 				spreadAngle.value = 30f;
