@@ -213,7 +213,7 @@ namespace Evdarel
             int num = this.FuelPerLevel[GameView.Instance.LevelView.CurrentLayer];
             float fillAmount = GameScreen.Instance.hyperFuelFill.fillAmount;
             float targ = Mathf.InverseLerp(0.0f, num, this.CurrentHyperFuels);
-            for (float f = 0.0f; (double)f < this.BarUpdateDuration; f += Time.deltaTime)
+            for (float f = 0.0f; f < this.BarUpdateDuration; f += Time.deltaTime)
             {
                 float l = Mathf.InverseLerp(0.0f, this.BarUpdateDuration, f);
                 float e = this.FillEasing.Evaluate(l);
@@ -306,7 +306,7 @@ namespace Evdarel
             this.AddAttacker(attacker);
             DamageNumberParticles.Instance.Spawn(damage, this.transform.position, this.myRigidbody.velocity);
             this.Controller.GotAttackedBy(attacker, damage, this.myRigidbody, overrideInvulnerability);
-            if ((double)Mathf.Abs(damage) < 5.0)
+            if (Mathf.Abs(damage) < 5.0)
                 PlayerCameraComponent.Instance.ShakeSetShake("SmallHit");
             else
                 PlayerCameraComponent.Instance.ShakeSetShake("LargeHit");
@@ -898,7 +898,7 @@ namespace Evdarel
         /// </summary>
         public void Vibrate(float leftMotor, float rightMotor, RumbleTypeEnum rumbleType, Rewired.Player p)
         {
-            if ((double)leftMotor == 0.0 && (double)rightMotor == 0.0)
+            if (leftMotor == 0.0 && rightMotor == 0.0)
             {
                 p.StopVibration();
                 this.StopVibration();
@@ -909,7 +909,7 @@ namespace Evdarel
 
         public void Vibrate(float leftMotor, float rightMotor, float duration, RumbleTypeEnum rumbleType, Rewired.Player p)
         {
-            if ((double)leftMotor == 0.0 && (double)rightMotor == 0.0)
+            if (leftMotor == 0.0 && rightMotor == 0.0)
             {
                 p.StopVibration();
                 this.StopVibration();
@@ -923,7 +923,7 @@ namespace Evdarel
         /// </summary>
         public void Vibrate(float leftMotor, float rightMotor, float duration, RumbleTypeEnum rumbleType)
         {
-            if ((double)leftMotor == 0.0 && (double)rightMotor == 0.0)
+            if (leftMotor == 0.0 && rightMotor == 0.0)
             {
                 this.StopVibration();
             }
@@ -983,7 +983,7 @@ namespace Evdarel
                 case GameModel.State.LEVEL:
                 case GameModel.State.LEVEL_RISE:
                 case GameModel.State.DIVE:
-                    if ((double)leftMotor == 0.0 && (double)rightMotor == 0.0)
+                    if (leftMotor == 0.0 && rightMotor == 0.0)
                     {
                         p.StopVibration();
                         this.StopVibration();
@@ -1050,7 +1050,7 @@ namespace Evdarel
         {
             float leftMot = 0.0f;
             float rightMot = 0.0f;
-            for (float timer = 0.0f; (double)timer < (double)duration; timer += Time.deltaTime)
+            for (float timer = 0.0f; timer < duration; timer += Time.deltaTime)
             {
                 float num1 = Mathf.InverseLerp(0.0f, duration, timer);
                 float ease = Utils.Ease.GetEase(easing, num1, 0f, 1f);
