@@ -48,7 +48,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void J1_J3_APirateFindsThePlayerClosesInAndShootsIt() => Isolated.Run(() =>
+        public void APirateFindsThePlayerClosesInAndShootsIt() => Isolated.Run(() =>
         {
             AISkyActor pirate = InLevel();
             Assert.Same(Object.FindObjectOfType<PlaceHolderSpawner>().spawnedObject, pirate.gameObject);
@@ -66,7 +66,7 @@ namespace Game.Tests
         });
 
         [Fact]
-        public void J6_J7_J8_ShotByThePlayerItTurnsHostileCallsAHelperAndDivesWhenLow() => Isolated.Run(() =>
+        public void ShotByThePlayerItTurnsHostileCallsAHelperAndDivesWhenLow() => Isolated.Run(() =>
         {
             AISkyActor pirate = InLevel();
             Assert.False(pirate.IsHostile);
@@ -98,7 +98,7 @@ namespace Game.Tests
         });
 
         [Fact]
-        public void J6_KilledByThePlayerItExplodesDropsItsLootAndIsGoneWithoutDiving() => Isolated.Run(() =>
+        public void KilledByThePlayerItExplodesDropsItsLootAndIsGoneWithoutDiving() => Isolated.Run(() =>
         {
             AISkyActor pirate = InLevel();
             bool died = false, dived = false;
@@ -120,7 +120,7 @@ namespace Game.Tests
 
         // Far from the camera the range activator puts the pirate to rest, near again it flies on.
         [Fact]
-        public void J5_FarFromThePlayerItIsCulledAndNearAgainItWakes() => Isolated.Run(() =>
+        public void FarFromThePlayerItIsCulledAndNearAgainItWakes() => Isolated.Run(() =>
         {
             AISkyActor pirate = InLevel();
             var agent = pirate.GetComponent<AIAgent>();
@@ -207,7 +207,7 @@ namespace Game.Tests
 
         // Alone at the level's edge, heading out, the pirate's bounds detection turns it back.
         [Fact]
-        public void J4_NearTheLevelsEdgeItTurnsBackInside() => Isolated.Run(() =>
+        public void NearTheLevelsEdgeItTurnsBackInside() => Isolated.Run(() =>
         {
             AISkyActor pirate = InLevel();
             float edge = GameView.Instance.LevelView.LevelBounds;

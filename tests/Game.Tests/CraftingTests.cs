@@ -51,7 +51,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void J5_CraftsAWeaponFromTwoOwnedResources() => Isolated.Run(() =>
+        public void CraftsAWeaponFromTwoOwnedResources() => Isolated.Run(() =>
         {
             Workbench();
             Transform inventions = Bench.transform.Find("GoToInventions");
@@ -82,7 +82,7 @@ namespace Game.Tests
         });
 
         [Fact]
-        public void J5_SellsACraftedWeaponFromTheDescriptionPanel() => Isolated.Run(() =>
+        public void SellsACraftedWeaponFromTheDescriptionPanel() => Isolated.Run(() =>
         {
             Workbench();
             Put("CR_Scrap", "CR_Spring");
@@ -98,7 +98,7 @@ namespace Game.Tests
         });
 
         [Fact]
-        public void J5_TutorialStepsFollowTheCraftOfThePrototype() => Isolated.Run(() =>
+        public void TutorialStepsFollowTheCraftOfThePrototype() => Isolated.Run(() =>
         {
             // A new game's player, without money, is given what the prototype's craft costs.
             Workbench(poor: true, tutorial: true);
@@ -181,7 +181,7 @@ namespace Game.Tests
         const string ToHangar = ToWorkshop + "\n6 click ButtonStartHangar";
 
         [Fact]
-        public void J6_EquipsAnotherEngineAndWingsAndFliesWithThem() => Isolated.Run(() =>
+        public void EquipsAnotherEngineAndWingsAndFliesWithThem() => Isolated.Run(() =>
         {
             StartTests.Run(ToHangar + "\n6.5 click ShiftEngineRight\n6.7 click ShiftWingsRight\n7 click ButtonStartLevel", 11f);
             Assert.Equal(GameModel.State.LEVEL, Game.CurrentState);
@@ -215,7 +215,7 @@ namespace Game.Tests
         });
 
         [Fact]
-        public void J7_SwitchesTheChassisSkinAndBackFromItsPanel() => Isolated.Run(() =>
+        public void SwitchesTheChassisSkinAndBackFromItsPanel() => Isolated.Run(() =>
         {
             StartTests.Run(ToHangar, 6.5f);
             Click("NextChassisSkin");
@@ -235,7 +235,7 @@ namespace Game.Tests
         static string MountSkin => GameObject.Find("PlaneMount_Base").GetComponentInChildren<BodyItemView>().CurrentSkin.ID;
 
         [Fact]
-        public void J7_AChosenSkinStaysAcrossReenteringTheHangarAndTheNextStart()
+        public void AChosenSkinStaysAcrossReenteringTheHangarAndTheNextStart()
         {
             Isolated.Run(() =>
             {

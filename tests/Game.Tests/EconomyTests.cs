@@ -49,7 +49,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void J1_BuysAnItemInTheShop() => Isolated.Run(() =>
+        public void BuysAnItemInTheShop() => Isolated.Run(() =>
         {
             Shop();
             Assert.False(Shown("HubItem_WE_Cannon"));
@@ -128,7 +128,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void J2_TradesAWeaponAtTheGunsmith() => Isolated.Run(() =>
+        public void TradesAWeaponAtTheGunsmith() => Isolated.Run(() =>
         {
             InLevel(rich: true);
             TraderAtThePlayer<TradeInterface>();
@@ -154,7 +154,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void J3_TradesOilForMoneyAtAnOilTrader() => Isolated.Run(() =>
+        public void TradesOilForMoneyAtAnOilTrader() => Isolated.Run(() =>
         {
             InLevel();
             // Two seconds at the launch before the chase: set off at once, it drove the scout tower west through the
@@ -178,7 +178,7 @@ namespace Game.Tests
         });
 
         [Fact]
-        public void J3_SwapsTheWeaponOnceAtAGunmetalTraderForOil() => Isolated.Run(() =>
+        public void SwapsTheWeaponOnceAtAGunmetalTraderForOil() => Isolated.Run(() =>
         {
             InLevel();
             // Two seconds at the launch before the chase, as in the oil trade: set off at once, the scout tower's oil fell
@@ -238,7 +238,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void J4_LootPickedUpInARunIsCommittedToTheInventory() => Isolated.Run(() =>
+        public void LootPickedUpInARunIsCommittedToTheInventory() => Isolated.Run(() =>
         {
             StartTests.Run(ToLevel, 11f);
             Assert.False(Shown("HubScrap"));

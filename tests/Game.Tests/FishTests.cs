@@ -33,7 +33,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void J1_TheLayersFishSpawnAsItsPopulationSays() => Isolated.Run(() =>
+        public void TheLayersFishSpawnAsItsPopulationSays() => Isolated.Run(() =>
         {
             StartTests.Run(Level, 10.5f);
             LevelPopulation pop = GameView.Instance.FishPopulation.LevelPopulationList[1];
@@ -43,7 +43,7 @@ namespace Game.Tests
         });
 
         [Fact]
-        public void J2_TheFishSwimAsASchoolAndFleeThePlane() => Isolated.Run(() =>
+        public void TheFishSwimAsASchoolAndFleeThePlane() => Isolated.Run(() =>
         {
             StartTests.Run(Level, 10.5f);
             AIBoidView fleeing = null;
@@ -70,7 +70,7 @@ namespace Game.Tests
 
         // The pause screen's panel shows the fallen stock.
         [Fact]
-        public void J3_ThePlaneCollectsFishAndThePopulationFalls() => Isolated.Run(() =>
+        public void ThePlaneCollectsFishAndThePopulationFalls() => Isolated.Run(() =>
         {
             StartTests.Run(Level, 10.5f);
             LevelPopulation pop = GameView.Instance.FishPopulation.LevelPopulationList[1];
@@ -86,7 +86,7 @@ namespace Game.Tests
         static string Folder => Path.Combine(Path.GetTempPath(), $"fish-tests-{Environment.ProcessId}");
 
         [Fact]
-        public void J1_AfterADiveTheNextRunsLayerRegrowsByTheRuleAndTheFactorIsSaved()
+        public void AfterADiveTheNextRunsLayerRegrowsByTheRuleAndTheFactorIsSaved()
         {
             Isolated.Run(() =>
             {
@@ -140,7 +140,7 @@ namespace Game.Tests
 
         // The second layer holds a species of each kind that the behaviours are written for.
         [Fact]
-        public void J2_TheSecondLayersSpeciesActByTheirKinds() => Isolated.Run(() =>
+        public void TheSecondLayersSpeciesActByTheirKinds() => Isolated.Run(() =>
         {
             BossTests.OnLayerTwo();
             PlayerView player = GameView.Instance.LevelView.Player0;
@@ -189,7 +189,7 @@ namespace Game.Tests
 
         // Shot down on the second layer, the plane loses a fish of its catch, and its worth in oil, at each tick of the fall.
         [Fact]
-        public void J3_ACrashDiveOnTheSecondLayerLosesTheCaughtFishAndTheOil() => Isolated.Run(() =>
+        public void ACrashDiveOnTheSecondLayerLosesTheCaughtFishAndTheOil() => Isolated.Run(() =>
         {
             BossTests.OnLayerTwo();
             // Each caught by flying at it by the stick (under 10 s each).

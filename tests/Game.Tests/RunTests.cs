@@ -67,7 +67,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void J2_TheStickSteersThePlaneAndTheRightStickAimsItsGuns() => Isolated.Run(() =>
+        public void TheStickSteersThePlaneAndTheRightStickAimsItsGuns() => Isolated.Run(() =>
         {
             StartTests.Run(ToHangar + "11 press MoveHorizontal 1.5 -1\n11 press AimHorizontal 0.5 -1", 11f);
             float x = Plane.transform.position.x;
@@ -90,7 +90,7 @@ namespace Game.Tests
 
         // Played as a player would: flying at the pirate with the guns on it until it is down, then through its money.
         [Fact]
-        public void J3_ShootsDownThePirateTheLevelsSpawnerPutThereAndCollectsItsDrop() => Isolated.Run(() =>
+        public void ShootsDownThePirateTheLevelsSpawnerPutThereAndCollectsItsDrop() => Isolated.Run(() =>
         {
             StartTests.Run(ToHangar + "10.5 press ShootWeapon 30", 10.5f);
             var pirate = Pirate();
@@ -115,7 +115,7 @@ namespace Game.Tests
         });
 
         [Fact]
-        public void J4_BumpingIntoThePirateCostsBothTheOthersCollisionDamage() => Isolated.Run(() =>
+        public void BumpingIntoThePirateCostsBothTheOthersCollisionDamage() => Isolated.Run(() =>
         {
             StartTests.Run(ToHangar, 11f);
             var pirate = Pirate();
@@ -131,7 +131,7 @@ namespace Game.Tests
 
         // The plane flies through the bonus tree, then on a loop back to the health pack that the tree throws, and takes it.
         [Fact]
-        public void J4_AnEnemyShotCostsHealthAndTheBonusTreesHealthPackGivesFiveBack() => Isolated.Run(() =>
+        public void AnEnemyShotCostsHealthAndTheBonusTreesHealthPackGivesFiveBack() => Isolated.Run(() =>
         {
             StartTests.Run(ToHangar, 10.2f);
             float health = Plane.CurrentHealth;
@@ -191,7 +191,7 @@ namespace Game.Tests
         });
 
         [Fact]
-        public void J9_SpawnersPutOneWreckInLayerOneDronesOffScreenAndCapTheDrones() => Isolated.Run(() =>
+        public void SpawnersPutOneWreckInLayerOneDronesOffScreenAndCapTheDrones() => Isolated.Run(() =>
         {
             StartTests.Run(ToHangar, 7.5f);
             Assert.Empty(Spawned("Wreck"));
