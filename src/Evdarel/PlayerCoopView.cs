@@ -187,10 +187,10 @@ namespace Evdarel
             // Indexed by the level's current layer, so FuelPerLevel needs an entry for every layer
             // the level can report. Reaching or passing the threshold ascends at once, and the bar
             // animation is restarted first either way.
-            int num = this.FuelPerLevel[GameView.Instance.LevelView.CurrentLayer];
+            int fuelToAscend = this.FuelPerLevel[GameView.Instance.LevelView.CurrentLayer];
             this.CurrentHyperFuels = newFuel;
             this.updateHyperFuelBar();
-            if (this.CurrentHyperFuels < num)
+            if (this.CurrentHyperFuels < fuelToAscend)
                 return;
             this.Ascend();
         }
@@ -210,19 +210,19 @@ namespace Evdarel
         /// </summary>
         private IEnumerator hyperFuelUpdateRoutine()
         {
-            int num = this.FuelPerLevel[GameView.Instance.LevelView.CurrentLayer];
+            int fuelToAscend = this.FuelPerLevel[GameView.Instance.LevelView.CurrentLayer];
             float fillAmount = GameScreen.Instance.hyperFuelFill.fillAmount;
-            float targ = Mathf.InverseLerp(0.0f, num, this.CurrentHyperFuels);
+            float targ = Mathf.InverseLerp(0.0f, fuelToAscend, this.CurrentHyperFuels);
             for (float f = 0.0f; f < this.BarUpdateDuration; f += Time.deltaTime)
             {
                 float l = Mathf.InverseLerp(0.0f, this.BarUpdateDuration, f);
                 float e = this.FillEasing.Evaluate(l);
                 GameScreen.Instance.hyperFuelFill.fillAmount = Mathf.Lerp(fillAmount, targ, e);
-                GameScreen.Instance.hyperFuelFill.color = this.HyperFuelColorLerp.Evaluate(fillAmount / num * e);
+                GameScreen.Instance.hyperFuelFill.color = this.HyperFuelColorLerp.Evaluate(fillAmount / fuelToAscend * e);
                 yield return null;
             }
             GameScreen.Instance.hyperFuelFill.fillAmount = targ;
-            GameScreen.Instance.hyperFuelFill.color = this.HyperFuelColorLerp.Evaluate(fillAmount / num);
+            GameScreen.Instance.hyperFuelFill.color = this.HyperFuelColorLerp.Evaluate(fillAmount / fuelToAscend);
             // Clearing the cache tells updateHyperFuelBar that no animation is running.
             this.hyperfuelBarCache = null;
         }
@@ -565,10 +565,10 @@ namespace Evdarel
         /// </summary>
         private Vector3 findPositionInNextLevel()
         {
-            Vector3 vector3 = this.transform.position + new Vector3(0.0f, PlayerSettings.Level_Y_Interval, 0.0f);
+            Vector3 nextLevelPosition = this.transform.position + new Vector3(0.0f, PlayerSettings.Level_Y_Interval, 0.0f);
             if (NavMesh.FindClosestEdge(this.transform.position + new Vector3(0.0f, PlayerSettings.Level_Y_Interval, 0.0f), out this.hit, -1))
-                vector3 = this.hit.position;
-            return vector3;
+                nextLevelPosition = this.hit.position;
+            return nextLevelPosition;
         }
 
         public void Ascend()
@@ -709,26 +709,26 @@ namespace Evdarel
         /// </summary>
         public void SetUpSinglePlane()
         {
-            GameObject gameObject1 = null;
+            GameObject radarReceiver = null;
             if (UnityEngine.Object.FindObjectOfType<RadarReciever>() != null)
             {
-                gameObject1 = UnityEngine.Object.FindObjectOfType<RadarReciever>().gameObject;
-                gameObject1.SetActive(false);
+                radarReceiver = UnityEngine.Object.FindObjectOfType<RadarReciever>().gameObject;
+                radarReceiver.SetActive(false);
             }
             GameObject coOpPlayer = ItemManagerView.Instance.Model.CoOpPlayer;
-            GameObject gameObject2 = UnityEngine.Object.Instantiate<GameObject>(coOpPlayer, this.transform.position, this.transform.rotation);
-            gameObject2.name = "Player COOP";
-            PlayerCoopView component = gameObject2.GetComponent<PlayerCoopView>();
-            DecoupleAndFollow[] componentsInChildren = component.GetComponentsInChildren<DecoupleAndFollow>();
+            GameObject coopPlayerObject = UnityEngine.Object.Instantiate<GameObject>(coOpPlayer, this.transform.position, this.transform.rotation);
+            coopPlayerObject.name = "Player COOP";
+            PlayerCoopView coopPlayer = coopPlayerObject.GetComponent<PlayerCoopView>();
+            DecoupleAndFollow[] componentsInChildren = coopPlayer.GetComponentsInChildren<DecoupleAndFollow>();
             int index = 0;
             while (index < componentsInChildren.Length)
             {
                 componentsInChildren[index].Decouple();
                 checked { ++index; }
             }
-            GameView.Instance.LevelView.SetNewCoopPlayer(component);
-            if (gameObject1 != null)
-                gameObject1.SetActive(true);
+            GameView.Instance.LevelView.SetNewCoopPlayer(coopPlayer);
+            if (radarReceiver != null)
+                radarReceiver.SetActive(true);
             this.DestroyMe(0.0f);
         }
 
@@ -746,8 +746,8 @@ namespace Evdarel
                 this.OnHealthChanged(this, new EventArgs<float>(this.CurrentHealth));
             if (!(this.GetComponent<ParticleLifeShower>() != null))
                 return;
-            float num = 100f - 100f * this.Model.healthSystem.Percentage;
-            this.GetComponent<ParticleLifeShower>().UpdateParticleSystems(num);
+            float healthLostPercent = 100f - 100f * this.Model.healthSystem.Percentage;
+            this.GetComponent<ParticleLifeShower>().UpdateParticleSystems(healthLostPercent);
         }
 
         public void DestroyMe(float delay = 0)
@@ -775,16 +775,16 @@ namespace Evdarel
             if (collision.transform.CompareTag("Rock") || collision.rigidbody == null || collision.rigidbody.isKinematic)
             {
                 ParticleSpawner.Instance.RequestParticle(ParticleSpawner.ParticleType.BumpRock, collision.contacts[0].point, null);
-                Vector3 vector3;
-                Vector3 vector2_1 = this.transform.position - collision.contacts[0].point;
-                vector3 = vector2_1.normalized;
-                this.myRigidbody.AddForce(vector3 * 4000f);
+                Vector3 pushDirection;
+                Vector3 awayFromContact = this.transform.position - collision.contacts[0].point;
+                pushDirection = awayFromContact.normalized;
+                this.myRigidbody.AddForce(pushDirection * 4000f);
             }
             else if (collision.contacts.Length > 0 && (collision.transform.CompareTag("Enemy") || collision.transform.CompareTag("Player") || (collision.transform.CompareTag("Detachable") || collision.transform.CompareTag("FortuneHunter")) || collision.transform.CompareTag("Fisher")))
             {
                 Rigidbody myRigidbody = this.myRigidbody;
-                Vector3 vector2_1 = this.transform.position - collision.contacts[0].point;
-                myRigidbody.AddForce(vector2_1.normalized * 3000f);
+                Vector3 awayFromContact = this.transform.position - collision.contacts[0].point;
+                myRigidbody.AddForce(awayFromContact.normalized * 3000f);
             }
             ISkyActorView componentInChildren = collision.gameObject.GetComponentInChildren<ISkyActorView>();
             if (componentInChildren != null && componentInChildren.ActorType == this.ActorType && this.Model.DontCountFriendlyFire)
@@ -847,14 +847,14 @@ namespace Evdarel
                 // A hooked fish that carries ICannotCollect is left alone.
                 if (other.gameObject.CompareTag("SmallFish") && !this.gameObject.CompareTag("SmallFish"))
                 {
-                    FishAIView component1 = other.gameObject.GetComponent<FishAIView>();
-                    ICannotCollect component2 = other.gameObject.GetComponent<ICannotCollect>();
-                    if (component1 != null)
+                    FishAIView fish = other.gameObject.GetComponent<FishAIView>();
+                    ICannotCollect cannotCollect = other.gameObject.GetComponent<ICannotCollect>();
+                    if (fish != null)
                     {
-                        if (component2 != null)
+                        if (cannotCollect != null)
                             return;
-                        this.Controller.FishCollected(component1, false);
-                        component1.CollisionWithActor(this);
+                        this.Controller.FishCollected(fish, false);
+                        fish.CollisionWithActor(this);
                     }
                     else
                         Debug.LogError("Flew into a Fish, but can't get FishAIView on: " + other.gameObject);
@@ -1052,8 +1052,8 @@ namespace Evdarel
             float rightMot = 0.0f;
             for (float timer = 0.0f; timer < duration; timer += Time.deltaTime)
             {
-                float num1 = Mathf.InverseLerp(0.0f, duration, timer);
-                float ease = Utils.Ease.GetEase(easing, num1, 0f, 1f);
+                float progress = Mathf.InverseLerp(0.0f, duration, timer);
+                float ease = Utils.Ease.GetEase(easing, progress, 0f, 1f);
                 leftMot = Mathf.Lerp(0.0f, leftMotor, ease);
                 rightMot = Mathf.Lerp(0.0f, rightMotor, ease);
                 rewiredPlayer.SetVibration(0, leftMot);
