@@ -698,8 +698,7 @@ namespace Evdarel
 
         public IWeaponView[] GetWeapons()
         {
-            IWeaponView[] componentsInChildren = this.GetComponentsInChildren<IWeaponView>();
-            return componentsInChildren;
+            return this.GetComponentsInChildren<IWeaponView>();
         }
 
         /// <summary>
@@ -775,16 +774,13 @@ namespace Evdarel
             if (collision.transform.CompareTag("Rock") || collision.rigidbody == null || collision.rigidbody.isKinematic)
             {
                 ParticleSpawner.Instance.RequestParticle(ParticleSpawner.ParticleType.BumpRock, collision.contacts[0].point, null);
-                Vector3 pushDirection;
                 Vector3 awayFromContact = this.transform.position - collision.contacts[0].point;
-                pushDirection = awayFromContact.normalized;
-                this.myRigidbody.AddForce(pushDirection * 4000f);
+                this.myRigidbody.AddForce(awayFromContact.normalized * 4000f);
             }
             else if (collision.contacts.Length > 0 && (collision.transform.CompareTag("Enemy") || collision.transform.CompareTag("Player") || (collision.transform.CompareTag("Detachable") || collision.transform.CompareTag("FortuneHunter")) || collision.transform.CompareTag("Fisher")))
             {
-                Rigidbody myRigidbody = this.myRigidbody;
                 Vector3 awayFromContact = this.transform.position - collision.contacts[0].point;
-                myRigidbody.AddForce(awayFromContact.normalized * 3000f);
+                this.myRigidbody.AddForce(awayFromContact.normalized * 3000f);
             }
             ISkyActorView componentInChildren = collision.gameObject.GetComponentInChildren<ISkyActorView>();
             if (componentInChildren != null && componentInChildren.ActorType == this.ActorType && this.Model.DontCountFriendlyFire)
