@@ -63,7 +63,7 @@ public class TradeInterfaceGunmetal : TradeInterface
 			}
 			break;
 		case TradeInterfaceGunmetal.CurrencyTypeEnum.OIL:
-			if (GameView.Instance.GameStatusManager.Model.CurrentOil < (float)this.swapPrice)
+			if (GameView.Instance.GameStatusManager.Model.CurrentOil < this.swapPrice)
 			{
 				return;
 			}
@@ -82,19 +82,19 @@ public class TradeInterfaceGunmetal : TradeInterface
 		switch (this.CurrencyType)
 		{
 		case TradeInterfaceGunmetal.CurrencyTypeEnum.MONEY:
-			num = (float)GameView.Instance.GameStatusManager.Model.CurrentMoney;
+			num = GameView.Instance.GameStatusManager.Model.CurrentMoney;
 			if (GameView.Instance.GameStatusManager.Model.CurrentMoney >= this.swapPrice)
 			{
-				GameView.Instance.GameStatusManager.Model.SetCurrentMoney(Mathf.FloorToInt(num - (float)this.swapPrice));
+				GameView.Instance.GameStatusManager.Model.SetCurrentMoney(Mathf.FloorToInt(num - this.swapPrice));
 			}
 			break;
 		case TradeInterfaceGunmetal.CurrencyTypeEnum.OIL:
 			num = GameView.Instance.GameStatusManager.Model.CurrentOil;
-			if (GameView.Instance.GameStatusManager.Model.CurrentOil >= (float)this.swapPrice)
+			if (GameView.Instance.GameStatusManager.Model.CurrentOil >= this.swapPrice)
 			{
 				// Oil is floored to a whole number on payment. Example: 37.6 oil and price 10
 				// leaves 27.
-				GameView.Instance.GameStatusManager.Model.SetCurrentOil(Mathf.FloorToInt(num - (float)this.swapPrice));
+				GameView.Instance.GameStatusManager.Model.SetCurrentOil(Mathf.FloorToInt(num - this.swapPrice));
 			}
 			break;
 		}
@@ -138,14 +138,14 @@ public class TradeInterfaceGunmetal : TradeInterface
 		switch (this.CurrencyType)
 		{
 		case TradeInterfaceGunmetal.CurrencyTypeEnum.MONEY:
-			num = (float)GameView.Instance.GameStatusManager.Model.CurrentMoney;
+			num = GameView.Instance.GameStatusManager.Model.CurrentMoney;
 			break;
 		case TradeInterfaceGunmetal.CurrencyTypeEnum.OIL:
 			num = GameView.Instance.GameStatusManager.Model.CurrentOil;
 			break;
 		}
 		// The trader lights up only when the player can afford the swap and has not swapped yet.
-		if ((float)this.swapPrice <= num && !this.swapped)
+		if (this.swapPrice <= num && !this.swapped)
 		{
 			this.displayWeaponToTrade();
 			base.FadeToRange();

@@ -47,7 +47,7 @@ public class UIMiniMap : MonoBehaviour
 			// With both bounds 0, InverseLerp returns 0 whatever the height, so l stays 0 and the
 			// size stays at the current layer's value.
 			this.l = Mathf.InverseLerp(0f, 0f, GameView.Instance.LevelView.PlayerTransform.position.y);
-			this.MiniMapCamera.orthographicSize = (float)Mathf.RoundToInt(Mathf.Lerp((float)this.getOrthoSize(GameView.Instance.LevelView.CurrentLayer), (float)this.getOrthoSize(GameView.Instance.LevelView.CurrentLayer + 1), this.l));
+			this.MiniMapCamera.orthographicSize = Mathf.RoundToInt(Mathf.Lerp(this.getOrthoSize(GameView.Instance.LevelView.CurrentLayer), this.getOrthoSize(GameView.Instance.LevelView.CurrentLayer + 1), this.l));
 		}
 	}
 
@@ -91,7 +91,7 @@ public class UIMiniMap : MonoBehaviour
 		RenderTexture active = RenderTexture.active;
 		RenderTexture.active = rt;
 		Texture2D texture2D = new Texture2D(rt.width, rt.height, TextureFormat.ARGB32, false);
-		texture2D.ReadPixels(new Rect(0f, 0f, (float)rt.width, (float)rt.height), 0, 0);
+		texture2D.ReadPixels(new Rect(0f, 0f, rt.width, rt.height), 0, 0);
 		// Restores the previously active render texture so other rendering is not affected.
 		RenderTexture.active = active;
 		return texture2D;
