@@ -78,23 +78,23 @@ public class TradeInterfaceGunmetal : TradeInterface
 		{
 			GameView.Instance.LevelView.Player0.AssignNewPrimaryWeapon(this.weaponToTradeID);
 		}
-		float num = 0f;
+		float funds = 0f;
 		switch (this.CurrencyType)
 		{
 		case TradeInterfaceGunmetal.CurrencyTypeEnum.MONEY:
-			num = GameView.Instance.GameStatusManager.Model.CurrentMoney;
+			funds = GameView.Instance.GameStatusManager.Model.CurrentMoney;
 			if (GameView.Instance.GameStatusManager.Model.CurrentMoney >= this.swapPrice)
 			{
-				GameView.Instance.GameStatusManager.Model.SetCurrentMoney(Mathf.FloorToInt(num - this.swapPrice));
+				GameView.Instance.GameStatusManager.Model.SetCurrentMoney(Mathf.FloorToInt(funds - this.swapPrice));
 			}
 			break;
 		case TradeInterfaceGunmetal.CurrencyTypeEnum.OIL:
-			num = GameView.Instance.GameStatusManager.Model.CurrentOil;
+			funds = GameView.Instance.GameStatusManager.Model.CurrentOil;
 			if (GameView.Instance.GameStatusManager.Model.CurrentOil >= this.swapPrice)
 			{
 				// Oil is floored to a whole number on payment. Example: 37.6 oil and price 10
 				// leaves 27.
-				GameView.Instance.GameStatusManager.Model.SetCurrentOil(Mathf.FloorToInt(num - this.swapPrice));
+				GameView.Instance.GameStatusManager.Model.SetCurrentOil(Mathf.FloorToInt(funds - this.swapPrice));
 			}
 			break;
 		}
@@ -107,8 +107,8 @@ public class TradeInterfaceGunmetal : TradeInterface
 	/// </summary>
 	public void Initalize()
 	{
-		int num = global::CydaNix.Util.RealRandom.Next(0, this.possibleWeaponTrades.Length);
-		this.weaponToTradeID = this.possibleWeaponTrades[num];
+		int tradeIndex = global::CydaNix.Util.RealRandom.Next(0, this.possibleWeaponTrades.Length);
+		this.weaponToTradeID = this.possibleWeaponTrades[tradeIndex];
 		RepositoryItem itemByID = GameView.Instance.Inventory.GetItemByID(this.weaponToTradeID);
 		if (itemByID == null)
 		{
@@ -134,18 +134,18 @@ public class TradeInterfaceGunmetal : TradeInterface
 
 	public override void FadeToRange()
 	{
-		float num = 0f;
+		float funds = 0f;
 		switch (this.CurrencyType)
 		{
 		case TradeInterfaceGunmetal.CurrencyTypeEnum.MONEY:
-			num = GameView.Instance.GameStatusManager.Model.CurrentMoney;
+			funds = GameView.Instance.GameStatusManager.Model.CurrentMoney;
 			break;
 		case TradeInterfaceGunmetal.CurrencyTypeEnum.OIL:
-			num = GameView.Instance.GameStatusManager.Model.CurrentOil;
+			funds = GameView.Instance.GameStatusManager.Model.CurrentOil;
 			break;
 		}
 		// The trader lights up only when the player can afford the swap and has not swapped yet.
-		if (this.swapPrice <= num && !this.swapped)
+		if (this.swapPrice <= funds && !this.swapped)
 		{
 			this.displayWeaponToTrade();
 			base.FadeToRange();
