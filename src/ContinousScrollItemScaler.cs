@@ -166,16 +166,16 @@ public class ContinousScrollItemScaler : MonoBehaviour
             StartCoroutine(enableWhenReadyRoutine());
             return;
         }
-        // The trailing integers are Rewired action ids; each must match the id in the matching
+        // The trailing arguments are Rewired action ids; each must match the id in the matching
         // RemoveInputEventDelegate call in OnDisable.
-        player.AddInputEventDelegate(OnPreviousTab, UpdateLoopType.Update, 3);
-        player.AddInputEventDelegate(OnNextTab, UpdateLoopType.Update, 2);
-        player.AddInputEventDelegate(OnCancel, UpdateLoopType.Update, 1);
-        player.AddInputEventDelegate(OnVerticalScroll, UpdateLoopType.Update, 6);
+        player.AddInputEventDelegate(OnPreviousTab, UpdateLoopType.Update, RewiredConsts.Action.PreviousTab);
+        player.AddInputEventDelegate(OnNextTab, UpdateLoopType.Update, RewiredConsts.Action.NextTab);
+        player.AddInputEventDelegate(OnCancel, UpdateLoopType.Update, RewiredConsts.Action.UICancel);
+        player.AddInputEventDelegate(OnVerticalScroll, UpdateLoopType.Update, RewiredConsts.Action.ScrollVertical);
         if (listenForReset)
-            player.AddInputEventDelegate(OnReset, UpdateLoopType.Update, 22);
+            player.AddInputEventDelegate(OnReset, UpdateLoopType.Update, RewiredConsts.Action.Reset);
         if (listenForSave)
-            player.AddInputEventDelegate(OnSave, UpdateLoopType.Update, 21);
+            player.AddInputEventDelegate(OnSave, UpdateLoopType.Update, RewiredConsts.Action.Craft);
         // Applies the per-cell scaling straight away so panels are not shown at their authored
         // scale until the first scroll.
         OnScrollUpdate();
@@ -194,14 +194,14 @@ public class ContinousScrollItemScaler : MonoBehaviour
     {
         if (player == null)
             return;
-        player.RemoveInputEventDelegate(OnPreviousTab, UpdateLoopType.Update, 3);
-        player.RemoveInputEventDelegate(OnNextTab, UpdateLoopType.Update, 2);
-        player.RemoveInputEventDelegate(OnCancel, UpdateLoopType.Update, 1);
-        player.RemoveInputEventDelegate(OnVerticalScroll, UpdateLoopType.Update, 6);
+        player.RemoveInputEventDelegate(OnPreviousTab, UpdateLoopType.Update, RewiredConsts.Action.PreviousTab);
+        player.RemoveInputEventDelegate(OnNextTab, UpdateLoopType.Update, RewiredConsts.Action.NextTab);
+        player.RemoveInputEventDelegate(OnCancel, UpdateLoopType.Update, RewiredConsts.Action.UICancel);
+        player.RemoveInputEventDelegate(OnVerticalScroll, UpdateLoopType.Update, RewiredConsts.Action.ScrollVertical);
         if (listenForReset)
-            player.RemoveInputEventDelegate(OnReset, UpdateLoopType.Update, 22);
+            player.RemoveInputEventDelegate(OnReset, UpdateLoopType.Update, RewiredConsts.Action.Reset);
         if (listenForSave)
-            player.RemoveInputEventDelegate(OnSave, UpdateLoopType.Update, 21);
+            player.RemoveInputEventDelegate(OnSave, UpdateLoopType.Update, RewiredConsts.Action.Craft);
 
     }
 

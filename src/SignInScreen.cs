@@ -24,13 +24,13 @@ public class SignInScreen : MonoBehaviour {
 
     void onShow()
     {
-        // Action id 0. It must match the removal in onHide.
-        player.AddInputEventDelegate(OnSignIn, Rewired.UpdateLoopType.Update, 0);
+        // The submit action. It must match the removal in onHide.
+        player.AddInputEventDelegate(OnSignIn, Rewired.UpdateLoopType.Update, RewiredConsts.Action.UISubmit);
     }
 
     void onHide()
     {
-        player.RemoveInputEventDelegate(OnSignIn, Rewired.UpdateLoopType.Update, 0);
+        player.RemoveInputEventDelegate(OnSignIn, Rewired.UpdateLoopType.Update, RewiredConsts.Action.UISubmit);
     }
 
     private void OnDestroy()

@@ -30,12 +30,12 @@ public class StoryContainer : UnityEngine.MonoBehaviour
 		// Restarting the timer here keeps the first press after enabling from skipping a panel
 		// before minDisplayTime has passed.
 		this.timeStoryShown = Time.time;
-		this.player.AddInputEventDelegate(new Action<InputActionEventData>(this.OnNext), UpdateLoopType.Update, 0);
+		this.player.AddInputEventDelegate(new Action<InputActionEventData>(this.OnNext), UpdateLoopType.Update, RewiredConsts.Action.UISubmit);
 	}
 
 	private void OnDisable()
 	{
-		this.player.RemoveInputEventDelegate(new Action<InputActionEventData>(this.OnNext), UpdateLoopType.Update, 0);
+		this.player.RemoveInputEventDelegate(new Action<InputActionEventData>(this.OnNext), UpdateLoopType.Update, RewiredConsts.Action.UISubmit);
 		GameModel.RemoveOnGameStateChanged(new EventHandler<EventArgs<GameModel.State>>(this.onGameStateChanged));
 	}
 

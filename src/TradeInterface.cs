@@ -140,7 +140,7 @@ public class TradeInterface : MonoBehaviour
 			return;
 		}
 		this.player = ReInput.players.GetPlayer(this.PlayerID);
-		this.player.AddInputEventDelegate(new Action<InputActionEventData>(this.OnInteraction), UpdateLoopType.Update, 17);
+		this.player.AddInputEventDelegate(new Action<InputActionEventData>(this.OnInteraction), UpdateLoopType.Update, RewiredConsts.Action.Interaction);
 	}
 
 	private void OnDisable()
@@ -152,7 +152,7 @@ public class TradeInterface : MonoBehaviour
 			TradeInterface.OnTradable(this, new EventArgs<bool, bool>(false, this.myAI.IsHostile));
 		}
 		// Fails if ReInput was not ready in OnEnable, because player is then null.
-		this.player.RemoveInputEventDelegate(new Action<InputActionEventData>(this.OnInteraction), UpdateLoopType.Update, 17);
+		this.player.RemoveInputEventDelegate(new Action<InputActionEventData>(this.OnInteraction), UpdateLoopType.Update, RewiredConsts.Action.Interaction);
 	}
 
 	public virtual void OnInteraction(InputActionEventData data)

@@ -528,7 +528,7 @@ public class UICanvas : MonoListener
 
     player = ReInput.players.GetPlayer(PlayerID);
     if (subscribeToCancelInput)
-      player.AddInputEventDelegate(OnCancel, UpdateLoopType.Update, 1);
+      player.AddInputEventDelegate(OnCancel, UpdateLoopType.Update, RewiredConsts.Action.UICancel);
     if (subscribeToAnyInput)
       player.AddInputEventDelegate(OnAnyInput, UpdateLoopType.Update);
 
@@ -656,7 +656,7 @@ public class UICanvas : MonoListener
     if (player != null)
     {
       if (subscribeToCancelInput)
-        player.RemoveInputEventDelegate(OnCancel, UpdateLoopType.Update, 1);
+        player.RemoveInputEventDelegate(OnCancel, UpdateLoopType.Update, RewiredConsts.Action.UICancel);
       if (subscribeToAnyInput)
         player.RemoveInputEventDelegate(OnAnyInput, UpdateLoopType.Update);
     }

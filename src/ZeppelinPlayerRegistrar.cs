@@ -45,9 +45,9 @@ public class ZeppelinPlayerRegistrar : MonoBehaviour
         // The action IDs 58, 59 and 60 used here must match the removals in OnDisable, or the
         // delegates stay registered.
         player = ReInput.players.GetPlayer(myPlayerID);
-        player.AddInputEventDelegate(OnJoin, UpdateLoopType.Update, 58);
-        player.AddInputEventDelegate(OnLeave, UpdateLoopType.Update, 59);
-        player.AddInputEventDelegate(OnLaunch, UpdateLoopType.Update, 60);
+        player.AddInputEventDelegate(OnJoin, UpdateLoopType.Update, RewiredConsts.Action.Submit);
+        player.AddInputEventDelegate(OnLeave, UpdateLoopType.Update, RewiredConsts.Action.Cancel);
+        player.AddInputEventDelegate(OnLaunch, UpdateLoopType.Update, RewiredConsts.Action.PauseGame);
 
         // Coming from the main menu resets the slot, so a new lobby never keeps players from an
         // earlier visit.
@@ -60,9 +60,9 @@ public class ZeppelinPlayerRegistrar : MonoBehaviour
 
     private void OnDisable()
     {
-        player.RemoveInputEventDelegate(OnJoin, UpdateLoopType.Update, 58);
-        player.RemoveInputEventDelegate(OnLeave, UpdateLoopType.Update, 59);
-        player.RemoveInputEventDelegate(OnLaunch, UpdateLoopType.Update, 60);
+        player.RemoveInputEventDelegate(OnJoin, UpdateLoopType.Update, RewiredConsts.Action.Submit);
+        player.RemoveInputEventDelegate(OnLeave, UpdateLoopType.Update, RewiredConsts.Action.Cancel);
+        player.RemoveInputEventDelegate(OnLaunch, UpdateLoopType.Update, RewiredConsts.Action.PauseGame);
     }
 
     // any players

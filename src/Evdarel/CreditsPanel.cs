@@ -61,15 +61,15 @@ namespace Evdarel {
 			player = ReInput.players.GetPlayer( PlayerID );
 
 			if(!autoScroll) {
-				// The numbers are Rewired action ids, and must match those used in OnDisable.
-				player.AddInputEventDelegate( onLeftStickY , UpdateLoopType.Update , 11 );
-				player.AddInputEventDelegate( onMouseScroll , UpdateLoopType.Update , 6 );
+				// The Rewired action ids must match those used in OnDisable.
+				player.AddInputEventDelegate( onLeftStickY , UpdateLoopType.Update , RewiredConsts.Action.AimVertical );
+				player.AddInputEventDelegate( onMouseScroll , UpdateLoopType.Update , RewiredConsts.Action.ScrollVertical );
 			} else {
 				isScrolling = true;
 			}
 
 			if(allowSkipping && exitState != GameModel.State.NONE) {
-				player.AddInputEventDelegate( OnSkip , UpdateLoopType.Update , 0 );
+				player.AddInputEventDelegate( OnSkip , UpdateLoopType.Update , RewiredConsts.Action.UISubmit );
 			}
 
 
@@ -78,12 +78,12 @@ namespace Evdarel {
 		}
 		void OnDisable() {
 			if(!autoScroll) {
-				player.RemoveInputEventDelegate( onLeftStickY , UpdateLoopType.Update , 11 );
-				player.RemoveInputEventDelegate( onMouseScroll , UpdateLoopType.Update , 6 );
+				player.RemoveInputEventDelegate( onLeftStickY , UpdateLoopType.Update , RewiredConsts.Action.AimVertical );
+				player.RemoveInputEventDelegate( onMouseScroll , UpdateLoopType.Update , RewiredConsts.Action.ScrollVertical );
 			}
 
 			if(allowSkipping && exitState != GameModel.State.NONE) {
-				player.RemoveInputEventDelegate( OnSkip , UpdateLoopType.Update , 0 );
+				player.RemoveInputEventDelegate( OnSkip , UpdateLoopType.Update , RewiredConsts.Action.UISubmit );
 			}
 
 			verticalScrollbar.value = 1;

@@ -85,7 +85,7 @@ namespace Evdarel
 			// and OnDisable's RemoveInputEventDelegate would throw.
 			if (!Rewired.ReInput.isReady) return;
 			player = Rewired.ReInput.players.GetPlayer (PlayerID);
-			player.AddInputEventDelegate(OnSkip, Rewired.UpdateLoopType.Update, 22);
+			player.AddInputEventDelegate(OnSkip, Rewired.UpdateLoopType.Update, RewiredConsts.Action.Reset);
 
 			isScrolling = true;
 			verticalScrollbar.value = 1;
@@ -108,7 +108,7 @@ namespace Evdarel
 
 		void OnDisable ()
 		{
-			player.RemoveInputEventDelegate(OnSkip, Rewired.UpdateLoopType.Update, 22);
+			player.RemoveInputEventDelegate(OnSkip, Rewired.UpdateLoopType.Update, RewiredConsts.Action.Reset);
 
 			if (spawnedEndPlane != null)
 				spawnedEndPlane.SetActive(false);

@@ -145,25 +145,25 @@ namespace Evdarel
 		{
 			if (player != null)
 			{
-				player.RemoveInputEventDelegate(OnTakeScreenshot, UpdateLoopType.Update, 0);
+				player.RemoveInputEventDelegate(OnTakeScreenshot, UpdateLoopType.Update, RewiredConsts.Action.UISubmit);
 
-				player.RemoveInputEventDelegate(OnZoomIn, UpdateLoopType.Update, 23);
-				player.RemoveInputEventDelegate(OnZoomOut, UpdateLoopType.Update, 24);
+				player.RemoveInputEventDelegate(OnZoomIn, UpdateLoopType.Update, RewiredConsts.Action.NextPage);
+				player.RemoveInputEventDelegate(OnZoomOut, UpdateLoopType.Update, RewiredConsts.Action.PreviousPage);
 
-				player.RemoveInputEventDelegate(OnLeftBumper, UpdateLoopType.Update, 3);
-				player.RemoveInputEventDelegate(OnRightBumper, UpdateLoopType.Update, 2);
+				player.RemoveInputEventDelegate(OnLeftBumper, UpdateLoopType.Update, RewiredConsts.Action.PreviousTab);
+				player.RemoveInputEventDelegate(OnRightBumper, UpdateLoopType.Update, RewiredConsts.Action.NextTab);
 
-				player.RemoveInputEventDelegate(OnDPadDown, UpdateLoopType.Update, 37);
-				player.RemoveInputEventDelegate(OnDPadUp, UpdateLoopType.Update, 35);
-				player.RemoveInputEventDelegate(OnDPadRight, UpdateLoopType.Update, 36);
-				player.RemoveInputEventDelegate(OnDPadLeft, UpdateLoopType.Update, 38);
+				player.RemoveInputEventDelegate(OnDPadDown, UpdateLoopType.Update, RewiredConsts.Action.DPadDown);
+				player.RemoveInputEventDelegate(OnDPadUp, UpdateLoopType.Update, RewiredConsts.Action.DPadUp);
+				player.RemoveInputEventDelegate(OnDPadRight, UpdateLoopType.Update, RewiredConsts.Action.DPadRight);
+				player.RemoveInputEventDelegate(OnDPadLeft, UpdateLoopType.Update, RewiredConsts.Action.DPadLeft);
 
-				player.RemoveInputEventDelegate(OnModeChange, UpdateLoopType.Update, 49);
-				player.RemoveInputEventDelegate(OnRightStickPressed, UpdateLoopType.Update, 50);
+				player.RemoveInputEventDelegate(OnModeChange, UpdateLoopType.Update, RewiredConsts.Action.LeftStick);
+				player.RemoveInputEventDelegate(OnRightStickPressed, UpdateLoopType.Update, RewiredConsts.Action.RightStick);
 				// Uses the same action id as OnModeChange, so one press fires both handlers.
-				player.RemoveInputEventDelegate(OnLeftStickPressed, UpdateLoopType.Update, 49);
+				player.RemoveInputEventDelegate(OnLeftStickPressed, UpdateLoopType.Update, RewiredConsts.Action.LeftStick);
 
-				player.RemoveInputEventDelegate(OnFastMove, UpdateLoopType.Update, 22);
+				player.RemoveInputEventDelegate(OnFastMove, UpdateLoopType.Update, RewiredConsts.Action.Reset);
 
 				controlsRegistered = false;
 			}
@@ -175,24 +175,24 @@ namespace Evdarel
 			// avoid stacking delegates.
 			player = ReInput.players.GetPlayer(PlayerID);
 
-			player.AddInputEventDelegate(OnTakeScreenshot, UpdateLoopType.Update, 0);
+			player.AddInputEventDelegate(OnTakeScreenshot, UpdateLoopType.Update, RewiredConsts.Action.UISubmit);
 
-			player.AddInputEventDelegate(OnZoomIn, UpdateLoopType.Update, 23);
-			player.AddInputEventDelegate(OnZoomOut, UpdateLoopType.Update, 24);
+			player.AddInputEventDelegate(OnZoomIn, UpdateLoopType.Update, RewiredConsts.Action.NextPage);
+			player.AddInputEventDelegate(OnZoomOut, UpdateLoopType.Update, RewiredConsts.Action.PreviousPage);
 
-			player.AddInputEventDelegate(OnLeftBumper, UpdateLoopType.Update, 3);
-			player.AddInputEventDelegate(OnRightBumper, UpdateLoopType.Update, 2);
+			player.AddInputEventDelegate(OnLeftBumper, UpdateLoopType.Update, RewiredConsts.Action.PreviousTab);
+			player.AddInputEventDelegate(OnRightBumper, UpdateLoopType.Update, RewiredConsts.Action.NextTab);
 
-			player.AddInputEventDelegate(OnDPadDown, UpdateLoopType.Update, 37);
-			player.AddInputEventDelegate(OnDPadUp, UpdateLoopType.Update, 35);
-			player.AddInputEventDelegate(OnDPadRight, UpdateLoopType.Update, 36);
-			player.AddInputEventDelegate(OnDPadLeft, UpdateLoopType.Update, 38);
+			player.AddInputEventDelegate(OnDPadDown, UpdateLoopType.Update, RewiredConsts.Action.DPadDown);
+			player.AddInputEventDelegate(OnDPadUp, UpdateLoopType.Update, RewiredConsts.Action.DPadUp);
+			player.AddInputEventDelegate(OnDPadRight, UpdateLoopType.Update, RewiredConsts.Action.DPadRight);
+			player.AddInputEventDelegate(OnDPadLeft, UpdateLoopType.Update, RewiredConsts.Action.DPadLeft);
 
-			player.AddInputEventDelegate(OnModeChange, UpdateLoopType.Update, 49);
-			player.AddInputEventDelegate(OnRightStickPressed, UpdateLoopType.Update, 50);
-			player.AddInputEventDelegate(OnLeftStickPressed, UpdateLoopType.Update, 49);
+			player.AddInputEventDelegate(OnModeChange, UpdateLoopType.Update, RewiredConsts.Action.LeftStick);
+			player.AddInputEventDelegate(OnRightStickPressed, UpdateLoopType.Update, RewiredConsts.Action.RightStick);
+			player.AddInputEventDelegate(OnLeftStickPressed, UpdateLoopType.Update, RewiredConsts.Action.LeftStick);
 
-			player.AddInputEventDelegate(OnFastMove, UpdateLoopType.Update, 22);
+			player.AddInputEventDelegate(OnFastMove, UpdateLoopType.Update, RewiredConsts.Action.Reset);
 
 			controlsRegistered = true;
 		}
@@ -797,16 +797,16 @@ namespace Evdarel
 		{
 			if (player == null || !controlsRegistered) { return; }
 
-			LeftStick = player.GetAxis2D(32, 31);
+			LeftStick = player.GetAxis2D(RewiredConsts.Action.MoveHorizontal, RewiredConsts.Action.MoveVertical);
 			if (ReWiredMouseHider.UsingController)
 			{
 				// Controller and mouse read from different action pairs; the mouse pair feeds the
 				// same cursor and look paths.
-				RightStick = player.GetAxis2D(10, 11);
+				RightStick = player.GetAxis2D(RewiredConsts.Action.AimHorizontal, RewiredConsts.Action.AimVertical);
 			}
 			else
 			{
-				RightStick = player.GetAxis2D(51, 52);
+				RightStick = player.GetAxis2D(RewiredConsts.Action.MouseLookX, RewiredConsts.Action.MouseLookY);
 			}
 		}
 	}

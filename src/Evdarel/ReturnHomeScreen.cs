@@ -30,14 +30,14 @@ namespace Evdarel
             craftableStatsPanel.Populate();
             moneyText.text = GameView.Instance.GameStatusManager.CurrentMoney.ToString();
             GameView.Instance.PlayerWin();
-            // Action id 6 drives the scroll. OnDisable removes it with the same update loop and
+            // The vertical scroll action drives the scroll. OnDisable removes it with the same update loop and
             // id, and the two must stay matched or the handler stays attached.
-            player.AddInputEventDelegate(OnScroll, Rewired.UpdateLoopType.Update, 6);
+            player.AddInputEventDelegate(OnScroll, Rewired.UpdateLoopType.Update, RewiredConsts.Action.ScrollVertical);
         }
 
         void OnDisable()
         {
-            player.RemoveInputEventDelegate(OnScroll, Rewired.UpdateLoopType.Update, 6);
+            player.RemoveInputEventDelegate(OnScroll, Rewired.UpdateLoopType.Update, RewiredConsts.Action.ScrollVertical);
         }
 
         private void OnScroll(InputActionEventData data)

@@ -296,14 +296,14 @@ namespace Evdarel.Items.Crafting
 
             // These action ids are added here and removed in OnDisable, and the two lists must
             // match. Otherwise handlers stay registered after disable or are registered twice.
-            player.AddInputEventDelegate(onSubmit, UpdateLoopType.Update, 0);
-            player.AddInputEventDelegate(onCraft, UpdateLoopType.Update, 21);
-            player.AddInputEventDelegate(onCraftAgain, UpdateLoopType.Update, 22);
-            player.AddInputEventDelegate(onRemove, UpdateLoopType.Update, 1);
-            player.AddInputEventDelegate(onLeftBumper, UpdateLoopType.Update, 3);
-            player.AddInputEventDelegate(onRightBumper, UpdateLoopType.Update, 2);
-            player.AddInputEventDelegate(onLeftTrigger, UpdateLoopType.Update, 24);
-            player.AddInputEventDelegate(onRightTrigger, UpdateLoopType.Update, 23);
+            player.AddInputEventDelegate(onSubmit, UpdateLoopType.Update, RewiredConsts.Action.UISubmit);
+            player.AddInputEventDelegate(onCraft, UpdateLoopType.Update, RewiredConsts.Action.Craft);
+            player.AddInputEventDelegate(onCraftAgain, UpdateLoopType.Update, RewiredConsts.Action.Reset);
+            player.AddInputEventDelegate(onRemove, UpdateLoopType.Update, RewiredConsts.Action.UICancel);
+            player.AddInputEventDelegate(onLeftBumper, UpdateLoopType.Update, RewiredConsts.Action.PreviousTab);
+            player.AddInputEventDelegate(onRightBumper, UpdateLoopType.Update, RewiredConsts.Action.NextTab);
+            player.AddInputEventDelegate(onLeftTrigger, UpdateLoopType.Update, RewiredConsts.Action.PreviousPage);
+            player.AddInputEventDelegate(onRightTrigger, UpdateLoopType.Update, RewiredConsts.Action.NextPage);
 
             // currentStep is reset before Initalize so the tutorial starts from step 0.
             currentStep = 0;
@@ -476,14 +476,14 @@ namespace Evdarel.Items.Crafting
         {
             player.RemoveInputEventDelegate(onAnyInput, UpdateLoopType.Update);
 
-            player.RemoveInputEventDelegate(onSubmit, UpdateLoopType.Update, 0);
-            player.RemoveInputEventDelegate(onCraft, UpdateLoopType.Update, 21);
-            player.RemoveInputEventDelegate(onCraftAgain, UpdateLoopType.Update, 22);
-            player.RemoveInputEventDelegate(onRemove, UpdateLoopType.Update, 1);
-            player.RemoveInputEventDelegate(onLeftTrigger, UpdateLoopType.Update, 24);
-            player.RemoveInputEventDelegate(onRightTrigger, UpdateLoopType.Update, 23);
-            player.RemoveInputEventDelegate(onLeftBumper, UpdateLoopType.Update, 3);
-            player.RemoveInputEventDelegate(onRightBumper, UpdateLoopType.Update, 2);
+            player.RemoveInputEventDelegate(onSubmit, UpdateLoopType.Update, RewiredConsts.Action.UISubmit);
+            player.RemoveInputEventDelegate(onCraft, UpdateLoopType.Update, RewiredConsts.Action.Craft);
+            player.RemoveInputEventDelegate(onCraftAgain, UpdateLoopType.Update, RewiredConsts.Action.Reset);
+            player.RemoveInputEventDelegate(onRemove, UpdateLoopType.Update, RewiredConsts.Action.UICancel);
+            player.RemoveInputEventDelegate(onLeftTrigger, UpdateLoopType.Update, RewiredConsts.Action.PreviousPage);
+            player.RemoveInputEventDelegate(onRightTrigger, UpdateLoopType.Update, RewiredConsts.Action.NextPage);
+            player.RemoveInputEventDelegate(onLeftBumper, UpdateLoopType.Update, RewiredConsts.Action.PreviousTab);
+            player.RemoveInputEventDelegate(onRightBumper, UpdateLoopType.Update, RewiredConsts.Action.NextTab);
 
         }
 
