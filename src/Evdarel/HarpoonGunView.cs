@@ -327,9 +327,9 @@ namespace Evdarel {
             bool stickonme = false;
             HarpoonShotView hsv = shotPrefab.gameObject.GetComponent<HarpoonShotView>();
 
-            // Layer 9 counts as an obstacle, like the Rock tag. The allowed tags depend on the
+            // The wall layer counts as an obstacle, like the Rock tag. The allowed tags depend on the
             // flags of the shot prefab.
-            if (hsv.SticksToObstacles && (col.gameObject.layer == 9 || col.tag.Equals("Rock"))
+            if (hsv.SticksToObstacles && (col.gameObject.layer == (int)Tooling.Layer.Wall || col.tag.Equals("Rock"))
               || (hsv.SticksToFish && (col.tag.Equals("SmallFish"))) || (hsv.SticksToFish && col.tag.Equals("Player"))
               || (hsv.SticksToPickUps && col.tag.Equals("Pickup"))
               ||(hsv.SticksToEnemies && col.tag.Equals("Enemy")) || (hsv.SticksToEnemies && col.tag.Equals("Fisher")) || (hsv.SticksToEnemies && col.tag.Equals("FortuneHunter"))

@@ -88,9 +88,9 @@ namespace Evdarel
 
         public void OnTriggerStay(Collider other)
         {
-            // Layer 9 is treated as terrain further down; any listed tag or terrain switches to
+            // The wall layer is treated as terrain further down; any listed tag or terrain switches to
             // the slower in-trigger speed.
-            if (other.gameObject.layer == 9
+            if (other.gameObject.layer == (int)Tooling.Layer.Wall
                 || other.gameObject.tag == "SmallFish"
                 || other.gameObject.tag == "Enemy"
                 || other.gameObject.tag == "GasTank"
@@ -104,7 +104,7 @@ namespace Evdarel
             if (ready)
             {
                 //if the layer of the object is in terrain
-                if (other.gameObject.layer == 9)
+                if (other.gameObject.layer == (int)Tooling.Layer.Wall)
                 {
                     if (!Model.aoe)
                     {

@@ -76,7 +76,7 @@ namespace Evdarel
             if (Model.isActivated)
             {
                 //if terrain, explode and destroy.
-                if (other.gameObject.layer == 9)
+                if (other.gameObject.layer == (int)Tooling.Layer.Wall)
                 {
                     if (!Model.aoe)
                     {
