@@ -95,7 +95,7 @@ namespace Start
             var salp = Species("FI_Salp", 10, ActorType.SmallFish, go => Behaviour<BoidSalpChain>(go).Model.MergeRadius = 8f);
 
             // The turtles' island, an obstacle off the layer's middle.
-            var rock = new GameObject("Island") { tag = "Rock", layer = 9 };
+            var rock = new GameObject("Island") { tag = "Rock", layer = (int)Evdarel.Tooling.Layer.Wall };
             rock.transform.SetParent(fishes.parent, false);
             rock.transform.position = new Vector3(150f, 600f, -150f);
             rock.AddComponent<BoxCollider>().size = new Vector3(20f, 20f, 20f);
