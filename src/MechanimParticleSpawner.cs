@@ -32,16 +32,16 @@ public class MechanimParticleSpawner : StateMachineBehaviour
 		if (!_spawned && stateInfo.normalizedTime >= TimeToSpawn)
 		{
 			_spawned = true;
-			GameObject gameObject = ParticleSpawner.Instance.RequestParticleWithReference(ParticleFx, animator.transform.position + LocalPositionOffset, null);
+			GameObject particleObject = ParticleSpawner.Instance.RequestParticleWithReference(ParticleFx, animator.transform.position + LocalPositionOffset, null);
 			if (ParentToObject)
 			{
 				// Keeping the world position, then overwriting localPosition, makes the offset
 				// local to the animator when parented and a world offset otherwise.
-				gameObject.transform.SetParent(animator.transform, true);
-				gameObject.transform.rotation = animator.transform.rotation;
-				gameObject.transform.localPosition = LocalPositionOffset;
+				particleObject.transform.SetParent(animator.transform, true);
+				particleObject.transform.rotation = animator.transform.rotation;
+				particleObject.transform.localPosition = LocalPositionOffset;
 			}
-			ParticlePoolObject particle = gameObject.GetComponent<ParticlePoolObject>();
+			ParticlePoolObject particle = particleObject.GetComponent<ParticlePoolObject>();
 			// A StateMachineBehaviour cannot run coroutines, so the actor hosts the three-second
 			// deactivation.
 			_actor.StartCoroutine(CoroutineUtils.ExecuteDelayed(particle.Deactivate, 3f));

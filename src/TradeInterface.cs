@@ -167,12 +167,12 @@ public class TradeInterface : MonoBehaviour
 	{
 		if (GameView.Instance.CurrentState == GameModel.State.LEVEL && this.myAI != null && !this.myAI.IsHostile)
 		{
-			bool flag = this.CheckRange();
+			bool inRange = this.CheckRange();
 			// Only a change of range state triggers the setter and its event, so OnTradable is not
 			// raised every physics step.
-			if (flag != this.IsInRange)
+			if (inRange != this.IsInRange)
 			{
-				this.IsInRange = flag;
+				this.IsInRange = inRange;
 				return;
 			}
 		}

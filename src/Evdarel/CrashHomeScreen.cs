@@ -28,8 +28,8 @@ namespace Evdarel {
 			ownedMoneyText.text = GameView.Instance.GameStatusManager.CurrentMoney.ToString();
 			{
 				// The exchange amount is shown before PlayerCrash is called by the buttons.
-				int num = GameView.Instance.GameStatusManager.GetMoneyForOilValue();
-				numMoneyExchangeText.text = num.ToString();
+				int exchangeMoney = GameView.Instance.GameStatusManager.GetMoneyForOilValue();
+				numMoneyExchangeText.text = exchangeMoney.ToString();
 			}
 		}
 

@@ -35,13 +35,13 @@ namespace Evdarel
             // spawn on they are secondary.
             if (levelPopulation.SpawnedNumber > levelPopulation.NumMaxFishes * levelPopulation.LevelPopulationFactor)
             {
-                int num = GameView.Instance.LevelView.CurrentLayer;
-                SecondarySpeciesData data = SecondarySpeciesLayers.Instance[num];
+                int layer = GameView.Instance.LevelView.CurrentLayer;
+                SecondarySpeciesData data = SecondarySpeciesLayers.Instance[layer];
                 
                 if (data == null || data.Species.Count <= 0) 
                     return null;
                 
-                prefab = SecondarySpeciesLayers.Instance.GetRandomSpeciesFromLayer(num);
+                prefab = SecondarySpeciesLayers.Instance.GetRandomSpeciesFromLayer(layer);
                 
                 fish = base.Spawn();
                 

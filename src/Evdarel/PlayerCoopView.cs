@@ -585,14 +585,14 @@ namespace Evdarel
             // The ship is parented to the helper's first child and snapped to its origin. The
             // helper's Animator then carries it through the rise. Movement is off and the body
             // kinematic so neither input nor physics pulls it away from the animated anchor.
-            GameObject gameObject = UnityEngine.Object.Instantiate<GameObject>(this.AscendHelperPrefab, this.transform.position, this.transform.rotation);
-            Transform transform = gameObject.transform.GetChild(0).transform;
+            GameObject ascendHelper = UnityEngine.Object.Instantiate<GameObject>(this.AscendHelperPrefab, this.transform.position, this.transform.rotation);
+            Transform anchor = ascendHelper.transform.GetChild(0).transform;
             this.movement.enabled = false;
-            this.transform.SetParent(transform, true);
+            this.transform.SetParent(anchor, true);
             this.transform.localPosition = Vector3.zero;
             this.transform.localRotation = Quaternion.identity;
             this.myRigidbody.isKinematic = true;
-            gameObject.GetComponent<Animator>().enabled = true;
+            ascendHelper.GetComponent<Animator>().enabled = true;
             // The layer is recorded from the level at the moment of ascending, not after the rise
             // ends.
             this._currentLayer = GameView.Instance.LevelView.CurrentLayer;

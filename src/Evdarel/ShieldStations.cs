@@ -574,24 +574,24 @@ namespace Evdarel
 
         private void spawnSequenceButton(CraftingInput ci)
         {
-            GameObject gameObject = null;
+            GameObject button = null;
 
             switch (ci)
             {
                 case CraftingInput.SUBMIT:
-                    gameObject = Instantiate(SubmitButtonPrefab, transform.position, Quaternion.identity);
+                    button = Instantiate(SubmitButtonPrefab, transform.position, Quaternion.identity);
                     break;
                 case CraftingInput.INTERACT:
-                    gameObject = Instantiate(InteractButtonPrefab, transform.position, Quaternion.identity);
+                    button = Instantiate(InteractButtonPrefab, transform.position, Quaternion.identity);
                     break;
                 default:
                     return;
             }
 
-            gameObject.transform.SetParent(SequenceHolder);
-            gameObject.transform.localScale = Vector3.one;
-            gameObject.transform.localPosition = Vector3.zero;
-            gameObject.transform.localRotation = Quaternion.identity;
+            button.transform.SetParent(SequenceHolder);
+            button.transform.localScale = Vector3.one;
+            button.transform.localPosition = Vector3.zero;
+            button.transform.localRotation = Quaternion.identity;
         }
 
         public void RemoveShield(CoopShield cs)

@@ -218,26 +218,26 @@ namespace Evdarel.Data
         protected int[] CalculateFishRarity()
         {
             EncyclopediaList currentRunFishes = CurrentRunFishes;
-            int[] array = new int[4];
+            int[] rarityCounts = new int[4];
             foreach (IEncyclopediaFishEntry encyclopediaFishEntry in currentRunFishes)
             {
                 switch (encyclopediaFishEntry.GetRarity())
                 {
                     case FishAIModel.FishRarity.LOW:
-                        array[0]++;
+                        rarityCounts[0]++;
                         break;
                     case FishAIModel.FishRarity.MEDIUM:
-                        array[1]++;
+                        rarityCounts[1]++;
                         break;
                     case FishAIModel.FishRarity.HIGH:
-                        array[2]++;
+                        rarityCounts[2]++;
                         break;
                     case FishAIModel.FishRarity.LEGENDARY:
-                        array[3]++;
+                        rarityCounts[3]++;
                         break;
                 }
             }
-            return array;
+            return rarityCounts;
         }
     }
 }
