@@ -8,7 +8,7 @@ public class AutoControlSwitcher : MonoBehaviour {
     // Use this for initialization
     void Start()
     {
-        player = Rewired.ReInput.players.GetPlayer(0);
+        player = Rewired.ReInput.players.GetPlayer(RewiredConsts.Player.Player0);
         // Listens to every action of player 0 only, in the Update loop.
         player.AddInputEventDelegate(OnAnyInput, UpdateLoopType.Update);
     }

@@ -103,10 +103,10 @@ public class VisualButtonMapper : MonoBehaviour
 
     void Awake()
     {
-        p1 = ReInput.players.GetPlayer(0);
-        p2 = ReInput.players.GetPlayer(1);
-        p3 = ReInput.players.GetPlayer(2);
-        p4 = ReInput.players.GetPlayer(3);
+        p1 = ReInput.players.GetPlayer(RewiredConsts.Player.Player0);
+        p2 = ReInput.players.GetPlayer(RewiredConsts.Player.Player1);
+        p3 = ReInput.players.GetPlayer(RewiredConsts.Player.Player2);
+        p4 = ReInput.players.GetPlayer(RewiredConsts.Player.Player3);
 
 
 

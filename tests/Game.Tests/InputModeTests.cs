@@ -36,7 +36,7 @@ namespace Game.Tests
         {
             RewiredDeviceStandIn.SetElement(ReInput.controllers.Keyboard, element, 1f);
             EngineHost.Frame();
-            bool down = ReInput.players.GetPlayer(0).GetButtonDown(action);
+            bool down = ReInput.players.GetPlayer(RewiredConsts.Player.Player0).GetButtonDown(action);
             RewiredDeviceStandIn.SetElement(ReInput.controllers.Keyboard, element, 0f);
             EngineHost.Frame();
             return down;
@@ -167,7 +167,7 @@ namespace Game.Tests
             Assert.False(events.enabled);
             Press(joystick, "Back");
             Assert.Equal("XboxOne/Back", Icon(shoot).sprite.name);
-            Player player = ReInput.players.GetPlayer(0);
+            Player player = ReInput.players.GetPlayer(RewiredConsts.Player.Player0);
             RewiredDeviceStandIn.SetElement(joystick, "Back", 1f);
             EngineHost.Frame();
             Assert.True(player.GetButton(RewiredConsts.Action.ShootWeapon));
