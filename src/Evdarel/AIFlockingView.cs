@@ -317,19 +317,13 @@ namespace Evdarel
             // startRotDeg and stepping by 2·|startRotDeg|/rayCount. Example: startRotDeg -30 and 6
             // rays give -30, -20, ..., 20. Origins and directions are refreshed every tick.
             rays = new Ray[Model.rayCount];
-            float rot = Model.startRotDeg;
-            for (int i = 0; i < rays.Length; i++)
-            {
-                rays[i] = new Ray(transform.position, Quaternion.AngleAxis(rot, Vector3.up) * transform.forward);
-                rot += Mathf.Abs(2f * Model.startRotDeg) / rays.Length;
-            }
             int left;
             int right;
             while (true)
             {
                 left = 0;
                 right = 0;
-                rot = Model.startRotDeg;
+                float rot = Model.startRotDeg;
                 for (int i = 0; i < rays.Length; i++)
                 {
                     rays[i] = new Ray(transform.position, Quaternion.AngleAxis(rot, Vector3.up) * transform.forward);
