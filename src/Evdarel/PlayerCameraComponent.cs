@@ -152,10 +152,6 @@ namespace Evdarel
                 if (canCameraFollow)
                 {
                     transform.position = new Vector3(pos.x, pos.y + verticalDistance, pos.z) + shakeOffset;
-                    // The previous frame's rotation offset is removed before the current one is
-                    // added, so shake rotation does not accumulate.
-                    transform.rotation = Quaternion.Euler(transform.rotation.eulerAngles - appliedShakeOffsetRot + shakeOffsetRot);
-                    appliedShakeOffsetRot = shakeOffsetRot;
                 }
                 else
                 {
@@ -163,9 +159,11 @@ namespace Evdarel
                     // at the radius limit. The height still follows the players.
                     Vector3 newPos = pos - (pos.normalized * excess);
                     transform.position = new Vector3(newPos.x, pos.y + verticalDistance, newPos.z) + shakeOffset;
-                    transform.rotation = Quaternion.Euler(transform.rotation.eulerAngles - appliedShakeOffsetRot + shakeOffsetRot);
-                    appliedShakeOffsetRot = shakeOffsetRot;
                 }
+                // The previous frame's rotation offset is removed before the current one is
+                // added, so shake rotation does not accumulate.
+                transform.rotation = Quaternion.Euler(transform.rotation.eulerAngles - appliedShakeOffsetRot + shakeOffsetRot);
+                appliedShakeOffsetRot = shakeOffsetRot;
             }
         }
 
