@@ -271,7 +271,7 @@ namespace Evdarel
 
             if (delay > 0)
             {
-                // The cast picks the IMovementView overload; without it this call would recurse
+                // Without a delay this picks the IMovementView overload, so the call does not recurse
                 // into this delayed overload.
                 StartCoroutine(CoroutineUtils.ExecuteDelayed(() => { StartAnimation(playerMovement, isPlayer); }, delay));
             }

@@ -112,7 +112,7 @@ namespace ActionAI.Core.AIControllers
 
 			//Use components to identify different UAV controller needs
 			var bt = GetComponentInChildren<AIWeaponBT>();
-			// The Object cast uses Unity's null check, which also catches destroyed components.
+			// Unity's null check also catches destroyed components.
 			if (bt == null)
 			{
 				Variable spreadAngle = _blackboard.GetVariable<float>("Spread Angle") ?? _blackboard.AddVariable("Spread Angle", typeof(float));
