@@ -187,6 +187,29 @@ namespace Game.Tests
             Assert.True(player.Model.healthSystem.Health < health);
         });
 
+        // A fire fish that meets the turtles' island on its left turns right, and meeting it on its right after the half second
+        // that a chosen side holds, turns left. Fish and plane are set back each tenth of a second.
+        [Fact]
+        public void AFireFishTurnsAwayFromTheIslandOnTheSideItMeetsIt() => Isolated.Run(() =>
+        {
+            BossTests.OnLayerTwo();
+            FishAIView fish = Kind("FI_FireFish")[0];
+            Vector3 island = GameObject.FindWithTag("Rock").transform.position;
+            float TurnBy(float side)
+            {
+                for (int i = 0; i < 8; i++)
+                {
+                    StartTests.Place(island + Vector3.back * 100f);
+                    fish.GetComponent<Rigidbody>().position = fish.transform.position = island + new Vector3(side, 0f, -20f);
+                    fish.transform.rotation = Quaternion.identity;
+                    EngineHost.RunSeconds(0.1f);
+                }
+                return Vector3.Dot(fish.GetComponent<AIBoidView>().Model.Direction, fish.transform.right);
+            }
+            Assert.True(TurnBy(15f) > 0f);
+            Assert.True(TurnBy(-15f) < 0f);
+        });
+
         // Shot down on the second layer, the plane loses a fish of its catch, and its worth in oil, at each tick of the fall.
         [Fact]
         public void ACrashDiveOnTheSecondLayerLosesTheCaughtFishAndTheOil() => Isolated.Run(() =>

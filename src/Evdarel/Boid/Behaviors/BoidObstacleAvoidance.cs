@@ -96,11 +96,11 @@ namespace Evdarel.Boid.Behaviors
                 rightWasLast = true;
             }
 
-            currTimeOneDirection -= boidCtrl.Model.TickInterval;
             if(currTimeOneDirection <= 0)
             {
                 currTimeOneDirection = Model.timeOneDirection;
             }
+            currTimeOneDirection -= boidCtrl.Model.TickInterval;
 
             // Avoidance turns stay horizontal.
             boidCtrl.Model.Direction.y = 0;
