@@ -11,7 +11,7 @@ namespace ActionAI.Actions.Movement
         public override AIMoveDecision Execute(AIMoveDecision decision)
         {
             var response = BuildDecision();
-            response.MoveDirection *= -1;
+            response.MoveDirection = (Actor.position - Target).normalized;
             // Inside the target radius BuildDecision returns speed 0, which becomes full speed
             // here.
             response.Speed = 1f - response.Speed;
