@@ -169,8 +169,18 @@ namespace Evdarel
 				}
 			}
 
-			// The early return skips the FPS counter and both sliders whenever the FPS toggle is
-			// missing or inactive. Keep slider loading above this check if it must always run.
+            float mousesensitivity = SingletonPlayerPrefs.Instance.GetFloat("mousesensitivity", 0.5f);
+            MouseSensitivity.value = mousesensitivity;
+            // Re-running the change handler writes the value back to prefs, updates the percent
+            // label and pushes it into Rewired.
+            MouseSensitivityChanged(MouseSensitivity);
+
+            float buttongravity = SingletonPlayerPrefs.Instance.GetFloat("buttongravity", 0.5f);
+            ButtonGravity.value = buttongravity;
+            ButtonGravityChanged(ButtonGravity);
+
+			// The early return skips only the FPS counter whenever the FPS toggle is missing or
+			// inactive; both sliders are loaded above it.
 			if (ShowFPSToggle == null || !ShowFPSToggle.gameObject.activeInHierarchy) {
 				return;
 			}
@@ -189,16 +199,6 @@ namespace Evdarel
 			} else {
 				AdvancedFPSCounter.SetActive (false);
 			}
-            
-            float mousesensitivity = SingletonPlayerPrefs.Instance.GetFloat("mousesensitivity", 0.5f);
-            MouseSensitivity.value = mousesensitivity;
-            // Re-running the change handler writes the value back to prefs, updates the percent
-            // label and pushes it into Rewired.
-            MouseSensitivityChanged(MouseSensitivity);
-
-            float buttongravity = SingletonPlayerPrefs.Instance.GetFloat("buttongravity", 0.5f);
-            ButtonGravity.value = buttongravity;
-            ButtonGravityChanged(ButtonGravity);
         }
 
         /// <summary>
