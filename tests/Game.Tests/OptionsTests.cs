@@ -1,4 +1,7 @@
+using System.Collections.Generic;
 using System.IO;
+using System.Runtime.Serialization;
+using CydaNix.Util;
 using Evdarel;
 using Evdarel.AbstractPlayerPrefs;
 using Start;
@@ -57,6 +60,17 @@ namespace Game.Tests
             });
         }
     
+
+        // The option sets stored in the player prefs load back as themselves; a stored value of any other type is not built.
+        [Fact]
+        public void TheStoredOptionSetsLoadOnlyAsTheirOwnTypes() => Isolated.Run(() =>
+        {
+            StartTests.Run("", 1f);
+            Assert.IsType<Evdarel.Display.DisplayOptionsSaveSet>(PlayerPrefsSerializer.Load("PPKEY_DisplayOptionsSaveSet"));
+            Assert.IsType<Evdarel.Audio.AudioOptionSaveSet>(PlayerPrefsSerializer.Load("PPKEY_AudioOptionsSaveSet"));
+            PlayerPrefsSerializer.Save("PPKEY_DisplayOptionsSaveSet", new List<string> { "1280", "960" });
+            Assert.Throws<SerializationException>(() => PlayerPrefsSerializer.Load("PPKEY_DisplayOptionsSaveSet"));
+        });
 
         [Fact]
         public void FrameLimitStopsAtItsBounds() => Isolated.Run(() =>

@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Runtime.Serialization;
 using System.Runtime.Serialization.Formatters.Binary;
 using UnityEngine;
 
@@ -8,7 +9,23 @@ namespace CydaNix.Util
     public class PlayerPrefsSerializer
     {
 
-        public static BinaryFormatter bf = new BinaryFormatter();
+        public static BinaryFormatter bf = new BinaryFormatter { Binder = new SaveSetBinder() };
+
+        /// <summary>
+        /// Lets the formatter build only the option sets that the game saves here, so a stored
+        /// value naming any other type fails to load instead of being constructed.
+        /// </summary>
+        class SaveSetBinder : SerializationBinder
+        {
+            public override Type BindToType(string assemblyName, string typeName)
+            {
+                if (typeName == typeof(Evdarel.Display.DisplayOptionsSaveSet).FullName)
+                    return typeof(Evdarel.Display.DisplayOptionsSaveSet);
+                if (typeName == typeof(Evdarel.Audio.AudioOptionSaveSet).FullName)
+                    return typeof(Evdarel.Audio.AudioOptionSaveSet);
+                throw new SerializationException("Not a saved option set: " + typeName);
+            }
+        }
 
         public PlayerPrefsSerializer()
         {
