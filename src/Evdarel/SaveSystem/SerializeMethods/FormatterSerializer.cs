@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using System.Runtime.Serialization;
 using System.Runtime.Serialization.Formatters.Binary;
 
@@ -12,8 +13,39 @@ namespace Evdarel.SaveSystem.SerializeMethods
 			Serializer = formatter;
 		}
 
-		public FormatterSerializer() : this(new BinaryFormatter())
+		public FormatterSerializer() : this(new BinaryFormatter { Binder = new SavedTypesBinder() })
 		{
+		}
+
+		/// <summary>
+		/// Lets the formatter build only what the save system saves: the game's own types, primitives,
+		/// strings and the generic collections of them. A file naming any other type fails to load.
+		/// </summary>
+		private class SavedTypesBinder : SerializationBinder
+		{
+			public override Type BindToType(string assemblyName, string typeName)
+			{
+				var type = Type.GetType(typeName + ", " + assemblyName);
+				if (type == null || !IsSaved(type))
+				{
+					throw new SerializationException("Not a saved type: " + typeName);
+				}
+				return type;
+			}
+
+			private static bool IsSaved(Type type)
+			{
+				if (type.IsArray)
+				{
+					return IsSaved(type.GetElementType());
+				}
+				if (type.IsGenericType && !type.GetGenericArguments().All(IsSaved))
+				{
+					return false;
+				}
+				return type.Assembly == typeof(FormatterSerializer).Assembly || type.IsPrimitive || type == typeof(string) || type == typeof(object)
+					|| (type.Assembly == typeof(object).Assembly && type.Namespace == "System.Collections.Generic");
+			}
 		}
 
 		public IFormatter Serializer { get; set; }
