@@ -12,21 +12,39 @@ namespace Evdarel.Localization
         public string GetDynamicLanguageKey()
         {
             string result = string.Empty;
-            // When platform-specific keys are on, an empty platform key falls back to the shared
-            // key; a null platform key does not fall back and is returned as null.
+            // When platform-specific keys are on, the running platform's key is read; an empty
+            // platform key falls back to the shared key; a null platform key does not fall back and
+            // is returned as null.
             if (Model.UsePlatformSpecificKeyes == false)
             {
                 result = Model.LanguageKey;
             }
             else
             {
-                result = Model.LanguageKeyPCMac;
+                result = PlatformKey();
                 if (result == string.Empty || result == "")
                     return Model.LanguageKey;
             }
             return result;
         }
         private Text _uiText => GetComponent<Text>();
+
+        /// <summary>
+        /// The model's key for the platform the game runs on: PS4, Xbox One, Switch, mobile
+        /// (Android, iOS), and the PC/Mac key on every other platform.
+        /// </summary>
+        private ref string PlatformKey()
+        {
+            switch (Application.platform)
+            {
+                case RuntimePlatform.PS4: return ref Model.LanguageKeyPS4;
+                case RuntimePlatform.XboxOne: return ref Model.LanguageKeyXboxOne;
+                case RuntimePlatform.Switch: return ref Model.LanguageKeySwitch;
+                case RuntimePlatform.Android:
+                case RuntimePlatform.IPhonePlayer: return ref Model.LanguageKeyMobile;
+                default: return ref Model.LanguageKeyPCMac;
+            }
+        }
 
         public void TestKey()
         {
@@ -79,7 +97,7 @@ namespace Evdarel.Localization
             }
             else
             {
-                this.Model.LanguageKeyPCMac = key;
+                PlatformKey() = key;
             }
 
             // Unlike EditorSet, this needs GameView.Instance to exist, because it refreshes the
@@ -95,7 +113,7 @@ namespace Evdarel.Localization
             }
             else
             {
-                this.Model.LanguageKeyPCMac = key;
+                PlatformKey() = key;
             }
         }
 
@@ -113,7 +131,7 @@ namespace Evdarel.Localization
             }
             else
             {
-                this.Model.LanguageKeyPCMac = string.Empty;
+                PlatformKey() = string.Empty;
             }
             // Clears only the active key; the text is emptied even when the other key still holds
             // a value.
