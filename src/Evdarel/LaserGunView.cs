@@ -54,14 +54,15 @@ namespace Evdarel
 
             if (isPressed)
             {
-                // While on cooldown the beam is stopped on every call, so the beam below restarts
-                // only once the cooldown has passed.
+                // While on cooldown the beam is stopped on every call and deals no damage, so the
+                // beam below restarts only once the cooldown has passed.
                 if (!Controller.HasNoCooldown(Time.time))
                 {
                     StopLaser();
+                    return;
                 }
 
-                if (!drawing && Controller.HasNoCooldown(Time.time))
+                if (!drawing)
                 {
                     drawing = true;
                     Model.lineR.enabled = true;
@@ -70,8 +71,6 @@ namespace Evdarel
                     PlayAudioActionObject(true);
                 }
                 
-                // Runs even during cooldown; only the line, particles and audio are switched off
-                // then, and the raycast and damage still happen.
                 startLaser(damageAmplifier);
             }
             else

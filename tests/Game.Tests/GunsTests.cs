@@ -103,6 +103,48 @@ namespace Game.Tests
             Assert.True(grownAgain > 0);
         });
 
+        // The laser, bought in the shop and fitted with the overdrive engine: once the overdrive has run out, its lock on the
+        // guns holds the beam, which hurts the pirate before it only after the lock is over.
+        [Fact]
+        public void TheLaserHurtsNothingWhileTheOverdrivesLockHoldsIt() => Isolated.Run(() =>
+        {
+            StartTests.Run(EconomyTests.RichToWorkshop + "7 click ButtonStartShop\n", 7.5f);
+            ShopItemPanel laser = Object.FindObjectOfType<ShopScreen>().GetComponentsInChildren<ShopItemPanel>().Single(p => p.getItemID() == "WE_Laser");
+            ExecuteEvents.Execute(laser.GetComponentsInChildren<Button>().Single(b => b.name == "ButtonBuy").gameObject, new PointerEventData(EventSystem.current), ExecuteEvents.pointerClickHandler);
+            ExecuteEvents.Execute(Object.FindObjectOfType<ShopScreen>().GetComponentsInChildren<Button>().Single(b => b.name == "ButtonBack").gameObject, new PointerEventData(EventSystem.current), ExecuteEvents.pointerClickHandler);
+            EngineHost.RunSeconds(0.5f);
+            StartTests.Click("ButtonStartHangar");
+            var hangar = Object.FindObjectOfType<HangarScreen>();
+            for (int k = 0; k < 40 && hangar.CurrentWeaponID != "WE_Laser"; k++) StartTests.Click("ShiftPrimaryWeaponLeft");
+            for (int k = 0; k < (int)Evdarel.Items.EngineItemModel.SpecialAbility.OVERDRIVE; k++) StartTests.Click("ShiftEngineLeft");
+            StartTests.Click("ButtonStartLevel");
+            EngineHost.RunSeconds(4.5f);
+            PlayerView player = GameView.Instance.LevelView.Player0;
+            Assert.Equal("WE_Laser", player.Weapon.WeaponID);
+            Press("SpecialAbility");
+            EngineHost.RunSeconds(5.5f);
+            // A pirate whose gun is off, the only other actor left, held 30 units before the beam while the trigger is held for a second.
+            ISkyActorView pirate = GameView.Instance.LevelView.ActorManager.Planes.First(a => a.ActorType == ActorType.Pirate && a.CurrentHealth > 0f && !a.IsDestroyed());
+            pirate.myTransform.GetComponentInChildren<ActionAI.Core.AIControllers.AIWeaponController>().Deactivate();
+            RunTests.OnlyThePlaneAnd(pirate.myTransform);
+            float Beam()
+            {
+                float health = pirate.CurrentHealth;
+                RewiredDeviceStandIn.SetAction(0, "ShootWeapon", 1f);
+                for (int i = 0; i < 60; i++)
+                {
+                    pirate.myRigidbody.position = pirate.myTransform.position = player.Weapon.Transform.position + player.Weapon.Transform.forward * 30f;
+                    EngineHost.Frame();
+                }
+                RewiredDeviceStandIn.SetAction(0, "ShootWeapon", 0f);
+                EngineHost.Frame();
+                return health - pirate.CurrentHealth;
+            }
+            Assert.Equal(0f, Beam());
+            EngineHost.RunSeconds(2f);
+            Assert.True(Beam() > 0f);
+        });
+
         internal static void Press(string action)
         {
             RewiredDeviceStandIn.SetAction(0, action, 1f);
