@@ -431,10 +431,15 @@ namespace Evdarel
 
         private void payForShield()
         {
-            for (int i = 0; i < ShieldBuildScrapPrice; i++)
+            // Removes the most recent scrap (full-item) entries, one per unit of price; other entries stay.
+            EncyclopediaList pickups = CurrentRunPickups;
+            for (int i = pickups.Count - 1, paid = 0; i >= 0 && paid < ShieldBuildScrapPrice; i--)
             {
-                // Assumes the last entries are scrap; removes one entry per unit of price.
-                Encyclopedia.Instance.RemoveLastEntry();
+                if ((pickups[i] as IEncyclopediaPickupEntry).GetLootType() == Items.Loot.LootType.ITEM_FULLITEM)
+                {
+                    Encyclopedia.Instance.RemoveEntry(pickups[i]);
+                    paid++;
+                }
             }
 
             GameScreen.Instance.UpdateScrapUI();
