@@ -19,12 +19,10 @@ namespace Evdarel
             {
                 Target = gameObject;
             }
-        }
 
-        private void Start()
-        {
-            // Subscribed in Start and removed only in OnDestroy, so style changes are still
-            // received while the object is inactive.
+            // Subscribed in Awake, which runs before OnEnable may deactivate the object (Start would
+            // then never run), and removed only in OnDestroy, so style changes are still received
+            // while the object is inactive.
             PlayerStyle.OnPlayerStyleChanged += onPlayerStyleChanged;
         }
 
