@@ -57,10 +57,10 @@ public class AddForceOnCollision : MonoBehaviour
         }
         float distance = Vector3.Distance(collisionPos, transform.position);
 
-        // InverseLerp clamps to 0..1, so damage rises from MinDamage at this object to MaxDamage
-        // at MaxDamageRadius. For example, Min 2, Max 10, radius 20 and distance 5 give 0.25,
-        // which is 4. A radius of 0 always yields MinDamage.
-        float inversedRatio = Mathf.InverseLerp(0, MaxDamageRadius, distance);
+        // InverseLerp clamps to 0..1 and is inverted, so damage falls from MaxDamage at this object
+        // to MinDamage at MaxDamageRadius. For example, Min 2, Max 10, radius 20 and distance 5 give
+        // 0.75, which is 8. A radius of 0 always yields MaxDamage.
+        float inversedRatio = 1f - Mathf.InverseLerp(0, MaxDamageRadius, distance);
         return Mathf.Round(Mathf.Lerp(MinDamage, MaxDamage, inversedRatio));
     }
 }
