@@ -52,7 +52,8 @@ public class AmeliaReactionController : MonoBehaviour
 
     public float Weight;
 
-    private bool evaluated;
+    // Shared by all instances, so the first to reach the workshop selects for all of them.
+    private static bool evaluated;
 
     void Awake()
     {
@@ -229,7 +230,7 @@ public class AmeliaReactionController : MonoBehaviour
 
     void evaluateCondition()
     {
-        // Each instance runs selection at most once, as evaluated is never reset.
+        // Selection runs once, until a new run's LEVEL_RISE resets evaluated.
         if (evaluated)
             return;
 
@@ -240,6 +241,9 @@ public class AmeliaReactionController : MonoBehaviour
 
         foreach (AmeliaReactionController arc in AmeliaReactionController.AllARC)
         {
+            // Every candidate's condition is counted now, not left from the last visit.
+            arc.CheckLastRun();
+            arc.checkCondition();
             if (arc.conditionMet)
             {
                 // Because the comparison is strict, a tie keeps the earlier-registered instance,
