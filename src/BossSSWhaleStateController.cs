@@ -658,7 +658,8 @@ public class BossSSWhaleStateController : MonoBehaviour
 
     public void DestroyBossSSWhale()
     {
-
+        // The GameObject stays as the falling wreck: from its death on, no stage, state or core change.
+        this.destroyed = true;
 
         // A shockwave still running is stopped so it cannot enable a stage after death. Its mesh
         // is shrunk almost to nothing.

@@ -196,6 +196,8 @@ namespace Game.Tests
             // whose button goes back to the main menu.
             EngineHost.RunSeconds(3f);
             Assert.Equal(GameModel.State.STORY_SCREEN, GameView.Instance.CurrentState);
+            // The wreck's states no longer take turns, so none turns its hull's collider back on.
+            Assert.False(whale.GetComponent<Collider>().enabled);
             RewiredDeviceStandIn.SetAction(0, "UISubmit", 1f);
             EngineHost.Frame();
             RewiredDeviceStandIn.SetAction(0, "UISubmit", 0f);
