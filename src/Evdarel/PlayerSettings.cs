@@ -199,6 +199,11 @@ namespace Evdarel
         public static int FIRST_TIME_WHALE_FORCER = Mathf.Min(SingletonPlayerPrefs.Instance.GetInt(PPKEY_FIRST_TIME_WHALE_FORCER, FIRST_TIME_WHALE_FORCER_MAX_VALUE), FIRST_TIME_WHALE_FORCER_MAX_VALUE);
         public const int FIRST_TIME_WHALE_FORCER_MAX_VALUE = 5;
 
+        // The gunmetal trader's spawner forces its layer by a count of its own, read the same way.
+        public const string PPKEY_FIRST_TIME_GUNMETAL_FORCER = "PP_FTGF";
+        public static int FIRST_TIME_GUNMETAL_FORCER = Mathf.Min(SingletonPlayerPrefs.Instance.GetInt(PPKEY_FIRST_TIME_GUNMETAL_FORCER, FIRST_TIME_GUNMETAL_FORCER_MAX_VALUE), FIRST_TIME_GUNMETAL_FORCER_MAX_VALUE);
+        public const int FIRST_TIME_GUNMETAL_FORCER_MAX_VALUE = 5;
+
         #endregion
     }
 }

@@ -181,6 +181,8 @@ namespace Game.Tests
         public void SwapsTheWeaponOnceAtAGunmetalTraderForOil() => Isolated.Run(() =>
         {
             InLevel();
+            // The gunmetal trader's spawner forces its layer by its own count: the whale's lost one for this run alone.
+            Assert.Equal(PlayerSettings.FIRST_TIME_WHALE_FORCER_MAX_VALUE - 1, Evdarel.AbstractPlayerPrefs.SingletonPlayerPrefs.Instance.GetInt(PlayerSettings.PPKEY_FIRST_TIME_WHALE_FORCER, -1));
             // Two seconds at the launch before the chase, as in the oil trade: set off at once, the scout tower's oil fell
             // past the layer's edge that the plane can fly to.
             EngineHost.RunSeconds(2f);
