@@ -240,6 +240,10 @@ namespace Evdarel
 
         private IEnumerator rumbleWeaponCacheRoutine;
 
+        private Coroutine tutorialRoutine;
+
+        private int tutorialStep;
+
         public override void OnEnable()
         {
             // Vibration is on unless the stored preference says something other than "on". It is
@@ -1159,7 +1163,8 @@ namespace Evdarel
                             harpoon.Hooked.GetComponent<Rigidbody>().isKinematic = false;
                         }
 
-                        StopCoroutine("FadeInTutorial");
+                        if (tutorialRoutine != null)
+                            StopCoroutine(tutorialRoutine);
                         Model.TutorialInfoSprite.gameObject.SetActive(false);
                     }
                 }
@@ -1186,7 +1191,9 @@ namespace Evdarel
                     currentRunLoot.Clear();
                 }
                 Model.TutorialShown = false;
-                StopCoroutine("FadeInTutorial");
+                tutorialStep = 0;
+                if (tutorialRoutine != null)
+                    StopCoroutine(tutorialRoutine);
                 Model.TutorialInfoSprite.gameObject.SetActive(false);
 
                 Model.StartInvunerability();
@@ -1202,14 +1209,17 @@ namespace Evdarel
                 movement.SetAnimationLock(false);
                 Model.StopInvunerability();
 
-                //tutorial first step
+                //tutorial first step, or the step a pause stopped
                 if (!Model.TutorialShown)
-                    CheckForTutorial(0);
+                    CheckForTutorial(tutorialStep);
             }
 
+            // The pause stops the tutorial step; the return to LEVEL starts that step again.
             if (e.Value == GameModel.State.PAUSE)
             {
-                StopCoroutine("FadeInTutorial");
+                Model.TutorialShown = false;
+                if (tutorialRoutine != null)
+                    StopCoroutine(tutorialRoutine);
                 Model.TutorialInfoSprite.gameObject.SetActive(false);
             }
 
@@ -1229,6 +1239,7 @@ namespace Evdarel
         /// </summary>
         private void CheckForTutorial(int start)
         {
+            tutorialStep = start;
             //check for Tutorial display
             var tutorialDisplayed = GameModeSettings.Current.TutorialSteps.ToList().Where(
                 t => t.LevelLayer == GameView.Instance.LevelView.CurrentLayer).ToList();
@@ -1239,9 +1250,8 @@ namespace Evdarel
                 Model.TutorialInfoSprite.sprite = tutorialDisplayed[start].Image;
                 // Each step waits 2 s, fades to half alpha over 1 s, stays for its
                 // DisplayDuration, then fades out over 1 s. After one more frame it starts the
-                // next step. Coroutines are stopped by the name "FadeInTutorial", which matches
-                // this method's name.
-                StartCoroutine(FadeInTutorial(2f, 1f, tutorialDisplayed[start].DisplayDuration, start));
+                // next step. The running step is stopped through its handle in tutorialRoutine.
+                tutorialRoutine = StartCoroutine(FadeInTutorial(2f, 1f, tutorialDisplayed[start].DisplayDuration, start));
             }
         }
 
