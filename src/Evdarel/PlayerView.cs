@@ -1207,7 +1207,6 @@ namespace Evdarel
             else if (e.Value == GameModel.State.LEVEL)
             {
                 movement.SetAnimationLock(false);
-                Model.StopInvunerability();
 
                 //tutorial first step, or the step a pause stopped
                 if (!Model.TutorialShown)

@@ -121,7 +121,8 @@ namespace Game.Tests
             var pirate = Pirate();
             pirate.GetComponentInChildren<ActionAI.Core.AIControllers.AIWeaponController>().Deactivate();
             OnlyThePlaneAnd(pirate.transform);
-            EngineHost.RunSeconds(1f);
+            // Past the launch's two seconds of spawn protection.
+            EngineHost.RunSeconds(2f);
             float plane = Plane.CurrentHealth, enemy = pirate.CurrentHealth;
             pirate.GetComponent<Rigidbody>().position = pirate.transform.position = Plane.transform.position + Vector3.right * 6f;
             EngineHost.RunSeconds(0.05f);
@@ -133,7 +134,7 @@ namespace Game.Tests
         [Fact]
         public void AnEnemyShotCostsHealthAndTheBonusTreesHealthPackGivesFiveBack() => Isolated.Run(() =>
         {
-            StartTests.Run(ToHangar, 10.2f);
+            StartTests.Run(ToHangar, 12.2f);
             float health = Plane.CurrentHealth;
             ShotFromBehind(6f);
             Assert.Equal(health - 6f, Plane.CurrentHealth);
@@ -227,6 +228,21 @@ namespace Game.Tests
             Assert.NotNull(limit.SpawnPrefab());
         });
     
+        // The launch ends in LEVEL with two seconds of spawn protection, then shots hit again.
+        [Fact]
+        public void ThePlaneTakesNoDamageForTwoSecondsAfterTheLaunch() => Isolated.Run(() =>
+        {
+            StartTests.Run(ToHangar, 10.5f);
+            Assert.Equal(GameModel.State.LEVEL, GameView.Instance.CurrentState);
+            float health = Plane.CurrentHealth;
+            Plane.GotAttackedBy(null, 6f);
+            Assert.Equal(health, Plane.CurrentHealth);
+            EngineHost.RunSeconds(2f);
+            health = Plane.CurrentHealth;
+            Plane.GotAttackedBy(null, 6f);
+            Assert.Equal(health - 6f, Plane.CurrentHealth);
+        });
+
         [Fact]
         public void ThePlaneTakesNoDamageDuringTheLaunchOrThePauseAndFiresNothingWhilePaused() => Isolated.Run(() =>
         {
