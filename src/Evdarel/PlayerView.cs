@@ -957,6 +957,7 @@ namespace Evdarel
             else
             {
                 DropTempWeaponImmediately();
+                tempWeaponLimit = duration;
                 Model.UsingTemporaryWeapon = true;
                 WeaponChangedEvent(new EventArgs<Sprite, float>(Weapon.ShopIcon, 0f));
             }
