@@ -1357,8 +1357,9 @@ namespace Evdarel
             if (rumbleWeaponCacheRoutine != null)
                 StopCoroutine(rumbleWeaponCacheRoutine);
 
-            // Only motor 0 is cleared here. Motor 1 is zeroed when a routine finishes normally.
+            // The routines are halted before they could zero the motors, so both are cleared here.
             player.SetVibration(0, 0f);
+            player.SetVibration(1, 0f);
         }
 
         /// <summary>

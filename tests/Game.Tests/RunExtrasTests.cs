@@ -119,6 +119,21 @@ namespace Game.Tests
             Assert.Equal(new[] { GameModel.State.LEVEL, GameModel.State.DIVE, GameModel.State.CRASH_HOME, GameModel.State.WORKSHOP }, From(run, GameModel.State.LEVEL));
         });
 
+        // A hit that shoots the plane down rumbles the pad on through the fall; the crash home stops both of its motors.
+        [Fact]
+        public void TheCrashHomeStopsThePadsRumbleOnBothMotors() => Isolated.Run(() =>
+        {
+            StartTests.Run(ToLevel + "7.5 pad connect Xbox_One", 12.5f);
+            Rewired.Joystick pad = Rewired.ReInput.controllers.Joysticks.Single();
+            PlayerView plane = GameView.Instance.LevelView.Player0;
+            plane.GotAttackedBy(null, plane.CurrentHealth);
+            EngineHost.RunSeconds(1f);
+            Assert.True(pad.vibrationRightMotor > 0f);
+            Until(GameModel.State.CRASH_HOME, 10f);
+            EngineHost.Frame();
+            Assert.Equal((GameModel.State.CRASH_HOME, 0f, 0f), (GameView.Instance.CurrentState, pad.vibrationLeftMotor, pad.vibrationRightMotor));
+        });
+
         [Fact]
         public void QuittingFromThePauseScreenThrowsTheRunAway() => Isolated.Run(() =>
         {
