@@ -266,7 +266,7 @@ namespace Game.Tests
         [Fact]
         public void ACrashLosesPartsByTheirRollsAndFitsTheStartersInTheirPlace() => Isolated.Run(() =>
         {
-            GameRun run = StartTests.Run(StartTests.ToLevelWith(("ShiftPrimaryWeaponLeft", 3), ("ShiftEngineLeft", 1), ("ShiftChassiLeft", 1)), 10.6f);
+            GameRun run = StartTests.Run(StartTests.ToLevelWith(("ShiftPrimaryWeaponLeft", 3), ("ShiftEngineLeft", 1), ("ShiftChassiLeft", 1)), 12.6f);
             GameStatusManagerView status = GameView.Instance.GameStatusManager;
             Inventory inventory = GameView.Instance.Inventory;
             GameModeData mode = GameModeSettings.Current;
