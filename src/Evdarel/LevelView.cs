@@ -266,6 +266,14 @@ namespace Evdarel
                 GameObject.Destroy(DiveManager.gameObject);
             }
             
+            // Player1 goes first: once Player0 is removed, the second plane would be Player0.
+            if(Player1 != null)
+			{
+                GameObject.Destroy(Player1.gameObject);
+
+                if (Players.Contains(Player1))
+                    Players.Remove(Player1);
+            }
             if(Player0 != null)
 			{
                 GameObject.Destroy(Player0.gameObject);

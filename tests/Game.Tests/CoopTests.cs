@@ -118,6 +118,19 @@ namespace Game.Tests
             Assert.Equal(Mathf.RoundToInt(level.Player0.Health).ToString(), GameScreen.Instance.healthText.text);
         });
         [Fact]
+        public void TheArcadeSecondPlayersPlaneGoesWithTheRunItJoined() => Isolated.Run(() =>
+        {
+            StartTests.Run(StartTests.ToLevel + "11 press 1 Submit", 11.5f);
+            PlayerView second = GameView.Instance.LevelView.Player1;
+            Assert.NotNull(second);
+            EconomyTests.Hold("ReturnHome", 1.5f);
+            RunExtrasTests.Until(GameModel.State.RETURN_HOME, 12f);
+            EngineHost.Frame();
+            Assert.Equal(GameModel.State.RETURN_HOME, GameView.Instance.CurrentState);
+            Assert.True(second == null);
+            Assert.Empty(Object.FindObjectsOfType<PlayerView>());
+        });
+        [Fact]
         public void FlyingIntoThePortalRisesTheZeppelinToLayerTwo() => Isolated.Run(() =>
         {
             GameRun run = StartTests.Run(ToZeppelin, 11f);
