@@ -551,9 +551,9 @@ namespace Evdarel
                 fillBar.fillAmount = linearTimeLeft;
                     fillBar.color = TimeLimitBarColor.Evaluate(linearTimeLeft);
                     numericTime.text = formatTime(timeLeft);
-                    // When the exhibition time limit runs out, the player is forced to dive
-                    // exactly as if the dive button had been held. The timer then restarts from
-                    // zero.
+                    // When the exhibition time limit runs out, the single-player plane is forced
+                    // to dive exactly as if the dive button had been held. The timer then
+                    // restarts from zero.
                     if (gameTimeLimit >= GameModeSettings.Current.TimeLimit)
                     {
                         gameTimeLimit = 0f;
@@ -563,7 +563,10 @@ namespace Evdarel
                     fillBar.fillAmount = 1f;
                     fillBar.color = TimeLimitBarColor.Evaluate(linearTimeLeft);
                     numericTime.text = formatTime(0f);
-                    player.StartDive();
+                    // The co-op's zeppelin has no single-player view and the dive level takes
+                    // only the single-player plane, so there the clock just starts over.
+                    if (GameView.Instance.Style.CurrentPlayerStyle != PlayerStyleEnum.ZEPPELIN_COOP)
+                        player.StartDive();
                         resetDiveTimer();
                     }
                 

@@ -131,6 +131,24 @@ namespace Game.Tests
             Assert.Empty(Object.FindObjectsOfType<PlayerView>());
         });
         [Fact]
+        public void InTheExhibitionModeTheTimeLimitStartsTheZeppelinsClockOverWithoutAFault() => Isolated.Run(() =>
+        {
+            // ExhibitionMode by the cheat panel's pad sequence at the main menu, the zeppelin kept whole by its invincibility
+            // sequence in the level, and a press each minute so that the crew is not idle; the dive level takes only the
+            // single-player plane, so the zeppelin flies on as its clock starts over.
+            List<string> thrown = RunExtrasTests.Thrown();
+            GameRun run = StartTests.Run(StartTests.ToMainMenu + "5 click ButtonShowOptions\n5.5 type CheatInput DevMasterCode\n6 click CheckCheat\n6.5 click OptionsScreen/ButtonBack\n" +
+                "7 press DPadUp\n7.2 press DPadUp\n7.4 press DPadDown\n7.6 press DPadDown\n8 click ButtonStarCoOp\n9 press Submit\n9.5 press 1 Submit\n10 press PauseGame\n" +
+                "14 press DPadLeft\n14.2 press DPadRight\n14.4 press DPadLeft\n14.6 press DPadRight\n" + string.Concat(Enumerable.Range(1, 5).Select(m => $"{13 + 60 * m} press DPadUp\n")), 15f);
+            Assert.True(GameView.Instance.InvincibleCheat);
+            Assert.Equal(GameModel.State.LEVEL, run.States.Last());
+            // LEVEL from about 13.5 s: the limit runs out near 313.5 s, and the bar shows the new clock's start at 325 s.
+            for (int i = 0; i < 310 && thrown.Count == 0; i++) EngineHost.RunSeconds(1f);
+            Assert.Empty(thrown);
+            Assert.Equal(GameModel.State.LEVEL, GameView.Instance.CurrentState);
+            Assert.True(GameScreen.Instance.TimeLimitGame.transform.GetChild(0).GetComponent<UnityEngine.UI.Image>().fillAmount > 0.9f);
+        });
+        [Fact]
         public void FlyingIntoThePortalRisesTheZeppelinToLayerTwo() => Isolated.Run(() =>
         {
             GameRun run = StartTests.Run(ToZeppelin, 11f);
