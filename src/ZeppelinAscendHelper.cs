@@ -19,12 +19,12 @@ public class ZeppelinAscendHelper : MonoBehaviour {
 
     void Awake ()
     {
-        // Requires an Animator. Speed scales linearly with RiseDuration: 5 leaves it unchanged, 10
-        // doubles it.
+        // Requires an Animator. Speed scales inversely with RiseDuration: 5 leaves it unchanged, 10
+        // halves it.
         anim = gameObject.GetComponent<Animator>();
 
         //Alter the speed of the animation component to ensure that the cut-scene duration matches the specified rise duration.
-        anim.speed = (anim.speed / 5.0f) * RiseDuration;
+        anim.speed = (anim.speed * 5.0f) / RiseDuration;
 
         // The rise starts as soon as this object wakes.
         StartCoroutine(riseRoutine(RiseDuration));

@@ -250,8 +250,9 @@ namespace Start
             var helper = go.AddComponent<ZeppelinAscendHelper>();
             helper.RiseEasing = AnimationCurve.Linear(0f, 0f, 1f, 1f);
             helper.RiseDuration = 3f;
+            // The cut-scene's clip lasts 5 s at speed 1 (the helper scales its speed to RiseDuration); its event ends it.
             var clipEvent = go.AddComponent<AnimationEventStandIn>();
-            clipEvent.Time = helper.RiseDuration;
+            clipEvent.Time = 5f;
             clipEvent.Function = "DeparentPlayer";
             Asset(go);
             go.SetActive(true);
@@ -260,7 +261,7 @@ namespace Start
     }
 
     // Stands in for an animation event of the Animator on this object: once the Animator plays (is enabled), the
-    // named function is sent to the object at the clip's time, as the engine sends an event's function.
+    // named function is sent to the object at the clip's time (played at the Animator's speed), as the engine sends an event's function.
     public class AnimationEventStandIn : MonoBehaviour
     {
         public float Time;
@@ -270,7 +271,7 @@ namespace Start
         void Update()
         {
             if (!GetComponent<Animator>().enabled) return;
-            _played += UnityEngine.Time.deltaTime;
+            _played += UnityEngine.Time.deltaTime * GetComponent<Animator>().speed;
             if (_played < Time) return;
             enabled = false;
             SendMessage(Function);

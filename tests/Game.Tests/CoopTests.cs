@@ -154,9 +154,13 @@ namespace Game.Tests
             GameRun run = StartTests.Run(ToZeppelin, 11f);
             LevelView level = GameView.Instance.LevelView;
             PlayerCoopView zeppelin = level.PlayerCoop;
+            float rise = 0f, risen = 0f;
+            GameModel.AddOnGameStateChanged((sender, e) => { if (e.Value == GameModel.State.ZEPPELIN_LEVEL_RISE) rise = Time.time; else if (e.Value == GameModel.State.LEVEL) risen = Time.time; });
             zeppelin.GetComponent<Rigidbody>().position = zeppelin.transform.position = new Vector3(-150f, 300f, -25f);
             EngineHost.RunSeconds(8f);
             Assert.Equal(new[] { GameModel.State.LEVEL, GameModel.State.ZEPPELIN_LEVEL_RISE, GameModel.State.LEVEL }, From(run, GameModel.State.LEVEL));
+            // The cut-scene, played at the speed that fits it to the helper's rise duration (3 s), ends with the rise.
+            Assert.Equal(3f, risen - rise, 1);
             Assert.Equal(2, level.CurrentLayer);
             Assert.Equal(600f, zeppelin.transform.position.y, 1);
             Assert.Null(zeppelin.transform.parent);
