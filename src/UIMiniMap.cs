@@ -44,9 +44,9 @@ public class UIMiniMap : MonoBehaviour
 	{
 		if (this.rising)
 		{
-			// With both bounds 0, InverseLerp returns 0 whatever the height, so l stays 0 and the
-			// size stays at the current layer's value.
-			this.l = Mathf.InverseLerp(0f, 0f, GameView.Instance.LevelView.PlayerTransform.position.y);
+			// The layer counter already names the layer risen to, so l runs from 0 at the height of
+			// the layer below to 1 at the new layer's height (layer times Level_Y_Interval).
+			this.l = Mathf.InverseLerp((GameView.Instance.LevelView.CurrentLayer - 1) * PlayerSettings.Level_Y_Interval, GameView.Instance.LevelView.CurrentLayer * PlayerSettings.Level_Y_Interval, GameView.Instance.LevelView.PlayerTransform.position.y);
 			this.MiniMapCamera.orthographicSize = Mathf.RoundToInt(Mathf.Lerp(this.getOrthoSize(GameView.Instance.LevelView.CurrentLayer), this.getOrthoSize(GameView.Instance.LevelView.CurrentLayer + 1), this.l));
 		}
 	}
