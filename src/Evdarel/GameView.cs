@@ -242,14 +242,14 @@ namespace Evdarel
 		
 		/// <summary>
 		/// Returns levels with indices from CurrentLevel+1 to max inclusive, e.g. current 2 and max
-		/// 5 gives indices 3, 4, 5. Any missing index adds a null entry, and it needs levelView to
-		/// be set.
+		/// 5 gives indices 3, 4, 5. Any missing index adds a null entry. Without a level view (in
+		/// the menus) the current level is taken as 0, so the range starts at index 1.
 		/// </summary>
 		List<Level> getLevelList(int max) {
 			List<Level> retVal = new List<Level>();
 			
 			allLevels = UnityEngine.Object.FindObjectsOfType(typeof(Level)).Cast<Level>().ToList();
-			for (int i = levelView.Model.CurrentLevel+1; i <= max; i++) {
+			for (int i = (levelView != null ? levelView.Model.CurrentLevel : 0)+1; i <= max; i++) {
 				Level L = allLevels.Find(lvl => lvl.LvlIndex == i);
 				retVal.Add(L);
 			}
