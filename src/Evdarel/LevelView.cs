@@ -61,9 +61,9 @@ namespace Evdarel
             this.LevelManager = new LevelObjectManager();
             this.RegisterGameState();
 
-            // The subscribe branch must match the one in Teardown; if the player style changes in
-            // between, the handler is never removed.
-            if(GameView.Instance.Style.CurrentPlayerStyle == PlayerStyleEnum.SINGLEPLAYER_DEFAULT)
+            // The subscribe branch must match the one in Teardown. The arcade second player turns
+            // the style from single-player to arcade co-op mid-run, so both test for the zeppelin.
+            if(GameView.Instance.Style.CurrentPlayerStyle != PlayerStyleEnum.ZEPPELIN_COOP)
             {
                 PlayerModel.OnPortalEnter += GoToNextLevel;
             }
@@ -121,7 +121,7 @@ namespace Evdarel
 
         public override void Teardown()
         {
-            if (GameView.Instance.Style.CurrentPlayerStyle == PlayerStyleEnum.SINGLEPLAYER_DEFAULT)
+            if (GameView.Instance.Style.CurrentPlayerStyle != PlayerStyleEnum.ZEPPELIN_COOP)
             {
                 PlayerModel.OnPortalEnter -= GoToNextLevel;
             }

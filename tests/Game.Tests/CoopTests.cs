@@ -131,6 +131,19 @@ namespace Game.Tests
             Assert.Empty(Object.FindObjectsOfType<PlayerView>());
         });
         [Fact]
+        public void AfterAnArcadeRunTheNextRunsPortalRaisesTheLayerOnce() => Isolated.Run(() =>
+        {
+            // The second player joins, the run dives home, and the next run's plane flies into the portal to layer 2.
+            StartTests.Run(StartTests.ToLevel + "11 press 1 Submit\n12 press ReturnHome 1.5\n23 click ButtonWorkshop\n24 click ButtonStartHangar\n25 click ButtonStartLevel", 30f);
+            Assert.Equal(GameModel.State.LEVEL, GameView.Instance.CurrentState);
+            var layers = new List<int>();
+            LevelModel.OnLevelChanged += (sender, e) => layers.Add(e.Value);
+            StartTests.Place(new Vector3(-150f, 300f, -25f));
+            EngineHost.RunSeconds(3f);
+            Assert.Equal(new[] { 2 }, layers);
+            Assert.Equal(2, GameView.Instance.LevelView.CurrentLayer);
+        });
+        [Fact]
         public void InTheExhibitionModeTheTimeLimitStartsTheZeppelinsClockOverWithoutAFault() => Isolated.Run(() =>
         {
             // ExhibitionMode by the cheat panel's pad sequence at the main menu, the zeppelin kept whole by its invincibility
