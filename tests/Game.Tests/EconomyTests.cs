@@ -22,16 +22,16 @@ namespace Game.Tests
         internal const string RichToWorkshop = StartTests.ToMainMenu + MoneyCheat + "6.5 click ButtonStartLevel\n";
 
         // Boots to the workshop, with the cheat's money unless poor, and opens the shop from there.
-        static void Shop(bool poor = false)
+        internal static void Shop(bool poor = false)
         {
             StartTests.Run((poor ? ToWorkshop : RichToWorkshop) + "7 click ButtonStartShop\n", 7.5f);
             Assert.Equal(GameModel.State.SHOP, Game.CurrentState);
         }
 
-        static ShopItemPanel Panel<TScreen>(string id) where TScreen : Component =>
+        internal static ShopItemPanel Panel<TScreen>(string id) where TScreen : Component =>
             Object.FindObjectOfType<TScreen>().GetComponentsInChildren<ShopItemPanel>().Single(p => p.getItemID() == id);
 
-        static void Click(Component panel, string button)
+        internal static void Click(Component panel, string button)
         {
             GameObject target = panel.GetComponentsInChildren<Button>().Single(b => b.name == button).gameObject;
             ExecuteEvents.Execute(target, new PointerEventData(EventSystem.current), ExecuteEvents.pointerClickHandler);

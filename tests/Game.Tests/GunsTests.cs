@@ -108,10 +108,9 @@ namespace Game.Tests
         [Fact]
         public void TheLaserHurtsNothingWhileTheOverdrivesLockHoldsIt() => Isolated.Run(() =>
         {
-            StartTests.Run(EconomyTests.RichToWorkshop + "7 click ButtonStartShop\n", 7.5f);
-            ShopItemPanel laser = Object.FindObjectOfType<ShopScreen>().GetComponentsInChildren<ShopItemPanel>().Single(p => p.getItemID() == "WE_Laser");
-            ExecuteEvents.Execute(laser.GetComponentsInChildren<Button>().Single(b => b.name == "ButtonBuy").gameObject, new PointerEventData(EventSystem.current), ExecuteEvents.pointerClickHandler);
-            ExecuteEvents.Execute(Object.FindObjectOfType<ShopScreen>().GetComponentsInChildren<Button>().Single(b => b.name == "ButtonBack").gameObject, new PointerEventData(EventSystem.current), ExecuteEvents.pointerClickHandler);
+            EconomyTests.Shop();
+            EconomyTests.Click(EconomyTests.Panel<ShopScreen>("WE_Laser"), "ButtonBuy");
+            EconomyTests.Click(Object.FindObjectOfType<ShopScreen>(), "ButtonBack");
             EngineHost.RunSeconds(0.5f);
             StartTests.Click("ButtonStartHangar");
             var hangar = Object.FindObjectOfType<HangarScreen>();

@@ -253,29 +253,35 @@ namespace Game.Tests
         public void AmeliaLooksSadInTheWorkshopAfterTheRunCrashed() => Isolated.Run(() =>
         {
             GameRun run = StartTests.Run(ToLevel, 10.5f);
+            CrashHomeToTheWorkshop();
+            Assert.Equal(new[] { GameModel.State.LEVEL, GameModel.State.DIVE, GameModel.State.CRASH_HOME, GameModel.State.WORKSHOP }, run.States.Skip(run.States.Count - 4));
+            Assert.Equal("Sad", AmeliasPlayedStates()[0]);
+        });
+
+        // Shot down, the plane falls to the crash home, whose button goes back to the workshop.
+        static void CrashHomeToTheWorkshop()
+        {
             StartTests.ShotDown();
             for (float end = Time.time + 10f; Game.CurrentState == GameModel.State.DIVE && Time.time < end; ) EngineHost.Frame();
             EngineHost.RunSeconds(1f);
             StartTests.Click("ButtonWorkshop");
-            Assert.Equal(new[] { GameModel.State.LEVEL, GameModel.State.DIVE, GameModel.State.CRASH_HOME, GameModel.State.WORKSHOP }, run.States.Skip(run.States.Count - 4));
+        }
+
+        // The state Amelia's animator was last told to play, by layer (the stand-in keeps it, as the engine's state machine would).
+        static Dictionary<int, string> AmeliasPlayedStates()
+        {
             Animator amelia = Object.FindObjectOfType<LaunchAnimationManager>(true).Amelia.GetComponent<Animator>();
-            // The state the animator was last told to play (the stand-in keeps it, as the engine's state machine would).
-            var played = (Dictionary<int, string>)typeof(Animator).GetField("m_State", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(amelia);
-            Assert.Equal("Sad", played[0]);
-        });
+            return (Dictionary<int, string>)typeof(Animator).GetField("m_State", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(amelia);
+        }
 
         // A first run dived home with nothing to react to; the second, shot down, is reacted to in the workshop again.
         [Fact]
         public void AmeliaReactsAgainInTheWorkshopAfterASecondRunThatCrashed() => Isolated.Run(() =>
         {
             GameRun run = StartTests.Run(ToLevel + "11 press ReturnHome 1.5\n22 click ButtonWorkshop\n24 click ButtonStartHangar\n25 click ButtonStartLevel\n", 28.5f);
-            Animator amelia = Object.FindObjectOfType<LaunchAnimationManager>(true).Amelia.GetComponent<Animator>();
-            var played = (Dictionary<int, string>)typeof(Animator).GetField("m_State", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(amelia);
+            Dictionary<int, string> played = AmeliasPlayedStates();
             Assert.Empty(played);
-            StartTests.ShotDown();
-            for (float end = Time.time + 10f; Game.CurrentState == GameModel.State.DIVE && Time.time < end; ) EngineHost.Frame();
-            EngineHost.RunSeconds(1f);
-            StartTests.Click("ButtonWorkshop");
+            CrashHomeToTheWorkshop();
             Assert.Equal(new[] { GameModel.State.RETURN_HOME, GameModel.State.WORKSHOP, GameModel.State.CUSTOMISATION, GameModel.State.LEVEL_RISE, GameModel.State.LEVEL, GameModel.State.DIVE, GameModel.State.CRASH_HOME, GameModel.State.WORKSHOP }, run.States.Skip(run.States.Count - 8));
             Assert.Equal("Sad", played[0]);
         });
